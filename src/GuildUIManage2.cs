@@ -1,0 +1,72 @@
+using UnityEngine;
+using Debuger = EngineCore.Debuger;
+
+/// <summary>
+/// Reduced manage panel: the same functions as GuildUIManage1 without disbanding.
+/// </summary>
+public class GuildUIManage2 : UIPanelBase {
+
+	public UIButton m_btnDesc;
+	public UIButton m_btnApply;
+	public UIButton m_btnSetting;
+	public UIButton m_btnClose;
+
+	public UISprite m_sptNewFlag;
+
+	protected override void InitImp(MainThread thread, object parms)
+	{
+		mainThread = thread;
+
+		shouldHideMainCam = false;
+
+		EventDelegate.Set(m_btnDesc.onClick,onClickDesc);
+		EventDelegate.Set(m_btnApply.onClick,onClickApply);
+		EventDelegate.Set(m_btnSetting.onClick,onClickSetting);
+		EventDelegate.Set(m_btnClose.onClick ,ClosePanel);
+	}
+
+
+	public void onClickDesc()
+	{
+		NGUIManager.instance.ShowPanel("GuildSetDesc");
+		
+	}
+	
+	public void onClickApply()
+	{
+		GameGuildAgent.OnOpenInfo openInfo = NGUIManager.instance.gameGuildAgent.m_openInfo;
+		// Only positions 2 and 3 may fetch applications.
+		if(openInfo.pos == 3 || openInfo.pos == 2)
+		{
+			JSONObject data = new JSONObject();
+			
+			Packet packet = new Packet(8,41,data);
+			if (MainThread.instance != null)
+			{
+				MainThread.instance.net.SocketSend(packet);
+			}
+		}
+		
+	}
+	
+	public void onClickSetting()
+	{
+		NGUIManager.instance.ShowPanel("GuildSetting");
+	}
+
+	public override void UpdatePanel(object parms)
+	{
+		
+		m_sptNewFlag.gameObject.SetActive(GameGuildAgent.m_bNewApply);
+	}
+
+	protected override void OnDispose()
+	{
+	}
+
+	public override void ClosePanel()
+	{
+		
+		base.ClosePanel();
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace LS
+{
+    /// <summary>
+    /// Marker attribute with no members; it carries no data.
+    /// </summary>
+    public class NoHot : Attribute
+    {
+    }
+}

@@ -1,0 +1,560 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class ObjectHelp
+{
+    /// <summary>
+    /// Nearest living, non-prop role that is not an enemy of source, by horizontal distance; null
+    /// when there is none.
+    /// </summary>
+    public static BaseRole GetClosestFriend(BaseRole source)
+    {
+        BaseRole result = null;
+        // float.MaxValue, so any real distance is smaller.
+        float num = 3.40282347E+38f;
+        List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
+        for (int i = 0; i < roles.Count; i++)
+        {
+            BaseRole baseRole = roles[i];
+            if (!(baseRole == source) && !baseRole.IsProp())
+            {
+                if (!(baseRole.transform == null) && !baseRole.isdeath)
+                {
+                    if (!source.IsEnemy(baseRole))
+                    {
+                        if (result == null)
+                        {
+                            result = baseRole;
+                            num = ObjectHelp.GetRoleDistance(baseRole.transform.position, source.transform.position);
+                        }
+                        else
+                        {
+                            float roleDistance = ObjectHelp.GetRoleDistance(baseRole.transform.position, source.transform.position);
+                            if (roleDistance < num)
+                            {
+                                result = baseRole;
+                                num = roleDistance;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Collects living, active, non-prop enemies of source; with isCanBeEvent true, also only those
+    /// whose controller reports CtrlCanBeEvent.
+    /// </summary>
+    public static List<BaseRole> GetEnemy(BaseRole source, bool isCanBeEvent = true)
+    {
+        List<BaseRole> list = new List<BaseRole>();
+        List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
+        for (int i = 0; i < roles.Count; i++)
+        {
+            BaseRole baseRole = roles[i];
+            if (!(baseRole == source) && !baseRole.IsProp())
+            {
+                if (!(baseRole.transform == null) && !baseRole.isdeath && baseRole.transform.gameObject.activeSelf)
+                {
+                    if (source.IsEnemy(baseRole))
+                    {
+                        if (!isCanBeEvent || baseRole.baseController.CtrlCanBeEvent())
+                        {
+                            list.Add(baseRole);
+                        }
+                    }
+                }
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Nearest enemy strictly inside distance; an enemy exactly at distance is not returned.
+    /// </summary>
+    public static BaseRole GetClosestEnemyByCircle(BaseRole source, float distance)
+    {
+        float num = 3.40282347E+38f;
+        BaseRole result = null;
+        List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
+        for (int i = 0; i < roles.Count; i++)
+        {
+            BaseRole baseRole = roles[i];
+            if (!(baseRole == source) && !baseRole.IsProp())
+            {
+                if (!(baseRole.transform == null) && !baseRole.isdeath)
+                {
+                    if (source.IsEnemy(baseRole))
+                    {
+                        float roleDistance = ObjectHelp.GetRoleDistance(source.transform.position, baseRole.transform.position);
+                        if (roleDistance < distance)
+                        {
+                            if (roleDistance < num)
+                            {
+                                result = baseRole;
+                                num = roleDistance;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Dead or missing roles are not filtered here, so IsTargetType alone decides who qualifies,
+    /// source included.
+    /// </summary>
+    public static BaseRole GetClosestObject(BaseRole source, SkillEffectTarget targetInfo)
+    {
+        BaseRole result = null;
+        // Only a starting value: the first match always replaces it through the result == null
+        // check.
+        float num = 1000000f;
+        List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
+        for (int i = 0; i < roles.Count; i++)
+        {
+            BaseRole baseRole = roles[i];
+            if (!baseRole.IsProp())
+            {
+                if (targetInfo.IsTargetType(source, baseRole, null))
+                {
+                    float roleDistance = ObjectHelp.GetRoleDistance(source.transform.position, baseRole.transform.position);
+                    if (result == null || roleDistance < num)
+                    {
+                        result = baseRole;
+                        num = roleDistance;
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// A findDis of -1 means no range limit; any other value is an exclusive upper bound on
+    /// distance.
+    /// </summary>
+    public static BaseRole GetClosestEnemy(BaseRole source, bool ignoreObstacle = false, float findDis = -1f, string eventType = null)
+    {
+        List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
+        BaseRole result = null;
+        float num = (findDis != -1f) ? findDis : 3.40282347E+38f;
+        foreach (BaseRole current in enemy)
+        {
+            // With ignoreObstacle set, PropRole enemies are skipped.
+            if (!ignoreObstacle || !(current is PropRole))
+            {
+                if (string.IsNullOrEmpty(eventType) || current.buffAgent.m_eventRate.IsCanTriggerByName(eventType, null))
+                {
+                    float roleDistance = ObjectHelp.GetRoleDistance(current.transform.position, source.transform.position);
+                    if (roleDistance < num)
+                    {
+                        result = current;
+                        num = roleDistance;
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    public static BaseRole GetRiskEnemy(BaseRole source, float disMin, float disMax)
+    {
+        return ObjectHelp.GetRiskEnemy(source, disMin, disMax, source.transform.position, false);
+    }
+
+    /// <summary>
+    /// Picks the enemy in [disMin, disMax] with the highest prototype risk; ties are broken
+    /// uniformly at random.
+    /// </summary>
+    public static BaseRole GetRiskEnemy(BaseRole source, float disMin, float disMax, Vector3 pos, bool includeEnemyCircle = false)
+    {
+        List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
+        int num = 0;
+        BaseRole result = null;
+        int num2 = -1;
+        foreach (BaseRole current in enemy)
+        {
+            if (!current.IsProp())
+            {
+                float num3 = ObjectHelp.GetRoleDistance(current.transform.position, pos);
+                if (includeEnemyCircle)
+                {
+                    num3 -= current.m_beHitDistance;
+                    if (num3 < 0f)
+                    {
+                        num3 = 0f;
+                    }
+                }
+                if (num3 >= disMin && num3 <= disMax)
+                {
+                    if (num2 < current.prototype.risk)
+                    {
+                        num2 = current.prototype.risk;
+                        result = current;
+                        // num counts how many enemies share the current top risk, for the random
+                        // tie-break.
+                        num = 1;
+                    }
+                    else if (num2 == current.prototype.risk && UnityEngine.Random.Range(1, num + 1) == 1)
+                    {
+                        num2 = current.prototype.risk;
+                        result = current;
+                        num++;
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    public static List<BaseRole> GetEnemyDis(BaseRole source, float disMin, float disMax, Vector3 pos)
+    {
+        List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
+        List<BaseRole> list = new List<BaseRole>();
+        foreach (BaseRole current in enemy)
+        {
+            if (!current.IsProp())
+            {
+                float roleDistance = ObjectHelp.GetRoleDistance(current.transform.position, pos);
+                if (roleDistance >= disMin && roleDistance <= disMax)
+                {
+                    list.Add(current);
+                }
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Random horizontal point: whole-degree heading in [0, 360), distance in [disMin, disMax).
+    /// </summary>
+    public static Vector3 GetRandomPosDis(Vector3 pos, float disMin, float disMax)
+    {
+        Vector3 s = Vector3.forward;
+        s = Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 360), 0f) * s;
+        return pos + s * UnityEngine.Random.Range(disMin, disMax);
+    }
+
+    /// <summary>
+    /// Casts three parallel rays on the enemy layer, the centre one first and then two offset 0.4
+    /// sideways, and returns the first hit found.
+    /// </summary>
+    public static BaseRole GetDirEnemy(Vector3 pos, Vector3 dir, float disMin, float disMax)
+    {
+        int mask = ComLayer.GetMask(new string[]
+        {
+            "enemy"
+        });
+        // Flattened to the ground plane so the side vector stays horizontal.
+        dir.y = 0f;
+        dir = dir.normalized;
+        Vector3 a;
+        if (dir.x == 0f)
+        {
+            a = new Vector3(0f, 0f, 1f);
+        }
+        else if (dir.z == 0f)
+        {
+            a = new Vector3(1f, 0f, 0f);
+        }
+        else
+        {
+            a = new Vector3(1f, 0f, -dir.x / dir.z);
+            a = a.normalized;
+        }
+        BaseRole result = null;
+        result = ObjectHelp.GetRayEnemy(pos, dir, disMin, disMax, mask);
+        if (result != null)
+        {
+            return result;
+        }
+        result = ObjectHelp.GetRayEnemy(pos + a * 0.4f, dir, disMin, disMax, mask);
+        if (result != null)
+        {
+            return result;
+        }
+        result = ObjectHelp.GetRayEnemy(pos - a * 0.4f, dir, disMin, disMax, mask);
+        if (result != null)
+        {
+            return result;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Among hits with distance in [disMin, disMax], returns the farthest one, skipping prototypes
+    /// whose extraType is 5.
+    /// </summary>
+    public static BaseRole GetRayEnemy(Vector3 pos, Vector3 dir, float disMin, float disMax, int layer)
+    {
+        BaseRole result = null;
+        float num = 0f;
+        RaycastHit[] array = Physics.RaycastAll(pos, dir, disMax, layer);
+        for (int i = 0; i < array.Length; i++)
+        {
+            RaycastHit raycastHit = array[i];
+            RoleController component = raycastHit.transform.GetComponent<RoleController>();
+            if (!(component == null))
+            {
+                if (component.character.prototype.extraType != 5)
+                {
+                    if (raycastHit.distance > num)
+                    {
+                        if (raycastHit.distance >= disMin)
+                        {
+                            num = raycastHit.distance;
+                            result = component.character;
+                        }
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Nearest enemy in [disMin, disMax) whose direction from pos lies within angleLimit degrees of
+    /// dir; disMax -1 means no upper bound.
+    /// </summary>
+    public static BaseRole GetClosestAngleEnemy(BaseRole source, Vector3 pos, Vector3 dir, float disMin, float disMax, int angleLimit = 180, string eventType = null)
+    {
+        List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
+        BaseRole result = null;
+        float num = 3.40282347E+38f;
+        foreach (BaseRole current in enemy)
+        {
+            if (!current.IsProp())
+            {
+                if (!string.IsNullOrEmpty(eventType))
+                {
+                    if (!current.buffAgent.m_eventRate.IsCanTriggerByName(eventType, null))
+                    {
+                        continue;
+                    }
+                }
+                float roleDistance = ObjectHelp.GetRoleDistance(current.transform.position, pos);
+                if (roleDistance < num && roleDistance >= disMin)
+                {
+                    if (roleDistance < disMax || disMax == -1f)
+                    {
+                        // Vector3.Angle gives 0 to 180, so the default limit of 180 accepts any
+                        // direction.
+                        float num2 = Vector3.Angle(dir, current.transform.position - pos);
+                        if (num2 <= (float)angleLimit)
+                        {
+                            result = current;
+                            num = roleDistance;
+                        }
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Height at (x, z) from a downward ray starting at y = 100; with no hits the result stays
+    /// -1000.
+    /// </summary>
+    public static float GetDynamicY(float x, float z)
+    {
+        Ray ray = new Ray(new Vector3(x, 100f, z), Vector3.down);
+        RaycastHit[] array = Physics.RaycastAll(ray);
+        float num = -1000f;
+        for (int i = 0; i < array.Length; i++)
+        {
+            RaycastHit raycastHit = array[i];
+            if (raycastHit.point.y > num)
+            {
+                num = raycastHit.point.y;
+            }
+            // Runs on every hit, so 1.5 is added once per hit, not once overall.
+            num += 1.5f;
+            if (raycastHit.transform.parent != null)
+            {
+                if (raycastHit.transform.parent.name.Equals("NpcRoot"))
+                {
+                    if (num < raycastHit.transform.position.y + 2f)
+                    {
+                        num = raycastHit.transform.position.y + 2f;
+                    }
+                }
+            }
+        }
+        return num;
+    }
+
+    /// <summary>
+    /// True only when a terrain or Born object is hit and no other Default-layer object lies on the
+    /// ray.
+    /// </summary>
+    public static bool CheckOnRoad(Vector3 pos)
+    {
+        Ray ray = new Ray(new Vector3(pos.x, 1000f, pos.z), Vector3.down);
+        RaycastHit[] array = Physics.RaycastAll(ray);
+        if (array == null)
+        {
+            return false;
+        }
+        if (array.Length == 0)
+        {
+            return false;
+        }
+        bool result = false;
+        RaycastHit[] array2 = array;
+        for (int i = 0; i < array2.Length; i++)
+        {
+            RaycastHit raycastHit = array2[i];
+            if (raycastHit.transform.gameObject.layer == ComLayer.GetLayer("Default"))
+            {
+                if (!raycastHit.transform.name.StartsWith("[Terrain") && !raycastHit.transform.name.StartsWith("Born"))
+                {
+                    return false;
+                }
+            }
+            if (raycastHit.transform.name.StartsWith("[Terrain") || raycastHit.transform.name.StartsWith("Born"))
+            {
+                result = true;
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Highest terrain or Born surface under pos, plus 0.01. With none, tip logs and falls back to
+    /// pos.y; otherwise it returns float.MinValue.
+    /// </summary>
+    public static float GetTerrainY(Vector3 pos, bool tip = true)
+    {
+        Ray ray = new Ray(new Vector3(pos.x, 100f, pos.z), Vector3.down);
+        // Only geometry below y = 100 is seen.
+        RaycastHit[] array = Physics.RaycastAll(ray);
+        float num = -10000f;
+        for (int i = 0; i < array.Length; i++)
+        {
+            RaycastHit raycastHit = array[i];
+            if (raycastHit.transform.name.StartsWith("[Terrain"))
+            {
+                float y = raycastHit.point.y;
+                if (y > num)
+                {
+                    num = y;
+                }
+            }
+            else if (raycastHit.transform.name.StartsWith("Born"))
+            {
+                float y2 = raycastHit.point.y;
+                if (y2 > num)
+                {
+                    num = y2;
+                }
+            }
+        }
+        if (num <= -10000f)
+        {
+            if (tip)
+            {
+                Debuger.LogError("场景=" + Application.loadedLevelName + " 诞生点下面没有地表:" + pos.x + " " + pos.z);
+                num = pos.y;
+            }
+            else
+            {
+                return -3.40282347E+38f;
+            }
+        }
+        return num + 0.01f;
+    }
+
+    public static void LookAt(Transform trans, Vector3 point)
+    {
+        trans.LookAt(new Vector3(point.x, trans.position.y, point.z));
+    }
+
+    /// <summary>
+    /// Depth-first search by exact name. Returns null when nothing matches, because the last
+    /// recursive result for a leaf is null.
+    /// </summary>
+    public static Transform FindBone(Transform parent, ref string name)
+    {
+        Transform transform = null;
+        for (int i = 0; i < parent.transform.childCount; i++)
+        {
+            transform = parent.transform.GetChild(i);
+            if (transform.name == name)
+            {
+                return transform;
+            }
+            transform = ObjectHelp.FindBone(transform, ref name);
+            if (transform != null)
+            {
+                return transform;
+            }
+        }
+        return transform;
+    }
+
+    /// <summary>
+    /// Returns true only when str parses as an int, and ret is then true only for 1; on failure ret
+    /// keeps defaultret.
+    /// </summary>
+    public static bool TryIntToBool(string str, out bool ret, bool defaultret)
+    {
+        ret = defaultret;
+        int num;
+        if (int.TryParse(str, out num))
+        {
+            ret = ((num != 1) ? false : true);
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Horizontal distance: the height difference is ignored.
+    /// </summary>
+    public static float GetRoleDistance(Vector3 pos1, Vector3 pos2)
+    {
+        pos1.y = pos2.y;
+        return Vector3.Distance(pos1, pos2);
+    }
+
+    public static float GetRoleDistance(BaseRole r1, Vector3 pos2)
+    {
+        if (r1.transform == null)
+        {
+            Debuger.LogError("GetRoleDistance 角色不存在");
+            // -1 means a missing transform, and it passes any "distance < x" test, so callers must
+            // check for it.
+            return -1f;
+        }
+        return ObjectHelp.GetRoleDistance(r1.transform.position, pos2);
+    }
+
+    public static float GetRoleDistance(BaseRole r1, BaseRole r2)
+    {
+        if (r1.transform == null || r2.transform == null)
+        {
+            Debuger.LogError("GetRoleDistance 角色不存在");
+            return -1f;
+        }
+        return ObjectHelp.GetRoleDistance(r1.transform.position, r2.transform.position);
+    }
+
+    public static float GetRoleAttackDistance(BaseRole r1, BaseRole r2)
+    {
+        if (r1.transform == null || r2.transform == null)
+        {
+            Debuger.LogError("GetRoleDistance 角色不存在");
+            return -1f;
+        }
+        // Subtracting r2's hit radius can give a negative value when r1 is inside it.
+        return ObjectHelp.GetRoleDistance(r1.transform.position, r2.transform.position) - r2.m_roleModel.m_beHitDistance;
+    }
+}

@@ -1,0 +1,184 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SkillEvent : BaseEvent
+{
+	private class SkillCxt
+	{
+		public string skillId;
+
+		public int type;
+
+		public float percent;
+
+		public bool force;
+
+		public bool targetType;
+
+		public float findDis;
+
+		public float angle;
+
+		public bool clearTargetBati;
+
+		/// <summary>
+		/// Entry format "id|type|percent%|force|self|dist|angle|clearBati"; the percent field must
+		/// end with one trailing character, which is cut before parsing.
+		/// </summary>
+		public SkillCxt(string str)
+		{
+			string[] array = str.Split('|');
+			skillId = array[0];
+			if (array.Length < 2 || !int.TryParse(array[1], out type))
+			{
+				type = 0;
+			}
+			// An empty percent field throws from Substring with length -1.
+			if (array.Length < 3 || !float.TryParse(array[2].Substring(0, array[2].Length - 1), out percent))
+			{
+				percent = 100f;
+			}
+			int result;
+			if (array.Length < 4 || !int.TryParse(array[3], out result))
+			{
+				force = true;
+			}
+			else
+			{
+				force = ((result == 1) ? true : false);
+			}
+			if (array.Length < 5 || !int.TryParse(array[4], out result))
+			{
+				targetType = false;
+			}
+			else
+			{
+				targetType = ((result == 1) ? true : false);
+			}
+			if (array.Length < 6 || !float.TryParse(array[5], out findDis))
+			{
+				findDis = -1f;
+			}
+			if (array.Length < 7 || !float.TryParse(array[6], out angle))
+			{
+				angle = 180f;
+			}
+			clearTargetBati = array.Length > 7 && array[7] == "1";
+		}
+	}
+
+	public const string NAME = "技能";
+
+	public SkillEvent()
+	{
+	}
+
+	/// <summary>
+	/// Entries split by ',' are tried in order against one roll; the first whose running percent
+	/// total reaches the roll fires, e.g. 30% and 70% with roll 50 picks the second.
+	/// </summary>
+	public override bool effectImpl(BaseRole source, BaseRole target, string param, Vector3 point)
+	{
+		string[] array = param.Split(',');
+		Skill eventSkill = GetEventSkill();
+		List<SkillCxt> list = new List<SkillCxt>();
+		for (int i = 0; i < array.Length; i++)
+		{
+			string text = array[i];
+			if (!string.IsNullOrEmpty(text))
+			{
+				list.Add(new SkillCxt(text));
+			}
+		}
+		// Integer roll 0..99; a roll above the total of all percents fires nothing.
+		float num = Random.Range(0, 100);
+		float num2 = 0f;
+		// Chained skills are credited to the first skill of a chain; eventSkill is dereferenced
+		// here, so a null one throws before later null checks.
+		Skill skill = ((eventSkill.firstSkill == null) ? eventSkill : eventSkill.firstSkill);
+		for (int j = 0; j < list.Count; j++)
+		{
+			SkillCxt skillCxt = list[j];
+			num2 += skillCxt.percent;
+			if (!(num <= num2))
+			{
+				continue;
+			}
+			// A self-targeted event only proceeds for entries that explicitly target self.
+			if (target == source && prototype.effectTarget.type != 0 && !skillCxt.targetType)
+			{
+				break;
+			}
+			if (skillCxt.targetType)
+			{
+				target = source;
+			}
+			if (skillCxt.type == 0)
+			{
+				if (eventSkill != null && eventSkill.skillPrototype.m_rangetip.pointType == SkillRangeTip.PointType.Target)
+				{
+					target.skillAgent.ForceSkillBySkillPoint(skillCxt.skillId, eventSkill.m_skillPoint, eventSkill, 1, skillCxt.force, true, skill);
+					FinishEvent();
+				}
+				else
+				{
+					target.skillAgent.ForceSkill(skillCxt.skillId, null, eventSkill, skillCxt.force, true, skill);
+					FinishEvent();
+				}
+			}
+			else if (skillCxt.type == -1)
+			{
+				target.skillAgent.ForceSkill(skillCxt.skillId, null, eventSkill, skillCxt.force, true, skill);
+				FinishEvent();
+			}
+			else if (skillCxt.type == 1)
+			{
+				BaseRole closestAngleEnemy = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle);
+				if (closestAngleEnemy != null && skillCxt.clearTargetBati)
+				{
+					closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+					closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+				}
+				target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy, eventSkill, true, true, skill);
+				FinishEvent();
+			}
+			else if (skillCxt.type == 2)
+			{
+				// Types 2 and 3 stop the whole event when no enemy is found, returning false.
+				BaseRole closestAngleEnemy2 = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
+				if (closestAngleEnemy2 != null)
+				{
+					if (skillCxt.clearTargetBati)
+					{
+						closestAngleEnemy2.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+						closestAngleEnemy2.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+					}
+					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy2, eventSkill, true, true, skill);
+					FinishEvent();
+					return true;
+				}
+				return false;
+			}
+			if (skillCxt.type == 3)
+			{
+				// Type 3 searches around the event point instead of the caster.
+				BaseRole closestAngleEnemy3 = ObjectHelp.GetClosestAngleEnemy(source, point, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
+				if (closestAngleEnemy3 != null)
+				{
+					if (skillCxt.clearTargetBati)
+					{
+						closestAngleEnemy3.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+						closestAngleEnemy3.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+					}
+					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy3, eventSkill, true, true, skill);
+					FinishEvent();
+					return true;
+				}
+				return false;
+			}
+			// Any other type ends the loop without firing.
+			break;
+		}
+		return true;
+	}
+}

@@ -1,0 +1,8 @@
+using NetCore;
+
+public class UIPlayerHeroInfoAgent
+{
+    public UIPlayerHeroInfoAgent()
+    {
+    }
+}
