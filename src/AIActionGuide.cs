@@ -47,7 +47,7 @@ public class AIActionGuide : AIActionBase
         else if (m_type == 1)
         {
             Room room=MainThread.instance.roomManager.GetCurrentRoom();
-            SummonerInfo.BattleRecord.Record record=GameData.instance.summoner.battleRecord.GetRecord(room.mMapLevelInfo.levelId);
+            BattleRecord.Record record=GameData.instance.summoner.battleRecord.GetRecord(room.mMapLevelInfo.levelId);
             // Shown only when the level has no record or zero stars, or when plot debug is on.
             if (record == null || record.star <= 0||ComGMTest.s_plotDebug)
             {

@@ -89,7 +89,7 @@ public class AIActionTeach : AIActionBase
         else
         {
             ObjectHelp.LookAt(role.transform, targetPos);
-            BaseNGUIAgent gl_Agent = MainThread.instance.nguiManager.battleAgent.GLPanel;
+            UIGameLevelPanel gl_Agent = MainThread.instance.nguiManager.battleAgent.GLPanel;
             gl_Agent.SetZhongjiActive();
             HudManager.ShowGuideMaskTips("545", 1, -1, string.Empty, DedgeSkillCallback);
             NGUIManager.instance.uiGuideAgent.SendGuideFinishedRecord("102");
@@ -123,7 +123,7 @@ public class AIActionTeach : AIActionBase
         else
         {
             ObjectHelp.LookAt(role.transform, targetPos);
-            BaseNGUIAgent gl_Agent = MainThread.instance.nguiManager.battleAgent.GLPanel;
+            UIGameLevelPanel gl_Agent = MainThread.instance.nguiManager.battleAgent.GLPanel;
             gl_Agent.SetDuosanSkillActive();
             HudManager.ShowGuideMaskTips("544", 1, -1, string.Empty, DoubleClickCallback);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Page for time-limited double-reward events; the window (startTime..endTime) and the active-type

@@ -1,4 +1,4 @@
-using ProtoBuf;
+using UnityEngine;
 using System.Collections.Generic;
 using JALVIVO;
 

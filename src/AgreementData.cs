@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Games.SDK.Data;
 
 /// <summary>
 /// Static store of agreement and privacy pages loaded from CSV; Init must run before any lookup or

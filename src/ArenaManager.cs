@@ -1,4 +1,3 @@
-using JaldeLio.Table;
 using UnityEngine;
 
 // 竞技场 管理器

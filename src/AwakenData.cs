@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// 装备觉醒数据类

@@ -1,4 +1,3 @@
-using ResourceAssistant;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

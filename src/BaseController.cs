@@ -1,5 +1,4 @@
 using UnityEngine;
-using ResourceAssistant;
 
 /// <summary>
 /// Shared base for character controllers. It owns the animation control and picks a move control

@@ -180,7 +180,7 @@ public class BaseEvent :NewObject
         {
             // A null target is accepted only for Self-targeted events, which then apply to the
             // source.
-            if (prototype.effectTarget.type == Targetparam.Type.Self)
+            if (prototype.effectTarget.type == SkillEffectTarget.Type.Self)
             {
                 target = source;
             }

@@ -706,6 +706,11 @@ public class BaseRole : IObject
         }
         return !IsEnemy(player);
     }
+    public const int FOOTPRIN_NORMAL = 1; //脚印随角色移动更新（2为不更新）
+    public GameObject gameObject { get { return transform == null ? null : transform.gameObject; } }
+    public ShareThingDelegate SetRoleLayer(string layer) { return ComLayer.SetRoleLayer(this, layer); }
+    public BaseRole GetClosestObject(SkillEffectTarget targetInfo) { return ObjectHelp.GetClosestObject(this, targetInfo); }
+    public BaseRole GetClosestAngleEnemy(Vector3 pos, Vector3 dir, float disMin, float disMax, int angleLimit = 180) { return ObjectHelp.GetClosestAngleEnemy(this, pos, dir, disMin, disMax, angleLimit); }
     public bool IsEnemy(BaseRole role)
     {
         // Neutral roles are never enemies of anyone, and same-team roles never are either.

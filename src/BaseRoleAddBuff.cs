@@ -87,7 +87,7 @@ public class BaseRoleAddBuff
         foreach (String bornbuff in p.bornbuffs)
         {
             BuffPrototype bp = MainThread.instance.buffManager.GetBuffPrototype(bornbuff);
-            BuffBase buffBase = MainThread.instance.buffManager.Create(bp, null);
+            Buff buffBase = MainThread.instance.buffManager.Create(bp, null);
             role.buffAgent.AddBuffBattle(buffBase);
         }
     }

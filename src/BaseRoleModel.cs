@@ -260,7 +260,7 @@ public class BaseRoleModel
 
             collRadius = rootCollider.radius;
 
-            if (this.prototype.category == RoleCategory.Monster)
+            if (this.prototype.category == RoleManager.RoleCategory.MONSTER)
             {
                 rootCollider.enabled = false;
             }

@@ -1,4 +1,3 @@
-using Debuger;
 using UnityEngine;
 
 public class BattleCombo

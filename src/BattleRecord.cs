@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PCustomDataType;
 using CodeStage.AntiCheat.ObscuredTypes;
 /// <summary>
 /// Per-level records keyed by level id, plus the claimed star-box indexes for each map node.

@@ -14,6 +14,7 @@ public class Buff : NewObject
     public BuffPrototype prototype;
 
     protected string xq;
+    protected string effectArg { get { return xq; } }
     public bool isNoStop
     {
         get

@@ -1,5 +1,4 @@
 using System;
-using BfSliverConver;
 
 /// <summary>
 /// Holds an AutoHedge count on the buff agent while the buff is active. The +1 and -1 must stay

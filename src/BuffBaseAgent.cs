@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DataTable;
 
 public class BuffBaseAgent
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// In-battle panel: shows the wave, the soul value and the buff upgrade list, and plays the soul

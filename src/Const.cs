@@ -18,6 +18,8 @@ public class Const
 
     public static int MAX_ROLE_LEVEL = 99;
 
+    public class DepthController { public const float DefaultInitStepDepth = 10f; public const float PanelDelta = 1f; } // PanelDepth steps: floating panels start above the fixed ones
+
     /// <summary>
     /// Android reads from inside the APK through a jar URL, web players use a plain path, and every
     /// other platform gets a file URL to the same assets folder.

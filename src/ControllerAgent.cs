@@ -130,7 +130,7 @@ public class ControllerAgent
     private void InitDefaultCtrl()
     {
         BaseRole role = m_baseController.character;
-        if (role.prototype.category == ECategory.Role)
+        if (role.prototype.category == RoleManager.RoleCategory.ROLE)
         {
             // The player's own hero is born straight into its idle state rather than the born
             // state.

@@ -1,5 +1,4 @@
 using System;
-using ResourceAssistant;
 using UnityEngine;
 
 [RequireComponent(typeof(CharacterController))]

@@ -1,4 +1,3 @@
-using strange.extensions.dispatcher.eventdispatcher.api;
 using UnityEngine;
 
 /// <summary>

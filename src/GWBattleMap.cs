@@ -542,7 +542,7 @@ public class GWBattleMap : UIPanelBase
         {
             root.transform.localScale = Vector3.one;
             root.SetActive(true);
-            guildname.text = StrUtil.GetStr("{0}(ID:{1})", data.name, GW.SummonerDBID.GetDbidForShow(data.id));
+            guildname.text = StrUtil.GetStr("{0}(ID:{1})", data.name, SummonerDBID.GetDbidForShow(data.id));
             headername.text = StrUtil.GetStr("会长:{0}", data.headerName);
             level.text = StrUtil.GetStr("等级:{0}", data.level);
             tweener.SetOnFinished(null);

@@ -1,5 +1,4 @@
 using System.Collections;
-using Table;
 using System.Collections.Generic;
 using CE;
 using PackTool;

@@ -1,10 +1,6 @@
 /// <summary>
 /// gameRole系统中关于玩家和人物数据，全部在这个文件中
 /// </summary>
-using Debuger;
-using SimpleJson;
-using InGameCurrency;
-using LitJson;
 
 /// <summary>
 /// Holds the current player's summoner; summoner stays null until SetGlobalSummoner is called.

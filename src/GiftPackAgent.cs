@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ProtoBuf;
 
 /// <summary>
 /// Receives gift code results; registration happens only if the dispatcher exists when the agent is

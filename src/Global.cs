@@ -4,6 +4,7 @@ public class Global
 {
 	public const int frameCount = 40;
 	public const int maxFrameCount = 60;
+	public const byte GameCmd_gameGuild = 41; // the guild module (GameCmd)
 	Global()
 	{
         // -1 keeps the screen from sleeping; runs once, when the static instance is built on first
@@ -12,7 +13,7 @@ public class Global
 	}	
 	private static Global instance = new Global();
 
-    private static void ReceiveMeData(NetCore.Packet message)
+    private static void ReceiveMeData(Packet message)
 	{
 		// One of the conditions of IsNetMsgInitFinish; the daily timers are rebuilt on every such
 		// message.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Debuger = EngineCore.Debuger;
 
 /// <summary>
 /// Donation panel: three buttons spend gold or diamonds, and their state is recomputed from

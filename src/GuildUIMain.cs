@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Debuger = EngineCore.Debuger;
 
 /// <summary>
 /// Guild overview: guild stats, officer-only buttons and the list of guild functions from config.

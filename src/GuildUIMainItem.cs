@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger=EngineCore.Debuger;
 
 public class GuildUIMainItem : MonoBehaviour {
 	public UILabel m_lbFuncName;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger = EngineCore.Debuger;
 
 /// <summary>
 /// Manage panel for position 3: description, applications, settings and disbanding.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger = EngineCore.Debuger;
 
 /// <summary>
 /// Reduced manage panel: the same functions as GuildUIManage1 without disbanding.

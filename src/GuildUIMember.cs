@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Debuger = EngineCore.Debuger;
 
 /// <summary>
 /// Member list with two tabs, last login and contribution, each sorting the shared member list.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GW;
 using System;
-using JsonObject;
 using NetCore;
 
 public class GuildWarMgr : Singleton<GuildWarMgr> 

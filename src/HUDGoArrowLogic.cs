@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger = Engine.Utility.Debuger;
 
 /// <summary>
 /// Drives one guide arrow. A goal area takes priority over an NPC from a refresh group, and every

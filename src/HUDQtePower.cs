@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.LevelModel;
 
 public class HUDQtePower : MonoBehaviour
 {

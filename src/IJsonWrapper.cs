@@ -1,3 +1,4 @@
+using LitJson;
 using System.Collections;
 using System.Collections.Specialized;
 

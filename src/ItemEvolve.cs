@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Debuger = Engine.Utility.Debuger;
-using Logic;
 
 public class ItemEvolve
 {

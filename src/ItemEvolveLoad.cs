@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Debuger = Engine.Utility.Debuger;
 using Csv;
 
 /// <summary>

@@ -2,7 +2,6 @@
 /// 道具录入代理
 /// </summary>
 using UnityEngine;
-using Debuger = Engine.Utility.Debuger;
 
 public class ItemForgeAgent
 {

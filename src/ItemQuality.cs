@@ -1,4 +1,3 @@
-using Debuger = Engine.Utility.Debuger;
 
 public class ItemQuality
 {

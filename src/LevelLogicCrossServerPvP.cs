@@ -1,5 +1,4 @@
 using System.Collections;
-using Games.RolePlay;
 using UnityEngine;
 
 /// <summary>

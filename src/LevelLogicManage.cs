@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using PackTool;
 
 #if UNITY_EDITOR || DEBUG_RECORD_BATTLE_INFO
-using LitJson;
 #endif
 
 public class LevelLogicManage

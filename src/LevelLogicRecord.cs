@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 #if UNITY_EDITOR || DEBUG_RECORD_BATTLE_INFO
-using LitJson;
 #endif
 
 public class LevelLogicRecord

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Table;
 
 /// <summary>
 /// start holds the server's star rating for the level.

@@ -1,5 +1,3 @@
-using contentModularLuaWrap;
-using LuaInterface;
 using UnityEngine;
 /// <summary>
 /// Resets every hero slot, then fills one slot per entry.

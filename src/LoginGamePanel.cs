@@ -1,5 +1,4 @@
 using UnityEngine;
-using cn.sharesdk.unity3d;
 
 /// <summary>
 /// Main login screen: enter game, switch account, choose server and open notices, each gated on SDK

@@ -1,12 +1,8 @@
 using UnityEngine;
-using Privirex.Message.Serializer;
-using packet;
 using System;
 using System.Net.Sockets;
 using System.Collections;
-using Debuger = PETools.Debuger;
 using System.Collections.Generic;
-using ClientServerCommon;
 using PackTool;
 
 public class LoginManager
@@ -260,12 +256,12 @@ public class LoginManager
             map.Add("udid", NtUniSdk.Unity3d.SdkU3d.getUdid());   // 增加udid
             map.Add("appChannel", NtUniSdk.Unity3d.SdkU3d.getAppChannel());  // 增加app_channel
             map.Add("clientVer", SysLogInfo.app_ver);
-            packet.Packet packet1 = new packet.Packet(5, (byte)2, new JSONObject(map));
+            Packet packet1 = new Packet(5, (byte)2, new JSONObject(map));
             MainThread.instance.net.SocketSend(packet1);
         }
         // 发送登录信息
         Dictionary<string, System.Object> map2 = new Dictionary<string, System.Object>();
-        packet.Packet packet2 = null;
+        Packet packet2 = null;
         string session = NtUniSdk.Unity3d.SdkU3d.getPropStr("SESSION");
         map2.Add("isgm", false);
         map2.Add("userid", UniSDKU3DManager.Instance.SDKUid());
@@ -293,7 +289,7 @@ public class LoginManager
         map2.Add("address", root_doc_server);
         map2.Add("root", NtUniSdk.Unity3d.SdkU3d.IsRoot());
 
-        packet2 = new packet.Packet(1, (byte)2, new JSONObject(map2));
+        packet2 = new Packet(1, (byte)2, new JSONObject(map2));
 
         MainThread.instance.net.SocketSend(packet2);
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Qarth;
 
 public class MODULES_GIFT_PACKS
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utility;
 
 public class MobaStageConfig {
 	public static int maxStage = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Qarth;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 

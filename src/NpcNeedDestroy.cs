@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PathologicalGames;
 
 public class NpcNeedDestroy<T> where T : IObject,new()
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using NetCore;
-using SimpleFramework;
 using System.Linq;
 
 public class OperatingActivitiesAgent

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using LZhanCBusiness;
 
 /// <summary>
 /// Collects each side's hero damage after a battle. Every value is scaled against the single

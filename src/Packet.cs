@@ -12,6 +12,8 @@ public class Packet
 
     public Packet() { }
 
+    public Packet(int cmd, byte m) : this(cmd, m, null) { }
+
     public Packet(int cmd, byte m, JSONObject obj)
     {
         this.cmdid = cmd;

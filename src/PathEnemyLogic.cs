@@ -290,7 +290,7 @@ public class PathEnemyLogic
     private float GetTargetCloseToDistance(BaseRole target)
     {
         float closeToDistance;
-        if (m_baseController.character.prototype.category == RoleCateGoryType.MOSHOU)
+        if (m_baseController.character.prototype.category == RoleManager.RoleCategory.MONSTER)
         {
             // Example: firstAttackDistance 3 and target radius 0.5 give 3.49; the small
             // subtraction keeps the stop point just inside attack range.

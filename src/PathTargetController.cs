@@ -307,7 +307,7 @@ public class PathTargetController : PathBaseController
             if (m_targeType == MoveType.Point && !RoleInput.IsTouchInput
                    && RoleInputJoyStick.IsMoveHold())
             {
-                m_baseController.controller.SetController(PathJoyStick.ST_NAME);
+                m_baseController.controller.SetController(JoyStickController.ST_NAME);
             }
         }
         

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using CE;
 using UnityEngine;
-using WellFired;
 
 /// <summary>
 /// Plays a list of plot step IDs one at a time; each step calls Play again when it finishes, so the

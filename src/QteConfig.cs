@@ -84,7 +84,7 @@ public class QteConfig
             }
             info.snd01 = reader.getStr(y, dex++);
             info.snd02 = reader.getStr(y, dex++);
-            info.sndDelayTime = Util.FloatParse(reader.getStr(y, dex++), 0);
+            info.sndDelayTime = Csv.Util.FloatParse(reader.getStr(y, dex++), 0);
 
             // Rows with no qte ids are not stored. A repeated roleid makes Dictionary.Add throw.
             if (info.qteid.Count > 0)

@@ -1,4 +1,3 @@
-using BattleDate;
 using UnityEngine;
 
 /// <summary>

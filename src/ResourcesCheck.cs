@@ -26,7 +26,7 @@ public class ResourcesCheck : ASyncOperation
 			dialog.Text = StrUtil.GetStr("访问SD卡失败，不能正常启动！请前往设置开启SD卡读写权限!");
 			dialog.SetVisible(true);
 
-			dialog.EventSet.subscribeEvent(UIEventType.Click, delegate(CE.EventArgs args)
+			dialog.EventSet.subscribeEvent(Dialog1Button.EventButtonClick, delegate(CE.EventArgs args)
 			{
 				MainThread.Quit();
 				dialog.SetVisible(false);
@@ -42,7 +42,7 @@ public class ResourcesCheck : ASyncOperation
 			dialog.btn.Text = StrUtil.GetStr("退出游戏");
 			dialog.Text = StrUtil.GetStr("设备内存不足({0})，不能运行游戏，请升级设备(推荐至少1G内存)!", Util.ToMb(Meminfo.memtotal));
 			dialog.SetVisible(true);
-			dialog.EventSet.subscribeEvent(UIEventType.Click, delegate(CE.EventArgs args)
+			dialog.EventSet.subscribeEvent(Dialog1Button.EventButtonClick, delegate(CE.EventArgs args)
 			{
 				MainThread.Quit();
 				dialog.SetVisible(false);

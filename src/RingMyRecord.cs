@@ -1,7 +1,4 @@
 using UnityEngine;
-using Logic;
-using GameCfg;
-using BehaviourMachine;
 
 /// <summary>
 /// Row for one of the player's past ladder matches, filled entirely from a RingAgent.Record.

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameCfg;
-using Logic;
-using cmd;
 
 /// <summary>
 /// Versus screen before a fight. onEnd fires once, after mCxt.time seconds have passed since

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logic;
 
 public class RingStartHeroItem : MonoBehaviour 
 {

@@ -1,4 +1,3 @@
-using Protocol;
 using UnityEngine;
 
 /// <summary>

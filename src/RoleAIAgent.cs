@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Profiling;
 using System.Collections.Generic;
 using System;
 

@@ -172,7 +172,7 @@ public class RoleAnimationControl {
 
 	public string DAIJI{
 		get{
-			if(LevelLogicManage.instance.GetMapType() == MapPrototype.RESTYPE.LOBBY)
+			if(LevelLogicManage.instance.GetMapType() == MapLevelInfo.SceneType.MainCity)
 				return ZHUCHENG_DAIJI;
 			else
 				return ZHANDOU_DAIJI;

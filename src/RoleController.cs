@@ -1,5 +1,4 @@
 using UnityEngine;
-using ResourceAssistant;
 using System;
 
 /// <summary>

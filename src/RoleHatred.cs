@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Scene;
 using UnityEngine;
 
 /// <summary>
@@ -484,7 +483,7 @@ public class RoleHatred : RoleUpdateBase
     /// </summary>
     public static bool IsHeroRole(BaseRole role)
     {
-        if (role.m_battleTeam != null || role is Scene.Role || role.prototype.IsBossType()) 
+        if (role.m_battleTeam != null || role is Role || role.prototype.IsBossType()) 
         {
             return true;
         }

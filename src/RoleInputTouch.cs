@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger = PCustomDataType.Debuger;
 
 /// <summary>
 /// Turns screen touches into movement, skill input and scene-object clicks for the controlled role;

@@ -1,5 +1,3 @@
-using Protocol;
-using Protocol.Dormelia;
 using UnityEngine;
 
 public class RoleLogicEnemy : RoleLogicBase

@@ -1,4 +1,3 @@
-using Module.Pool;
 using UnityEngine;
 
 /// <summary>

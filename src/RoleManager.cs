@@ -1,6 +1,4 @@
 using Csv;
-using Fight;
-using GameUtils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

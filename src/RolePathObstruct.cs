@@ -1,5 +1,4 @@
 using CE;
-using Scene;
 using UnityEngine;
 
 public class RolePathObstruct:RoleUpdateBase

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using Csv;
-using PathologicalGames;
 
 /// <summary>
 /// Character definition read from one row of the character CSV table; every instance lives in
@@ -22,6 +21,8 @@ public class RolePrototype {
     public  string iconCircle { get { return icon + "_yuan"; } }
     public  string      halfPicture       ; // 半身像
     public  string      modId             ; // 怪物皮肤ID
+    public  string      defaultCtrl       ; // 默认控制器名（可破坏障碍物用），可以为空
+    public string GetDefaultCtrl() { return defaultCtrl; }
     public  string      attributeAllot    ; //配置表配置的属性分配，属性分配说明看配置表
     public  string[]      extraSkillList    ; //额外技能列表
     public  float       moveSpeed         ; //行走速度，可以为空

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Table;
 using System.Collections.Generic;
 using System.Security.Policy;
 using CE;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger;
 using PackTool;
 
 public class RoomRoot : MonoBehaviour

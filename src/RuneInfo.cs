@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Csv;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Rune quality/star table from FuWenQuaStar.csv. Dismantle and upgrade-cost columns hold comma

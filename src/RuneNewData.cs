@@ -117,6 +117,7 @@ public class RuneNewData
        }
         return m_rune_item_id;
     }
+    public List<string> m_have_highest_rune() { return m_rune_highest_id_have; }
     public bool IsHaveRune(string runeId)
     {
         if (m_rune_item_id.Contains(runeId))

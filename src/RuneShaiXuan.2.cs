@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 /// <summary>
 /// Filter panel over the owned-rune list; sorting and confirmation are handed to customSort.
 /// </summary>
-public class RuneShaiXuan : UIPanel
+public partial class RuneShaiXuan : UIPanelBase
 {
     public UIScrollView scrollView;
     public UIGrid gridParent;
@@ -28,52 +27,26 @@ public class RuneShaiXuan : UIPanel
     public List<string> m_rune_highest_have = new List<string>();
 
     /// <summary>
-    /// p_runePanel replaces the stored panel only when given, so a null keeps the previous one; the
-    /// list is rebuilt only when p_show is true.
-    /// </summary>
-    public static void Open(bool p_show, UIRunePanelShow p_runePanel)
-    {
-        MainThread.instance.nguiManager.ShowPanel("FuwenSort", null, false);
-        RuneShaiXuan shaiXuan =
-            NGUIManager.instance.GetUIPanelT<RuneShaiXuan>(UIPanelName.PanelNameType.FuwenSort);
-
-        if (p_runePanel != null)
-        {
-            shaiXuan.runePanelShow = p_runePanel;
-        }
-
-        if (p_show)
-        {
-            shaiXuan.StartCreate();
-        }
-    }
-
-    /// <summary>
     /// Runs on every show, so the owned and highest lists are reloaded before the title is set.
     /// </summary>
-    protected override void OnShowImp()
+    public override void OnOpenAniEnd()
     {
         ResetData();
         RedressData();
         shouldHideMainCam = false;
 
-        // Added on each show and removed in OnClosed, so the confirm handler stays registered once
+        // Added on each show and removed in OnClosePanel, so the confirm handler stays registered once
         // per open.
         EventDelegate.Add(queReBtn.onClick,new EventDelegate.Callback(OnClickComfirOut));
         string key = "RuneShaiXuanPanelTitle";
         outTitle.SetMsg(ClientCodeMessage.GetText(key));
     }
 
-    protected override void OnClosed()
+    public override void OnClosePanel()
     {
-        base.OnClosed();
+        base.OnClosePanel();
         EventDelegate.Remove(queReBtn.onClick, new EventDelegate.Callback(OnClickComfirOut));
         
-    }
-
-    public override void ClosePanel()
-    {
-        base.ClosePanel();
     }
 
     private void ResetData()
@@ -88,7 +61,7 @@ public class RuneShaiXuan : UIPanel
     /// </summary>
     private void RedressData()
     {
-        m_have_rune = GameData.instance.summoner.runeNewData.m_have_rune();
+        m_have_rune = GameData.instance.summoner.runeNewData.m_have_rune(false);
         m_rune_highest_have = GameData.instance.summoner.runeNewData.m_have_highest_rune();
         customSort.m_have_rune = new List<string>(m_have_rune);
         for (int i = 0; i < customSort.m_have_rune.Count; i++)

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Filter panel over the rune list; the toggles in m_list_ex pick which rune ids the main panel
 /// shows.
 /// </summary>
-public class RuneShaiXuan : UIPanelBase
+public partial class RuneShaiXuan : UIPanelBase
 {
     public List<UIItemEx> m_list_ex;
     public UIButton m_close_btn;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using GUIEditor;
-using GUIEditor.Enum2Type;
+using static GUIEditor.Enum2Type;
 
 /// <summary>
 /// 编辑器关卡数据的数据文件

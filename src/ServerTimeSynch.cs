@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 using CE;
-using CE.Ini;
 using UnityEngine;
 using Runner;
 

@@ -1,5 +1,3 @@
-using Battle;
-using Game;
 using PackTool;
 using System;
 using UnityEngine;

@@ -147,12 +147,12 @@ public class Summon : BaseRole
             }
 
             // When the summon does not belong to the local player or the panel is hidden, the
-            // skill is cast directly after 0.1 s. It may cut into a QINGCAO-type skill.
+            // skill is cast directly after 0.1 s. It may cut into a normal attack.
             if (!m_useUISkill && !string.IsNullOrEmpty(m_cxt.uiSkillId) && m_cxt.uiSkillId != "0" && m_master != null && (!m_master.m_isMe || UISkillManage.JiNengPanel == null || !UISkillManage.JiNengPanel.gameObject.activeInHierarchy))
             {
                 if ((MainTime.instance.timePass - m_beginTime) > 0.1f && m_state == IObject.State.Play)
                 {
-                    if (this.skillAgent.GetCurSkill() == null || !this.skillAgent.GetCurSkill().IsPlaying || (int)this.skillAgent.GetCurSkill().skillPrototype.jinengType == (int)JinengType.QINGCAO)
+                    if (this.skillAgent.GetCurSkill() == null || !this.skillAgent.GetCurSkill().IsPlaying || (int)this.skillAgent.GetCurSkill().skillPrototype.jinengType == (int)SkillPrototype.SkillType.NORMAL)
                     {
                         this.skillAgent.ForceSkill(m_cxt.uiSkillId, m_hartred.GetTarget());
                         m_useUISkill = true;

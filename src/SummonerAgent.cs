@@ -66,7 +66,7 @@ public class SummonerAgent
             try
             {
                 JSONObject data = packet.jsonObj.getJSONObject("content");
-                mySummoner = ALDADEX.SummonerDataParse.ParseSummonerMe(data);
+                mySummoner = SummonerDataParse.ParseSummonerMe(data);
                 string userid = data.getString("userid");
                 string token = data.getString("token1");
                 

@@ -56,7 +56,7 @@ public class SwitchUISkillEvent : BaseEvent
 				{
 					// Without an active panel, the skill is cast directly after 0.1 s once the
 					// caster is free or only in a normal attack.
-					if (MainTime.instance.timePass - m_time > 0.1f && m_source.m_state == IObject.State.Play && (m_source.skillAgent.GetCurSkill() == null || !m_source.skillAgent.GetCurSkill().IsPlaying || m_source.skillAgent.GetCurSkill().skillPrototype.jinengType == InputJinengType.Normal))
+					if (MainTime.instance.timePass - m_time > 0.1f && m_source.m_state == IObject.State.Play && (m_source.skillAgent.GetCurSkill() == null || !m_source.skillAgent.GetCurSkill().IsPlaying || m_source.skillAgent.GetCurSkill().skillPrototype.jinengType == SkillPrototype.SkillType.NORMAL))
 					{
 						m_source.skillAgent.ForceSkill(m_skillId, m_source.m_hartred.GetTarget(), m_triggerSkill, true, false);
 						FinishUpdate();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger = Debugger;
 
 /// <summary>
 /// Abstract placeholder: the concrete members only return empty strings or do nothing.

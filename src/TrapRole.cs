@@ -1,6 +1,4 @@
 using UnityEngine;
-using Config;
-using Running;
 
 public class TrapRole : BaseRole
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Debuger = Debugger;
 
 /// <summary>
 /// Activity topic entry: the matched type picks the visual state, and clicking asks the stripped

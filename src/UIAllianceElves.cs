@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using System.Collections;
-using Debuger = Debugger;
 
 /// <summary>
 /// Help assistant panel: tabs for chat, hot words and activity topics, a customer-service link, and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SprotoType;
 
 /// <summary>
 /// Ranked-arena screen: left side shows tier, placement and remaining fights; right side shows

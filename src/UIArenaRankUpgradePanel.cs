@@ -1,4 +1,3 @@
-using JaldeLio.Table;
 using UnityEngine;
 
 public class UIArenaRankUpgradePanel : UIPanelBase

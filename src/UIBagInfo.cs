@@ -1,4 +1,3 @@
-using ALDADEX;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Protocol;
 using System.Text;
-using PBConfig;
 
 /// <summary>
 /// Rating bubble: asks whether an answer helped, posts the rating, then falls back to the greeting

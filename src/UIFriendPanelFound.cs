@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Raven.Util;
 
 /// <summary>
 /// Lists search and recommendation results, reusing item objects across refreshes instead of

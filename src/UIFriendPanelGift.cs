@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Raven.Util;
 using System;
-using Raven.Data;
 
 /// <summary>
 /// Gift list; rows are pooled and hidden, never destroyed, so the pool only grows to the largest

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Raven.Util;
 
 /// <summary>
 /// My friends list; unlike the other tabs, surplus rows are destroyed rather than hidden.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Raven.Util;
 
 /// <summary>
 /// Friend request list; rows are hidden and reused like the gift tab.

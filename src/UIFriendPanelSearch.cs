@@ -1,6 +1,4 @@
 using UnityEngine;
-using Raven.Util;
-using Raven.Data;
 
 /// <summary>
 /// Search popup; input that parses as a number is treated as an ID, anything else as a nickname.

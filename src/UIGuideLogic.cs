@@ -1,8 +1,6 @@
-using Csharp;
 using UnityEngine;
 using System;
 using PackTool;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UIGuideLogic
 {

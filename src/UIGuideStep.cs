@@ -223,7 +223,7 @@ public class UIGuideStep
             {
                 // Assumes lastPanel is set; a null here throws inside the coroutine and the step
                 // never finishes.
-                mainCityAgent.MainCityItem mainCityItem = NGUIManager.instance.mainCityAgent.lastPanel;
+                UIPanelMainCity mainCityItem = NGUIManager.instance.mainCityAgent.lastPanel;
                 mainCityItem.StartOpenPlus(FinishGuideStep);
             }
             else

@@ -1,4 +1,3 @@
-using MNet;
 using PackTool;
 using System;
 using System.Collections.Generic;

@@ -51,7 +51,7 @@ public class UILevelUpEffect:MonoBehaviour
 
     void SendUpdateLevelEvent()
     {
-        if(MainThread.instance.roomManager.GetCurrentRoom().mMapLevelInfo.sceneType == GameSceneType.BATTLE)
+        if(MainThread.instance.roomManager.GetCurrentRoom().mMapLevelInfo.sceneType == MapLevelInfo.SceneType.Routines)
         {
             CE.GlobalEventSet.FireEvent(CE.eEventType.guide_playerLevelChange, null);
         }

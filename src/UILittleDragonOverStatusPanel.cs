@@ -1,5 +1,3 @@
-using contentModularLuaWrap;
-using LuaInterface;
 using UnityEngine;
 
 public class UILittleDragonOverStatusPanel : UIPanelBase

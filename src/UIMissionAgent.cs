@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Ixlarel.Config;
 /// <summary>
 /// Holds the player's quest state on the client: main/branch quests in a list, daily quests plus
 /// activity points, and achievements grouped by achieve type. Creating an instance registers it

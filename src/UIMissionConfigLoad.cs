@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Csv;
-using Ixlarel.Config;
 /// <summary>
 /// Status and progress come from the server. The agent tests status 1 (main quest to go to), 2
 /// (ready to claim) and 3 (claimed daily).

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CE;
-using CE.Utility;
 
 /// <summary>
 /// One quest row: name, progress, optional icon, tag and reward slots, plus a go or claim button

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Module.ZergNetWork.ExternalScript;
 
 /// <summary>
 /// Base for every managed panel: one-time init, show/close with optional open and close animations,

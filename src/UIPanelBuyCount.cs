@@ -1,6 +1,4 @@
 using System;
-using contentModularLuaWrap;
-using LuaInterface;
 using UnityEngine;
 /// <summary>
 /// Count picker dialog. The chosen count always stays within the min and max given to Open, and the

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using PackTool;
-using CodeStage.AntiCheat.ObscuredTypes;
-using KeepAll;
 
 public class UIPanelMainCity : UIPanelBase
 {

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SocialPlatforms;
-using LZhanCBusiness;
 
 /// <summary>
 /// Each enum value doubles as a tab index in m_gopItemGruop: hiddenPage passes (int)type to

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using contentModularLuaWrap;
-using LuaInterface;
 using UnityEngine;
 using System.Collections.Generic;
 /// <summary>

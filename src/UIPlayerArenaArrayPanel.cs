@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Msg.ClientMessage;
-using SdkManage;
-using Message = Msg.ClientMessage.MessageStruct;
-using Role = Engine.Role;
 
 /// <summary>
 /// 敌方玩家阵容面板

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Msg.ClientMessage;
-using Message = Msg.ClientMessage.MessageStruct;
 
 public class UIPlayerInfoAgent
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Star-up screen for one rune: current and next star icons, next effect text and the materials the

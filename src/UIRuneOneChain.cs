@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataTable;
-using CodeStage.AntiCheat.ObscuredTypes;
 /// <summary>
 ///  符文一行链接描述
 /// </summary>

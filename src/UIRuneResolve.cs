@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
-using DataTable;
 
 /// <summary>
 /// Shows dismantle returns; ids and counts are parallel lists held statically between Open and

@@ -1,6 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
-using DataTable;
 
 public class UIRuneResolveNum
 {

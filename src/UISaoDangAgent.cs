@@ -1,6 +1,4 @@
 using System;
-using contentModularLuaWrap;
-using LuaInterface;
 using NetCore;
 using UnityEngine;
 

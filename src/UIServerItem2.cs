@@ -1,4 +1,3 @@
-using General;
 using System;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using scm;
 using System.Collections.Generic;
 using System;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Skill;
 
 /// <summary>
 /// 战斗技能管理类
@@ -27,7 +26,7 @@ public class UISkillManage : MonoBehaviour
     /// Slot layout: 0-3 role skills, 4 team skill, 5 moba heal, 6 basic attack, 7 and 8 the two
     /// extra skills.
     /// </summary>
-    private Skill.Skill[] skillList = new Skill.Skill[9];
+    private Skill[] skillList = new Skill[9];
 
     void Start()
     {
@@ -171,7 +170,7 @@ public class UISkillManage : MonoBehaviour
     /// Records the skill in its slot and pushes the icon and cooldown to the panel. A null skill
     /// shows an empty slot with a max cooldown of 1.
     /// </summary>
-    public static void SetSkill(int id, Skill.Skill skill, bool isSwitchSkill = false)
+    public static void SetSkill(int id, Skill skill, bool isSwitchSkill = false)
     {
         if (instance == null)
         {
@@ -326,7 +325,7 @@ public class UISkillManage : MonoBehaviour
         return false;
     }
 
-    public static Skill.Skill MainBattleGetSkill(int id)
+    public static Skill MainBattleGetSkill(int id)
     {
         // Throws if Start has not run yet, because instance is null.
         return instance.GetSkillById(id);
@@ -342,7 +341,7 @@ public class UISkillManage : MonoBehaviour
         return false;
     }
 
-    public static bool IsUISkill(Skill.Skill s)
+    public static bool IsUISkill(Skill s)
     {
         if (s == null || s.m_roleSkillId == -1)
         {
@@ -355,7 +354,7 @@ public class UISkillManage : MonoBehaviour
     /// <summary>
     /// Negative ids are not checked here and would throw.
     /// </summary>
-    private Skill.Skill GetSkillById(int id)
+    private Skill GetSkillById(int id)
     {
         if (skillList.Length > id)
         {

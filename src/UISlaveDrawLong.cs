@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using PackTool;
-using Debuger = Debugger;
 
 /// <summary>
 /// Shows the reward-draw dragon model beside the UI: loads it once on demand, puts it on the UI

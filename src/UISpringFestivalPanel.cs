@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Net;
 
 /// <summary>
 /// 整个活动账户页面

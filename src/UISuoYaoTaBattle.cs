@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ProtoBuf;
 using System.Collections.Generic;
 
 /// <summary>
@@ -283,7 +282,7 @@ public class UISuoYaoTaBattle : UIPanelBase {
     /// is the tower-climb one.
     /// </summary>
     IEnumerator ActiveBossStart() {
-        while (LevelLogicManage.instance.GetState() == LevelLogic.State.MAP_START) {
+        while (LevelLogicManage.instance.GetState() == LevelLogicManage.State.Loading) {
             yield return 0;
         }
         LevelLogicSuoYaoTa logic = (LevelLogicSuoYaoTa)LevelLogicManage.instance.m_curlogic;

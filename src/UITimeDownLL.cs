@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LZhanCBusiness;
 
 /// <summary>
 /// Countdown label for one of three timers, selected by m_type. The label is refreshed at most once

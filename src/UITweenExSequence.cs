@@ -12,6 +12,7 @@ using System.Collections.Generic;
 [AddComponentMenu("NGUI/UI/NGUI UITweenExSequence")]
 public class UITweenExSequence : UITweener
 {
+    public class enTween { public const int From = 1; } // element id of the number tween
     #region 属性
     public bool IsPlaying { get; protected set; }
     public int m_elementCounter = 0; //UISeqElement id计数

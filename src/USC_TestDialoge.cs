@@ -1,5 +1,4 @@
 using UnityEngine;
-using WellFired;
 
 /// <summary>
 /// Holds no members or behaviour.

@@ -30,7 +30,7 @@ public class UiLableAndSprite : MonoBehaviour
             string textTotal = text.Substring(0, text.IndexOf("@") + 1);
             textTotal = NGUIText.StripSymbols(textTotal);
 
-            if (ComLanguage.instance.UseLanguage == ComLanguage.Language.en)
+            if (ComLanguage.instance.UseLanguage == ComLanguage.Language.EN)
             {
                 // English positions one font width per character, e.g. 11 characters at size 20
                 // gives x = 200.

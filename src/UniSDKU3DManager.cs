@@ -1,3 +1,4 @@
+using LitJson;
 using UnityEngine;
 using System.Collections;
 using NtUniSdk.Unity3d;

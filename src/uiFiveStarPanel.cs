@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using SocialPlatforms;
-using LZhanCBusiness;
 
 /// <summary>
 /// Tab page for the five-star rating reward. The button state follows

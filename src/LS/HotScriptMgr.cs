@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using CLRSharp;
-using Mono.Cecil.Cil;
 using Mono.Cecil.Pdb;
 using PackTool;
 using UnityEngine;

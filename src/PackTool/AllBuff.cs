@@ -9,7 +9,7 @@ namespace PackTool
 		/// The pool for T is sized by start only on first use, and later start values are ignored.
 		/// Each reused object is Reset with the new name.
 		/// </summary>
-		public static T CreateAsset<T>(string name, int start) where T : ComLan.AssetLoadObject, new()
+		public static T CreateAsset<T>(string name, int start) where T : AssetLoadObject, new()
 		{
 			if (Buff<T>.instance == null)
 			{
@@ -20,7 +20,7 @@ namespace PackTool
 			return asset;
 		}
 
-		public static void FreeAsset<T>(T obj) where T : ComLan.AssetLoadObject, new()
+		public static void FreeAsset<T>(T obj) where T : AssetLoadObject, new()
 		{
 			// An object whose type has no pool is logged and dropped without Release.
 			if (Buff<T>.instance == null)
@@ -54,7 +54,7 @@ namespace PackTool
 				Buff<Obstacles>.Init(8);
 				Buff<ObstacleButEnemy>.Init(8);
 			}
-			Buff<ComLan.NetCore.Message>.Init(8);
+			Buff<NetCore.Message>.Init(8);
 			Buff<StringBuilder>.Init(16);
 		}
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using MiniJSON;
 using System.Collections.Generic;
 
 namespace PackTool

@@ -1,4 +1,3 @@
-using ComLan;
 namespace PackTool
 {
 	public class BaseConfigLoad : ASyncOperation

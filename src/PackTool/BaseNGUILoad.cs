@@ -1,7 +1,6 @@
 using System.IO;
 using System.Collections.Generic;
 
-using Debuger = global::Debuger;
 using UnityEngine;
 
 namespace PackTool
@@ -19,7 +18,7 @@ namespace PackTool
 			LoadImp(name, fun, funp);
 		}
 
-		public static Data LoadAsync(string name, ResourcesEnd<UIAtlas> fun, object funp)
+		public static Data LoadAsync(string name, ResourcesEnd<UIAtlas> fun = null, object funp = null)
 		{
 			var d = LoadImp(name, fun, funp);
 			// The async path takes an extra reference for the caller to hold; Load does not.

@@ -31,8 +31,8 @@ namespace PackTool
                             box.Text = StrUtil.GetStr("当前无网络环境，不能进入游戏!");
                             box.ok.Text = StrUtil.GetStr("重试");
                             box.cannel.Text = StrUtil.GetStr("退出");
-                            box.EventSet.subscribeEvent(ButtonCore.EventOk, (args) => { isRun = true; box.SetVisible(false); return true; });
-                            box.EventSet.subscribeEvent(ButtonCore.EventCannel, (args) => { MainThread.Quit(); return true; });
+                            box.EventSet.subscribeEvent(Dialog2Button.EventButtonClickOk, (args) => { isRun = true; box.SetVisible(false); return true; });
+                            box.EventSet.subscribeEvent(Dialog2Button.EventButtonClickCancel, (args) => { MainThread.Quit(); return true; });
                             box.SetVisible(true);
                             break;
 

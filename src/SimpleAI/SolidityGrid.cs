@@ -1,4 +1,3 @@
-using Debuger;
 using PackTool;
 using UnityEngine;
 

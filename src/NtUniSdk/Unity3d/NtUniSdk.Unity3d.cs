@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using LitJson;
 namespace NtUniSdk.Unity3d
 {
 	/// <summary>

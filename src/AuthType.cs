@@ -1,0 +1,7 @@
+/// <summary>
+/// Module of the nearby-player commands (SocketCmd).
+/// </summary>
+public enum AuthType
+{
+    VALIDATED = 50,
+}

@@ -1,0 +1,7 @@
+namespace CE
+{
+	/// <summary>
+	/// An event handler: returning false stops the subscribers after it.
+	/// </summary>
+	public delegate bool Subscriber( EventArgs e );
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Module of the soul page commands.
+/// </summary>
+public enum CommandCodeManage
+{
+    Summoner = 33,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Module of the exchange (duihuan) commands.
+/// </summary>
+public enum HeroType
+{
+    Hero_3 = 53,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Module of the costume commands (PacketType).
+/// </summary>
+public enum PacketActionID
+{
+    REQUEST = 51,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Module of the item-use commands.
+/// </summary>
+public enum ProtoType
+{
+    proto3 = 55,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The "code" of an arena reply.
+/// </summary>
+public enum ResultType
+{
+    OK = 0,
+}

@@ -1,0 +1,11 @@
+
+/// <summary>
+/// Tabs of the hero info screen.
+/// </summary>
+public enum TabsType
+{
+    Equip,
+    Skill,
+    FightSprit,
+    Stage,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Attribute index of the maximum hp (see ATTRIBUTEINDEX).
+/// </summary>
+public static class UnitData
+{
+    public const int ATTR_HP = (int)ATTRIBUTEINDEX.HP;
+}

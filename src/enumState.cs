@@ -1,0 +1,9 @@
+
+/// <summary>
+/// Buy button state: can buy, sold out.
+/// </summary>
+public enum enumState
+{
+    normal,
+    sellout,
+}

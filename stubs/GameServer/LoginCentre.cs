@@ -1,0 +1,113 @@
+// Stand-in for the game's login centre (not the real one): the server list and the notice, over
+// HTTP on 127.0.0.1.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+
+namespace GameServer
+{
+    public class LoginCentre
+    {
+        HttpListener mListener;
+        int mGamePort;
+        PlayerState mState;
+
+        public LoginCentre(int port, int gamePort, PlayerState state)
+        {
+            mGamePort = gamePort;
+            mState = state;
+            mListener = new HttpListener();
+            mListener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            mListener.Start();
+            new Thread(Run) { IsBackground = true, Name = "LoginCentre" }.Start();
+        }
+
+        public void Stop()
+        {
+            try { mListener.Close(); } catch (Exception) { }
+        }
+
+        void Run()
+        {
+            while (mListener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = mListener.GetContext(); }
+                catch (Exception) { return; }
+                try { Answer(context); }
+                catch (Exception e) { Console.WriteLine("[LoginCentre] " + e); }
+                finally { context.Response.Close(); }
+            }
+        }
+
+        void Answer(HttpListenerContext context)
+        {
+            string path = context.Request.Url.AbsolutePath;
+            string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            Console.WriteLine("[LoginCentre] {0} {1}", context.Request.HttpMethod, path);
+            byte[] reply;
+            if (path == "/ht_serverlist/server/login.html")
+            {
+                reply = Encoding.UTF8.GetBytes(ServerList(FormValue(body, "userId")).ToString());
+                PlayerState.EnsureKeys();
+                Encrypt.Tea16.encrypt(reply, 0, reply.Length, NetPassword.receive_pass);
+            }
+            else if (path == "/ht_serverlist/server/obtainNotify.html" || path == "/notice_ad/notice.txt")
+            {
+                reply = Encoding.UTF8.GetBytes((string)mState.Part("notice"));
+            }
+            else
+            {
+                context.Response.StatusCode = 404;
+                return;
+            }
+            context.Response.OutputStream.Write(reply, 0, reply.Length);
+        }
+
+        static string FormValue(string body, string name)
+        {
+            foreach (string pair in body.Split('&'))
+            {
+                int eq = pair.IndexOf('=');
+                if (eq > 0 && WebUtility.UrlDecode(pair.Substring(0, eq)) == name)
+                    return WebUtility.UrlDecode(pair.Substring(eq + 1));
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The reply LoginManager.ParseLoginData reads: one server, this machine's game server, and
+        /// the player's role on it.
+        /// </summary>
+        JSONObject ServerList(string userId)
+        {
+            var server = (JSONObject)mState.Part("server");
+            var summoner = (JSONObject)mState.Part("summoner");
+            server.put("ip", "127.0.0.1");
+            server.put("port", mGamePort.ToString());
+
+            var role = new JSONObject();
+            role.put("serverId", server.getInt("serverId"));
+            role.put("level", summoner.getInt("level"));
+            role.put("name", summoner.getString("name"));
+            var roles = new JSONArray();
+            roles.put(role);
+            var userRoles = new JSONObject();
+            userRoles.put("userId", userId);
+            userRoles.put("preRole", role);
+            userRoles.put("roles", roles);
+
+            var json = new JSONObject();
+            json.put("code", 0);
+            json.put("flag", false);
+            json.put("userId", userId);
+            json.put("accessToken", "local-" + userId);
+            json.put("address", string.Empty);
+            json.put("serverList", new JSONArray().put(server));
+            json.put("userRoles", userRoles);
+            return json;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the game's servers: the one player the stand-in knows, read from player.json.
+using System;
+using System.IO;
+
+namespace GameServer
+{
+    /// <summary>
+    /// The player state of the stand-in: one JSON object whose parts are the contents of the
+    /// replies (summoner, bag, guide, barriers, qiyu, energy, shoplist) and the login centre's
+    /// server and notice.
+    /// </summary>
+    public class PlayerState
+    {
+        public readonly JSONObject Json;
+        readonly object mLock = new object();
+
+        PlayerState(JSONObject json)
+        {
+            Json = json;
+        }
+
+        public static PlayerState Load(string path)
+        {
+            return new PlayerState(new JSONObject(File.ReadAllText(path)));
+        }
+
+        /// <summary>
+        /// The part named key, as text of a fresh copy (replies must not share objects between threads).
+        /// </summary>
+        public object Part(string key)
+        {
+            lock (mLock)
+            {
+                object value = Json.get(key);
+                if (value is JSONObject || value is JSONArray)
+                    return new JSONObject("{\"v\":" + value + "}").get("v");
+                return value;
+            }
+        }
+
+        /// <summary>
+        /// Keys of the protocol: the client's own NetPassword table, loaded the way the client loads it
+        /// when the program runs alone.
+        /// </summary>
+        public static void EnsureKeys()
+        {
+            if (NetPassword.send_pass == null || NetPassword.receive_pass == null)
+                NetPassword.Init();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the ShareSDK share service (plain): how a share ended.
+namespace cn.sharesdk.unity3d
+{
+    public enum ResponseState
+    {
+        Success,
+        Fail,
+        Cancel,
+    }
+}

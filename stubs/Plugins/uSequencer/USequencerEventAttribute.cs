@@ -1,0 +1,16 @@
+using System;
+
+// Stand-in for WellFired uSequencer: the menu path an event is listed under in the sequence editor.
+namespace WellFired
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class USequencerEventAttribute : Attribute
+    {
+        public readonly string eventPath;
+
+        public USequencerEventAttribute(string path)
+        {
+            eventPath = path;
+        }
+    }
+}

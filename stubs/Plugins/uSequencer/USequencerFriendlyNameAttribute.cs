@@ -1,0 +1,16 @@
+using System;
+
+// Stand-in for WellFired uSequencer: the name an event shows in the sequence editor.
+namespace WellFired
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class USequencerFriendlyNameAttribute : Attribute
+    {
+        public readonly string friendlyName;
+
+        public USequencerFriendlyNameAttribute(string name)
+        {
+            friendlyName = name;
+        }
+    }
+}

@@ -1,0 +1,67 @@
+// Stand-in for the Unity engine: AssetBundle, a packed file of assets. The engine's packing format is not
+// read: a bundle opens when its file is there (null otherwise, as in Unity), and its assets are blank
+// placeholders named after them (the main asset after the file).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        Object m_MainAsset;
+        readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
+
+        AssetBundle() { }
+
+        public static AssetBundle CreateFromFile(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
+            return new AssetBundle { name = Resources.LastSegment(path) };
+        }
+
+        public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
+
+        public Object mainAsset
+        {
+            get
+            {
+                if (!m_MainAsset) m_MainAsset = Placeholders.Prefab(name);
+                return m_MainAsset;
+            }
+        }
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+
+        public Object LoadAsset(string name, Type type)
+        {
+            string key = type.FullName + "|" + name;
+            Object o;
+            if (!m_Assets.TryGetValue(key, out o) || !o)
+                m_Assets[key] = o = Placeholders.Asset(type, Resources.LastSegment(name));
+            return o;
+        }
+
+        public Object Load(string name) { return LoadAsset(name); }
+        public Object Load(string name, Type type) { return LoadAsset(name, type); }
+
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            return new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects)
+            {
+                if (m_MainAsset) DestroyImmediate(m_MainAsset, true);
+                foreach (Object o in m_Assets.Values) if (o) DestroyImmediate(o, true);
+            }
+            m_Assets.Clear();
+            m_MainAsset = null;
+            DestroyImmediate(this, true);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for the Unity engine: CharacterController. Nothing collides: Move carries the transform by the
+// motion and reports no collision.
+namespace UnityEngine
+{
+    public class CharacterController : Collider
+    {
+        public float height = 2f;
+        public float radius = 0.5f;
+        public Vector3 center;
+        public float slopeLimit = 45f;
+        public float stepOffset = 0.3f;
+        public bool detectCollisions = true;
+
+        Vector3 m_Velocity;
+        CollisionFlags m_Flags;
+
+        public Vector3 velocity { get { return m_Velocity; } }
+        public CollisionFlags collisionFlags { get { return m_Flags; } }
+        public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }
+
+        internal override Bounds LocalBounds()
+        {
+            float d = radius * 2f;
+            return new Bounds(center, new Vector3(d, Mathf.Max(height, d), d));
+        }
+
+        public CollisionFlags Move(Vector3 motion)
+        {
+            transform.position += motion;
+            m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+            m_Flags = CollisionFlags.None;
+            return m_Flags;
+        }
+    }
+}
