@@ -121,7 +121,7 @@ public class BaseEvent :NewObject
         }
     }
 
-    public void effect(BaseRole source, BaseRole target, Vector3 point, float timePass, SkillEventHandle eventHandle)
+    public void effect(BaseRole source, BaseRole target, Vector3 point, float timePass, SkillEventHandle eventHandle = null)
     {
         this.m_eventHandle = eventHandle;
         if (!LevelLogicManage.instance.IsBattleState())

@@ -706,6 +706,7 @@ public class BaseRole : IObject
         }
         return !IsEnemy(player);
     }
+    public bool IsMove { get { return m_state == State.Play; } } //只有在场上的角色才做移动更新
     public const int FOOTPRIN_NORMAL = 1; //脚印随角色移动更新（2为不更新）
     public GameObject gameObject { get { return transform == null ? null : transform.gameObject; } }
     public ShareThingDelegate SetRoleLayer(string layer) { return ComLayer.SetRoleLayer(this, layer); }

@@ -94,7 +94,7 @@ public class ConfigLoad
         value = defaultValue;
         return false;//找不到配置或者配置失败
     }
-    public bool TryGetStrValue(string code, out string value, string defaultValue)
+    public bool TryGetStrValue(string code, out string value, string defaultValue = "")
     {
         string str = GetValue(code);
         if (!string.IsNullOrEmpty(str))

@@ -227,9 +227,9 @@ public class PaymentOrderAgent
     }
 
 
-    public void OpenPaymentPanel(UIPanelName.PanelNameType nameType = UIPanelName.PanelNameType.PANEL_NONE, object callBackData = null)
+    public void OpenPaymentPanel(UIPanelName.PanelNameType nameType = UIPanelName.PanelNameType.NONE, object callBackData = null)
     {
-        if (UIPanelName.PanelNameType.PANEL_NONE != nameType)
+        if (UIPanelName.PanelNameType.NONE != nameType)
         {
             NGUIManager.ShowAndHidePanelData panelData = new NGUIManager.ShowAndHidePanelData();
             panelData.panelName = UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SHOP);

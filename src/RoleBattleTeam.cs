@@ -240,7 +240,7 @@ public class RoleBattleTeam
     /// 初始化战斗系统，该逻辑回根据战斗场景的不同有上下线逻辑和不死逻辑等
     /// </summary>
     /// <returns></returns>
-    public static RoleBattleTeam CreateRoleTeam(long dbid, SummonerData data, Vector3 bornPos, IObject.Team team, bool isMe, object para = null)
+    public static RoleBattleTeam CreateRoleTeam(long dbid, SummonerData data, Vector3 bornPos, IObject.Team team, bool isMe = false, object para = null)
     {
         MapLevelInfo info = LevelLogicManage.instance.GetMapLevelInfo();
         RoleBattleTeam rb = new RoleBattleTeam();

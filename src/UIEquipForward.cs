@@ -110,7 +110,7 @@ public class UIEquipForward : UIPanelBase
         foreach (AttributeTip.Tip equipTipValName in equipTips)
         {
             // Only basic stats get an advancement percentage.
-            if (equipTipValName.attriDefine.type == AttriType.Basics)
+            if (equipTipValName.attriDefine.type == AttributeDefine.Type.BaseType)
             {
                 ForwardAttri forwardAttri = new ForwardAttri(equipTipValName, forwardTypePre, forwardLevelPre);
                 preForwardAttriList.Add(forwardAttri);

@@ -173,7 +173,7 @@ public class UIEquipOnceDecompose : MonoBehaviour
         List<Equip> equipList = GetEquipList(quality);//根据品质获取装备列表
         foreach (Equip equip in equipList)
         {
-            EquipStrengthenConfig config = UIEquipStrengthenConfigLoad.GetStrengthByKey(equip.prototype.quality, equip.star);
+            StrengthenConfig config = UIEquipStrengthenConfigLoad.GetStrengthByKey(equip.prototype.quality, equip.star);
             string[] pay = config.payItem;
             for (int i = 0; i < pay.Length; i++)
             {

@@ -286,6 +286,8 @@ public class UIPanelName
     /// Returns the name at the enum's integer index; a value past the array's end is logged and
     /// yields an empty string, and the cast value is used as is.
     /// </summary>
+    public const string UIMobaMain = "UIMobaMain", UIMobaRecord = "UIMobaRecord"; // panels opened by class name
+
     public static string GetPanelName(PanelNameType type)
     {
         int ivalue = (int)type;

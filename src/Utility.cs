@@ -11,7 +11,7 @@ public static class Utility
     /// </summary>
     public enum ServerModule
     {
-        SYS_OPEN_STATE = 31,    // 系统开启状态和引导记录
+        SYS_OPEN_STATE = 30,    // 系统开启状态和引导记录
     }
 
     /// <summary>

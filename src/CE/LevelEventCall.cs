@@ -230,7 +230,7 @@ namespace CE
 			}
 		}
 		
-		public static void FireEvent( eEventType type, EventArgs args )
+		public static void FireEvent( eEventType type, EventArgs args = null )
 		{
 			Instance.fireEvent( (int)type, args );
 		}

@@ -176,7 +176,7 @@ namespace Csv
             }
             LoadStream(text, compart, false, true);
         }
-        public void LoadURL(string url, char compart, bool bAdd = false, bool ignoreFirstLine = true)
+        public void LoadURL(string url, char compart = ',', bool bAdd = false, bool ignoreFirstLine = true)
         {
             if (m_dataList == null)
             {
@@ -355,7 +355,7 @@ namespace Csv
             }
             return string.Empty;
         }
-        public int getInt(int y,int x,int defValue)
+        public int getInt(int y,int x,int defValue = 0)
         {
             string cost = getStr(y,x);
 
@@ -389,7 +389,7 @@ namespace Csv
             Debuger.LogError("Error getUShort:" + cost);
             return defValue;
         }
-        public float getFloat(int y, int x, float defValue)
+        public float getFloat(int y, int x, float defValue = 0f)
         {
             string cost = getStr(y, x);
 
@@ -408,7 +408,7 @@ namespace Csv
         /// <summary>
         /// Same rule as the keyed getBool: only a leading '0' reads as false.
         /// </summary>
-        public bool getBool(int y, int x, bool defValue)
+        public bool getBool(int y, int x, bool defValue = false)
         {
             string cost = getStr(y, x);
 

@@ -1,0 +1,8 @@
+/// <summary>
+/// The currency of a price in the guild config (the Money index: coin 0, diamond 1).
+/// </summary>
+public enum EPriceType
+{
+    PriceCoin = Money.GOLD,
+    PriceDiamond1 = Money.RMB,
+}

@@ -1,0 +1,8 @@
+// Replacement for the NGUI library, written from the game's calls: UISlider, a progress bar the player
+// sets (the value and its onChange come from UIProgressBar).
+using UnityEngine;
+
+public class UISlider : UIProgressBar
+{
+	public float sliderValue { get { return value; } set { this.value = value; } }
+}
