@@ -43,7 +43,7 @@ public class AIActionKeepDistance : AIActionBase
             Vector3 dst = m_role.transform.position + dir * (m_keepDistance - distance);
             float moveSpeed = m_role.m_attriAgent.GetRoleTrueMoveSpeed();
             // If the forced move can't start, the action counts as done.
-            m_hasAction = !m_role.baseController.controller.SetController("强制移动", 0, moveSpeed, dst);
+            m_hasAction = !m_role.baseController.controller.SetController("强制移动", new object[] { 0, moveSpeed, dst });
         }
         else
         {

@@ -81,7 +81,7 @@ public class AdventureNetMessage : Singleton<AdventureNetMessage>
     /// <summary>
     /// 发送获取探险寻宝数据的请求
     /// </summary>
-    public void SendGetAdventureDataRequest(bool isOpen)
+    public void SendGetAdventureDataRequest(bool isOpen = false)
     {
         this.isOpen = isOpen;
         MainThread.instance.net.SocketSend(new Packet(9, (byte)MegType.AdvertureDataEx, null));

@@ -167,6 +167,7 @@ public class AllConfigLoad : ASyncOperation
 		AddToExecuteList (PlotEventMgr.InitTable);
 		AddToExecuteList (GuideTable.Init);
 		AddToExecuteList (CartoonTable.Init);
+		AddToExecuteList (JALVIVO.CartoonConfig.Init);
         AddToExecuteList(GameModuleConfig.Init);
 		AddToExecuteList (UIGuideConfig.Init);
 		AddToExecuteList (CityNpcConfig.Init);

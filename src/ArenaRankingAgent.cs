@@ -180,7 +180,7 @@ public class ArenaRankingAgent
         }
     }
 
-    public bool RequireRankingData(GetPageType type, bool isNextPage)
+    public bool RequireRankingData(GetPageType type, bool isNextPage = true)
     {
         int CurMaxPageCnt = TOTAL_PAGE_CNT;
         m_getPageIndex = 0;

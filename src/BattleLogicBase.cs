@@ -12,7 +12,7 @@ public class BattleLogicBase
 
     protected List<BaseRole> m_roles = new List<BaseRole>();
 
-	public virtual void OnChangeRole(BaseRole toRole, bool isInit)
+	public virtual void OnChangeRole(BaseRole toRole, bool isInit = false)
     {
 
     }

@@ -135,7 +135,7 @@ public class BuffChangeModel : Buff
         // The model is swapped before it is initialized, and the skill is forced afterwards, so
         // the skill plays on the new model.
         oldModel = m_role.ChangeAddActiveModel(newModel, 0);
-        newModel.InitModel(m_role, m_role.transform.position, m_role.transform.rotation, cba[0] as RolePrototype);
+        newModel.InitModel(m_role, m_role.transform.position, m_role.transform.rotation);
         m_role.baseController.controller.ChangeToDefaultIfNotInit();
 
         m_role.SetGroundPosition(m_role.transform.position);

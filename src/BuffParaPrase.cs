@@ -55,7 +55,7 @@ public class BuffParaPrase {
         return result;
     }
 
-	public static List<Info> GetParaPrase(string para, ChangeFun fun)
+	public static List<Info> GetParaPrase(string para, ChangeFun fun = null)
 	{
 		string splitStr;
 		return GetParaPraseBySplit(para, fun, null, out splitStr);

@@ -527,23 +527,23 @@ public class BuffRoleAgent:BuffBaseAgent
     {
         if (p.noMove)
         {
-            m_buffType[(int)Type.IsNoMove] += add;
+            m_buffType[(int)Type.NoMove] += add;
         }
         if (p.noAttack)
         {
-            m_buffType[(int)Type.IsNoAttack] += add;
+            m_buffType[(int)Type.NoAttack] += add;
         }
         if (p.noSkill)
         {
-            m_buffType[(int)Type.IsNoSkill] += add;
+            m_buffType[(int)Type.NoSkill] += add;
         }
         if (p.noSlave)
         {
-            m_buffType[(int)Type.IsNoSlave] += add;
+            m_buffType[(int)Type.NoSlave] += add;
         }
         if (p.noDoubleSkill)
         {
-            m_buffType[(int)Type.IsNoDoubleSkill] += add;
+            m_buffType[(int)Type.NoDoubleSkill] += add;
         }
     }
     public void ChangeBuffType(Type type, int add)

@@ -16,7 +16,7 @@ public class BuffShieldMP : Buff
 
     protected override void OnInit()
     {
-        if (this.prototype.destroyType == BuffPrototype.DestroyType.Time)
+        if (this.prototype.destroyType == BuffPrototype.DestroyType.ByTime)
         {
             this.m_role.buffAgent.SetBuffType(BuffBaseAgent.Type.ShieldMP, 1);
             float endTime = MainTime.instance.timePass + this.prototype.m_timeLen;
@@ -34,7 +34,7 @@ public class BuffShieldMP : Buff
     protected override void OnExit()
     {
         // Clears the shield only if no other buff has moved the end time past now.
-        if (this.prototype.destroyType == BuffPrototype.DestroyType.Time && MainTime.instance.timePass >= this.m_role.buffAgent.GetBuffValue(BuffBaseAgent.Value.ShieldMPEndTime))
+        if (this.prototype.destroyType == BuffPrototype.DestroyType.ByTime && MainTime.instance.timePass >= this.m_role.buffAgent.GetBuffValue(BuffBaseAgent.Value.ShieldMPEndTime))
         {
             ClearShield();
         }

@@ -30,7 +30,7 @@ public class CSZLHeroInfo
 	/// </summary>
 	public int blood;
 
-	public CSZLHeroInfo(int idx, string heroId, int blood)
+	public CSZLHeroInfo(int idx, string heroId, int blood = -1)
 	{
 		this.idx = idx;
 		this.heroId = heroId;

@@ -245,7 +245,7 @@ public class ControllerAgent
         }
         
         //发往角色状态改变
-        m_baseController.character.m_message.SendMessage(RoleMessageDefine.Type.SetCtrl, ctrlName, para);
+        m_baseController.character.m_message.SendMessage(RoleMessageDefine.Type.SetCtrl, new object[] { ctrlName, para });
         //发往控制器状态改变
         if (!m_curCtrl.OnChangeController(ctrlName, para)) return false;
         
@@ -264,7 +264,7 @@ public class ControllerAgent
         ImplChangeCtrl(m_defaultCtrl, null);
     }
 
-    public void ForceChangeController(string ctrlName, object[] para = null)
+    public void ForceChangeController(string ctrlName, params object[] para)
     {
         ImplChangeCtrl(ctrlName, para);        
     }
@@ -395,12 +395,12 @@ public class ControllerAgent
         m_addCtrl.OnScreenMouseUp(point);
     }
 
-    public void CtrlSendMsg(string msg, object para)
+    public void CtrlSendMsg(string msg, object para = null)
     {
         m_curCtrl.OnMsg(msg, para);
     }
     #endregion
-    public void SetNextController(string ctrlName, object[] para)
+    public void SetNextController(string ctrlName, object[] para = null)
     {
         // A fresh Info is created instead of mutating the old one, so earlier readers keep their
         // own copy.

@@ -3,6 +3,6 @@
 /// </summary>
 public enum CurrencyType
 {
-    JINBI = Money.GOLD,
-    ZUANSHI = Money.RMB,
+    JINBI = 0,   // Money.GOLD
+    ZUANSHI = 1, // Money.RMB
 }

@@ -3,6 +3,6 @@
 /// </summary>
 public enum EPriceType
 {
-    PriceCoin = Money.GOLD,
-    PriceDiamond1 = Money.RMB,
+    PriceCoin = 0,     // Money.GOLD
+    PriceDiamond1 = 1, // Money.RMB
 }

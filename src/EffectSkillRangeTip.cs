@@ -62,8 +62,8 @@ public class EffectSkillRangeTip
 		return null;
 	}
 
-	public static EffectSkillRangeTip ShowCircle(Transform trans, Vector3 pos, float w, bool enemy, string prefabsName,
-		PreLoadPrefab preLoad, float time, Vector3 pointOff, bool noDestroy = false)
+	public static EffectSkillRangeTip ShowCircle(Transform trans, Vector3 pos, float w, bool enemy, string prefabsName = null,
+		PreLoadPrefab preLoad = null, float time = 0, Vector3 pointOff = default(Vector3), bool noDestroy = false)
 	{
 		string name = GetTipName(1, enemy);
 		if (preLoad != null)

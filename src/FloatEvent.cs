@@ -75,6 +75,6 @@ public class FloatEvent : BaseEvent
         if (strarr.Length >= 4)
             lingeraniname2 = strarr[3];
         // Groups that are left out are passed as null, and the controller decides what null means.
-        return target.baseController.controller.SetController(NAME, dir, tsPara, fjPara, lingeraniname, lingeraniname2);
+        return target.baseController.controller.SetController(NAME, new object[] { dir, tsPara, fjPara, lingeraniname, lingeraniname2 });
 	}
 }

@@ -35,7 +35,7 @@ public class GuildUIFuben : UIPanelBase
         NGUIManager.instance.ShowPanel("GuildSetBoss", null, false);
     }
 
-    public override void UpdatePanel(System.Object parms)
+    public override void UpdatePanel(System.Object parms = null)
     {
         m_lbNotice.text = StrUtil.GetStr("{0}点~{1}点开启公会副本", ConfigGameGuild.instance.bossStartTime, ConfigGameGuild.instance.bossEndTime);
 

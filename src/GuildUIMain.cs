@@ -116,7 +116,7 @@ public class GuildUIMain : UIPanelBase {
 		}
 	}
 
-	public override void UpdatePanel(object parms)
+	public override void UpdatePanel(object parms = null)
 	{
 		GameGuildAgent.OnOpenInfo openInfo = NGUIManager.instance.gameGuildAgent.m_openInfo;
 		GameGuildAgent.GuildInfo guildInfo = NGUIManager.instance.gameGuildAgent.m_guildInfo;

@@ -77,7 +77,7 @@ public class GuildUIManage1 : UIPanelBase {
 		NGUIManager.instance.ShowPanel("GuildSetting");
 	}
 
-	public override void UpdatePanel(object parms)
+	public override void UpdatePanel(object parms = null)
 	{
 		m_sptNewFlag.gameObject.SetActive(GameGuildAgent.m_bNewApply);
 	}

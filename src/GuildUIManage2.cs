@@ -53,7 +53,7 @@ public class GuildUIManage2 : UIPanelBase {
 		NGUIManager.instance.ShowPanel("GuildSetting");
 	}
 
-	public override void UpdatePanel(object parms)
+	public override void UpdatePanel(object parms = null)
 	{
 		
 		m_sptNewFlag.gameObject.SetActive(GameGuildAgent.m_bNewApply);

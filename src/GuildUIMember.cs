@@ -24,7 +24,7 @@ public class GuildUIMember : UIPanelBase {
 		m_tab.SetGroupItemCount(m_tab.Count);
 	}
 
-	public override void UpdatePanel(object parms)
+	public override void UpdatePanel(object parms = null)
 	{
 		
 		// The selection handler is attached on every update, and SetSel(0) then redraws the first

@@ -34,7 +34,7 @@ public class GuildUIShop : UIPanelBase {
 		shouldHideMainCam = false;
 		}
 	
-	public override void UpdatePanel (object parms)
+	public override void UpdatePanel (object parms = null)
 	{
 		GameGuildAgent.GuildInfo guildInfo = NGUIManager.instance.gameGuildAgent.m_guildInfo;
 

@@ -75,7 +75,7 @@ public class HUDRoot : MonoBehaviour
     /// </summary>
     /// <param name="type"></param>
     /// <param name="openSign"></param>
-    public static void OpenScreenMask(ScreenMaskType type, bool openSign)
+    public static void OpenScreenMask(ScreenMaskType type, bool openSign = true)
     {
 
         switch (type)

@@ -18,7 +18,7 @@ public class HeroImageEvent : BaseEvent
 		
 		// The target is passed through as the load callback's state, because the prefab may arrive
 		// after the role has died.
-		ObjectPool.LoadPrefab(FX_NAME, OnPrefabLoadEnd, target, Vector3.zero);
+		ObjectPool.LoadPrefab(FX_NAME, OnPrefabLoadEnd, target);
         return true;
 	}
 	

@@ -672,7 +672,7 @@ public class HudManager
      *@param param   参数都为x_y
      *@return VOID
      */
-    public static void ShowGuideMaskTips(string guideId, int step, int type, string param, System.Action endFun = null)
+    public static void ShowGuideMaskTips(string guideId, int step = 1, int type = -1, string param = "", System.Action endFun = null)
     {
         UIGuideStepPrototype guideStep = UIGuideConfig.GetGuideStep(guideId, step);
         if (guideStep == null)

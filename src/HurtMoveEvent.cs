@@ -94,7 +94,7 @@ public class HurtMoveEvent : BaseEvent
 		c.m_groundTime = groundTime;
 		c.m_attackTrans = source.transform;
 		c.m_attackPos = point;
-		target.baseController.controller.SetController(NAME, 1);
+		target.baseController.controller.SetController(NAME, new object[] { 1 });
 	}
 
 	public override bool OnCreate (string param)

@@ -16,6 +16,8 @@ public abstract class IObject
         Enemy = 1,
         Neutral = 2,     //中立，会攻击冲到最前方的角色
         Neutral_Enemy = 3,  // 中立敌对，会攻击对方阵营角色，但不会被对方角色攻击
+        Foe = Enemy,
+        Self = Friend,
     }
 
     public enum State
@@ -24,6 +26,9 @@ public abstract class IObject
         Play = 1,
         Dead = 2,
         Destroy = 3, //完全销毁
+        Idle = Create,
+        Prepare = Create,
+        WaitToBeINPC = Create,
     }
 
     protected LoadResEnd LoadEnd = null;

@@ -104,7 +104,7 @@ public class LittleDragonAddBuffPanel : MonoBehaviour
         m_pre_ex.SetState(3, true, true);
         // The models are shown 0.51 s later, just after the 0.5 s open animation, so they appear
         // once the panel is in place.
-        NGUIManager.PlayOpenAni(gameObject, uiPlayName: "panel_ani_small_open1");
+        NGUIManager.PlayOpenAni(gameObject, "panel_ani_small_open1");
         Invoke("ShowMode", 0.51f);
     }
     /// <summary>
@@ -309,7 +309,7 @@ public class LittleDragonAddBuffPanel : MonoBehaviour
         }
         else
         {
-            NGUIManager.PlayOpenAni(gameObject, uiPlayName: "panel_ani_small_close1");
+            NGUIManager.PlayOpenAni(gameObject, "panel_ani_small_close1");
             m_mods.Hide();
             OneHandle.Do(gameObject, p => { ImplClose(); });
         }

@@ -78,7 +78,7 @@ public class LoginManager
     public void StartLogin()
     {
         loginState = LoginState.Null;
-        if (UniSDKU3DManager.Instance.game_login_state == DallavikLoginState.Login_At_Main_Login)
+        if (UniSDKU3DManager.Instance.game_login_state == DallavikLoginState.Login_At_Begin)
         {
             if (LMSdkChannel.IsBaiduChannel())
             {
@@ -86,7 +86,7 @@ public class LoginManager
             }
         }
 
-        if (UniSDKU3DManager.Instance.game_login_state == DallavikLoginState.Login_At_Main_Login)
+        if (UniSDKU3DManager.Instance.game_login_state == DallavikLoginState.Login_At_Begin)
         {
             // 游戏启动登录
             UniSDKU3DManager.Instance.m_loginCB = SDKLoginSuccess;

@@ -374,6 +374,7 @@ public class NGUIManager : MonoBehaviour
     /// Loads, instantiates and caches one panel; a second request for the same panel while it is
     /// still loading only replaces the init params, so the newest params win.
     /// </summary>
+    public IEnumerator ShowPanelAsync(string panelName) { return ShowPanelAsync(panelName, null, UIPanelName.PanelNameType.NONE, null, false, false, false); } // preload: load and cache, don't show
     public IEnumerator ShowPanelAsync(string panelName, object parms, UIPanelName.PanelNameType lastType, object lastParms, bool shouldUpdate, bool immediate, bool needShow = true)
     {
         UnityEngine.GameObject obj = null;
@@ -1104,7 +1105,7 @@ public class NGUIManager : MonoBehaviour
     /// <summary>
     /// 能否播放活跃界面动画
     /// </summary>
-    public static bool PlayOpenAni(GameObject panel,string name)
+    public static bool PlayOpenAni(GameObject panel,string name = "panel_ani_small_open")
     {
         Animator anim = panel.GetComponent<Animator>();
         if (anim == null || string.IsNullOrEmpty(name))

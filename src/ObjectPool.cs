@@ -415,7 +415,7 @@ public class ObjectPool
 	}
 
 	//添加prefab到资源池中
-	public static void AddPrefab (string name, PackTool.PreLoadPrefab prload, bool noDestroyPrefab,int initCnt = 1)
+	public static void AddPrefab (string name, PackTool.PreLoadPrefab prload, bool noDestroyPrefab = false,int initCnt = 1)
 	{
 		if (string.IsNullOrEmpty (name))
 		{

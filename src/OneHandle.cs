@@ -9,7 +9,7 @@ public class OneHandle : MonoBehaviour
     System.Action<object> mAction;
     object mParam;
 
-    public static void Do(GameObject go, System.Action<object> a, object param)
+    public static void Do(GameObject go, System.Action<object> a, object param = null)
     {
         var comp = go.GetComponent<OneHandle>();
         if (comp == null)

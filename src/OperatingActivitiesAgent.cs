@@ -75,7 +75,7 @@ public class OperatingActivitiesAgent
             getBussinessInfo();
         });
         MainThread.instance.nguiManager.mainCityAgent.AddCheckShowCallback(SystemManager.SystemEnum.feedLL, this.checkShowLL);
-        MainThread.instance.nguiManager.mainCityAgent.SetCheckShowFlag(SystemManager.SystemEnum.operateActivities, this.checkShowFlag);
+        MainThread.instance.nguiManager.mainCityAgent.SetCheckShowFlag(SystemManager.SystemEnum.operateActivities, checkShowFlag);
 
         bOpenInvestment = false;
         bOpenMasterVip = false;

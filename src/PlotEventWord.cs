@@ -46,12 +46,12 @@ public class PlotEventWord : PlotEventBase
         base.PlayEvent();
         if(m_type == 0)
         {
-            // "-1" targets the main character; existing bubbles are replaced because ignoreExist
+            // "-1" targets the main character; existing bubbles are replaced because isForce
             // is set.
             if(m_typeParam == "-1")//播放主角头顶冒泡
             {
                 BaseRole me = MainThread.instance.roleManager.battlePlayer;
-                HudManager.ShowGuideBubble(me, m_wordContent, m_wordTimeLen, ignoreExist:true);
+                HudManager.ShowGuideBubble(me, m_wordContent, m_wordTimeLen, isForce:true);
             }
             else
             {
@@ -72,7 +72,7 @@ public class PlotEventWord : PlotEventBase
                             if (role.isCreate == true)
                             {
                                 var roleObj = role as BaseRole;
-                                HudManager.ShowGuideBubble(roleObj, m_wordContent, m_wordTimeLen, ignoreExist:true);
+                                HudManager.ShowGuideBubble(roleObj, m_wordContent, m_wordTimeLen, isForce:true);
                                 wordRoleCnt ++;
                             }
                             else
@@ -123,7 +123,7 @@ public class PlotEventWord : PlotEventBase
                             if (role.isCreate == true)
                             {
                                 var roleObj = role as BaseRole;
-                                HudManager.ShowGuideBubble(roleObj, m_wordContent, m_wordTimeLen, ignoreExist:true);
+                                HudManager.ShowGuideBubble(roleObj, m_wordContent, m_wordTimeLen, isForce:true);
                                 wordRoleCnt++;
                             }
                             else

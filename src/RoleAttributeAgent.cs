@@ -632,7 +632,7 @@ public class RoleAttributeAgent
 
 
         int baseStar = 0;
-        Dictionary<string, Equip>.ValueCollection collection = roledata.equipAgent.GetSlotEquips().Values;
+        Dictionary<int, Equip>.ValueCollection collection = roledata.equipAgent.GetSlotEquips().Values;
         foreach (var equip in collection)
         {
             // baseStar starts at 0 and is only ever lowered, and it is not read afterwards.

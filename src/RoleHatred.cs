@@ -305,7 +305,7 @@ public class RoleHatred : RoleUpdateBase
     /// A new attacker starts at defaultValue plus the scaled damage. For example 50 damage with
     /// addFix 1 and hartMul 1 gives 100+50=150. Later hits only add the scaled damage.
     /// </summary>
-    public void AddHatredWhenHurt(BaseRole role, int v)
+    public void AddHatredWhenHurt(BaseRole role, float v)
     {
         if (!m_role.IsAddHatredWhenHurt())
         {

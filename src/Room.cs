@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Data;
 
 /// <summary>
 /// 1关卡信息， 副本
@@ -397,7 +396,7 @@ public class Room
 
         IObject role = null;
 
-        if (p.category >= 100)
+        if ((int)p.category >= 100)
         {
             role = ExtraObjectManage.CreateExtraObject(p, data);
             if (role == null)

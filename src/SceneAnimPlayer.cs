@@ -302,7 +302,7 @@ public class SceneAnimPlayer : MonoBehaviour
 
     GameObject mRoot;
 	
-    public void PlayerAnim(string name, OnPlayEnd end, object p, System.Action<USSequencer> begin)
+    public void PlayerAnim(string name, OnPlayEnd end, object p = null, System.Action<USSequencer> begin = null)
     {
         StartCoroutine(PlayerAnimImp(name, end, p, begin));
     }

@@ -197,7 +197,7 @@ public class SceneCameraAwake : MonoBehaviour {
 	/// </summary>
 	private float GetSpeed()
 	{
-		if (curInfo.m_SpeedType == CameraCustomInfo.SpeedType.speedConstant) {
+		if (curInfo.m_SpeedType == CameraCustomInfo.SpeedType.normal) {
 			return curInfo.speed;
 		}
 		if (curInfo.m_SpeedType == CameraCustomInfo.SpeedType.speedUp) {

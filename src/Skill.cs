@@ -595,7 +595,7 @@ public class Skill
 		Damage damageobj = Damage.DamageCalculate(m_role, isMagicDamage,
 			m_damageAdjustValue, m_damageAdjustRate, eventParam, target, this);
 
-		target.m_message.SendMessage(RoleMessageDefine.Type.Hurt, target, damageobj.damage);
+		target.m_message.SendMessage(RoleMessageDefine.Type.Hurt, new object[] { target, damageobj.damage });
 		m_role.m_message.SendMessage(RoleMessageDefine.Type.Attack, target);
         return damageobj;
     }

@@ -107,7 +107,7 @@ public class SkillBaseAgent
 	/// Fails quietly with a log when the id has no prototype, and with a hint when checkMp is set
 	/// and rage is short; nothing is played in either case.
 	/// </summary>
-	public void ForceSkill (string skillid, BaseRole target, Skill triggerSkill = null, bool force = true, bool checkMp = false, Skill firstSkill = null)
+	public void ForceSkill (string skillid, BaseRole target = null, Skill triggerSkill = null, bool force = true, bool checkMp = false, Skill firstSkill = null)
 	{
 		Skill skill = new Skill (this.m_role, MainThread.instance.skillManager.GetSkillPrototype (skillid, 1));
 		if (skill.skillPrototype == null) {
@@ -171,7 +171,7 @@ public class SkillBaseAgent
 	/// it is pushed out to minLimit, or placed straight ahead when forwardIfMinLimit is set.
 	/// Example: tipDistance 8, target 12 away gives a point 8 units toward it.
 	/// </summary>
-	public bool ImplEffectSkill (Skill skill, BaseRole target, bool force, bool isUIClick = false)
+	public bool ImplEffectSkill (Skill skill, BaseRole target = null, bool force = false, bool isUIClick = false)
 	{
 		Vector3 skillPoint;
 		if (target != null) {
@@ -214,7 +214,7 @@ public class SkillBaseAgent
 	/// the stick is held, otherwise the auto target, otherwise 6 units ahead for target skills or
 	/// the role's own position.
 	/// </summary>
-	public bool ImplEffectSkillBySkillPoint (Skill skill, Vector3 skillPoint, bool force, bool isUIClick = false)
+	public bool ImplEffectSkillBySkillPoint (Skill skill, Vector3 skillPoint, bool force = false, bool isUIClick = false)
 	{
 		bool result = false;
 		string condition;

@@ -129,7 +129,7 @@ public class SndManage
     }
 
     // FMod playSound
-    public static SndClip PlayEffectSnd(string sndid, Transform trans, float volumeFix = 1)
+    public static SndClip PlayEffectSnd(string sndid, Transform trans = null, float volumeFix = 1)
     {
         return ImplPlaySnd(sndid, Vector3.zero, trans, false, volumeFix);
     }
@@ -665,7 +665,7 @@ public class SndManage
         Hited,
     }
 
-    public static SndClip PlaySndWord(string roleId, SndWordType type, Transform trans)
+    public static SndClip PlaySndWord(string roleId, SndWordType type, Transform trans = null)
     {
         SndWordDefine.SndWordData data = instance.m_sndWordDefine.GetSndWordData(roleId);
         if (data == null)

@@ -94,7 +94,7 @@ public class UIAttributeHintManager : UnityEngine.MonoBehaviour
         this.isInit = true;
     }
 
-    public void AddHint(int attributeId, float fVal, bool rate)
+    public void AddHint(int attributeId, float fVal, bool rate = false)
     {
         if (!this.isInit)
         {

@@ -210,6 +210,8 @@ public class UIChatAgent
             shieldPlayerDataDic.Remove(id);
         if (chatPanel != null && chatPanel.chatPlayerData != null)
             chatPanel.chatPlayerData.RefreshState();
+        if (chatPanel != null && chatPanel.chatShieldList != null && chatPanel.chatShieldList.gameObject.activeSelf)
+            chatPanel.chatShieldList.Init();
     }
 
     public void GetShieldListByLogin(JSONArray list)

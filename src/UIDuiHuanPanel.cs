@@ -30,7 +30,7 @@ public class UIDuiHuanPanel : UIPanelBase
     /// </summary>
     /// <param name="code">兑换类型</param>
     /// <param name="onClose">关闭回调</param>
-    public static void Open(ShopCode code, Action onClose)
+    public static void Open(ShopCode code, Action onClose = null)
     {
         NGUIManager.instance.ShowPanel("UIDuiHuanPanel", new object[] { code, onClose });
     }

@@ -70,7 +70,7 @@ public class UIGameBattle
 		}
 	}
 
-	public void SetMp(float cur, float max, bool immediately)
+	public void SetMp(float cur, float max, bool immediately = false)
 	{
 		if(GLPanel != null)
 		{

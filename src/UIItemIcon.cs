@@ -188,7 +188,7 @@ public class UIItemIcon : MonoBehaviour
             if (itemIcon != null)
             {
                 itemIcon.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
-                UIHelper.SetItemIcon(itemIcon, tempStr, isOutline: false, fun: delegate ()
+                UIHelper.SetItemIcon(itemIcon, tempStr, fun: delegate ()
                 {
                     if (this.effectEx != null)
                     {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class UIItemTipsManager
 {
-    public static void GetTips(string itemId, ItemTipsType tipsType)
+    public static void GetTips(string itemId, ItemTipsType tipsType = ItemTipsType.ItemSmallTips)
     {
         if (tipsType == ItemTipsType.RuneItemTips)
         {

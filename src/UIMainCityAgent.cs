@@ -404,7 +404,7 @@ public class UIMainCityAgent
     {
         // Expects lastPanel to be set; the plus tween start hides the mask, and its end reruns the
         // guide check.
-        HudManager.ShowGuideMask(NGUIManager.instance.mainCityAgent.lastPanel.tweenPlusObj, string.Empty, 0.5f, true, null);
+        HudManager.ShowGuideMask(NGUIManager.instance.mainCityAgent.lastPanel.tweenPlusObj, string.Empty, 0.5f, true);
         NGUIManager.instance.mainCityAgent.lastPanel.SetPlusOpenStartAction(StartOpenPlus);
         NGUIManager.instance.mainCityAgent.lastPanel.SetPlusOpenEndAction(CheckStartGuide);
     }

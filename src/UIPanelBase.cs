@@ -758,7 +758,7 @@ public abstract class UIPanelBase : MonoBehaviour
     /// <summary>
     /// Opens the panel when not created or inactive; otherwise only refreshes it with args.
     /// </summary>
-    public static void Update<T>(object args, bool immediate = false) where T : UIPanelBase
+    public static void Update<T>(object args = null, bool immediate = false) where T : UIPanelBase
     {
         var t = Get<T>();
         if (t == null || !t.gameObject.activeSelf)

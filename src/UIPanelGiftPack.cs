@@ -29,7 +29,7 @@ public class UIPanelGiftPack : UIPanelBase {
         JSONObject jsonObj = new JSONObject();
 		jsonObj.put("giftPacksCode", m_iptCode.value);
 		// Message 1/45 must match the id registered in GiftPackAgent.
-		Packet msg = new Packet((uint)1, (byte)45,jsonObj);
+		Packet msg = new Packet(1, (byte)45,jsonObj);
         if(MainThread.instance != null){
 		    MainThread.instance.net.SocketSend(msg);
         }

@@ -79,7 +79,7 @@ public class UIPanelHint : MonoBehaviour
 	/// Overload with no cancel action; okText left empty is passed through unchanged to the
 	/// manager.
 	/// </summary>
-	public UIComfirmManager.ComfirmItem ShowComfirm(string text, ComfirmType type, Action OKCallback, string okText = "")
+	public UIComfirmManager.ComfirmItem ShowComfirm(string text, ComfirmType type, Action OKCallback = null, string okText = "")
 	{
 		return ShowComfirm(text, type, OKCallback, null, okText);
 	}

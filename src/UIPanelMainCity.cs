@@ -729,7 +729,7 @@ public class UIPanelMainCity : UIPanelBase
 
     System.Action<UnityEngine.Vector3> callback;
 
-    public void CheckIcon(bool isFirst)
+    public void CheckIcon(bool isFirst = false)
     {
         foreach (var item in icons)
         {
@@ -961,7 +961,7 @@ public class UIPanelMainCity : UIPanelBase
         /// icon 显隐检查机制
         /// 显隐检查回调 检查有无置顶表情需要显示
         /// </summary>
-        public bool CheckShow(bool isFirst)
+        public bool CheckShow(bool isFirst = false)
         {
             // Hidden when the slot is empty (none), when the logic says not shown, or when its
             // checkShow callback rejects it.
@@ -1066,7 +1066,7 @@ public class UIPanelMainCity : UIPanelBase
             Get().gameObject.SetActive(false);
             sprite.enabled = false;
         }
-        public bool CheckShowFlag(bool isFirst)
+        public bool CheckShowFlag(bool isFirst = false)
         {
             if (flag == null)
             {

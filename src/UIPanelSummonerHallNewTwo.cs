@@ -513,7 +513,7 @@ public class UIPanelSummonerHallNewTwo : UIPanelBase
         if (!container.isOpen)
         {
             //对应位置的英雄没有解锁
-            mainThread.nguiManager.hintPanel.ShowHint(ClientCodeMessage.GetText("summoner_hall_grade", new string[] { container.openLevelID }));
+            mainThread.nguiManager.hintPanel.ShowHint(ClientCodeMessage.GetText("summoner_hall_grade", new string[] { container.openLevelID.ToString() }));
             return;
         }
 
@@ -659,7 +659,7 @@ public class UIPanelSummonerHallNewTwo : UIPanelBase
                 else
                 {
                     //对应位置的英雄没有解锁
-                    mainThread.nguiManager.hintPanel.ShowHint(ClientCodeMessage.GetText("summoner_hall_grade", new string[] { m_arrayContainer[i].openLevelID }));
+                    mainThread.nguiManager.hintPanel.ShowHint(ClientCodeMessage.GetText("summoner_hall_grade", new string[] { m_arrayContainer[i].openLevelID.ToString() }));
                     return;
                 }
             }

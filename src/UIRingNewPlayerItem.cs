@@ -50,7 +50,7 @@ public class UIRingNewPlayerItem : MonoBehaviour
         }
         if(m_playerData.m_state==1)
         {
-            string headPic = SummonerHeadPictrue.GetHeadPictureName((int)m_playerData.m_playerIcon, 0);
+            string headPic = SummonerHeadPictrue.GetHeadPictureName(m_playerData.m_playerIcon, 0);
             UIHelper.SetUISpriteTexture(m_icon, headPic);
             m_name.text = m_playerData.m_playerName;
             m_fight.text = m_playerData.m_playerFight.ToString();
@@ -70,7 +70,7 @@ public class UIRingNewPlayerItem : MonoBehaviour
         }
         else if(m_playerData.m_state==2)
         {
-            string headPic = SummonerHeadPictrue.GetHeadPictureName((int)m_playerData.m_playerIcon, 0);
+            string headPic = SummonerHeadPictrue.GetHeadPictureName(m_playerData.m_playerIcon, 0);
             UIHelper.SetUISpriteTexture(m_icon, headPic);
             m_name.text = m_playerData.m_playerName;
             m_fight.text = m_playerData.m_playerFight.ToString();

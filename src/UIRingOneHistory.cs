@@ -23,7 +23,7 @@ public class UIRingOneHistory : MonoBehaviour
         m_itemEx.AddClick(OnClickLook, false);
         m_nameLable.text = m_recordItem.m_playerName;
         m_levelLable.text = m_recordItem.m_playerlevel.ToString();
-        m_headSpr.spriteName = SummonerHeadPictrue.GetHeadPictureName((int)m_recordItem.m_playerIcon, 1);
+        m_headSpr.spriteName = SummonerHeadPictrue.GetHeadPictureName(m_recordItem.m_playerIcon, 1);
         SetTime();
         SetState();
         SetRewaed();

@@ -18,7 +18,7 @@ public class UITimeCountDown : MonoBehaviour
     bool isHaveNoActiveFun = false;
     Coroutine timeCoroutine;
 
-    public void Init(long time, Action fun, string colorStr = "[7ed259]")
+    public void Init(long time, Action fun = null, string colorStr = "[7ed259]")
     {
         colorString = colorStr;
         isInitialize = true;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using NetCore;
-using Data.GameDataManager;
 
 /// <summary>
 /// Client side of the academy screen. Module 35 carries the boss and difficulty messages, module 31

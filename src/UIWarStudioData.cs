@@ -1,4 +1,3 @@
-using Data.ActivityModeData;
 using System.Collections.Generic;
 
 public class UIWarStudioData

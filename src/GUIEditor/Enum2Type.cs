@@ -30,7 +30,7 @@ namespace GUIEditor
         [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
         public class ParamValue : Attribute
         {
-            public ParamValue(string key, string tx, DataType type, string initValue, float text_width = -1, float value_width = -1, string st = "")
+            public ParamValue(string key, string tx, DataType type, string initValue = "", float text_width = -1, float value_width = -1, string st = "")
             {
             }
             public ParamValue(string key, string tx, Type type, string initValue, float text_width = -1, float value_width = -1, string st = "")

@@ -400,7 +400,7 @@ namespace JALVIVO
 			{
 				if (Font != null)
 					return Font;
-				return SymbolText.Font;
+				return Fonts.GetDefaultFont();
 			}
 		}
 
@@ -930,6 +930,21 @@ namespace JALVIVO
 		public void BeginCoroutine(System.Collections.IEnumerator routine)
 		{
 			StartCoroutine(routine);
+		}
+
+		public UIFont bitmapFont { get { return DefaultFont; } }
+		public int labelFontSize { get { return mFontSize > 0 ? mFontSize : (DefaultFont != null ? DefaultFont.defaultSize : 24); } }
+		public UILabel.Effect labelEffect { get; set; }
+		public Color labelColor { get { return color; } }
+		public Color d_mouseEnterColour { get; set; } = Color.red;
+
+		// A node's text is drawn as one piece over the node's whole rect.
+		public void GetText(NodeBase node, List<TextElement> elements)
+		{
+			TextElement e = new TextElement();
+			e.text = node.getShowText();
+			e.element.rect = new Rect(0f, 0f, node.getWidth(), node.getHeight());
+			elements.Add(e);
 		}
 
 		public float minLineHeight

@@ -35,7 +35,7 @@ namespace PackTool
 			prefabList.Clear();
 		}
 
-		public void AddPrefab(string name, ResourcesEnd<GameObject> end, object p, bool isInstantiate = true)
+		public void AddPrefab(string name, ResourcesEnd<GameObject> end = null, object p = null, bool isInstantiate = true)
 		{
 			AddGroupPrefab("ResourcesExport", name, end, p, isInstantiate);
 		}

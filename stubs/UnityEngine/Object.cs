@@ -133,7 +133,11 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            return EngineLoop.FindSceneObjects(type, false).ToArray();
+            // As in Unity, the array is of the type asked for, so callers may cast it (as T[]).
+            List<Object> list = EngineLoop.FindSceneObjects(type, false);
+            Object[] result = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(result);
+            return result;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -90,7 +90,7 @@ namespace JALVIVO.RenderNode
                 return owner.bitmapFont;
             }
             
-            d_pFont = Text.GetDefaultFont();
+            d_pFont = Fonts.GetDefaultFont();
             return d_pFont;
         }
 

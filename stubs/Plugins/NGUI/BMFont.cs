@@ -21,7 +21,6 @@ public class BMFont
 	public int baseOffset { get { return mBase; } set { mBase = value; } }
 	public int texWidth { get { return mWidth; } set { mWidth = value; } }
 	public int texHeight { get { return mHeight; } set { mHeight = value; } }
-	public int glyphCount { get { return isValid ? mSaved.Count : 0; } }
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 	public List<BMGlyph> glyphs { get { return mSaved; } }
 

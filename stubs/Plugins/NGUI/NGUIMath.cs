@@ -7,68 +7,11 @@ public static class NGUIMath
 {
 	public static float Lerp(float from, float to, float factor) { return from * (1f - factor) + to * factor; }
 
-	public static int ClampIndex(int val, int max) { return (val < 0) ? 0 : (val < max ? val : max - 1); }
-
-	public static int RepeatIndex(int val, int max)
-	{
-		if (max < 1) return 0;
-		while (val < 0) val += max;
-		while (val >= max) val -= max;
-		return val;
-	}
-
 	public static float WrapAngle(float angle)
 	{
 		while (angle > 180f) angle -= 360f;
 		while (angle < -180f) angle += 360f;
 		return angle;
-	}
-
-	public static float Wrap01(float val) { return val - Mathf.FloorToInt(val); }
-
-	public static int HexToDecimal(char ch) { return NGUIText.HexToDecimal(ch); }
-
-	public static char DecimalToHexChar(int num)
-	{
-		if (num > 15) return 'F';
-		if (num < 10) return (char)('0' + num);
-		return (char)('A' + num - 10);
-	}
-
-	public static string DecimalToHex8(int num) { return (num & 0xFF).ToString("X2"); }
-	public static string DecimalToHex24(int num) { return (num & 0xFFFFFF).ToString("X6"); }
-	public static string DecimalToHex32(int num) { return num.ToString("X8"); }
-
-	public static int ColorToInt(Color c)
-	{
-		int retVal = 0;
-		retVal |= Mathf.RoundToInt(c.r * 255f) << 24;
-		retVal |= Mathf.RoundToInt(c.g * 255f) << 16;
-		retVal |= Mathf.RoundToInt(c.b * 255f) << 8;
-		retVal |= Mathf.RoundToInt(c.a * 255f);
-		return retVal;
-	}
-
-	public static Color IntToColor(int val)
-	{
-		float inv = 1f / 255f;
-		Color c = Color.black;
-		c.r = inv * ((val >> 24) & 0xFF);
-		c.g = inv * ((val >> 16) & 0xFF);
-		c.b = inv * ((val >> 8) & 0xFF);
-		c.a = inv * (val & 0xFF);
-		return c;
-	}
-
-	public static string IntToBinary(int val, int bits)
-	{
-		string final = "";
-		for (int i = bits; i > 0; )
-		{
-			if (i == 8 || i == 16 || i == 24) final += " ";
-			final += ((val & (1 << --i)) != 0) ? '1' : '0';
-		}
-		return final;
 	}
 
 	/// <summary>Pixel rectangle to 0..1 texture coordinates (origin at the bottom).</summary>
@@ -83,35 +26,6 @@ public static class NGUIMath
 			final.yMax = 1f - rect.yMin / height;
 		}
 		return final;
-	}
-
-	public static Rect ConvertToPixels(Rect rect, int width, int height, bool round)
-	{
-		Rect final = rect;
-		if (round)
-		{
-			final.xMin = Mathf.RoundToInt(rect.xMin * width);
-			final.xMax = Mathf.RoundToInt(rect.xMax * width);
-			final.yMin = Mathf.RoundToInt((1f - rect.yMax) * height);
-			final.yMax = Mathf.RoundToInt((1f - rect.yMin) * height);
-		}
-		else
-		{
-			final.xMin = rect.xMin * width;
-			final.xMax = rect.xMax * width;
-			final.yMin = (1f - rect.yMax) * height;
-			final.yMax = (1f - rect.yMin) * height;
-		}
-		return final;
-	}
-
-	public static Rect MakePixelPerfect(Rect rect)
-	{
-		rect.xMin = Mathf.RoundToInt(rect.xMin);
-		rect.yMin = Mathf.RoundToInt(rect.yMin);
-		rect.xMax = Mathf.RoundToInt(rect.xMax);
-		rect.yMax = Mathf.RoundToInt(rect.yMax);
-		return rect;
 	}
 
 	/// <summary>Offset that brings the min..max rectangle inside the area min..max (centred when larger).</summary>
@@ -247,17 +161,6 @@ public static class NGUIMath
 		return vTotal.magnitude * 0.06f;
 	}
 
-	public static Vector2 SpringDampen(ref Vector2 velocity, float strength, float deltaTime)
-	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		float dampeningFactor = 1f - strength * 0.001f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		float totalDampening = Mathf.Pow(dampeningFactor, ms);
-		Vector2 vTotal = velocity * ((totalDampening - 1f) / Mathf.Log(dampeningFactor));
-		velocity = velocity * totalDampening;
-		return vTotal * 0.06f;
-	}
-
 	/// <summary>Share of the way to move this frame for a spring of the given strength.</summary>
 	public static float SpringLerp(float strength, float deltaTime)
 	{
@@ -288,18 +191,6 @@ public static class NGUIMath
 		return Vector3.Lerp(from, to, SpringLerp(strength, deltaTime));
 	}
 
-	public static Quaternion SpringLerp(Quaternion from, Quaternion to, float strength, float deltaTime)
-	{
-		return Quaternion.Slerp(from, to, SpringLerp(strength, deltaTime));
-	}
-
-	public static float RotateTowards(float from, float to, float maxAngle)
-	{
-		float diff = WrapAngle(to - from);
-		if (Mathf.Abs(diff) > maxAngle) diff = maxAngle * Mathf.Sign(diff);
-		return from + diff;
-	}
-
 	/// <summary>Where the pivot lies inside the rectangle: (0,0) bottom-left .. (1,1) top-right.</summary>
 	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
 	{
@@ -314,56 +205,4 @@ public static class NGUIMath
 		return v;
 	}
 
-	public static UIWidget.Pivot GetPivot(Vector2 offset)
-	{
-		if (offset.x == 0f)
-		{
-			if (offset.y == 0f) return UIWidget.Pivot.BottomLeft;
-			if (offset.y == 1f) return UIWidget.Pivot.TopLeft;
-			return UIWidget.Pivot.Left;
-		}
-		else if (offset.x == 1f)
-		{
-			if (offset.y == 0f) return UIWidget.Pivot.BottomRight;
-			if (offset.y == 1f) return UIWidget.Pivot.TopRight;
-			return UIWidget.Pivot.Right;
-		}
-		else
-		{
-			if (offset.y == 0f) return UIWidget.Pivot.Bottom;
-			if (offset.y == 1f) return UIWidget.Pivot.Top;
-			return UIWidget.Pivot.Center;
-		}
-	}
-
-	public static void MoveWidget(UIRect w, float x, float y) { MoveRect(w, x, y); }
-
-	public static void MoveRect(UIRect rect, float x, float y)
-	{
-		int ix = Mathf.FloorToInt(x + 0.5f);
-		int iy = Mathf.FloorToInt(y + 0.5f);
-		rect.cachedTransform.localPosition += new Vector3(ix, iy);
-		int anchorCount = 0;
-		if (rect.leftAnchor.target) { ++anchorCount; rect.leftAnchor.absolute += ix; }
-		if (rect.rightAnchor.target) { ++anchorCount; rect.rightAnchor.absolute += ix; }
-		if (rect.bottomAnchor.target) { ++anchorCount; rect.bottomAnchor.absolute += iy; }
-		if (rect.topAnchor.target) { ++anchorCount; rect.topAnchor.absolute += iy; }
-		if (anchorCount != 0) rect.UpdateAnchors();
-	}
-
-	/// <summary>Screen point to the local space of a transform seen by the camera.</summary>
-	public static Vector3 ScreenToPixels(Vector2 pos, Transform relativeTo)
-	{
-		int layer = relativeTo.gameObject.layer;
-		Camera cam = NGUITools.FindCameraForLayer(layer);
-		if (cam == null) return pos;
-		Vector3 wp = cam.ScreenToWorldPoint(pos);
-		return relativeTo.InverseTransformPoint(wp);
-	}
-
-	public static Vector2 ScreenToParentPixels(Vector2 pos, Transform relativeTo)
-	{
-		Vector3 p = ScreenToPixels(pos, relativeTo.parent != null ? relativeTo.parent : relativeTo);
-		return new Vector2(p.x, p.y);
-	}
 }

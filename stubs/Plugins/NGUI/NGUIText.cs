@@ -45,8 +45,6 @@ public static class NGUIText
 		useSymbols = (bitmapFont != null && bitmapFont.hasSymbols) && encoding && symbolStyle != SymbolStyle.None;
 	}
 
-	public static void Update(bool request) { Update(); }
-
 	/// <summary>Width of one character (plus kerning against prev), in the label's units.</summary>
 	public static float GetGlyphWidth(int ch, int prev)
 	{
@@ -70,52 +68,11 @@ public static class NGUIText
 			|| (ch >= 0xF900 && ch <= 0xFAFF) || (ch >= 0xFE30 && ch <= 0xFE4F) || (ch >= 0xFF00 && ch <= 0xFF60) || (ch >= 0xFFE0 && ch <= 0xFFE6));
 	}
 
-	// ---- colours and symbols
-
-	public static int HexToDecimal(char ch)
-	{
-		if (ch >= '0' && ch <= '9') return ch - '0';
-		if (ch >= 'a' && ch <= 'f') return ch - 'a' + 10;
-		if (ch >= 'A' && ch <= 'F') return ch - 'A' + 10;
-		return 0xF;
-	}
+	// ---- markup symbols
 
 	static bool IsHex(char ch)
 	{
 		return (ch >= '0' && ch <= '9') || (ch >= 'a' && ch <= 'f') || (ch >= 'A' && ch <= 'F');
-	}
-
-	public static string EncodeColor(Color c) { return EncodeColor24(c); }
-
-	public static string EncodeColor(string text, Color c) { return "[c][" + EncodeColor24(c) + "]" + text + "[-][/c]"; }
-
-	public static string EncodeColor24(Color c)
-	{
-		int i = 0xFFFFFF & (NGUIMath.ColorToInt(c) >> 8);
-		return NGUIMath.DecimalToHex24(i);
-	}
-
-	public static string EncodeColor32(Color c)
-	{
-		int i = NGUIMath.ColorToInt(c);
-		return NGUIMath.DecimalToHex32(i);
-	}
-
-	public static Color ParseColor24(string text, int offset)
-	{
-		int r = (HexToDecimal(text[offset]) << 4) | HexToDecimal(text[offset + 1]);
-		int g = (HexToDecimal(text[offset + 2]) << 4) | HexToDecimal(text[offset + 3]);
-		int b = (HexToDecimal(text[offset + 4]) << 4) | HexToDecimal(text[offset + 5]);
-		float f = 1f / 255f;
-		return new Color(f * r, f * g, f * b);
-	}
-
-	public static Color ParseColor32(string text, int offset)
-	{
-		Color c = ParseColor24(text, offset);
-		int a = (HexToDecimal(text[offset + 6]) << 4) | HexToDecimal(text[offset + 7]);
-		c.a = a / 255f;
-		return c;
 	}
 
 	/// <summary>Length of the markup tag starting at index (0 when there is none there).</summary>
@@ -162,15 +119,6 @@ public static class NGUIText
 			if (closing != -1) return closing - index + 1;
 		}
 		return 0;
-	}
-
-	/// <summary>True when a markup tag starts at index; index then points past it.</summary>
-	public static bool ParseSymbol(string text, ref int index)
-	{
-		int len = SymbolLength(text, index);
-		if (len == 0) return false;
-		index += len;
-		return true;
 	}
 
 	/// <summary>The text without its markup tags.</summary>
@@ -224,23 +172,6 @@ public static class NGUIText
 		v.y = lines * finalLineHeight - spacingY * fontScale;
 		if (v.y < 0f) v.y = 0f;
 		return v;
-	}
-
-	/// <summary>Index of the character nearest to the given horizontal offset on the text's first line.</summary>
-	public static int CalculateOffsetToFit(string text)
-	{
-		if (string.IsNullOrEmpty(text) || regionWidth < 1) return 0;
-		float remaining = regionWidth;
-		int prev = 0;
-		int i = text.Length;
-		while (i > 0 && remaining > 0f)
-		{
-			int ch = text[--i];
-			remaining -= GetGlyphWidth(ch, prev) + finalSpacingX;
-			prev = ch;
-		}
-		if (remaining < 0f) ++i;
-		return i;
 	}
 
 	public static bool WrapText(string text, out string finalText) { return WrapText(text, out finalText, false); }

@@ -6,45 +6,8 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	static float mGlobalVolume = 1f;
-	static bool mLoaded = false;
-
-	/// <summary>Volume of NGUI's UI sounds (kept in PlayerPrefs as "Sound"); no sound is played here.</summary>
-	public static float soundVolume
-	{
-		get
-		{
-			if (!mLoaded)
-			{
-				mLoaded = true;
-				mGlobalVolume = PlayerPrefs.GetFloat("Sound", 1f);
-			}
-			return mGlobalVolume;
-		}
-		set
-		{
-			if (mGlobalVolume != value)
-			{
-				mLoaded = true;
-				mGlobalVolume = value;
-				PlayerPrefs.SetFloat("Sound", value);
-			}
-		}
-	}
 
 	public static Vector2 screenSize { get { return new Vector2(Screen.width, Screen.height); } }
-
-	public static string GetHierarchy(GameObject obj)
-	{
-		if (obj == null) return "";
-		string path = obj.name;
-		while (obj.transform.parent != null)
-		{
-			obj = obj.transform.parent.gameObject;
-			path = obj.name + "\\" + path;
-		}
-		return path;
-	}
 
 	public static string GetFuncName(object obj, string method)
 	{
@@ -179,18 +142,6 @@ public static class NGUITools
 
 	public static T AddChild<T>(GameObject parent, bool undo) where T : Component { return AddChild<T>(parent); }
 
-	public static int CalculateRaycastDepth(GameObject go)
-	{
-		UIWidget w = go.GetComponent<UIWidget>();
-		if (w != null) return w.raycastDepth;
-		UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>();
-		if (widgets.Length == 0) return 0;
-		int depth = int.MaxValue;
-		for (int i = 0; i < widgets.Length; ++i)
-			if (widgets[i].enabled) depth = Mathf.Min(depth, widgets[i].raycastDepth);
-		return depth;
-	}
-
 	/// <summary>One more than the highest widget depth under go.</summary>
 	public static int CalculateNextDepth(GameObject go)
 	{
@@ -240,13 +191,6 @@ public static class NGUITools
 	public static void BringForward(GameObject go)
 	{
 		int val = AdjustDepth(go, 1000);
-		if (val == 1) NormalizePanelDepths();
-		else if (val == 2) NormalizeWidgetDepths();
-	}
-
-	public static void PushBack(GameObject go)
-	{
-		int val = AdjustDepth(go, -1000);
 		if (val == 1) NormalizePanelDepths();
 		else if (val == 2) NormalizeWidgetDepths();
 	}
@@ -313,16 +257,6 @@ public static class NGUITools
 		return widget;
 	}
 
-	public static UISprite AddSprite(GameObject go, UIAtlas atlas, string spriteName)
-	{
-		UISpriteData sp = (atlas != null) ? atlas.GetSprite(spriteName) : null;
-		UISprite sprite = AddWidget<UISprite>(go);
-		sprite.type = (sp == null || !sp.hasBorder) ? UIBasicSprite.Type.Simple : UIBasicSprite.Type.Sliced;
-		sprite.atlas = atlas;
-		sprite.spriteName = spriteName;
-		return sprite;
-	}
-
 	public static GameObject GetRoot(GameObject go)
 	{
 		Transform t = go.transform;
@@ -375,29 +309,6 @@ public static class NGUITools
 			child.parent = null;
 			Object.Destroy(child.gameObject);
 		}
-	}
-
-	public static void Broadcast(string funcName)
-	{
-		GameObject[] gos = Object.FindObjectsOfType<GameObject>();
-		for (int i = 0, imax = gos.Length; i < imax; ++i) gos[i].SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-	}
-
-	public static void Broadcast(string funcName, object param)
-	{
-		GameObject[] gos = Object.FindObjectsOfType<GameObject>();
-		for (int i = 0, imax = gos.Length; i < imax; ++i) gos[i].SendMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
-	}
-
-	public static bool IsChild(Transform parent, Transform child)
-	{
-		if (parent == null || child == null) return false;
-		while (child != null)
-		{
-			if (child == parent) return true;
-			child = child.parent;
-		}
-		return false;
 	}
 
 	static void Activate(Transform t) { Activate(t, false); }
@@ -466,21 +377,6 @@ public static class NGUITools
 		for (int i = 0, imax = t.childCount; i < imax; ++i) SetLayer(t.GetChild(i).gameObject, layer);
 	}
 
-	public static Vector3 Round(Vector3 v)
-	{
-		v.x = Mathf.Round(v.x);
-		v.y = Mathf.Round(v.y);
-		v.z = Mathf.Round(v.z);
-		return v;
-	}
-
-	public static void MakePixelPerfect(Transform t)
-	{
-		UIWidget w = t.GetComponent<UIWidget>();
-		if (w != null) w.MakePixelPerfect();
-		for (int i = 0, imax = t.childCount; i < imax; ++i) MakePixelPerfect(t.GetChild(i));
-	}
-
 	/// <summary>The colour with its RGB multiplied by its alpha.</summary>
 	public static Color ApplyPMA(Color c)
 	{
@@ -512,28 +408,4 @@ public static class NGUITools
 
 	public static T[] FindActive<T>() where T : Component { return Object.FindObjectsOfType<T>(); }
 
-	public static Vector3[] GetSides(this Camera cam) { return GetSides(cam, Mathf.Lerp(cam.nearClipPlane, cam.farClipPlane, 0.5f), null); }
-
-	/// <summary>The camera's view sides (left, top, right, bottom) at a depth, in relativeTo's space.</summary>
-	public static Vector3[] GetSides(this Camera cam, float depth, Transform relativeTo)
-	{
-		Vector3[] sides = new Vector3[4];
-		sides[0] = cam.ViewportToWorldPoint(new Vector3(0f, 0.5f, depth));
-		sides[1] = cam.ViewportToWorldPoint(new Vector3(0.5f, 1f, depth));
-		sides[2] = cam.ViewportToWorldPoint(new Vector3(1f, 0.5f, depth));
-		sides[3] = cam.ViewportToWorldPoint(new Vector3(0.5f, 0f, depth));
-		if (relativeTo != null)
-			for (int i = 0; i < 4; ++i) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
-		return sides;
-	}
-
-	public static Vector3[] GetWorldCorners(this Camera cam, float depth)
-	{
-		Vector3[] corners = new Vector3[4];
-		corners[0] = cam.ViewportToWorldPoint(new Vector3(0f, 0f, depth));
-		corners[1] = cam.ViewportToWorldPoint(new Vector3(0f, 1f, depth));
-		corners[2] = cam.ViewportToWorldPoint(new Vector3(1f, 1f, depth));
-		corners[3] = cam.ViewportToWorldPoint(new Vector3(1f, 0f, depth));
-		return corners;
-	}
 }

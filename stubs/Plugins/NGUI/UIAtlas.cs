@@ -133,12 +133,6 @@ public class UIAtlas : MonoBehaviour
 			if (mSprites[i] != null && !mSpriteIndices.ContainsKey(mSprites[i].name)) mSpriteIndices[mSprites[i].name] = i;
 	}
 
-	public void SortAlphabetically()
-	{
-		mSprites.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		MarkSpriteListAsChanged();
-	}
-
 	public BetterList<string> GetListOfSprites()
 	{
 		if (mReplacement != null) return mReplacement.GetListOfSprites();
@@ -147,35 +141,6 @@ public class UIAtlas : MonoBehaviour
 		{
 			UISpriteData s = mSprites[i];
 			if (s != null && !string.IsNullOrEmpty(s.name)) list.Add(s.name);
-		}
-		return list;
-	}
-
-	/// <summary>Names containing every space-separated word of match (an exact name comes alone).</summary>
-	public BetterList<string> GetListOfSprites(string match)
-	{
-		if (mReplacement != null) return mReplacement.GetListOfSprites(match);
-		if (string.IsNullOrEmpty(match)) return GetListOfSprites();
-		BetterList<string> list = new BetterList<string>();
-		for (int i = 0; i < mSprites.Count; ++i)
-		{
-			UISpriteData s = mSprites[i];
-			if (s != null && !string.IsNullOrEmpty(s.name) && string.Equals(match, s.name, System.StringComparison.OrdinalIgnoreCase))
-			{
-				list.Add(s.name);
-				return list;
-			}
-		}
-		string[] keywords = match.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
-		for (int i = 0; i < keywords.Length; ++i) keywords[i] = keywords[i].ToLower();
-		for (int i = 0; i < mSprites.Count; ++i)
-		{
-			UISpriteData s = mSprites[i];
-			if (s == null || string.IsNullOrEmpty(s.name)) continue;
-			string tl = s.name.ToLower();
-			int matches = 0;
-			for (int b = 0; b < keywords.Length; ++b) if (tl.Contains(keywords[b])) ++matches;
-			if (matches == keywords.Length) list.Add(s.name);
 		}
 		return list;
 	}
@@ -197,12 +162,6 @@ public class UIAtlas : MonoBehaviour
 		UIFont[] fonts = NGUITools.FindActive<UIFont>();
 		for (int i = 0; i < fonts.Length; ++i)
 			if (References(fonts[i].atlas)) fonts[i].MarkAsChanged();
-	}
-
-	public static bool CheckIfRelated(UIAtlas a, UIAtlas b)
-	{
-		if (a == null || b == null) return false;
-		return a == b || a.References(b) || b.References(a);
 	}
 
 	public bool References(UIAtlas atlas)

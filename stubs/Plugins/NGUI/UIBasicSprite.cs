@@ -18,10 +18,6 @@ public abstract class UIBasicSprite : UIWidget
 	[HideInInspector][SerializeField] protected Flip mFlip = Flip.Nothing;
 
 	public AdvancedType centerType = AdvancedType.Sliced;
-	public AdvancedType leftType = AdvancedType.Sliced;
-	public AdvancedType rightType = AdvancedType.Sliced;
-	public AdvancedType bottomType = AdvancedType.Sliced;
-	public AdvancedType topType = AdvancedType.Sliced;
 
 	public virtual Type type
 	{

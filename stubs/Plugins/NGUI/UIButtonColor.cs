@@ -13,7 +13,6 @@ public class UIButtonColor : UIWidgetContainer
 	public Color disabledColor = Color.grey;
 	public float duration = 0.2f;
 
-	[System.NonSerialized] protected Color mStartingColor;
 	[System.NonSerialized] protected Color mDefaultColor;
 	[System.NonSerialized] protected bool mInitDone = false;
 	[System.NonSerialized] protected UIWidget mWidget;
@@ -40,13 +39,6 @@ public class UIButtonColor : UIWidgetContainer
 
 	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
-	public void ResetDefaultColor() { defaultColor = mStartingColor; }
-
-	public void CacheDefaultColor()
-	{
-		if (!mInitDone) OnInit();
-	}
-
 	protected virtual void Start()
 	{
 		if (!mInitDone) OnInit();
@@ -58,12 +50,7 @@ public class UIButtonColor : UIWidgetContainer
 		mInitDone = true;
 		if (tweenTarget == null) tweenTarget = gameObject;
 		if (tweenTarget != null) mWidget = tweenTarget.GetComponent<UIWidget>();
-		if (mWidget != null)
-		{
-			mDefaultColor = mWidget.color;
-			mStartingColor = mDefaultColor;
-		}
-		else mDefaultColor = mStartingColor = Color.white;
+		mDefaultColor = (mWidget != null) ? mWidget.color : Color.white;
 	}
 
 	protected virtual void OnEnable()

@@ -8,32 +8,23 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ClickNotification { None, Always, BasedOnDelta }
-	public enum EventType { World_3D, UI_3D, World_2D, UI_2D }
 	public enum ControlScheme { Mouse, Touch, Controller }
 
 	/// <summary>What is known about a touch (or the mouse).</summary>
 	public class MouseOrTouch
 	{
-		public KeyCode key = KeyCode.None;
 		public Vector2 pos;
 		public Vector2 lastPos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
-		public Camera pressedCam;
 		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
 		public float pressTime = 0f;
 		public float clickTime = 0f;
-		public ClickNotification clickNotification = ClickNotification.Always;
-		public bool touchBegan = true;
-		public bool pressStarted = false;
 		public bool dragStarted = false;
-		public int ignoreDelta = 0;
 
-		public float deltaTime { get { return RealTime.time - pressTime; } }
 		public bool isOverUI { get { return current != null && current != fallThrough && NGUITools.FindInParents<UIRoot>(current) != null; } }
 	}
 
@@ -66,36 +57,16 @@ public class UICamera : MonoBehaviour
 	public static Vector2 lastTouchPosition = Vector2.zero;
 	public static Vector2 lastEventPosition { get { return lastTouchPosition; } set { lastTouchPosition = value; } }
 	public static Vector3 lastWorldPosition = Vector3.zero;
-	public static RaycastHit lastHit;
 	public static UICamera current = null;
 	public static Camera currentCamera = null;
 	public static ControlScheme currentScheme = ControlScheme.Touch;
 	public static int currentTouchID = -100;
-	public static KeyCode currentKey = KeyCode.None;
 	public static MouseOrTouch currentTouch = null;
-	public static bool inputHasFocus = false;
 	public static GameObject genericEventHandler;
 	public static GameObject fallThrough;
 	public static GameObject controller;
 	public static MouseOrTouch[] mouse = new MouseOrTouch[] { new MouseOrTouch(), new MouseOrTouch(), new MouseOrTouch() };
 	public static Dictionary<int, MouseOrTouch> touches = new Dictionary<int, MouseOrTouch>();
-
-	public EventType eventType = EventType.UI_3D;
-	public bool eventsGoToColliders = false;
-	public LayerMask eventReceiverMask = -1;
-	public bool debug = false;
-	public bool useMouse = true;
-	public bool useTouch = true;
-	public bool allowMultiTouch = true;
-	public bool useKeyboard = true;
-	public bool useController = true;
-	public bool stickyTooltip = true;
-	public float tooltipDelay = 1f;
-	public float mouseDragThreshold = 4f;
-	public float mouseClickThreshold = 10f;
-	public float touchDragThreshold = 40f;
-	public float touchClickThreshold = 40f;
-	public float rangeDistance = -1f;
 
 	static GameObject mHover;
 	static GameObject mSelected;
@@ -103,31 +74,12 @@ public class UICamera : MonoBehaviour
 	static int mWidth = 0;
 	static int mHeight = 0;
 
+	/// <summary>Whether more than one touch is handled at a time.</summary>
+	public bool allowMultiTouch = true;
+
 	Camera mCam;
 
 	public static bool isDragging = false;
-
-	public static int touchCount
-	{
-		get
-		{
-			int count = 0;
-			foreach (KeyValuePair<int, MouseOrTouch> t in touches) if (t.Value.pressed != null) ++count;
-			for (int i = 0; i < mouse.Length; ++i) if (mouse[i].pressed != null) ++count;
-			return count;
-		}
-	}
-
-	public static int dragCount
-	{
-		get
-		{
-			int count = 0;
-			foreach (KeyValuePair<int, MouseOrTouch> t in touches) if (t.Value.dragged != null) ++count;
-			for (int i = 0; i < mouse.Length; ++i) if (mouse[i].dragged != null) ++count;
-			return count;
-		}
-	}
 
 	/// <summary>Whether the current touch is over a UI object.</summary>
 	public static bool isOverUI
@@ -171,22 +123,6 @@ public class UICamera : MonoBehaviour
 		foreach (KeyValuePair<int, MouseOrTouch> touch in touches) if (touch.Value.pressed == go) return true;
 		return false;
 	}
-
-	public static MouseOrTouch GetTouch(int id)
-	{
-		if (id < 0 && id >= -3) return mouse[-id - 1];
-		MouseOrTouch touch;
-		if (!touches.TryGetValue(id, out touch))
-		{
-			touch = new MouseOrTouch();
-			touch.pressTime = RealTime.time;
-			touch.touchBegan = true;
-			touches.Add(id, touch);
-		}
-		return touch;
-	}
-
-	public static void RemoveTouch(int id) { touches.Remove(id); }
 
 	public static Camera mainCamera
 	{

@@ -11,7 +11,6 @@ public class UIDrawCall
 	static BetterList<UIDrawCall> mActiveList = new BetterList<UIDrawCall>();
 
 	public static BetterList<UIDrawCall> activeList { get { return mActiveList; } }
-	public static BetterList<UIDrawCall> list { get { return mActiveList; } }
 
 	public int widgetCount = 0;
 	public int depthStart = int.MaxValue;
@@ -53,11 +52,8 @@ public class UIDrawCall
 	public bool isActive { get { return mVisible; } set { mVisible = value; } }
 
 	public Material baseMaterial { get { return mMaterial; } set { if (mMaterial != value) { mMaterial = value; isDirty = true; } } }
-	public Material dynamicMaterial { get { return mMaterial; } }
 	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
 	public Shader shader { get { return mShader; } set { if (mShader != value) { mShader = value; isDirty = true; } } }
-
-	public bool isClipped { get { return panel != null && panel.clipping != Clipping.None; } }
 
 	public static UIDrawCall Create(UIPanel panel, Material mat, Texture tex, Shader shader)
 	{
@@ -98,15 +94,4 @@ public class UIDrawCall
 		mActiveList.Remove(dc);
 	}
 
-	public static void ClearAll()
-	{
-		while (mActiveList.size > 0) Destroy(mActiveList[mActiveList.size - 1]);
-	}
-
-	public static int Count(UIPanel panel)
-	{
-		int count = 0;
-		for (int i = 0; i < mActiveList.size; ++i) if (mActiveList[i].manager == panel) ++count;
-		return count;
-	}
 }

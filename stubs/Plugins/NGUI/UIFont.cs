@@ -234,19 +234,6 @@ public class UIFont : MonoBehaviour
 		}
 	}
 
-	public BMSymbol MatchSymbol(string text, int offset, int textLength)
-	{
-		List<BMSymbol> list = symbols;
-		for (int i = 0; i < list.Count; ++i)
-		{
-			BMSymbol sym = list[i];
-			int len = sym.length;
-			if (len == 0 || textLength - offset < len) continue;
-			if (string.CompareOrdinal(text, offset, sym.sequence, 0, len) == 0) return sym;
-		}
-		return null;
-	}
-
 	/// <summary>Clears the cached glyph measures and makes every label using this font work out its text again.</summary>
 	public void MarkAsChanged()
 	{

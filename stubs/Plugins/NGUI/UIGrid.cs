@@ -74,30 +74,6 @@ public class UIGrid : UIWidgetContainer
 		return (index < list.Count) ? list[index] : null;
 	}
 
-	public int GetIndex(Transform trans) { return GetChildList().IndexOf(trans); }
-
-	public void AddChild(Transform trans) { AddChild(trans, true); }
-
-	public void AddChild(Transform trans, bool sort)
-	{
-		if (trans != null)
-		{
-			trans.parent = transform;
-			ResetPosition(GetChildList());
-		}
-	}
-
-	public bool RemoveChild(Transform t)
-	{
-		List<Transform> list = GetChildList();
-		if (list.Remove(t))
-		{
-			ResetPosition(list);
-			return true;
-		}
-		return false;
-	}
-
 	protected virtual void Init()
 	{
 		mInitDone = true;
@@ -116,7 +92,7 @@ public class UIGrid : UIWidgetContainer
 
 	protected virtual void Update()
 	{
-		Reposition();
+		if (mReposition) Reposition();
 		enabled = false;
 	}
 

@@ -9,8 +9,6 @@ public class UIInput : MonoBehaviour
 {
 	public enum InputType { Standard, AutoCorrect, Password }
 	public enum Validation { None, Integer, Float, Alphanumeric, Username, Name }
-	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-	public enum OnReturnKey { Default, Submit, NewLine }
 
 	public delegate char OnValidate(string text, int charIndex, char addedChar);
 
@@ -19,15 +17,10 @@ public class UIInput : MonoBehaviour
 
 	public UILabel label;
 	public InputType inputType = InputType.Standard;
-	public OnReturnKey onReturnKey = OnReturnKey.Default;
-	public KeyboardType keyboardType = KeyboardType.Default;
-	public bool hideInput = false;
 	public Validation validation = Validation.None;
 	public int characterLimit = 0;
 	public string savedAs;
 	public Color activeTextColor = Color.white;
-	public Color caretColor = new Color(1f, 1f, 1f, 0.8f);
-	public Color selectionColor = new Color(1f, 223f / 255f, 141f / 255f, 0.5f);
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public OnValidate onValidate;
@@ -52,10 +45,6 @@ public class UIInput : MonoBehaviour
 			UpdateLabel();
 		}
 	}
-
-	public bool inputShouldBeHidden { get { return hideInput && label != null && !label.multiLine && inputType != InputType.Password; } }
-
-	public string text { get { return value; } set { this.value = value; } }
 
 	public string value
 	{
@@ -90,8 +79,6 @@ public class UIInput : MonoBehaviour
 			else UICamera.selectedObject = gameObject;
 		}
 	}
-
-	public bool selected { get { return isSelected; } set { isSelected = value; } }
 
 	/// <summary>The text with the characters the validation does not allow left out.</summary>
 	public string Validate(string val)
@@ -230,17 +217,4 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	public void RemoveFocus() { isSelected = false; }
-
-	public void SaveValue() { SaveToPlayerPrefs(mValue); }
-
-	public void LoadValue()
-	{
-		if (!string.IsNullOrEmpty(savedAs))
-		{
-			string val = mValue.Replace("\\n", "\n");
-			mValue = "";
-			value = PlayerPrefs.HasKey(savedAs) ? PlayerPrefs.GetString(savedAs) : val;
-		}
-	}
 }

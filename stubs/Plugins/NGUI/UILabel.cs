@@ -143,6 +143,7 @@ public class UILabel : UIWidget
 				mText = value;
 				MarkAsChanged();
 			}
+			ProcessAndRequest();
 			if (autoResizeBoxCollider) ResizeCollider();
 		}
 	}
@@ -300,16 +301,6 @@ public class UILabel : UIWidget
 		{
 			if (shouldBeProcessed) ProcessText();
 			return mCalculatedSize;
-		}
-	}
-
-	/// <summary>The font size actually used (after shrinking).</summary>
-	public int finalFontSize
-	{
-		get
-		{
-			if (shouldBeProcessed) ProcessText();
-			return Mathf.RoundToInt(mScale * mPrintedSize);
 		}
 	}
 

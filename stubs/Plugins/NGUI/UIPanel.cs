@@ -16,12 +16,7 @@ public class UIPanel : UIRect
 	public OnGeometryUpdated onGeometryUpdated;
 	public OnClippingMoved onClipMove;
 
-	public bool showInPanelTool = true;
-	public bool generateNormals = false;
-	public bool widgetsAreStatic = false;
-	public bool cullWhileDragging = true;
 	public bool alwaysOnScreen = false;
-	public bool anchorOffset = false;
 	public bool softBorderPadding = true;
 	public RenderQueue renderQueue = RenderQueue.Automatic;
 	public int startingRenderQueue = 3000;
@@ -47,16 +42,6 @@ public class UIPanel : UIRect
 	[System.NonSerialized] Vector3[] mCorners = new Vector3[4];
 
 	static int mUpdateFrame = -1;
-
-	public static int nextUnusedDepth
-	{
-		get
-		{
-			int highest = int.MinValue;
-			for (int i = 0, imax = list.Count; i < imax; ++i) highest = Mathf.Max(highest, list[i].depth);
-			return (highest == int.MinValue) ? 0 : highest + 1;
-		}
-	}
 
 	public override bool canBeAnchored { get { return mClipping != UIDrawCall.Clipping.None; } }
 
@@ -129,9 +114,6 @@ public class UIPanel : UIRect
 	public float width { get { return GetViewSize().x; } }
 	public float height { get { return GetViewSize().y; } }
 
-	public bool halfPixelOffset { get { return false; } }
-	public bool usedForUI { get { return true; } }
-
 	public UIPanel parentPanel { get { return mParentPanel; } }
 
 	public int clipCount
@@ -149,7 +131,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; } }
 	public bool hasCumulativeClipping { get { return clipCount != 0; } }
 
 	public Vector2 clipOffset
@@ -209,8 +190,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public Vector4 clipRange { get { return baseClipRegion; } set { baseClipRegion = value; } }
-
 	/// <summary>The clip region as used: offset included; without clipping the whole view.</summary>
 	public Vector4 finalClipRegion
 	{
@@ -265,8 +244,6 @@ public class UIPanel : UIRect
 		if (rt != null) return new Vector2(rt.activeWidth, rt.activeHeight);
 		return NGUITools.screenSize;
 	}
-
-	public Vector2 GetWindowSize() { return GetViewSize(); }
 
 	public override float CalculateFinalAlpha(int frameID)
 	{
@@ -336,23 +313,6 @@ public class UIPanel : UIRect
 		return true;
 	}
 
-	public bool Affects(UIWidget w)
-	{
-		if (w == null) return false;
-		UIPanel expected = w.panel;
-		if (expected == null) return false;
-		UIPanel p = this;
-		while (p != null)
-		{
-			if (p == expected) return true;
-			if (!p.hasCumulativeClipping) return false;
-			p = p.mParentPanel;
-		}
-		return false;
-	}
-
-	public void RebuildAllDrawCalls() { mRebuild = true; }
-
 	/// <summary>Makes every widget refill and every draw call rebuild.</summary>
 	public void SetDirty()
 	{
@@ -360,14 +320,6 @@ public class UIPanel : UIRect
 		Invalidate(true);
 		for (int i = 0; i < widgets.Count; ++i) widgets[i].fillGeometry = true;
 	}
-
-	protected override void Awake()
-	{
-		base.Awake();
-		mHalfPixelOffset = false;
-	}
-
-	[System.NonSerialized] bool mHalfPixelOffset = false;
 
 	void FindParent()
 	{

@@ -63,16 +63,6 @@ public class UIPopupList : UIWidgetContainer
 		itemData.Add(data);
 	}
 
-	public void RemoveItem(string text)
-	{
-		int index = items.IndexOf(text);
-		if (index != -1)
-		{
-			items.RemoveAt(index);
-			itemData.RemoveAt(index);
-		}
-	}
-
 	protected void TriggerCallbacks()
 	{
 		if (current != this)

@@ -92,8 +92,6 @@ public abstract class UIRect : MonoBehaviour
 	public GameObject cachedGameObject { get { if (mGo == null) mGo = gameObject; return mGo; } }
 	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
 
-	public Camera anchorCamera { get { UIRoot r = root; return r != null ? NGUITools.FindCameraForLayer(cachedGameObject.layer) : null; } }
-
 	public bool isFullyAnchored { get { return leftAnchor.target && rightAnchor.target && topAnchor.target && bottomAnchor.target; } }
 	public virtual bool isAnchoredHorizontally { get { return leftAnchor.target || rightAnchor.target; } }
 	public virtual bool isAnchoredVertically { get { return bottomAnchor.target || topAnchor.target; } }

@@ -10,7 +10,6 @@ public class UIScrollView : MonoBehaviour
 
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
 	public enum DragEffect { None, Momentum, MomentumAndSpring }
-	public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
 
 	public delegate void OnDragNotification();
 
@@ -19,12 +18,10 @@ public class UIScrollView : MonoBehaviour
 	public bool restrictWithinPanel = true;
 	public bool disableDragIfFits = false;
 	public bool smoothDragStart = true;
-	public bool iOSDragEmulation = true;
 	public float scrollWheelFactor = 0.25f;
 	public float momentumAmount = 35f;
 	public UIProgressBar horizontalScrollBar;
 	public UIProgressBar verticalScrollBar;
-	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 
@@ -72,17 +69,6 @@ public class UIScrollView : MonoBehaviour
 	public bool canMoveVertically
 	{
 		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-	}
-
-	/// <summary>Whether the content is wider than the panel's view.</summary>
-	public virtual bool shouldMoveHorizontally
-	{
-		get
-		{
-			float size = bounds.size.x;
-			if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) size += mPanel.clipSoftness.x * 2f;
-			return Mathf.RoundToInt(size - mPanel.width) > 0;
-		}
 	}
 
 	public virtual bool shouldMoveVertically
@@ -274,8 +260,6 @@ public class UIScrollView : MonoBehaviour
 		mPanel.clipOffset = new Vector2(clip.x - cr.x, clip.y - cr.y);
 		if (updateScrollbars) UpdateScrollbars(mDragID == -10);
 	}
-
-	public void InvalidateBounds() { mCalculatedBounds = false; }
 
 	/// <summary>Puts the content back at its start (its contentPivot corner at the panel's).</summary>
 	public void ResetPosition()

@@ -4,5 +4,4 @@ using UnityEngine;
 
 public class UISlider : UIProgressBar
 {
-	public float sliderValue { get { return value; } set { this.value = value; } }
 }

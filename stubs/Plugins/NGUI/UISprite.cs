@@ -6,7 +6,6 @@ public class UISprite : UIBasicSprite
 {
 	[HideInInspector][SerializeField] UIAtlas mAtlas;
 	[HideInInspector][SerializeField] string mSpriteName;
-	[HideInInspector][SerializeField] bool mFillCenter = true;
 
 	[System.NonSerialized] protected UISpriteData mSprite;
 	[System.NonSerialized] bool mSpriteSet = false;
@@ -64,20 +63,6 @@ public class UISprite : UIBasicSprite
 	}
 
 	public bool isValid { get { return GetAtlasSprite() != null; } }
-
-	public bool fillCenter
-	{
-		get { return centerType != AdvancedType.Invisible; }
-		set
-		{
-			if (value != (centerType != AdvancedType.Invisible))
-			{
-				centerType = value ? AdvancedType.Sliced : AdvancedType.Invisible;
-				mFillCenter = value;
-				MarkAsChanged();
-			}
-		}
-	}
 
 	public override Vector4 border
 	{
@@ -244,16 +229,6 @@ public class UISprite : UIBasicSprite
 			width = x;
 			height = y;
 		}
-	}
-
-	protected override void OnInit()
-	{
-		if (!mFillCenter)
-		{
-			mFillCenter = true;
-			centerType = AdvancedType.Invisible;
-		}
-		base.OnInit();
 	}
 
 	protected override void OnUpdate()

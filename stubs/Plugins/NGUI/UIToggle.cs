@@ -50,16 +50,6 @@ public class UIToggle : UIWidgetContainer
 		}
 	}
 
-	public static UIToggle GetActiveToggle(int group)
-	{
-		for (int i = 0; i < list.size; ++i)
-		{
-			UIToggle toggle = list[i];
-			if (toggle != null && toggle.group == group && toggle.mIsActive) return toggle;
-		}
-		return null;
-	}
-
 	void OnEnable() { list.Add(this); }
 
 	void OnDisable() { list.Remove(this); }

@@ -125,12 +125,6 @@ public abstract class UITweener : MonoBehaviour
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
-	public void RemoveOnFinished(EventDelegate del)
-	{
-		if (onFinished != null) onFinished.Remove(del);
-		if (mTemp != null) mTemp.Remove(del);
-	}
-
 	void OnDisable() { mStarted = false; }
 
 	/// <summary>Applies the tween at factor (0..1) through its easing method and curve.</summary>

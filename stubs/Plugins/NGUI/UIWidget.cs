@@ -11,7 +11,6 @@ public class UIWidget : UIRect
 
 	public delegate void OnDimensionsChanged();
 	public delegate void OnPostFillCallback(UIWidget widget, int bufferOffset, BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols);
-	public delegate bool HitCheck(Vector3 worldPos);
 
 	[HideInInspector][SerializeField] protected Color mColor = Color.white;
 	[HideInInspector][SerializeField] protected Pivot mPivot = Pivot.Center;
@@ -21,7 +20,6 @@ public class UIWidget : UIRect
 
 	public OnDimensionsChanged onChange;
 	public OnPostFillCallback onPostFill;
-	public HitCheck hitCheck;
 
 	public bool autoResizeBoxCollider = false;
 	public bool hideIfOffScreen = false;
@@ -106,20 +104,6 @@ public class UIWidget : UIRect
 	}
 
 	// ---- pivot, size, depth
-
-	public Pivot rawPivot
-	{
-		get { return mPivot; }
-		set
-		{
-			if (mPivot != value)
-			{
-				mPivot = value;
-				if (autoResizeBoxCollider) ResizeCollider();
-				MarkAsChanged();
-			}
-		}
-	}
 
 	/// <summary>Changing the pivot keeps the widget where it is on screen.</summary>
 	public Pivot pivot
@@ -403,14 +387,6 @@ public class UIWidget : UIRect
 		drawCall = null;
 	}
 
-	public void CheckLayer()
-	{
-		if (panel != null && panel.gameObject.layer != gameObject.layer)
-		{
-			gameObject.layer = panel.gameObject.layer;
-		}
-	}
-
 	public override void ParentHasChanged()
 	{
 		base.ParentHasChanged();
@@ -556,27 +532,6 @@ public class UIWidget : UIRect
 		cachedTransform.localPosition = pos;
 		Vector3 ls = cachedTransform.localScale;
 		cachedTransform.localScale = new Vector3(Mathf.Sign(ls.x), Mathf.Sign(ls.y), 1f);
-	}
-
-	public Bounds CalculateBounds() { return CalculateBounds(null); }
-
-	public Bounds CalculateBounds(Transform relativeParent)
-	{
-		if (relativeParent == null)
-		{
-			Vector3[] corners = localCorners;
-			Bounds b = new Bounds(corners[0], Vector3.zero);
-			for (int j = 1; j < 4; ++j) b.Encapsulate(corners[j]);
-			return b;
-		}
-		else
-		{
-			Matrix4x4 toLocal = relativeParent.worldToLocalMatrix;
-			Vector3[] corners = worldCorners;
-			Bounds b = new Bounds(toLocal.MultiplyPoint3x4(corners[0]), Vector3.zero);
-			for (int j = 1; j < 4; ++j) b.Encapsulate(toLocal.MultiplyPoint3x4(corners[j]));
-			return b;
-		}
 	}
 
 	/// <summary>Refills the geometry when the widget changed; true when it did.</summary>
