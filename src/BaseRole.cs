@@ -120,6 +120,7 @@ public class BaseRole : IObject
     public RoleMessage m_message;
     public RoleDistance m_distances;
     public RoleHatred m_hartred;
+    public RoleVoiceListen voiceListen = new RoleVoiceListen();
     public List<RoleUpdateBase> m_updates;
 
     protected bool m_isNeedGround = true;

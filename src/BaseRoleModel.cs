@@ -50,6 +50,20 @@ public class BaseRoleModel
         this.skillAgent = null;
     }
 
+    /// <summary>
+    /// Destroys the model's object (the one given to SetModel) and forgets it.
+    /// </summary>
+    public void DestroyModel()
+    {
+        if (transform != null)
+        {
+            Object.Destroy(transform.gameObject);
+        }
+        transform = null;
+        model = null;
+        Clear();
+    }
+
     public void SetModel(GameObject obj, BaseRole role)
     {
         if (role == null)

@@ -18,6 +18,7 @@ public class ExtraRoleManage
     public const int PASSIVE_TRAP = 101;
     public const int SWITCH_TRAP = 102;
     public const int END_TRAP = 200;
+    public enum Type { jurenboss = JIANT, pveprogress = ASSEMBLER + 1 } // extraType codes RolePrototype tests; pveprogress (a role outside the level's progress) has no creation case
 
     public static bool IsTrap(int type)
     {

@@ -41,7 +41,7 @@ public class GameChangeLoadUI
         }
         progress = 0;
 
-        if (levelInfo.sceneType == MapLevelInfo.SceneType.City)
+        if (levelInfo.sceneType == MapLevelInfo.SceneType.MainCity)
         {
             int maxCnt = s_panelsCity.Length;
             if (maxCnt != 0)

@@ -8,6 +8,7 @@ using Csv;
 public class GameModuleConfig 
 { 
     public static Dictionary<string, ModulePrototype> s_moduleOpenDict = new Dictionary<string, ModulePrototype>();
+    public enum ModuleCondition { Level = 1, Function = 2 } // ModulePrototype.m_condition: 1 summoner level, 2 a task done (opened through the guide)
 
     public static bool GetModulePrototype( string moduleId, out ModulePrototype prototype )
     {

@@ -294,9 +294,9 @@ public class GuildWarMgr : Singleton<GuildWarMgr>
 
 	public void BeginDekaronBattle(GWSelectBattleHero.State state, Local local,int teamid)
 	{
-		// Only one selection can run at a time. The state returns to Wait elsewhere, and while it
-		// is not Wait further requests are refused.
-		if(GWSelectBattleHero.state != GWSelectBattleHero.State.Wait)
+		// Only one selection can run at a time. The state returns to Null when the panel closes, and while it
+		// is not Null further requests are refused.
+		if(GWSelectBattleHero.state != GWSelectBattleHero.State.Null)
 		{
 			Debuger.LogError("GWSelectBattleHero.state:" + GWSelectBattleHero.state);
 			return;
@@ -571,7 +571,7 @@ public class GuildWarMgr : Singleton<GuildWarMgr>
 	void GetGuildTeamInfo(Packet packet)
 	{
 		// A team-info reply that arrives when no selection is pending is ignored.
-		if (GWSelectBattleHero.state == GWSelectBattleHero.State.Wait) {
+		if (GWSelectBattleHero.state == GWSelectBattleHero.State.Null) {
 			return;
 		}
 		GWSelectBattleData selecthero = new GWSelectBattleData ();

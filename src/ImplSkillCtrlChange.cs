@@ -40,7 +40,7 @@ public class ImplSkillCtrlChange
                 Skill skill = (Skill)para[0];
                 if (skill == null)
                     return false;
-                if (m_skill.m_isNormalSkill && m_skill.skillPrototype.stopType==SkillPrototype.StopType.Normal)
+                if (m_skill.m_isNormalSkill && m_skill.skillPrototype.stopType==SkillPrototype.SkillStopType.CanStop)
                 {
                     return true;
                 }

@@ -1,5 +1,6 @@
 public class ItemPrototype
 {
+    public static class TypeEnum { public const int TheaterGold = ItemTypeLoad.MONEY_GOLD, RoleDropGolds = ItemTypeLoad.SOUL_MEDAL; } // the drop types picked up as money (RoleDropBase: 18 shows the jingpo icon)
     public string id = string.Empty;
     public string name = string.Empty;
     public int careerIndex = -1;

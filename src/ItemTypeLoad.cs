@@ -15,7 +15,8 @@ public class ItemType
     /// </summary>
     public string itemid;
     public int orderId;
-   
+    public const int GOLD = ItemTypeLoad.MONEY_GOLD, CASH = ItemTypeLoad.MONEY_RMB, SPAR = ItemTypeLoad.SPAR; // type ids Money finds its items by
+    public const int Skin = ItemTypeLoad.SOULSHARDS, Mount = ItemTypeLoad.MATERIAL_EXTRA_QUALITY; // the two types with a compose count (UIDuiHuanItem.GetComposeNum)
 }
 
 public class ItemTypeLoad

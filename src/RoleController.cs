@@ -64,7 +64,7 @@ public class RoleController : BaseController
     {
         if (MainTime.instance.IsGameStop() == true)
             return;
-        if (LevelLogicManage.instance != null && LevelLogicManage.instance.GetState() == LevelLogicManage.State.ctor)
+        if (LevelLogicManage.instance != null && LevelLogicManage.instance.GetState() == LevelLogicManage.State.Loading)
             return;
         if (character.m_roleModel == null)
             return;

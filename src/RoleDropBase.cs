@@ -22,7 +22,7 @@ public class RoleDropBase : MonoBehaviour {
                 NGUIManager.instance.battleAgent.PlayAddMp((int)(mp));
             }
         }
-        else if (m_data.type == RoleDropPrototype.DropType.Blood)
+        else if (m_data.type == RoleDropPrototype.DropType.Life)
         {
             if (LevelLogicManage.instance.GetState() != LevelLogicManage.State.Win)
             {

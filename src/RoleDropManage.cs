@@ -96,7 +96,7 @@ public class RoleDropManage
             // This only logs. The drop is still created at the bad position.
             Debuger.LogError("场景=" + Application.loadedLevelName + " 关卡=" + LevelLogicManage.instance.GetMapLevelInfo().levelId + " 道具创建位置出错:" + pos.x + " " + pos.z);
         }
-        if (drop.type == RoleDropPrototype.DropType.Blood || drop.type == RoleDropPrototype.DropType.Anger || drop.type == RoleDropPrototype.DropType.Item )       
+        if (drop.type == RoleDropPrototype.DropType.Life || drop.type == RoleDropPrototype.DropType.Anger || drop.type == RoleDropPrototype.DropType.Item )       
         {
             ObjectPool.LoadPrefab(drop.fxName, OnCreateDropObject, new object[] { drop, toPos }, pos, Quaternion.identity, true);
         }

@@ -361,7 +361,7 @@ public class RoleInputTouch : RoleInputBase
                 toVec = dVec + m_role.transform.position;
                 Skill skill = m_role.skillAgent.GetCurSkill();
                 // A running skill that cannot be interrupted blocks the sliding skill.
-                if (null != skill && skill.skillPrototype.stopType != SkillPrototype.StopType.NoStop)
+                if (null != skill && skill.skillPrototype.stopType != SkillPrototype.SkillStopType.CanStop)
                 {
                     return;
                 }

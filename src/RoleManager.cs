@@ -25,6 +25,8 @@ public class RoleManager
         DECORATE_ANIMAL = 103, //装饰物///  // 地块类型解耦出：把有复杂逻辑但是不是战斗相关配成动物装饰物，例如刷新有概率，每段时间会动
         OBSTACLES_ENEMY = 104,
         CITY_NPC = 200,
+        SUMMONER = ROLE, // the player's heroes
+        DISPEL = EXTRA_OBJ, // from here on scene objects, no level progress
 
     }
 

@@ -180,7 +180,7 @@ public class RoomLevelFixManage
         // neutral 1x rather than keeping the previous level's values.
         attackMul = 1f;
         damageMul = 1f;
-        if (room.mMapLevelInfo.levelType == MapLevelInfo.LevelType.StoryLevel)
+        if (room.mMapLevelInfo.levelType == MapLevelInfo.LevelType.Normal)
         {
             // A zero standard would make the ratio divide by zero, so the level keeps the 1x
             // multipliers.

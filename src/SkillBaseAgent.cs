@@ -456,4 +456,49 @@ public class SkillBaseAgent
 		}
 		return this.m_role.transform != null;
 	}
+
+	// The active skills in force before each replacement, oldest first.
+	private System.Collections.Generic.List<Skill[]> m_skillReplaces = new System.Collections.Generic.List<Skill[]> ();
+
+	/// <summary>
+	/// Replaces the active skills in slot order by the skills named (at the level of the skill
+	/// they replace); an id that names no skill leaves its slot as it is (SetSkill fails). Undone by
+	/// PopSkillReplaceByIndex.
+	/// </summary>
+	public void PushSkillReplace (string[] skillIds)
+	{
+		Skill[] skills = this.skillImpl.skills;
+		this.m_skillReplaces.Add ((Skill[])skills.Clone ());
+		for (int i = 0; i < skillIds.Length && i < skills.Length; i++) {
+			Skill old = skills [i];
+			int stage = old != null ? old.skillPrototype.stage : SkillPrototype.STAGE_DEFAULT;
+			this.skillImpl.SetSkill (i, skillIds [i], old != null ? old.skillLevel : 1, stage);
+		}
+	}
+
+	/// <summary>
+	/// Number of skill replacements in force.
+	/// </summary>
+	public int GetSkillPrototypeCount ()
+	{
+		return this.m_skillReplaces.Count;
+	}
+
+	/// <summary>
+	/// Takes back the index-th replacement (from 1; the newest when index is
+	/// GetSkillPrototypeCount()); nothing when there is none. The newest one gives the skills it
+	/// replaced back; an older one hands them on to the replacement made after it.
+	/// </summary>
+	public void PopSkillReplaceByIndex (int index)
+	{
+		if (index < 1 || index > this.m_skillReplaces.Count) {
+			return;
+		}
+		if (index == this.m_skillReplaces.Count) {
+			this.skillImpl.skills = this.m_skillReplaces [index - 1];
+		} else {
+			this.m_skillReplaces [index] = this.m_skillReplaces [index - 1];
+		}
+		this.m_skillReplaces.RemoveAt (index - 1);
+	}
 }

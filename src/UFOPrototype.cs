@@ -26,6 +26,7 @@ public class UFOPrototype
     public bool m_isBornPos = false;
     public bool m_relativeRot = true;
     public int m_destroyType = 0;
+    public static class DestroyType { public const int ByEvent = 1; } // m_destroyType: 1 ends with the skill (IsNeedDestroy)
     public float m_pathNodeCreateDistance = 0.1f;
     public string m_eventgroundid = null;
     public string m_patheventgroundid = null;

@@ -117,7 +117,7 @@ public class UIItemTips4 : UIPanelBase
 
                 this.itemIcon.Init(itemTipsData.equipTipData, numDes, false, ItemTipsType.ItemSmallTips);
             }
-            else if (itemTipsData.getTipsType == ItemTipsData.GetTipsType.None)//物品或碎片
+            else if (itemTipsData.getTipsType == ItemTipsData.GetTipsType.Item)//物品或碎片
             {
                 equipStar.gameObject.SetActive(false);
 

@@ -410,6 +410,7 @@ public class UIMissionConfigLoad
 
 public class MissionConfig
 {
+	public static class Status { public const int Open = 1, Finish = 2, Done = 3; } // the server's mission status: 1 to go, 2 ready to claim, 3 claimed
 	public enum MissionType
 	{
 		None,

@@ -22,7 +22,7 @@ public class UIOverHurtPanel : UIPanelBase
             {
                 UIPlayerInfoPanel.Open(SummonerDataParse.GetEnemy(), false);
             }
-            else if (m_state == OverFriendState.Camp)
+            else if (m_state == OverFriendState.CrossFight)
             {
                 UIPlayerInfoPanel.Open(SummonerDataParse.GetEnemy(), true);
             }

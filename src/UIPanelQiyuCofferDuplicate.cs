@@ -51,7 +51,7 @@ public class UIPanelQiyuCofferDuplicate : UIPanelBase
             return;
         }
         // Before the fight starts, the full stage time is shown and the touch blocker is active.
-        if (levelLogic.state == LevelLogicQiyuCoffer.State.Start)
+        if (levelLogic.state == LevelLogicQiyuCoffer.State.Prepare)
         {
             touch.gameObject.SetActive(true);
             UpdateCountDown(QiyuConfig.cofferLevelTime);

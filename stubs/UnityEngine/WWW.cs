@@ -98,7 +98,8 @@ namespace UnityEngine
 
         public void Dispose() { m_Cancel.Cancel(); }
 
-        public static string EscapeURL(string s) { return HttpUtility.UrlEncode(s, Encoding.UTF8); }
+        public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
+        public static string EscapeURL(string s, Encoding e) { return HttpUtility.UrlEncode(s, e); }
         public static string UnEscapeURL(string s) { return HttpUtility.UrlDecode(s, Encoding.UTF8); }
     }
 }

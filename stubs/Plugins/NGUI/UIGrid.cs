@@ -119,6 +119,14 @@ public class UIGrid : UIWidgetContainer
 		if (onReposition != null) onReposition();
 	}
 
+	/// <summary>Lays out count items of the game's list from start, in the list's order.</summary>
+	public void Reposition<T>(List<T> items, int start, int count) where T : Component
+	{
+		List<Transform> list = new List<Transform>();
+		for (int i = start; i < start + count && i < items.Count; ++i) list.Add(items[i].transform);
+		ResetPosition(list);
+	}
+
 	public void ConstrainWithinPanel()
 	{
 		if (mPanel != null)
