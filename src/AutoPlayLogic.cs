@@ -653,11 +653,11 @@ public class AutoPlayManage
                 m_curPlayLogic = new AutoPlayLogicNormal();
                 m_curTeamPlayLogic = new AutoPlayLogicNormal();
                 break;
-            case (int)SceneLogicConfig.AutoPlayMode.Follow:
+            case (int)SceneLogicConfig.AutoPlayMode.Guard:
                 m_curPlayLogic = new AutoPlayLogicFollow();
                 m_curTeamPlayLogic = new AutoPlayLogicFollow();
                 break;
-            case (int)SceneLogicConfig.AutoPlayMode.Guard:
+            case (int)SceneLogicConfig.AutoPlayMode.Protect:
                 m_curPlayLogic = new AutoPlayLogicGuard();
                 m_curTeamPlayLogic = new AutoPlayLogicGuard();
                 break;

@@ -117,7 +117,7 @@ public class DuihuanNetMessage : Singleton<DuihuanNetMessage>
         // If the role is no longer in the battle list, nothing is opened after the panels are
         // closed.
         if(index!="-1")
-        NGUIManager.instance.ShowPanel(UIPanelName.PanelNameType.PANEL_HERO_INFO_NEW.GetPanelName(), new string[] { "0", index, "1" });
+        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_HERO_INFO_NEW), new string[] { "0", index, "1" });
     }
 
     /// <summary>

@@ -186,7 +186,7 @@ public class GWBattleLocal : MonoBehaviour
                 return;//开炮中 不必重复开炮
             }
             // Render queue is tied to this widget so the effect draws with the position's UI.
-            var fxwidget = root.AddComponentIfNoExist<UIFxRQWidget>();
+            var fxwidget = root.AddMissingComponent<UIFxRQWidget>();
             fxwidget.widget = this.GetComponent<UIWidget>();
            fxwidget.renderQueue = 1;
            

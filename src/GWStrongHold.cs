@@ -33,7 +33,7 @@ public class GWStrongHold : UIPanelBase
 
     public void OnAddTeam()
     {
-        if (TeamHead.canEditState == SHTeamHead.CanEditState.Yes)
+        if (TeamHead.canEditState == SHTeamHead.CanEditState.canEditor)
         {
             TeamHead.OnAddTeam();
         }

@@ -13,7 +13,7 @@ public class HttpDown
     public bool isDone { get; private set; }
     public string error { get; private set; }
     public long size { get; private set; }
-    public long bytesDownloaded { get; private set; }
+    public int bytesDownloaded { get; private set; }
     public byte[] bytes { get; private set; }
 
     /// <summary>

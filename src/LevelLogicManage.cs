@@ -209,7 +209,7 @@ public class LevelLogicManage
 
         if (m_curlogic.IsNeedCreatePlayer())
         {
-            if (m_curlogic.mRoom.mMapLevelInfo.battleType == RoleBattleTeam.BattleType.Normal)
+            if (m_curlogic.mRoom.mMapLevelInfo.battleType == RoleBattleTeam.BattleType.MainOne)
             {
                 BaseRole mainRole = MainThread.instance.roleManager.battlePlayer;
                 SceneLogicConfig.BornData bornData = m_curlogic.mRoom.GetBornData(m_curlogic.mRoom.MeBornIndex);
@@ -492,6 +492,19 @@ public class LevelLogicManage
     public State GetState()
     {
         return m_state;
+    }
+
+    /// <summary>
+    /// Seconds left on the current level's clock (what the slave icons count down in a friend-team
+    /// level); 0 with no level logic.
+    /// </summary>
+    public float GetTimeProgressAdd()
+    {
+        if (m_curlogic == null || m_curlogic.mRoom == null || m_curlogic.mRoom.mSceneLogic == null)
+        {
+            return 0;
+        }
+        return m_curlogic.mRoom.mSceneLogic.timeLeft;
     }
 
     public string GetPathSystemName()

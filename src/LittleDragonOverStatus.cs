@@ -169,7 +169,7 @@ public class LittleDragonOverStatus : MonoBehaviour
     }
     public void ResetMarks()
     {
-        foreach (var item in marks.mGroup)
+        foreach (UIItemEx item in marks.mGroup)
         {
             item.GetComponent<UISprite>().color = new Color(0.4f, 0.4f, 0.4f);
             item.GetComponent<UISprite>().spriteName = "ui_xiaolong_huawen1";

@@ -604,7 +604,7 @@ public class MapLevelInfo
 
     public bool IsValidTeamSkill
     {
-        get { return ((this.battleType == RoleBattleTeam.BattleType.ClosedBattle) && (this.sceneType == SceneType.Duplicate)); }
+        get { return ((this.battleType == RoleBattleTeam.BattleType.UpDown) && (this.sceneType == SceneType.Duplicate)); }
     }
 
     /// <summary>

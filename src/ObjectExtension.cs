@@ -45,6 +45,15 @@ public static class ObjectExtension
   {
     l.Alter<T>(l.Count - 1, fun);
   }
+  /// <summary>
+  /// Sorts in place keeping the order of equal items (List.Sort does not).
+  /// </summary>
+  public static void SortEx<T>(this List<T> l, System.Comparison<T> comparison)
+  {
+    var sorted = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(l, x => x, Comparer<T>.Create(comparison)));
+    l.Clear();
+    l.AddRange(sorted);
+  }
   public static System.Text.StringBuilder AppendLine(this System.Text.StringBuilder sb, string value, params string[] args)
   {
     return sb.AppendLine (string.Format (value, args));

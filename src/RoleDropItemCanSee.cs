@@ -26,7 +26,7 @@ public class RoleDropItemCanSee  {
 
 	//获取最近的道具角色
 	public static GameObject GetClosestItem(){
-		float closeDistance = ConfigBattleLocal.instance.ItemFlyCloseDistance;
+		float closeDistance = ConfigBattleLocal.instance.RoleDropPickUpDistance;
 		float minDistance = float.MaxValue;
 		RoleDropPickUp minItem = null;
 		// Assumes a battle player exists; unlike IsCanSee2PickUp there is no null check.

@@ -804,7 +804,7 @@ public class RoleHatred : RoleUpdateBase
         if (m_role.prototype.category == RoleManager.RoleCategory.MONSTER
             || m_role.prototype.category == RoleManager.RoleCategory.ELITE)
         {
-            if (m_role.m_team == Role.TeamType.Enemy && br.prototype.category == RoleManager.RoleCategory.EXTRA_ROLE && br.IsProp())
+            if (m_role.m_team == IObject.Team.Enemy && br.prototype.category == RoleManager.RoleCategory.EXTRA_ROLE && br.IsProp())
             {
                 return false;
             }

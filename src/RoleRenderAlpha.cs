@@ -23,7 +23,7 @@ public class RoleRenderAlpha : MonoBehaviour
     public static void Begin(GameObject goRole, float from, float to, float duration, bool hide)
     {
         CheckEnd(goRole);
-        goRole.AddComponentIfNoExist<RoleRenderAlpha>().Init(goRole, from, to, duration, hide);
+        goRole.AddMissingComponent<RoleRenderAlpha>().Init(goRole, from, to, duration, hide);
     }
 
     public static void CheckEnd(GameObject goRole)

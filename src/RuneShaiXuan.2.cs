@@ -56,7 +56,7 @@ public partial class RuneShaiXuan : UIPanelBase
 
 
     /// <summary>
-    /// Keeps the raw ids in this panel and hands customSort copies mapped through GetAssocItemData,
+    /// Keeps the raw ids in this panel and hands customSort copies mapped through their item prototypes,
     /// so the panel's lists stay unmapped.
     /// </summary>
     private void RedressData()
@@ -66,12 +66,12 @@ public partial class RuneShaiXuan : UIPanelBase
         customSort.m_have_rune = new List<string>(m_have_rune);
         for (int i = 0; i < customSort.m_have_rune.Count; i++)
         {
-            customSort.m_have_rune[i] = GameHelper.GetAssocItemData(customSort.m_have_rune[i]).id;
+            customSort.m_have_rune[i] = ItemPrototypeLoad.GetItemPrototype(customSort.m_have_rune[i]).id;
         }
         customSort.m_rune_highest_id_have = new List<string>(m_rune_highest_have);
         for (int i = 0; i < customSort.m_rune_highest_id_have.Count; i++)
         {
-            customSort.m_rune_highest_id_have[i] = GameHelper.GetAssocItemData(customSort.m_rune_highest_id_have[i]).id;
+            customSort.m_rune_highest_id_have[i] = ItemPrototypeLoad.GetItemPrototype(customSort.m_rune_highest_id_have[i]).id;
         }
     }
 
@@ -84,12 +84,12 @@ public partial class RuneShaiXuan : UIPanelBase
         customSort.m_have_rune = new List<string>(m_have_rune);
         for (int i = 0; i < customSort.m_have_rune.Count; i++)
         {
-            customSort.m_have_rune[i] = GameHelper.GetAssocItemData(customSort.m_have_rune[i]).id;
+            customSort.m_have_rune[i] = ItemPrototypeLoad.GetItemPrototype(customSort.m_have_rune[i]).id;
         }
         customSort.m_rune_highest_id_have = new List<string>(m_rune_highest_have);
         for (int i = 0; i < customSort.m_rune_highest_id_have.Count; i++)
         {
-            customSort.m_rune_highest_id_have[i] = GameHelper.GetAssocItemData(customSort.m_rune_highest_id_have[i]).id;
+            customSort.m_rune_highest_id_have[i] = ItemPrototypeLoad.GetItemPrototype(customSort.m_rune_highest_id_have[i]).id;
         }
            
         customSort.Create();

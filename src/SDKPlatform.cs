@@ -1,24 +1,11 @@
-using UnityEngine;
-
 /// <summary>
-/// The name of the platform the game runs on, sent as the login channel when no program config
-/// names one.
+/// The sign-in SDK's platform name, which the login centre gets as the channel until a resource pack
+/// names its own server channel.
 /// </summary>
-public static class SDKPlatform
+public class SDKPlatform
 {
     public static string Platform
     {
-        get
-        {
-            switch (Application.platform)
-            {
-                case RuntimePlatform.Android:
-                    return "android";
-                case RuntimePlatform.IPhonePlayer:
-                    return "ios";
-                default:
-                    return "pc";
-            }
-        }
+        get { return NtUniSdk.Unity3d.SdkU3d.getPlatform(); }
     }
 }

@@ -42,7 +42,7 @@ public class SceneDestroyRoleArea : MonoBehaviour
         GameObject area = new GameObject(roomArea.id);
         area.transform.parent = SceneDestroyRoleArea.DestroyAreaRoot;
         area.transform.localPosition = roomArea.ori;
-        if (roomArea.type == SceneLogic.RoomArea.AreaType.Box)
+        if (roomArea.type == SceneLogic.RoomArea.Type.Rect)
         {
             BoxCollider box = area.AddComponent<BoxCollider>();
             box.isTrigger = true;

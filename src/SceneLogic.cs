@@ -735,7 +735,7 @@ public class SceneLogic
             return;
         }
 
-        FireActionList = new OnFireAction[(int)SceneLogicConfig.ActionType.End];
+        FireActionList = new OnFireAction[(int)SceneLogicConfig.ActionType.Max];
         FireActionList[(int)SceneLogicConfig.ActionType.Skill] = OnSkillFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.RemoveNpcid] = OnRemoveNpcidFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.RemoveNpcFlag] = OnRemoveNpcFlagFireAction;
@@ -756,12 +756,12 @@ public class SceneLogic
         FireActionList[(int)SceneLogicConfig.ActionType.ActivaRefreshFlag] = OnActivaRefreshFlagFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.UnactivaRefreshFlag] = OnUnactivaRefreshFlagFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.CameraWeatherFx] = OnCameraWeatherFxFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.StoryDialog] = OnStoryFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.AutoPlayGuide] = OnSkillGuideFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.AutoPlayGuideGuide] = OnAutoPlayGuideGuideFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.OpenAllSkill] = OnOpenAllSkillsFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.Story] = OnStoryFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.SkillGuide] = OnSkillGuideFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.AutoPlayGuide] = OnAutoPlayGuideGuideFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.OpenAllSkills] = OnOpenAllSkillsFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.ShowLevelBattleButton] = OnShowLevelBattleButtonFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.AssembleSkill] = OnOpenAssembleSkill;
+        FireActionList[(int)SceneLogicConfig.ActionType.OpenAssembleSkill] = OnOpenAssembleSkill;
         FireActionList[(int)SceneLogicConfig.ActionType.RoleCanHit] = OnRoleCanHitFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.RoleProtect] = OnRoleProtectFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.HasPlayGuideLevel] = OnHasPlayGuideLevelFireAction;
@@ -789,14 +789,14 @@ public class SceneLogic
         FireActionList[(int)SceneLogicConfig.ActionType.AddTeamRoleAI] = OnAddTeamRoleAIFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.ClearRefreshHart] = OnClearRefreshHartFireAction;
 
-        FireActionList[(int)SceneLogicConfig.ActionType.SceneInteraction] = OnSetSceneInteractionFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.SceneInteractionEvent] = OnPlaySceneInteractionEventFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.SceneCamera] = OnSetSceneCameraFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.SetSceneInteraction] = OnSetSceneInteractionFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.PlaySceneInteractionEvent] = OnPlaySceneInteractionEventFireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.SetSceneCamera] = OnSetSceneCameraFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.ActiveSceneCamera] = OnActiveSceneCameraFireAction;
         FireActionList[(int)SceneLogicConfig.ActionType.DisactiveSceneCamera] = OnDisactiveSceneCameraFireAction;
         
         FireActionList[(int)SceneLogicConfig.ActionType.SndBgSetting] = OnSndBgSettingFireAction;
-        FireActionList[(int)SceneLogicConfig.ActionType.SndEventPlayire] = OnSndEventPlayireAction;
+        FireActionList[(int)SceneLogicConfig.ActionType.SndEventPlay] = OnSndEventPlayireAction;
     }
 
     /// <summary>
@@ -1998,7 +1998,7 @@ public class SceneLogic
             return;
     }
 
-        EventCheckFun = new Func<SceneLogicConfig.Event, bool>[(int)SceneLogicConfig.EventType.End];
+        EventCheckFun = new Func<SceneLogicConfig.Event, bool>[(int)SceneLogicConfig.EventType.Max];
         EventCheckFun[(int)SceneLogicConfig.EventType.EnterTime] = OnCheckEventTime;
         EventCheckFun[(int)SceneLogicConfig.EventType.NpcIDDead] = OnCheckNpcIDDead;
         EventCheckFun[(int)SceneLogicConfig.EventType.NpcFlagDead] = OnCheckNpcFlagDead;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 public class SummonerHeadPictrue
 {
+    public enum PictureSizeType { VeryLittle = 1 } // the index GetHeadPictureName takes for the small head of lists and records
     private static Dictionary<string, string[]> m_list = new Dictionary<string, string[]>();
     private static List<string> m_headIdList = new List<string>();
     public static void Load()

@@ -16,7 +16,7 @@ public class UIFollowTarget : MonoBehaviour
     bool m_hideOutOfView = true;  //目标不在屏幕内时隐藏
     bool m_keepWorldPos = false;  //每帧重新投影Follow给的世界坐标
 
-    BaseRole m_role;
+    IObject m_role;
     bool m_hasPos = false;
     Vector3 m_worldPos;
     Transform m_trans;
@@ -31,16 +31,17 @@ public class UIFollowTarget : MonoBehaviour
         SetVisible(true);
     }
 
-    public void SetTarget(BaseRole role)
+    public void SetTarget(IObject role)
     {
         m_role = role;
         if (role != null)
             Follow(GetRolePos(role));
     }
 
-    static Vector3 GetRolePos(BaseRole role)
+    static Vector3 GetRolePos(IObject role)
     {
-        Transform t = role.title;
+        // A role's or a decoration's title point; else its root.
+        Transform t = role is BaseRole ? ((BaseRole)role).title : role is BaseDecorate ? ((BaseDecorate)role).title : null;
         if (t != null)
             return t.position;
         return role.transform.position;

@@ -280,7 +280,7 @@ public class UIGameBattle
 	}
 
 	//初始化战斗开始字样 type:是第几局12345678
-	public void InitTile(GuanQiaType guanQiaType,string text = "",UIGameTitleBegin.PlayType playType = UIGameTitleBegin.PlayType.Gaiya)
+	public void InitTile(GuanQiaType guanQiaType,string text = "",UIGameTitleBegin.PlayType playType = UIGameTitleBegin.PlayType.None)
 	{
 		if(GLPanel != null)
 		{

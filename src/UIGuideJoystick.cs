@@ -4,6 +4,7 @@ using PackTool;
 
 public class UIGuideJoystick : MonoBehaviour 
 {
+    public static class PlayType { public const int Touch = 1, Joystick = 2, Selection = 3, JoyStick2Scene = 4; } // the steps of PlayJoystickStep
     static UIGuideJoystick s_guideJoystick = null;
     /// <summary>
     /// Only steps 1 to 4 are valid, and only in battle. The game pauses before loading, so every

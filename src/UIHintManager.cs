@@ -8,6 +8,7 @@ using PackTool;
 /// </summary>
 public class UIHintManager : MonoBehaviour
 {
+    public static class HintType { public const int Prop = 1; } // the entry type Create makes from propHintPrefab
     /// <summary>
     /// movementStart is when the curves begin: creation time plus the stay duration.
     /// </summary>

@@ -52,19 +52,19 @@ public class UIMissionDailyRewardView:UIPanelBase {
 
         // Exp, gold, bounty and stone are shown as items of fixed prototype types after the
         // regular items.
-        if (rewardInfo.expType != RewardData.ItemType.none) {
+        if (rewardInfo.expType != RewardData.RewardValueType.NONE) {
             rewardList.Add(ItemPrototypeLoad.GetItemPrototypeByType(10).id + "|" + rewardInfo.expValue);
         }
 
-        if(rewardInfo.goldType != RewardData.ItemType.none) {
+        if(rewardInfo.goldType != RewardData.RewardValueType.NONE) {
             rewardList.Add(ItemPrototypeLoad.GetItemPrototypeByType(11).id + "|" + rewardInfo.goldValue);
         }
 
-        if(rewardInfo.bountyType != RewardData.ItemType.none) {
+        if(rewardInfo.bountyType != RewardData.RewardValueType.NONE) {
             rewardList.Add(ItemPrototypeLoad.GetItemPrototypeByType(17).id + "|" + rewardInfo.bountyValue);
         }
 
-        if (rewardInfo.stoneType != RewardData.ItemType.none) {
+        if (rewardInfo.stoneType != RewardData.RewardValueType.NONE) {
             rewardList.Add(ItemPrototypeLoad.GetItemPrototypeByType(12).id + "|" + rewardInfo.stoneValue);
         }
 

@@ -302,7 +302,7 @@ public class UIMobaMain : UIPanelBase
         float lastScore = MobaWinCountConfig.baseScore;
         // Only entries whose score differs from the previous one get a line, so repeated tiers
         // appear once. Counts of 0 or 1 show as 0; others show count plus one, e.g. 3 shows as 4.
-        for (int i = 0; i < MobaConfig.winMultiCfgs.Length; i++)
+        for (int i = 0; i < MobaConfig.winMultiCfgs.Count; i++)
         {
             MobaWinCountConfig cfg = MobaConfig.winMultiCfgs[i];
             if (lastScore != cfg.score)

@@ -14,7 +14,7 @@ public class UIOverHurtPanel : UIPanelBase
     {
         mainThread = thread;
 
-        // The flag passed to the info panel depends on whether the fight was Arena or Camp. Any
+        // The flag passed to the info panel depends on whether the fight was Arena or CrossFight. Any
         // other state makes the button do nothing.
         EventDelegate.Add(mGoEnemy.onClick, delegate
         {

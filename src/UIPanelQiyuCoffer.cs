@@ -42,7 +42,7 @@ public class UIPanelQiyuCoffer : UIPanelBase
             // The time of the stage itself plus one minute is taken off the entry window. A
             // downCount of 30 with a 300 s stage leaves 30 - 5 - 1 = 24 minutes after
             // goldAventureTime.
-            int countdownMin = QiyuConfig.eventTriggers[(int)QIYU_TYPE.COFFER].downCount - QiyuConfig.cofferLevelTime / 60 - 1;
+            int countdownMin = QiyuConfig.eventTriggers[(int)QIYU_TYPE.QIYU_COFFER].downCount - QiyuConfig.cofferLevelTime / 60 - 1;
             var Tongguan = agent.info.goldAventureTime.AddMinutes(countdownMin) - ServerTimeSynch.GetServerTime();
             endTime.text = StrUtil.GetStr("{0}分钟", (int)Tongguan.TotalMinutes);
             btnLeaveCoffer.isEnabled = true;

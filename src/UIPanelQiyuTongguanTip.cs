@@ -41,9 +41,9 @@ public class UIPanelQiyuTongguanTip : UIPanelBase
         
         // Indexed by (int)QIYU_TYPE, so the types must have the values 0 to 2.
         m_items = new Item[3];
-		m_items[(int)QIYU_TYPE.HERO] = new Item(StrUtil.GetStr("英雄奇遇"), string.Empty, StrUtil.GetStr("现在已经没有这种类型的奇遇了!"));
-		m_items[(int)QIYU_TYPE.SHOP] = new Item(StrUtil.GetStr("神秘商店"), "ui_qiyu_renwu01", ClientCodeMessage.GetText("qiyu_shop"));
-		m_items[(int)QIYU_TYPE.COFFER] = new Item(StrUtil.GetStr("金库看守"), "ui_qiyu_renwu02", ClientCodeMessage.GetText("qiyu_coffer"));
+		m_items[(int)QIYU_TYPE.QIYU_HERO] = new Item(StrUtil.GetStr("英雄奇遇"), string.Empty, StrUtil.GetStr("现在已经没有这种类型的奇遇了!"));
+		m_items[(int)QIYU_TYPE.QIYU_SHOP] = new Item(StrUtil.GetStr("神秘商店"), "ui_qiyu_renwu01", ClientCodeMessage.GetText("qiyu_shop"));
+		m_items[(int)QIYU_TYPE.QIYU_COFFER] = new Item(StrUtil.GetStr("金库看守"), "ui_qiyu_renwu02", ClientCodeMessage.GetText("qiyu_coffer"));
 	}
 
 	/// <summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class UIPropTable : MonoBehaviour
 {
+    public enum BtnState { IN_USE = 0, USE = 1 } // m_itemEx states of SetBtnState: 0 worn, 1 owned and not worn
     public UILabel m_btn_lable;
     /// <summary>
     /// 穿戴按钮

@@ -41,14 +41,21 @@ public class UISeqElement
             return m_alreadyPlay;
         }
     }
+    [NonSerialized]
+    bool m_needPlay = true;
     /// <summary>
-    /// An element without a target object has nothing to play.
+    /// The panel switches elements off for a run (stars not earned, no items); an element without
+    /// a target object has nothing to play.
     /// </summary>
     public bool IsNeedPlay
     {
         get
         {
-            return m_go != null;
+            return m_needPlay && m_go != null;
+        }
+        set
+        {
+            m_needPlay = value;
         }
     }
 

@@ -218,6 +218,23 @@ namespace PackTool
 			FreeSelf();
 		}
 
+		/// <summary>
+		/// Lets go of the reference held on a loaded asset (e.g. an atlas swapped out); it is
+		/// destroyed once nothing else holds it.
+		/// </summary>
+		public static void Destroy(T loaded)
+		{
+			foreach (var pair in AllAsset.AlreadLoadList)
+			{
+				AssetLoad<T> load = pair.Value as AssetLoad<T>;
+				if (load != null && load.asset == loaded && loaded != null)
+				{
+					load.SubRef();
+					return;
+				}
+			}
+		}
+
 		static AssetLoadObject FindDep(string dep)
 		{
 			foreach (var pair in AllAsset.AlreadLoadList)

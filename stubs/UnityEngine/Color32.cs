@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Color32 (bytes 0..255).
+// Stand-in for the Unity engine: Color32, a colour as four bytes; a Color turns into one without a cast.
 namespace UnityEngine
 {
     public struct Color32
@@ -8,25 +8,17 @@ namespace UnityEngine
         public byte b;
         public byte a;
 
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
         public static implicit operator Color32(Color c)
         {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+            return new Color32 { r = Channel(c.r), g = Channel(c.g), b = Channel(c.b), a = Channel(c.a) };
         }
-        public static implicit operator Color(Color32 c)
+
+        // 0..1 to 0..255, rounded to the nearest step
+        static byte Channel(float v)
         {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+            if (v <= 0f) return 0;
+            if (v >= 1f) return 255;
+            return (byte)(v * 255f + 0.5f);
         }
-
-        static byte ToByte(float f) { return (byte)Mathf.Round(Mathf.Clamp01(f) * 255f); }
-
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-        }
-
-        public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
     }
 }

@@ -200,6 +200,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();

@@ -1,28 +1,21 @@
-// Stand-in for the Unity engine: Keyframe, one key of an AnimationCurve.
+// Stand-in for the Unity engine: Keyframe, one key of an AnimationCurve: a time, a value and the slopes
+// coming into and going out of it.
 namespace UnityEngine
 {
     public struct Keyframe
     {
-        float m_Time;
-        float m_Value;
-        float m_InTangent;
-        float m_OutTangent;
-        int m_TangentMode;
-
-        public Keyframe(float time, float value)
-        {
-            m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; m_TangentMode = 0;
-        }
-
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
-            m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; m_TangentMode = 0;
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
         }
 
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-        public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
+        public float time { get; set; }
+        public float value { get; set; }
+        public float inTangent { get; set; }
+        public float outTangent { get; set; }
     }
 }

@@ -1,183 +1,85 @@
-// Stand-in for the Unity engine: Mathf, the engine's float maths helpers.
+// Stand-in for the Unity engine: Mathf, the float maths helpers the callers use (angles in degrees
+// where the engine takes degrees; Round rounds halves to even, as .NET does; Sign(0) is 1).
 using System;
 
 namespace UnityEngine
 {
-    public struct Mathf
+    public static class Mathf
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
-        public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 1f / Deg2Rad;
-        public static readonly float Epsilon = float.Epsilon;
+        public const float Deg2Rad = (float)(Math.PI / 180.0);
+        public const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }
-        public static float Asin(float f) { return (float)Math.Asin(f); }
         public static float Acos(float f) { return (float)Math.Acos(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static float Exp(float power) { return (float)Math.Exp(power); }
-        public static float Log(float f, float p) { return (float)Math.Log(f, p); }
         public static float Log(float f) { return (float)Math.Log(f); }
-        public static float Log10(float f) { return (float)Math.Log10(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-        public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Round(float f) { return (float)Math.Round(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int i) { return Math.Abs(i); }
+        public static float Sign(float f) { return f < 0f ? -1f : 1f; }
+
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        public static float Round(float f) { return (float)Math.Round(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+        public static float Min(float a, float b) { return Math.Min(a, b); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Max(params float[] values)
         {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
-        public static int Max(int a, int b) { return a > b ? a : b; }
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
+            float best = values.Length > 0 ? values[0] : 0f;
+            foreach (float v in values) best = Math.Max(best, v);
+            return best;
         }
 
-        public static float Clamp(float value, float min, float max)
+        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+
+        public static float LerpUnclamped(float from, float to, float t) { return from + (to - from) * t; }
+        public static float Lerp(float from, float to, float t) { return LerpUnclamped(from, to, Clamp01(t)); }
+
+        // the short way round the circle, in degrees
+        public static float LerpAngle(float from, float to, float t)
         {
-            if (value < min) value = min;
-            else if (value > max) value = max;
-            return value;
-        }
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min) value = min;
-            else if (value > max) value = max;
-            return value;
-        }
-        public static float Clamp01(float value)
-        {
-            if (value < 0f) return 0f;
-            if (value > 1f) return 1f;
-            return value;
+            return from + (float)Math.IEEERemainder(to - from, 360.0) * Clamp01(t);
         }
 
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float d = Repeat(b - a, 360f);
-            if (d > 180f) d -= 360f;
-            return a + d * Clamp01(t);
-        }
+        // a step of at most maxDelta toward the target, never past it
         public static float MoveTowards(float current, float target, float maxDelta)
         {
-            if (Abs(target - current) <= maxDelta) return target;
-            return current + Sign(target - current) * maxDelta;
+            return current < target ? Math.Min(current + maxDelta, target) : Math.Max(current - maxDelta, target);
         }
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float d = DeltaAngle(current, target);
-            if (-maxDelta < d && d < maxDelta) return target;
-            return MoveTowards(current, current + d, maxDelta);
-        }
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
+
+        // equal but for float rounding (relative to the larger value)
         public static bool Approximately(float a, float b)
         {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+            return Math.Abs(a - b) <= Math.Max(Math.Abs(a), Math.Abs(b)) * 1e-6f + 1e-37f;
         }
 
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
+        // t folded into [0, length)
+        public static float Repeat(float t, float length)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-        // critically damped spring, approximated with a rational exp
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float e = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float original = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = Clamp(change, -maxChange, maxChange);
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * e;
-            float result = target + (change + temp) * e;
-            if (original - current > 0f == result > original)
-            {
-                result = original;
-                currentVelocity = (result - original) / deltaTime;
-            }
-            return result;
+            float r = t % length;
+            if (r < 0f) r += length;
+            return r >= length ? 0f : r;
         }
 
-        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+        // t going up to length and back down to 0, over and over
         public static float PingPong(float t, float length)
         {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
-        }
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b) return Clamp01((value - a) / (b - a));
-            return 0f;
-        }
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            if (d > 180f) d -= 360f;
-            return d;
-        }
-
-        public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
-        public static int NextPowerOfTwo(int value)
-        {
-            int p = 1;
-            while (p < value) p <<= 1;
-            return p;
-        }
-        public static int ClosestPowerOfTwo(int value)
-        {
-            int next = NextPowerOfTwo(value);
-            int prev = next >> 1;
-            return (prev > 0 && value - prev < next - value) ? prev : next;
+            float r = Repeat(t, length * 2f);
+            return r <= length ? r : length * 2f - r;
         }
 
         // gradient noise on the integer lattice, in [0,1]
@@ -190,9 +92,7 @@ namespace UnityEngine
             float n10 = Grad(Hash(xi + 1, yi), xf - 1f, yf);
             float n01 = Grad(Hash(xi, yi + 1), xf, yf - 1f);
             float n11 = Grad(Hash(xi + 1, yi + 1), xf - 1f, yf - 1f);
-            float nx0 = LerpUnclamped(n00, n10, u);
-            float nx1 = LerpUnclamped(n01, n11, u);
-            return Clamp01(LerpUnclamped(nx0, nx1, v) * 0.5f + 0.5f);
+            return Clamp01(LerpUnclamped(LerpUnclamped(n00, n10, u), LerpUnclamped(n01, n11, u), v) * 0.5f + 0.5f);
         }
         static float Fade(float t) { return t * t * t * (t * (t * 6f - 15f) + 10f); }
         static int Hash(int x, int y)
@@ -204,6 +104,7 @@ namespace UnityEngine
                 return (int)((h ^ (h >> 16)) & 7);
             }
         }
+        // one of eight directions, dotted with the offset
         static float Grad(int h, float x, float y)
         {
             switch (h)

@@ -1,198 +1,97 @@
-// Stand-in for the Unity engine: Matrix4x4 (column vectors, m<row><column>).
+// Stand-in for the Unity engine: Matrix4x4, a 4x4 transform that acts on column vectors (translation in
+// the last column), as built from a position, rotation and scale and used to move points between spaces.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     public struct Matrix4x4
     {
-        public float m00, m10, m20, m30;
-        public float m01, m11, m21, m31;
-        public float m02, m12, m22, m32;
-        public float m03, m13, m23, m33;
+        // the four rows; a default matrix is all zeros
+        Vector4 row0, row1, row2, row3;
 
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-            m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-            m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-            m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-        }
-
-        public float this[int row, int column]
-        {
-            get { return this[row + column * 4]; }
-            set { this[row + column * 4] = value; }
-        }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-                    case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-                    case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-                    case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-        }
-
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
         public static Matrix4x4 identity
         {
             get
             {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f; m.m11 = 1f; m.m22 = 1f; m.m33 = 1f;
-                return m;
+                return new Matrix4x4
+                {
+                    row0 = new Vector4(1f, 0f, 0f, 0f), row1 = new Vector4(0f, 1f, 0f, 0f),
+                    row2 = new Vector4(0f, 0f, 1f, 0f), row3 = new Vector4(0f, 0f, 0f, 1f)
+                };
             }
         }
 
-        public bool isIdentity { get { return this == identity; } }
-
-        public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-
-        public Vector3 MultiplyPoint(Vector3 v)
+        // scale first, then rotate, then move
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
-            Vector3 r = MultiplyPoint3x4(v);
-            float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-            if (w != 0f && w != 1f) r /= w;
-            return r;
+            Vector3 ax = q * new Vector3(s.x, 0f, 0f), ay = q * new Vector3(0f, s.y, 0f), az = q * new Vector3(0f, 0f, s.z);
+            return new Matrix4x4
+            {
+                row0 = new Vector4(ax.x, ay.x, az.x, pos.x),
+                row1 = new Vector4(ax.y, ay.y, az.y, pos.y),
+                row2 = new Vector4(ax.z, ay.z, az.z, pos.z),
+                row3 = new Vector4(0f, 0f, 0f, 1f)
+            };
         }
-        public Vector3 MultiplyPoint3x4(Vector3 v)
+
+        static float Apply(Vector4 row, Vector3 p) { return row.x * p.x + row.y * p.y + row.z * p.z + row.w; }
+
+        // an affine point transform: the bottom row is taken as (0, 0, 0, 1)
+        public Vector3 MultiplyPoint3x4(Vector3 p) { return new Vector3(Apply(row0, p), Apply(row1, p), Apply(row2, p)); }
+
+        // with the perspective divide by the bottom row's result
+        public Vector3 MultiplyPoint(Vector3 p)
         {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z + m03,
-                m10 * v.x + m11 * v.y + m12 * v.z + m13,
-                m20 * v.x + m21 * v.y + m22 * v.z + m23);
+            Vector3 r = MultiplyPoint3x4(p);
+            float h = Apply(row3, p);
+            return h == 0f || h == 1f ? r : r / h;
         }
-        public Vector3 MultiplyVector(Vector3 v)
+
+        float Get(int i, int j)
         {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
+            Vector4 row = i == 0 ? row0 : i == 1 ? row1 : i == 2 ? row2 : row3;
+            return j == 0 ? row.x : j == 1 ? row.y : j == 2 ? row.z : row.w;
+        }
+
+        static Matrix4x4 FromCells(Func<int, int, float> cell)
+        {
+            Vector4 Row(int i) { return new Vector4(cell(i, 0), cell(i, 1), cell(i, 2), cell(i, 3)); }
+            return new Matrix4x4 { row0 = Row(0), row1 = Row(1), row2 = Row(2), row3 = Row(3) };
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
-            Matrix4x4 r = new Matrix4x4();
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
+            return FromCells((i, j) => a.Get(i, 0) * b.Get(0, j) + a.Get(i, 1) * b.Get(1, j) + a.Get(i, 2) * b.Get(2, j) + a.Get(i, 3) * b.Get(3, j));
+        }
+
+        // Gauss-Jordan elimination with the largest pivot in each column; a singular matrix gives all zeros
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                double[,] m = new double[4, 8];
+                for (int i = 0; i < 4; i++)
                 {
-                    float s = 0f;
-                    for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j];
-                    r[i, j] = s;
+                    for (int j = 0; j < 4; j++) m[i, j] = Get(i, j);
+                    m[i, 4 + i] = 1.0;
                 }
-            return r;
-        }
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-        {
-            return new Vector4(
-                m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-                m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-                m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-                m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-        }
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-        {
-            for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false;
-            return true;
-        }
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !(a == b); }
-
-        public static Matrix4x4 Translate(Vector3 v)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = v.x; m.m13 = v.y; m.m23 = v.z;
-            return m;
-        }
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
-            return m;
-        }
-        public static Matrix4x4 Rotate(Quaternion q)
-        {
-            float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
-            float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2;
-            float xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
-            float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = 1f - (yy + zz); m.m10 = xy + wz; m.m20 = xz - wy;
-            m.m01 = xy - wz; m.m11 = 1f - (xx + zz); m.m21 = yz + wx;
-            m.m02 = xz + wy; m.m12 = yz - wx; m.m22 = 1f - (xx + yy);
-            m.m33 = 1f;
-            return m;
-        }
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Matrix4x4 m = Rotate(q);
-            m.m00 *= s.x; m.m10 *= s.x; m.m20 *= s.x;
-            m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
-            m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
-            m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-            return m;
-        }
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-        public Matrix4x4 inverse { get { float det; return Invert(this, out det); } }
-        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-        // cofactor expansion; a singular matrix gives zero
-        static Matrix4x4 Invert(Matrix4x4 m, out float det)
-        {
-            float[] a = new float[16];
-            for (int i = 0; i < 16; i++) a[i] = m[i];
-            float[] inv = new float[16];
-            inv[0] = a[5] * a[10] * a[15] - a[5] * a[11] * a[14] - a[9] * a[6] * a[15] + a[9] * a[7] * a[14] + a[13] * a[6] * a[11] - a[13] * a[7] * a[10];
-            inv[4] = -a[4] * a[10] * a[15] + a[4] * a[11] * a[14] + a[8] * a[6] * a[15] - a[8] * a[7] * a[14] - a[12] * a[6] * a[11] + a[12] * a[7] * a[10];
-            inv[8] = a[4] * a[9] * a[15] - a[4] * a[11] * a[13] - a[8] * a[5] * a[15] + a[8] * a[7] * a[13] + a[12] * a[5] * a[11] - a[12] * a[7] * a[9];
-            inv[12] = -a[4] * a[9] * a[14] + a[4] * a[10] * a[13] + a[8] * a[5] * a[14] - a[8] * a[6] * a[13] - a[12] * a[5] * a[10] + a[12] * a[6] * a[9];
-            inv[1] = -a[1] * a[10] * a[15] + a[1] * a[11] * a[14] + a[9] * a[2] * a[15] - a[9] * a[3] * a[14] - a[13] * a[2] * a[11] + a[13] * a[3] * a[10];
-            inv[5] = a[0] * a[10] * a[15] - a[0] * a[11] * a[14] - a[8] * a[2] * a[15] + a[8] * a[3] * a[14] + a[12] * a[2] * a[11] - a[12] * a[3] * a[10];
-            inv[9] = -a[0] * a[9] * a[15] + a[0] * a[11] * a[13] + a[8] * a[1] * a[15] - a[8] * a[3] * a[13] - a[12] * a[1] * a[11] + a[12] * a[3] * a[9];
-            inv[13] = a[0] * a[9] * a[14] - a[0] * a[10] * a[13] - a[8] * a[1] * a[14] + a[8] * a[2] * a[13] + a[12] * a[1] * a[10] - a[12] * a[2] * a[9];
-            inv[2] = a[1] * a[6] * a[15] - a[1] * a[7] * a[14] - a[5] * a[2] * a[15] + a[5] * a[3] * a[14] + a[13] * a[2] * a[7] - a[13] * a[3] * a[6];
-            inv[6] = -a[0] * a[6] * a[15] + a[0] * a[7] * a[14] + a[4] * a[2] * a[15] - a[4] * a[3] * a[14] - a[12] * a[2] * a[7] + a[12] * a[3] * a[6];
-            inv[10] = a[0] * a[5] * a[15] - a[0] * a[7] * a[13] - a[4] * a[1] * a[15] + a[4] * a[3] * a[13] + a[12] * a[1] * a[7] - a[12] * a[3] * a[5];
-            inv[14] = -a[0] * a[5] * a[14] + a[0] * a[6] * a[13] + a[4] * a[1] * a[14] - a[4] * a[2] * a[13] - a[12] * a[1] * a[6] + a[12] * a[2] * a[5];
-            inv[3] = -a[1] * a[6] * a[11] + a[1] * a[7] * a[10] + a[5] * a[2] * a[11] - a[5] * a[3] * a[10] - a[9] * a[2] * a[7] + a[9] * a[3] * a[6];
-            inv[7] = a[0] * a[6] * a[11] - a[0] * a[7] * a[10] - a[4] * a[2] * a[11] + a[4] * a[3] * a[10] + a[8] * a[2] * a[7] - a[8] * a[3] * a[6];
-            inv[11] = -a[0] * a[5] * a[11] + a[0] * a[7] * a[9] + a[4] * a[1] * a[11] - a[4] * a[3] * a[9] - a[8] * a[1] * a[7] + a[8] * a[3] * a[5];
-            inv[15] = a[0] * a[5] * a[10] - a[0] * a[6] * a[9] - a[4] * a[1] * a[10] + a[4] * a[2] * a[9] + a[8] * a[1] * a[6] - a[8] * a[2] * a[5];
-            det = a[0] * inv[0] + a[1] * inv[4] + a[2] * inv[8] + a[3] * inv[12];
-            Matrix4x4 r = new Matrix4x4();
-            if (det == 0f) return r;
-            float invDet = 1f / det;
-            for (int i = 0; i < 16; i++) r[i] = inv[i] * invDet;
-            return r;
-        }
-
-        public override bool Equals(object other) { return other is Matrix4x4 && this == (Matrix4x4)other; }
-        public override int GetHashCode() { return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1); }
-        public override string ToString()
-        {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            string s = "";
-            for (int i = 0; i < 4; i++)
-                s += this[i, 0].ToString("F5", c) + "\t" + this[i, 1].ToString("F5", c) + "\t" + this[i, 2].ToString("F5", c) + "\t" + this[i, 3].ToString("F5", c) + "\n";
-            return s;
+                for (int col = 0; col < 4; col++)
+                {
+                    int pivot = col;
+                    for (int i = col + 1; i < 4; i++) if (Math.Abs(m[i, col]) > Math.Abs(m[pivot, col])) pivot = i;
+                    if (Math.Abs(m[pivot, col]) < 1e-12) return new Matrix4x4();
+                    for (int j = 0; j < 8; j++) { double t = m[col, j]; m[col, j] = m[pivot, j]; m[pivot, j] = t; }
+                    double p = m[col, col];
+                    for (int j = 0; j < 8; j++) m[col, j] /= p;
+                    for (int i = 0; i < 4; i++)
+                    {
+                        if (i == col || m[i, col] == 0.0) continue;
+                        double f = m[i, col];
+                        for (int j = 0; j < 8; j++) m[i, j] -= f * m[col, j];
+                    }
+                }
+                return FromCells((i, j) => (float)m[i, 4 + j]);
+            }
         }
     }
 }

@@ -1,43 +1,32 @@
-// Stand-in for the Unity engine: Random, backed by System.Random.
+// Stand-in for the Unity engine: Random, the engine's shared random numbers (drawn from System.Random).
 using System;
 
 namespace UnityEngine
 {
     public sealed class Random
     {
-        static int s_Seed = Environment.TickCount;
-        static System.Random s_Random = new System.Random(s_Seed);
+        static readonly System.Random source = new System.Random();
 
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { s_Seed = value; s_Random = new System.Random(value); }
-        }
+        // from 0 to 1, both ends included
+        public static float value { get { return source.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
-        // [0,1], both ends included
-        public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }
-
+        // min and max both included
         public static float Range(float min, float max) { return min + (max - min) * value; }
 
-        // max excluded; an empty range gives min
-        public static int Range(int min, int max)
-        {
-            if (max <= min) return min;
-            return s_Random.Next(min, max);
-        }
+        // max left out; an empty range gives min
+        public static int Range(int min, int max) { return max > min ? source.Next(min, max) : min; }
 
+        [Obsolete("Use Random.Range instead")]
+        public static float RandomRange(float min, float max) { return Range(min, max); }
+
+        // a point spread evenly over the disc of radius 1
         public static Vector2 insideUnitCircle
         {
             get
             {
-                double a = s_Random.NextDouble() * Math.PI * 2.0, r = Math.Sqrt(s_Random.NextDouble());
-                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
+                double turn = source.NextDouble() * 2.0 * Math.PI, radius = Math.Sqrt(source.NextDouble());
+                return new Vector2((float)(radius * Math.Cos(turn)), (float)(radius * Math.Sin(turn)));
             }
         }
-
-        [Obsolete("Use Random.Range instead")]
-        public static float RandomRange(float min, float max) { return Range(min, max); }
-        [Obsolete("Use Random.Range instead")]
-        public static int RandomRange(int min, int max) { return Range(min, max); }
     }
 }

@@ -1,22 +1,15 @@
-// Stand-in for the Unity engine: Ray (origin and a normalized direction).
+// Stand-in for the Unity engine: Ray, a start point and a unit direction.
 namespace UnityEngine
 {
     public struct Ray
     {
-        Vector3 m_Origin;
-        Vector3 m_Direction;
+        Vector3 start, heading;
 
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
-        }
+        public Ray(Vector3 origin, Vector3 direction) { start = origin; heading = direction.normalized; }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 origin { get { return start; } set { start = value; } }
+        public Vector3 direction { get { return heading; } set { heading = value.normalized; } }
 
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
-
-        public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
+        public Vector3 GetPoint(float distance) { return start + heading * distance; }
     }
 }

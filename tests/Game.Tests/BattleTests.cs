@@ -83,4 +83,136 @@ public class BattleTests
         Assert.True(Vector3.Distance(agentGo.transform.position, target.transform.position) < 0.2f);
         EngineLoop.Reset();
     }
+
+    // A fighter as the battle sees it: a prototype, the buff agent and the attribute agent, with
+    // its attributes by index (ATTRIBUTEINDEX layout) and full hp.
+    class Fighter : Role
+    {
+        public Fighter(string id, params (int index, float value)[] attributes)
+        {
+            m_roleModel = new BaseRoleModel(new RolePrototype(id));
+            buffAgent = new BuffRoleAgent(this);
+            m_attriAgent = new RoleAttributeAgent(null);
+            m_attriAgent.SetRole(this);
+            ComAttribute attribute = new ComAttribute();
+            foreach (var a in attributes)
+            {
+                attribute.SetAttribute(a.index, a.value);
+            }
+            m_attriAgent.SetFinalAttribute(attribute);
+        }
+    }
+
+    // Damage.DamageCalculate with no random spread: the defence is taken off the attack, but a hit
+    // never falls below attack * fix; a critical hit multiplies by criticalTimes + critical damage.
+    [Fact]
+    public void DefenceAndCriticalDecideTheHit()
+    {
+        ConfigBattle config = ConfigBattle.instance;
+        float min = config.m_floatMinRate, max = config.m_floatMaxRate;
+        config.m_floatMinRate = config.m_floatMaxRate = 1f;
+        try
+        {
+            Fighter attacker = new Fighter("attacker", (1, 100f));
+            Fighter critAttacker = new Fighter("crit", (1, 100f), (7, 2f), (9, 0.5f));
+            Fighter soft = new Fighter("soft", (0, 1000f), (2, 30f));
+            Fighter hard = new Fighter("hard", (0, 1000f), (2, 300f));
+
+            Damage hit = Damage.DamageCalculate(attacker, false, 0, 0f, 1f, soft, null);
+            Assert.Equal(70, hit.damage);
+            Assert.False(hit.isCritical);
+            Assert.Same(attacker, hit.source);
+
+            Assert.Equal(10, Damage.DamageCalculate(attacker, false, 0, 0f, 1f, hard, null).damage);
+
+            Damage crit = Damage.DamageCalculate(critAttacker, false, 0, 0f, 1f, soft, null);
+            Assert.True(crit.isCritical);
+            Assert.Equal((int)(70 * (config.m_criticalTimes + 0.5f)), crit.damage);
+        }
+        finally
+        {
+            config.m_floatMinRate = min;
+            config.m_floatMaxRate = max;
+        }
+    }
+
+    // The AI's hp condition ("生命", "min,max" of the hp ratio), made by the factory from its
+    // table row, fires only while the role's hp is inside the range.
+    [Fact]
+    public void HpConditionFiresWhenHpFallsIntoItsRange()
+    {
+        RoleAIManage.ConditionPrototype row = new RoleAIManage.ConditionPrototype();
+        row.m_type = "生命";
+        row.m_para = "0,0.3";
+        AIConditionBase condition = AIConditionFactory.Create(row);
+        Assert.True(condition.OnCreate(row.m_para));
+
+        Fighter role = new Fighter("monster", (0, 200f));
+        Assert.False(condition.IsMeet(role));
+        role.hp = 60;
+        Assert.True(condition.IsMeet(role));
+        role.hp = 61;
+        Assert.False(condition.IsMeet(role));
+    }
+
+    // A scene-logic file, read by XMLParser into SceneLogicConfig: each element fills its object,
+    // enums by name, lists split, actions kept in the area or check they stand in, and the first of
+    // two refresh points with one id kept.
+    [Fact]
+    public void SceneLogicFileFillsItsConfig()
+    {
+        string xml = @"<SceneLogicConfig totalTime='90' RadarMode='1' SceneSkillNpcid='boss'>
+  <HangingData m_mode='Guard' m_refreshID='r1' m_guardDistance='2.5'/>
+  <BornData m_position='1,0,2' m_direction='0,90,0' m_bornMothed='1'/>
+  <StartActivate id='r1'/>
+  <Refresh id='r1' npcids='m1,m2' team='Neutral_Enemy' maxNum='3' positions='1,0,1;2,0,2' json='{""setBorn"":{""setBorn"":{""index"":2}}}'/>
+  <Refresh id='r1' npcids='other'/>
+  <Area id='a1' type='Round' ori='5,0,5' radius='3'>
+    <Action type='ActivaRefresh' delay='1.5' p1='r1'/>
+  </Area>
+  <Check name='c1'>
+    <Event type='NpcIDDead' param1='m1' isOr='false'/>
+    <Action type='Win' p1='true'/>
+  </Check>
+  <Path name='p1' radius='1' Points='0,0,0;3,0,4'/>
+</SceneLogicConfig>";
+        SceneLogicConfig config = new SceneLogicConfig();
+        XMLParser.parseXMLFile(new SceneLogicHandler(config), xml);
+
+        Assert.Equal(90f, config.totalTime);
+        Assert.Equal(1, config.RadarMode);
+        Assert.Equal("boss", config.SceneSkillNpcid);
+        Assert.Equal(SceneLogicConfig.AutoPlayMode.Guard, config.HangingData.m_mode);
+        Assert.Equal(2.5f, config.HangingData.m_guardDistance);
+        Assert.Equal(new Vector3(1, 0, 2), config.BornList[0].m_position);
+        Assert.Equal(1, config.BornList[0].m_bornMothed);
+        Assert.Equal(new[] { "r1" }, config.StartActivateList);
+
+        SceneLogicConfig.Refresh refresh = config.RefreshList["r1"];
+        Assert.Single(config.RefreshList);
+        Assert.Equal(new[] { "m1", "m2" }, refresh.npcids);
+        Assert.True(refresh.isEnemy);
+        Assert.Equal(3, refresh.maxNum);
+        Assert.Equal(new Vector3(2, 0, 2), refresh.positions[1]);
+        Assert.Equal(2, MonsterParam.TryGetBornMothed(refresh));
+        Assert.Equal(string.Empty, refresh.flag);
+
+        SceneLogicConfig.Area area = config.mAreaList["a1"];
+        Assert.Equal(SceneLogicConfig.Area.Type.Round, area.type);
+        Assert.Equal(3f, area.radius);
+        SceneLogicConfig.Action activate = Assert.Single(area.actionList.actionList);
+        Assert.Equal(SceneLogicConfig.ActionType.ActivaRefresh, activate.type);
+        Assert.Equal(1.5f, activate.delay);
+        Assert.Equal("r1", activate.param1);
+
+        SceneLogicConfig.Check check = Assert.Single(config.CheckList);
+        Assert.Equal("c1", check.name);
+        SceneLogicConfig.Event dead = Assert.Single(check.evList);
+        Assert.Equal(SceneLogicConfig.EventType.NpcIDDead, dead.type);
+        Assert.Equal("m1", dead.param1);
+        Assert.False(dead.isOr);
+        Assert.Equal(SceneLogicConfig.ActionType.Win, Assert.Single(check.actionList.actionList).type);
+
+        Assert.Equal(new Vector3(3, 0, 4), config.GetPath("p1").Points[1]);
+    }
 }

@@ -1,0 +1,81 @@
+// The start: the host's part, as Unity's player and the game's main scene would do it. It names the
+// project's own layers (Unity's project settings) and builds the objects the main scene holds: the
+// "GameCameraHost" camera rig, the "UI Root" with NGUIManager and its "Camera", and the object that
+// carries MainThread. Then the game goes its own way, frame by frame.
+using UnityEngine;
+using cn.sharesdk.unity3d;
+
+public static class BootScene
+{
+    /// <summary>
+    /// The project's own layers (user layers 8 and up), which its project settings would name.
+    /// </summary>
+    public static void RegisterLayers()
+    {
+        LayerMask.SetLayerName(8, "NGUI");
+        LayerMask.SetLayerName(9, "UI_HIGHT");
+        LayerMask.SetLayerName(10, "noCollierRole");
+        LayerMask.SetLayerName(11, "ui_animation");
+    }
+
+    /// <summary>
+    /// Builds the main scene's objects. Their Awake runs now, their Start on the next frame.
+    /// </summary>
+    public static MainThread Build()
+    {
+        RegisterLayers();
+
+        // The camera rig: "Camera" holds the three preset cameras (GameCameraController.Type).
+        GameObject host = new GameObject("GameCameraHost");
+        host.SetActive(false);
+        GameCameraController cameraCtrl = host.AddComponent<GameCameraController>();
+        GameObject rig = Child(host, "Camera");
+        string[] presets = { "Zhaodou", "Tafang", "HaiGang" };
+        cameraCtrl.m_cams = new Camera[presets.Length];
+        for (int i = 0; i < presets.Length; i++)
+        {
+            cameraCtrl.m_cams[i] = Child(rig, presets[i]).AddComponent<Camera>();
+        }
+        cameraCtrl.currentCamera = cameraCtrl.m_cams[0];
+        host.SetActive(true);
+
+        // The UI root is a prefab instance in the scene. Its art is missing, so it loads as the
+        // blank placeholder: NGUIManager with an empty child for each panel field.
+        GameObject prefab = Resources.Load<NGUIManager>("UI Root").gameObject;
+        prefab.SetActive(false);
+        GameObject ui = (GameObject)Object.Instantiate(prefab);
+        ui.name = "UI Root";
+        ui.layer = LayerMask.NameToLayer("NGUI");
+        ui.AddComponent<UIRoot>();
+        GameObject uiCamera = Child(ui, "Camera");
+        uiCamera.AddComponent<Camera>();
+        uiCamera.AddComponent<UICamera>();
+        ui.SetActive(true);
+
+        GameObject main = new GameObject("MainThread");
+        main.AddComponent<ShareSDK>();
+        return main.AddComponent<MainThread>();
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.layer = parent.layer;
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>
+    /// The open panel of that type, or null while it is not shown.
+    /// </summary>
+    public static UIPanelBase ShownPanel(UIPanelName.PanelNameType type)
+    {
+        // The panel cache exists once NGUIManager has started, which MainThread.Init waits for.
+        if (MainThread.instance == null || NGUIManager.instance == null)
+        {
+            return null;
+        }
+        UIPanelBase panel = NGUIManager.instance.GetPanel(type);
+        return panel != null && panel.gameObject.activeInHierarchy ? panel : null;
+    }
+}
