@@ -25,6 +25,12 @@ public static class BootScene
     {
         RegisterLayers();
 
+        // MainThread starts first, as the project's script execution order has it: the agents that
+        // NGUIManager.Start creates reach the game through MainThread.instance.
+        GameObject main = new GameObject("MainThread");
+        main.AddComponent<ShareSDK>();
+        MainThread mainThread = main.AddComponent<MainThread>();
+
         // The camera rig: "Camera" holds the three preset cameras (GameCameraController.Type).
         GameObject host = new GameObject("GameCameraHost");
         host.SetActive(false);
@@ -51,10 +57,7 @@ public static class BootScene
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
         ui.SetActive(true);
-
-        GameObject main = new GameObject("MainThread");
-        main.AddComponent<ShareSDK>();
-        return main.AddComponent<MainThread>();
+        return mainThread;
     }
 
     static GameObject Child(GameObject parent, string name)

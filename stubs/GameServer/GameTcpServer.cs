@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 
@@ -55,15 +56,57 @@ namespace GameServer
             }
         }
 
-        class Connection
+        /// <summary>
+        /// One client's connection: the player state it is answered from, and Send for the replies
+        /// and pushes.
+        /// </summary>
+        public class Connection
         {
             public NetworkStream stream;
             public int seq;
+            public PlayerState State;
+
+            /// <summary>
+            /// Sends {code:0, content} as the packet (cmd, module).
+            /// </summary>
+            public void Send(int cmd, byte module, object content)
+            {
+                var json = new JSONObject();
+                json.put("code", 0);
+                if (content != null)
+                    json.put("content", content);
+                var packet = new Packet(cmd, module, json);
+                int length;
+                lock (this)
+                {
+                    packet.seq = ++seq;
+                    byte[] bytes = ToByte(packet, out length);
+                    stream.Write(bytes, 0, length);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The replies: every static method of this assembly marked [Reply(cmd, module)], taking
+        /// (Connection, Packet). Each job's replies stand in a file of their own under Replies/.
+        /// </summary>
+        static readonly Dictionary<long, MethodInfo> sReplies = FindReplies();
+
+        static long Key(int cmd, int module) { return ((long)cmd << 8) | (byte)module; }
+
+        static Dictionary<long, MethodInfo> FindReplies()
+        {
+            var replies = new Dictionary<long, MethodInfo>();
+            foreach (Type type in typeof(GameTcpServer).Assembly.GetTypes())
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    foreach (ReplyAttribute reply in method.GetCustomAttributes(typeof(ReplyAttribute), false))
+                        replies[Key(reply.Cmd, reply.Module)] = method;
+            return replies;
         }
 
         void Serve(TcpClient client)
         {
-            var con = new Connection { stream = client.GetStream() };
+            var con = new Connection { stream = client.GetStream(), State = mState };
             try
             {
                 byte[] head = new byte[NetCore.PackHead.Lenght];
@@ -139,49 +182,14 @@ namespace GameServer
             return message.GetBuffer();
         }
 
-        void Send(Connection con, int cmd, byte module, object content)
-        {
-            var json = new JSONObject();
-            json.put("code", 0);
-            if (content != null)
-                json.put("content", content);
-            var packet = new Packet(cmd, module, json);
-            int length;
-            lock (con)
-            {
-                packet.seq = ++con.seq;
-                byte[] bytes = ToByte(packet, out length);
-                con.stream.Write(bytes, 0, length);
-            }
-        }
-
         void Answer(Connection con, Packet request)
         {
-            int cmd = request.cmdid;
-            byte module = request.module;
-            Console.WriteLine("[GameServer] request {0},{1} {2}", cmd, module, request.jsonObj);
-            if (cmd == 1 && module == (byte)ProtocolCode.REQUEST)
-            {
-                // Login: the answer, then the pushes of the way in, summoner data first since the
-                // others are stored on it.
-                Send(con, cmd, module, null);
-                Send(con, (int)ServerMessageCode.SUMMONER, (byte)ProtocolCode.REQUEST, mState.Part("summoner"));
-                Send(con, 2, 2, new JSONObject());
-                Send(con, -1, 6, mState.Part("bag"));
-                Send(con, (int)ITEM_OP.OPEN_SYS_STATE_LIST, (byte)Utility.ServerModule.SYS_OPEN_STATE, mState.Part("guide"));
-            }
-            else if (cmd == MODULE_BARRIER.COMMAND_GETPROGRESS && module == BarrierModule)
-                Send(con, cmd, module, mState.Part("barriers"));
-            else if (cmd == MODULE_BARRIER.COMMAND_ENTER_BARRIER && module == BarrierModule)
-                Send(con, cmd, module, request.jsonObj);
-            else if (cmd == (int)MessageType.GET && module == MessageModule.QIYU)
-                Send(con, cmd, module, mState.Part("qiyu"));
-            else if (cmd == 4 && module == 4)
-                Send(con, cmd, module, mState.Part("energy"));
-            else if (cmd == 2 && module == 16)
-                Send(con, cmd, module, mState.Part("goods"));
+            Console.WriteLine("[GameServer] request {0},{1} {2}", request.cmdid, request.module, request.jsonObj);
+            MethodInfo reply;
+            if (sReplies.TryGetValue(Key(request.cmdid, request.module), out reply))
+                reply.Invoke(null, new object[] { con, request });
             else
-                Console.WriteLine("[GameServer] no reply for {0},{1}", cmd, module);
+                Console.WriteLine("[GameServer] no reply for {0},{1}", request.cmdid, request.module);
         }
     }
 }

@@ -2,7 +2,8 @@
 // template GameObject (an asset, not in the scene) named after it; where a MonoBehaviour class of the loaded
 // assemblies has that name, the template carries that component, and each of its serialized fields that holds
 // a Component or GameObject gets an empty child named after the field with that component (recursively, to a
-// small depth), so a screen can open. Other assets (materials, textures, sounds, ...) are empty objects.
+// small depth), so a screen can open. A prefab whose class differs from its name ships a view file
+// naming its root's components. Other assets (materials, textures, sounds, ...) are empty objects.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,9 +15,20 @@ namespace UnityEngine
     {
         const int MaxDepth = 2;
 
-        internal static GameObject Prefab(string name)
+        internal static GameObject Prefab(string name, string viewFile = null)
         {
             GameObject go = new GameObject(name, true);
+            if (viewFile != null && System.IO.File.Exists(viewFile))
+            {
+                // The prefab's plainest view: the class names of its root's components, one a line.
+                foreach (string line in System.IO.File.ReadAllLines(viewFile))
+                {
+                    Type c = line.Trim().Length == 0 ? null : EngineLoop.FindTypeByName(line.Trim(), typeof(Component));
+                    if (c != null) AddWithFields(go, c, 0);
+                    else if (line.Trim().Length > 0) Debug.LogError("prefab " + name + ": no component " + line.Trim());
+                }
+                return go;
+            }
             Type t = EngineLoop.FindTypeByName(name, typeof(MonoBehaviour));
             if (t != null) AddWithFields(go, t, 0);
             return go;
@@ -49,12 +61,12 @@ namespace UnityEngine
         }
 
         /// <summary>An empty asset of the given type (material, texture, clip, ...), named after the path.</summary>
-        internal static Object Asset(Type type, string name)
+        internal static Object Asset(Type type, string name, string viewFile = null)
         {
-            if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(name);
+            if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(name, viewFile);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = Prefab(name);
+                GameObject go = Prefab(name, viewFile);
                 return type.IsAbstract ? go.GetComponent(type) : AddWithFields(go, type, 0);
             }
             if (type.IsAbstract) return null;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Resources, the assets shipped inside the player. Text files under
 // Application.dataPath/Resources load as TextAssets ("x" finds x.txt, .csv, .bytes, .xml or .json); any
-// other asset is missing art and loads as a blank placeholder (see Placeholders). A path loads the same
+// other asset is missing art and loads as a blank placeholder (see Placeholders); a prefab whose view
+// ships as x.prefab (the names of its root's components, one a line) carries those components. A path loads the same
 // asset each time until it is unloaded.
 using System;
 using System.Collections.Generic;
@@ -44,7 +45,7 @@ namespace UnityEngine
             string file = type.IsAssignableFrom(typeof(TextAsset)) ? FindTextFile(path) : null;
             if (file != null) found = new TextAsset(File.ReadAllBytes(file)) { name = LastSegment(path) };
             else if (type == typeof(TextAsset)) found = null;
-            else found = Placeholders.Asset(type, LastSegment(path));
+            else found = Placeholders.Asset(type, LastSegment(path), Path.Combine(Application.dataPath, "Resources", path + ".prefab"));
             if (found != null) s_Loaded[key] = found;
             return found;
         }

@@ -1,66 +1,51 @@
-// Replacement for the NGUI library, written from the game's calls: BMFont, a bitmap font's metrics:
-// size, baseline, texture size and its glyphs by character code. Read() loads it from the game's packed
-// font file.
+// Replacement for the NGUI library, written from the game's calls: BMFont, the metrics of a bitmap
+// font (its nominal size, baseline, texture size, atlas sprite) and its glyphs by character code.
+// Read() takes them from the game's packed font file, right after the font's uv rectangle.
 using System.Collections.Generic;
 using System.IO;
 
 [System.Serializable]
 public class BMFont
 {
-	[UnityEngine.HideInInspector][UnityEngine.SerializeField] int mSize = 16;
-	[UnityEngine.HideInInspector][UnityEngine.SerializeField] int mBase = 0;
-	[UnityEngine.HideInInspector][UnityEngine.SerializeField] int mWidth = 0;
-	[UnityEngine.HideInInspector][UnityEngine.SerializeField] int mHeight = 0;
-	[UnityEngine.HideInInspector][UnityEngine.SerializeField] string mSpriteName;
-	[UnityEngine.HideInInspector][UnityEngine.SerializeField] List<BMGlyph> mSaved = new List<BMGlyph>();
+	[UnityEngine.SerializeField] int size = 16;
+	[UnityEngine.SerializeField] int baseline;
+	[UnityEngine.SerializeField] int textureWidth;
+	[UnityEngine.SerializeField] int textureHeight;
+	[UnityEngine.SerializeField] string sprite;
+	[UnityEngine.SerializeField] List<BMGlyph> glyphList = new List<BMGlyph>();
 
-	Dictionary<int, BMGlyph> mDict = new Dictionary<int, BMGlyph>();
+	Dictionary<int, BMGlyph> byCode;
 
-	public bool isValid { get { return mSaved.Count > 0; } }
-	public int charSize { get { return mSize; } set { mSize = value; } }
-	public int baseOffset { get { return mBase; } set { mBase = value; } }
-	public int texWidth { get { return mWidth; } set { mWidth = value; } }
-	public int texHeight { get { return mHeight; } set { mHeight = value; } }
-	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
-	public List<BMGlyph> glyphs { get { return mSaved; } }
+	public bool isValid { get { return glyphList.Count != 0; } }
+	public int charSize { get { return size; } }
+	public string spriteName { get { return sprite; } set { sprite = value; } }
 
-	public BMGlyph GetGlyph(int index, bool createIfMissing)
+	/// <summary>The glyph of a character code, or null when the font lacks it.</summary>
+	public BMGlyph GetGlyph(int index)
 	{
-		BMGlyph glyph = null;
-		if (mDict.Count == 0)
-			for (int i = 0, imax = mSaved.Count; i < imax; ++i) mDict[mSaved[i].index] = mSaved[i];
-		if (!mDict.TryGetValue(index, out glyph) && createIfMissing)
+		if (byCode == null)
 		{
-			glyph = new BMGlyph();
-			glyph.index = index;
-			mSaved.Add(glyph);
-			mDict[index] = glyph;
+			byCode = new Dictionary<int, BMGlyph>();
+			foreach (BMGlyph g in glyphList) byCode[g.index] = g;
 		}
-		return glyph;
+		BMGlyph found;
+		return byCode.TryGetValue(index, out found) ? found : null;
 	}
 
-	public BMGlyph GetGlyph(int index) { return GetGlyph(index, false); }
-
-	public void Clear()
-	{
-		mDict.Clear();
-		mSaved.Clear();
-	}
-
-	/// <summary>Reads the font from the pack: size, baseline, texture width and height (Int32), the
-	/// sprite name, an Int32 glyph count, then per glyph its code (Int32), x, y, width, height, offsetX,
-	/// offsetY, advance, channel (Int16) and an Int32 count of kerning pairs (Int32 previous, Int32 amount).</summary>
+	/// <summary>Packed layout: size, baseline, texture width, texture height (Int32), the sprite name,
+	/// an Int32 glyph count; per glyph its code (Int32), x, y, width, height, offsetX, offsetY,
+	/// advance, channel (Int16), then an Int32 count of kerning pairs (previous char, amount: Int32).</summary>
 	public void Read(BinaryReader br)
 	{
-		Clear();
-		mSize = br.ReadInt32();
-		mBase = br.ReadInt32();
-		mWidth = br.ReadInt32();
-		mHeight = br.ReadInt32();
-		mSpriteName = br.ReadString();
+		size = br.ReadInt32();
+		baseline = br.ReadInt32();
+		textureWidth = br.ReadInt32();
+		textureHeight = br.ReadInt32();
+		sprite = br.ReadString();
 		int count = br.ReadInt32();
-		mSaved.Capacity = count;
-		for (int i = 0; i < count; ++i)
+		glyphList = new List<BMGlyph>(count);
+		byCode = null;
+		while (count-- > 0)
 		{
 			BMGlyph g = new BMGlyph();
 			g.index = br.ReadInt32();
@@ -72,9 +57,12 @@ public class BMFont
 			g.offsetY = br.ReadInt16();
 			g.advance = br.ReadInt16();
 			g.channel = br.ReadInt16();
-			int kerns = br.ReadInt32();
-			for (int k = 0; k < kerns; ++k) g.SetKerning(br.ReadInt32(), br.ReadInt32());
-			mSaved.Add(g);
+			for (int pairs = br.ReadInt32(); pairs > 0; --pairs)
+			{
+				int previous = br.ReadInt32();
+				g.SetKerning(previous, br.ReadInt32());
+			}
+			glyphList.Add(g);
 		}
 	}
 }

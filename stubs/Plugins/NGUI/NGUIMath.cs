@@ -1,87 +1,42 @@
-// Replacement for the NGUI library, written from the game's calls: NGUIMath, the maths helpers of the
-// widgets: pivots, texture coordinates, colour/hex conversion, widget bounds, constraining a rectangle
-// inside another and the spring interpolation used by the scroll views.
+// Replacement for the NGUI library, written from the game's calls: NGUIMath, the sums the widgets and
+// scroll views need: pivot offsets, pixel rectangles to texture coordinates, bounds of the widgets
+// under an object, keeping a rectangle inside an area, and springs that settle over time.
 using UnityEngine;
 
 public static class NGUIMath
 {
-	public static float Lerp(float from, float to, float factor) { return from * (1f - factor) + to * factor; }
+	public static float Lerp(float from, float to, float factor) { return from + (to - from) * factor; }
 
-	public static float WrapAngle(float angle)
+	/// <summary>Where the pivot lies in a rectangle: (0, 0) bottom-left to (1, 1) top-right.</summary>
+	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
 	{
-		while (angle > 180f) angle -= 360f;
-		while (angle < -180f) angle += 360f;
-		return angle;
+		int column = (int)pv % 3;  // pivots run left to right, top row first
+		int row = (int)pv / 3;
+		return new Vector2(column * 0.5f, 1f - row * 0.5f);
 	}
 
-	/// <summary>Pixel rectangle to 0..1 texture coordinates (origin at the bottom).</summary>
+	/// <summary>A pixel rectangle (y counted from the top) as 0..1 texture coordinates (v from the bottom).</summary>
 	public static Rect ConvertToTexCoords(Rect rect, int width, int height)
 	{
-		Rect final = rect;
-		if (width != 0f && height != 0f)
-		{
-			final.xMin = rect.xMin / width;
-			final.xMax = rect.xMax / width;
-			final.yMin = 1f - rect.yMax / height;
-			final.yMax = 1f - rect.yMin / height;
-		}
-		return final;
+		if (width == 0 || height == 0) return rect;
+		return new Rect(rect.x / width, 1f - (rect.y + rect.height) / height, rect.width / width, rect.height / height);
 	}
 
-	/// <summary>Offset that brings the min..max rectangle inside the area min..max (centred when larger).</summary>
+	/// <summary>Offset that moves the rectangle min..max into the area (an area smaller than the
+	/// rectangle counts as widened by the difference on both sides).</summary>
 	public static Vector2 ConstrainRect(Vector2 minRect, Vector2 maxRect, Vector2 minArea, Vector2 maxArea)
 	{
-		Vector2 offset = Vector2.zero;
-		float contentX = maxRect.x - minRect.x;
-		float contentY = maxRect.y - minRect.y;
-		float areaX = maxArea.x - minArea.x;
-		float areaY = maxArea.y - minArea.y;
-
-		if (contentX > areaX)
-		{
-			float diff = contentX - areaX;
-			minArea.x -= diff;
-			maxArea.x += diff;
-		}
-		if (contentY > areaY)
-		{
-			float diff = contentY - areaY;
-			minArea.y -= diff;
-			maxArea.y += diff;
-		}
-
-		if (minRect.x < minArea.x) offset.x += minArea.x - minRect.x;
-		if (maxRect.x > maxArea.x) offset.x -= maxRect.x - maxArea.x;
-		if (minRect.y < minArea.y) offset.y += minArea.y - minRect.y;
-		if (maxRect.y > maxArea.y) offset.y -= maxRect.y - maxArea.y;
-		return offset;
+		return new Vector2(Constrain(minRect.x, maxRect.x, minArea.x, maxArea.x), Constrain(minRect.y, maxRect.y, minArea.y, maxArea.y));
 	}
 
-	/// <summary>World-space bounds of the active widgets under trans.</summary>
-	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
+	static float Constrain(float lo, float hi, float areaLo, float areaHi)
 	{
-		if (trans == null) return new Bounds(Vector3.zero, Vector3.zero);
-		UIWidget[] widgets = trans.GetComponentsInChildren<UIWidget>();
-		if (widgets.Length == 0) return new Bounds(trans.position, Vector3.zero);
-		Vector3 vMin = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-		Vector3 vMax = new Vector3(float.MinValue, float.MinValue, float.MinValue);
-		bool any = false;
-		for (int i = 0; i < widgets.Length; ++i)
-		{
-			UIWidget w = widgets[i];
-			if (!w.enabled) continue;
-			Vector3[] corners = w.worldCorners;
-			for (int j = 0; j < 4; ++j)
-			{
-				vMax = Vector3.Max(corners[j], vMax);
-				vMin = Vector3.Min(corners[j], vMin);
-			}
-			any = true;
-		}
-		if (!any) return new Bounds(trans.position, Vector3.zero);
-		Bounds b = new Bounds(vMin, Vector3.zero);
-		b.Encapsulate(vMax);
-		return b;
+		float excess = (hi - lo) - (areaHi - areaLo);
+		if (excess > 0f) { areaLo -= excess; areaHi += excess; }
+		float move = 0f;
+		if (lo < areaLo) move += areaLo - lo;
+		if (hi > areaHi) move -= hi - areaHi;
+		return move;
 	}
 
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans) { return CalculateRelativeWidgetBounds(trans, trans, false); }
@@ -90,119 +45,66 @@ public static class NGUIMath
 
 	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return CalculateRelativeWidgetBounds(relativeTo, content, false); }
 
-	/// <summary>Bounds of the widgets under content, in relativeTo's local space.</summary>
-	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
+	/// <summary>Bounds, in relativeTo's space, of the enabled widgets under content (a clipping panel
+	/// below counts as its clip rectangle); zero bounds when there are none.</summary>
+	static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
 	{
-		if (content != null && relativeTo != null)
-		{
-			bool isSet = false;
-			Matrix4x4 toLocal = relativeTo.worldToLocalMatrix;
-			Vector3 vMin = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-			Vector3 vMax = new Vector3(float.MinValue, float.MinValue, float.MinValue);
-			CalculateRelativeWidgetBounds(content, considerInactive, true, ref toLocal, ref vMin, ref vMax, ref isSet);
-			if (isSet)
-			{
-				Bounds b = new Bounds(vMin, Vector3.zero);
-				b.Encapsulate(vMax);
-				return b;
-			}
-		}
-		return new Bounds(Vector3.zero, Vector3.zero);
+		if (relativeTo == null || content == null) return new Bounds(Vector3.zero, Vector3.zero);
+		bool any = false;
+		Vector3 min = Vector3.zero, max = Vector3.zero;
+		Gather(relativeTo, content, considerInactive, true, ref any, ref min, ref max);
+		if (!any) return new Bounds(Vector3.zero, Vector3.zero);
+		Bounds b = new Bounds(min, Vector3.zero);
+		b.Encapsulate(max);
+		return b;
 	}
 
-	static void CalculateRelativeWidgetBounds(Transform content, bool considerInactive, bool isRoot,
-		ref Matrix4x4 toLocal, ref Vector3 vMin, ref Vector3 vMax, ref bool isSet)
+	static void Gather(Transform relativeTo, Transform t, bool considerInactive, bool top, ref bool any, ref Vector3 min, ref Vector3 max)
 	{
-		if (content == null) return;
-		if (!considerInactive && !NGUITools.GetActive(content.gameObject)) return;
-
-		UIPanel p = isRoot ? null : content.GetComponent<UIPanel>();
-		if (p != null && !p.enabled) return;
-
-		if (p != null && p.clipping != UIDrawCall.Clipping.None)
-		{
-			Vector3[] corners = p.worldCorners;
-			for (int j = 0; j < 4; ++j)
+		if (!considerInactive && !t.gameObject.activeInHierarchy) return;
+		UIPanel panel = top ? null : t.GetComponent<UIPanel>();
+		if (panel != null && !panel.enabled) return;
+		UIRect area = panel != null && panel.clipping != UIDrawCall.Clipping.None ? (UIRect)panel : t.GetComponent<UIWidget>();
+		if (area != null && area.enabled)
+			foreach (Vector3 corner in area.worldCorners)
 			{
-				Vector3 v = toLocal.MultiplyPoint3x4(corners[j]);
-				vMax = Vector3.Max(v, vMax);
-				vMin = Vector3.Min(v, vMin);
+				Vector3 p = relativeTo.InverseTransformPoint(corner);
+				if (!any) { min = max = p; any = true; }
+				else { min = Vector3.Min(min, p); max = Vector3.Max(max, p); }
 			}
-			isSet = true;
-		}
-		else
-		{
-			UIWidget w = content.GetComponent<UIWidget>();
-			if (w != null && w.enabled)
-			{
-				Vector3[] corners = w.worldCorners;
-				for (int j = 0; j < 4; ++j)
-				{
-					Vector3 v = toLocal.MultiplyPoint3x4(corners[j]);
-					vMax = Vector3.Max(v, vMax);
-					vMin = Vector3.Min(v, vMin);
-				}
-				isSet = true;
-			}
-			for (int i = 0, imax = content.childCount; i < imax; ++i)
-				CalculateRelativeWidgetBounds(content.GetChild(i), considerInactive, false, ref toLocal, ref vMin, ref vMax, ref isSet);
-		}
+		if (area is UIPanel) return;
+		for (int i = 0; i < t.childCount; ++i) Gather(relativeTo, t.GetChild(i), considerInactive, false, ref any, ref min, ref max);
 	}
 
-	/// <summary>Damping factor of a spring of the given strength over deltaTime.</summary>
-	public static float SpringDampen(ref Vector3 velocity, float strength, float deltaTime)
+	/// <summary>Share of the remaining way a spring of the given strength covers in deltaTime: each
+	/// millisecond it covers strength/1000 of what is left.</summary>
+	static float SpringShare(float strength, float deltaTime)
 	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		float dampeningFactor = 1f - strength * 0.001f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		float totalDampening = Mathf.Pow(dampeningFactor, ms);
-		Vector3 vTotal = velocity * ((totalDampening - 1f) / Mathf.Log(dampeningFactor));
-		velocity = velocity * totalDampening;
-		return vTotal.magnitude * 0.06f;
-	}
-
-	/// <summary>Share of the way to move this frame for a spring of the given strength.</summary>
-	public static float SpringLerp(float strength, float deltaTime)
-	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		deltaTime = 0.001f * strength;
-		float cumulative = 0f;
-		for (int i = 0; i < ms; ++i) cumulative = Mathf.Lerp(cumulative, 1f, deltaTime);
-		return cumulative;
+		int ms = Mathf.RoundToInt(Mathf.Min(deltaTime, 1f) * 1000f);
+		return 1f - Mathf.Pow(1f - strength * 0.001f, ms);
 	}
 
 	public static float SpringLerp(float from, float to, float strength, float deltaTime)
 	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		int ms = Mathf.RoundToInt(deltaTime * 1000f);
-		deltaTime = 0.001f * strength;
-		for (int i = 0; i < ms; ++i) from = Mathf.Lerp(from, to, deltaTime);
-		return from;
-	}
-
-	public static Vector2 SpringLerp(Vector2 from, Vector2 to, float strength, float deltaTime)
-	{
-		return Vector2.Lerp(from, to, SpringLerp(strength, deltaTime));
+		return from + (to - from) * SpringShare(strength, deltaTime);
 	}
 
 	public static Vector3 SpringLerp(Vector3 from, Vector3 to, float strength, float deltaTime)
 	{
-		return Vector3.Lerp(from, to, SpringLerp(strength, deltaTime));
+		return Vector3.Lerp(from, to, SpringShare(strength, deltaTime));
 	}
 
-	/// <summary>Where the pivot lies inside the rectangle: (0,0) bottom-left .. (1,1) top-right.</summary>
-	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
+	/// <summary>Slows velocity down as a spring of the given strength does over deltaTime (it keeps
+	/// (1 - strength/1000) of itself each millisecond) and returns how far it carried the content
+	/// meanwhile, in UI units.</summary>
+	public static float SpringDampen(ref Vector3 velocity, float strength, float deltaTime)
 	{
-		Vector2 v = Vector2.zero;
-		if (pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Bottom) v.x = 0.5f;
-		else if (pv == UIWidget.Pivot.TopRight || pv == UIWidget.Pivot.Right || pv == UIWidget.Pivot.BottomRight) v.x = 1f;
-		else v.x = 0f;
-
-		if (pv == UIWidget.Pivot.Left || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Right) v.y = 0.5f;
-		else if (pv == UIWidget.Pivot.TopLeft || pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.TopRight) v.y = 1f;
-		else v.y = 0f;
-		return v;
+		float keep = 1f - strength * 0.001f;
+		int ms = Mathf.RoundToInt(Mathf.Min(deltaTime, 1f) * 1000f);
+		float left = Mathf.Pow(keep, ms);
+		// the velocity summed over the time: v * (keep^ms - 1) / ln(keep), per millisecond; 0.06 turns it into units
+		float carried = velocity.magnitude * (left - 1f) / Mathf.Log(keep) * 0.06f;
+		velocity *= left;
+		return carried;
 	}
-
 }

@@ -1,7 +1,8 @@
-// Replacement for the NGUI library, written from the game's calls: NGUIText, the text helpers of the
-// labels: colour/markup symbols ([ff0000], [-], [b]...), stripping them, and measuring and wrapping
-// text from a simple per-character width (a bitmap font's advance when it has the glyph, else a
-// full em for wide (CJK) characters and half an em for the others).
+// Replacement for the NGUI library, written from the game's calls: NGUIText, the text measuring the
+// labels and the game's font cache share. A character is as wide as a bitmap font's advance for it
+// (plus kerning), else a full em for wide (CJK) characters and half an em for the others. It also
+// knows the inline markup tags ([ff0000], [-], [b], [url=..]...) and strips them.
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
@@ -11,249 +12,105 @@ public static class NGUIText
 
 	public enum SymbolStyle { None, Normal, Colored }
 
-	// settings of the label being processed (set by UILabel before measuring)
+	// the font measured with, set by the caller before measuring
 	public static UIFont bitmapFont;
 	public static Font dynamicFont;
 	public static int fontSize = 16;
 	public static float fontScale = 1f;
-	public static float pixelDensity = 1f;
 	public static FontStyle fontStyle = FontStyle.Normal;
-	public static Alignment alignment = Alignment.Left;
-	public static Color tint = Color.white;
-	public static int rectWidth = 1000000;
-	public static int rectHeight = 1000000;
-	public static int regionWidth = 1000000;
-	public static int regionHeight = 1000000;
-	public static int maxLines = 0;
-	public static bool gradient = false;
-	public static bool encoding = false;
-	public static float spacingX = 0f;
-	public static float spacingY = 0f;
-	public static SymbolStyle symbolStyle = SymbolStyle.Normal;
-	public static int finalSize = 0;
-	public static float finalSpacingX = 0f;
-	public static float finalLineHeight = 0f;
-	public static float baseline = 0f;
-	public static bool useSymbols = false;
 
-	/// <summary>Derives the final values from the settings above.</summary>
-	public static void Update()
+	static readonly HashSet<string> namedTags = new HashSet<string>
 	{
-		finalSize = Mathf.RoundToInt(fontSize / pixelDensity);
-		finalSpacingX = spacingX * fontScale;
-		finalLineHeight = (fontSize + spacingY) * fontScale;
-		useSymbols = (bitmapFont != null && bitmapFont.hasSymbols) && encoding && symbolStyle != SymbolStyle.None;
-	}
+		"-", "b", "i", "u", "s", "c", "sub", "sup", "/b", "/i", "/u", "/s", "/c", "/sub", "/sup", "/url"
+	};
 
-	/// <summary>Width of one character (plus kerning against prev), in the label's units.</summary>
+	/// <summary>Advance of ch after prev (0: none), in the caller's units.</summary>
 	public static float GetGlyphWidth(int ch, int prev)
 	{
-		if (bitmapFont != null && !bitmapFont.isDynamic && bitmapFont.bmFont != null && bitmapFont.bmFont.isValid)
-		{
-			BMGlyph bmg = bitmapFont.bmFont.GetGlyph(ch);
-			if (bmg != null)
-			{
-				int adv = bmg.advance;
-				if (prev != 0) adv += bmg.GetKerning(prev);
-				return adv * fontScale;
-			}
-		}
+		BMFont bm = bitmapFont != null && !bitmapFont.isDynamic ? bitmapFont.bmFont : null;
+		BMGlyph g = bm != null && bm.isValid ? bm.GetGlyph(ch) : null;
+		if (g != null) return (g.advance + (prev != 0 ? g.GetKerning(prev) : 0)) * fontScale;
 		if (ch == '\n') return 0f;
 		return (IsWide(ch) ? fontSize : fontSize * 0.5f) * fontScale;
 	}
 
-	static bool IsWide(int ch)
+	/// <summary>Characters printed a full em wide: Hangul, CJK, full-width forms.</summary>
+	internal static bool IsWide(int ch)
 	{
-		return ch >= 0x1100 && (ch <= 0x115F || (ch >= 0x2E80 && ch <= 0xA4CF) || (ch >= 0xAC00 && ch <= 0xD7A3)
-			|| (ch >= 0xF900 && ch <= 0xFAFF) || (ch >= 0xFE30 && ch <= 0xFE4F) || (ch >= 0xFF00 && ch <= 0xFF60) || (ch >= 0xFFE0 && ch <= 0xFFE6));
+		return (ch >= 0x1100 && ch <= 0x115F) || (ch >= 0x2E80 && ch <= 0xA4CF) || (ch >= 0xAC00 && ch <= 0xD7A3)
+			|| (ch >= 0xF900 && ch <= 0xFAFF) || (ch >= 0xFE30 && ch <= 0xFE4F) || (ch >= 0xFF00 && ch <= 0xFF60) || (ch >= 0xFFE0 && ch <= 0xFFE6);
 	}
 
-	// ---- markup symbols
-
-	static bool IsHex(char ch)
+	/// <summary>Length of the markup tag at index, or 0 when there is none there.</summary>
+	static int TagLength(string text, int index)
 	{
-		return (ch >= '0' && ch <= '9') || (ch >= 'a' && ch <= 'f') || (ch >= 'A' && ch <= 'F');
+		if (text[index] != '[') return 0;
+		int close = text.IndexOf(']', index + 1);
+		if (close < 0) return 0;
+		string tag = text.Substring(index + 1, close - index - 1);
+		bool known = namedTags.Contains(tag) || tag.StartsWith("url=")
+			|| ((tag.Length == 2 || tag.Length == 6 || tag.Length == 8) && IsHex(tag));
+		return known ? close - index + 1 : 0;
 	}
 
-	/// <summary>Length of the markup tag starting at index (0 when there is none there).</summary>
-	public static int SymbolLength(string text, int index)
+	static bool IsHex(string s)
 	{
-		int length = text.Length;
-		if (index + 2 >= length || text[index] != '[') return 0;
-		if (text[index + 2] == ']')
-		{
-			char c = text[index + 1];
-			if (c == '-' || c == 'b' || c == 'i' || c == 'u' || c == 's' || c == 'c') return 3;
-			return 0;
-		}
-		if (index + 3 < length && text[index + 3] == ']')
-		{
-			string s = text.Substring(index, 4);
-			if (s == "[/b]" || s == "[/i]" || s == "[/u]" || s == "[/s]" || s == "[/c]") return 4;
-			if (IsHex(text[index + 1]) && IsHex(text[index + 2])) return 4; // [aa] alpha
-			return 0;
-		}
-		if (index + 4 < length && text[index + 4] == ']')
-		{
-			string s = text.Substring(index, 5);
-			if (s == "[sub]" || s == "[sup]" || s == "[url") return 5;
-		}
-		if (index + 5 < length && text[index + 5] == ']')
-		{
-			string s = text.Substring(index, 6);
-			if (s == "[/sub]" || s == "[/sup]" || s == "[/url]") return 6;
-		}
-		if (index + 7 < length && text[index + 7] == ']')
-		{
-			for (int i = 1; i < 7; ++i) if (!IsHex(text[index + i])) return 0;
-			return 8;
-		}
-		if (index + 9 < length && text[index + 9] == ']')
-		{
-			for (int i = 1; i < 9; ++i) if (!IsHex(text[index + i])) return 0;
-			return 10;
-		}
-		if (index + 5 < length && text.Substring(index, 5) == "[url=")
-		{
-			int closing = text.IndexOf(']', index + 5);
-			if (closing != -1) return closing - index + 1;
-		}
-		return 0;
+		foreach (char c in s)
+			if (!System.Uri.IsHexDigit(c)) return false;
+		return true;
 	}
 
 	/// <summary>The text without its markup tags.</summary>
 	public static string StripSymbols(string text)
 	{
-		if (text == null) return null;
-		StringBuilder sb = null;
-		for (int i = 0; i < text.Length; )
-		{
-			int len = (text[i] == '[') ? SymbolLength(text, i) : 0;
-			if (len > 0)
-			{
-				if (sb == null) sb = new StringBuilder(text, 0, i, text.Length);
-				i += len;
-				continue;
-			}
-			if (sb != null) sb.Append(text[i]);
-			++i;
-		}
-		return sb != null ? sb.ToString() : text;
-	}
-
-	// ---- measuring and wrapping
-
-	/// <summary>Printed size of the text with the current settings (lines split at '\n').</summary>
-	public static Vector2 CalculatePrintedSize(string text)
-	{
-		Vector2 v = Vector2.zero;
-		if (string.IsNullOrEmpty(text)) return v;
-		if (encoding) text = StripSymbols(text);
-		float x = 0f, maxX = 0f;
-		int lines = 1;
-		int prev = 0;
+		if (string.IsNullOrEmpty(text) || text.IndexOf('[') < 0) return text;
+		StringBuilder sb = new StringBuilder(text.Length);
 		for (int i = 0; i < text.Length; ++i)
 		{
-			char ch = text[i];
-			if (ch == '\n')
-			{
-				if (x > maxX) maxX = x;
-				x = 0f;
-				++lines;
-				prev = 0;
-				continue;
-			}
-			if (ch < ' ') { prev = 0; continue; }
-			x += GetGlyphWidth(ch, prev) + finalSpacingX;
-			prev = ch;
+			int tag = TagLength(text, i);
+			if (tag > 0) i += tag - 1;
+			else sb.Append(text[i]);
 		}
-		if (x > maxX) maxX = x;
-		v.x = maxX;
-		v.y = lines * finalLineHeight - spacingY * fontScale;
-		if (v.y < 0f) v.y = 0f;
-		return v;
+		return sb.ToString();
 	}
 
-	public static bool WrapText(string text, out string finalText) { return WrapText(text, out finalText, false); }
-
-	/// <summary>Breaks the text into lines that fit regionWidth (at spaces, or anywhere in wide text), at
-	/// most maxLines and regionHeight; false when the text had to be cut.</summary>
-	public static bool WrapText(string text, out string finalText, bool keepCharCount)
+	/// <summary>Size of the text as printed: lines broken at '\n' and, when wrapWidth > 0, before a
+	/// line grows wider (at its last space, or anywhere next to wide characters); at most maxLines
+	/// lines when maxLines > 0. Empty text is one empty line.</summary>
+	internal static Vector2 Measure(string text, float wrapWidth, int maxLines, float spacingX, float spacingY, bool markup)
 	{
-		if (regionWidth < 1 || regionHeight < 1 || finalLineHeight < 1f)
+		if (text == null) text = "";
+		else if (markup) text = StripSymbols(text);
+		float gap = spacingX * fontScale;
+		float widest = 0f, x = 0f, spaceFrom = -1f, spaceTo = 0f;
+		int lines = 1, prev = 0;
+		foreach (char ch in text)
 		{
-			finalText = "";
-			return false;
-		}
-		if (string.IsNullOrEmpty(text)) text = " ";
-		float height = (maxLines > 0) ? Mathf.Min(regionHeight, finalLineHeight * maxLines) : regionHeight;
-		int maxLineCount = (maxLines > 0) ? maxLines : 1000000;
-		maxLineCount = Mathf.FloorToInt(Mathf.Min(maxLineCount, height / finalLineHeight) + 0.01f);
-		if (maxLineCount == 0)
-		{
-			finalText = "";
-			return false;
-		}
-
-		StringBuilder sb = new StringBuilder();
-		StringBuilder line = new StringBuilder();
-		int lineCount = 1;
-		float x = 0f;
-		int lastSpace = -1;
-		int prev = 0;
-		bool fits = true;
-		int i = 0;
-		for (; i < text.Length; ++i)
-		{
-			char ch = text[i];
-			if (ch == '\n')
+			if (ch == '\n') { widest = Mathf.Max(widest, x); x = 0f; spaceFrom = -1f; prev = 0; ++lines; continue; }
+			if (ch < ' ') { prev = 0; continue; }
+			float w = GetGlyphWidth(ch, prev) + gap;
+			if (wrapWidth > 0f && x > 0f && x + w > wrapWidth && ch != ' ')
 			{
-				if (lineCount == maxLineCount) { fits = false; break; }
-				sb.Append(line.ToString().TrimEnd(' ')).Append('\n');
-				line.Length = 0;
-				x = 0f; lastSpace = -1; prev = 0;
-				++lineCount;
-				continue;
-			}
-			if (encoding && ch == '[')
-			{
-				int len = SymbolLength(text, i);
-				if (len > 0)
+				++lines;
+				if (spaceFrom > 0f && !IsWide(ch))
 				{
-					line.Append(text, i, len);
-					i += len - 1;
-					continue;
+					// the word after the last space moves down with this character
+					widest = Mathf.Max(widest, spaceFrom);
+					x -= spaceTo;
 				}
-			}
-			float w = GetGlyphWidth(ch, prev) + finalSpacingX;
-			if (x + w > regionWidth && line.Length > 0)
-			{
-				if (lineCount == maxLineCount) { fits = false; break; }
-				string rest = "";
-				if (ch == ' ') { }
-				else if (lastSpace > 0 && !IsWide(ch))
+				else
 				{
-					rest = line.ToString(lastSpace + 1, line.Length - lastSpace - 1);
-					line.Length = lastSpace;
+					widest = Mathf.Max(widest, x);
+					x = 0f;
 				}
-				sb.Append(line.ToString().TrimEnd(' ')).Append('\n');
-				line.Length = 0;
-				line.Append(rest);
-				++lineCount;
-				prev = 0;
-				lastSpace = -1;
-				x = 0f;
-				for (int r = 0; r < rest.Length; ++r) { x += GetGlyphWidth(rest[r], prev) + finalSpacingX; prev = rest[r]; }
-				if (ch == ' ') continue;
-				w = GetGlyphWidth(ch, prev) + finalSpacingX;
+				spaceFrom = -1f;
 			}
-			if (ch == ' ') lastSpace = line.Length;
-			line.Append(ch);
+			if (ch == ' ') { spaceFrom = x; spaceTo = x + w; }
 			x += w;
 			prev = ch;
 		}
-		sb.Append(line.ToString());
-		finalText = sb.ToString();
-		return fits && i >= text.Length;
+		widest = Mathf.Max(widest, x);
+		if (maxLines > 0) lines = Mathf.Min(lines, maxLines);
+		return new Vector2(widest, lines * (fontSize + spacingY) * fontScale - spacingY * fontScale);
 	}
 }

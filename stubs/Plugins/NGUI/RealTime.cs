@@ -1,5 +1,5 @@
-// Replacement for the NGUI library, written from the game's calls: RealTime, time that ignores the
-// time scale.
+// Replacement for the NGUI library, written from the game's calls: RealTime, the clock the UI runs
+// on: the engine's unscaled time, so that menus keep moving while the game is paused.
 using UnityEngine;
 
 public static class RealTime

@@ -1,70 +1,35 @@
-// Replacement for the NGUI library, written from the game's calls: SpringPanel, moves a scroll view's
-// panel to a target position over the next frames (the clip offset follows), then runs onFinished.
+// Replacement for the NGUI library, written from the game's calls: SpringPanel, glides a scroll view
+// to a position over the next frames, quickly at first and slowing down as it nears it; the panel's
+// clip offset moves back by as much, so the window stays and the content slides.
 using UnityEngine;
 
 public class SpringPanel : MonoBehaviour
 {
-	public static SpringPanel current;
-
-	public delegate void OnFinished();
-
-	public Vector3 target = Vector3.zero;
+	/// <summary>How fast the distance left shrinks (per second).</summary>
 	public float strength = 10f;
-	public OnFinished onFinished;
 
-	UIPanel mPanel;
-	Transform mTrans;
-	UIScrollView mDrag;
+	Vector3 m_goal;
 
-	void Start()
+	void Update()
 	{
-		mPanel = GetComponent<UIPanel>();
-		mDrag = GetComponent<UIScrollView>();
-		mTrans = transform;
-	}
-
-	void Update() { AdvanceTowardsPosition(); }
-
-	protected virtual void AdvanceTowardsPosition()
-	{
-		if (mPanel == null) Start();
-		float delta = RealTime.deltaTime;
-		bool trigger = false;
-		Vector3 before = mTrans.localPosition;
-		Vector3 after = NGUIMath.SpringLerp(mTrans.localPosition, target, strength, delta);
-
-		if ((after - target).sqrMagnitude < 0.01f)
+		Vector3 from = transform.localPosition;
+		Vector3 to = Vector3.Lerp(from, m_goal, 1f - (float)System.Math.Exp(-strength * Time.unscaledDeltaTime));
+		if ((to - m_goal).sqrMagnitude < 0.01f)
 		{
-			after = target;
+			to = m_goal;
 			enabled = false;
-			trigger = true;
 		}
-		mTrans.localPosition = after;
-
-		Vector3 offset = after - before;
-		Vector2 cr = mPanel.clipOffset;
-		cr.x -= offset.x;
-		cr.y -= offset.y;
-		mPanel.clipOffset = cr;
-
-		if (mDrag != null) mDrag.UpdateScrollbars(false);
-
-		if (trigger && onFinished != null)
-		{
-			current = this;
-			try { onFinished(); }
-			finally { current = null; }
-		}
+		transform.localPosition = to;
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null) panel.clipOffset -= new Vector2(to.x - from.x, to.y - from.y);
 	}
 
-	/// <summary>Starts moving go's panel to pos (local) at the given spring strength.</summary>
+	/// <summary>Starts go (a scroll view's panel) gliding to the local position pos.</summary>
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
-		SpringPanel sp = go.GetComponent<SpringPanel>();
-		if (sp == null) sp = go.AddComponent<SpringPanel>();
-		sp.target = pos;
+		SpringPanel sp = NGUITools.AddMissingComponent<SpringPanel>(go);
+		sp.m_goal = pos;
 		sp.strength = strength;
-		sp.onFinished = null;
 		sp.enabled = true;
 		return sp;
 	}

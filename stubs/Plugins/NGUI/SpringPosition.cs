@@ -1,75 +1,51 @@
-// Replacement for the NGUI library, written from the game's calls: SpringPosition, moves an object to a
-// target position over the next frames (used by the grids, panels and scroll views), then runs onFinished.
+// Replacement for the NGUI library, written from the game's calls: SpringPosition, glides an object to
+// a position (local, or world when worldSpace) over the next frames, slowing down as it nears it. The
+// grids and panels use it to slide items into place.
 using UnityEngine;
 
 public class SpringPosition : MonoBehaviour
 {
-	public static SpringPosition current;
-
-	public delegate void OnFinished();
-
-	public Vector3 target = Vector3.zero;
+	public Vector3 target;
 	public float strength = 10f;
 	public bool worldSpace = false;
+	/// <summary>Glide on the unscaled clock (on while the game is paused).</summary>
 	public bool ignoreTimeScale = false;
+	/// <summary>Have the scroll view above measure its content again as the object moves.</summary>
 	public bool updateScrollView = false;
-	public OnFinished onFinished;
 
-	Transform mTrans;
-	float mThreshold = 0f;
-	UIScrollView mSv;
+	float m_closeEnough = -1f;
 
-	void Start()
+	Vector3 position
 	{
-		mTrans = transform;
-		if (updateScrollView) mSv = NGUITools.FindInParents<UIScrollView>(gameObject);
+		get { return worldSpace ? transform.position : transform.localPosition; }
+		set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
 	}
 
 	void Update()
 	{
-		if (mTrans == null) Start();
-		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-		if (worldSpace)
+		Vector3 now = position;
+		if (m_closeEnough < 0f) m_closeEnough = (target - now).sqrMagnitude * 1e-5f;
+		float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+		now = Vector3.Lerp(now, target, 1f - (float)System.Math.Exp(-strength * dt));
+		if ((target - now).sqrMagnitude <= m_closeEnough)
 		{
-			if (mThreshold == 0f) mThreshold = (target - mTrans.position).sqrMagnitude * 0.001f;
-			mTrans.position = NGUIMath.SpringLerp(mTrans.position, target, strength, delta);
-			if (mThreshold >= (target - mTrans.position).sqrMagnitude)
-			{
-				mTrans.position = target;
-				NotifyListeners();
-				enabled = false;
-			}
+			now = target;
+			enabled = false;
 		}
-		else
-		{
-			if (mThreshold == 0f) mThreshold = (target - mTrans.localPosition).sqrMagnitude * 0.00001f;
-			mTrans.localPosition = NGUIMath.SpringLerp(mTrans.localPosition, target, strength, delta);
-			if (mThreshold >= (target - mTrans.localPosition).sqrMagnitude)
-			{
-				mTrans.localPosition = target;
-				NotifyListeners();
-				enabled = false;
-			}
-		}
-		if (mSv != null) mSv.UpdateScrollbars(true);
+		position = now;
+		if (!updateScrollView) return;
+		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (sv != null) sv.UpdateScrollbars(true);
 	}
 
-	void NotifyListeners()
-	{
-		current = this;
-		try { if (onFinished != null) onFinished(); }
-		finally { current = null; }
-	}
-
+	/// <summary>Starts go gliding to pos.</summary>
 	public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
 	{
-		SpringPosition sp = go.GetComponent<SpringPosition>();
-		if (sp == null) sp = go.AddComponent<SpringPosition>();
+		SpringPosition sp = NGUITools.AddMissingComponent<SpringPosition>(go);
 		sp.target = pos;
 		sp.strength = strength;
-		sp.onFinished = null;
-		sp.mThreshold = 0f;
-		if (!sp.enabled) sp.enabled = true;
+		sp.m_closeEnough = -1f;
+		sp.enabled = true;
 		return sp;
 	}
 }

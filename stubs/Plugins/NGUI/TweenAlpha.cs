@@ -1,68 +1,36 @@
 // Replacement for the NGUI library, written from the game's calls: TweenAlpha, fades the alpha of the
-// object's widget or panel (or of its renderer's material) from "from" to "to".
+// object's widget or panel (or, when it has none, of the first one under it) from "from" to "to".
 using UnityEngine;
 
 public class TweenAlpha : UITweener
 {
-	[Range(0f, 1f)] public float from = 1f;
-	[Range(0f, 1f)] public float to = 1f;
+	public float from = 1f;
+	public float to = 1f;
 
-	bool mCached = false;
-	UIRect mRect;
-	Material mMat;
+	UIRect m_rect;
 
-	void Cache()
-	{
-		mCached = true;
-		mRect = GetComponent<UIRect>();
-		if (mRect == null)
-		{
-			Renderer ren = GetComponent<Renderer>();
-			if (ren != null) mMat = ren.material;
-			if (mMat == null) mRect = GetComponentInChildren<UIRect>();
-		}
-	}
-
-	public float value
+	UIRect rect
 	{
 		get
 		{
-			if (!mCached) Cache();
-			if (mRect != null) return mRect.alpha;
-			if (mMat != null) return mMat.color.a;
-			return 1f;
-		}
-		set
-		{
-			if (!mCached) Cache();
-			if (mRect != null)
-			{
-				mRect.alpha = value;
-			}
-			else if (mMat != null)
-			{
-				Color c = mMat.color;
-				c.a = value;
-				mMat.color = c;
-			}
+			if (m_rect == null) m_rect = GetComponent<UIRect>();
+			if (m_rect == null) m_rect = GetComponentInChildren<UIRect>();
+			return m_rect;
 		}
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
-
-	static public TweenAlpha Begin(GameObject go, float duration, float alpha)
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		TweenAlpha comp = UITweener.Begin<TweenAlpha>(go, duration);
-		comp.from = comp.value;
-		comp.to = alpha;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
+		if (rect != null) rect.alpha = Mathf.Lerp(from, to, factor);
 	}
 
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	/// <summary>Fades go from its alpha now to alpha over duration.</summary>
+	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+	{
+		TweenAlpha tween = Begin<TweenAlpha>(go, duration);
+		tween.from = tween.rect != null ? tween.rect.alpha : 1f;
+		tween.to = alpha;
+		tween.EndIfInstant();
+		return tween;
+	}
 }

@@ -1,5 +1,5 @@
 // Replacement for the NGUI library, written from the game's calls: TweenColor, changes the colour of
-// the object's widget (or of its renderer's material) from "from" to "to".
+// the object's widget (or, when it has none, of the first one under it) from "from" to "to".
 using UnityEngine;
 
 public class TweenColor : UITweener
@@ -7,52 +7,30 @@ public class TweenColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	bool mCached = false;
-	UIWidget mWidget;
-	Material mMat;
+	UIWidget m_widget;
 
-	void Cache()
-	{
-		mCached = true;
-		mWidget = GetComponent<UIWidget>();
-		if (mWidget != null) return;
-		Renderer ren = GetComponent<Renderer>();
-		if (ren != null) mMat = ren.material;
-		if (mMat == null) mWidget = GetComponentInChildren<UIWidget>();
-	}
-
-	public Color value
+	UIWidget widget
 	{
 		get
 		{
-			if (!mCached) Cache();
-			if (mWidget != null) return mWidget.color;
-			if (mMat != null) return mMat.color;
-			return Color.black;
-		}
-		set
-		{
-			if (!mCached) Cache();
-			if (mWidget != null) mWidget.color = value;
-			else if (mMat != null) mMat.color = value;
+			if (m_widget == null) m_widget = GetComponent<UIWidget>();
+			if (m_widget == null) m_widget = GetComponentInChildren<UIWidget>();
+			return m_widget;
 		}
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
-
-	static public TweenColor Begin(GameObject go, float duration, Color color)
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
-		comp.from = comp.value;
-		comp.to = color;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
+		if (widget != null) widget.color = Color.Lerp(from, to, factor);
 	}
 
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	/// <summary>Changes go's colour from the colour now to color over duration.</summary>
+	public static TweenColor Begin(GameObject go, float duration, Color color)
+	{
+		TweenColor tween = Begin<TweenColor>(go, duration);
+		tween.from = tween.widget != null ? tween.widget.color : Color.black;
+		tween.to = color;
+		tween.EndIfInstant();
+		return tween;
+	}
 }

@@ -1,56 +1,31 @@
-// Replacement for the NGUI library, written from the game's calls: TweenPosition, moves the object's
-// local (or world) position from "from" to "to".
+// Replacement for the NGUI library, written from the game's calls: TweenPosition, carries the object
+// from "from" to "to": local position, or world position when worldSpace.
 using UnityEngine;
 
 public class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	[HideInInspector] public bool worldSpace = false;
+	public bool worldSpace = false;
 
-	Transform mTrans;
-
-	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
-
-	public Vector3 value
+	Vector3 position
 	{
-		get { return worldSpace ? cachedTransform.position : cachedTransform.localPosition; }
-		set
-		{
-			if (worldSpace) cachedTransform.position = value;
-			else cachedTransform.localPosition = value;
-		}
+		get { return worldSpace ? transform.position : transform.localPosition; }
+		set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
+	protected override void OnUpdate(float factor, bool isFinished) { position = Vector3.Lerp(from, to, factor); }
 
-	static public TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) { return Begin(go, duration, pos, false); }
+
+	/// <summary>Moves go from where it is to pos over duration.</summary>
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace)
 	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
+		TweenPosition tween = Begin<TweenPosition>(go, duration);
+		tween.worldSpace = worldSpace;
+		tween.from = tween.position;
+		tween.to = pos;
+		tween.EndIfInstant();
+		return tween;
 	}
-
-	static public TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace)
-	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.worldSpace = worldSpace;
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }

@@ -1,5 +1,6 @@
 // Replacement for the NGUI library, written from the game's calls: TweenRotation, turns the object
-// from the "from" to the "to" euler angles.
+// from the "from" to the "to" euler angles (each angle in turn, or along the shortest arc when
+// quaternionLerp).
 using UnityEngine;
 
 public class TweenRotation : UITweener
@@ -8,34 +9,20 @@ public class TweenRotation : UITweener
 	public Vector3 to;
 	public bool quaternionLerp = false;
 
-	Transform mTrans;
-
-	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
-
-	public Quaternion value { get { return cachedTransform.localRotation; } set { cachedTransform.localRotation = value; } }
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = quaternionLerp ? Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), factor) :
-			Quaternion.Euler(new Vector3(
-				Mathf.Lerp(from.x, to.x, factor),
-				Mathf.Lerp(from.y, to.y, factor),
-				Mathf.Lerp(from.z, to.z, factor)));
+		transform.localRotation = quaternionLerp
+			? Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), factor)
+			: Quaternion.Euler(Vector3.Lerp(from, to, factor));
 	}
 
-	static public TweenRotation Begin(GameObject go, float duration, Quaternion rot)
+	/// <summary>Turns go from its rotation now to rot over duration.</summary>
+	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
 	{
-		TweenRotation comp = UITweener.Begin<TweenRotation>(go, duration);
-		comp.from = comp.value.eulerAngles;
-		comp.to = rot.eulerAngles;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
+		TweenRotation tween = Begin<TweenRotation>(go, duration);
+		tween.from = go.transform.localRotation.eulerAngles;
+		tween.to = rot.eulerAngles;
+		tween.EndIfInstant();
+		return tween;
 	}
-
-	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }

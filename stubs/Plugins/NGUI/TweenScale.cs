@@ -1,47 +1,23 @@
-// Replacement for the NGUI library, written from the game's calls: TweenScale, scales the object from
-// "from" to "to" (and can have the UITable above it lay out again).
+// Replacement for the NGUI library, written from the game's calls: TweenScale, changes the object's
+// local scale from "from" to "to".
 using UnityEngine;
 
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
-	public bool updateTable = false;
 
-	Transform mTrans;
-	UITable mTable;
+	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
-	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
+	protected override void OnUpdate(float factor, bool isFinished) { value = Vector3.Lerp(from, to, factor); }
 
-	public Vector3 value { get { return cachedTransform.localScale; } set { cachedTransform.localScale = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished)
+	/// <summary>Scales go from its scale now to scale over duration.</summary>
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		value = from * (1f - factor) + to * factor;
-		if (updateTable)
-		{
-			if (mTable == null)
-			{
-				mTable = NGUITools.FindInParents<UITable>(gameObject);
-				if (mTable == null) { updateTable = false; return; }
-			}
-			mTable.repositionNow = true;
-		}
+		TweenScale tween = Begin<TweenScale>(go, duration);
+		tween.from = tween.value;
+		tween.to = scale;
+		tween.EndIfInstant();
+		return tween;
 	}
-
-	static public TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }

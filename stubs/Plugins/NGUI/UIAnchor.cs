@@ -1,67 +1,44 @@
-// Replacement for the NGUI library, written from the game's calls: UIAnchor, keeps its object at a side
-// or corner of a container widget (or of the UI root's area), with a relative and a pixel offset.
+// Replacement for the NGUI library, written from the game's calls: UIAnchor, an older way to pin an
+// object to a side or corner of a container widget or panel (or of the UI root's area when there is
+// none), plus a pixel offset. It places the object once, unless told to keep doing it.
 using UnityEngine;
 
 public class UIAnchor : MonoBehaviour
 {
 	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 
-	public Camera uiCamera = null;
-	public GameObject container = null;
+	public GameObject container;
 	public Side side = Side.Center;
 	public bool runOnlyOnce = true;
-	public Vector2 relativeOffset = Vector2.zero;
 	public Vector2 pixelOffset = Vector2.zero;
 
-	Transform mTrans;
-	bool mStarted = false;
+	void Start() { Place(); }
 
-	void Start()
+	void Update() { if (!runOnlyOnce) Place(); }
+
+	void Place()
 	{
-		mTrans = transform;
-		mStarted = true;
-		Update();
+		Transform self = transform;
+		Vector3[] sides = AreaSides();
+		if (sides == null) return;
+		// sides: left, top, right, bottom (world space); pick this anchor's column and row
+		int column = side == Side.BottomLeft || side == Side.Left || side == Side.TopLeft ? 0
+			: side == Side.BottomRight || side == Side.Right || side == Side.TopRight ? 2 : 1;
+		int row = side == Side.BottomLeft || side == Side.Bottom || side == Side.BottomRight ? 0
+			: side == Side.TopLeft || side == Side.Top || side == Side.TopRight ? 2 : 1;
+		float x = column == 0 ? sides[0].x : column == 2 ? sides[2].x : (sides[0].x + sides[2].x) * 0.5f;
+		float y = row == 0 ? sides[3].y : row == 2 ? sides[1].y : (sides[3].y + sides[1].y) * 0.5f;
+		Vector3 local = new Vector3(x, y, self.position.z);
+		if (self.parent != null) local = self.parent.InverseTransformPoint(local);
+		self.localPosition = new Vector3(Mathf.Round(local.x + pixelOffset.x), Mathf.Round(local.y + pixelOffset.y), self.localPosition.z);
+		if (runOnlyOnce) enabled = false;
 	}
 
-	/// <summary>Places the object at its side of the container.</summary>
-	void Update()
+	Vector3[] AreaSides()
 	{
-		if (!mStarted) return;
-		Vector3[] corners = null;
-		UIWidget w = (container != null) ? container.GetComponent<UIWidget>() : null;
-		UIPanel p = (container != null && w == null) ? container.GetComponent<UIPanel>() : null;
-		if (w != null) corners = w.worldCorners;
-		else if (p != null) corners = p.worldCorners;
-		else
-		{
-			UIRoot root = NGUITools.FindInParents<UIRoot>(mTrans);
-			if (root == null) return;
-			Vector3[] sides = root.GetSides(null);
-			corners = new Vector3[]
-			{
-				new Vector3(sides[0].x, sides[3].y, sides[0].z),
-				new Vector3(sides[0].x, sides[1].y, sides[0].z),
-				new Vector3(sides[2].x, sides[1].y, sides[0].z),
-				new Vector3(sides[2].x, sides[3].y, sides[0].z),
-			};
-		}
-		Vector3 min = corners[0], max = corners[2];
-		float x, y;
-		if (side == Side.BottomLeft || side == Side.Left || side == Side.TopLeft) x = min.x;
-		else if (side == Side.BottomRight || side == Side.Right || side == Side.TopRight) x = max.x;
-		else x = (min.x + max.x) * 0.5f;
-		if (side == Side.BottomLeft || side == Side.Bottom || side == Side.BottomRight) y = min.y;
-		else if (side == Side.TopLeft || side == Side.Top || side == Side.TopRight) y = max.y;
-		else y = (min.y + max.y) * 0.5f;
-		x += relativeOffset.x * (max.x - min.x);
-		y += relativeOffset.y * (max.y - min.y);
-
-		Transform parent = mTrans.parent;
-		Vector3 local = parent != null ? parent.InverseTransformPoint(new Vector3(x, y, mTrans.position.z)) : new Vector3(x, y, mTrans.position.z);
-		local.x = Mathf.Round(local.x + pixelOffset.x);
-		local.y = Mathf.Round(local.y + pixelOffset.y);
-		local.z = mTrans.localPosition.z;
-		if (mTrans.localPosition != local) mTrans.localPosition = local;
-		if (runOnlyOnce && Application.isPlaying) enabled = false;
+		UIRect rect = container != null ? container.GetComponent<UIRect>() : null;
+		if (rect != null) return rect.GetSides(null);
+		UIRoot root = NGUITools.FindInParents<UIRoot>(gameObject);
+		return root != null ? root.GetSides(null) : null;
 	}
 }

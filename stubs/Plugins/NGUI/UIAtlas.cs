@@ -1,173 +1,82 @@
-// Replacement for the NGUI library, written from the game's calls: UIAtlas, a texture holding many
-// sprites (their list, looked up by name), or a pointer to another atlas (replacement).
+// Replacement for the NGUI library, written from the game's calls: UIAtlas, one texture (through its
+// material) holding many sprites, found by name. An atlas may instead stand for another one (its
+// replacement, e.g. the same art in another language): then everything is read from that one.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIAtlas : MonoBehaviour
 {
-	[HideInInspector][SerializeField] Material material;
-	[HideInInspector][SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
-	[HideInInspector][SerializeField] float mPixelSize = 1f;
-	[HideInInspector][SerializeField] UIAtlas mReplacement;
+	[SerializeField] Material ownMaterial;
+	[SerializeField] List<UISpriteData> sprites = new List<UISpriteData>();
+	[SerializeField] float unitsPerPixel = 1f;
+	[SerializeField] UIAtlas standsFor;
 
-	[System.NonSerialized] Dictionary<string, int> mSpriteIndices = new Dictionary<string, int>();
-	[System.NonSerialized] int mPMA = -1;
+	[System.NonSerialized] Dictionary<string, UISpriteData> byName;
 
-	/// <summary>The atlas's material; on a replacing atlas, the one it points at.</summary>
-	public Material spriteMaterial
-	{
-		get { return (mReplacement != null) ? mReplacement.spriteMaterial : material; }
-		set
-		{
-			if (mReplacement != null) mReplacement.spriteMaterial = value;
-			else if (material != value)
-			{
-				material = value;
-				mPMA = -1;
-				MarkAsChanged();
-			}
-		}
-	}
+	/// <summary>The material the sprites are drawn with (the replacement's when there is one).</summary>
+	public Material spriteMaterial { get { return standsFor != null ? standsFor.spriteMaterial : ownMaterial; } }
 
-	/// <summary>Sets this atlas's own material (the loader's path), whatever it points at.</summary>
+	/// <summary>This atlas's own material, whatever it stands for (what the loader sets).</summary>
 	public Material read_material
 	{
-		get { return material; }
-		set { material = value; mPMA = -1; }
+		get { return ownMaterial; }
+		set { ownMaterial = value; }
 	}
 
 	public bool premultipliedAlpha
 	{
 		get
 		{
-			if (mReplacement != null) return mReplacement.premultipliedAlpha;
-			if (mPMA == -1)
-			{
-				Material mat = spriteMaterial;
-				mPMA = (mat != null && mat.shader != null && mat.shader.name.Contains("Premultiplied")) ? 1 : 0;
-			}
-			return mPMA == 1;
+			Material m = spriteMaterial;
+			return m != null && m.shader != null && m.shader.name.Contains("Premultiplied");
 		}
 	}
 
 	public List<UISpriteData> spriteList
 	{
-		get { return (mReplacement != null) ? mReplacement.spriteList : mSprites; }
-		set
-		{
-			if (mReplacement != null) mReplacement.spriteList = value;
-			else mSprites = value;
-			MarkSpriteListAsChanged();
-		}
+		get { return standsFor != null ? standsFor.spriteList : sprites; }
 	}
 
-	public Texture texture
-	{
-		get { return (mReplacement != null) ? mReplacement.texture : (material != null ? material.mainTexture : null); }
-	}
+	public float pixelSize { get { return standsFor != null ? standsFor.pixelSize : unitsPerPixel; } }
 
-	public float pixelSize
-	{
-		get { return (mReplacement != null) ? mReplacement.pixelSize : mPixelSize; }
-		set
-		{
-			if (mReplacement != null) mReplacement.pixelSize = value;
-			else
-			{
-				float val = Mathf.Clamp(value, 0.25f, 4f);
-				if (mPixelSize != val)
-				{
-					mPixelSize = val;
-					MarkAsChanged();
-				}
-			}
-		}
-	}
-
-	/// <summary>Another atlas this one stands for: everything is read from it.</summary>
+	/// <summary>The atlas this one stands for. Changing it has the sprites using this atlas look
+	/// their sprites up again.</summary>
 	public UIAtlas replacement
 	{
-		get { return mReplacement; }
+		get { return standsFor; }
 		set
 		{
-			UIAtlas rep = value;
-			if (rep == this) rep = null;
-			if (mReplacement != rep)
-			{
-				if (rep != null && rep.replacement == this) rep.replacement = null;
-				mReplacement = rep;
-				MarkAsChanged();
-			}
+			if (value == this) value = null;
+			if (standsFor == value) return;
+			standsFor = value;
+			foreach (UISprite sp in NGUITools.FindActive<UISprite>())
+				if (Leads(sp.atlas)) sp.AtlasChanged();
 		}
+	}
+
+	/// <summary>True when 'other' is this atlas or stands for it, directly or through others.</summary>
+	bool Leads(UIAtlas other)
+	{
+		for (UIAtlas a = other; a != null; a = a.standsFor)
+			if (a == this) return true;
+		return false;
 	}
 
 	public UISpriteData GetSprite(string name)
 	{
-		if (mReplacement != null) return mReplacement.GetSprite(name);
+		if (standsFor != null) return standsFor.GetSprite(name);
 		if (string.IsNullOrEmpty(name)) return null;
-		if (mSpriteIndices.Count == 0 && mSprites.Count > 0) MarkSpriteListAsChanged();
-		int index;
-		if (mSpriteIndices.TryGetValue(name, out index))
-		{
-			if (index > -1 && index < mSprites.Count && mSprites[index].name == name) return mSprites[index];
-			MarkSpriteListAsChanged();
-			return mSpriteIndices.TryGetValue(name, out index) ? mSprites[index] : null;
-		}
-		for (int i = 0; i < mSprites.Count; ++i)
-		{
-			UISpriteData s = mSprites[i];
-			if (s.name == name)
-			{
-				mSpriteIndices[name] = i;
-				return s;
-			}
-		}
-		return null;
+		UISpriteData found;
+		if (byName != null && byName.TryGetValue(name, out found)) return found;
+		MarkSpriteListAsChanged();   // the list may have changed since it was indexed
+		return byName.TryGetValue(name, out found) ? found : null;
 	}
 
-	/// <summary>Rebuilds the name index after the sprite list changed.</summary>
+	/// <summary>Indexes the sprite list again after it was filled or changed.</summary>
 	public void MarkSpriteListAsChanged()
 	{
-		mSpriteIndices.Clear();
-		for (int i = 0; i < mSprites.Count; ++i)
-			if (mSprites[i] != null && !mSpriteIndices.ContainsKey(mSprites[i].name)) mSpriteIndices[mSprites[i].name] = i;
-	}
-
-	public BetterList<string> GetListOfSprites()
-	{
-		if (mReplacement != null) return mReplacement.GetListOfSprites();
-		BetterList<string> list = new BetterList<string>();
-		for (int i = 0; i < mSprites.Count; ++i)
-		{
-			UISpriteData s = mSprites[i];
-			if (s != null && !string.IsNullOrEmpty(s.name)) list.Add(s.name);
-		}
-		return list;
-	}
-
-	/// <summary>Tells every sprite and bitmap font using this atlas to refresh.</summary>
-	public void MarkAsChanged()
-	{
-		UISprite[] list = NGUITools.FindActive<UISprite>();
-		for (int i = 0; i < list.Length; ++i)
-		{
-			UISprite sp = list[i];
-			if (References(sp.atlas))
-			{
-				UIAtlas atl = sp.atlas;
-				sp.atlas = null;
-				sp.atlas = atl;
-			}
-		}
-		UIFont[] fonts = NGUITools.FindActive<UIFont>();
-		for (int i = 0; i < fonts.Length; ++i)
-			if (References(fonts[i].atlas)) fonts[i].MarkAsChanged();
-	}
-
-	public bool References(UIAtlas atlas)
-	{
-		if (atlas == null) return false;
-		if (atlas == this) return true;
-		return (mReplacement != null) ? mReplacement.References(atlas) : false;
+		byName = new Dictionary<string, UISpriteData>();
+		foreach (UISpriteData s in sprites)
+			if (s != null && s.name != null && !byName.ContainsKey(s.name)) byName[s.name] = s;
 	}
 }

@@ -1,23 +1,20 @@
-// Replacement for the NGUI library, written from the game's calls: UIBasicSprite, the common part of
-// the sprite widgets: type (simple, sliced, tiled, filled), fill amount and direction, flip, and the
-// quads it fills for a given outer/inner UV rectangle (kept, not drawn).
+// Replacement for the NGUI library, written from the game's calls: UIBasicSprite, what the sprite
+// widgets share: how the image covers the rectangle (simple, nine-sliced, tiled or filled), the fill
+// amount and direction, mirroring, and filling the quads for a given outer and inner (border) UV
+// rectangle.
 using UnityEngine;
 
 public abstract class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Type { Simple, Sliced, Tiled, Filled }
 	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-	public enum AdvancedType { Invisible, Sliced, Tiled }
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
-	[HideInInspector][SerializeField] protected Type mType = Type.Simple;
-	[HideInInspector][SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
-	[Range(0f, 1f)]
-	[HideInInspector][SerializeField] protected float mFillAmount = 1.0f;
-	[HideInInspector][SerializeField] protected bool mInvert = false;
-	[HideInInspector][SerializeField] protected Flip mFlip = Flip.Nothing;
-
-	public AdvancedType centerType = AdvancedType.Sliced;
+	[SerializeField] protected Type mType = Type.Simple;
+	[SerializeField] protected Flip mFlip = Flip.Nothing;
+	[SerializeField] FillDirection direction = FillDirection.Radial360;
+	[SerializeField] float amount = 1f;
+	[SerializeField] bool reversed;
 
 	public virtual Type type
 	{
@@ -33,104 +30,97 @@ public abstract class UIBasicSprite : UIWidget
 
 	public FillDirection fillDirection
 	{
-		get { return mFillDirection; }
-		set { if (mFillDirection != value) { mFillDirection = value; mChanged = true; } }
+		get { return direction; }
+		set { if (direction != value) { direction = value; MarkAsChanged(); } }
 	}
 
+	/// <summary>Shown share of a filled sprite, 0..1.</summary>
 	public float fillAmount
 	{
-		get { return mFillAmount; }
+		get { return amount; }
 		set
 		{
-			float val = Mathf.Clamp01(value);
-			if (mFillAmount != val)
-			{
-				mFillAmount = val;
-				mChanged = true;
-			}
+			value = Mathf.Clamp01(value);
+			if (amount != value) { amount = value; MarkAsChanged(); }
 		}
 	}
 
+	/// <summary>Fill from the other end.</summary>
 	public bool invert
 	{
-		get { return mInvert; }
-		set { if (mInvert != value) { mInvert = value; mChanged = true; } }
-	}
-
-	public override int minWidth
-	{
-		get
-		{
-			if (type == Type.Sliced || type == Type.Advanced)
-			{
-				Vector4 b = border * pixelSize;
-				int min = Mathf.RoundToInt(b.x + b.z);
-				return Mathf.Max(base.minWidth, ((min & 1) == 1) ? min + 1 : min);
-			}
-			return base.minWidth;
-		}
-	}
-
-	public override int minHeight
-	{
-		get
-		{
-			if (type == Type.Sliced || type == Type.Advanced)
-			{
-				Vector4 b = border * pixelSize;
-				int min = Mathf.RoundToInt(b.y + b.w);
-				return Mathf.Max(base.minHeight, ((min & 1) == 1) ? min + 1 : min);
-			}
-			return base.minHeight;
-		}
+		get { return reversed; }
+		set { if (reversed != value) { reversed = value; MarkAsChanged(); } }
 	}
 
 	public bool hasBorder
 	{
-		get
-		{
-			Vector4 br = border;
-			return (br.x != 0f || br.y != 0f || br.z != 0f || br.w != 0f);
-		}
+		get { Vector4 b = border; return b.x != 0f || b.y != 0f || b.z != 0f || b.w != 0f; }
 	}
 
 	public virtual bool premultipliedAlpha { get { return false; } }
 
+	/// <summary>UI units per texture pixel.</summary>
 	public virtual float pixelSize { get { return 1f; } }
 
-	Color32 drawingColor
+	/// <summary>A sliced sprite is at least as large as its two borders (rounded up to even).</summary>
+	public override int minWidth { get { return SlicedMinimum(border.x + border.z, base.minWidth); } }
+	public override int minHeight { get { return SlicedMinimum(border.y + border.w, base.minHeight); } }
+
+	protected int SlicedMinimum(float borders, int floor)
 	{
-		get
-		{
-			Color colF = color;
-			colF.a = finalAlpha;
-			if (premultipliedAlpha) colF = NGUITools.ApplyPMA(colF);
-			return colF;
-		}
+		if (mType != Type.Sliced) return floor;
+		int min = Mathf.RoundToInt(borders * pixelSize);
+		return Mathf.Max(floor, min + (min & 1));
 	}
 
-	/// <summary>Fills the vertices for this sprite's type, from the outer and inner (border) UV rectangles.</summary>
+	/// <summary>Adds the quads of this sprite's type: one quad (simple, tiled), nine (sliced with a
+	/// border), or the cut-down quad of a filled sprite. outer/inner are UV rectangles.</summary>
 	protected void Fill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols, Rect outer, Rect inner)
 	{
 		Vector4 v = drawingDimensions;
-		if (mFlip == Flip.Horizontally || mFlip == Flip.Both) { float t = outer.xMin; outer.xMin = outer.xMax; outer.xMax = t; t = inner.xMin; inner.xMin = inner.xMax; inner.xMax = t; }
-		if (mFlip == Flip.Vertically || mFlip == Flip.Both) { float t = outer.yMin; outer.yMin = outer.yMax; outer.yMax = t; t = inner.yMin; inner.yMin = inner.yMax; inner.yMax = t; }
-		Color32 c = drawingColor;
+		Vector4 uo = new Vector4(outer.xMin, outer.yMin, outer.xMax, outer.yMax);
+		Vector4 ui = new Vector4(inner.xMin, inner.yMin, inner.xMax, inner.yMax);
+		if (mFlip == Flip.Horizontally || mFlip == Flip.Both) { uo = new Vector4(uo.z, uo.y, uo.x, uo.w); ui = new Vector4(ui.z, ui.y, ui.x, ui.w); }
+		if (mFlip == Flip.Vertically || mFlip == Flip.Both) { uo = new Vector4(uo.x, uo.w, uo.z, uo.y); ui = new Vector4(ui.x, ui.w, ui.z, ui.y); }
 
-		switch (type)
+		Color tint = color;
+		tint.a = finalAlpha;
+		if (premultipliedAlpha) tint = new Color(tint.r * tint.a, tint.g * tint.a, tint.b * tint.a, tint.a);
+		Color32 c = tint;
+
+		if (mType == Type.Sliced && hasBorder)
 		{
-			case Type.Sliced:
-			case Type.Advanced:
-				if (hasBorder) { SlicedFill(verts, uvs, cols, v, outer, inner, c); return; }
-				break;
-			case Type.Filled:
-				FilledFill(verts, uvs, cols, v, outer, c);
-				return;
+			Vector4 b = border * pixelSize;
+			float[] xs = { v.x, v.x + b.x, v.z - b.z, v.z };
+			float[] ys = { v.y, v.y + b.y, v.w - b.w, v.w };
+			float[] us = { uo.x, ui.x, ui.z, uo.z };
+			float[] vs = { uo.y, ui.y, ui.w, uo.w };
+			for (int col = 0; col < 3; ++col)
+				for (int row = 0; row < 3; ++row)
+					Quad(verts, uvs, cols, new Vector4(xs[col], ys[row], xs[col + 1], ys[row + 1]), new Vector4(us[col], vs[row], us[col + 1], vs[row + 1]), c);
+			return;
 		}
-		AddQuad(verts, uvs, cols, v, new Vector4(outer.xMin, outer.yMin, outer.xMax, outer.yMax), c);
+		if (mType == Type.Filled)
+		{
+			if (amount < 0.001f) return;
+			// horizontal fills cut the width; the other directions are kept as a cut of the height
+			bool across = direction == FillDirection.Horizontal;
+			float cut = 1f - amount;
+			if (across)
+			{
+				if (reversed) { v.x += (v.z - v.x) * cut; uo.x += (uo.z - uo.x) * cut; }
+				else { v.z -= (v.z - v.x) * cut; uo.z -= (uo.z - uo.x) * cut; }
+			}
+			else
+			{
+				if (reversed) { v.y += (v.w - v.y) * cut; uo.y += (uo.w - uo.y) * cut; }
+				else { v.w -= (v.w - v.y) * cut; uo.w -= (uo.w - uo.y) * cut; }
+			}
+		}
+		Quad(verts, uvs, cols, v, uo, c);
 	}
 
-	static void AddQuad(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols, Vector4 v, Vector4 u, Color32 c)
+	static void Quad(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols, Vector4 v, Vector4 u, Color32 c)
 	{
 		verts.Add(new Vector3(v.x, v.y));
 		verts.Add(new Vector3(v.x, v.w));
@@ -140,54 +130,6 @@ public abstract class UIBasicSprite : UIWidget
 		uvs.Add(new Vector2(u.x, u.w));
 		uvs.Add(new Vector2(u.z, u.w));
 		uvs.Add(new Vector2(u.z, u.y));
-		cols.Add(c);
-		cols.Add(c);
-		cols.Add(c);
-		cols.Add(c);
-	}
-
-	void SlicedFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols, Vector4 v, Rect outer, Rect inner, Color32 c)
-	{
-		Vector4 br = border * pixelSize;
-		float[] xs = { v.x, v.x + br.x, v.z - br.z, v.z };
-		float[] ys = { v.y, v.y + br.y, v.w - br.w, v.w };
-		float[] us = { outer.xMin, inner.xMin, inner.xMax, outer.xMax };
-		float[] vs = { outer.yMin, inner.yMin, inner.yMax, outer.yMax };
-		for (int x = 0; x < 3; ++x)
-			for (int y = 0; y < 3; ++y)
-			{
-				if (x == 1 && y == 1 && centerType == AdvancedType.Invisible) continue;
-				AddQuad(verts, uvs, cols, new Vector4(xs[x], ys[y], xs[x + 1], ys[y + 1]), new Vector4(us[x], vs[y], us[x + 1], vs[y + 1]), c);
-			}
-	}
-
-	void FilledFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols, Vector4 v, Rect outer, Color32 c)
-	{
-		if (mFillAmount < 0.001f) return;
-		Vector4 u = new Vector4(outer.xMin, outer.yMin, outer.xMax, outer.yMax);
-		if (mFillDirection == FillDirection.Horizontal || mFillDirection == FillDirection.Radial90 || mFillDirection == FillDirection.Radial180 || mFillDirection == FillDirection.Radial360)
-		{
-			float fillX = (mFillDirection == FillDirection.Horizontal) ? mFillAmount : 1f;
-			float dx = (v.z - v.x) * (1f - fillX);
-			float du = (u.z - u.x) * (1f - fillX);
-			if (mInvert) { v.x += dx; u.x += du; }
-			else { v.z -= dx; u.z -= du; }
-			if (mFillDirection != FillDirection.Horizontal)
-			{
-				// radial fills are kept as the share of the quad's height that is shown
-				float dy = (v.w - v.y) * (1f - mFillAmount);
-				float dv = (u.w - u.y) * (1f - mFillAmount);
-				if (mInvert) { v.y += dy; u.y += dv; }
-				else { v.w -= dy; u.w -= dv; }
-			}
-		}
-		else if (mFillDirection == FillDirection.Vertical)
-		{
-			float dy = (v.w - v.y) * (1f - mFillAmount);
-			float dv = (u.w - u.y) * (1f - mFillAmount);
-			if (mInvert) { v.y += dy; u.y += dv; }
-			else { v.w -= dy; u.w -= dv; }
-		}
-		AddQuad(verts, uvs, cols, v, u, c);
+		for (int i = 0; i < 4; ++i) cols.Add(c);
 	}
 }

@@ -1,41 +1,29 @@
-// Replacement for the NGUI library, written from the game's calls: UIButton, a clickable button. On the
-// OnClick message (UICamera.Notify(go, "OnClick", null)) it runs its onClick list with UIButton.current
-// set, unless it is disabled (isEnabled false: collider off, disabled state). Its states swap the
-// sprite (normal/hover/pressed/disabled). This project's copy also tells the game of each state change
-// (onChangeState with curSetState), remembers the button's normal scale (tweenScaleNormal) and can skip
-// the sprite swap (isAlterSprite) or the animation (changeImmediate).
+// Replacement for the NGUI library, written from the game's calls: UIButton. The OnClick message (sent
+// by UICamera.Notify(go, "OnClick", null)) runs the onClick handlers, unless the button is disabled
+// (isEnabled false: its collider or the script switched off). Each state shows its own sprite name
+// on the button's sprite. The game's version of the button also reports every state change through
+// onChangeState (with UIButton.curSetState naming the button), keeps the scale the button rests at
+// (tweenScaleNormal), and has flags to leave the sprite alone (isAlterSprite) or to skip the
+// press animation (changeImmediate, read by the game's handlers).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
-
-	/// <summary>The button whose state was set last (read by onChangeState handlers).</summary>
+	/// <summary>The button whose state changed last.</summary>
 	public static UIButton curSetState;
 
-	public bool dragHighlight = false;
-	public string hoverSprite;
-	public string pressedSprite;
-	public string disabledSprite;
-	public bool pixelSnap = false;
-
-	/// <summary>Whether a state change swaps the sprite.</summary>
-	public bool isAlterSprite = true;
-
-	/// <summary>Whether a state change's effect is to be applied at once rather than animated.</summary>
-	public bool changeImmediate = false;
-
-	/// <summary>The button's scale when at rest (taken when it starts).</summary>
-	[System.NonSerialized] public Vector3 tweenScaleNormal = Vector3.one;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-
-	/// <summary>Run when the button's state changes, with curSetState set to it.</summary>
 	public List<EventDelegate> onChangeState = new List<EventDelegate>();
 
-	[System.NonSerialized] UISprite mSprite;
-	[System.NonSerialized] string mNormalSprite;
+	public string pressedSprite;
+	public string disabledSprite;
+	public bool isAlterSprite = true;
+	public bool changeImmediate = false;
+	[System.NonSerialized] public Vector3 tweenScaleNormal = Vector3.one;
+
+	string m_normalSprite;
+	static bool s_clicking; // a click handler's own clicks on buttons are ignored
 
 	public override bool isEnabled
 	{
@@ -43,115 +31,82 @@ public class UIButton : UIButtonColor
 		{
 			if (!enabled) return false;
 			Collider col = GetComponent<Collider>();
-			if (col && col.enabled) return true;
-			return col == null;
+			return col == null || col.enabled;
 		}
 		set
 		{
-			if (isEnabled != value)
+			if (isEnabled == value) return;
+			Collider col = GetComponent<Collider>();
+			if (col == null)
 			{
-				Collider col = GetComponent<Collider>();
-				if (col != null)
-				{
-					col.enabled = value;
-					SetState(value ? State.Normal : State.Disabled, false);
-				}
-				else enabled = value;
+				enabled = value;
+				return;
 			}
+			col.enabled = value;
+			SetState(value ? State.Normal : State.Disabled, false);
 		}
 	}
 
+	/// <summary>The sprite shown at rest; setting it shows it at once when the button is at rest.</summary>
 	public string normalSprite
 	{
-		get
-		{
-			if (!mInitDone) OnInit();
-			return mNormalSprite;
-		}
+		get { Prepare(); return m_normalSprite; }
 		set
 		{
-			if (!mInitDone) OnInit();
-			if (mSprite != null && !string.IsNullOrEmpty(mNormalSprite) && mNormalSprite == mSprite.spriteName)
-			{
-				mNormalSprite = value;
-				SetSprite(value);
-				NGUITools.SetDirty(mSprite);
-			}
-			else
-			{
-				mNormalSprite = value;
-				if (mState == State.Normal) SetSprite(value);
-			}
+			Prepare();
+			m_normalSprite = value;
+			if (state == State.Normal) ShowSprite(value);
 		}
 	}
 
 	protected override void OnInit()
 	{
 		base.OnInit();
-		mSprite = (mWidget as UISprite);
-		if (mSprite != null && mNormalSprite == null) mNormalSprite = mSprite.spriteName;
+		UISprite sprite = widget as UISprite;
+		if (sprite != null && m_normalSprite == null) m_normalSprite = sprite.spriteName;
 		tweenScaleNormal = transform.localScale;
 	}
 
-	protected override void OnEnable()
+	void OnEnable()
 	{
-		if (isEnabled)
-		{
-			if (mInitDone) OnHover(UICamera.hoveredObject == gameObject);
-		}
-		else SetState(State.Disabled, true);
+		if (!isEnabled) SetState(State.Disabled, true);
+		else if (state != State.Normal) OnHover(UICamera.hoveredObject == gameObject);
 	}
 
-	protected override void OnDragOver()
-	{
-		if (isEnabled && (dragHighlight || UICamera.currentTouch == null || UICamera.currentTouch.pressed == gameObject))
-			base.OnDragOver();
-	}
+	// a drag passing over the button only lights it up when that touch pressed it
+	bool TouchIsMine() { return UICamera.currentTouch == null || UICamera.currentTouch.pressed == gameObject; }
 
-	protected override void OnDragOut()
-	{
-		if (isEnabled && (dragHighlight || UICamera.currentTouch == null || UICamera.currentTouch.pressed == gameObject))
-			base.OnDragOut();
-	}
+	protected override void OnDragOver() { if (TouchIsMine()) base.OnDragOver(); }
 
-	/// <summary>Runs the onClick list (when enabled and no other button's click is running).</summary>
+	protected override void OnDragOut() { if (TouchIsMine()) base.OnDragOut(); }
+
 	protected virtual void OnClick()
 	{
-		if (current == null && isEnabled)
-		{
-			current = this;
-			try { EventDelegate.Execute(onClick); }
-			finally { current = null; }
-		}
+		if (s_clicking || !isEnabled) return;
+		s_clicking = true;
+		try { EventDelegate.Execute(onClick); }
+		finally { s_clicking = false; }
 	}
 
 	public override void SetState(State state, bool immediate)
 	{
-		bool changed = mState != state;
+		State before = this.state;
 		base.SetState(state, immediate);
 		if (isAlterSprite)
 		{
-			switch (state)
-			{
-				case State.Normal: SetSprite(mNormalSprite); break;
-				case State.Hover: SetSprite(string.IsNullOrEmpty(hoverSprite) ? mNormalSprite : hoverSprite); break;
-				case State.Pressed: SetSprite(string.IsNullOrEmpty(pressedSprite) ? mNormalSprite : pressedSprite); break;
-				case State.Disabled: SetSprite(string.IsNullOrEmpty(disabledSprite) ? mNormalSprite : disabledSprite); break;
-			}
+			string name = state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
+			ShowSprite(string.IsNullOrEmpty(name) ? m_normalSprite : name);
 		}
-		if (changed && onChangeState.Count > 0)
+		if (before != state && onChangeState.Count > 0)
 		{
 			curSetState = this;
 			EventDelegate.Execute(onChangeState);
 		}
 	}
 
-	protected void SetSprite(string sp)
+	void ShowSprite(string name)
 	{
-		if (mSprite != null && !string.IsNullOrEmpty(sp) && mSprite.spriteName != sp)
-		{
-			mSprite.spriteName = sp;
-			if (pixelSnap) mSprite.MakePixelPerfect();
-		}
+		UISprite sprite = widget as UISprite;
+		if (sprite != null && !string.IsNullOrEmpty(name)) sprite.spriteName = name;
 	}
 }

@@ -1,152 +1,81 @@
-// Replacement for the NGUI library, written from the game's calls: UIButtonColor, a button's state
-// (normal, hover, pressed, disabled) from the press/hover messages, shown by tinting its target
-// widget's colour.
+// Replacement for the NGUI library, written from the game's calls: UIButtonColor, the visual state of
+// a button (normal, hover, pressed, disabled), driven by the hover/press/drag messages the object
+// gets, and shown by tinting the object's widget.
 using UnityEngine;
 
 public class UIButtonColor : UIWidgetContainer
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 
-	public GameObject tweenTarget;
-	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
-	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-	public Color disabledColor = Color.grey;
-	public float duration = 0.2f;
+	static readonly Color s_hoverTint = new Color(0.88f, 0.78f, 0.59f, 1f);
+	static readonly Color s_pressTint = new Color(0.72f, 0.64f, 0.48f, 1f);
 
-	[System.NonSerialized] protected Color mDefaultColor;
-	[System.NonSerialized] protected bool mInitDone = false;
-	[System.NonSerialized] protected UIWidget mWidget;
-	[System.NonSerialized] protected State mState = State.Normal;
+	State m_state = State.Normal;
+	bool m_ready;
+	UIWidget m_widget;
+	Color m_restColor = Color.white;
 
-	public State state { get { return mState; } set { SetState(value, false); } }
-
-	public Color defaultColor
-	{
-		get
-		{
-			if (!mInitDone) OnInit();
-			return mDefaultColor;
-		}
-		set
-		{
-			if (!mInitDone) OnInit();
-			mDefaultColor = value;
-			State st = mState;
-			mState = State.Disabled;
-			SetState(st, false);
-		}
-	}
+	public State state { get { return m_state; } set { SetState(value, false); } }
 
 	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
-	protected virtual void Start()
+	/// <summary>The object's widget (null when it has none); found on first use.</summary>
+	protected UIWidget widget { get { Prepare(); return m_widget; } }
+
+	/// <summary>Looks the widget up the first time anything needs it.</summary>
+	protected void Prepare()
 	{
-		if (!mInitDone) OnInit();
-		if (!isEnabled) SetState(State.Disabled, true);
+		if (m_ready) return;
+		m_ready = true;
+		OnInit();
 	}
 
 	protected virtual void OnInit()
 	{
-		mInitDone = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		if (tweenTarget != null) mWidget = tweenTarget.GetComponent<UIWidget>();
-		mDefaultColor = (mWidget != null) ? mWidget.color : Color.white;
+		m_widget = GetComponent<UIWidget>();
+		if (m_widget != null) m_restColor = m_widget.color;
 	}
 
-	protected virtual void OnEnable()
+	protected virtual void Start()
 	{
-		if (mInitDone) OnHover(UICamera.IsPressed(gameObject) ? false : UICamera.hoveredObject == gameObject);
+		Prepare();
+		if (!isEnabled) SetState(State.Disabled, true);
 	}
 
 	protected virtual void OnDisable()
 	{
-		if (mInitDone && mState != State.Normal)
-		{
-			SetState(State.Normal, true);
-			if (tweenTarget != null)
-			{
-				TweenColor tc = tweenTarget.GetComponent<TweenColor>();
-				if (tc != null)
-				{
-					tc.value = mDefaultColor;
-					tc.enabled = false;
-				}
-			}
-		}
+		if (m_ready && m_state != State.Normal) SetState(State.Normal, true);
 	}
 
-	protected virtual void OnHover(bool isOver)
+	protected virtual void OnHover(bool over)
 	{
-		if (isEnabled)
-		{
-			if (!mInitDone) OnInit();
-			if (tweenTarget != null) SetState(isOver ? State.Hover : State.Normal, false);
-		}
+		if (isEnabled) SetState(over ? State.Hover : State.Normal, false);
 	}
 
-	protected virtual void OnPress(bool isPressed)
+	protected virtual void OnPress(bool down)
 	{
-		if (isEnabled && UICamera.currentTouch != null)
-		{
-			if (!mInitDone) OnInit();
-			if (tweenTarget != null)
-			{
-				if (isPressed) SetState(State.Pressed, false);
-				else if (UICamera.currentTouch.current == gameObject && UICamera.hoveredObject == gameObject) SetState(State.Hover, false);
-				else SetState(State.Normal, false);
-			}
-		}
+		if (!isEnabled) return;
+		if (down) SetState(State.Pressed, false);
+		else SetState(UICamera.hoveredObject == gameObject ? State.Hover : State.Normal, false);
 	}
 
-	protected virtual void OnDragOver()
-	{
-		if (isEnabled)
-		{
-			if (!mInitDone) OnInit();
-			if (tweenTarget != null) SetState(State.Pressed, false);
-		}
-	}
+	protected virtual void OnDragOver() { if (isEnabled) SetState(State.Pressed, false); }
 
-	protected virtual void OnDragOut()
-	{
-		if (isEnabled)
-		{
-			if (!mInitDone) OnInit();
-			if (tweenTarget != null) SetState(State.Normal, false);
-		}
-	}
+	protected virtual void OnDragOut() { if (isEnabled) SetState(State.Normal, false); }
 
+	/// <summary>Moves to the state and tints the widget for it (this stand-in draws nothing, so always at once).</summary>
 	public virtual void SetState(State state, bool instant)
 	{
-		if (!mInitDone)
+		Prepare();
+		if (m_state == state) return;
+		m_state = state;
+		if (m_widget == null) return;
+		switch (state)
 		{
-			mInitDone = true;
-			OnInit();
-		}
-		if (mState != state)
-		{
-			mState = state;
-			UpdateColor(instant);
-		}
-	}
-
-	/// <summary>Tints the target for the state (over duration, or at once).</summary>
-	public void UpdateColor(bool instant)
-	{
-		if (tweenTarget == null || mWidget == null) return;
-		Color c;
-		switch (mState)
-		{
-			case State.Hover: c = hover; break;
-			case State.Pressed: c = pressed; break;
-			case State.Disabled: c = disabledColor; break;
-			default: c = mDefaultColor; break;
-		}
-		TweenColor tc = TweenColor.Begin(tweenTarget, duration, c);
-		if (instant && tc != null)
-		{
-			tc.value = tc.to;
-			tc.enabled = false;
+			case State.Hover: m_widget.color = s_hoverTint; break;
+			case State.Pressed: m_widget.color = s_pressTint; break;
+			case State.Disabled: m_widget.color = Color.grey; break;
+			default: m_widget.color = m_restColor; break;
 		}
 	}
 }

@@ -1,278 +1,166 @@
-// Replacement for the NGUI library, written from the game's calls: UICamera, the UI's event system.
-// There is no pointer here: a tap reaches the game as UICamera.Notify(go, "OnClick", null) (and
-// "OnPress", "OnDrag"... likewise), which sends the message to go's scripts (UIButton, UIEventListener,
-// UIToggle, the game's own OnClick methods), to the generic event handler, and to the matching static
-// hook (onClick, onPress, onDoubleClick, onDragStart...), with currentTouch describing the touch.
+// Replacement for the NGUI library, written from the game's calls: UICamera, where UI events start.
+// No pointer device exists here, so an event is sent by UICamera.Notify(go, "OnClick", null) (or
+// "OnPress", "OnDrag"...): go's scripts get the message (UIButton, UIToggle, UIEventListener, the
+// game's own handlers), so does the game's catch-all handler object, and the static hooks the game
+// listens on are called. currentTouch tells the handlers about the touch that caused it.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ControlScheme { Mouse, Touch, Controller }
-
-	/// <summary>What is known about a touch (or the mouse).</summary>
+	/// <summary>The state of one touch: where it is and what it is pressing or dragging.</summary>
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
-		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
-		public float pressTime = 0f;
-		public float clickTime = 0f;
-		public bool dragStarted = false;
-
-		public bool isOverUI { get { return current != null && current != fallThrough && NGUITools.FindInParents<UIRoot>(current) != null; } }
+		public bool dragStarted;
 	}
 
 	public delegate void OnScreenResize();
 	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
-	public delegate void FloatDelegate(GameObject go, float delta);
-	public delegate void VectorDelegate(GameObject go, Vector2 delta);
-	public delegate void ObjectDelegate(GameObject go, GameObject obj);
-	public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
-
-	public static BetterList<UICamera> list = new BetterList<UICamera>();
 
 	public static OnScreenResize onScreenResize;
 	public static VoidDelegate onClick;
 	public static VoidDelegate onDoubleClick;
-	public static BoolDelegate onHover;
-	public static BoolDelegate onPress;
-	public static BoolDelegate onSelect;
-	public static FloatDelegate onScroll;
-	public static VectorDelegate onDrag;
 	public static VoidDelegate onDragStart;
-	public static ObjectDelegate onDragOver;
-	public static ObjectDelegate onDragOut;
-	public static VoidDelegate onDragEnd;
-	public static ObjectDelegate onDrop;
-	public static KeyCodeDelegate onKey;
-	public static BoolDelegate onTooltip;
+	public static BoolDelegate onPress;
 
-	public static Vector2 lastTouchPosition = Vector2.zero;
+	/// <summary>The touch being handled (set while Notify runs).</summary>
+	public static MouseOrTouch currentTouch;
+	public static Camera currentCamera;
+	public static Vector2 lastTouchPosition;
 	public static Vector2 lastEventPosition { get { return lastTouchPosition; } set { lastTouchPosition = value; } }
-	public static Vector3 lastWorldPosition = Vector3.zero;
-	public static UICamera current = null;
-	public static Camera currentCamera = null;
-	public static ControlScheme currentScheme = ControlScheme.Touch;
-	public static int currentTouchID = -100;
-	public static MouseOrTouch currentTouch = null;
+	/// <summary>An object that is sent every event as well (the game's input handler).</summary>
 	public static GameObject genericEventHandler;
-	public static GameObject fallThrough;
-	public static GameObject controller;
-	public static MouseOrTouch[] mouse = new MouseOrTouch[] { new MouseOrTouch(), new MouseOrTouch(), new MouseOrTouch() };
-	public static Dictionary<int, MouseOrTouch> touches = new Dictionary<int, MouseOrTouch>();
 
-	static GameObject mHover;
-	static GameObject mSelected;
-	static int mNotifying = 0;
-	static int mWidth = 0;
-	static int mHeight = 0;
-
-	/// <summary>Whether more than one touch is handled at a time.</summary>
 	public bool allowMultiTouch = true;
 
-	Camera mCam;
+	internal static readonly List<UICamera> cameras = new List<UICamera>();
 
-	public static bool isDragging = false;
+	// the one touch this stand-in knows; Notify uses it when no touch is in progress
+	static readonly MouseOrTouch s_touch = new MouseOrTouch();
+	static GameObject s_hovered;
+	static int s_depth;
+	int m_screenW, m_screenH;
+	Camera m_camera;
 
-	/// <summary>Whether the current touch is over a UI object.</summary>
+	public Camera cachedCamera { get { if (m_camera == null) m_camera = GetComponent<Camera>(); return m_camera; } }
+
+	/// <summary>Whether the touch (or the hovered object) is on something under a UI root.</summary>
 	public static bool isOverUI
 	{
 		get
 		{
-			if (currentTouch != null) return currentTouch.isOverUI;
-			return mHover != null && mHover != fallThrough && NGUITools.FindInParents<UIRoot>(mHover) != null;
+			GameObject go = currentTouch != null ? currentTouch.current : s_hovered;
+			return go != null && NGUITools.FindInParents<UIRoot>(go) != null;
 		}
 	}
 
+	/// <summary>The object under the pointer; a change sends OnHover(false) to the old, OnHover(true) to the new.</summary>
 	public static GameObject hoveredObject
 	{
-		get { return mHover; }
+		get { return s_hovered; }
 		set
 		{
-			if (mHover == value) return;
-			if (mHover != null) Notify(mHover, "OnHover", false);
-			mHover = value;
-			if (mHover != null) Notify(mHover, "OnHover", true);
-		}
-	}
-
-	/// <summary>The object with the focus (a selected input field); changing it sends OnSelect.</summary>
-	public static GameObject selectedObject
-	{
-		get { return mSelected; }
-		set
-		{
-			if (mSelected == value) return;
-			GameObject old = mSelected;
-			mSelected = value;
-			if (old != null) Notify(old, "OnSelect", false);
-			if (mSelected != null) Notify(mSelected, "OnSelect", true);
+			if (s_hovered == value) return;
+			GameObject left = s_hovered;
+			s_hovered = value;
+			if (left != null) Notify(left, "OnHover", false);
+			if (value != null) Notify(value, "OnHover", true);
 		}
 	}
 
 	public static bool IsPressed(GameObject go)
 	{
-		for (int i = 0; i < 3; ++i) if (mouse[i].pressed == go) return true;
-		foreach (KeyValuePair<int, MouseOrTouch> touch in touches) if (touch.Value.pressed == go) return true;
-		return false;
+		return go != null && (s_touch.pressed == go || (currentTouch != null && currentTouch.pressed == go));
 	}
 
-	public static Camera mainCamera
-	{
-		get
-		{
-			UICamera mouseCam = eventHandler;
-			return (mouseCam != null) ? mouseCam.cachedCamera : null;
-		}
-	}
-
-	public static UICamera eventHandler
-	{
-		get
-		{
-			for (int i = 0; i < list.size; ++i)
-			{
-				UICamera cam = list.buffer[i];
-				if (cam == null || !cam.enabled || !NGUITools.GetActive(cam.gameObject)) continue;
-				return cam;
-			}
-			return null;
-		}
-	}
-
-	public Camera cachedCamera { get { if (mCam == null) mCam = GetComponent<Camera>(); return mCam; } }
-
-	public static UICamera FindCameraForLayer(int layer)
-	{
-		int layerMask = 1 << layer;
-		for (int i = 0; i < list.size; ++i)
-		{
-			UICamera cam = list.buffer[i];
-			Camera uc = cam.cachedCamera;
-			if ((uc != null) && (uc.cullingMask & layerMask) != 0) return cam;
-		}
-		return null;
-	}
-
-	/// <summary>Sends an event the way a touch does: the message funcName to go's scripts (and to the
-	/// generic event handler), and the matching static hook. Inside, currentTouch describes the touch
-	/// on go (a fresh one when no touch is in progress).</summary>
+	/// <summary>Sends the event funcName with argument obj to go (when it is active), as a touch would.</summary>
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
-		if (mNotifying > 10) return;
-		if (!NGUITools.GetActive(go)) return;
-		++mNotifying;
-		MouseOrTouch saved = currentTouch;
-		if (currentTouch == null)
-		{
-			currentTouch = mouse[0];
-			currentTouch.pos = lastTouchPosition;
-		}
-		currentTouch.current = go;
-		if (currentCamera == null && list.size > 0) currentCamera = list.buffer[0].cachedCamera;
-		if (current == null && list.size > 0) current = list.buffer[0];
+		if (!NGUITools.GetActive(go) || s_depth > 10) return;
+		MouseOrTouch outer = currentTouch;
+		MouseOrTouch touch = outer ?? s_touch;
+		if (outer == null) touch.pos = lastTouchPosition;
+		currentTouch = touch;
+		touch.current = go;
+		if (currentCamera == null && cameras.Count > 0) currentCamera = cameras[0].cachedCamera;
+		++s_depth;
 		try
 		{
-			switch (funcName)
-			{
-				case "OnPress":
-					{
-						bool pressed = obj is bool && (bool)obj;
-						if (pressed)
-						{
-							currentTouch.pressed = go;
-							currentTouch.pressTime = RealTime.time;
-							currentTouch.totalDelta = Vector2.zero;
-							currentTouch.dragStarted = false;
-						}
-						else currentTouch.pressed = null;
-						if (onPress != null) onPress(go, pressed);
-						break;
-					}
-				case "OnClick":
-					currentTouch.clickTime = RealTime.time;
-					if (onClick != null) onClick(go);
-					break;
-				case "OnDoubleClick": if (onDoubleClick != null) onDoubleClick(go); break;
-				case "OnHover": if (onHover != null) onHover(go, obj is bool && (bool)obj); break;
-				case "OnSelect": if (onSelect != null) onSelect(go, obj is bool && (bool)obj); break;
-				case "OnScroll": if (onScroll != null) onScroll(go, obj is float ? (float)obj : 0f); break;
-				case "OnDragStart":
-					currentTouch.dragged = go;
-					currentTouch.dragStarted = true;
-					isDragging = true;
-					if (onDragStart != null) onDragStart(go);
-					break;
-				case "OnDrag":
-					{
-						Vector2 delta = obj is Vector2 ? (Vector2)obj : Vector2.zero;
-						currentTouch.delta = delta;
-						currentTouch.totalDelta += delta;
-						currentTouch.pos += delta;
-						lastTouchPosition = currentTouch.pos;
-						if (onDrag != null) onDrag(go, delta);
-						break;
-					}
-				case "OnDragOver": if (onDragOver != null) onDragOver(go, obj as GameObject); break;
-				case "OnDragOut": if (onDragOut != null) onDragOut(go, obj as GameObject); break;
-				case "OnDragEnd":
-					currentTouch.dragged = null;
-					isDragging = false;
-					if (onDragEnd != null) onDragEnd(go);
-					break;
-				case "OnDrop": if (onDrop != null) onDrop(go, obj as GameObject); break;
-				case "OnKey": if (onKey != null) onKey(go, obj is KeyCode ? (KeyCode)obj : KeyCode.None); break;
-				case "OnTooltip": if (onTooltip != null) onTooltip(go, obj is bool && (bool)obj); break;
-			}
-			if (go != null) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+			Track(touch, go, funcName, obj);
+			go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 			if (genericEventHandler != null && genericEventHandler != go)
 				genericEventHandler.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 		}
 		finally
 		{
-			currentTouch = saved;
-			--mNotifying;
+			--s_depth;
+			currentTouch = outer;
 		}
 	}
 
-	void Awake()
+	/// <summary>Keeps the touch's state in step with the event and calls the game's static hook.</summary>
+	static void Track(MouseOrTouch touch, GameObject go, string funcName, object obj)
 	{
-		mWidth = Screen.width;
-		mHeight = Screen.height;
+		switch (funcName)
+		{
+			case "OnPress":
+				bool down = obj is bool && (bool)obj;
+				touch.pressed = down ? go : null;
+				if (down)
+				{
+					touch.totalDelta = Vector2.zero;
+					touch.dragStarted = false;
+				}
+				if (onPress != null) onPress(go, down);
+				break;
+			case "OnClick":
+				if (onClick != null) onClick(go);
+				break;
+			case "OnDoubleClick":
+				if (onDoubleClick != null) onDoubleClick(go);
+				break;
+			case "OnDragStart":
+				touch.dragged = go;
+				touch.dragStarted = true;
+				if (onDragStart != null) onDragStart(go);
+				break;
+			case "OnDrag":
+				touch.delta = obj is Vector2 ? (Vector2)obj : Vector2.zero;
+				touch.totalDelta += touch.delta;
+				touch.pos += touch.delta;
+				lastTouchPosition = touch.pos;
+				break;
+			case "OnDragEnd":
+				touch.dragged = null;
+				break;
+		}
 	}
 
 	void OnEnable()
 	{
-		list.Add(this);
-		list.Sort((a, b) =>
-		{
-			Camera ca = a.cachedCamera, cb = b.cachedCamera;
-			float da = ca != null ? ca.depth : 0f, db = cb != null ? cb.depth : 0f;
-			return db.CompareTo(da);
-		});
+		cameras.Add(this);
+		m_screenW = Screen.width;
+		m_screenH = Screen.height;
 	}
 
-	void OnDisable() { list.Remove(this); }
+	void OnDisable() { cameras.Remove(this); }
 
-	/// <summary>Tells the game when the screen size changed.</summary>
+	/// <summary>The first UI camera is the current one; it tells the UI when the screen size changed.</summary>
 	void Update()
 	{
-		if (list.size == 0 || list.buffer[0] != this) return;
-		current = this;
+		if (cameras.Count == 0 || cameras[0] != this) return;
 		currentCamera = cachedCamera;
-		if (mWidth != Screen.width || mHeight != Screen.height)
-		{
-			mWidth = Screen.width;
-			mHeight = Screen.height;
-			UIRoot.Broadcast("UpdateAnchors");
-			if (onScreenResize != null) onScreenResize();
-		}
+		if (m_screenW == Screen.width && m_screenH == Screen.height) return;
+		m_screenW = Screen.width;
+		m_screenH = Screen.height;
+		UIRoot.Broadcast("UpdateAnchors");
+		if (onScreenResize != null) onScreenResize();
 	}
 }

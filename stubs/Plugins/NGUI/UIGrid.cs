@@ -1,16 +1,16 @@
-// Replacement for the NGUI library, written from the game's calls: UIGrid, lays its active children out
-// in cells of cellWidth x cellHeight, horizontally or vertically with maxPerLine per line, sorted by
-// name, position or the game's comparison, aligned by pivot (at once, or sliding there with
-// SpringPosition when animateSmoothly). repositionNow asks for a layout on the next update.
+// Replacement for the NGUI library, written from the game's calls: UIGrid, puts its children in cells
+// of cellWidth x cellHeight: along a row (Horizontal) or a column (Vertical), starting a new one
+// after maxPerLine cells when that is set, in child order or sorted, the block aligned on its pivot.
+// Layout happens at start, on Reposition(), or on the next frame after repositionNow; with
+// animateSmoothly the children slide to their cells.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIGrid : UIWidgetContainer
 {
-	public delegate void OnReposition();
-
-	public enum Arrangement { Horizontal, Vertical, CellSnap }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	public enum Arrangement { Horizontal, Vertical }
+	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public Sorting sorting = Sorting.None;
@@ -19,70 +19,39 @@ public class UIGrid : UIWidgetContainer
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool animateSmoothly = false;
+	/// <summary>Leave inactive children out of the layout.</summary>
 	public bool hideInactive = false;
-	public bool keepWithinPanel = false;
-	public OnReposition onReposition;
-	public System.Comparison<Transform> onCustomSort;
 
-	[HideInInspector][SerializeField] bool sorted = false;
+	bool m_pending;
 
-	protected bool mReposition = false;
-	protected UIPanel mPanel;
-	protected bool mInitDone = false;
+	/// <summary>Setting it true lays the grid out on the next frame.</summary>
+	public bool repositionNow { set { if (!value) return; m_pending = true; enabled = true; } }
 
-	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
+	internal static int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
+	internal static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
+	internal static int SortVertical(Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
 
-	/// <summary>The children laid out, in layout order (inactive ones left out when hideInactive).</summary>
+	/// <summary>The children in layout order.</summary>
 	public List<Transform> GetChildList()
 	{
-		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (!hideInactive || (t && NGUITools.GetActive(t.gameObject))) list.Add(t);
-		}
-		if (sorting != Sorting.None && arrangement != Arrangement.CellSnap)
-		{
-			if (sorting == Sorting.Alphabetic) StableSort(list, SortByName);
-			else if (sorting == Sorting.Horizontal) StableSort(list, SortHorizontal);
-			else if (sorting == Sorting.Vertical) StableSort(list, SortVertical);
-			else if (onCustomSort != null) StableSort(list, onCustomSort);
-			else Sort(list);
-		}
-		return list;
-	}
-
-	static void StableSort(List<Transform> list, System.Comparison<Transform> cmp)
-	{
-		for (int i = 1; i < list.Count; ++i)
-		{
-			Transform item = list[i];
-			int j = i - 1;
-			while (j >= 0 && cmp(list[j], item) > 0)
-			{
-				list[j + 1] = list[j];
-				--j;
-			}
-			list[j + 1] = item;
-		}
+		List<Transform> kids = new List<Transform>();
+		foreach (Transform t in transform)
+			if (!hideInactive || t.gameObject.activeInHierarchy) kids.Add(t);
+		System.Comparison<Transform> order = sorting == Sorting.Alphabetic ? SortByName
+			: sorting == Sorting.Horizontal ? SortHorizontal
+			: sorting == Sorting.Vertical ? (System.Comparison<Transform>)SortVertical : null;
+		// OrderBy keeps equal items in child order
+		return order == null ? kids : kids.OrderBy(t => t, Comparer<Transform>.Create(order)).ToList();
 	}
 
 	public Transform GetChild(int index)
 	{
-		List<Transform> list = GetChildList();
-		return (index < list.Count) ? list[index] : null;
+		List<Transform> kids = GetChildList();
+		return index < kids.Count ? kids[index] : null;
 	}
 
-	protected virtual void Init()
+	void Start()
 	{
-		mInitDone = true;
-		mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-	}
-
-	protected virtual void Start()
-	{
-		if (!mInitDone) Init();
 		bool smooth = animateSmoothly;
 		animateSmoothly = false;
 		Reposition();
@@ -90,126 +59,46 @@ public class UIGrid : UIWidgetContainer
 		enabled = false;
 	}
 
-	protected virtual void Update()
+	void Update()
 	{
-		if (mReposition) Reposition();
+		if (m_pending) Reposition();
 		enabled = false;
 	}
 
+	public void Reposition() { Place(GetChildList()); }
 
-	static public int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
-	static public int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
-	static public int SortVertical(Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
-
-	protected virtual void Sort(List<Transform> list) { }
-
-	/// <summary>Lays the children out now.</summary>
-	public virtual void Reposition()
-	{
-		if (Application.isPlaying && !mInitDone && NGUITools.GetActive(gameObject)) Init();
-		if (sorted)
-		{
-			sorted = false;
-			if (sorting == Sorting.None) sorting = Sorting.Alphabetic;
-		}
-		List<Transform> list = GetChildList();
-		ResetPosition(list);
-		if (keepWithinPanel) ConstrainWithinPanel();
-		mReposition = false;
-		if (onReposition != null) onReposition();
-	}
-
-	/// <summary>Lays out count items of the game's list from start, in the list's order.</summary>
+	/// <summary>Lays out count of the game's items from start, in the list's order.</summary>
 	public void Reposition<T>(List<T> items, int start, int count) where T : Component
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = start; i < start + count && i < items.Count; ++i) list.Add(items[i].transform);
-		ResetPosition(list);
+		Place(items.Skip(start).Take(count).Select(c => c.transform).ToList());
 	}
 
-	public void ConstrainWithinPanel()
+	void Place(List<Transform> cells)
 	{
-		if (mPanel != null)
+		m_pending = false;
+		int perLine = maxPerLine > 0 ? maxPerLine : int.MaxValue;
+		int lines = cells.Count == 0 ? 0 : (cells.Count - 1) / perLine + 1;
+		int longest = Mathf.Min(cells.Count, perLine);
+		// the block spans (columns-1) cells across and (rows-1) down; the pivot picks the point of it at the origin
+		int cols = arrangement == Arrangement.Horizontal ? longest : lines;
+		int rows = arrangement == Arrangement.Horizontal ? lines : longest;
+		Vector2 pv = NGUIMath.GetPivotOffset(pivot);
+		float shiftX = -pv.x * Mathf.Max(0, cols - 1) * cellWidth;
+		float shiftY = (1f - pv.y) * Mathf.Max(0, rows - 1) * cellHeight;
+		for (int i = 0; i < cells.Count; ++i)
 		{
-			mPanel.ConstrainTargetToBounds(transform, true);
-			UIScrollView sv = mPanel.GetComponent<UIScrollView>();
-			if (sv != null) sv.UpdateScrollbars(true);
-		}
-	}
-
-	protected void ResetPosition(List<Transform> list)
-	{
-		mReposition = false;
-		int x = 0;
-		int y = 0;
-		int maxX = 0;
-		int maxY = 0;
-		Transform myTrans = transform;
-
-		for (int i = 0, imax = list.Count; i < imax; ++i)
-		{
-			Transform t = list[i];
-			Vector3 pos = t.localPosition;
-			float depth = pos.z;
-
-			if (arrangement == Arrangement.CellSnap)
+			int along = i % perLine, across = i / perLine;
+			int col = arrangement == Arrangement.Horizontal ? along : across;
+			int row = arrangement == Arrangement.Horizontal ? across : along;
+			Transform t = cells[i];
+			Vector3 cell = new Vector3(col * cellWidth + shiftX, -row * cellHeight + shiftY, t.localPosition.z);
+			if (animateSmoothly && (t.localPosition - cell).sqrMagnitude >= 0.0001f)
 			{
-				if (cellWidth > 0) pos.x = Mathf.Round(pos.x / cellWidth) * cellWidth;
-				if (cellHeight > 0) pos.y = Mathf.Round(pos.y / cellHeight) * cellHeight;
-			}
-			else pos = (arrangement == Arrangement.Horizontal) ?
-				new Vector3(cellWidth * x, -cellHeight * y, depth) :
-				new Vector3(cellWidth * y, -cellHeight * x, depth);
-
-			if (animateSmoothly && Application.isPlaying && Vector3.SqrMagnitude(t.localPosition - pos) >= 0.0001f)
-			{
-				SpringPosition sp = SpringPosition.Begin(t.gameObject, pos, 15f);
+				SpringPosition sp = SpringPosition.Begin(t.gameObject, cell, 15f);
 				sp.updateScrollView = true;
 				sp.ignoreTimeScale = true;
 			}
-			else t.localPosition = pos;
-
-			maxX = Mathf.Max(maxX, x);
-			maxY = Mathf.Max(maxY, y);
-
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
-		}
-
-		if (pivot != UIWidget.Pivot.TopLeft)
-		{
-			Vector2 po = NGUIMath.GetPivotOffset(pivot);
-			float fx, fy;
-			if (arrangement == Arrangement.Horizontal)
-			{
-				fx = Mathf.Lerp(0f, maxX * cellWidth, po.x);
-				fy = Mathf.Lerp(-maxY * cellHeight, 0f, po.y);
-			}
-			else
-			{
-				fx = Mathf.Lerp(0f, maxY * cellWidth, po.x);
-				fy = Mathf.Lerp(-maxX * cellHeight, 0f, po.y);
-			}
-			for (int i = 0; i < myTrans.childCount; ++i)
-			{
-				Transform t = myTrans.GetChild(i);
-				SpringPosition sp = t.GetComponent<SpringPosition>();
-				if (sp != null && sp.enabled)
-				{
-					sp.target.x -= fx;
-					sp.target.y -= fy;
-				}
-				else
-				{
-					Vector3 pos = t.localPosition;
-					pos.x -= fx;
-					pos.y -= fy;
-					t.localPosition = pos;
-				}
-			}
+			else t.localPosition = cell;
 		}
 	}
 }

@@ -1,227 +1,141 @@
-// Replacement for the NGUI library, written from the game's calls: UIPanel, the owner of a group of
-// widgets: alpha, depth, clipping region and offset, sorting order and render queue. Each frame it
-// refills the geometry of its changed widgets and batches them into draw calls (nothing is drawn).
+// Replacement for the NGUI library, written from the game's calls: UIPanel, the owner of the widgets
+// below it: alpha, depth, an optional clip rectangle (moved by scroll views through clipOffset), and
+// the render queues and sorting order of its batches. Once a frame every panel refills its changed
+// widgets and regroups them into batches (UIDrawCall); nothing is drawn.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIPanel : UIRect
 {
-	public static List<UIPanel> list = new List<UIPanel>();
-
+	/// <summary>Automatic: queues follow the panels' depth order from 3000; StartAt: from
+	/// startingRenderQueue; Explicit: every batch at startingRenderQueue.</summary>
 	public enum RenderQueue { Automatic, StartAt, Explicit }
 
-	public delegate void OnGeometryUpdated();
 	public delegate void OnClippingMoved(UIPanel panel);
 
-	public OnGeometryUpdated onGeometryUpdated;
-	public OnClippingMoved onClipMove;
+	static readonly List<UIPanel> enabledPanels = new List<UIPanel>();
+	static int queuesFrame = -1;
 
-	public bool alwaysOnScreen = false;
-	public bool softBorderPadding = true;
+	public OnClippingMoved onClipMove;
 	public RenderQueue renderQueue = RenderQueue.Automatic;
 	public int startingRenderQueue = 3000;
 
+	/// <summary>The widgets this panel shows, in depth order after each pass.</summary>
 	[System.NonSerialized] public List<UIWidget> widgets = new List<UIWidget>();
-	[System.NonSerialized] public List<UIDrawCall> drawCalls = new List<UIDrawCall>();
-	[System.NonSerialized] public Matrix4x4 worldToLocal = Matrix4x4.identity;
-	[System.NonSerialized] public Vector4 drawCallClipRange = new Vector4(0f, 0f, 1f, 1f);
 
-	[HideInInspector][SerializeField] float mAlpha = 1f;
-	[HideInInspector][SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
-	[HideInInspector][SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
-	[HideInInspector][SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
-	[HideInInspector][SerializeField] int mDepth = 0;
-	[HideInInspector][SerializeField] int mSortingOrder = 0;
-	[HideInInspector][SerializeField] Vector2 mClipOffset = Vector2.zero;
+	[SerializeField] float panelAlpha = 1f;
+	[SerializeField] int panelDepth;
+	[SerializeField] int panelSortingOrder;
+	[SerializeField] UIDrawCall.Clipping clipMode = UIDrawCall.Clipping.None;
+	[SerializeField] Vector4 clipRect = new Vector4(0f, 0f, 300f, 200f);
+	[SerializeField] Vector2 clipEdge = new Vector2(4f, 4f);
+	[SerializeField] Vector2 clipShift = Vector2.zero;
 
-	[System.NonSerialized] bool mRebuild = false;
-	[System.NonSerialized] bool mVisible = true;
-	[System.NonSerialized] int mAlphaFrameID = -1;
-	[System.NonSerialized] int mFrame = -1;
-	[System.NonSerialized] UIPanel mParentPanel = null;
-	[System.NonSerialized] Vector3[] mCorners = new Vector3[4];
-
-	static int mUpdateFrame = -1;
-
-	public override bool canBeAnchored { get { return mClipping != UIDrawCall.Clipping.None; } }
+	[System.NonSerialized] readonly List<UIDrawCall> batches = new List<UIDrawCall>();
+	[System.NonSerialized] bool regroup = true;
+	[System.NonSerialized] bool shown = true;
 
 	public override float alpha
 	{
-		get { return mAlpha; }
+		get { return panelAlpha; }
 		set
 		{
-			float val = Mathf.Clamp01(value);
-			if (mAlpha != val)
-			{
-				mAlphaFrameID = -1;
-				mAlpha = val;
-				SetDirty();
-			}
+			value = Mathf.Clamp01(value);
+			if (panelAlpha != value) { panelAlpha = value; SetDirty(); }
 		}
 	}
 
 	public int depth
 	{
-		get { return mDepth; }
-		set
-		{
-			if (mDepth != value)
-			{
-				mDepth = value;
-				list.Sort(CompareFunc);
-			}
-		}
+		get { return panelDepth; }
+		set { panelDepth = value; }
 	}
 
 	public int sortingOrder
 	{
-		get { return mSortingOrder; }
-		set
-		{
-			if (mSortingOrder != value)
-			{
-				mSortingOrder = value;
-				UpdateDrawCalls();
-			}
-		}
+		get { return panelSortingOrder; }
+		set { panelSortingOrder = value; }
 	}
 
-	/// <summary>Whether its draw calls are shown (the game hides half-built screens with it).</summary>
+	/// <summary>Whether the batches are shown (the game hides half-built screens with it).</summary>
 	public bool visible
 	{
-		get { return mVisible; }
-		set
-		{
-			if (mVisible != value)
-			{
-				mVisible = value;
-				for (int i = 0; i < drawCalls.Count; ++i) drawCalls[i].isActive = value;
-			}
-		}
+		get { return shown; }
+		set { shown = value; }
 	}
 
-	public static int CompareFunc(UIPanel a, UIPanel b)
-	{
-		if (a != b && a != null && b != null)
-		{
-			if (a.mDepth < b.mDepth) return -1;
-			if (a.mDepth > b.mDepth) return 1;
-			return (a.GetInstanceID() < b.GetInstanceID()) ? -1 : 1;
-		}
-		return 0;
-	}
-
-	public float width { get { return GetViewSize().x; } }
-	public float height { get { return GetViewSize().y; } }
-
-	public UIPanel parentPanel { get { return mParentPanel; } }
-
-	public int clipCount
-	{
-		get
-		{
-			int count = 0;
-			UIPanel p = this;
-			while (p != null)
-			{
-				if (p.mClipping == UIDrawCall.Clipping.SoftClip || p.mClipping == UIDrawCall.Clipping.TextureMask) ++count;
-				p = p.mParentPanel;
-			}
-			return count;
-		}
-	}
-
-	public bool hasCumulativeClipping { get { return clipCount != 0; } }
-
-	public Vector2 clipOffset
-	{
-		get { return mClipOffset; }
-		set
-		{
-			if (Mathf.Abs(mClipOffset.x - value.x) > 0.001f || Mathf.Abs(mClipOffset.y - value.y) > 0.001f)
-			{
-				mClipOffset = value;
-				InvalidateClipping();
-				if (onClipMove != null) onClipMove(this);
-			}
-		}
-	}
-
-	void InvalidateClipping()
-	{
-		mResized = true;
-		mAlphaFrameID = -1;
-		for (int i = 0, imax = list.Count; i < imax; ++i)
-		{
-			UIPanel p = list[i];
-			if (p != this && p.parentPanel == this) p.InvalidateClipping();
-		}
-	}
-
-	[System.NonSerialized] bool mResized = false;
+	// ---- clipping
 
 	public UIDrawCall.Clipping clipping
 	{
-		get { return mClipping; }
-		set
-		{
-			if (mClipping != value)
-			{
-				mResized = true;
-				mClipping = value;
-				mRebuild = true;
-			}
-		}
+		get { return clipMode; }
+		set { if (clipMode != value) { clipMode = value; SetDirty(); } }
 	}
 
-	/// <summary>Clip region: centre x, y and size z, w (before the clip offset).</summary>
+	bool clips { get { return clipMode != UIDrawCall.Clipping.None && clipMode != UIDrawCall.Clipping.ConstrainButDontClip; } }
+
+	public override bool canBeAnchored { get { return clipMode != UIDrawCall.Clipping.None; } }
+
+	/// <summary>Clip rectangle before the offset: centre x, y and size z, w.</summary>
 	public Vector4 baseClipRegion
 	{
-		get { return mClipRange; }
+		get { return clipRect; }
 		set
 		{
-			if (Mathf.Abs(mClipRange.x - value.x) > 0.001f || Mathf.Abs(mClipRange.y - value.y) > 0.001f ||
-				Mathf.Abs(mClipRange.z - value.z) > 0.001f || Mathf.Abs(mClipRange.w - value.w) > 0.001f)
-			{
-				mResized = true;
-				mClipRange = value;
-				if (onClipMove != null) onClipMove(this);
-			}
+			if (clipRect == value) return;
+			clipRect = value;
+			if (onClipMove != null) onClipMove(this);
 		}
 	}
 
-	/// <summary>The clip region as used: offset included; without clipping the whole view.</summary>
-	public Vector4 finalClipRegion
+	/// <summary>Moves the clip rectangle without moving the panel (what scrolling does).</summary>
+	public Vector2 clipOffset
 	{
-		get
+		get { return clipShift; }
+		set
 		{
-			Vector2 size = GetViewSize();
-			if (mClipping != UIDrawCall.Clipping.None)
-				return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, size.x, size.y);
-			return new Vector4(0f, 0f, size.x, size.y);
+			if ((clipShift - value).sqrMagnitude <= 1e-6f) return;
+			clipShift = value;
+			if (onClipMove != null) onClipMove(this);
 		}
 	}
 
 	public Vector2 clipSoftness
 	{
-		get { return mClipSoftness; }
-		set { if (mClipSoftness != value) mClipSoftness = value; }
+		get { return clipEdge; }
+		set { clipEdge = value; }
+	}
+
+	/// <summary>The clip rectangle in use (offset added), or the whole view centred when not clipping.</summary>
+	public Vector4 finalClipRegion
+	{
+		get
+		{
+			Vector2 size = GetViewSize();
+			if (clipMode == UIDrawCall.Clipping.None) return new Vector4(0f, 0f, size.x, size.y);
+			return new Vector4(clipRect.x + clipShift.x, clipRect.y + clipShift.y, size.x, size.y);
+		}
+	}
+
+	public float width { get { return GetViewSize().x; } }
+	public float height { get { return GetViewSize().y; } }
+
+	/// <summary>Clip size, or the UI root's virtual size (the screen's without a root).</summary>
+	Vector2 GetViewSize()
+	{
+		if (clipMode != UIDrawCall.Clipping.None) return new Vector2(clipRect.z, clipRect.w);
+		UIRoot root = NGUITools.FindInParents<UIRoot>(cachedTransform);
+		return root != null ? new Vector2(root.activeWidth, root.activeHeight) : NGUITools.screenSize;
 	}
 
 	public override Vector3[] localCorners
 	{
 		get
 		{
-			Vector4 cr = finalClipRegion;
-			float x0 = cr.x - 0.5f * cr.z;
-			float y0 = cr.y - 0.5f * cr.w;
-			float x1 = x0 + cr.z;
-			float y1 = y0 + cr.w;
-			mCorners[0] = new Vector3(x0, y0);
-			mCorners[1] = new Vector3(x0, y1);
-			mCorners[2] = new Vector3(x1, y1);
-			mCorners[3] = new Vector3(x1, y0);
-			return mCorners;
+			Vector4 r = finalClipRegion;
+			float left = r.x - r.z * 0.5f, bottom = r.y - r.w * 0.5f, right = left + r.z, top = bottom + r.w;
+			return new Vector3[] { new Vector3(left, bottom), new Vector3(left, top), new Vector3(right, top), new Vector3(right, bottom) };
 		}
 	}
 
@@ -229,433 +143,207 @@ public class UIPanel : UIRect
 	{
 		get
 		{
-			Vector3[] lc = localCorners;
-			Transform wt = cachedTransform;
-			for (int i = 0; i < 4; ++i) mCorners[i] = wt.TransformPoint(lc[i]);
-			return mCorners;
+			Vector3[] c = localCorners;
+			for (int i = 0; i < 4; ++i) c[i] = cachedTransform.TransformPoint(c[i]);
+			return c;
 		}
 	}
 
-	/// <summary>Clip size, or the root's view size when not clipping.</summary>
-	public Vector2 GetViewSize()
-	{
-		if (mClipping != UIDrawCall.Clipping.None) return new Vector2(mClipRange.z, mClipRange.w);
-		UIRoot rt = root;
-		if (rt != null) return new Vector2(rt.activeWidth, rt.activeHeight);
-		return NGUITools.screenSize;
-	}
-
-	public override float CalculateFinalAlpha(int frameID)
-	{
-		if (mAlphaFrameID != frameID)
-		{
-			mAlphaFrameID = frameID;
-			UIRect pt = parent;
-			finalAlpha = (parent != null) ? pt.CalculateFinalAlpha(frameID) * mAlpha : mAlpha;
-		}
-		return finalAlpha;
-	}
-
-	public override void Invalidate(bool includeChildren)
-	{
-		mAlphaFrameID = -1;
-		base.Invalidate(includeChildren);
-	}
-
-	public bool IsVisible(Vector3 a, Vector3 b, Vector3 c, Vector3 d)
-	{
-		if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
-		Vector4 cr = finalClipRegion;
-		Transform t = cachedTransform;
-		a = t.InverseTransformPoint(a);
-		b = t.InverseTransformPoint(b);
-		c = t.InverseTransformPoint(c);
-		d = t.InverseTransformPoint(d);
-		float minX = Mathf.Min(Mathf.Min(a.x, b.x), Mathf.Min(c.x, d.x));
-		float maxX = Mathf.Max(Mathf.Max(a.x, b.x), Mathf.Max(c.x, d.x));
-		float minY = Mathf.Min(Mathf.Min(a.y, b.y), Mathf.Min(c.y, d.y));
-		float maxY = Mathf.Max(Mathf.Max(a.y, b.y), Mathf.Max(c.y, d.y));
-		float hx = cr.z * 0.5f, hy = cr.w * 0.5f;
-		if (maxX < cr.x - hx) return false;
-		if (maxY < cr.y - hy) return false;
-		if (minX > cr.x + hx) return false;
-		if (minY > cr.y + hy) return false;
-		return true;
-	}
-
+	/// <summary>Whether a world point is inside the clip rectangle (and the panel not faded out).</summary>
 	public bool IsVisible(Vector3 worldPos)
 	{
-		if (mAlpha < 0.001f) return false;
-		if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
-		Vector4 cr = finalClipRegion;
-		Vector3 pos = cachedTransform.InverseTransformPoint(worldPos);
-		if (pos.x < cr.x - cr.z * 0.5f) return false;
-		if (pos.x > cr.x + cr.z * 0.5f) return false;
-		if (pos.y < cr.y - cr.w * 0.5f) return false;
-		if (pos.y > cr.y + cr.w * 0.5f) return false;
-		return true;
+		if (panelAlpha < 0.001f) return false;
+		if (!clips) return true;
+		Vector4 r = finalClipRegion;
+		Vector3 p = cachedTransform.InverseTransformPoint(worldPos);
+		return Mathf.Abs(p.x - r.x) <= r.z * 0.5f && Mathf.Abs(p.y - r.y) <= r.w * 0.5f;
 	}
 
+	/// <summary>Whether any part of the widget is inside this panel's clip rectangle and those of the
+	/// clipping panels above.</summary>
 	public bool IsVisible(UIWidget w)
 	{
-		UIPanel p = this;
-		while (p != null)
+		Vector3[] corners = w.worldCorners;
+		for (UIPanel p = this; p != null; p = p.ParentPanel())
 		{
-			if ((p.mClipping == UIDrawCall.Clipping.None || p.mClipping == UIDrawCall.Clipping.ConstrainButDontClip) && !w.hideIfOffScreen)
+			if (!p.clips) continue;
+			Vector4 r = p.finalClipRegion;
+			Vector3 min = new Vector3(float.MaxValue, float.MaxValue), max = new Vector3(float.MinValue, float.MinValue);
+			foreach (Vector3 c in corners)
 			{
-				p = p.mParentPanel;
-				continue;
+				Vector3 lc = p.cachedTransform.InverseTransformPoint(c);
+				min = Vector3.Min(min, lc);
+				max = Vector3.Max(max, lc);
 			}
-			Vector3[] corners = w.worldCorners;
-			if (!p.IsVisible(corners[0], corners[1], corners[2], corners[3])) return false;
-			p = p.mParentPanel;
+			if (max.x < r.x - r.z * 0.5f || min.x > r.x + r.z * 0.5f || max.y < r.y - r.w * 0.5f || min.y > r.y + r.w * 0.5f) return false;
 		}
 		return true;
 	}
 
-	/// <summary>Makes every widget refill and every draw call rebuild.</summary>
+	UIPanel ParentPanel()
+	{
+		Transform up = cachedTransform.parent;
+		return up != null ? NGUITools.FindInParents<UIPanel>(up) : null;
+	}
+
+	/// <summary>Offset that brings the min..max rectangle (panel space) inside the clip rectangle,
+	/// less the soft edge when clipping softly.</summary>
+	public Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max)
+	{
+		Vector4 r = finalClipRegion;
+		Vector2 half = new Vector2(r.z * 0.5f, r.w * 0.5f);
+		if (clipMode == UIDrawCall.Clipping.SoftClip) half -= clipEdge;
+		Vector2 centre = new Vector2(r.x, r.y);
+		return NGUIMath.ConstrainRect(min, max, centre - half, centre + half);
+	}
+
+	/// <summary>Moves target (at once, or with a spring) so that its widgets lie inside the clip
+	/// rectangle; false when they already do.</summary>
+	public bool ConstrainTargetToBounds(Transform target, bool immediate)
+	{
+		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(cachedTransform, target);
+		Vector3 offset = CalculateConstrainOffset(b.min, b.max);
+		if (offset.sqrMagnitude <= 0f) return false;
+		if (immediate)
+		{
+			target.localPosition += offset;
+			SpringPosition running = target.GetComponent<SpringPosition>();
+			if (running != null) running.enabled = false;
+		}
+		else
+		{
+			SpringPosition sp = SpringPosition.Begin(target.gameObject, target.localPosition + offset, 13f);
+			sp.ignoreTimeScale = true;
+			sp.worldSpace = false;
+		}
+		return true;
+	}
+
+	/// <summary>The clip rectangle follows the anchored sides.</summary>
+	protected override void OnAnchor()
+	{
+		if (clipMode == UIDrawCall.Clipping.None) return;
+		Transform space = cachedTransform.parent;
+		Vector3 at = cachedTransform.localPosition;
+		Vector4 r = finalClipRegion;
+		float left = at.x + r.x - r.z * 0.5f, right = left + r.z;
+		float bottom = at.y + r.y - r.w * 0.5f, top = bottom + r.w;
+		if (leftAnchor.target) left = leftAnchor.Resolve(space, true);
+		if (rightAnchor.target) right = rightAnchor.Resolve(space, true);
+		if (bottomAnchor.target) bottom = bottomAnchor.Resolve(space, false);
+		if (topAnchor.target) top = topAnchor.Resolve(space, false);
+		baseClipRegion = new Vector4((left + right) * 0.5f - at.x - clipShift.x, (bottom + top) * 0.5f - at.y - clipShift.y, right - left, top - bottom);
+	}
+
+	// ---- widgets and batches
+
+	/// <summary>Has every widget filled again and the batches regrouped.</summary>
 	public void SetDirty()
 	{
-		for (int i = 0, imax = drawCalls.Count; i < imax; ++i) drawCalls[i].isDirty = true;
-		Invalidate(true);
-		for (int i = 0; i < widgets.Count; ++i) widgets[i].fillGeometry = true;
+		foreach (UIWidget w in widgets) w.SetDirty();
+		regroup = true;
 	}
 
-	void FindParent()
+	internal void AddWidget(UIWidget w)
 	{
-		Transform parentT = cachedTransform.parent;
-		mParentPanel = (parentT != null) ? NGUITools.FindInParents<UIPanel>(parentT.gameObject) : null;
+		if (!widgets.Contains(w)) { widgets.Add(w); regroup = true; }
 	}
 
-	public override void ParentHasChanged()
+	internal void RemoveWidget(UIWidget w)
 	{
-		base.ParentHasChanged();
-		FindParent();
+		if (widgets.Remove(w)) regroup = true;
+		if (w.drawCall != null) w.drawCall.widgets.Remove(w);
 	}
 
-	protected override void OnStart() { }
+	internal void WidgetsChanged() { regroup = true; }
 
 	protected override void OnEnable()
 	{
-		mRebuild = true;
-		mAlphaFrameID = -1;
+		if (!enabledPanels.Contains(this)) enabledPanels.Add(this);
+		regroup = true;
 		base.OnEnable();
-		mTrans = transform;
 	}
 
+	/// <summary>Widgets below that found no panel, or a panel further up, come to this one.</summary>
 	protected override void OnInit()
 	{
-		if (list.Contains(this)) return;
 		base.OnInit();
-		FindParent();
-		list.Add(this);
-		list.Sort(CompareFunc);
-		mRebuild = true;
-		// widgets below that started before this panel existed move to it
-		UIWidget[] ws = GetComponentsInChildren<UIWidget>();
-		for (int i = 0; i < ws.Length; ++i)
-		{
-			UIWidget w = ws[i];
-			if (w.panel != this && UIPanel.Find(w.cachedTransform, false) == this)
+		foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
+			if (w.panel != this && NGUITools.FindInParents<UIPanel>(w.cachedTransform) == this)
 			{
 				w.RemoveFromPanel();
 				w.CreatePanel();
 			}
-		}
 	}
 
 	protected override void OnDisable()
 	{
-		for (int i = 0; i < drawCalls.Count; ++i) UIDrawCall.Destroy(drawCalls[i]);
-		drawCalls.Clear();
-		list.Remove(this);
-		mAlphaFrameID = -1;
+		enabledPanels.Remove(this);
+		DropBatches();
 		base.OnDisable();
 	}
 
 	void OnDestroy()
 	{
-		for (int i = 0; i < drawCalls.Count; ++i) UIDrawCall.Destroy(drawCalls[i]);
-		drawCalls.Clear();
-		list.Remove(this);
+		enabledPanels.Remove(this);
+		DropBatches();
 	}
 
-	protected override void OnAnchor()
+	void DropBatches()
 	{
-		if (mClipping == UIDrawCall.Clipping.None) return;
-		Transform trans = cachedTransform;
-		Transform parentT = trans.parent;
-		Vector2 size = GetViewSize();
-		Vector2 offset = trans.localPosition;
-		float lt = offset.x + mClipRange.x - size.x * 0.5f, rt = lt + size.x;
-		float bt = offset.y + mClipRange.y - size.y * 0.5f, tt = bt + size.y;
-		Vector3[] sides;
-		if (leftAnchor.target && (sides = leftAnchor.GetSides(parentT)) != null) lt = NGUIMath.Lerp(sides[0].x, sides[2].x, leftAnchor.relative) + leftAnchor.absolute;
-		if (rightAnchor.target && (sides = rightAnchor.GetSides(parentT)) != null) rt = NGUIMath.Lerp(sides[0].x, sides[2].x, rightAnchor.relative) + rightAnchor.absolute;
-		if (bottomAnchor.target && (sides = bottomAnchor.GetSides(parentT)) != null) bt = NGUIMath.Lerp(sides[3].y, sides[1].y, bottomAnchor.relative) + bottomAnchor.absolute;
-		if (topAnchor.target && (sides = topAnchor.GetSides(parentT)) != null) tt = NGUIMath.Lerp(sides[3].y, sides[1].y, topAnchor.relative) + topAnchor.absolute;
-		baseClipRegion = new Vector4(Mathf.Lerp(lt, rt, 0.5f) - offset.x, Mathf.Lerp(bt, tt, 0.5f) - offset.y, rt - lt, tt - bt);
+		foreach (UIDrawCall dc in batches)
+			foreach (UIWidget w in dc.widgets)
+				if (w.drawCall == dc) w.drawCall = null;
+		batches.Clear();
+		regroup = true;
 	}
 
-	/// <summary>Refills the changed widgets and rebuilds the draw calls of every panel, once a frame.</summary>
+	/// <summary>The first panel to get here in a frame updates all of them, lowest depth first, and
+	/// hands out the render queues.</summary>
 	void LateUpdate()
 	{
-		if (mUpdateFrame != Time.frameCount)
+		if (queuesFrame == Time.frameCount) return;
+		queuesFrame = Time.frameCount;
+		List<UIPanel> ordered = enabledPanels.OrderBy(p => p.panelDepth).ToList();
+		int next = 3000;
+		foreach (UIPanel p in ordered)
 		{
-			mUpdateFrame = Time.frameCount;
-			for (int i = 0, imax = list.Count; i < imax; ++i) list[i].UpdateSelf();
-			int rq = 3000;
-			for (int i = 0, imax = list.Count; i < imax; ++i)
+			p.Rebuild();
+			if (p.renderQueue == RenderQueue.Automatic) p.startingRenderQueue = next;
+			int q = p.startingRenderQueue;
+			foreach (UIDrawCall dc in p.batches)
 			{
-				UIPanel p = list[i];
-				if (p.renderQueue == RenderQueue.Automatic)
-				{
-					p.startingRenderQueue = rq;
-					p.UpdateDrawCalls();
-					rq += p.drawCalls.Count;
-				}
-				else if (p.renderQueue == RenderQueue.StartAt)
-				{
-					p.UpdateDrawCalls();
-					if (p.drawCalls.Count != 0) rq = Mathf.Max(rq, p.startingRenderQueue + p.drawCalls.Count);
-				}
-				else
-				{
-					p.UpdateDrawCalls();
-					if (p.drawCalls.Count != 0) rq = Mathf.Max(rq, p.startingRenderQueue + 1);
-				}
+				dc.renderQueue = p.renderQueue == RenderQueue.Explicit ? q : q++;
 			}
+			if (p.renderQueue == RenderQueue.Automatic) next = q;
+			else if (p.batches.Count != 0) next = Mathf.Max(next, p.renderQueue == RenderQueue.Explicit ? q + 1 : q);
 		}
 	}
 
-	/// <summary>Brings this panel's geometry and draw calls up to date now.</summary>
-	public void Refresh()
+	/// <summary>Refills the changed widgets; on any change groups the widgets with quads, in depth
+	/// order, into batches of the same material, texture and shader.</summary>
+	void Rebuild()
 	{
-		mRebuild = true;
-		mUpdateFrame = -1;
-		if (list.Count > 0) list[0].LateUpdate();
-	}
-
-	void UpdateSelf()
-	{
-		mFrame = Time.frameCount;
-		worldToLocal = cachedTransform.worldToLocalMatrix;
-		bool changed = UpdateWidgets();
-		if (mRebuild || changed && DrawCallsChanged())
+		bool changed = regroup;
+		foreach (UIWidget w in widgets.ToArray())
+			if (w.Refill()) changed = true;
+		if (!changed) return;
+		DropBatches();
+		regroup = false;
+		List<UIWidget> byDepth = widgets.OrderBy(w => w.depth).ToList();
+		widgets.Clear();
+		widgets.AddRange(byDepth);
+		UIDrawCall current = null;
+		foreach (UIWidget w in widgets)
 		{
-			mRebuild = false;
-			FillAllDrawCalls();
-		}
-		else
-		{
-			for (int i = 0; i < drawCalls.Count; ++i)
-				if (drawCalls[i].isDirty) drawCalls[i].UpdateGeometry();
-		}
-		mResized = false;
-		if (changed && onGeometryUpdated != null) onGeometryUpdated();
-	}
-
-	bool UpdateWidgets()
-	{
-		bool changed = false;
-		for (int i = 0, imax = widgets.Count; i < imax; ++i)
-		{
-			UIWidget w = widgets[i];
-			if (w.panel != this || !w.enabled) continue;
-			if (mResized || w.hideIfOffScreen) w.Invalidate(false);
-			if (w.UpdateGeometry(mFrame)) changed = true;
-		}
-		return changed;
-	}
-
-	bool DrawCallsChanged()
-	{
-		for (int i = 0, imax = widgets.Count; i < imax; ++i)
-		{
-			UIWidget w = widgets[i];
-			if ((w.drawCall == null) == w.hasVertices) return true;
-		}
-		return false;
-	}
-
-	/// <summary>Groups the widgets, in depth order, into draw calls by material, texture and shader.</summary>
-	void FillAllDrawCalls()
-	{
-		for (int i = 0; i < drawCalls.Count; ++i) UIDrawCall.Destroy(drawCalls[i]);
-		drawCalls.Clear();
-		SortWidgets();
-		UIDrawCall dc = null;
-		for (int i = 0; i < widgets.Count; ++i)
-		{
-			UIWidget w = widgets[i];
-			w.drawCall = null;
-			if (!w.isVisible || !w.hasVertices) continue;
-			Material mat = w.material;
-			Texture tex = w.mainTexture;
-			Shader sdr = w.shader;
-			if (dc == null || dc.baseMaterial != mat || dc.mainTexture != tex || dc.shader != sdr)
+			if (!w.geometry.hasVertices) continue;
+			if (current == null || !current.Accepts(w))
 			{
-				dc = UIDrawCall.Create(this, mat, tex, sdr);
-				dc.depthStart = w.depth;
-				dc.isActive = mVisible;
-				drawCalls.Add(dc);
+				current = new UIDrawCall(w.material, w.mainTexture, w.shader);
+				batches.Add(current);
 			}
-			dc.depthEnd = w.depth;
-			dc.widgets.Add(w);
-			w.drawCall = dc;
-		}
-		for (int i = 0; i < drawCalls.Count; ++i) drawCalls[i].UpdateGeometry();
-		UpdateDrawCalls();
-	}
-
-	/// <summary>Sets the render queue and sorting order of the draw calls.</summary>
-	public void UpdateDrawCalls()
-	{
-		int rq = startingRenderQueue;
-		for (int i = 0; i < drawCalls.Count; ++i)
-		{
-			UIDrawCall dc = drawCalls[i];
-			dc.renderQueue = (renderQueue == RenderQueue.Explicit) ? startingRenderQueue : rq++;
-			dc.sortingOrder = mSortingOrder;
-			dc.isActive = mVisible;
-		}
-	}
-
-	public void SortWidgets()
-	{
-		widgets.Sort((a, b) => a.depth.CompareTo(b.depth));
-	}
-
-	public void AddWidget(UIWidget w)
-	{
-		if (w == null || widgets.Contains(w)) return;
-		int i = 0;
-		while (i < widgets.Count && widgets[i].depth <= w.depth) ++i;
-		widgets.Insert(i, w);
-		mRebuild = true;
-	}
-
-	public void RemoveWidget(UIWidget w)
-	{
-		if (widgets.Remove(w))
-		{
-			if (w.drawCall != null)
-			{
-				w.drawCall.widgets.Remove(w);
-				w.drawCall.isDirty = true;
-			}
-			w.drawCall = null;
-			mRebuild = true;
-		}
-	}
-
-	/// <summary>Offset that moves the min..max rectangle (panel space) inside the clip region.</summary>
-	public virtual Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max)
-	{
-		Vector4 cr = finalClipRegion;
-		float offsetX = cr.z * 0.5f;
-		float offsetY = cr.w * 0.5f;
-		Vector2 minRect = new Vector2(min.x, min.y);
-		Vector2 maxRect = new Vector2(max.x, max.y);
-		Vector2 minArea = new Vector2(cr.x - offsetX, cr.y - offsetY);
-		Vector2 maxArea = new Vector2(cr.x + offsetX, cr.y + offsetY);
-		if (softBorderPadding && mClipping == UIDrawCall.Clipping.SoftClip)
-		{
-			minArea.x += mClipSoftness.x;
-			minArea.y += mClipSoftness.y;
-			maxArea.x -= mClipSoftness.x;
-			maxArea.y -= mClipSoftness.y;
-		}
-		return NGUIMath.ConstrainRect(minRect, maxRect, minArea, maxArea);
-	}
-
-	public bool ConstrainTargetToBounds(Transform target, ref Bounds targetBounds, bool immediate)
-	{
-		Vector3 min = targetBounds.min;
-		Vector3 max = targetBounds.max;
-		Vector3 offset = CalculateConstrainOffset(min, max);
-		if (offset.sqrMagnitude > 0f)
-		{
-			if (immediate)
-			{
-				target.localPosition += offset;
-				targetBounds.center += offset;
-				SpringPosition sp = target.GetComponent<SpringPosition>();
-				if (sp != null) sp.enabled = false;
-			}
-			else
-			{
-				SpringPosition sp = SpringPosition.Begin(target.gameObject, target.localPosition + offset, 13f);
-				sp.ignoreTimeScale = true;
-				sp.worldSpace = false;
-			}
-			return true;
-		}
-		return false;
-	}
-
-	public bool ConstrainTargetToBounds(Transform target, bool immediate)
-	{
-		Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(cachedTransform, target);
-		return ConstrainTargetToBounds(target, ref bounds, immediate);
-	}
-
-	/// <summary>The panel that owns trans (the closest above it); with createIfMissing, a new one on the root.</summary>
-	public static UIPanel Find(Transform trans) { return Find(trans, false, -1); }
-
-	public static UIPanel Find(Transform trans, bool createIfMissing) { return Find(trans, createIfMissing, -1); }
-
-	public static UIPanel Find(Transform trans, bool createIfMissing, int layer)
-	{
-		UIPanel panel = null;
-		while (panel == null && trans != null)
-		{
-			panel = trans.GetComponent<UIPanel>();
-			if (panel != null) return panel;
-			if (trans.parent == null) break;
-			trans = trans.parent;
-		}
-		if (createIfMissing && panel == null && trans != null)
-		{
-			panel = trans.gameObject.AddComponent<UIPanel>();
-			SetChildLayer(panel.cachedTransform, panel.cachedGameObject.layer);
-		}
-		return panel;
-	}
-
-	static void SetChildLayer(Transform t, int layer)
-	{
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform child = t.GetChild(i);
-			if (child.GetComponent<UIPanel>() == null)
-			{
-				child.gameObject.layer = layer;
-				SetChildLayer(child, layer);
-			}
-		}
-	}
-
-	public override void SetRect(float x, float y, float width, float height)
-	{
-		int finalWidth = Mathf.FloorToInt(width + 0.5f);
-		int finalHeight = Mathf.FloorToInt(height + 0.5f);
-		finalWidth = ((finalWidth >> 1) << 1);
-		finalHeight = ((finalHeight >> 1) << 1);
-		Transform t = cachedTransform;
-		Vector3 pos = t.localPosition;
-		pos.x = Mathf.Floor(x + 0.5f);
-		pos.y = Mathf.Floor(y + 0.5f);
-		if (finalWidth < 2) finalWidth = 2;
-		if (finalHeight < 2) finalHeight = 2;
-		baseClipRegion = new Vector4(pos.x, pos.y, finalWidth, finalHeight);
-		if (isAnchored)
-		{
-			t = t.parent;
-			if (leftAnchor.target) leftAnchor.SetHorizontal(t, x);
-			if (rightAnchor.target) rightAnchor.SetHorizontal(t, x + width);
-			if (bottomAnchor.target) bottomAnchor.SetVertical(t, y);
-			if (topAnchor.target) topAnchor.SetVertical(t, y + height);
+			current.widgets.Add(w);
+			w.drawCall = current;
 		}
 	}
 }

@@ -1,6 +1,7 @@
-// Replacement for the NGUI library, written from the game's calls: UIPopupList, a drop-down choice: its
-// items (each with an optional data object), the chosen value (and its data), Show/Close of the list
-// (nothing is drawn), and onChange with UIPopupList.current set when the choice changes.
+// Replacement for the NGUI library, written from the game's calls: UIPopupList, a drop-down choice
+// among items (each may carry a data object). Choosing an item (value) runs onChange with
+// UIPopupList.current set; at start the choice (the first item when there is none) is announced
+// again. Nothing is drawn: Show and a click only open the list.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,29 +10,25 @@ public class UIPopupList : UIWidgetContainer
 	public static UIPopupList current;
 
 	public List<string> items = new List<string>();
-	public List<object> itemData = new List<object>();
-	public UILabel textLabel;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
-	[HideInInspector][SerializeField] string mSelectedItem;
-	[System.NonSerialized] bool mOpen = false;
-
-	public bool isOpen { get { return mOpen; } }
-
-	public bool isValid { get { return items.Count > 0; } }
+	readonly List<object> m_data = new List<object>();
+	string m_choice;
+	bool m_open;
 
 	public string value
 	{
-		get { return mSelectedItem; }
+		get { return m_choice; }
 		set
 		{
-			if (mSelectedItem != value)
-			{
-				mSelectedItem = value;
-				if (mSelectedItem == null) return;
-				if (textLabel != null) textLabel.text = mSelectedItem;
-				TriggerCallbacks();
-			}
+			if (m_choice == value) return;
+			m_choice = value;
+			m_open = false;
+			if (value == null) return;
+			UIPopupList outer = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); }
+			finally { current = outer; }
 		}
 	}
 
@@ -40,67 +37,34 @@ public class UIPopupList : UIWidgetContainer
 	{
 		get
 		{
-			int index = items.IndexOf(mSelectedItem);
-			return (index > -1 && index < itemData.Count) ? itemData[index] : null;
+			int at = items.IndexOf(m_choice);
+			return at >= 0 && at < m_data.Count ? m_data[at] : null;
 		}
 	}
 
 	public void Clear()
 	{
 		items.Clear();
-		itemData.Clear();
+		m_data.Clear();
 	}
 
-	public void AddItem(string text)
-	{
-		items.Add(text);
-		itemData.Add(null);
-	}
+	public void AddItem(string text) { AddItem(text, null); }
 
 	public void AddItem(string text, object data)
 	{
 		items.Add(text);
-		itemData.Add(data);
+		m_data.Add(data);
 	}
 
-	protected void TriggerCallbacks()
-	{
-		if (current != this)
-		{
-			UIPopupList old = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = old; }
-		}
-	}
-
+	/// <summary>Announces the choice made before start (or chooses the first item) to onChange.</summary>
 	void Start()
 	{
-		if (string.IsNullOrEmpty(mSelectedItem) && items.Count > 0) value = items[0];
-		else if (!string.IsNullOrEmpty(mSelectedItem))
-		{
-			string s = mSelectedItem;
-			mSelectedItem = null;
-			value = s;
-		}
+		string pick = !string.IsNullOrEmpty(m_choice) ? m_choice : items.Count > 0 ? items[0] : null;
+		m_choice = null;
+		value = pick;
 	}
 
-	void OnClick()
-	{
-		if (enabled && NGUITools.GetActive(gameObject))
-		{
-			if (mOpen) Close();
-			else Show();
-		}
-	}
+	void OnClick() { if (m_open) m_open = false; else Show(); }
 
-	void OnSelect(bool isSelected) { if (!isSelected) Close(); }
-
-	/// <summary>Opens the list (when it has items).</summary>
-	public void Show()
-	{
-		if (enabled && NGUITools.GetActive(gameObject) && isValid) mOpen = true;
-	}
-
-	public void Close() { mOpen = false; }
+	public void Show() { m_open = enabled && items.Count > 0; }
 }

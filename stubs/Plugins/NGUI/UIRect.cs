@@ -1,17 +1,18 @@
-// Replacement for the NGUI library, written from the game's calls: UIRect, the base of widgets and
-// panels: cached transform, parent/root lookup, the four side anchors and the final alpha.
+// Replacement for the NGUI library, written from the game's calls: UIRect, what widgets and panels
+// share: the cached object and transform, the alpha that multiplies down the hierarchy, and four side
+// anchors that tie the rectangle's sides to another object's sides.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
-	/// <summary>One side's anchor: a point between the target's two sides (relative 0..1) plus pixels.</summary>
+	/// <summary>Ties one side to a target: a point between the target's two opposite sides (relative
+	/// 0 = left/bottom .. 1 = right/top) plus a pixel offset.</summary>
 	[System.Serializable]
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative = 0f;
-		public int absolute = 0;
-		[System.NonSerialized] public UIRect rect;
+		public float relative;
+		public int absolute;
 
 		public AnchorPoint() { }
 		public AnchorPoint(float relative) { this.relative = relative; }
@@ -19,237 +20,130 @@ public abstract class UIRect : MonoBehaviour
 		public void Set(float relative, float absolute)
 		{
 			this.relative = relative;
-			this.absolute = Mathf.FloorToInt(absolute + 0.5f);
+			this.absolute = Mathf.RoundToInt(absolute);
 		}
 
 		public void Set(Transform target, float relative, float absolute)
 		{
 			this.target = target;
-			this.relative = relative;
-			this.absolute = Mathf.FloorToInt(absolute + 0.5f);
+			Set(relative, absolute);
 		}
 
-		/// <summary>Keeps the side where it is by turning localPos (in parent's space) into the absolute offset.</summary>
-		public void SetHorizontal(Transform parent, float localPos)
+		/// <summary>Where the anchored side belongs, in the space of 'space' (x for a horizontal side,
+		/// y for a vertical one). A target without an area counts as the point it stands at.</summary>
+		internal float Resolve(Transform space, bool horizontal)
 		{
-			Vector3[] sides = GetSides(parent);
-			if (sides != null) absolute = Mathf.FloorToInt(localPos - NGUIMath.Lerp(sides[0].x, sides[2].x, relative) + 0.5f);
+			Vector3[] sides = AreaOf(target, space);
+			float from, to;
+			if (sides != null)
+			{
+				from = horizontal ? sides[0].x : sides[3].y;
+				to = horizontal ? sides[2].x : sides[1].y;
+			}
 			else
 			{
-				Vector3 pos = target.position;
-				if (parent != null) pos = parent.InverseTransformPoint(pos);
-				absolute = Mathf.FloorToInt(localPos - pos.x + 0.5f);
+				Vector3 p = space != null ? space.InverseTransformPoint(target.position) : target.position;
+				from = to = horizontal ? p.x : p.y;
 			}
+			return from + (to - from) * relative + absolute;
 		}
 
-		public void SetVertical(Transform parent, float localPos)
+		/// <summary>Changes the pixel offset so that the side resolves to 'at'.</summary>
+		internal void Keep(Transform space, bool horizontal, float at)
 		{
-			Vector3[] sides = GetSides(parent);
-			if (sides != null) absolute = Mathf.FloorToInt(localPos - NGUIMath.Lerp(sides[3].y, sides[1].y, relative) + 0.5f);
-			else
-			{
-				Vector3 pos = target.position;
-				if (parent != null) pos = parent.InverseTransformPoint(pos);
-				absolute = Mathf.FloorToInt(localPos - pos.y + 0.5f);
-			}
+			absolute = Mathf.RoundToInt(at - (Resolve(space, horizontal) - absolute));
 		}
 
-		/// <summary>Sides of the target in world space (left, top, right, bottom), or null when it has none.</summary>
-		public Vector3[] GetSides(Transform relativeTo)
+		static Vector3[] AreaOf(Transform t, Transform space)
 		{
-			if (target == null) return null;
-			if (rect == null || rect.cachedTransform != target) rect = target.GetComponent<UIRect>();
-			if (rect != null) return rect.GetSides(relativeTo);
-			UIRoot root = target.GetComponent<UIRoot>();
-			if (root != null) return root.GetSides(relativeTo);
-			return null;
+			UIRect rect = t.GetComponent<UIRect>();
+			if (rect != null) return rect.GetSides(space);
+			UIRoot root = t.GetComponent<UIRoot>();
+			return root != null ? root.GetSides(space) : null;
 		}
 	}
 
 	public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
 
-	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint leftAnchor = new AnchorPoint(0f);
 	public AnchorPoint rightAnchor = new AnchorPoint(1f);
-	public AnchorPoint bottomAnchor = new AnchorPoint();
+	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
 
-	[System.NonSerialized] protected GameObject mGo;
-	[System.NonSerialized] protected Transform mTrans;
-	[System.NonSerialized] protected BetterList<UIRect> mChildren = new BetterList<UIRect>();
+	/// <summary>Set whenever the rectangle must be worked out or filled again.</summary>
 	[System.NonSerialized] protected bool mChanged = true;
-	[System.NonSerialized] protected bool mStarted = false;
-	[System.NonSerialized] protected bool mParentFound = false;
-	[System.NonSerialized] protected UIRect mParent;
-	[System.NonSerialized] protected UIRoot mRoot;
-	[System.NonSerialized] protected bool mRootSet = false;
-	[System.NonSerialized] protected bool mAnchorsCached = false;
-	[System.NonSerialized] protected int mUpdateFrame = -1;
-	[System.NonSerialized] public float finalAlpha = 1f;
+	[System.NonSerialized] protected Transform mTrans;
+	[System.NonSerialized] protected bool mStarted;
 
-	static protected Vector3[] mSides = new Vector3[4];
+	[System.NonSerialized] GameObject goCache;
+	[System.NonSerialized] UIRect parentRect;
+	[System.NonSerialized] Transform parentSeenUnder;
+	[System.NonSerialized] bool parentKnown;
+	[System.NonSerialized] bool anchorsDue = true;
 
-	public GameObject cachedGameObject { get { if (mGo == null) mGo = gameObject; return mGo; } }
+	public GameObject cachedGameObject { get { if (goCache == null) goCache = gameObject; return goCache; } }
 	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
-
-	public bool isFullyAnchored { get { return leftAnchor.target && rightAnchor.target && topAnchor.target && bottomAnchor.target; } }
-	public virtual bool isAnchoredHorizontally { get { return leftAnchor.target || rightAnchor.target; } }
-	public virtual bool isAnchoredVertically { get { return bottomAnchor.target || topAnchor.target; } }
-	public virtual bool canBeAnchored { get { return true; } }
-
-	/// <summary>The closest UIRect above this one.</summary>
-	public UIRect parent
-	{
-		get
-		{
-			if (!mParentFound)
-			{
-				mParentFound = true;
-				Transform p = cachedTransform.parent;
-				mParent = p != null ? NGUITools.FindInParents<UIRect>(p) : null;
-			}
-			return mParent;
-		}
-	}
-
-	public UIRoot root
-	{
-		get
-		{
-			if (parent != null) return mParent.root;
-			if (!mRootSet)
-			{
-				mRootSet = true;
-				mRoot = NGUITools.FindInParents<UIRoot>(cachedTransform);
-			}
-			return mRoot;
-		}
-	}
-
-	public bool isAnchored { get { return (leftAnchor.target || rightAnchor.target || topAnchor.target || bottomAnchor.target) && canBeAnchored; } }
 
 	public abstract float alpha { get; set; }
 
-	public abstract float CalculateFinalAlpha(int frameID);
+	/// <summary>Own alpha times the alpha of every rect above.</summary>
+	public float finalAlpha
+	{
+		get
+		{
+			UIRect up = parent;
+			return up != null ? up.finalAlpha * alpha : alpha;
+		}
+	}
+
+	/// <summary>The nearest rect above this one (looked up again when the transform's parent changes).</summary>
+	protected UIRect parent
+	{
+		get
+		{
+			Transform up = cachedTransform.parent;
+			if (!parentKnown || up != parentSeenUnder)
+			{
+				parentKnown = true;
+				parentSeenUnder = up;
+				parentRect = up != null ? NGUITools.FindInParents<UIRect>(up) : null;
+			}
+			return parentRect;
+		}
+	}
 
 	public abstract Vector3[] localCorners { get; }
 	public abstract Vector3[] worldCorners { get; }
 
-	protected float cameraRayDistance { get { return 0f; } }
+	public virtual bool canBeAnchored { get { return true; } }
 
-	public virtual void Invalidate(bool includeChildren)
+	public bool isAnchored
 	{
-		mChanged = true;
-		if (includeChildren)
-			for (int i = 0; i < mChildren.size; ++i) mChildren.buffer[i].Invalidate(true);
+		get { return (leftAnchor.target || rightAnchor.target || bottomAnchor.target || topAnchor.target) && canBeAnchored; }
 	}
 
-	/// <summary>Sides (left, top, right, bottom) in the space of relativeTo (world space when null).</summary>
+	public bool isFullyAnchored
+	{
+		get { return leftAnchor.target && rightAnchor.target && bottomAnchor.target && topAnchor.target; }
+	}
+
+	/// <summary>Middles of the left, top, right and bottom sides, in relativeTo's space (world when null).</summary>
 	public virtual Vector3[] GetSides(Transform relativeTo)
 	{
 		Vector3[] c = worldCorners;
-		mSides[0] = (c[0] + c[1]) * 0.5f;
-		mSides[1] = (c[1] + c[2]) * 0.5f;
-		mSides[2] = (c[2] + c[3]) * 0.5f;
-		mSides[3] = (c[3] + c[0]) * 0.5f;
+		Vector3[] sides = { (c[0] + c[1]) * 0.5f, (c[1] + c[2]) * 0.5f, (c[2] + c[3]) * 0.5f, (c[3] + c[0]) * 0.5f };
 		if (relativeTo != null)
-			for (int i = 0; i < 4; ++i) mSides[i] = relativeTo.InverseTransformPoint(mSides[i]);
-		return mSides;
+			for (int i = 0; i < 4; ++i) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
+		return sides;
 	}
 
-	/// <summary>Position of the anchor's point, in the parent's local space.</summary>
-	protected Vector3 GetLocalPos(AnchorPoint ac, Transform trans)
-	{
-		Transform p = trans != null ? trans.parent : null;
-		Vector3 pos = ac.target.position;
-		return p != null ? p.InverseTransformPoint(pos) : pos;
-	}
-
-	protected virtual void OnEnable()
-	{
-		mUpdateFrame = -1;
-		if (updateAnchors == AnchorUpdate.OnEnable)
-		{
-			mAnchorsCached = false;
-			mUpdateAnchors = true;
-		}
-		if (mStarted) OnInit();
-		mUpdateFrame = -1;
-	}
-
-	protected virtual void OnInit()
-	{
-		mChanged = true;
-		mRootSet = false;
-		mParentFound = false;
-		if (parent != null) mParent.mChildren.Add(this);
-	}
-
-	protected virtual void OnDisable()
-	{
-		if (mParent) mParent.mChildren.Remove(this);
-		mParent = null;
-		mRoot = null;
-		mRootSet = false;
-		mParentFound = false;
-	}
-
-	protected virtual void Awake()
-	{
-		mStarted = false;
-		mGo = gameObject;
-		mTrans = transform;
-	}
-
-	protected void Start()
-	{
-		mStarted = true;
-		OnInit();
-		OnStart();
-	}
-
-	[System.NonSerialized] bool mUpdateAnchors = true;
-
-	public void Update()
-	{
-		if (mUpdateFrame != Time.frameCount)
-		{
-			if (updateAnchors == AnchorUpdate.OnUpdate || mUpdateAnchors)
-			{
-				mUpdateFrame = Time.frameCount;
-				mUpdateAnchors = false;
-				if (isAnchored) OnAnchor();
-			}
-			mUpdateFrame = Time.frameCount;
-			OnUpdate();
-		}
-	}
-
-	/// <summary>Applies the anchors now.</summary>
-	public void UpdateAnchors()
-	{
-		if (isAnchored) OnAnchor();
-	}
-
-	protected abstract void OnAnchor();
-
-	protected virtual void OnStart() { }
-
-	protected virtual void OnUpdate() { }
+	public void SetAnchor(GameObject go) { SetAnchor(go != null ? go.transform : null); }
 
 	public void SetAnchor(Transform t)
 	{
-		leftAnchor.target = t;
-		rightAnchor.target = t;
-		topAnchor.target = t;
-		bottomAnchor.target = t;
-		ResetAnchors();
+		leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
 		UpdateAnchors();
-	}
-
-	public void SetAnchor(GameObject go)
-	{
-		SetAnchor(go != null ? go.transform : null);
 	}
 
 	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
@@ -259,32 +153,53 @@ public abstract class UIRect : MonoBehaviour
 		rightAnchor.Set(t, 1f, right);
 		bottomAnchor.Set(t, 0f, bottom);
 		topAnchor.Set(t, 1f, top);
-		ResetAnchors();
 		UpdateAnchors();
 	}
 
-	public void ResetAnchors()
+	/// <summary>Moves the sides to their anchors now.</summary>
+	public void UpdateAnchors()
 	{
-		mAnchorsCached = false;
-		leftAnchor.rect = null;
-		rightAnchor.rect = null;
-		bottomAnchor.rect = null;
-		topAnchor.rect = null;
+		if (isAnchored) OnAnchor();
 	}
 
-	public virtual void ParentHasChanged()
+	/// <summary>Forget the cached parent (the hierarchy above changed).</summary>
+	public virtual void ParentHasChanged() { parentKnown = false; }
+
+	protected abstract void OnAnchor();
+
+	/// <summary>Joins what is above; runs at Start and at every later enable.</summary>
+	protected virtual void OnInit() { parentKnown = false; }
+
+	protected virtual void OnUpdate() { }
+
+	protected virtual void Awake()
 	{
-		mParentFound = false;
-		UIRect pt = NGUITools.FindInParents<UIRect>(cachedTransform.parent);
-		if (mParent != pt)
+		goCache = gameObject;
+		mTrans = transform;
+	}
+
+	protected virtual void OnEnable()
+	{
+		if (updateAnchors == AnchorUpdate.OnEnable) anchorsDue = true;
+		if (mStarted) OnInit();
+	}
+
+	protected void Start()
+	{
+		mStarted = true;
+		anchorsDue = true;
+		OnInit();
+	}
+
+	protected virtual void OnDisable() { parentKnown = false; }
+
+	protected void Update()
+	{
+		if (anchorsDue || updateAnchors == AnchorUpdate.OnUpdate)
 		{
-			if (mParent) mParent.mChildren.Remove(this);
-			mParent = pt;
-			if (mParent) mParent.mChildren.Add(this);
-			mRootSet = false;
+			anchorsDue = false;
+			UpdateAnchors();
 		}
-		mParentFound = true;
+		OnUpdate();
 	}
-
-	public abstract void SetRect(float x, float y, float width, float height);
 }

@@ -1,6 +1,7 @@
-// Replacement for the NGUI library, written from the game's calls: UIRoot, the top of a UI hierarchy:
-// it scales itself so that its virtual height (fixed, or the screen's) fills the view, and tells how
-// many UI units one screen pixel is (pixelSizeAdjustment).
+// Replacement for the NGUI library, written from the game's calls: UIRoot, the top of a UI
+// hierarchy. Its virtual height is the screen's height kept between minimumHeight and maximumHeight;
+// it scales itself so that this height spans the camera's view (2 units), and tells how many virtual
+// pixels one screen pixel is (pixelSizeAdjustment).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,139 +9,56 @@ public class UIRoot : MonoBehaviour
 {
 	public static List<UIRoot> list = new List<UIRoot>();
 
-	public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
-
-	public Scaling scalingStyle = Scaling.Flexible;
-	public int manualWidth = 1280;
-	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
-	public bool fitWidth = false;
-	public bool fitHeight = true;
 
-	Transform mTrans;
-	Vector3[] mSides = new Vector3[4];
+	public int activeHeight { get { return Mathf.Clamp(Mathf.Max(2, Screen.height), minimumHeight, maximumHeight); } }
 
-	public Scaling activeScaling
-	{
-		get
-		{
-			Scaling scaling = scalingStyle;
-			if (scaling == Scaling.ConstrainedOnMobiles) return Application.isMobilePlatform ? Scaling.Constrained : Scaling.Flexible;
-			return scaling;
-		}
-	}
-
-	/// <summary>Width of the UI in virtual pixels.</summary>
 	public int activeWidth
 	{
-		get
-		{
-			int h = activeHeight;
-			if (Screen.height > 0) return Mathf.RoundToInt(h * (float)Screen.width / Screen.height);
-			return manualWidth;
-		}
+		get { return Screen.height > 0 ? Mathf.RoundToInt(activeHeight * (float)Screen.width / Screen.height) : activeHeight; }
 	}
 
-	/// <summary>Height of the UI in virtual pixels.</summary>
-	public int activeHeight
-	{
-		get
-		{
-			if (activeScaling == Scaling.Flexible)
-			{
-				int height = Mathf.Max(2, Screen.height);
-				if (height < minimumHeight) return minimumHeight;
-				if (height > maximumHeight) return maximumHeight;
-				return height;
-			}
-			else
-			{
-				float aspect = (Screen.height > 0) ? (float)Screen.width / Screen.height : 1f;
-				float initialAspect = (float)manualWidth / manualHeight;
-				if (fitWidth && fitHeight) return (aspect < initialAspect) ? Mathf.RoundToInt(manualWidth / aspect) : manualHeight;
-				if (fitWidth) return Mathf.RoundToInt(manualWidth / aspect);
-				return manualHeight;
-			}
-		}
-	}
-
-	public float pixelSizeAdjustment { get { return GetPixelSizeAdjustment(Screen.height); } }
+	public float pixelSizeAdjustment { get { return activeHeight / (float)Mathf.Max(2, Screen.height); } }
 
 	public static float GetPixelSizeAdjustment(GameObject go)
 	{
 		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
-		return (root != null) ? root.pixelSizeAdjustment : 1f;
+		return root != null ? root.pixelSizeAdjustment : 1f;
 	}
 
-	public float GetPixelSizeAdjustment(int height)
-	{
-		height = Mathf.Max(2, height);
-		if (activeScaling == Scaling.Constrained) return (float)activeHeight / height;
-		if (height < minimumHeight) return (float)minimumHeight / height;
-		if (height > maximumHeight) return (float)maximumHeight / height;
-		return 1f;
-	}
-
-	/// <summary>Sides of the UI's area (left, top, right, bottom), in relativeTo's space.</summary>
+	/// <summary>Middles of the left, top, right and bottom edges of the UI's area, in relativeTo's
+	/// space (world when null).</summary>
 	public Vector3[] GetSides(Transform relativeTo)
 	{
 		float hw = activeWidth * 0.5f, hh = activeHeight * 0.5f;
-		Transform t = transform;
-		mSides[0] = t.TransformPoint(-hw, 0f, 0f);
-		mSides[1] = t.TransformPoint(0f, hh, 0f);
-		mSides[2] = t.TransformPoint(hw, 0f, 0f);
-		mSides[3] = t.TransformPoint(0f, -hh, 0f);
-		if (relativeTo != null)
-			for (int i = 0; i < 4; ++i) mSides[i] = relativeTo.InverseTransformPoint(mSides[i]);
-		return mSides;
-	}
-
-	protected virtual void Awake() { mTrans = transform; }
-
-	protected virtual void OnEnable() { list.Add(this); }
-
-	protected virtual void OnDisable() { list.Remove(this); }
-
-	protected virtual void Start()
-	{
-		UpdateScale();
-	}
-
-
-	void Update() { UpdateScale(); }
-
-	/// <summary>Scales the root so that its active height spans the camera's view (2 units).</summary>
-	public void UpdateScale()
-	{
-		if (mTrans == null) mTrans = transform;
-		float calcActiveHeight = activeHeight;
-		if (calcActiveHeight > 0f)
+		Vector3[] sides = { new Vector3(-hw, 0f), new Vector3(0f, hh), new Vector3(hw, 0f), new Vector3(0f, -hh) };
+		for (int i = 0; i < 4; ++i)
 		{
-			float size = 2f / calcActiveHeight;
-			Vector3 ls = mTrans.localScale;
-			if (!(Mathf.Abs(ls.x - size) <= float.Epsilon) || !(Mathf.Abs(ls.y - size) <= float.Epsilon) || !(Mathf.Abs(ls.z - size) <= float.Epsilon))
-			{
-				mTrans.localScale = new Vector3(size, size, size);
-			}
+			sides[i] = transform.TransformPoint(sides[i]);
+			if (relativeTo != null) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
 		}
+		return sides;
 	}
 
+	/// <summary>Sends a message to every object under every root.</summary>
 	public static void Broadcast(string funcName)
 	{
-		for (int i = 0, imax = list.Count; i < imax; ++i)
-		{
-			UIRoot root = list[i];
+		foreach (UIRoot root in list.ToArray())
 			if (root != null) root.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver);
-		}
 	}
 
-	public static void Broadcast(string funcName, object param)
+	void OnEnable() { list.Add(this); }
+
+	void OnDisable() { list.Remove(this); }
+
+	void Start() { Rescale(); }
+
+	void Update() { Rescale(); }
+
+	void Rescale()
 	{
-		for (int i = 0, imax = list.Count; i < imax; ++i)
-		{
-			UIRoot root = list[i];
-			if (root != null) root.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
-		}
+		float s = 2f / activeHeight;
+		if (transform.localScale != new Vector3(s, s, s)) transform.localScale = new Vector3(s, s, s);
 	}
 }

@@ -1,429 +1,204 @@
-// Replacement for the NGUI library, written from the game's calls: UIScrollView, content under a
-// clipped panel that is dragged (UICamera's OnPress/OnDrag through UIDragScrollView) or moved by the
-// game: the content and the panel's clip offset move together, and the content is kept within the
-// panel (at once or springing back), with momentum after a drag.
+// Replacement for the NGUI library, written from the game's calls: UIScrollView, scrollable content
+// under a clipping panel on the same object. Scrolling moves the object and shifts the panel's clip
+// offset back by as much, so the window stays where it is and the content slides under it. The game
+// moves it (MoveRelative, SetDragAmount, ResetPosition); a touch drags it (OnPress/OnDrag messages
+// passed on by UIDragScrollView), after which it coasts and springs back inside the window.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public static BetterList<UIScrollView> list = new BetterList<UIScrollView>();
-
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
+	public enum Movement { Horizontal, Vertical, Unrestricted }
 
 	public delegate void OnDragNotification();
 
 	public Movement movement = Movement.Horizontal;
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 	public bool restrictWithinPanel = true;
 	public bool disableDragIfFits = false;
-	public bool smoothDragStart = true;
-	public float scrollWheelFactor = 0.25f;
-	public float momentumAmount = 35f;
-	public UIProgressBar horizontalScrollBar;
-	public UIProgressBar verticalScrollBar;
-	public Vector2 customMovement = new Vector2(1f, 0f);
+	/// <summary>The corner of the content that ResetPosition lines up with the same corner of the window.</summary>
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
-
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
-	public OnDragNotification onMomentumMove;
-	public OnDragNotification onStoppedMoving;
 
-	protected Transform mTrans;
-	protected UIPanel mPanel;
-	protected Vector3 mMomentum = Vector3.zero;
-	protected float mScroll = 0f;
-	protected Bounds mBounds;
-	protected bool mCalculatedBounds = false;
-	protected bool mShouldMove = false;
-	protected bool mIgnoreCallbacks = false;
-	protected int mDragID = -10;
-	protected bool mDragStarted = false;
-	protected bool mPressed = false;
-	protected bool mStarted = false;
+	UIPanel m_panel;
+	Bounds m_bounds;
+	bool m_boundsKnown;
+	bool m_held;       // a touch is down on the content
+	bool m_dragging;   // ... and has moved it
+	bool m_mayMove;    // the content does not fit (or may move anyway)
+	Vector3 m_coast;   // how far the content still glides after a drag
 
-	public UIPanel panel { get { return mPanel; } }
+	public UIPanel panel { get { return m_panel; } }
 
-	public bool isDragging { get { return mPressed && mDragStarted; } }
-
-	public virtual Bounds bounds
+	/// <summary>The content's widgets, in the scroll view's own space (kept until the content changes).</summary>
+	public Bounds bounds
 	{
 		get
 		{
-			if (!mCalculatedBounds)
+			if (!m_boundsKnown)
 			{
-				mCalculatedBounds = true;
-				mTrans = transform;
-				mBounds = NGUIMath.CalculateRelativeWidgetBounds(mTrans, mTrans);
+				m_bounds = NGUIMath.CalculateRelativeWidgetBounds(transform, transform);
+				m_boundsKnown = true;
 			}
-			return mBounds;
+			return m_bounds;
 		}
 	}
 
-	public bool canMoveHorizontally
-	{
-		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); }
-	}
+	public bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
 
-	public bool canMoveVertically
-	{
-		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-	}
+	public bool canMoveVertically { get { return movement != Movement.Horizontal; } }
 
-	public virtual bool shouldMoveVertically
+	/// <summary>Whether the content is taller than the window.</summary>
+	public bool shouldMoveVertically
 	{
 		get
 		{
-			float size = bounds.size.y;
-			if (mPanel.clipping == UIDrawCall.Clipping.SoftClip) size += mPanel.clipSoftness.y * 2f;
-			return Mathf.RoundToInt(size - mPanel.height) > 0;
+			float h = bounds.size.y;
+			if (m_panel.clipping == UIDrawCall.Clipping.SoftClip) h += 2f * m_panel.clipSoftness.y;
+			return Mathf.RoundToInt(h - m_panel.height) > 0;
 		}
 	}
 
-	protected virtual bool shouldMove
+	/// <summary>Whether a drag may move the content: always, unless disableDragIfFits and it fits the window.</summary>
+	bool ContentOverflows()
 	{
-		get
-		{
-			if (!disableDragIfFits) return true;
-			if (mPanel == null) mPanel = GetComponent<UIPanel>();
-			Vector4 clip = mPanel.finalClipRegion;
-			Bounds b = bounds;
-			float hx = (clip.z == 0f) ? Screen.width : clip.z * 0.5f;
-			float hy = (clip.w == 0f) ? Screen.height : clip.w * 0.5f;
-			if (canMoveHorizontally)
-			{
-				if (b.min.x < clip.x - hx) return true;
-				if (b.max.x > clip.x + hx) return true;
-			}
-			if (canMoveVertically)
-			{
-				if (b.min.y < clip.y - hy) return true;
-				if (b.max.y > clip.y + hy) return true;
-			}
-			return false;
-		}
+		if (!disableDragIfFits) return true;
+		Vector4 clip = m_panel.finalClipRegion;
+		Bounds b = bounds;
+		float halfW = clip.z == 0f ? Screen.width : clip.z * 0.5f;
+		float halfH = clip.w == 0f ? Screen.height : clip.w * 0.5f;
+		bool outX = b.min.x < clip.x - halfW || b.max.x > clip.x + halfW;
+		bool outY = b.min.y < clip.y - halfH || b.max.y > clip.y + halfH;
+		return (canMoveHorizontally && outX) || (canMoveVertically && outY);
 	}
-
-	public Vector3 currentMomentum { get { return mMomentum; } set { mMomentum = value; mShouldMove = true; } }
 
 	void Awake()
 	{
-		mTrans = transform;
-		mPanel = GetComponent<UIPanel>();
-		if (mPanel == null) mPanel = gameObject.AddComponent<UIPanel>();
-		if (mPanel.clipping == UIDrawCall.Clipping.None) mPanel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
+		m_panel = GetComponent<UIPanel>();
+		if (m_panel == null) m_panel = gameObject.AddComponent<UIPanel>();
+		if (m_panel.clipping == UIDrawCall.Clipping.None) m_panel.clipping = UIDrawCall.Clipping.ConstrainButDontClip;
 	}
 
-	void OnEnable()
+	/// <summary>The content has changed: its bounds are measured again when next needed.</summary>
+	public void UpdateScrollbars() { m_boundsKnown = false; }
+
+	public void UpdateScrollbars(bool recalculateBounds) { if (recalculateBounds) m_boundsKnown = false; }
+
+	public void UpdatePosition() { m_boundsKnown = false; }
+
+	/// <summary>Slides the content by relative (the window stays).</summary>
+	public void MoveRelative(Vector3 relative)
 	{
-		list.Add(this);
-		if (mStarted && Application.isPlaying) CheckScrollbars();
+		transform.localPosition += relative;
+		m_panel.clipOffset -= new Vector2(relative.x, relative.y);
 	}
 
-	void Start()
+	/// <summary>Shows the part of the content at x (0 its left edge .. 1 its right edge) and y (0 its top
+	/// .. 1 its bottom), along the axes it can move on.</summary>
+	public void SetDragAmount(float x, float y, bool updateScrollbars)
 	{
-		mStarted = true;
-		if (Application.isPlaying) CheckScrollbars();
-	}
-
-	void CheckScrollbars()
-	{
-		if (horizontalScrollBar != null) EventDelegate.Add(horizontalScrollBar.onChange, OnScrollBar);
-		if (verticalScrollBar != null) EventDelegate.Add(verticalScrollBar.onChange, OnScrollBar);
-	}
-
-	void OnDisable() { list.Remove(this); }
-
-	/// <summary>Keeps the content inside the panel; true when it had to move.</summary>
-	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
-
-	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
-	{
-		if (mPanel == null) return false;
+		StopSpring();
 		Bounds b = bounds;
-		Vector3 constraint = mPanel.CalculateConstrainOffset(b.min, b.max);
-		if (!horizontal) constraint.x = 0f;
-		if (!vertical) constraint.y = 0f;
-		if (constraint.sqrMagnitude > 0.1f)
-		{
-			if (!instant && dragEffect == DragEffect.MomentumAndSpring)
-			{
-				Vector3 pos = mTrans.localPosition + constraint;
-				pos.x = Mathf.Round(pos.x);
-				pos.y = Mathf.Round(pos.y);
-				SpringPanel.Begin(mPanel.gameObject, pos, 13f).strength = 8f;
-			}
-			else
-			{
-				MoveRelative(constraint);
-				if (Mathf.Abs(constraint.x) > 0.01f) mMomentum.x = 0;
-				if (Mathf.Abs(constraint.y) > 0.01f) mMomentum.y = 0;
-				if (Mathf.Abs(constraint.z) > 0.01f) mMomentum.z = 0;
-				mScroll = 0f;
-			}
-			return true;
-		}
-		return false;
+		if (b.min.x == b.max.x || b.min.y == b.max.y) return;
+		Vector4 clip = m_panel.finalClipRegion;
+		Vector2 soft = m_panel.clipping == UIDrawCall.Clipping.SoftClip ? m_panel.clipSoftness : Vector2.zero;
+		// where the window's centre goes for each end of the range
+		float left = b.min.x + clip.z * 0.5f - soft.x, right = b.max.x - clip.z * 0.5f + soft.x;
+		float top = b.max.y - clip.w * 0.5f + soft.y, bottom = b.min.y + clip.w * 0.5f - soft.y;
+		Vector3 move = Vector3.zero;
+		if (canMoveHorizontally) move.x = clip.x - Mathf.Lerp(left, right, x);
+		if (canMoveVertically) move.y = clip.y - Mathf.Lerp(top, bottom, y);
+		MoveRelative(move);
 	}
 
-	public void DisableSpring()
+	/// <summary>Back to the start: the content's contentPivot corner at the window's.</summary>
+	public void ResetPosition()
+	{
+		if (!NGUITools.GetActive(this)) return;
+		m_boundsKnown = false;
+		Vector2 pivot = NGUIMath.GetPivotOffset(contentPivot);
+		SetDragAmount(pivot.x, 1f - pivot.y, false);
+	}
+
+	/// <summary>Brings content that lies outside the window back in: at once, or springing there.
+	/// False when it was inside already.</summary>
+	public bool RestrictWithinBounds(bool instant) { return Restrict(instant, false); }
+
+	bool Restrict(bool instant, bool movableAxesOnly)
+	{
+		Bounds b = bounds;
+		Vector3 push = m_panel.CalculateConstrainOffset(b.min, b.max);
+		if (movableAxesOnly && !canMoveHorizontally) push.x = 0f;
+		if (movableAxesOnly && !canMoveVertically) push.y = 0f;
+		if (push.sqrMagnitude <= 0.1f) return false;
+		if (instant)
+		{
+			MoveRelative(push);
+			m_coast = Vector3.zero;
+		}
+		else
+		{
+			Vector3 goal = transform.localPosition + push;
+			SpringPanel.Begin(gameObject, new Vector3(Mathf.Round(goal.x), Mathf.Round(goal.y), goal.z), 8f);
+		}
+		return true;
+	}
+
+	void StopSpring()
 	{
 		SpringPanel sp = GetComponent<SpringPanel>();
 		if (sp != null) sp.enabled = false;
 	}
 
-	public void UpdateScrollbars() { UpdateScrollbars(true); }
-
-	/// <summary>Sets the scroll bars from where the content is (bounds recalculated when asked).</summary>
-	public virtual void UpdateScrollbars(bool recalculateBounds)
-	{
-		if (mPanel == null) return;
-		if (horizontalScrollBar != null || verticalScrollBar != null)
-		{
-			if (recalculateBounds)
-			{
-				mCalculatedBounds = false;
-				mShouldMove = shouldMove;
-			}
-			Bounds b = bounds;
-			Vector2 bmin = b.min;
-			Vector2 bmax = b.max;
-			if (horizontalScrollBar != null && bmax.x > bmin.x)
-			{
-				Vector4 clip = mPanel.finalClipRegion;
-				float extents = clip.z * 0.5f;
-				float min = clip.x - extents - b.min.x;
-				float max = b.max.x - extents - clip.x;
-				UpdateScrollbar(horizontalScrollBar, min, max);
-			}
-			if (verticalScrollBar != null && bmax.y > bmin.y)
-			{
-				Vector4 clip = mPanel.finalClipRegion;
-				float extents = clip.w * 0.5f;
-				float min = clip.y - extents - bmin.y;
-				float max = bmax.y - extents - clip.y;
-				UpdateScrollbar(verticalScrollBar, max, min);
-			}
-		}
-		else if (recalculateBounds)
-		{
-			mCalculatedBounds = false;
-		}
-	}
-
-	protected virtual void UpdateScrollbar(UIProgressBar slider, float contentMin, float contentMax)
-	{
-		if (slider == null) return;
-		mIgnoreCallbacks = true;
-		float contentSize = contentMin + contentMax;
-		slider.value = (contentSize > 0.001f) ? Mathf.Clamp01(contentMin / contentSize) : 0f;
-		mIgnoreCallbacks = false;
-	}
-
-	/// <summary>Moves the content so that x (0 left .. 1 right) and y (0 top .. 1 bottom) of its extent show.</summary>
-	public virtual void SetDragAmount(float x, float y, bool updateScrollbars)
-	{
-		if (mPanel == null) mPanel = GetComponent<UIPanel>();
-		if (mPanel == null) return;
-		DisableSpring();
-		Bounds b = bounds;
-		if (b.min.x == b.max.x || b.min.y == b.max.y) return;
-
-		Vector4 clip = mPanel.finalClipRegion;
-		float hx = clip.z * 0.5f;
-		float hy = clip.w * 0.5f;
-		float left = b.min.x + hx;
-		float right = b.max.x - hx;
-		float bottom = b.min.y + hy;
-		float top = b.max.y - hy;
-		if (mPanel.clipping == UIDrawCall.Clipping.SoftClip)
-		{
-			left -= mPanel.clipSoftness.x;
-			right += mPanel.clipSoftness.x;
-			bottom -= mPanel.clipSoftness.y;
-			top += mPanel.clipSoftness.y;
-		}
-		float ox = Mathf.Lerp(left, right, x);
-		float oy = Mathf.Lerp(top, bottom, y);
-
-		if (!updateScrollbars)
-		{
-			Vector3 pos = mTrans.localPosition;
-			if (canMoveHorizontally) pos.x += clip.x - ox;
-			if (canMoveVertically) pos.y += clip.y - oy;
-			mTrans.localPosition = pos;
-		}
-		if (canMoveHorizontally) clip.x = ox;
-		if (canMoveVertically) clip.y = oy;
-		Vector4 cr = mPanel.baseClipRegion;
-		mPanel.clipOffset = new Vector2(clip.x - cr.x, clip.y - cr.y);
-		if (updateScrollbars) UpdateScrollbars(mDragID == -10);
-	}
-
-	/// <summary>Puts the content back at its start (its contentPivot corner at the panel's).</summary>
-	public void ResetPosition()
-	{
-		if (NGUITools.GetActive(this))
-		{
-			mCalculatedBounds = false;
-			Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
-			SetDragAmount(pv.x, 1f - pv.y, false);
-			SetDragAmount(pv.x, 1f - pv.y, true);
-		}
-	}
-
-	/// <summary>Sets the content from the scroll bars.</summary>
-	public void UpdatePosition()
-	{
-		if (!mIgnoreCallbacks && (horizontalScrollBar != null || verticalScrollBar != null))
-		{
-			mIgnoreCallbacks = true;
-			mCalculatedBounds = false;
-			Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
-			float x = (horizontalScrollBar != null) ? horizontalScrollBar.value : pv.x;
-			float y = (verticalScrollBar != null) ? verticalScrollBar.value : 1f - pv.y;
-			SetDragAmount(x, y, false);
-			UpdateScrollbars(true);
-			mIgnoreCallbacks = false;
-		}
-	}
-
-	public void OnScrollBar()
-	{
-		if (!mIgnoreCallbacks)
-		{
-			mIgnoreCallbacks = true;
-			float x = (horizontalScrollBar != null) ? horizontalScrollBar.value : 0f;
-			float y = (verticalScrollBar != null) ? verticalScrollBar.value : 0f;
-			SetDragAmount(x, y, false);
-			mIgnoreCallbacks = false;
-		}
-	}
-
-	/// <summary>Moves the content by relative (its parent's units); the clip offset follows so the view stays.</summary>
-	public virtual void MoveRelative(Vector3 relative)
-	{
-		mTrans.localPosition += relative;
-		Vector2 co = mPanel.clipOffset;
-		co.x -= relative.x;
-		co.y -= relative.y;
-		mPanel.clipOffset = co;
-		UpdateScrollbars(false);
-	}
-
-	public void MoveAbsolute(Vector3 absolute)
-	{
-		Vector3 a = mTrans.InverseTransformPoint(absolute);
-		Vector3 b = mTrans.InverseTransformPoint(Vector3.zero);
-		MoveRelative(a - b);
-	}
-
-	/// <summary>A touch went down (true) or up (false) on the content.</summary>
+	/// <summary>A touch went down on (true) or came off (false) the content.</summary>
 	public void Press(bool pressed)
 	{
-		if (UICamera.currentScheme == UICamera.ControlScheme.Controller) return;
-		if (smoothDragStart && pressed) mDragStarted = false;
-		if (enabled && NGUITools.GetActive(gameObject))
+		if (!enabled || !NGUITools.GetActive(gameObject)) return;
+		m_boundsKnown = false;
+		m_mayMove = ContentOverflows();
+		if (!m_mayMove) return;
+		m_held = pressed;
+		if (pressed)
 		{
-			if (!pressed && mDragID == (UICamera.currentTouch != null ? UICamera.currentTouchID : -10)) mDragID = -10;
-			mCalculatedBounds = false;
-			mShouldMove = shouldMove;
-			if (!mShouldMove) return;
-			mPressed = pressed;
-			if (pressed)
-			{
-				mMomentum = Vector3.zero;
-				mScroll = 0f;
-				DisableSpring();
-				mDragID = UICamera.currentTouchID;
-			}
-			else
-			{
-				if (restrictWithinPanel && mPanel.clipping != UIDrawCall.Clipping.None)
-					RestrictWithinBounds(dragEffect == DragEffect.None, canMoveHorizontally, canMoveVertically);
-				if (mDragStarted)
-				{
-					mDragStarted = false;
-					if (onDragFinished != null) onDragFinished();
-				}
-				if (!mShouldMove) return;
-				if (onStoppedMoving != null && mMomentum.sqrMagnitude < 0.0001f) onStoppedMoving();
-			}
+			m_dragging = false;
+			m_coast = Vector3.zero;
+			StopSpring();
+			return;
 		}
+		if (restrictWithinPanel) Restrict(false, true);
+		if (!m_dragging) return;
+		m_dragging = false;
+		if (onDragFinished != null) onDragFinished();
 	}
 
-	/// <summary>The touch moved by UICamera.currentTouch.delta (screen pixels): the content follows.</summary>
+	/// <summary>The touch moved by UICamera.currentTouch.delta screen pixels: the content follows it.</summary>
 	public void Drag()
 	{
-		if (UICamera.currentScheme == UICamera.ControlScheme.Controller) return;
-		if (!enabled || !NGUITools.GetActive(gameObject) || !mShouldMove || UICamera.currentTouch == null) return;
-		if (!mDragStarted)
+		if (!enabled || !NGUITools.GetActive(gameObject) || !m_mayMove || UICamera.currentTouch == null) return;
+		if (!m_dragging)
 		{
-			mDragStarted = true;
+			m_dragging = true;
 			if (onDragStarted != null) onDragStarted();
 		}
 		Vector2 d = UICamera.currentTouch.delta * UIRoot.GetPixelSizeAdjustment(gameObject);
-		Vector3 offset = new Vector3(d.x, d.y, 0f);
-		if (movement == Movement.Horizontal) offset.y = 0f;
-		else if (movement == Movement.Vertical) offset.x = 0f;
-		else if (movement == Movement.Custom) offset = new Vector3(offset.x * customMovement.x, offset.y * customMovement.y, 0f);
-
-		if (restrictWithinPanel && dragEffect == DragEffect.MomentumAndSpring && mPanel.CalculateConstrainOffset(bounds.min, bounds.max).magnitude > 1f)
-			offset *= 0.5f;
-
-		mMomentum = Vector3.Lerp(mMomentum, mMomentum + offset * (0.01f * momentumAmount), 0.67f);
-		MoveRelative(offset);
-		if (restrictWithinPanel && mPanel.clipping != UIDrawCall.Clipping.None && dragEffect != DragEffect.MomentumAndSpring)
-			RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
+		Vector3 move = new Vector3(canMoveHorizontally ? d.x : 0f, canMoveVertically ? d.y : 0f, 0f);
+		// past the edge the content follows at half speed
+		if (restrictWithinPanel && m_panel.CalculateConstrainOffset(bounds.min, bounds.max).magnitude > 1f) move *= 0.5f;
+		m_coast = Vector3.Lerp(m_coast, m_coast + move * 0.35f, 0.67f);
+		MoveRelative(move);
 	}
 
-	public void Scroll(float delta)
-	{
-		if (enabled && NGUITools.GetActive(gameObject) && scrollWheelFactor != 0f)
-		{
-			DisableSpring();
-			mShouldMove |= shouldMove;
-			if (Mathf.Sign(mScroll) != Mathf.Sign(delta)) mScroll = 0f;
-			mScroll += delta * scrollWheelFactor;
-		}
-	}
-
-	/// <summary>Carries the content on with the momentum left by a drag, then springs it back inside.</summary>
+	/// <summary>After a drag the content glides on, slowing down, then springs back inside.</summary>
 	void LateUpdate()
 	{
-		if (!Application.isPlaying) return;
-		float delta = RealTime.deltaTime;
-		if (!mShouldMove) return;
-		if (!mPressed)
+		if (m_held || !m_mayMove || m_coast == Vector3.zero) return;
+		float keep = (float)System.Math.Exp(-9f * Time.unscaledDeltaTime);
+		MoveRelative(m_coast * (1f - keep));
+		m_coast *= keep;
+		if (restrictWithinPanel) Restrict(false, true);
+		if (m_coast.sqrMagnitude < 0.0001f)
 		{
-			if (mMomentum.magnitude > 0.0001f || mScroll != 0f)
-			{
-				if (movement == Movement.Horizontal) mMomentum -= mTrans.TransformDirection(new Vector3(mScroll * 0.05f, 0f, 0f));
-				else if (movement == Movement.Vertical) mMomentum -= mTrans.TransformDirection(new Vector3(0f, mScroll * 0.05f, 0f));
-				else mMomentum -= mTrans.TransformDirection(new Vector3(mScroll * customMovement.x * 0.05f, mScroll * customMovement.y * 0.05f, 0f));
-				mScroll = NGUIMath.SpringLerp(mScroll, 0f, 20f, delta);
-				Vector3 velocity = mMomentum;
-				float moved = NGUIMath.SpringDampen(ref mMomentum, 9f, delta);
-				Vector3 offset = velocity.normalized * moved;
-				MoveRelative(offset);
-				if (restrictWithinPanel && mPanel.clipping != UIDrawCall.Clipping.None)
-					RestrictWithinBounds(false, canMoveHorizontally, canMoveVertically);
-				if (onMomentumMove != null) onMomentumMove();
-				if (mMomentum.magnitude < 0.0001f)
-				{
-					mMomentum = Vector3.zero;
-					mScroll = 0f;
-					mShouldMove = false;
-					if (onStoppedMoving != null) onStoppedMoving();
-				}
-			}
-			else
-			{
-				mScroll = 0f;
-				mMomentum = Vector3.zero;
-			}
+			m_coast = Vector3.zero;
+			m_mayMove = false;
 		}
-		else mScroll = 0f;
 	}
 }

@@ -1,7 +1,5 @@
-// Replacement for the NGUI library, written from the game's calls: UISlider, a progress bar the player
-// sets (the value and its onChange come from UIProgressBar).
-using UnityEngine;
-
+// Replacement for the NGUI library, written from the game's calls: UISlider, a progress bar meant to
+// be set by the player; its value and onChange are UIProgressBar's.
 public class UISlider : UIProgressBar
 {
 }

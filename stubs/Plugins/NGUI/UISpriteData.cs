@@ -1,24 +1,13 @@
-// Replacement for the NGUI library, written from the game's calls: UISpriteData, one sprite's
-// rectangle, border and padding inside its atlas, in pixels.
+// Replacement for the NGUI library, written from the game's calls: UISpriteData, where one sprite sits
+// in its atlas texture (x, y, width, height in pixels, y counted from the top), the slice borders and
+// the transparent padding trimmed away around it. The atlas loader fills it from the packed file.
 [System.Serializable]
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int x = 0;
-	public int y = 0;
-	public int width = 0;
-	public int height = 0;
+	public int x, y, width, height;
+	public int borderLeft, borderRight, borderTop, borderBottom;
+	public int paddingLeft, paddingRight, paddingTop, paddingBottom;
 
-	public int borderLeft = 0;
-	public int borderRight = 0;
-	public int borderTop = 0;
-	public int borderBottom = 0;
-
-	public int paddingLeft = 0;
-	public int paddingRight = 0;
-	public int paddingTop = 0;
-	public int paddingBottom = 0;
-
-	public bool hasBorder { get { return (borderLeft | borderRight | borderTop | borderBottom) != 0; } }
-
+	public bool hasBorder { get { return borderLeft != 0 || borderRight != 0 || borderTop != 0 || borderBottom != 0; } }
 }

@@ -1,7 +1,7 @@
-// Replacement for the NGUI library, written from the game's calls: UIToggle, a check box / radio
-// button. Clicking flips it; toggles of the same group keep one on (turning one on turns the others
-// off); a validator may refuse a change; onChange runs with UIToggle.current set. chooseIndex is this
-// project's own: the index of the list row the toggle stands for.
+// Replacement for the NGUI library, written from the game's calls: UIToggle, a check box, or a radio
+// button when its group is not 0: switching one of a group on switches the others off, and a grouped
+// toggle cannot be switched off by itself. A click flips it; a validator may refuse a change; onChange
+// runs with UIToggle.current set. chooseIndex is the game's own: the list row the toggle stands for.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,125 +9,70 @@ public class UIToggle : UIWidgetContainer
 {
 	public delegate bool Validate(bool choice);
 
-	public static BetterList<UIToggle> list = new BetterList<UIToggle>();
 	public static UIToggle current;
 
 	public int group = 0;
-	public UIWidget activeSprite;
-	public Animation activeAnimation;
+	/// <summary>The state the toggle starts in.</summary>
 	public bool startsActive = false;
+	/// <summary>Show changes without animation (this stand-in never animates).</summary>
 	public bool instantTween = false;
-	public bool optionCanBeNone = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public Validate validator;
-
-	/// <summary>The index (in the game's list) of the row this toggle is on.</summary>
 	public int chooseIndex;
 
-	[System.NonSerialized] bool mIsActive = true;
-	[System.NonSerialized] bool mStarted = false;
+	static readonly List<UIToggle> s_enabled = new List<UIToggle>();
+	bool m_on;
+	bool m_started;
 
 	public bool value
 	{
-		get { return mStarted ? mIsActive : startsActive; }
+		get { return m_started ? m_on : startsActive; }
 		set
 		{
-			if (!mStarted) startsActive = value;
-			else if (group == 0 || value || optionCanBeNone || !mStarted) Set(value);
+			if (!m_started) startsActive = value;
+			else if (value || group == 0) Set(value);
 		}
 	}
 
-	/// <summary>Old name of value.</summary>
 	public bool isChecked { get { return value; } set { this.value = value; } }
 
-	public bool isColliderEnabled
-	{
-		get
-		{
-			Collider c = GetComponent<Collider>();
-			if (c != null) return c.enabled;
-			return true;
-		}
-	}
+	void OnEnable() { s_enabled.Add(this); }
 
-	void OnEnable() { list.Add(this); }
+	void OnDisable() { s_enabled.Remove(this); }
 
-	void OnDisable() { list.Remove(this); }
-
+	/// <summary>Takes on the starting state (which counts as a change, so onChange runs when it is on).</summary>
 	void Start()
 	{
-		if (mStarted) return;
-		mIsActive = !startsActive;
-		mStarted = true;
-		bool instant = instantTween;
-		instantTween = true;
+		if (m_started) return;
+		m_on = !startsActive;
+		m_started = true;
 		Set(startsActive);
-		instantTween = instant;
 	}
 
 	void OnClick()
 	{
-		if (enabled && isColliderEnabled && UICamera.currentTouch != null) value = !value;
+		Collider col = GetComponent<Collider>();
+		if (enabled && (col == null || col.enabled)) value = !value;
 	}
 
-	public void Set(bool state) { Set(state, true); }
-
-	/// <summary>Turns the toggle on or off: the others of its group go off, the active sprite shows,
-	/// and onChange runs when notify.</summary>
-	public void Set(bool state, bool notify)
+	/// <summary>Switches the toggle (unless the validator refuses); onChange runs when the state
+	/// changed and no other toggle's handlers are running.</summary>
+	public void Set(bool state)
 	{
 		if (validator != null && !validator(state)) return;
-
-		if (!mStarted)
+		if (!m_started)
 		{
-			mIsActive = state;
-			startsActive = state;
-			if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+			m_on = startsActive = state;
+			return;
 		}
-		else if (mIsActive != state)
-		{
-			if (group != 0 && state)
-			{
-				for (int i = 0, imax = list.size; i < imax; )
-				{
-					UIToggle cb = list[i];
-					if (cb != this && cb.group == group) cb.Set(false);
-					if (list.size != imax)
-					{
-						imax = list.size;
-						i = 0;
-					}
-					else ++i;
-				}
-			}
-
-			mIsActive = state;
-
-			if (activeSprite != null)
-			{
-				if (instantTween || !NGUITools.GetActive(this))
-				{
-					activeSprite.alpha = mIsActive ? 1f : 0f;
-				}
-				else
-				{
-					TweenAlpha.Begin(activeSprite.gameObject, 0.15f, mIsActive ? 1f : 0f);
-				}
-			}
-
-			if (notify && current == null)
-			{
-				UIToggle tog = current;
-				current = this;
-				try { EventDelegate.Execute(onChange); }
-				finally { current = tog; }
-			}
-
-			if (activeAnimation != null)
-			{
-				string clip = mIsActive ? "Forward" : "Reverse";
-				if (activeAnimation[clip] != null) activeAnimation.Play(clip);
-			}
-		}
+		if (m_on == state) return;
+		if (state && group != 0)
+			foreach (UIToggle other in s_enabled.ToArray())
+				if (other != this && other.group == group) other.Set(false);
+		m_on = state;
+		if (current != null) return;
+		current = this;
+		try { EventDelegate.Execute(onChange); }
+		finally { current = null; }
 	}
 }

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// The game booted once, as the player starts it, to the main city against the servers' stand-in,
+/// in a load context of its own; the job tests run their scenarios in it, one after another, each
+/// starting from the main city and closing what it opened.
+/// </summary>
+public static class MainCity
+{
+    static AssemblyLoadContext sContext;
+    static IDisposable sServers;
+
+    /// <summary>
+    /// Runs the static method scenario of testClass inside the booted game.
+    /// </summary>
+    public static void Run(Type testClass, string scenario)
+    {
+        if (sContext == null)
+        {
+            sContext = new FreshStart();
+            Invoke(typeof(MainCity), nameof(Boot));
+        }
+        Invoke(testClass, scenario);
+    }
+
+    static void Invoke(Type type, string method)
+    {
+        Type inContext = sContext.LoadFromAssemblyPath(type.Assembly.Location).GetType(type.FullName);
+        try
+        {
+            inContext.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+        }
+        catch (TargetInvocationException e)
+        {
+            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
+    }
+
+    /// <summary>
+    /// In the context: the servers' stand-in, the boot scene, the login panel's Enter, until the
+    /// main city shows.
+    /// </summary>
+    static void Boot()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "main-city-" + Guid.NewGuid().ToString("N")));
+        int loginPort = FreePort();
+        Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
+        sServers = GameServer.Servers.Start(loginPort, FreePort(), Path.Combine(AppContext.BaseDirectory, "player.json"));
+        BootScene.Build();
+        if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null && LoginManager.Instance.login_state_flag, 60))
+            throw new Exception("the login panel did not offer a server");
+        Click(((LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL)).enterButton.gameObject);
+        if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null, 60))
+            throw new Exception("the main city did not open");
+    }
+
+    /// <summary>
+    /// A tap on the object, through NGUI as the player's finger would.
+    /// </summary>
+    public static void Click(GameObject go)
+    {
+        UICamera.Notify(go, "OnClick", null);
+    }
+
+    /// <summary>
+    /// Steps frames of real time (the game waits on its socket) until cond holds or the seconds run out.
+    /// </summary>
+    public static bool StepUntil(Func<bool> cond, int seconds = 10)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (DateTime.UtcNow < end)
+        {
+            if (cond()) return true;
+            EngineLoop.Step();
+            Thread.Sleep(5);
+        }
+        return cond();
+    }
+
+    public static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// Loads the game's assemblies (and these tests) anew; xunit and the framework are shared.
+    /// </summary>
+    public class FreshStart : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            if (name.Name.StartsWith("xunit") || name.Name.StartsWith("System") || name.Name.StartsWith("Microsoft") || !File.Exists(path))
+                return null;
+            return LoadFromAssemblyPath(path);
+        }
+    }
+}
