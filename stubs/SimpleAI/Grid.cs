@@ -11,7 +11,6 @@ namespace SimpleAI
         protected int m_numberOfRows;
         protected int m_numberOfColumns;
         protected float m_cellSize;
-        protected bool m_show;
 
         public Grid() { }
 
@@ -21,12 +20,11 @@ namespace SimpleAI
             m_numberOfRows = numRows;
             m_numberOfColumns = numCols;
             m_cellSize = cellSize;
-            m_show = show;
         }
 
         public Vector3 Origin { get { return m_origin; } }
         public float CellSize { get { return m_cellSize; } }
-        public int NumberOfRows { get { return m_numberOfRows; } }
+
         public int NumberOfColumns { get { return m_numberOfColumns; } }
         public int NumberOfCells { get { return m_numberOfRows * m_numberOfColumns; } }
 

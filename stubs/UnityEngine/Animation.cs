@@ -15,7 +15,7 @@ namespace UnityEngine
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public bool animatePhysics;
+
         public AnimationCullingType cullingType;
 
         public AnimationState this[string name]
@@ -121,7 +121,7 @@ namespace UnityEngine
             AnimationState s = Find(animation);
             if (s == null)
             {
-                Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+                Debug.LogWarning("Animation.Play: no clip named " + animation + " on " + name);
                 return false;
             }
             return Play(s, mode);
@@ -150,7 +150,7 @@ namespace UnityEngine
             AnimationState src = Find(animation);
             if (src == null)
             {
-                Debug.LogWarning("PlayQueued: the animation state " + animation + " couldn't be found!");
+                Debug.LogWarning("Animation.PlayQueued: no clip named " + animation + " on " + name);
                 return null;
             }
             AnimationState q = new AnimationState();
@@ -187,14 +187,6 @@ namespace UnityEngine
             m_States.RemoveAll(s => s.m_QueuedCopy);
         }
 
-        public void Stop(string name)
-        {
-            AnimationState s = Find(name);
-            if (s == null) return;
-            s.m_Enabled = false;
-            s.m_Time = 0f;
-        }
-
         // poses the object at the states' current times: there is no pose to set here
         public void Sample() { Refresh(); }
 
@@ -218,9 +210,6 @@ namespace UnityEngine
             s.m_Clip = clip;
             s.wrapMode = clip.wrapMode;
         }
-
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
 
         public IEnumerator GetEnumerator()
         {

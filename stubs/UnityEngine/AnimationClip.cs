@@ -6,7 +6,6 @@ namespace UnityEngine
         float m_Length;
 
         public WrapMode wrapMode;
-        public bool legacy = true;
 
         public float length { get { return m_Length; } internal set { m_Length = value; } }
     }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum AnimationCullingType
     {
-        AlwaysAnimate = 0,
-        BasedOnRenderers = 1
+        AlwaysAnimate = 0
     }
 }

@@ -4,8 +4,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-
     [Serializable]
     public class AnimationState : TrackedReference
     {
@@ -19,10 +17,8 @@ namespace UnityEngine
         internal bool m_Queued;      // a PlayQueued copy waiting for the others to end
         [SerializeField] internal bool m_QueuedCopy;  // made by PlayQueued; dropped once it has played
 
-        public float weight = 1f;
         public WrapMode wrapMode;
         public int layer;
-        public AnimationBlendMode blendMode;
 
         public AnimationClip clip { get { return m_Clip; } }
         public string name { get { return m_Name; } set { m_Name = value; } }

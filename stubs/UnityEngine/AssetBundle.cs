@@ -20,8 +20,6 @@ namespace UnityEngine
             return new AssetBundle { name = Resources.LastSegment(path) };
         }
 
-        public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
-
         public Object mainAsset
         {
             get
@@ -29,27 +27,6 @@ namespace UnityEngine
                 if (!m_MainAsset) m_MainAsset = Placeholders.Prefab(name);
                 return m_MainAsset;
             }
-        }
-
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-
-        public Object LoadAsset(string name, Type type)
-        {
-            string key = type.FullName + "|" + name;
-            Object o;
-            if (!m_Assets.TryGetValue(key, out o) || !o)
-                m_Assets[key] = o = Placeholders.Asset(type, Resources.LastSegment(name));
-            return o;
-        }
-
-        public Object Load(string name) { return LoadAsset(name); }
-        public Object Load(string name, Type type) { return LoadAsset(name, type); }
-
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            return new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
         }
 
         public void Unload(bool unloadAllLoadedObjects)

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 min { get { return lo; } set { lo = value; } }
         public Vector3 max { get { return hi; } set { hi = value; } }
         public Vector3 size { get { return hi - lo; } set { this = new Bounds(center, value); } }
-        public Vector3 extents { get { return (hi - lo) * 0.5f; } set { this = new Bounds(center, value * 2f); } }
         public Vector3 center
         {
             get { return (lo + hi) * 0.5f; }
@@ -23,7 +22,6 @@ namespace UnityEngine
 
         // grow to take in the point
         public void Encapsulate(Vector3 point) { lo = Vector3.Min(lo, point); hi = Vector3.Max(hi, point); }
-        public void Encapsulate(Bounds other) { Encapsulate(other.lo); Encapsulate(other.hi); }
 
         public bool Contains(Vector3 p)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Camera. It renders nothing; it holds its settings and projects points
-// between world, viewport and screen (perspective or orthographic) from its transform and the Screen size.
+// between world, viewport and screen (a perspective view) from its transform and the Screen size.
 using System;
 using System.Collections.Generic;
 
@@ -8,20 +8,15 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public int cullingMask = -1;
-        public int eventMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
+
+        public Color backgroundColor = Color.clear;
         public float depth;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture;
         public bool useOcclusionCulling = true;
-        public bool hdr;
-        float m_Aspect = -1f;
 
         public static Camera current;
 
@@ -65,19 +60,18 @@ namespace UnityEngine
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
 
+        // width over height of the view
         public float aspect
         {
             get
             {
-                if (m_Aspect > 0f) return m_Aspect;
                 Rect p = pixelRect;
                 return p.height > 0f ? p.width / p.height : 1f;
             }
-            set { m_Aspect = value; }
         }
 
-        // half the view's height at distance 1 (perspective) or in world units (orthographic)
-        float HalfHeight(float z) { return orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f); }
+        // half the view's height at distance z
+        float HalfHeight(float z) { return z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f); }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -112,8 +106,7 @@ namespace UnityEngine
         public Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.forward : origin - transform.position;
-            return new Ray(origin, dir);
+            return new Ray(origin, origin - transform.position);
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }

@@ -9,14 +9,10 @@ namespace UnityEngine
         public Vector3 center;
         public float slopeLimit = 45f;
         public float stepOffset = 0.3f;
-        public bool detectCollisions = true;
 
-        Vector3 m_Velocity;
         CollisionFlags m_Flags;
 
-        public Vector3 velocity { get { return m_Velocity; } }
         public CollisionFlags collisionFlags { get { return m_Flags; } }
-        public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }
 
         internal override Bounds LocalBounds()
         {
@@ -27,7 +23,6 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             transform.position += motion;
-            m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
             m_Flags = CollisionFlags.None;
             return m_Flags;
         }

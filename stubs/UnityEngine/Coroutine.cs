@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: coroutines and what they yield (YieldInstruction, Coroutine,
-// WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction). EngineLoop resumes them.
+// WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction). EngineLoop resumes them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,13 +38,9 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
+    // waited on for as long as keepWaiting says so
+    public abstract class CustomYieldInstruction : YieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
     }
 }

@@ -207,7 +207,7 @@ namespace UnityEngine
                     if (arg == null && pt.IsValueType) arg = Activator.CreateInstance(pt);
                     if (arg != null && !pt.IsInstanceOfType(arg))
                     {
-                        Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name + ": the argument is not a " + pt.Name);
+                        Debug.LogError(mb.GetType().Name + "." + name + " takes a " + pt.Name + ", not what was sent");
                         continue;
                     }
                 }
@@ -387,7 +387,7 @@ namespace UnityEngine
         {
             if (owner.m_Destroyed || owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine on " + owner.name + ": its object is inactive, so nothing runs");
                 return null;
             }
             Coroutine c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
@@ -506,7 +506,7 @@ namespace UnityEngine
                     MethodInfo m = FindMessage(mb.GetType(), t.methodName, 0);
                     if (m == null)
                     {
-                        Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + t.methodName + " couldn't be called.");
+                        Debug.LogError("Invoke: " + mb.GetType().Name + " has no method " + t.methodName);
                         mb.m_Invokes.Remove(t);
                         continue;
                     }

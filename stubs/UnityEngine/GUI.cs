@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent).
+// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin).
 // Nothing is drawn and no OnGUI pass runs: every call is a no-op that hands back what it was given or the
 // default (no button is pressed).
 namespace UnityEngine
@@ -18,7 +18,7 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
 
         public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+
         public static bool Button(Rect position, string text) { return false; }
         public static string TextField(Rect position, string text) { return text; }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
@@ -47,8 +47,6 @@ namespace UnityEngine
         public TextAnchor alignment { get; set; }
         public int fontSize { get; set; }
         public float fixedHeight { get; set; }
-        public float fixedWidth { get; set; }
-        public Font font { get; set; }
     }
 
     public sealed class GUISkin : Object
@@ -57,14 +55,5 @@ namespace UnityEngine
         public GUIStyle label { get; set; } = new GUIStyle();
         public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle toggle { get; set; } = new GUIStyle();
-        public GUIStyle textField { get; set; } = new GUIStyle();
-        public GUIStyle box { get; set; } = new GUIStyle();
-    }
-
-    public class GUIContent
-    {
-        public string text { get; set; }
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
     }
 }

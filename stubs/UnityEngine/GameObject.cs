@@ -54,18 +54,10 @@ namespace UnityEngine
             }
         }
 
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
             EngineLoop.ChangeActive(this, value);
-        }
-
-        public void SetActiveRecursively(bool state)
-        {
-            SetActive(state);
-            for (int i = 0; i < m_Transform.childCount; i++) m_Transform.GetChild(i).gameObject.SetActiveRecursively(state);
         }
 
         // ---- components
@@ -88,12 +80,6 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(string className)
-        {
-            Type t = EngineLoop.FindTypeByName(className, typeof(Component));
-            return t != null ? AddComponent(t) : null;
-        }
-
         internal IEnumerable<Component> LiveComponents()
         {
             foreach (Component c in m_Components.ToArray())
@@ -110,21 +96,6 @@ namespace UnityEngine
         {
             foreach (Component c in LiveComponents()) if (c is T) return (T)(object)c;
             return default(T);
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in LiveComponents())
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                    if (t.Name == type) return c;
-            return null;
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in LiveComponents()) if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
         }
 
         public T[] GetComponents<T>()
@@ -152,27 +123,6 @@ namespace UnityEngine
             }
         }
 
-        void CollectInChildren(Type type, bool includeInactive, List<Component> result, bool firstOnly)
-        {
-            if (!includeInactive && !activeInHierarchy) return;
-            foreach (Component c in LiveComponents())
-                if (type.IsInstanceOfType(c)) { result.Add(c); if (firstOnly) return; }
-            for (int i = 0; i < m_Transform.childCount; i++)
-            {
-                m_Transform.GetChild(i).gameObject.CollectInChildren(type, includeInactive, result, firstOnly);
-                if (firstOnly && result.Count > 0) return;
-            }
-        }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list, true);
-            return list.Count > 0 ? list[0] : null;
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -180,15 +130,6 @@ namespace UnityEngine
             List<T> list = new List<T>();
             CollectInChildren(includeInactive, list, true);
             return list.Count > 0 ? list[0] : default(T);
-        }
-
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list, false);
-            return list.ToArray();
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -207,17 +148,6 @@ namespace UnityEngine
             CollectInChildren(includeInactive, results, false);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; t != null; t = t.parent)
@@ -229,47 +159,22 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
-            return list.ToArray();
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
-        // ---- messages
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
             if (!EngineLoop.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.LogError("SendMessage: nothing on " + name + " takes " + methodName);
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
             if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+                Debug.LogError("BroadcastMessage: nothing under " + name + " takes " + methodName);
         }
 
         bool Broadcast(string methodName, object parameter)
@@ -279,15 +184,6 @@ namespace UnityEngine
             for (int i = 0; i < m_Transform.childCount; i++)
                 any |= m_Transform.GetChild(i).gameObject.Broadcast(methodName, parameter);
             return any;
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy) any |= EngineLoop.SendMessageTo(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         // ---- finding objects of the scene
@@ -316,15 +212,6 @@ namespace UnityEngine
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
             }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in EngineLoop.SceneObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
             return null;
         }
 

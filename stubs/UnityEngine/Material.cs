@@ -11,12 +11,6 @@ namespace UnityEngine
 
         public Shader shader;
 
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-            name = shader != null ? shader.name : "";
-        }
-
         public Material(Material source)
         {
             shader = source.shader;
@@ -25,8 +19,6 @@ namespace UnityEngine
             m_PropsOwner = GetInstanceID();
             m_RenderQueue = source.m_RenderQueue;
         }
-
-        public Material(string contents) { name = ""; }
 
         public int renderQueue
         {
@@ -60,13 +52,10 @@ namespace UnityEngine
         }
 
         public void SetFloat(string propertyName, float value) { Props[propertyName] = value; }
-        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-        public void SetInt(string propertyName, int value) { Props[propertyName] = (float)value; }
-        public int GetInt(string propertyName) { return (int)Get(propertyName, 0f); }
+
         public void SetColor(string propertyName, Color color) { Props[propertyName] = color; }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
-        public void SetVector(string propertyName, Vector4 vector) { Props[propertyName] = vector; }
-        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
+
         public void SetTexture(string propertyName, Texture texture) { Props[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
     }

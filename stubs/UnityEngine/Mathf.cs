@@ -61,12 +61,6 @@ namespace UnityEngine
             return current < target ? Math.Min(current + maxDelta, target) : Math.Max(current - maxDelta, target);
         }
 
-        // equal but for float rounding (relative to the larger value)
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(a - b) <= Math.Max(Math.Abs(a), Math.Abs(b)) * 1e-6f + 1e-37f;
-        }
-
         // t folded into [0, length)
         public static float Repeat(float t, float length)
         {

@@ -9,18 +9,6 @@ namespace UnityEngine
         // the four rows; a default matrix is all zeros
         Vector4 row0, row1, row2, row3;
 
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                return new Matrix4x4
-                {
-                    row0 = new Vector4(1f, 0f, 0f, 0f), row1 = new Vector4(0f, 1f, 0f, 0f),
-                    row2 = new Vector4(0f, 0f, 1f, 0f), row3 = new Vector4(0f, 0f, 0f, 1f)
-                };
-            }
-        }
-
         // scale first, then rotate, then move
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {

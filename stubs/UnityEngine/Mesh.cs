@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         Vector3[] m_Vertices = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
-        public Color[] colors = new Color[0];
-        public int[] triangles = new int[0];
         public Bounds bounds;
 
         public Vector3[] vertices
@@ -19,14 +17,10 @@ namespace UnityEngine
             }
         }
 
-        public int vertexCount { get { return m_Vertices.Length; } }
-
         public void Clear()
         {
             m_Vertices = new Vector3[0];
             uv = new Vector2[0];
-            colors = new Color[0];
-            triangles = new int[0];
             bounds = new Bounds();
         }
 
@@ -42,8 +36,6 @@ namespace UnityEngine
         {
             m_Vertices = (Vector3[])other.m_Vertices.Clone();
             uv = (Vector2[])other.uv.Clone();
-            colors = (Color[])other.colors.Clone();
-            triangles = (int[])other.triangles.Clone();
             bounds = other.bounds;
         }
     }

@@ -14,10 +14,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         internal readonly List<InvokeTimer> m_Invokes = new List<InvokeTimer>();
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) { Debug.Log(message); }
-
         // ---- coroutines
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -32,7 +28,7 @@ namespace UnityEngine
             MethodInfo m = EngineLoop.FindMessage(GetType(), methodName, value != null ? 1 : 0);
             if (m == null)
             {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                Debug.LogError("StartCoroutine: " + GetType().Name + " has no coroutine " + methodName);
                 return null;
             }
             IEnumerator routine = m.Invoke(this, value != null ? new object[] { value } : null) as IEnumerator;
@@ -40,18 +36,10 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine, methodName);
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in m_Coroutines.ToArray())
                 if (c.m_MethodName == methodName) c.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray())
-                if (c.m_Root == routine) c.Stop();
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -78,10 +66,6 @@ namespace UnityEngine
         public void CancelInvoke() { m_Invokes.Clear(); }
 
         public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(i => i.methodName == methodName); }
-
-        public bool IsInvoking() { return m_Invokes.Count > 0; }
-
-        public bool IsInvoking(string methodName) { return m_Invokes.Exists(i => i.methodName == methodName); }
     }
 
     internal class InvokeTimer

@@ -7,63 +7,51 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int s_NextId;
-        internal int m_InstanceID = ++s_NextId;
-        internal void NewInstanceID() { m_InstanceID = ++s_NextId; }
+        static int lastId;
+        int id = ++lastId;
+        internal void NewInstanceID() { id = ++lastId; }
         internal bool m_Destroyed;
         internal bool m_DontDestroyOnLoad;
-        string m_Name = "";
+        string label = "";
 
-        static readonly List<WeakReference<Object>> s_All = new List<WeakReference<Object>>();
+        // every object made, weakly held, for the finders
+        static readonly List<WeakReference<Object>> everything = new List<WeakReference<Object>>();
 
         public Object() { Track(this); }
 
-        internal static void Track(Object o) { lock (s_All) s_All.Add(new WeakReference<Object>(o)); }
+        internal static void Track(Object o) { lock (everything) everything.Add(new WeakReference<Object>(o)); }
 
         /// <summary>Every live (not destroyed) object of the given type: scene objects, loaded assets and the rest.</summary>
         internal static List<Object> AllLive(Type type)
         {
-            List<Object> list = new List<Object>();
-            lock (s_All)
+            List<Object> found = new List<Object>();
+            lock (everything)
             {
-                s_All.RemoveAll(w => { Object o; return !w.TryGetTarget(out o) || o.m_Destroyed; });
-                foreach (WeakReference<Object> w in s_All)
-                {
-                    Object o;
-                    if (w.TryGetTarget(out o) && type.IsInstanceOfType(o)) list.Add(o);
-                }
+                everything.RemoveAll(w => !w.TryGetTarget(out Object o) || o.m_Destroyed);
+                foreach (WeakReference<Object> w in everything)
+                    if (w.TryGetTarget(out Object o) && type.IsInstanceOfType(o)) found.Add(o);
             }
-            return list;
+            return found;
         }
 
-        public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
+        public virtual string name { get { return label; } set { label = value ?? ""; } }
 
-        public int GetInstanceID() { return m_InstanceID; }
+        public int GetInstanceID() { return id; }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public override int GetHashCode() { return m_InstanceID; }
+        public override int GetHashCode() { return id; }
 
-        public override bool Equals(object other)
-        {
-            Object o = other as Object;
-            if (other != null && ReferenceEquals(o, null)) return false;
-            return CompareObjects(this, o);
-        }
+        // a destroyed object counts as gone: it equals null, and tests false
+        static bool Gone(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
-        static bool IsAlive(Object o) { return !ReferenceEquals(o, null) && !o.m_Destroyed; }
+        static bool Same(Object a, Object b) { return Gone(a) ? Gone(b) : !Gone(b) && ReferenceEquals(a, b); }
 
-        static bool CompareObjects(Object a, Object b)
-        {
-            bool aNull = !IsAlive(a), bNull = !IsAlive(b);
-            if (aNull && bNull) return true;
-            if (aNull || bNull) return false;
-            return ReferenceEquals(a, b);
-        }
+        public override bool Equals(object other) { return (other == null || other is Object) && Same(this, other as Object); }
 
-        public static implicit operator bool(Object exists) { return IsAlive(exists); }
-        public static bool operator ==(Object x, Object y) { return CompareObjects(x, y); }
-        public static bool operator !=(Object x, Object y) { return !CompareObjects(x, y); }
+        public static implicit operator bool(Object o) { return !Gone(o); }
+        public static bool operator ==(Object a, Object b) { return Same(a, b); }
+        public static bool operator !=(Object a, Object b) { return !Same(a, b); }
 
         // ---- Instantiate: a deep copy of the object, its children, its components and their fields
         public static Object Instantiate(Object original)
@@ -76,33 +64,15 @@ namespace UnityEngine
             return ObjectCopier.Copy(original, null, false, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return ObjectCopier.Copy(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return ObjectCopier.Copy(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCopier.Copy(original, parent, instantiateInWorldSpace, null, null);
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 
         // ---- Destroy: at the end of the frame (or after t seconds of game time)
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
         public static void Destroy(Object obj, float t)
         {
-            if (!IsAlive(obj)) return;
+            if (Gone(obj)) return;
             EngineLoop.ScheduleDestroy(obj, t);
         }
 
@@ -110,13 +80,13 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
-            if (!IsAlive(obj)) return;
+            if (Gone(obj)) return;
             EngineLoop.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
         {
-            if (!IsAlive(target)) return;
+            if (Gone(target)) return;
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
             else target.m_DontDestroyOnLoad = true;

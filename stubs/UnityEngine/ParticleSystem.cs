@@ -7,16 +7,16 @@ namespace UnityEngine
         public float startLifetime = 5f;
         public float startSpeed = 5f;
         public float startSize = 1f;
-        public Color startColor = Color.white;
+
         public float startRotation;
-        public float startDelay;
+
         public float duration = 5f;
         public bool loop = true;
-        public bool playOnAwake = true;
+
         public float playbackSpeed = 1f;
-        public float emissionRate = 10f;
+
         public bool enableEmission = true;
-        public int maxParticles = 1000;
+
         public float gravityModifier;
         public float simulationTime;
 
@@ -42,53 +42,7 @@ namespace UnityEngine
             return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
         }
 
-        public void Play() { Play(true); }
-        public void Play(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (!ps.m_Paused) ps.m_Elapsed = 0f;
-                ps.m_PlayedFrom = Time.time;
-                ps.m_Playing = true;
-                ps.m_Paused = false;
-            }
-        }
-
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                ps.m_Playing = false;
-                ps.m_Paused = false;
-                ps.m_Elapsed = 0f;
-            }
-        }
-
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (!ps.isPlaying) continue;
-                ps.m_Elapsed += (Time.time - ps.m_PlayedFrom) * ps.playbackSpeed;
-                ps.m_Paused = true;
-            }
-        }
-
         public void Clear() { }
-        public void Clear(bool withChildren) { }
-
-        public bool IsAlive() { return IsAlive(true); }
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-                if (ps.m_Playing && (ps.loop || ps.time < ps.duration + ps.startLifetime)) return true;
-            return false;
-        }
-
-        public void Simulate(float t) { Simulate(t, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
 
         // moves the system's clock on by t (from zero when restart) and leaves it paused there
         public void Simulate(float t, bool withChildren, bool restart)

@@ -8,11 +8,8 @@ namespace UnityEngine
 {
     public class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
-
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        // every layer but "Ignore Raycast" (layer 2)
+        const int DefaultRaycastLayers = ~(1 << 2);
 
         internal static bool RaycastCollider(Collider c, Ray ray, float maxDistance, out RaycastHit hit)
         {
@@ -25,22 +22,7 @@ namespace UnityEngine
             hit.m_Collider = c;
             hit.m_Point = p;
             hit.m_Distance = d;
-            hit.m_Normal = FaceNormal(b, p);
             return true;
-        }
-
-        // the normal of the box face the point lies on
-        static Vector3 FaceNormal(Bounds b, Vector3 p)
-        {
-            Vector3 lo = b.min, hi = b.max, n = Vector3.zero;
-            float best = float.MaxValue;
-            for (int i = 0; i < 3; i++)
-            {
-                float dl = Mathf.Abs(p[i] - lo[i]), dh = Mathf.Abs(p[i] - hi[i]);
-                if (dl < best) { best = dl; n = Vector3.zero; n[i] = -1f; }
-                if (dh < best) { best = dh; n = Vector3.zero; n[i] = 1f; }
-            }
-            return n;
         }
 
         static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
@@ -58,10 +40,9 @@ namespace UnityEngine
         }
 
         public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers); }
+
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Cast(ray, maxDistance, layerMask).ToArray(); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(new Ray(origin, direction)); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return RaycastAll(new Ray(origin, direction), maxDistance); }
+
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return RaycastAll(new Ray(origin, direction), maxDistance, layerMask); }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -71,15 +52,5 @@ namespace UnityEngine
             return hits.Count > 0;
         }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray) { return Raycast(ray, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, float maxDistance) { return Raycast(ray, maxDistance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return Cast(ray, maxDistance, layerMask).Count > 0; }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction)); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(new Ray(origin, direction), maxDistance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
     }
 }

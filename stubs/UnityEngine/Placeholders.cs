@@ -51,6 +51,8 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     if (!ObjectCopier.IsSerialized(f) || f.GetValue(c) != null) continue;
                     if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                    // a scene singleton (a class with a static "instance" of its own type, e.g. MainThread) is no part of a prefab
+                    if (Array.Exists(ft.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), s => s.FieldType == ft && s.Name.IndexOf("instance", StringComparison.OrdinalIgnoreCase) >= 0)) continue;
                     GameObject child = new GameObject(f.Name, true);
                     child.transform.SetParent(go.transform, false);
                     if (ft == typeof(GameObject)) f.SetValue(c, child);

@@ -53,7 +53,7 @@ namespace UnityEngine
         static void Write() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 
         public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
+
         public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -63,21 +63,10 @@ namespace UnityEngine
             return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string v = Get(key, "float");
-            return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, "string") ?? defaultValue; }
 
         public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { lock (s_Lock) { if (Values.Remove(key)) Write(); } }
-
-        public static void DeleteAll() { lock (s_Lock) { Values.Clear(); Write(); } }
 
         public static void Save() { lock (s_Lock) Write(); }
     }

@@ -3,11 +3,6 @@ namespace UnityEngine.Rendering
 {
     public enum RenderQueue
     {
-        Background = 1000,
-        Geometry = 2000,
-        AlphaTest = 2450,
-        GeometryLast = 2500,
-        Transparent = 3000,
-        Overlay = 4000
+        Transparent = 3000
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         static readonly List<RenderTexture> s_Pool = new List<RenderTexture>();
-        bool m_Created;
 
         public static RenderTexture active;
 
@@ -23,10 +22,6 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public bool Create() { m_Created = true; return true; }
-        public void Release() { m_Created = false; }
-
-        public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
 
         // a released one of the same size and format is handed out again
@@ -41,10 +36,7 @@ namespace UnityEngine
                     return rt;
                 }
             }
-            RenderTexture n = new RenderTexture(width, height, depthBuffer, format);
-            n.name = "TempBuffer";
-            n.Create();
-            return n;
+            return new RenderTexture(width, height, depthBuffer, format);
         }
 
         public static void ReleaseTemporary(RenderTexture temp)

@@ -7,16 +7,8 @@ namespace UnityEngine
         public bool enabled = true;
         Material[] m_Materials = new Material[0];
         bool m_Instanced;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
-        public int lightmapIndex = -1;
-        public Vector4 lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
-        public bool castShadows = true;
-        public bool receiveShadows = true;
-        public bool useLightProbes;
 
-        public Vector4 lightmapTilingOffset { get { return lightmapScaleOffset; } set { lightmapScaleOffset = value; } }
+        public Vector4 lightmapTilingOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
 
         public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
 
@@ -45,16 +37,6 @@ namespace UnityEngine
                 return sharedMaterial;
             }
             set { sharedMaterial = value; m_Instanced = true; }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Instance();
-                return sharedMaterials;
-            }
-            set { sharedMaterials = value; m_Instanced = true; }
         }
 
         void Instance()

@@ -2,7 +2,7 @@
 // Application.dataPath/Resources load as TextAssets ("x" finds x.txt, .csv, .bytes, .xml or .json); any
 // other asset is missing art and loads as a blank placeholder (see Placeholders); a prefab whose view
 // ships as x.prefab (the names of its root's components, one a line) carries those components. A path loads the same
-// asset each time until it is unloaded.
+// asset each time while that asset lives.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,21 +48,6 @@ namespace UnityEngine
             else found = Placeholders.Asset(type, LastSegment(path), Path.Combine(Application.dataPath, "Resources", path + ".prefab"));
             if (found != null) s_Loaded[key] = found;
             return found;
-        }
-
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            return new ResourceRequest { m_Asset = Load(path, type) };
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(s_Loaded))
-                if (ReferenceEquals(pair.Value, assetToUnload)) s_Loaded.Remove(pair.Key);
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }

@@ -17,20 +17,18 @@ namespace UnityEngine
 
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
-        public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
+
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; }
+            get { return new Resolution { width = s_Width, height = s_Height }; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;
             s_Height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -38,7 +36,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class SleepTimeout

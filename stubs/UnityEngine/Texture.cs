@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Texture, the base of the images (size and sampling settings).
+// Stand-in for the Unity engine: Texture, the base of the images (their size).
 namespace UnityEngine
 {
     public class Texture : Object

@@ -51,8 +51,6 @@ namespace UnityEngine
             return Math.Abs((float)Math.Atan2(cross, from.x * to.x + from.y * to.y)) * Mathf.Rad2Deg;
         }
 
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
-
         public static Vector2 ClampMagnitude(Vector2 v, float maxLength)
         {
             float len = v.magnitude;

@@ -27,10 +27,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers, HttpMethod.Post) { }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null, HttpMethod.Post) { }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, HttpMethod.Post) { }
-
         WWW(string url, byte[] postData, Dictionary<string, string> headers, HttpMethod method)
         {
             m_Url = url;
@@ -86,13 +82,11 @@ namespace UnityEngine
             }
         }
 
-        public string url { get { return m_Url; } }
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
+
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 
         public override bool keepWaiting { get { return !m_Done; } }
 
@@ -100,6 +94,5 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
         public static string EscapeURL(string s, Encoding e) { return HttpUtility.UrlEncode(s, e); }
-        public static string UnEscapeURL(string s) { return HttpUtility.UrlDecode(s, Encoding.UTF8); }
     }
 }

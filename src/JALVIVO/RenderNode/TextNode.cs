@@ -112,7 +112,7 @@ namespace JALVIVO.RenderNode
 
         protected virtual Color getTextColour()
         {
-            return owner != null ? owner.labelColor : Color.white;
+            return d_textColor;
         }
 
         protected virtual bool isUnderLine()
@@ -176,7 +176,10 @@ namespace JALVIVO.RenderNode
             else
             {
                 UIFont font = getFont();
-                cache.cacheText(this, d_text, font, d_fontSize, r, c, isUnderLine(), d_bStrike, d_bGlint);
+                if (IsHyText())
+                    cache.cacheHyText(this, d_text, getAppend(), font, d_fontSize, r, c, isUnderLine(), d_bStrike, d_bGlint);
+                else
+                    cache.cacheText(this, d_text, font, d_fontSize, r, c, isUnderLine(), d_bStrike, d_bGlint);
             }
 
             x = x + width;

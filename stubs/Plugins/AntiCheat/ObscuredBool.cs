@@ -1,26 +1,18 @@
-// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredBool: a bool kept as a keyed number,
-// converting to and from bool.
+// Stand-in for the Anti-Cheat Toolkit's ObscuredBool: holds a bool and turns into one and back without a cast.
+// (Nothing here reads the process memory, so the value is kept as it is.)
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public struct ObscuredBool : System.IEquatable<ObscuredBool>
+    public struct ObscuredBool
     {
-        private int currentCryptoKey;
-        private int hiddenValue;
+        readonly bool value;
 
-        private ObscuredBool(bool value)
-        {
-            currentCryptoKey = ObscuredKey.Next();
-            hiddenValue = (value ? 1 : 0) ^ currentCryptoKey;
-        }
-
-        public bool GetDecrypted() { return (hiddenValue ^ currentCryptoKey) != 0; }
+        ObscuredBool(bool value) { this.value = value; }
 
         public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
-        public static implicit operator bool(ObscuredBool value) { return value.GetDecrypted(); }
+        public static implicit operator bool(ObscuredBool held) { return held.value; }
 
-        public bool Equals(ObscuredBool other) { return GetDecrypted() == other.GetDecrypted(); }
-        public override bool Equals(object obj) { return obj is ObscuredBool && Equals((ObscuredBool)obj); }
-        public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
-        public override string ToString() { return GetDecrypted().ToString(); }
+        public override bool Equals(object other) { return other is ObscuredBool o && o.value.Equals(value); }
+        public override int GetHashCode() { return value.GetHashCode(); }
+        public override string ToString() { return value.ToString(); }
     }
 }

@@ -1,29 +1,18 @@
-// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredFloat: the float's bits kept XOR-ed with a
-// per-value key, converting to and from float.
+// Stand-in for the Anti-Cheat Toolkit's ObscuredFloat: holds a float and turns into one and back without a cast.
+// (Nothing here reads the process memory, so the value is kept as it is.)
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public struct ObscuredFloat : System.IEquatable<ObscuredFloat>
+    public struct ObscuredFloat
     {
-        private int currentCryptoKey;
-        private int hiddenValue;
+        readonly float value;
 
-        private ObscuredFloat(float value)
-        {
-            currentCryptoKey = ObscuredKey.Next();
-            hiddenValue = System.BitConverter.SingleToInt32Bits(value) ^ currentCryptoKey;
-        }
-
-        public float GetDecrypted() { return System.BitConverter.Int32BitsToSingle(hiddenValue ^ currentCryptoKey); }
+        ObscuredFloat(float value) { this.value = value; }
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
-        public static implicit operator float(ObscuredFloat value) { return value.GetDecrypted(); }
+        public static implicit operator float(ObscuredFloat held) { return held.value; }
 
-        public static ObscuredFloat operator ++(ObscuredFloat input) { return new ObscuredFloat(input.GetDecrypted() + 1); }
-        public static ObscuredFloat operator --(ObscuredFloat input) { return new ObscuredFloat(input.GetDecrypted() - 1); }
-
-        public bool Equals(ObscuredFloat other) { return GetDecrypted().Equals(other.GetDecrypted()); }
-        public override bool Equals(object obj) { return obj is ObscuredFloat && Equals((ObscuredFloat)obj); }
-        public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
-        public override string ToString() { return GetDecrypted().ToString(); }
+        public override bool Equals(object other) { return other is ObscuredFloat o && o.value.Equals(value); }
+        public override int GetHashCode() { return value.GetHashCode(); }
+        public override string ToString() { return value.ToString(); }
     }
 }

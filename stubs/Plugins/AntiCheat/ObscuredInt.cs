@@ -1,29 +1,20 @@
-// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredInt: an int kept XOR-ed with a per-value key,
-// converting to and from int as the game's fields, casts and arrays use it.
+// Stand-in for the Anti-Cheat Toolkit's ObscuredInt: holds an int and turns into one and back without a cast.
+// (Nothing here reads the process memory, so the value is kept as it is.)
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public struct ObscuredInt : System.IEquatable<ObscuredInt>
+    public struct ObscuredInt
     {
-        private int currentCryptoKey;
-        private int hiddenValue;
+        readonly int value;
 
-        private ObscuredInt(int value)
-        {
-            currentCryptoKey = ObscuredKey.Next();
-            hiddenValue = value ^ currentCryptoKey;
-        }
-
-        public int GetDecrypted() { return hiddenValue ^ currentCryptoKey; }
+        ObscuredInt(int value) { this.value = value; }
 
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
-        public static implicit operator int(ObscuredInt value) { return value.GetDecrypted(); }
+        public static implicit operator int(ObscuredInt held) { return held.value; }
 
-        public static ObscuredInt operator ++(ObscuredInt input) { return new ObscuredInt(input.GetDecrypted() + 1); }
-        public static ObscuredInt operator --(ObscuredInt input) { return new ObscuredInt(input.GetDecrypted() - 1); }
+        public static ObscuredInt operator ++(ObscuredInt held) { return new ObscuredInt(held.value + 1); }
 
-        public bool Equals(ObscuredInt other) { return GetDecrypted() == other.GetDecrypted(); }
-        public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }
-        public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
-        public override string ToString() { return GetDecrypted().ToString(); }
+        public override bool Equals(object other) { return other is ObscuredInt o && o.value.Equals(value); }
+        public override int GetHashCode() { return value.GetHashCode(); }
+        public override string ToString() { return value.ToString(); }
     }
 }

@@ -1,29 +1,18 @@
-// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredLong: a long kept XOR-ed with a per-value key,
-// converting to and from long.
+// Stand-in for the Anti-Cheat Toolkit's ObscuredLong: holds a long and turns into one and back without a cast.
+// (Nothing here reads the process memory, so the value is kept as it is.)
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    public struct ObscuredLong : System.IEquatable<ObscuredLong>
+    public struct ObscuredLong
     {
-        private long currentCryptoKey;
-        private long hiddenValue;
+        readonly long value;
 
-        private ObscuredLong(long value)
-        {
-            currentCryptoKey = ((long)ObscuredKey.Next() << 32) | (uint)ObscuredKey.Next();
-            hiddenValue = value ^ currentCryptoKey;
-        }
-
-        public long GetDecrypted() { return hiddenValue ^ currentCryptoKey; }
+        ObscuredLong(long value) { this.value = value; }
 
         public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
-        public static implicit operator long(ObscuredLong value) { return value.GetDecrypted(); }
+        public static implicit operator long(ObscuredLong held) { return held.value; }
 
-        public static ObscuredLong operator ++(ObscuredLong input) { return new ObscuredLong(input.GetDecrypted() + 1); }
-        public static ObscuredLong operator --(ObscuredLong input) { return new ObscuredLong(input.GetDecrypted() - 1); }
-
-        public bool Equals(ObscuredLong other) { return GetDecrypted() == other.GetDecrypted(); }
-        public override bool Equals(object obj) { return obj is ObscuredLong && Equals((ObscuredLong)obj); }
-        public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
-        public override string ToString() { return GetDecrypted().ToString(); }
+        public override bool Equals(object other) { return other is ObscuredLong o && o.value.Equals(value); }
+        public override int GetHashCode() { return value.GetHashCode(); }
+        public override string ToString() { return value.ToString(); }
     }
 }

@@ -7,13 +7,13 @@ namespace CLRSharp
 {
     public class Type_System : ICLRType
     {
-        private const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-        public readonly Type TypeForSystem;
+        readonly Type host;
 
         public Type_System(Type type)
         {
-            TypeForSystem = type;
+            host = type;
         }
 
         public IMethod GetMethod(string funcname, MethodParamList types)
@@ -23,17 +23,17 @@ namespace CLRSharp
             {
                 Type_System t = types[i] as Type_System;
                 if (t == null) return null;
-                paramTypes[i] = t.TypeForSystem;
+                paramTypes[i] = t.host;
             }
             MethodBase method = funcname == ".ctor"
-                ? (MethodBase)TypeForSystem.GetConstructor(All, null, paramTypes, null)
-                : TypeForSystem.GetMethod(funcname, All, null, paramTypes, null);
+                ? (MethodBase)host.GetConstructor(All, null, paramTypes, null)
+                : host.GetMethod(funcname, All, null, paramTypes, null);
             return method == null ? null : new Method_System(method);
         }
 
         public IField GetField(string name)
         {
-            FieldInfo field = TypeForSystem.GetField(name, All);
+            FieldInfo field = host.GetField(name, All);
             return field == null ? null : new Field_System(field);
         }
     }

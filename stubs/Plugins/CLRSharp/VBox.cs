@@ -8,11 +8,6 @@ namespace CLRSharp
     {
         private readonly object value;
 
-        public VBox(object value)
-        {
-            this.value = value;
-        }
-
         public uint ToUInt() { return Convert.ToUInt32(value); }
         public int ToInt() { return Convert.ToInt32(value); }
         public ushort ToUInt16() { return Convert.ToUInt16(value); }

@@ -6,7 +6,7 @@ namespace FMOD
     public struct ATTRIBUTES_3D
     {
         public Vector3 position;
-        public Vector3 velocity;
+
         public Vector3 forward;
         public Vector3 up;
     }

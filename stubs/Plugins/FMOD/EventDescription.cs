@@ -1,18 +1,12 @@
-// Stand-in for the FMOD Studio sound device (no sound is made): an event a bank declares.
+// Stand-in for the FMOD Studio sound device (no sound is made): an event a bank declares. No bank is read
+// here, so none is ever listed.
 namespace FMOD.Studio
 {
     public class EventDescription
     {
-        private readonly string path;
-
-        public EventDescription(string path)
-        {
-            this.path = path;
-        }
-
         public RESULT getPath(ref string path)
         {
-            path = this.path;
+            path = null;
             return RESULT.OK;
         }
     }

@@ -1,70 +1,34 @@
-// Stand-in for the FMOD Studio sound device (no sound is made): one instance of an event. It keeps
-// its position and volume, plays from start() until stop(), and is invalid once released.
+// Stand-in for the FMOD Studio sound device (no sound is made): one instance of an event. It is playing
+// from start() until stop(), and every call on it fails once it is released.
 namespace FMOD.Studio
 {
     public class EventInstance
     {
-        private readonly string path;
-        private bool released;
-        private PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
-        private ATTRIBUTES_3D attributes;
-        private float volume = 1f;
+        bool gone;
+        PLAYBACK_STATE now = PLAYBACK_STATE.STOPPED;
 
-        public EventInstance(string path)
-        {
-            this.path = path;
-        }
+        public EventInstance(string path) { }
 
-        public bool isValid()
-        {
-            return !released;
-        }
+        public bool isValid() { return !gone; }
 
-        public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
+        RESULT Do(global::System.Action change)
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
-            this.attributes = attributes;
+            if (gone) return RESULT.ERR_INVALID_HANDLE;
+            change?.Invoke();
             return RESULT.OK;
         }
 
-        public RESULT setVolume(float volume)
-        {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
-            this.volume = volume;
-            return RESULT.OK;
-        }
-
-        public RESULT start()
-        {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
-            state = PLAYBACK_STATE.PLAYING;
-            return RESULT.OK;
-        }
-
-        public RESULT stop(STOP_MODE mode)
-        {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
-            state = PLAYBACK_STATE.STOPPED;
-            return RESULT.OK;
-        }
-
-        public RESULT release()
-        {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
-            released = true;
-            return RESULT.OK;
-        }
+        public RESULT set3DAttributes(ATTRIBUTES_3D attributes) { return Do(null); }
+        public RESULT setVolume(float volume) { return Do(null); }
+        public RESULT start() { return Do(() => now = PLAYBACK_STATE.PLAYING); }
+        public RESULT stop(STOP_MODE mode) { return Do(() => now = PLAYBACK_STATE.STOPPED); }
+        public RESULT release() { return Do(() => gone = true); }
 
         public RESULT getPlaybackState(ref PLAYBACK_STATE state)
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
-            state = this.state;
+            if (gone) return RESULT.ERR_INVALID_HANDLE;
+            state = now;
             return RESULT.OK;
-        }
-
-        public override string ToString()
-        {
-            return string.Format("{0} ({1}, volume {2}, at {3})", path, state, volume, attributes.position);
         }
     }
 }

@@ -1,6 +1,6 @@
 // Replacement for the NGUI library, written from the game's calls: UIPanel, the owner of the widgets
-// below it: alpha, depth, an optional clip rectangle (moved by scroll views through clipOffset), and
-// the render queues and sorting order of its batches. Once a frame every panel refills its changed
+// below it: alpha, depth, sorting order, an optional clip rectangle (moved by scroll views through
+// clipOffset), and the render queues of its batches. Once a frame every panel refills its changed
 // widgets and regroups them into batches (UIDrawCall); nothing is drawn.
 using System.Collections.Generic;
 using System.Linq;
@@ -312,9 +312,7 @@ public class UIPanel : UIRect
 			if (p.renderQueue == RenderQueue.Automatic) p.startingRenderQueue = next;
 			int q = p.startingRenderQueue;
 			foreach (UIDrawCall dc in p.batches)
-			{
 				dc.renderQueue = p.renderQueue == RenderQueue.Explicit ? q : q++;
-			}
 			if (p.renderQueue == RenderQueue.Automatic) next = q;
 			else if (p.batches.Count != 0) next = Mathf.Max(next, p.renderQueue == RenderQueue.Explicit ? q + 1 : q);
 		}
@@ -325,8 +323,8 @@ public class UIPanel : UIRect
 	void Rebuild()
 	{
 		bool changed = regroup;
-		foreach (UIWidget w in widgets.ToArray())
-			if (w.Refill()) changed = true;
+		for (int i = 0; i < widgets.Count; ++i)
+			if (widgets[i].Refill()) changed = true;
 		if (!changed) return;
 		DropBatches();
 		regroup = false;

@@ -74,7 +74,7 @@ public abstract class UIRect : MonoBehaviour
 	/// <summary>Set whenever the rectangle must be worked out or filled again.</summary>
 	[System.NonSerialized] protected bool mChanged = true;
 	[System.NonSerialized] protected Transform mTrans;
-	[System.NonSerialized] protected bool mStarted;
+	[System.NonSerialized] bool started;
 
 	[System.NonSerialized] GameObject goCache;
 	[System.NonSerialized] UIRect parentRect;
@@ -181,12 +181,12 @@ public abstract class UIRect : MonoBehaviour
 	protected virtual void OnEnable()
 	{
 		if (updateAnchors == AnchorUpdate.OnEnable) anchorsDue = true;
-		if (mStarted) OnInit();
+		if (started) OnInit();
 	}
 
 	protected void Start()
 	{
-		mStarted = true;
+		started = true;
 		anchorsDue = true;
 		OnInit();
 	}

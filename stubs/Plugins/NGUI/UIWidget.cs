@@ -14,10 +14,10 @@ public class UIWidget : UIRect
 	public delegate void OnPostFillCallback(UIWidget widget, int bufferOffset, BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols);
 
 	[SerializeField] protected Color mColor = Color.white;
-	[SerializeField] protected Pivot mPivot = Pivot.Center;
+	[SerializeField] Pivot pivotPoint = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth;
+	[SerializeField] int depthInPanel;
 
 	/// <summary>The drawn part of the rectangle: left, bottom, right, top as 0..1 of its size.</summary>
 	[System.NonSerialized] protected Vector4 mDrawRegion = new Vector4(0f, 0f, 1f, 1f);
@@ -77,12 +77,12 @@ public class UIWidget : UIRect
 	/// <summary>Changing the pivot leaves the rectangle where it is on screen.</summary>
 	public Pivot pivot
 	{
-		get { return mPivot; }
+		get { return pivotPoint; }
 		set
 		{
-			if (mPivot == value) return;
+			if (pivotPoint == value) return;
 			Vector2 before = pivotOffset;
-			mPivot = value;
+			pivotPoint = value;
 			Vector2 after = pivotOffset;
 			Transform t = cachedTransform;
 			Vector3 move = t.TransformVector(new Vector3((after.x - before.x) * mWidth, (after.y - before.y) * mHeight, 0f));
@@ -94,7 +94,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>Where the pivot lies in the rectangle: (0, 0) bottom-left to (1, 1) top-right.</summary>
-	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
+	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(pivotPoint); } }
 
 	public int width
 	{
@@ -134,11 +134,11 @@ public class UIWidget : UIRect
 
 	public int depth
 	{
-		get { return mDepth; }
+		get { return depthInPanel; }
 		set
 		{
-			if (mDepth == value) return;
-			mDepth = value;
+			if (depthInPanel == value) return;
+			depthInPanel = value;
 			if (panel != null) panel.WidgetsChanged();
 		}
 	}
@@ -149,7 +149,7 @@ public class UIWidget : UIRect
 		get
 		{
 			UIPanel p = panel != null ? panel : CreatePanel();
-			return p != null ? p.depth * 1000 + mDepth : mDepth;
+			return p != null ? p.depth * 1000 + depthInPanel : depthInPanel;
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the UniSDK sign-in and billing SDK: the states of an order, numbered as
-// ConstProp.S_PREPARING .. S_GS_CHECK_ERR.
+// ConstProp.S_PREPARING .. S_SDK_CHECK_ERR.
 namespace NtUniSdk.Unity3d
 {
     public enum OrderStatus
@@ -8,8 +8,5 @@ namespace NtUniSdk.Unity3d
         OS_SDK_CHECKING = ConstProp.S_SDK_CHECKING,
         OS_SDK_CHECK_OK = ConstProp.S_SDK_CHECK_OK,
         OS_SDK_CHECK_ERR = ConstProp.S_SDK_CHECK_ERR,
-        OS_GS_CHECKING = ConstProp.S_GS_CHECKING,
-        OS_GS_CHECK_OK = ConstProp.S_GS_CHECK_OK,
-        OS_GS_CHECK_ERR = ConstProp.S_GS_CHECK_ERR,
     }
 }

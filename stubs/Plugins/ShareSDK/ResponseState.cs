@@ -4,7 +4,5 @@ namespace cn.sharesdk.unity3d
     public enum ResponseState
     {
         Success,
-        Fail,
-        Cancel,
     }
 }

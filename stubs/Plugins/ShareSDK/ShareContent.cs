@@ -1,22 +1,19 @@
 using System.Collections;
 
 // Stand-in for the ShareSDK share service (plain: nothing leaves the machine): the content of one
-// share, kept by field name.
+// share, each value kept under the name of the setter that gave it.
 namespace cn.sharesdk.unity3d
 {
     public class ShareContent
     {
-        private readonly Hashtable content = new Hashtable();
+        readonly Hashtable values = new Hashtable();
 
-        public void SetText(string text) { content["text"] = text; }
-        public void SetImagePath(string imagePath) { content["imagePath"] = imagePath; }
-        public void SetTitle(string title) { content["title"] = title; }
-        public void SetUrl(string url) { content["url"] = url; }
-        public void SetShareType(int shareType) { content["type"] = shareType; }
+        public void SetText(string text) { values["Text"] = text; }
+        public void SetImagePath(string imagePath) { values["ImagePath"] = imagePath; }
+        public void SetTitle(string title) { values["Title"] = title; }
+        public void SetUrl(string url) { values["Url"] = url; }
+        public void SetShareType(int shareType) { values["ShareType"] = shareType; }
 
-        public Hashtable GetShareParamsHashtable()
-        {
-            return content;
-        }
+        public Hashtable GetShareParamsHashtable() { return values; }
     }
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 // Stand-in for the ShareSDK share service (plain: nothing leaves the machine). The share editor is
-// taken as confirmed at once: each share is reported done to shareHandler with its request id.
+// taken as confirmed at once: each share is reported done to shareHandler, numbered from 1.
 namespace cn.sharesdk.unity3d
 {
     public class ShareSDK : MonoBehaviour
@@ -11,14 +11,13 @@ namespace cn.sharesdk.unity3d
 
         public EventHandler shareHandler;
 
-        private int reqID;
+        int shares;
 
         public int ShowShareContentEditor(PlatformType platform, ShareContent content)
         {
-            reqID++;
-            if (shareHandler != null)
-                shareHandler(reqID, ResponseState.Success, platform, content.GetShareParamsHashtable());
-            return reqID;
+            int number = ++shares;
+            shareHandler?.Invoke(number, ResponseState.Success, platform, content.GetShareParamsHashtable());
+            return number;
         }
     }
 }

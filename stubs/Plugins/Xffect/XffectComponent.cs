@@ -1,21 +1,13 @@
 using UnityEngine;
 
-// Stand-in for the Xffect effect library (nothing is drawn): an effect made of the EffectLayers
-// under it; StopEmit and Reset act on every layer.
+// Stand-in for the Xffect effect library (nothing is drawn): an effect made of the EffectLayers under
+// it. Nothing is emitted, so stopping and starting over change nothing.
 namespace Xft
 {
     public class XffectComponent : MonoBehaviour
     {
-        public void StopEmit()
-        {
-            foreach (EffectLayer layer in GetComponentsInChildren<EffectLayer>(true))
-                layer.StopEmit();
-        }
+        public void StopEmit() { }
 
-        public void Reset()
-        {
-            foreach (EffectLayer layer in GetComponentsInChildren<EffectLayer>(true))
-                layer.Reset();
-        }
+        public void Reset() { }
     }
 }

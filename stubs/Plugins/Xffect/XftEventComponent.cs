@@ -1,15 +1,12 @@
 using UnityEngine;
 
 // Stand-in for the Xffect effect library (nothing is drawn): a screen event of an effect (radial
-// blur, glow, colour inversion, glitch) holding the shaders and masks it would draw with. It fires
-// once StartTime has passed; ResetCustom arms it again.
+// blur, glow, colour inversion, glitch) holding the shaders and masks it would draw with. Nothing is
+// drawn, so arming it again changes nothing.
 namespace Xft
 {
     public class XftEventComponent : MonoBehaviour
     {
-        public float StartTime;
-        public bool Fired { get; private set; }
-
         public Shader RadialBlurShader;
         public Shader RadialBlurTexAddShader;
         public Texture2D RadialBlurMask;
@@ -22,19 +19,6 @@ namespace Xft
         public Shader GlitchShader;
         public Texture2D GlitchMask;
 
-        private float elapsed;
-
-        void Update()
-        {
-            elapsed += Time.deltaTime;
-            if (!Fired && elapsed >= StartTime)
-                Fired = true;
-        }
-
-        public void ResetCustom()
-        {
-            elapsed = 0f;
-            Fired = false;
-        }
+        public void ResetCustom() { }
     }
 }

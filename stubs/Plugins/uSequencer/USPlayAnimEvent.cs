@@ -7,8 +7,6 @@ namespace WellFired
     public class USPlayAnimEvent : USEventBase
     {
         public AnimationClip animationClip;
-        public WrapMode wrapMode;
-        public float playbackSpeed = 1.0f;
 
         public override void FireEvent()
         {
@@ -17,11 +15,7 @@ namespace WellFired
             Animation animation = AffectedObject.GetComponent<Animation>();
             if (!animation)
                 return;
-            animation.wrapMode = wrapMode;
             animation.Play(animationClip.name);
-            AnimationState state = animation[animationClip.name];
-            if (state != null)
-                state.speed = playbackSpeed;
         }
 
         public override void ProcessEvent(float runningTime)

@@ -12,7 +12,6 @@ namespace WellFired
     public class USSequencer : MonoBehaviour
     {
         public float Duration = 10f;
-        public float PlaybackRate = 1f;
         public bool IsLopping;
         public bool IsPingPonging;
 
@@ -67,11 +66,11 @@ namespace WellFired
         }
 
         /// <summary>
-        /// Moves the sequence on by deltaTime (times PlaybackRate), as each frame of playback does.
+        /// Moves the sequence on by deltaTime, as each frame of playback does.
         /// </summary>
         public void UpdateSequencer(float deltaTime)
         {
-            float time = RunningTime + deltaTime * PlaybackRate * direction;
+            float time = RunningTime + deltaTime * direction;
             if (time >= Duration)
             {
                 if (IsPingPonging)

@@ -6,11 +6,6 @@ namespace WellFired
     [AttributeUsage(AttributeTargets.Class)]
     public class USequencerEventAttribute : Attribute
     {
-        public readonly string eventPath;
-
-        public USequencerEventAttribute(string path)
-        {
-            eventPath = path;
-        }
+        public USequencerEventAttribute(string path) { }
     }
 }

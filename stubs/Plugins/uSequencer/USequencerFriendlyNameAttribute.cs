@@ -6,11 +6,6 @@ namespace WellFired
     [AttributeUsage(AttributeTargets.Class)]
     public class USequencerFriendlyNameAttribute : Attribute
     {
-        public readonly string friendlyName;
-
-        public USequencerFriendlyNameAttribute(string name)
-        {
-            friendlyName = name;
-        }
+        public USequencerFriendlyNameAttribute(string name) { }
     }
 }

@@ -7,9 +7,7 @@ namespace SimpleAI.Navigation
     public interface IPathTerrain
     {
         int NumberOfPathNodes { get; }
-        int GetPathNodeIndex(Vector3 pos);
         Vector3 GetPathNodePos(int index);
-        bool IsNodeBlocked(int index);
         /// <summary>Fills neighbors with the open nodes next to index and returns how many there are.</summary>
         int GetNeighbors(int index, int[] neighbors, int goalIndex);
         float GetGCost(int fromIndex, int toIndex);

@@ -22,11 +22,6 @@ namespace SimpleAI.Navigation
             return GetCellPosition(index);
         }
 
-        public bool IsNodeBlocked(int index)
-        {
-            return IsBlocked(index);
-        }
-
         /// <summary>The goal cell is always enterable: a target stands on its own footprint.</summary>
         public int GetNeighbors(int index, int[] neighbors, int goalIndex)
         {

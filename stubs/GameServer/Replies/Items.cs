@@ -1,0 +1,92 @@
+// Stand-in for the game's servers: the item replies (module 6), from the bag and itemCompose parts
+// of the player state.
+using System;
+
+namespace GameServer
+{
+    static class Items
+    {
+        const byte Module = 6;
+
+        /// <summary>
+        /// The bag entry of the item (the caller holds the lock), or null.
+        /// </summary>
+        static JSONObject Find(JSONArray bag, string id)
+        {
+            for (int i = 0; i < bag.Count(); i++)
+                if (bag.getJSONObject(i).getString("id") == id)
+                    return bag.getJSONObject(i);
+            return null;
+        }
+
+        static JSONObject Entry(string id, int nums)
+        {
+            JSONObject item = new JSONObject();
+            item.put("id", int.Parse(id));
+            item.put("nums", nums);
+            return item;
+        }
+
+        /// <summary>
+        /// Takes materials ({id: count}) out of the bag (pushes -3); false, and no change, when the
+        /// bag cannot pay.
+        /// </summary>
+        public static bool Pay(GameTcpServer.Connection con, JSONObject materials)
+        {
+            lock (con.State)
+            {
+                JSONArray bag = con.State.Json.getJSONArray("bag");
+                foreach (string id in JSONObject.getNames(materials))
+                {
+                    JSONObject have = Find(bag, id);
+                    if (have == null || have.getInt("nums") < materials.getInt(id))
+                        return false;
+                }
+                foreach (string id in JSONObject.getNames(materials))
+                {
+                    JSONObject have = Find(bag, id);
+                    have.put("nums", have.getInt("nums") - materials.getInt(id));
+                    con.Send(-3, Module, Entry(id, materials.getInt(id)));
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Puts nums of the item into the bag (push -2).
+        /// </summary>
+        public static void Give(GameTcpServer.Connection con, string id, int nums)
+        {
+            lock (con.State)
+            {
+                JSONArray bag = con.State.Json.getJSONArray("bag");
+                JSONObject have = Find(bag, id);
+                if (have == null)
+                    bag.put(have = Entry(id, 0));
+                have.put("nums", have.getInt("nums") + nums);
+                con.Send(-2, Module, Entry(id, nums));
+            }
+        }
+
+        /// <summary>
+        /// Compose: the recipe's materials for its target, which comes at the recipe's rate (in
+        /// hundredths of a percent); the answer says whether it succeeded. A recipe the bag cannot
+        /// pay for gets no answer (the client drops a refusal unseen).
+        /// </summary>
+        [Reply(20, Module)]
+        static void Compose(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject recipe = (JSONObject)con.State.Part("itemCompose");
+            string key = request.jsonObj.getInt("composeId").ToString();
+            if (!recipe.has(key))
+                return;
+            recipe = recipe.getJSONObject(key);
+            if (!Pay(con, recipe.getJSONObject("materials")))
+                return;
+            bool success = new Random().Next(10000) < recipe.getInt("rate");
+            if (success)
+                Give(con, recipe.getString("target"), recipe.getInt("targetNum"));
+            con.Send(request.cmdid, request.module, success);
+        }
+    }
+}

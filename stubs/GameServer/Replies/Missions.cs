@@ -1,0 +1,61 @@
+// Stand-in for the game's servers: the mission replies (module MsgFaction.MISSION_OP), from the
+// mission part of the player state.
+namespace GameServer
+{
+    static class Missions
+    {
+        /// <summary>
+        /// Daily refresh: the task lists of the player state, as the panel asks for them on opening.
+        /// </summary>
+        [Reply((int)MissionCmd.MISSION_DAILY_REFRESH, (int)MsgFaction.MISSION_OP)]
+        static void Refresh(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            content.put("isRef", true);
+            content.put("tasksResult", con.State.Part("mission"));
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Claim a finished task (status 0): it becomes claimed (1), a daily task leaves the list and
+        /// adds its liveliness; the reply names the task, its reward and the liveliness gained.
+        /// A task that is not finished gets no reward.
+        /// </summary>
+        [Reply((int)MissionCmd.MISSION_GET_REWARD_OP, (int)MsgFaction.MISSION_OP)]
+        static void GetReward(GameTcpServer.Connection con, Packet request)
+        {
+            string taskId = request.jsonObj.getString("taskId");
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject mission = con.State.Json.getJSONObject("mission");
+                foreach (string list in new[] { "mainTaskList", "dailyTaskList", "achieTaskList" })
+                {
+                    JSONArray tasks = mission.getJSONArray(list);
+                    var kept = new JSONArray();
+                    for (int i = 0; i < tasks.Count(); i++)
+                    {
+                        JSONObject task = tasks.getJSONObject(i);
+                        if (task.getString("taskId") == taskId && task.getInt("status") == 0)
+                        {
+                            int lively = task.optInt("lively");
+                            content.put("livelyNum", lively);
+                            content.put("taskId", taskId);
+                            content.put("rewardId", task.getString("rewardId"));
+                            if (list == "dailyTaskList")
+                            {
+                                mission.put("livelyNum", mission.getInt("livelyNum") + lively);
+                                continue;
+                            }
+                            task.put("status", 1);
+                        }
+                        kept.put(task);
+                    }
+                    mission.put(list, kept);
+                }
+            }
+            if (content.has("taskId"))
+                con.Send(request.cmdid, request.module, content);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Linq;
+using JALVIVO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The subsystems behind the jobs, each through its own entry: rich text.
+/// </summary>
+[Collection("EngineLoop")]
+public class SubsystemTests
+{
+    /// <summary>
+    /// A notice line as UINoticeManager and the chat hand it over: the markup is cut into runs,
+    /// laid left to right on one line in their colours, and a tap on the link runs the
+    /// notice-link callback with the link's payload.
+    /// </summary>
+    [Fact]
+    public void RichTextLaysOutColouredRunsAndALinkThatAnswersATap()
+    {
+        UIFont font = new GameObject("font").AddComponent<UIFont>();
+        font.defaultSize = 20;
+        NGUISymbolText text = new GameObject("notice").AddComponent<NGUISymbolText>();
+        text.Font = font;
+        text.width = 600;
+        text.height = 40;
+        string tapped = null;
+        text.SetNoticeLinkFunc(link => tapped = link);
+        text.Text = "Gold #cFF0000hot#n now #hgo{notice=7}#h";
+        text.Reposition();
+
+        UILabel[] labels = text.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeSelf && l.text.Trim().Length > 0).OrderBy(l => l.transform.localPosition.x).ToArray();
+        Assert.Equal(new[] { "Gold ", "hot", "now ", "go" }, labels.Select(l => l.text).ToArray());
+        Assert.Equal(new Color(1f, 0f, 0f, 1f), labels[1].color);
+        Assert.Equal(text.color, labels[2].color);
+        Assert.All(labels, l => Assert.Equal(labels[0].transform.localPosition.y, l.transform.localPosition.y));
+
+        Assert.True(labels[1].transform.localPosition.x > labels[0].transform.localPosition.x + labels[0].width);
+        UICamera.Notify(labels[1].gameObject, "OnClick", null);
+        Assert.Null(tapped);
+        UICamera.Notify(labels[3].gameObject, "OnClick", null);
+        Assert.Equal("notice=7", tapped);
+    }
+}
