@@ -43,6 +43,8 @@ public static class BootScene
             cameraCtrl.m_cams[i] = Child(rig, presets[i]).AddComponent<Camera>();
         }
         cameraCtrl.currentCamera = cameraCtrl.m_cams[0];
+        // The sound listener's follower, which the scene holds beside the cameras.
+        Child(host, "SndFollowCamera").AddComponent<SndFollowCamera>();
         host.SetActive(true);
 
         // The UI root is a prefab instance in the scene. Its art is missing, so it loads as the
@@ -56,6 +58,10 @@ public static class BootScene
         GameObject uiCamera = Child(ui, "Camera");
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
+        // The HUD layers (blood bars, names, gestures) are a prefab instance under the UI root.
+        GameObject hud = (GameObject)Object.Instantiate(Resources.Load<HUDRoot>("HUDRoot").gameObject);
+        hud.name = "HUDRoot";
+        hud.transform.SetParent(ui.transform, false);
         ui.SetActive(true);
         return mainThread;
     }

@@ -13,25 +13,111 @@ namespace UnityEngine
 {
     internal static class Placeholders
     {
-        const int MaxDepth = 2;
+        const int MaxDepth = 3;
 
         internal static GameObject Prefab(string name, string viewFile = null)
         {
             GameObject go = new GameObject(name, true);
             if (viewFile != null && System.IO.File.Exists(viewFile))
             {
-                // The prefab's plainest view: the class names of its root's components, one a line.
+                // The prefab's plainest view: the class names of its root's components, one a line;
+                // "child/path: A B" adds components to a part the root's fields made.
                 foreach (string line in System.IO.File.ReadAllLines(viewFile))
                 {
-                    Type c = line.Trim().Length == 0 ? null : EngineLoop.FindTypeByName(line.Trim(), typeof(Component));
-                    if (c != null) AddWithFields(go, c, 0);
-                    else if (line.Trim().Length > 0) Debug.LogError("prefab " + name + ": no component " + line.Trim());
+                    int colon = line.IndexOf(':');
+                    if (colon > 2 && line.Substring(0, colon).Trim().EndsWith("[]"))
+                    {
+                        // "field[]: a=1 b=x": one more item of the root's array or list field, with those values
+                        Append(go, line.Substring(0, colon).Trim().TrimEnd('[', ']'), line.Substring(colon + 1));
+                        continue;
+                    }
+                    int count;
+                    if (colon > 0 && int.TryParse(line.Substring(colon + 1).Trim(), out count))
+                    {
+                        // "field: N": the root's array or list field holds N items
+                        Resize(go, line.Substring(0, colon).Trim(), count);
+                        continue;
+                    }
+                    Transform at = colon < 0 ? go.transform : go.transform.Find(line.Substring(0, colon).Trim());
+                    if (at == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
+                    foreach (string cls in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
+                        if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
+                        else Debug.LogError("prefab " + name + ": no component " + cls);
+                    }
                 }
                 return go;
             }
             Type t = EngineLoop.FindTypeByName(name, typeof(MonoBehaviour));
             if (t != null) AddWithFields(go, t, 0);
             return go;
+        }
+
+        /// <summary>The array or list field of that name on the root's components gets count items.</summary>
+        static void Resize(GameObject go, string field, int count)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null) continue;
+                Type ft = f.FieldType;
+                Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, count) : (System.Collections.IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < count; i++)
+                {
+                    object item = Part(go, field + i, et, 0, false, c);
+                    if (ft.IsArray) items[i] = item;
+                    else items.Add(item);
+                }
+                f.SetValue(c, items);
+                return;
+            }
+            Debug.LogError("prefab " + go.name + ": no field " + field);
+        }
+
+        /// <summary>Appends to the array or list field of that name on the root's components one item
+        /// (a part, or a [Serializable] object filled as the rule fills one) whose fields take the
+        /// "name=value" pairs given.</summary>
+        static void Append(GameObject go, string field, string values)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null) continue;
+                Type ft = f.FieldType;
+                Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
+                int n = old == null ? 0 : old.Count;
+                object item;
+                if (IsPart(et)) item = Part(go, field + n, et, 0, false, c);
+                else
+                {
+                    item = Activator.CreateInstance(et, true);
+                    GameObject holder = new GameObject(field + n, true);
+                    holder.transform.SetParent(go.transform, false);
+                    FillFields(item, et, typeof(object), holder, 1);
+                }
+                foreach (string pair in values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int eq = pair.IndexOf('=');
+                    FieldInfo m = eq > 0 ? et.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+                    if (m == null) { Debug.LogError("prefab " + go.name + ": no field " + pair); continue; }
+                    string v = pair.Substring(eq + 1);
+                    m.SetValue(item, m.FieldType.IsEnum ? Enum.Parse(m.FieldType, v) : Convert.ChangeType(v, m.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                }
+                System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, n + 1) : (System.Collections.IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < n; i++)
+                {
+                    if (ft.IsArray) items[i] = old[i];
+                    else items.Add(old[i]);
+                }
+                if (ft.IsArray) items[n] = item;
+                else items.Add(item);
+                f.SetValue(c, items);
+                return;
+            }
+            Debug.LogError("prefab " + go.name + ": no field " + field);
         }
 
         /// <summary>The component of the given type on the template, with children for its fields.</summary>
@@ -45,21 +131,91 @@ namespace UnityEngine
                 if (c == null) return null;
             }
             if (depth >= MaxDepth || !(c is MonoBehaviour)) return c;
-            for (Type bt = type; bt != null && bt != typeof(MonoBehaviour); bt = bt.BaseType)
+            FillFields(c, type, typeof(MonoBehaviour), go, depth);
+            return c;
+        }
+
+        /// <summary>
+        /// Fills the serialized fields of target (a component, or a [Serializable] object inside one)
+        /// as a saved prefab would have them: a Component or GameObject field refers to the
+        /// template's own component of that type where the object or one above it has one, else to
+        /// an empty child with that component; a list or array of them holds one such child (the
+        /// template item a list copies); a [Serializable] object is never null.
+        /// </summary>
+        static void FillFields(object target, Type type, Type stopAt, GameObject go, int depth)
+        {
+            for (Type bt = type; bt != null && bt != stopAt && bt != typeof(object); bt = bt.BaseType)
                 foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (!ObjectCopier.IsSerialized(f)) continue;
                     Type ft = f.FieldType;
-                    if (!ObjectCopier.IsSerialized(f) || f.GetValue(c) != null) continue;
-                    if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-                    // a scene singleton (a class with a static "instance" of its own type, e.g. MainThread) is no part of a prefab
-                    if (Array.Exists(ft.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), s => s.FieldType == ft && s.Name.IndexOf("instance", StringComparison.OrdinalIgnoreCase) >= 0)) continue;
-                    GameObject child = new GameObject(f.Name, true);
-                    child.transform.SetParent(go.transform, false);
-                    if (ft == typeof(GameObject)) f.SetValue(c, child);
-                    else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
-                    else f.SetValue(c, AddWithFields(child, ft, depth + 1));
+                    object value = f.GetValue(target);
+                    Type et = ft.IsArray ? ft.GetElementType()
+                        : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                    if (et != null)
+                    {
+                        if (value == null && !IsPart(et))
+                        {
+                            // a saved array or list is never null: an empty one
+                            f.SetValue(target, ft.IsArray ? Array.CreateInstance(et, 0) : Activator.CreateInstance(ft));
+                            continue;
+                        }
+                        if (!IsPart(et) || (value != null && ((System.Collections.ICollection)value).Count > 0)) continue;
+                        object item = Part(go, f.Name + "0", et, depth, false, target);
+                        if (item == null) continue;
+                        if (ft.IsArray)
+                        {
+                            Array arr = Array.CreateInstance(et, 1);
+                            arr.SetValue(item, 0);
+                            f.SetValue(target, arr);
+                        }
+                        else
+                        {
+                            System.Collections.IList list = (System.Collections.IList)(value ?? Activator.CreateInstance(ft));
+                            list.Add(item);
+                            f.SetValue(target, list);
+                        }
+                    }
+                    else if (value == null && IsPart(ft))
+                    {
+                        object part = Part(go, f.Name, ft, depth, true, target);
+                        if (part != null) f.SetValue(target, part);
+                    }
+                    else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+                        && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth)
+                    {
+                        object inner;
+                        try { inner = Activator.CreateInstance(ft, true); }
+                        catch (Exception) { continue; }
+                        f.SetValue(target, inner);
+                        FillFields(inner, ft, typeof(object), go, depth + 1);
+                    }
                 }
-            return c;
+        }
+
+        static bool IsPart(Type t)
+        {
+            if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) return false;
+            // a scene singleton (a class with a static "instance" of its own type, e.g. MainThread) is no part of a prefab
+            return !Array.Exists(t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), s => s.FieldType == t && s.Name.IndexOf("instance", StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        /// <summary>The object a field of type t refers to: the template's own component of that type on go
+        /// or above (when shared is allowed; never the field's owner itself), else a new empty child named
+        /// after the field.</summary>
+        static object Part(GameObject go, string name, Type t, int depth, bool shared, object owner)
+        {
+            if (shared && t != typeof(GameObject) && t != typeof(Transform))
+                for (Transform up = go.transform; up != null; up = up.parent)
+                {
+                    Component own = up.gameObject.GetComponent(t);
+                    if (own != null && !ReferenceEquals(own, owner)) return own;
+                }
+            GameObject child = new GameObject(name, true);
+            child.transform.SetParent(go.transform, false);
+            if (t == typeof(GameObject)) return child;
+            if (t == typeof(Transform)) return child.transform;
+            return AddWithFields(child, t, depth + 1);
         }
 
         /// <summary>An empty asset of the given type (material, texture, clip, ...), named after the path.</summary>

@@ -118,7 +118,8 @@ public class NetTests
             Assert.Equal(0, replies[0].jsonObj.getInt("code"));
             Assert.Equal((int)ServerMessageCode.SUMMONER, replies[1].cmdid);
             Assert.Equal((byte)ProtocolCode.REQUEST, replies[1].module);
-            Assert.Equal("xs_hero", replies[1].jsonObj.getJSONObject("content").getString("initHeroId"));
+            var summoner = (JSONObject)GameServer.PlayerState.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "player.json")).Part("summoner");
+            Assert.Equal(summoner.getString("initHeroId"), replies[1].jsonObj.getJSONObject("content").getString("initHeroId"));
         }
     }
 

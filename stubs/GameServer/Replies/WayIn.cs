@@ -15,6 +15,8 @@ namespace GameServer
             con.Send(2, 2, new JSONObject());
             con.Send(-1, 6, con.State.Part("bag"));
             con.Send((int)ITEM_OP.OPEN_SYS_STATE_LIST, (byte)Utility.ServerModule.SYS_OPEN_STATE, con.State.Part("guide"));
+            Mail.PushList(con);
+            con.Send(-2, 44, con.State.Part("firstRecharge"));
         }
 
         [Reply(MODULE_BARRIER.COMMAND_GETPROGRESS, GameTcpServer.BarrierModule)]
