@@ -38,7 +38,7 @@ namespace UnityEngine
                         Resize(go, line.Substring(0, colon).Trim(), count);
                         continue;
                     }
-                    Transform at = colon < 0 ? go.transform : go.transform.Find(line.Substring(0, colon).Trim());
+                    Transform at = colon < 0 ? go.transform : go.transform.Find(line.Substring(0, colon).Trim()) ?? FieldPart(go, line.Substring(0, colon).Trim());
                     if (at == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
                     foreach (string cls in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
@@ -52,6 +52,22 @@ namespace UnityEngine
             Type t = EngineLoop.FindTypeByName(name, typeof(MonoBehaviour));
             if (t != null) AddWithFields(go, t, 0);
             return go;
+        }
+
+        /// <summary>The part of a root's field the fill rule left empty (e.g. a page with a static
+        /// "instance" of its own): an empty child named after the field, which the field refers to.</summary>
+        static Transform FieldPart(GameObject go, string field)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || f.GetValue(c) != null || !typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
+                Component part = Part(go, field, f.FieldType, 0, false, c) as Component;
+                if (part == null) return null;
+                f.SetValue(c, part);
+                return part.transform;
+            }
+            return null;
         }
 
         /// <summary>The array or list field of that name on the root's components gets count items.</summary>

@@ -1,0 +1,39 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The notice, story and shared-popup jobs (40-44), each from the main city as the player reaches
+/// it, against the servers' stand-in.
+/// </summary>
+[Collection("EngineLoop")]
+public class JobsNoticeTests
+{
+    static T Shown<T>(string name) where T : UIPanelBase
+    {
+        UIPanelBase panel = NGUIManager.instance.GetPanel(name);
+        return panel != null && panel.gameObject.activeInHierarchy ? panel as T : null;
+    }
+
+    [Fact]
+    public void ARulesButtonShowsTheModesRulesText()
+    {
+        MainCity.Run(typeof(JobsNoticeTests), nameof(RulesText));
+    }
+
+    /// <summary>
+    /// Job 44: a mode's rules button (the demon tower's) opens the rules dialog with that mode's
+    /// text from RuleConfig.csv, laid out as rich text; its close button closes it.
+    /// </summary>
+    static void RulesText()
+    {
+        UIPanelDescEx.Open(RuleState.SuoYaoTa);
+        UIPanelDescEx panel = null;
+        Assert.True(MainCity.StepUntil(() => (panel = Shown<UIPanelDescEx>("UIPanelDescEx")) != null && panel.desText.Text.Length > 0));
+        Assert.Equal(RulesDesData.GetRuleInfo("16").m_des, panel.desText.Text);
+        Assert.StartsWith("Climb", panel.desText.Text);
+
+        MainCity.Click(panel.button_close.gameObject);
+        Assert.True(MainCity.StepUntil(() => Shown<UIPanelDescEx>("UIPanelDescEx") == null));
+    }
+}
