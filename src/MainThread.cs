@@ -17,7 +17,7 @@ public class MainThread : BaseThread
     [NonSerialized]
     public GameCameraController m_cameraCtrl;
     public SceneChange sceneChange = null;
-    public ResourceNoDestroy resourceNoDestroy;
+    public ResourceNoDestroy resourceNoDestroy = new ResourceNoDestroy();
     public MainNet net;
     public ShareSDK shareSDK;
 

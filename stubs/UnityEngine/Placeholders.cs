@@ -34,11 +34,13 @@ namespace UnityEngine
                     int count;
                     if (colon > 0 && int.TryParse(line.Substring(colon + 1).Trim(), out count))
                     {
-                        // "field: N": the root's array or list field holds N items
+                        // "field: N": the root's array or list field holds N items (a number field: is N)
                         Resize(go, line.Substring(0, colon).Trim(), count);
                         continue;
                     }
+                    if (colon > 0 && Text(go, line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim())) continue; // "field: text" on a string field: its value
                     Transform at = colon < 0 ? go.transform : go.transform.Find(line.Substring(0, colon).Trim()) ?? FieldPart(go, line.Substring(0, colon).Trim());
+                    if (at == null && line.Substring(colon + 1).Trim().Length == 0) at = Child(go.transform, line.Substring(0, colon).Trim()); // "a/b:" an empty child at that path
                     if (at == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
                     foreach (string cls in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
@@ -70,6 +72,35 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>A string field of that name on the root's components takes the text.</summary>
+        static bool Text(GameObject go, string field, string text)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || f.FieldType != typeof(string)) continue;
+                f.SetValue(c, text);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>An empty child at the path (e.g. "frame/content"), each missing part on the way made.</summary>
+        static Transform Child(Transform at, string path)
+        {
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = at.Find(part);
+                if (next == null)
+                {
+                    next = new GameObject(part, true).transform;
+                    next.SetParent(at, false);
+                }
+                at = next;
+            }
+            return at;
+        }
+
         /// <summary>The array or list field of that name on the root's components gets count items.</summary>
         static void Resize(GameObject go, string field, int count)
         {
@@ -78,6 +109,7 @@ namespace UnityEngine
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (f == null) continue;
                 Type ft = f.FieldType;
+                if (ft.IsPrimitive) { f.SetValue(c, Convert.ChangeType(count, ft)); return; } // "field: N" on a number field: its value
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, count) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < count; i++)

@@ -54,6 +54,12 @@ public class JobsCityTests
         }
     }
 
+    [Fact]
+    public void SweepingAThreeStarLevelPaysATicketAndGivesItsRewards()
+    {
+        MainCity.Run(typeof(JobsCityTests), nameof(Sweep));
+    }
+
     /// <summary>
     /// A go-to link to a level cleared with three stars: the world map opens the level's select
     /// screen (its name, the sweep tickets held); the sweep button pays one ticket and brings the

@@ -9,9 +9,9 @@ using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// The game booted once, as the player starts it, to the main city against the servers' stand-in,
-/// in a load context of its own; the job tests run their scenarios in it, one after another, each
-/// starting from the main city and closing what it opened.
+/// The game booted, as the player starts it, to the main city against the servers' stand-in, in a
+/// load context of its own (a fresh start for each job test, so that no job's leftovers reach
+/// another); the job test's scenario then runs in it, starting from the main city.
 /// </summary>
 public static class MainCity
 {
@@ -19,16 +19,27 @@ public static class MainCity
     static IDisposable sServers;
 
     /// <summary>
-    /// Runs the static method scenario of testClass inside the booted game.
+    /// Runs the static method scenario of testClass inside a freshly booted game.
     /// </summary>
     public static void Run(Type testClass, string scenario)
     {
-        if (sContext == null)
+        sContext = new FreshStart();
+        try
         {
-            sContext = new FreshStart();
             Invoke(typeof(MainCity), nameof(Boot));
+            Invoke(testClass, scenario);
         }
-        Invoke(testClass, scenario);
+        finally
+        {
+            Invoke(typeof(MainCity), nameof(Stop));
+        }
+    }
+
+    static void Stop()
+    {
+        if (sServers != null)
+            sServers.Dispose();
+        EngineLoop.Reset();
     }
 
     static void Invoke(Type type, string method)

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The subsystems behind the jobs, each through its own entry: rich text.
+/// The subsystems behind the jobs, each through its own entry: rich text, sound, level logic.
 /// </summary>
 [Collection("EngineLoop")]
 public class SubsystemTests
@@ -39,5 +39,52 @@ public class SubsystemTests
         Assert.Null(tapped);
         UICamera.Notify(labels[3].gameObject, "OnClick", null);
         Assert.Equal("notice=7", tapped);
+    }
+
+    /// <summary>
+    /// A UI sound of Snd/sndDefine.csv, in the booted game (FMOD set up by MainThread.Init, the
+    /// table read by AllConfigLoad): it plays its FMOD event until stopped; an id the table lacks
+    /// plays nothing.
+    /// </summary>
+    [Fact]
+    public void UiSoundPlaysItsFmodEventUntilStopped()
+    {
+        MainCity.Run(typeof(SubsystemTests), nameof(UiSoundScenario));
+    }
+
+    static void UiSoundScenario()
+    {
+        SndManage.SndClip clip = SndManage.PlayEffectSnd("ui_btn_close");
+        Assert.Equal("event:/ui/ui_btn_close", clip.sndInfo.file);
+        FmodEventData sound = clip.dataImpl;
+        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, sound.getPlaybackState());
+        Assert.False(sound.HasFinished());
+        Assert.Null(SndManage.PlayEffectSnd("ui_no_such_sound"));
+
+        SndManage.StopEffectSnd(clip);
+        Assert.True(sound.HasFinished());
+    }
+
+    /// <summary>
+    /// The level logic LevelLogicManage makes for a room, by the rows of Room.csv: the main city and
+    /// a dungeon get their own, the summoner scene (a type with no logic) the plain base.
+    /// </summary>
+    [Fact]
+    public void EachSceneTypeOfRoomCsvGetsItsLevelLogic()
+    {
+        MainCity.Run(typeof(SubsystemTests), nameof(LevelLogicScenario));
+    }
+
+    static void LevelLogicScenario()
+    {
+        Room room = new Room();
+        room.Reset(MapLevelInfo.Get("Zhucheng"));
+        Assert.IsType<LevelLogicMainCity>(LevelLogicFactory.GetLevelLogic(room));
+        room.Reset(MapLevelInfo.Get("Summoner"));
+        Assert.IsType<LevelLogicBase>(LevelLogicFactory.GetLevelLogic(room));
+        room.Reset(MapLevelInfo.Get("10101"));
+        LevelLogicBase dungeon = LevelLogicFactory.GetLevelLogic(room);
+        Assert.IsType<LevelLogicDuplicateNormal>(dungeon);
+        Assert.Same(room, dungeon.mRoom);
     }
 }

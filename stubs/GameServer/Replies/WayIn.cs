@@ -14,6 +14,7 @@ namespace GameServer
             con.Send((int)ServerMessageCode.SUMMONER, (byte)ProtocolCode.REQUEST, con.State.Part("summoner"));
             con.Send(2, 2, new JSONObject());
             con.Send(-1, 6, con.State.Part("bag"));
+            con.Send(-1, NetCore.NetCommand.ENTITY_PROPERTY_EXTEND, con.State.Part("runes"));
             con.Send((int)ITEM_OP.OPEN_SYS_STATE_LIST, (byte)Utility.ServerModule.SYS_OPEN_STATE, con.State.Part("guide"));
             Mail.PushList(con);
             con.Send(-2, 44, con.State.Part("firstRecharge"));
