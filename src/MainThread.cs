@@ -17,7 +17,7 @@ public class MainThread : BaseThread
     [NonSerialized]
     public GameCameraController m_cameraCtrl;
     public SceneChange sceneChange = null;
-    public ResourceNoDestroy resourceNoDestroy = new ResourceNoDestroy();
+    public ResourceNoDestroy resourceNoDestroy;
     public MainNet net;
     public ShareSDK shareSDK;
 

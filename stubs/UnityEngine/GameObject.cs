@@ -73,6 +73,13 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
+            // as the engine's serializer does, a saved field of a [Serializable] class is never null
+            for (Type t = componentType; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(f.FieldType)
+                        && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(f.FieldType)
+                        && ObjectCopier.IsSerialized(f) && f.GetValue(c) == null && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
             m_Components.Add(c);
             EngineLoop.OnComponentAdded(c);
             return c;

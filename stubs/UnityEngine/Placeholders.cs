@@ -229,13 +229,16 @@ namespace UnityEngine
                         object part = Part(go, f.Name, ft, depth, true, target);
                         if (part != null) f.SetValue(target, part);
                     }
-                    else if (value == null && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+                    else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
                         && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth)
                     {
-                        object inner;
-                        try { inner = Activator.CreateInstance(ft, true); }
-                        catch (Exception) { continue; }
-                        f.SetValue(target, inner);
+                        object inner = value;
+                        if (inner == null)
+                        {
+                            try { inner = Activator.CreateInstance(ft, true); }
+                            catch (Exception) { continue; }
+                            f.SetValue(target, inner);
+                        }
                         FillFields(inner, ft, typeof(object), go, depth + 1);
                     }
                 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The event and exchange-shop jobs (12, 19, 20, 22), each from the main city as the player reaches
+/// The draw, welfare and seven-day jobs (12, 19, 20), each from the main city as the player reaches
 /// it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -71,7 +71,7 @@ public class JobsStoreTests
 
     /// <summary>
     /// Job 12: the draw panel asks for the draws' free times (one free in player.json); a tap on the
-    /// draw spends it, and the result shows one of the goods the draw holds.
+    /// draw spends it, and the result shows the single reveal of what was drawn.
     /// </summary>
     static void LuckyDraw()
     {
