@@ -8,7 +8,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        List<Keyframe> points = new List<Keyframe>();
+        [SerializeField] List<Keyframe> points = new List<Keyframe>();
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 

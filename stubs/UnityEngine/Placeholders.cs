@@ -229,6 +229,12 @@ namespace UnityEngine
                         object part = Part(go, f.Name, ft, depth, true, target);
                         if (part != null) f.SetValue(target, part);
                     }
+                    else if (value == null && typeof(Component).IsAssignableFrom(ft))
+                    {
+                        // a scene singleton is no new part, but the template's own one where the object or one above carries it
+                        for (Transform up = go.transform; up != null && f.GetValue(target) == null; up = up.parent)
+                            if (up.gameObject.GetComponent(ft) != null && !ReferenceEquals(up.gameObject.GetComponent(ft), target)) f.SetValue(target, up.gameObject.GetComponent(ft));
+                    }
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
                         && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth)
                     {

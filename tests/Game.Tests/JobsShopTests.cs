@@ -9,6 +9,11 @@ using Xunit;
 [Collection("EngineLoop")]
 public class JobsShopTests
 {
+    [Fact]
+    public void MissionsListTheTasksAndClaimingAFinishedOneMarksItClaimed()
+    {
+        MainCity.Run(typeof(JobsShopTests), nameof(Missions));
+    }
 
     [Fact]
     public void AnUnpaidPurchaseGrantsNothing()

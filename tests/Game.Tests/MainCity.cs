@@ -35,6 +35,24 @@ public static class MainCity
         }
     }
 
+    /// <summary>
+    /// Runs the static method scenario of testClass in a fresh load context (a new start of the
+    /// program, not booted), with a persistent folder of its own.
+    /// </summary>
+    public static void RunFresh(Type testClass, string scenario)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "fresh-" + Guid.NewGuid().ToString("N")));
+        sContext = new FreshStart();
+        try
+        {
+            Invoke(testClass, scenario);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", null);
+        }
+    }
+
     static void Stop()
     {
         if (sServers != null)

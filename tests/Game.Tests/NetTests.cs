@@ -89,7 +89,7 @@ public class NetTests
     {
         NetPassword.send_pass = SendKey;
         NetPassword.receive_pass = ReceiveKey;
-        int loginPort = FreePort(), gamePort = FreePort();
+        int loginPort = MainCity.FreePort(), gamePort = MainCity.FreePort();
 
         using (GameServer.Servers.Start(loginPort, gamePort))
         using (var client = new TcpClient("127.0.0.1", gamePort))
@@ -123,14 +123,6 @@ public class NetTests
         }
     }
 
-    static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 
     static void ReadFully(Stream stream, byte[] buf, int offset, int count)
     {

@@ -22,30 +22,30 @@ public class PatchTests
     [Fact]
     public void WithUpdateChecksOffTheCheckEndsAtOnceUpToDate()
     {
-        Fresh(nameof(UpdateChecksOff));
+        MainCity.RunFresh(typeof(PatchTests), nameof(UpdateChecksOff));
     }
 
     [Fact]
     public void NewerPatchesAreDownloadedAndTheResourcesReachTheirVersion()
     {
-        Fresh(nameof(PatchNeeded));
+        MainCity.RunFresh(typeof(PatchTests), nameof(PatchNeeded));
     }
 
     [Fact]
     public void AnUnreachablePatchListEndsInError()
     {
-        Fresh(nameof(Unreachable));
+        MainCity.RunFresh(typeof(PatchTests), nameof(Unreachable));
     }
 
     [Fact]
     public void AProgramOlderThanItsChannelNeedsEndsInError()
     {
-        Fresh(nameof(ProgramTooOld));
+        MainCity.RunFresh(typeof(PatchTests), nameof(ProgramTooOld));
     }
 
     static void UpdateChecksOff()
     {
-        VersionUpdate update = new VersionUpdate("http://127.0.0.1:" + FreePort() + "/program.txt", "http://127.0.0.1:" + FreePort() + "/patch.txt", "local");
+        VersionUpdate update = new VersionUpdate("http://127.0.0.1:" + MainCity.FreePort() + "/program.txt", "http://127.0.0.1:" + MainCity.FreePort() + "/patch.txt", "local");
         Assert.True(update.isDone);
         Assert.Null(update.error);
         Assert.False(Directory.Exists(Unite));
@@ -72,7 +72,7 @@ public class PatchTests
 
     static void Unreachable()
     {
-        VersionUpdate update = Run(string.Empty, "http://127.0.0.1:" + FreePort() + "/patch.txt");
+        VersionUpdate update = Run(string.Empty, "http://127.0.0.1:" + MainCity.FreePort() + "/patch.txt");
         Assert.False(string.IsNullOrEmpty(update.error));
         Assert.False(Directory.Exists(Unite));
     }
@@ -128,7 +128,7 @@ public class PatchTests
         public readonly System.Collections.Concurrent.ConcurrentDictionary<string, byte[]> Files = new System.Collections.Concurrent.ConcurrentDictionary<string, byte[]>();
         public readonly System.Collections.Concurrent.ConcurrentBag<string> Asked = new System.Collections.Concurrent.ConcurrentBag<string>();
         readonly HttpListener mListener = new HttpListener();
-        readonly int mPort = FreePort();
+        readonly int mPort = MainCity.FreePort();
 
         public Server()
         {
@@ -159,46 +159,4 @@ public class PatchTests
         public void Dispose() { mListener.Close(); }
     }
 
-    static int FreePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    /// <summary>
-    /// Runs the named case in a fresh load context (the game and engine loaded anew) with its own
-    /// persistent folder.
-    /// </summary>
-    static void Fresh(string scenario)
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "patch-tests-" + Guid.NewGuid().ToString("N")));
-        FreshContext context = new FreshContext();
-        Type type = context.LoadFromAssemblyPath(typeof(PatchTests).Assembly.Location).GetType(nameof(PatchTests));
-        try
-        {
-            type.GetMethod(scenario, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-        }
-        catch (TargetInvocationException e)
-        {
-            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", null);
-        }
-    }
-
-    class FreshContext : AssemblyLoadContext
-    {
-        protected override Assembly Load(AssemblyName name)
-        {
-            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            if (name.Name.StartsWith("xunit") || name.Name.StartsWith("System") || name.Name.StartsWith("Microsoft") || !File.Exists(path))
-                return null;
-            return LoadFromAssemblyPath(path);
-        }
-    }
 }
