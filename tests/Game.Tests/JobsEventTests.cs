@@ -10,15 +10,6 @@ using Xunit;
 [Collection("EngineLoop")]
 public class JobsEventTests
 {
-    /// <summary>
-    /// The open panel named name, or null.
-    /// </summary>
-    static T Shown<T>(string name) where T : UIPanelBase
-    {
-        UIPanelBase panel = NGUIManager.instance.GetPanel(name);
-        return panel != null && panel.gameObject.activeInHierarchy ? panel as T : null;
-    }
-
     [Fact]
     public void OfflineRecoveryListsWhatWasMissedAndAClaimShowsTheRewards()
     {
@@ -41,7 +32,7 @@ public class JobsEventTests
 
         NGUIManager.instance.offlineRecoveryAgent.OffLineRewardRequest(1, 2);
         UIGetRewardTip tip = null;
-        Assert.True(MainCity.StepUntil(() => (tip = Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null),
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null),
             "the claim showed no reward");
         tip.ClosePanel();
         panel.ClosePanel();

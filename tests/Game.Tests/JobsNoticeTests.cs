@@ -9,12 +9,6 @@ using Xunit;
 [Collection("EngineLoop")]
 public class JobsNoticeTests
 {
-    static T Shown<T>(string name) where T : UIPanelBase
-    {
-        UIPanelBase panel = NGUIManager.instance.GetPanel(name);
-        return panel != null && panel.gameObject.activeInHierarchy ? panel as T : null;
-    }
-
     [Fact]
     public void ARulesButtonShowsTheModesRulesText()
     {
@@ -29,11 +23,11 @@ public class JobsNoticeTests
     {
         UIPanelDescEx.Open(RuleState.SuoYaoTa);
         UIPanelDescEx panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = Shown<UIPanelDescEx>("UIPanelDescEx")) != null && panel.desText.Text.Length > 0));
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIPanelDescEx>("UIPanelDescEx")) != null && panel.desText.Text.Length > 0));
         Assert.Equal(RulesDesData.GetRuleInfo("16").m_des, panel.desText.Text);
         Assert.StartsWith("Climb", panel.desText.Text);
 
         MainCity.Click(panel.button_close.gameObject);
-        Assert.True(MainCity.StepUntil(() => Shown<UIPanelDescEx>("UIPanelDescEx") == null));
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPanelDescEx>("UIPanelDescEx") == null));
     }
 }

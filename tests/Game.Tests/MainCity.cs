@@ -92,6 +92,15 @@ public static class MainCity
     }
 
     /// <summary>
+    /// The open panel named name, or null.
+    /// </summary>
+    public static T Shown<T>(string name) where T : UIPanelBase
+    {
+        UIPanelBase panel = NGUIManager.instance.GetPanel(name);
+        return panel != null && panel.gameObject.activeInHierarchy ? panel as T : null;
+    }
+
+    /// <summary>
     /// A tap on the object, through NGUI as the player's finger would.
     /// </summary>
     public static void Click(GameObject go)
