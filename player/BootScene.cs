@@ -1,7 +1,9 @@
-// The start: the host's part, as Unity's player and the game's main scene would do it. It names the
-// project's own layers (Unity's project settings) and builds the objects the main scene holds: the
-// "GameCameraHost" camera rig, the "UI Root" with NGUIManager and its "Camera", and the object that
-// carries MainThread. Then the game goes its own way, frame by frame.
+// The start: the host's part, as Unity's player and the game's scenes would do it. It names the
+// project's own layers (Unity's project settings), builds the first scene's object (the logo scene:
+// LogoResolution, whose resource check loads the main scene), and registers what the main scene
+// holds, built when the game loads "main": the "GameCameraHost" camera rig, the "UI Root" with
+// NGUIManager and its "Camera", and the object that carries MainThread. Then the game goes its own
+// way, frame by frame.
 using UnityEngine;
 using cn.sharesdk.unity3d;
 
@@ -19,12 +21,37 @@ public static class BootScene
     }
 
     /// <summary>
+    /// Starts the program at its first scene: the layers, the main scene registered with the engine,
+    /// the logo scene built. Its Awake runs now.
+    /// </summary>
+    public static LogoResolution Start()
+    {
+        RegisterLayers();
+        Application.RegisterLevel("main", () => Build());
+
+        // The logo scene holds one object, a prefab instance whose art is missing: the placeholder
+        // carries LogoResolution with a part for each field (its camera, the splashes' fades). The
+        // update panel (ResUpdatePanel: its texts, progress bar and dialogs) is a part of it, its
+        // dialogs hidden until shown.
+        GameObject prefab = Resources.Load<LogoResolution>("LogoResolution").gameObject;
+        prefab.SetActive(false);
+        GameObject logo = (GameObject)Object.Instantiate(prefab);
+        logo.name = "LogoResolution";
+        GameObject panel = (GameObject)Object.Instantiate(Resources.Load<UI.ResUpdatePanel>("ResUpdatePanel").gameObject);
+        panel.name = "ResUpdatePanel";
+        panel.transform.SetParent(logo.transform, false);
+        UI.ResUpdatePanel update = panel.GetComponent<UI.ResUpdatePanel>();
+        update.dialog1.gameObject.SetActive(false);
+        update.dialog2.gameObject.SetActive(false);
+        logo.SetActive(true);
+        return logo.GetComponent<LogoResolution>();
+    }
+
+    /// <summary>
     /// Builds the main scene's objects. Their Awake runs now, their Start on the next frame.
     /// </summary>
     public static MainThread Build()
     {
-        RegisterLayers();
-
         // MainThread starts first, as the project's script execution order has it: the agents that
         // NGUIManager.Start creates reach the game through MainThread.instance.
         GameObject main = new GameObject("MainThread");

@@ -1,5 +1,5 @@
 // The start: does the host's part, as Unity's player would. It starts the servers' stand-in beside the
-// game (unless GAME_LOGIN_HOST names a login centre to use instead), builds the boot scene and runs
+// game (unless GAME_LOGIN_HOST names a login centre to use instead), starts at the logo scene and runs
 // frames in real time, about 30 a second, until Ctrl+C or Application.Quit. The game's log goes to the
 // console. When the login panel offers a server, the program taps its Enter button through NGUI, as a
 // player would, so the run goes on to the main city.
@@ -26,7 +26,7 @@ public static class Program
         bool stop = false;
         Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
 
-        BootScene.Build();
+        BootScene.Start();
         bool tapped = false;
         bool inCity = false;
         Stopwatch clock = Stopwatch.StartNew();

@@ -7,7 +7,8 @@ namespace PackTool
 	/// <summary>
 	/// Loads a scene ("Levels/xxx.unity", see ScenePath) as one root object carrying
 	/// SceneResRecords: the scene's prefab through the engine's Resources (a missing scene comes
-	/// back as its blank placeholder). The scene stays hidden until Show; loading one destroys the
+	/// back as its blank placeholder), and the scene's saved objects through the engine's level
+	/// load. The scene stays hidden until Show; loading one destroys the
 	/// scene before it (DestroyScene). The optional callback is called with the records once they
 	/// are there.
 	/// </summary>
@@ -83,6 +84,8 @@ namespace PackTool
 				records = root.AddComponent<SceneResRecords>();
 			}
 			records.sceneName = root.name;
+			// The scene's saved objects (the host's part for a scene it builds, e.g. "main").
+			yield return Application.LoadLevelAdditiveAsync(root.name);
 			progress = 0.9f;
 
 			if (mEnd != null)

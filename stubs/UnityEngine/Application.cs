@@ -7,7 +7,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public static class Application
+    public static partial class Application
     {
         static string s_DataPath, s_PersistentDataPath;
         static RuntimePlatform? s_Platform;

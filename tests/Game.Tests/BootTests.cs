@@ -39,7 +39,7 @@ public class BootTests
         {
             using (GameServer.Servers.Start(loginPort, gamePort, playerFile))
             {
-                BootScene.Build();
+                BootScene.Start();
                 Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null
                     && LoginManager.Instance.login_state_flag, 60), "the login panel did not offer a server");
                 LoginGamePanel login = (LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL);
@@ -82,7 +82,7 @@ public class BootTests
         Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
         try
         {
-            BootScene.Build();
+            BootScene.Start();
             Assert.True(MainCity.StepUntil(() => LoginManager.Instance.isSauthEnd
                 && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null, 60), "the login did not end");
             EngineLoop.Step();

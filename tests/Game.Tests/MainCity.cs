@@ -83,7 +83,7 @@ public static class MainCity
         int loginPort = FreePort();
         Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
         sServers = GameServer.Servers.Start(loginPort, FreePort(), Path.Combine(AppContext.BaseDirectory, "player.json"));
-        BootScene.Build();
+        BootScene.Start();
         if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null && LoginManager.Instance.login_state_flag, 60))
             throw new Exception("the login panel did not offer a server");
         Click(((LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL)).enterButton.gameObject);
