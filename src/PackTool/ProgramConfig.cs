@@ -6,7 +6,8 @@ namespace PackTool
 	/// <summary>
 	/// The program's own settings, read from the text asset "ProgramConfig" that ships with the
 	/// program (src/Resources/ProgramConfig.txt): one "key=value" a line, '#' starts a comment.
-	/// A key that is missing keeps its default; Default is null when the file is missing.
+	/// A key that is missing keeps its default; Default is null when the file is missing. The
+	/// setting GAME_PATCH_HOST turns the update check on (PatchHost).
 	/// </summary>
 	public class ProgramConfig
 	{
@@ -39,9 +40,26 @@ namespace PackTool
 					else
 					{
 						sDefault = Parse(text.text);
+						sDefault.PatchHost(Environment.GetEnvironmentVariable(PatchHostSetting));
 					}
 				}
 				return sDefault;
+			}
+		}
+
+		/// <summary>
+		/// The setting (host:port) that turns the update check on, against the patch lists served
+		/// there: http://host/patch/program.txt and http://host/patch/patch.txt.
+		/// </summary>
+		public const string PatchHostSetting = "GAME_PATCH_HOST";
+
+		void PatchHost(string host)
+		{
+			if (!string.IsNullOrEmpty(host))
+			{
+				isCheckUpdate = true;
+				outside_patchList_program = "http://" + host + "/patch/program.txt";
+				outside_patchList_patch = "http://" + host + "/patch/patch.txt";
 			}
 		}
 

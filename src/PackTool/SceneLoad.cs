@@ -8,8 +8,8 @@ namespace PackTool
 	/// Loads a scene ("Levels/xxx.unity", see ScenePath) as one root object carrying
 	/// SceneResRecords: the scene's prefab through the engine's Resources (a missing scene comes
 	/// back as its blank placeholder), and the scene's saved objects through the engine's level
-	/// load. The scene stays hidden until Show; loading one destroys the
-	/// scene before it (DestroyScene). The optional callback is called with the records once they
+	/// load. The root stays hidden until Show; loading one destroys the root before it
+	/// (DestroyScene). The optional callback is called with the records once they
 	/// are there.
 	/// </summary>
 	public class SceneLoad

@@ -58,6 +58,10 @@ namespace GameServer
             {
                 reply = Encoding.UTF8.GetBytes((string)mState.Part("notice"));
             }
+            else if (PatchFiles.Has(path))
+            {
+                reply = PatchFiles.Read(path);
+            }
             else
             {
                 context.Response.StatusCode = 404;

@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The start: the real boot (the player's boot scene, the game's own code) against the servers'
+/// The start: the real boot (from the player's logo scene, the game's own code) against the servers'
 /// stand-in, frame by frame. Each boot runs as a fresh start of the program would: the game, engine
 /// and SDK are loaded anew, in a load context of their own, so no static state passes between boots.
 /// </summary>
@@ -53,6 +53,7 @@ public class BootTests
                     city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity;
                     return city != null && city.label_roleName.text == summoner.getString("name");
                 }, 60), "the main city did not open with the player's name");
+                Assert.Null(LogoResolution.instance);
                 Assert.Equal(summoner.getInt("level").ToString(), city.label_level.text);
                 Assert.Equal(money[0], city.label_gold.text);
                 Assert.Equal(money[1], city.label_zs.text);

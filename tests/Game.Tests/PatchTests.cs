@@ -1,94 +1,143 @@
 using System;
 using System.IO;
-using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Runtime.Loader;
-using System.Text;
-using System.Threading;
 using PackTool;
+using UI;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The version check of the pre-main scene (VersionUpdate, as ResourcesCheck starts it) against a
-/// patch server on this machine. Each case runs in a fresh load context with a persistent folder of
-/// its own, so downloaded patches reach no other test.
+/// Resources and patching: the logo scene's resource check (ResourcesCheck, its update check run by
+/// DTATask and shown by UIResourcesCheck) against the patch lists the servers' stand-in serves, the
+/// setting GAME_PATCH_HOST turning it on. Each case is a fresh start of the program with a
+/// persistent folder of its own, so downloaded patches reach no other test.
 /// </summary>
 [Collection("EngineLoop")]
 public class PatchTests
 {
     [Fact]
-    public void WithUpdateChecksOffTheCheckEndsAtOnceUpToDate()
+    public void TheResourceCheckPatchesTheResourcesAndTheGameGoesOnToTheMainScene()
     {
-        MainCity.RunFresh(typeof(PatchTests), nameof(UpdateChecksOff));
+        MainCity.RunFresh(typeof(PatchTests), nameof(Patched));
     }
 
     [Fact]
-    public void NewerPatchesAreDownloadedAndTheResourcesReachTheirVersion()
+    public void OnlyPatchesNewerThanThePackAreTakenInVersionOrder()
     {
-        MainCity.RunFresh(typeof(PatchTests), nameof(PatchNeeded));
+        MainCity.RunFresh(typeof(PatchTests), nameof(NewerInOrder));
     }
 
     [Fact]
-    public void AnUnreachablePatchListEndsInError()
-    {
-        MainCity.RunFresh(typeof(PatchTests), nameof(Unreachable));
-    }
-
-    [Fact]
-    public void AProgramOlderThanItsChannelNeedsEndsInError()
+    public void AProgramOlderThanItsChannelNeedsStopsAtTheCheckWithItsMessage()
     {
         MainCity.RunFresh(typeof(PatchTests), nameof(ProgramTooOld));
     }
 
-    static void UpdateChecksOff()
+    [Fact]
+    public void AnUnreachablePatchServerShowsTheRetryDialogAndRetryGoesOn()
     {
-        VersionUpdate update = new VersionUpdate("http://127.0.0.1:" + MainCity.FreePort() + "/program.txt", "http://127.0.0.1:" + MainCity.FreePort() + "/patch.txt", "local");
-        Assert.True(update.isDone);
-        Assert.Null(update.error);
-        Assert.False(Directory.Exists(Unite));
+        MainCity.RunFresh(typeof(PatchTests), nameof(UnreachableThenRetry));
     }
 
-    static void PatchNeeded()
+    static void Patched()
     {
-        using (Server server = new Server())
+        Boot(null, () =>
         {
-            server.Files["/program.txt"] = Encoding.UTF8.GetBytes("local=1.0.0\nother=9.0.0\n");
-            server.Files["/patch.txt"] = Encoding.UTF8.GetBytes("# version=url\n1.0.0=old.zip\n1.0.2=p102.zip\n1.0.1=p101.zip\n");
-            server.Files["/p101.zip"] = Zip("1.0.1", "one");
-            server.Files["/p102.zip"] = Zip("1.0.2", "two");
-            VersionUpdate update = Run(server.Url("/program.txt"), server.Url("/patch.txt"));
+            Assert.True(MainCity.StepUntil(MainSceneIn, 60), "the main scene did not load");
+            Assert.Equal(new Version(1, 0, 1), ResourcesPack.Current.config.version);
+            Assert.Single(Directory.GetFiles(Unite, "*.zip"));
+        });
+    }
 
-            Assert.Null(update.error);
+    static void NewerInOrder()
+    {
+        string folder = PatchFolder("local=1.0.0\nother=9.0.0\n", "# version=patch\n1.0.0=old.zip\n1.0.2=1.0.2.zip\n1.0.1=1.0.1.zip\n");
+        Patch(folder, "1.0.1", "one");
+        Patch(folder, "1.0.2", "two");
+        Boot(folder, () =>
+        {
+            // old.zip is not served: had it been asked for, the check would have failed.
+            Assert.True(MainCity.StepUntil(MainSceneIn, 60), "the main scene did not load");
             Assert.Equal(new Version(1, 0, 2), ResourcesPack.Current.config.version);
             using (StreamReader r = new StreamReader(ResourcesPack.FindBaseStream("Data/patch.txt")))
                 Assert.Equal("two", r.ReadToEnd());
             Assert.Equal(2, Directory.GetFiles(Unite, "*.zip").Length);
-            Assert.DoesNotContain("/old.zip", server.Asked);
-        }
-    }
-
-    static void Unreachable()
-    {
-        VersionUpdate update = Run(string.Empty, "http://127.0.0.1:" + MainCity.FreePort() + "/patch.txt");
-        Assert.False(string.IsNullOrEmpty(update.error));
-        Assert.False(Directory.Exists(Unite));
+        });
     }
 
     static void ProgramTooOld()
     {
-        using (Server server = new Server())
+        string folder = PatchFolder("local=2.0.0\n", "1.0.1=1.0.1.zip\n");
+        Patch(folder, "1.0.1", "one");
+        Boot(folder, () =>
         {
-            server.Files["/program.txt"] = Encoding.UTF8.GetBytes("local=2.0.0\n");
-            server.Files["/patch.txt"] = Encoding.UTF8.GetBytes("1.0.1=p101.zip\n");
-            server.Files["/p101.zip"] = Zip("1.0.1", "one");
-            VersionUpdate update = Run(server.Url("/program.txt"), server.Url("/patch.txt"));
+            Assert.True(MainCity.StepUntil(DialogShown, 60), "no dialog");
+            Assert.Contains("2.0.0", ResUpdatePanel.instance.dialog1.Text);
+            Assert.False(Directory.Exists(Unite) && Directory.GetFiles(Unite, "*.zip").Length != 0);
+            MainCity.StepUntil(() => false, 1);
+            Assert.Null(MainThread.instance);
+        });
+    }
 
-            Assert.Contains("2.0.0", update.error);
-            Assert.DoesNotContain("/p101.zip", server.Asked);
+    static void UnreachableThenRetry()
+    {
+        int loginPort = MainCity.FreePort();
+        Start(loginPort, () =>
+        {
+            Assert.True(MainCity.StepUntil(DialogShown, 60), "no dialog");
+            Assert.Contains(StrUtil.GetStr("版本检测失败，请检查网络后重试!"), ResUpdatePanel.instance.dialog1.Text);
+            using (Serve(loginPort))
+            {
+                MainCity.Click(ResUpdatePanel.instance.dialog1.GetComponentInChildren<UIButton>().gameObject);
+                Assert.True(MainCity.StepUntil(MainSceneIn, 60), "the main scene did not load");
+                Assert.Equal(new Version(1, 0, 1), ResourcesPack.Current.config.version);
+            }
+        });
+    }
+
+    /// <summary>
+    /// The servers' stand-in (serving the patch files of folder, or the shipped ones), then the
+    /// program started against it.
+    /// </summary>
+    static void Boot(string folder, Action check)
+    {
+        if (folder != null)
+            GameServer.PatchFiles.Folder = folder;
+        int loginPort = MainCity.FreePort();
+        using (Serve(loginPort))
+            Start(loginPort, check);
+    }
+
+    static IDisposable Serve(int loginPort)
+    {
+        return GameServer.Servers.Start(loginPort, MainCity.FreePort(), Path.Combine(AppContext.BaseDirectory, "player.json"));
+    }
+
+    /// <summary>
+    /// The program started at its logo scene, the setting naming the login centre's stand-in on
+    /// loginPort as its patch server, then check.
+    /// </summary>
+    static void Start(int loginPort, Action check)
+    {
+        Environment.SetEnvironmentVariable(ProgramConfig.PatchHostSetting, "127.0.0.1:" + loginPort);
+        Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
+        try
+        {
+            BootScene.Start();
+            check();
         }
+        finally
+        {
+            Environment.SetEnvironmentVariable(ProgramConfig.PatchHostSetting, null);
+            Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", null);
+        }
+    }
+
+    /// <summary>
+    /// The logo scene's check has ended and loaded the main scene.
+    /// </summary>
+    static bool MainSceneIn()
+    {
+        return LogoResolution.instance == null && MainThread.instance != null;
     }
 
     /// <summary>
@@ -96,67 +145,27 @@ public class PatchTests
     /// </summary>
     static string Unite
     {
-        get { return UnityEngine.Application.persistentDataPath + "/Unite"; }
+        get { return Application.persistentDataPath + "/Unite"; }
     }
 
-    static VersionUpdate Run(string pack, string patch)
+    static bool DialogShown()
     {
-        ProgramConfig.Default.isCheckUpdate = true;
-        VersionUpdate update = new VersionUpdate(pack, patch, "local");
-        DateTime end = DateTime.UtcNow.AddSeconds(30);
-        while (!update.isDone && DateTime.UtcNow < end)
-            Thread.Sleep(10);
-        Assert.True(update.isDone, "the version check did not end");
-        return update;
+        return ResUpdatePanel.instance != null && ResUpdatePanel.instance.dialog1.gameObject.activeSelf;
     }
 
-    static byte[] Zip(string version, string text)
+    static string PatchFolder(string program, string patch)
     {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-        {
-            using (StreamWriter w = new StreamWriter(zip.CreateEntry(ResourcesPack.VersionFile).Open()))
-                w.Write(version);
-            using (StreamWriter w = new StreamWriter(zip.CreateEntry("Data/patch.txt").Open()))
-                w.Write(text);
-        }
-        return ms.ToArray();
+        string folder = Path.Combine(Application.persistentDataPath, "served");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "program.txt"), program);
+        File.WriteAllText(Path.Combine(folder, "patch.txt"), patch);
+        return folder;
     }
 
-    class Server : IDisposable
+    static void Patch(string folder, string version, string text)
     {
-        public readonly System.Collections.Concurrent.ConcurrentDictionary<string, byte[]> Files = new System.Collections.Concurrent.ConcurrentDictionary<string, byte[]>();
-        public readonly System.Collections.Concurrent.ConcurrentBag<string> Asked = new System.Collections.Concurrent.ConcurrentBag<string>();
-        readonly HttpListener mListener = new HttpListener();
-        readonly int mPort = MainCity.FreePort();
-
-        public Server()
-        {
-            mListener.Prefixes.Add("http://127.0.0.1:" + mPort + "/");
-            mListener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext c = mListener.GetContext();
-                        Asked.Add(c.Request.Url.AbsolutePath);
-                        byte[] body;
-                        if (Files.TryGetValue(c.Request.Url.AbsolutePath, out body))
-                            c.Response.OutputStream.Write(body, 0, body.Length);
-                        else
-                            c.Response.StatusCode = 404;
-                        c.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
-        }
-
-        public string Url(string path) { return "http://127.0.0.1:" + mPort + path; }
-
-        public void Dispose() { mListener.Close(); }
+        Directory.CreateDirectory(Path.Combine(folder, version, "Data"));
+        File.WriteAllText(Path.Combine(folder, version, ResourcesPack.VersionFile), version);
+        File.WriteAllText(Path.Combine(folder, version, "Data", "patch.txt"), text);
     }
-
 }
