@@ -74,8 +74,8 @@ public static class MainCity
     }
 
     /// <summary>
-    /// In the context: the servers' stand-in, the boot scene, the login panel's Enter, until the
-    /// main city shows.
+    /// In the context: the servers' stand-in, the start at the logo scene, the login panel's Enter,
+    /// until the main city shows.
     /// </summary>
     static void Boot()
     {
