@@ -21,31 +21,45 @@ namespace UnityEngine
             if (viewFile != null && System.IO.File.Exists(viewFile))
             {
                 // The prefab's plainest view: the class names of its root's components, one a line;
-                // "child/path: A B" adds components to a part the root's fields made.
+                // "child/path: A B" adds components to a part the root's fields made. A line's field
+                // belongs to the part its path names before the last "/", else to the root.
                 foreach (string line in System.IO.File.ReadAllLines(viewFile))
                 {
-                    int colon = line.IndexOf(':');
-                    if (colon > 2 && line.Substring(0, colon).Trim().EndsWith("[]"))
+                    int colon = line.IndexOf(':'), arrow = line.IndexOf("->");
+                    if (colon < 0 && arrow > 0)
                     {
-                        // "field[]: a=1 b=x": one more item of the root's array or list field, with those values
-                        Append(go, line.Substring(0, colon).Trim().TrimEnd('[', ']'), line.Substring(colon + 1));
+                        // "a/b -> c/d": the part a/b moves under c/d (a list template under its grid);
+                        // "a/b ->": it becomes a prefab of its own, which its field refers to
+                        Transform moved = go.transform.Find(line.Substring(0, arrow).Trim());
+                        string to = line.Substring(arrow + 2).Trim();
+                        if (moved == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
+                        moved.SetParent(to.Length == 0 ? null : go.transform.Find(to) ?? Child(go.transform, to), false);
+                        continue;
+                    }
+                    string path = colon < 0 ? "" : line.Substring(0, colon).Trim(), value = line.Substring(colon + 1).Trim();
+                    Transform owner = path.IndexOf('/') < 0 ? go.transform : go.transform.Find(path.Substring(0, path.LastIndexOf('/')));
+                    string field = path.Substring(path.LastIndexOf('/') + 1);
+                    if (owner != null && field.EndsWith("[]"))
+                    {
+                        // "field[]: a=1 b=x": one more item of the array or list field, with those values
+                        Append(owner.gameObject, field.TrimEnd('[', ']'), value);
                         continue;
                     }
                     int count;
-                    if (colon > 0 && int.TryParse(line.Substring(colon + 1).Trim(), out count))
+                    if (colon > 0 && owner != null && int.TryParse(value, out count))
                     {
-                        // "field: N": the root's array or list field holds N items (a number field: is N)
-                        Resize(go, line.Substring(0, colon).Trim(), count);
+                        // "field: N": the array or list field holds N items (a number field: is N)
+                        Resize(owner.gameObject, field, count);
                         continue;
                     }
-                    if (colon > 0 && Text(go, line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim())) continue; // "field: text" on a string field: its value
-                    Transform at = colon < 0 ? go.transform : go.transform.Find(line.Substring(0, colon).Trim()) ?? FieldPart(go, line.Substring(0, colon).Trim());
-                    if (at == null && line.Substring(colon + 1).Trim().Length == 0) at = Child(go.transform, line.Substring(0, colon).Trim()); // "a/b:" an empty child at that path
-                    if (at == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
-                    foreach (string cls in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    // the part at the path, or the part of a field the rule left empty, or an empty child at that path
+                    Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
+                    foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
-                        if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
+                        if (cls == "inactive") at.gameObject.SetActive(false); // the part is saved inactive
+                        else if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
                         else Debug.LogError("prefab " + name + ": no component " + cls);
                     }
                 }
@@ -56,30 +70,32 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>The part of a root's field the fill rule left empty (e.g. a page with a static
-        /// "instance" of its own): an empty child named after the field, which the field refers to.</summary>
+        /// <summary>The part of a field the fill rule left empty (e.g. a page with a static "instance" of
+        /// its own, or one past the fill's depth): an empty child named after the field, which the field refers to.</summary>
         static Transform FieldPart(GameObject go, string field)
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || f.GetValue(c) != null || !typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
-                Component part = Part(go, field, f.FieldType, 0, false, c) as Component;
+                if (f == null || f.GetValue(c) != null || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
+                object part = Part(go, field, f.FieldType, 0, false, c);
                 if (part == null) return null;
                 f.SetValue(c, part);
-                return part.transform;
+                return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
             }
             return null;
         }
 
-        /// <summary>A string field of that name on the root's components takes the text.</summary>
+        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>
         static bool Text(GameObject go, string field, string text)
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || f.FieldType != typeof(string)) continue;
-                f.SetValue(c, text);
+                PropertyInfo p = f == null ? c.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public) : null;
+                if (f != null && f.FieldType == typeof(string)) f.SetValue(c, text);
+                else if (p != null && p.PropertyType == typeof(string) && p.CanWrite) p.SetValue(c, text);
+                else continue;
                 return true;
             }
             return false;
@@ -101,7 +117,8 @@ namespace UnityEngine
             return at;
         }
 
-        /// <summary>The array or list field of that name on the root's components gets count items.</summary>
+        /// <summary>The array or list field of that name on the part's components gets count items, the
+        /// ones it holds first (parts it no longer holds go).</summary>
         static void Resize(GameObject go, string field, int count)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -111,22 +128,24 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 if (ft.IsPrimitive) { f.SetValue(c, Convert.ChangeType(count, ft)); return; } // "field: N" on a number field: its value
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, count) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < count; i++)
                 {
-                    object item = Part(go, field + i, et, 0, false, c);
+                    object item = old != null && i < old.Count ? old[i] : Item(go, field + i, et, c);
                     if (ft.IsArray) items[i] = item;
                     else items.Add(item);
                 }
+                for (int i = count; old != null && i < old.Count; i++)
+                    if (old[i] is Object) Object.DestroyImmediate(old[i] is Component ? ((Component)old[i]).gameObject : (Object)old[i]); // a part no longer held
                 f.SetValue(c, items);
                 return;
             }
             Debug.LogError("prefab " + go.name + ": no field " + field);
         }
 
-        /// <summary>Appends to the array or list field of that name on the root's components one item
-        /// (a part, or a [Serializable] object filled as the rule fills one) whose fields take the
-        /// "name=value" pairs given.</summary>
+        /// <summary>Appends to the array or list field of that name on the part's components one item
+        /// whose fields take the "name=value" pairs given.</summary>
         static void Append(GameObject go, string field, string values)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -137,15 +156,7 @@ namespace UnityEngine
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 int n = old == null ? 0 : old.Count;
-                object item;
-                if (IsPart(et)) item = Part(go, field + n, et, 0, false, c);
-                else
-                {
-                    item = Activator.CreateInstance(et, true);
-                    GameObject holder = new GameObject(field + n, true);
-                    holder.transform.SetParent(go.transform, false);
-                    FillFields(item, et, typeof(object), holder, 1);
-                }
+                object item = Item(go, field + n, et, c);
                 foreach (string pair in values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     int eq = pair.IndexOf('=');
@@ -168,6 +179,18 @@ namespace UnityEngine
             Debug.LogError("prefab " + go.name + ": no field " + field);
         }
 
+        /// <summary>A new item of a list or array: a part, or a [Serializable] object filled as the rule
+        /// fills one.</summary>
+        static object Item(GameObject go, string name, Type et, object owner)
+        {
+            if (IsPart(et)) return Part(go, name, et, 0, false, owner);
+            object item = Activator.CreateInstance(et, true);
+            GameObject holder = new GameObject(name, true);
+            holder.transform.SetParent(go.transform, false);
+            FillFields(item, et, typeof(object), holder, 1);
+            return item;
+        }
+
         /// <summary>The component of the given type on the template, with children for its fields.</summary>
         internal static Component AddWithFields(GameObject go, Type type, int depth)
         {
@@ -186,7 +209,7 @@ namespace UnityEngine
         /// <summary>
         /// Fills the serialized fields of target (a component, or a [Serializable] object inside one)
         /// as a saved prefab would have them: a Component or GameObject field refers to the
-        /// template's own component of that type where the object or one above it has one, else to
+        /// template's own component of that type where the root or one above the object has one, else to
         /// an empty child with that component; a list or array of them holds one such child (the
         /// template item a list copies); a [Serializable] object is never null.
         /// </summary>
@@ -257,13 +280,13 @@ namespace UnityEngine
             return !Array.Exists(t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), s => s.FieldType == t && s.Name.IndexOf("instance", StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
-        /// <summary>The object a field of type t refers to: the template's own component of that type on go
-        /// or above (when shared is allowed; never the field's owner itself), else a new empty child named
-        /// after the field.</summary>
+        /// <summary>The object a field of type t refers to: the template's own component of that type on the
+        /// root or above go (when shared is allowed; a part's own object is not searched, so a list item's
+        /// own UIItemEx is not its state's), else a new empty child named after the field.</summary>
         static object Part(GameObject go, string name, Type t, int depth, bool shared, object owner)
         {
             if (shared && t != typeof(GameObject) && t != typeof(Transform))
-                for (Transform up = go.transform; up != null; up = up.parent)
+                for (Transform up = go.transform.parent ?? go.transform; up != null; up = up.parent)
                 {
                     Component own = up.gameObject.GetComponent(t);
                     if (own != null && !ReferenceEquals(own, owner)) return own;

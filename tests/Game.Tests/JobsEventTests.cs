@@ -19,7 +19,8 @@ public class JobsEventTests
     /// <summary>
     /// Job 39: the OfflineRecovery icon opens the panel, which asks for the times left (3 of type 1,
     /// 2 of type 2 in player.json); the totals are priced from OutReturnProcess.csv. A row's gold
-    /// claim of type 1 brings the reward popup, and the list then prices type 2 alone.
+    /// claim of type 1 brings the reward popup with its cell (the three times' 15 potions), and the
+    /// list then prices type 2 alone.
     /// </summary>
     static void OfflineRecovery()
     {
@@ -34,6 +35,9 @@ public class JobsEventTests
         UIGetRewardTip tip = null;
         Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null),
             "the claim showed no reward");
+        UIRewardTipOneData cell = null;
+        Assert.True(MainCity.StepUntil(() => (cell = tip.GetComponentInChildren<UIRewardTipOneData>()) != null), "the reward popup showed no reward cell");
+        Assert.Equal("15", cell.itemIcon.itemNum.text);
         tip.ClosePanel();
         panel.ClosePanel();
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY) == null));

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,16 +15,25 @@ public class JobsNoticeTests
     }
 
     /// <summary>
-    /// Job 44: a mode's rules button (the demon tower's) opens the rules dialog with that mode's
-    /// text from RuleConfig.csv, laid out as rich text; its close button closes it.
+    /// Job 44: the ring match's rules button (main city arena icon, the hub's ring button) opens the
+    /// rules dialog with the ring's rule text from RuleConfig.csv, its daily ranking rewards laid in
+    /// as rich text, one line a rank range with the reward's icon and count; its close button closes it.
     /// </summary>
     static void RulesText()
     {
-        UIPanelDescEx.Open(RuleState.SuoYaoTa);
+        MainCity.Click(((UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY)).GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
+        UIPanelArenaMain hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelArenaMain>("arenaMain")) != null), "the arena hub did not open");
+        MainCity.Click(hub.botton_enterRing.gameObject);
+        UIRingNewMainPanel ring = null;
+        Assert.True(MainCity.StepUntil(() => (ring = MainCity.Shown<UIRingNewMainPanel>(typeof(UIRingNewMainPanel).Name)) != null), "the ring match did not open");
+
+        MainCity.Click(ring.m_ruleBtn.gameObject);
         UIPanelDescEx panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIPanelDescEx>("UIPanelDescEx")) != null && panel.desText.Text.Length > 0));
-        Assert.Equal(RulesDesData.GetRuleInfo("16").m_des, panel.desText.Text);
-        Assert.StartsWith("Climb", panel.desText.Text);
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIPanelDescEx>("UIPanelDescEx")) != null && panel.desText.Text.Length > 0), "the rules dialog did not open");
+        string[] lines = panel.desText.Text.Split('\n');
+        Assert.Matches(@"^Hold a ring to earn medals every minute\. Daily ranking rewards:#r#r +第1名#x\d+ #W#iicon_41001\[30,30\]#i5#x\d+$", lines[0]);
+        Assert.Matches(@"^#r +第2-10名#x\d+ #W#iicon_41001\[30,30\]#i1#x\d+$", lines[1]);
 
         MainCity.Click(panel.button_close.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPanelDescEx>("UIPanelDescEx") == null));

@@ -39,15 +39,13 @@ public class JobsProfileTests
 
     /// <summary>
     /// The social screen's friend tab lists the server's two friends, the online one first, and
-    /// counts them against the most allowed. (The placeholder prefab plays no open animation, so
-    /// the tab is tapped.)
+    /// counts them against the most allowed: the screen asks for them as its open animation starts.
     /// </summary>
     static void Friends()
     {
         NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SOCIAL), null, false);
         UIFriendMainPanel social = null;
         Assert.True(MainCity.StepUntil(() => (social = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) as UIFriendMainPanel) != null));
-        MainCity.Click(social.m_myFriendBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => social.m_myFriend.GetShowList().Count == 2), "the social screen did not list the friends");
         Assert.Equal("2/" + UIFriendAgent.MaxFriendMineCount, social.m_friendCount.text);
         Assert.Equal(new[] { "Bob", "Alice" }, NGUIManager.instance.friendAgent.m_friendData.m_myFriendDatas.ConvertAll(f => f.m_name));

@@ -24,8 +24,6 @@ public class JobsStoreTests
         UISevensDaysPanel panel = null;
         Assert.True(MainCity.StepUntil(() => (panel = NGUIManager.instance.GetPanel("SevenDays") as UISevensDaysPanel) != null
             && panel.gameObject.activeInHierarchy));
-        // The placeholder has no open animation, whose start asks for the jobs: start it as it would.
-        panel.OnOpenAni();
         Assert.True(MainCity.StepUntil(() => panel.m_rightGrid.gameObject.activeSelf && panel.m_rightGrid.Count == 2), "the seven-day tasks did not come");
         Assert.Equal(1, panel.m_day);
         Assert.Equal("1/1", panel.m_rightGrid.GetItem<UiJobsIcon>(0).m_lableNum.text);
