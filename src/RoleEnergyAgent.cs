@@ -21,7 +21,7 @@ public class RoleEnergyAgent
 
     private static bool s_hasShowBuyComfirm;
 
-    public static DateTime lastCutTime;
+    public static DateTime lastCutTime = UIHelper.JavaTicks2DateTime(0L);
 
     private static int curScore;
 

@@ -17,6 +17,7 @@ namespace GameServer
         TcpListener mListener;
         PlayerState mState;
         List<TcpClient> mClients = new List<TcpClient>();
+        Connection mLast;
 
         /// <summary>
         /// Module of the level progress and enter-scene requests (MODULE_BARRIER's commands); the
@@ -67,12 +68,41 @@ namespace GameServer
             public PlayerState State;
 
             /// <summary>
+            /// The connection before this one (a re-login takes its place), or null.
+            /// </summary>
+            public Connection Previous;
+
+            /// <summary>
+            /// The client's seq of the last request read, which a re-login answers with.
+            /// </summary>
+            public int RequestSeq;
+
+            /// <summary>
+            /// The last packets sent (at most 100), as a re-login hands them back: the seq and the
+            /// bytes after the length and CRC, not encrypted.
+            /// </summary>
+            public List<KeyValuePair<int, byte[]>> Sent = new List<KeyValuePair<int, byte[]>>();
+
+            /// <summary>
             /// Sends {code:0, content} as the packet (cmd, module).
             /// </summary>
             public void Send(int cmd, byte module, object content)
             {
+                Send(cmd, module, 0, content);
+            }
+
+            /// <summary>
+            /// Refuses the request: the answer carries the code alone, which the handler reads.
+            /// </summary>
+            public void Refuse(Packet request, int code)
+            {
+                Send(request.cmdid, request.module, code, null);
+            }
+
+            void Send(int cmd, byte module, int code, object content)
+            {
                 var json = new JSONObject();
-                json.put("code", 0);
+                json.put("code", code);
                 if (content != null)
                     json.put("content", content);
                 var packet = new Packet(cmd, module, json);
@@ -80,8 +110,32 @@ namespace GameServer
                 lock (this)
                 {
                     packet.seq = ++seq;
+                    Sent.Add(new KeyValuePair<int, byte[]>(packet.seq, Replay(packet)));
+                    if (Sent.Count > 100)
+                        Sent.RemoveAt(0);
                     byte[] bytes = ToByte(packet, out length);
                     stream.Write(bytes, 0, length);
+                }
+            }
+
+            /// <summary>
+            /// Adds gold and diamonds (negative to pay) to the player's money (summoner.goldNums,
+            /// "gold,diamonds") and pushes the new money (-3 of module 2, as ItemAgent reads it);
+            /// false, and no change, when the money cannot pay.
+            /// </summary>
+            public bool AddMoney(long gold, long diamonds)
+            {
+                lock (State)
+                {
+                    JSONObject summoner = State.Json.getJSONObject("summoner");
+                    string[] money = summoner.getString("goldNums").Split(',');
+                    gold += long.Parse(money[0]);
+                    diamonds += long.Parse(money[1]);
+                    if (gold < 0 || diamonds < 0)
+                        return false;
+                    summoner.put("goldNums", gold + "," + diamonds);
+                    Send(-3, 2, summoner.getString("goldNums"));
+                    return true;
                 }
             }
         }
@@ -106,7 +160,8 @@ namespace GameServer
 
         void Serve(TcpClient client)
         {
-            var con = new Connection { stream = client.GetStream(), State = mState };
+            var con = new Connection { stream = client.GetStream(), State = mState, Previous = mLast };
+            mLast = con;
             try
             {
                 byte[] head = new byte[NetCore.PackHead.Lenght];
@@ -165,6 +220,20 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A packet as a re-login answer carries it (Packet.To reads it without a length, CRC or
+        /// encryption): the bytes after the length and the CRC.
+        /// </summary>
+        static byte[] Replay(Packet packet)
+        {
+            var message = new NetCore.Message(1024);
+            message.Write(packet, new StringBuilder());
+            int head = NetCore.PackHead.Lenght + NetCore.PackHead.Crc16;
+            byte[] bytes = new byte[message.WritePos - head];
+            Array.Copy(message.Buffer, head, bytes, 0, bytes.Length);
+            return bytes;
+        }
+
+        /// <summary>
         /// The bytes of a packet from the server, as Packet.ToByte makes them but encrypted with the
         /// key the client decrypts with (receive_pass).
         /// </summary>
@@ -185,6 +254,7 @@ namespace GameServer
         void Answer(Connection con, Packet request)
         {
             Console.WriteLine("[GameServer] request {0},{1} {2}", request.cmdid, request.module, request.jsonObj);
+            con.RequestSeq = request.seq;
             MethodInfo reply;
             if (sReplies.TryGetValue(Key(request.cmdid, request.module), out reply))
                 reply.Invoke(null, new object[] { con, request });

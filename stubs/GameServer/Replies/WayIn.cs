@@ -20,6 +20,116 @@ namespace GameServer
             con.Send(-2, 44, con.State.Part("firstRecharge"));
             con.Send(-1, (byte)NetCore.OperateIdx.ACTIVE, con.State.Part("activities"));
             con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, con.State.Part("activityInit"));
+            con.Send(-1, (byte)MsgFaction.MISSION_OP, con.State.Part("mission"));
+            con.Send(-2, (byte)System.MacroDefine.ModuleDefine.MODULE_SIGNIN, con.State.Part("signIn"));
+            con.Send(-1, 49, con.State.Part("sevenDays"));
+            con.Send(-1, 48, con.State.Part("titles"));
+            JSONObject vip = (JSONObject)con.State.Part("vip");
+            vip.put("vipLv", ((JSONObject)con.State.Part("summoner")).getInt("vip"));
+            con.Send(-1, 44, vip);
+        }
+
+        /// <summary>
+        /// Re-login after a drop ({playId, sn: the last seq the client got}): this connection
+        /// takes the place of the one before, and the answer is the last request seq that one
+        /// read and the packets it sent after sn, which the client handles as if just received.
+        /// Any other player, or no connection before, is refused.
+        /// </summary>
+        [Reply(3, (int)ProtocolCode.REQUEST)]
+        static void Relogin(GameTcpServer.Connection con, Packet request)
+        {
+            GameTcpServer.Connection old = con.Previous;
+            JSONObject summoner = (JSONObject)con.State.Part("summoner");
+            if (old == null || request.jsonObj.getLong("playId") != summoner.getLong("owner"))
+            {
+                con.Refuse(request, -1);
+                return;
+            }
+            var messages = new JSONArray();
+            lock (old)
+            {
+                con.seq = old.seq;
+                con.Sent = old.Sent;
+                foreach (var sent in old.Sent)
+                    if (sent.Key > request.jsonObj.getInt("sn"))
+                        messages.put(System.Convert.ToBase64String(sent.Value));
+            }
+            var content = new JSONObject();
+            content.put("sn", old.RequestSeq);
+            content.put("messages", messages);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Time sync: the server's clock, in milliseconds since 1970 (UTC).
+        /// </summary>
+        [Reply(1, 1)]
+        static void TimeSync(GameTcpServer.Connection con, Packet request)
+        {
+            con.Send(request.cmdid, request.module, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+        }
+
+        /// <summary>
+        /// The device log and the ping: taken, nothing to answer but the code.
+        /// </summary>
+        [Reply(5, (int)ProtocolCode.REQUEST)]
+        [Reply((int)ServerMessageCode.PING, (int)ProtocolCode.REQUEST)]
+        static void Taken(GameTcpServer.Connection con, Packet request)
+        {
+            con.Send(request.cmdid, request.module, null);
+        }
+
+        /// <summary>
+        /// The current stamina: the summoner's, the buys made today and when it last changed.
+        /// </summary>
+        [Reply(1, 4)]
+        static void CurrentEnergy(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject energy = (JSONObject)con.State.Part("energy");
+            JSONObject summoner = (JSONObject)con.State.Part("summoner");
+            var content = new JSONObject();
+            content.put("value", summoner.getInt("staminaNums"));
+            content.put("times", energy.getInt("times"));
+            content.put("lastValueTime", energy.getLong("lastValueTime"));
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Players near the player in the main city: the stand-in has one player, so none.
+        /// </summary>
+        [Reply((int)SocketCmd.NEAR_PLAYER, (int)AuthType.VALIDATED)]
+        static void NearPlayers(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            content.put("playerList", new JSONArray());
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The VIP gifts ([{lv, state}]).
+        /// </summary>
+        [Reply(5, 44)]
+        static void VipGifts(GameTcpServer.Connection con, Packet request)
+        {
+            con.Send(request.cmdid, request.module, con.State.Part("vipGifts"));
+        }
+
+        /// <summary>
+        /// The double-reward event ({} while none runs; else startTime, endTime, doubleMap).
+        /// </summary>
+        [Reply((int)NetCmd.ACTIVITY_DOUBLE_ACT, (int)NetType.BUSI_SERVER)]
+        static void DoubleReward(GameTcpServer.Connection con, Packet request)
+        {
+            con.Send(request.cmdid, request.module, con.State.Part("doubleReward"));
+        }
+
+        /// <summary>
+        /// The activity panel's data (the seven-day logins and the stamina meal).
+        /// </summary>
+        [Reply((int)NetCore.CmdServerID.OpenActivityPanel, (int)SObject.Module.ActivityModule)]
+        static void ActivityPanel(GameTcpServer.Connection con, Packet request)
+        {
+            con.Send(request.cmdid, request.module, con.State.Part("activityInit"));
         }
 
         [Reply(MODULE_BARRIER.COMMAND_GETPROGRESS, GameTcpServer.BarrierModule)]
