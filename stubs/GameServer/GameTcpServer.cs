@@ -25,6 +25,14 @@ namespace GameServer
         /// </summary>
         public const byte BarrierModule = 7;
 
+        /// <summary>
+        /// Refusal codes: a request the player's state does not allow, and one the player's money
+        /// cannot pay (the shop's code, which its handlers read). The texts the client shows for
+        /// them stand in systemmessage.csv, by "module_cmd_code".
+        /// </summary>
+        public const int Refused = -1;
+        public const int NotEnoughMoney = -2709;
+
         public GameTcpServer(int port, PlayerState state)
         {
             mState = state;

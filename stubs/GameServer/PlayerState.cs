@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the one player the stand-in knows, read from player.json.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace GameServer
@@ -36,6 +37,25 @@ namespace GameServer
                     return new JSONObject("{\"v\":" + value + "}").get("v");
                 return value;
             }
+        }
+
+        /// <summary>
+        /// The rows of one of the game's tables ("Data/Config/x.csv" of the client's data, the
+        /// servers' copy of the game's configuration), each split at its commas; the comment lines
+        /// are left out, and a table that is absent has no rows.
+        /// </summary>
+        public static List<string[]> Table(string file)
+        {
+            var rows = new List<string[]>();
+            using (Stream stream = PackTool.TextLoad.GetText(file))
+            {
+                if (stream == null)
+                    return rows;
+                foreach (string line in new StreamReader(stream).ReadToEnd().Split('\n'))
+                    if (line.Trim().Length > 0 && !line.StartsWith("//"))
+                        rows.Add(line.TrimEnd('\r').Split(','));
+            }
+            return rows;
         }
 
         /// <summary>

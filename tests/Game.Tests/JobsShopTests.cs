@@ -33,10 +33,10 @@ public class JobsShopTests
             && agent.m_dailyData != null && agent.m_dailyData.configDataList.Count == 1), "the mission panel did not list the tasks");
         missionData main = agent.m_missionNormalDataList[0];
         Assert.Equal("1001", main.configData.id);
-        Assert.Equal(0, main.status);
+        Assert.Equal(MissionConfig.Status.Finish, main.status);
 
         Singleton<missionNetMessage>.Instance.SendGetReward("1001");
-        Assert.True(MainCity.StepUntil(() => agent.m_missionNormalDataList.TrueForAll(m => m.configData.id != "1001" || m.status == 1)),
+        Assert.True(MainCity.StepUntil(() => agent.m_missionNormalDataList.TrueForAll(m => m.configData.id != "1001" || m.status == MissionConfig.Status.Done)),
             "the claimed task was not marked claimed");
 
         agent.missionPanel.ClosePanelImmediate();

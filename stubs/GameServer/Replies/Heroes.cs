@@ -6,7 +6,7 @@ namespace GameServer
     {
         /// <summary>
         /// Stage-up of an owned hero ({heroId, equipIds}): its stage in listHero goes one up; the
-        /// answer is {heroId, gradeLv}. A hero the player does not own gets no answer.
+        /// answer is {heroId, gradeLv}. A hero the player does not own is refused.
         /// </summary>
         [Reply(50, 2)]
         static void StageUp(GameTcpServer.Connection con, Packet request)
@@ -32,7 +32,10 @@ namespace GameServer
                 summoner.put("listHero", after);
             }
             if (stage < 0)
+            {
+                con.Refuse(request, GameTcpServer.Refused);
                 return;
+            }
             JSONObject content = new JSONObject();
             content.put("heroId", heroId);
             content.put("gradeLv", stage);

@@ -70,19 +70,20 @@ namespace GameServer
 
         /// <summary>
         /// Compose: the recipe's materials for its target, which comes at the recipe's rate (in
-        /// hundredths of a percent); the answer says whether it succeeded. A recipe the bag cannot
-        /// pay for gets no answer (the client drops a refusal unseen).
+        /// hundredths of a percent); the answer says whether it succeeded. An unknown recipe, or one
+        /// the bag cannot pay for, is refused.
         /// </summary>
         [Reply(20, Module)]
         static void Compose(GameTcpServer.Connection con, Packet request)
         {
             JSONObject recipe = (JSONObject)con.State.Part("itemCompose");
             string key = request.jsonObj.getInt("composeId").ToString();
-            if (!recipe.has(key))
+            if (!recipe.has(key) || !Pay(con, recipe.getJSONObject(key).getJSONObject("materials")))
+            {
+                con.Refuse(request, GameTcpServer.Refused);
                 return;
+            }
             recipe = recipe.getJSONObject(key);
-            if (!Pay(con, recipe.getJSONObject("materials")))
-                return;
             bool success = new Random().Next(10000) < recipe.getInt("rate");
             if (success)
                 Give(con, recipe.getString("target"), recipe.getInt("targetNum"));

@@ -15,7 +15,8 @@ namespace GameServer
 
         /// <summary>
         /// One draw of the draw asked for (pubsIndex): a free one uses up a free time, while any are
-        /// left; the goods come at random from those the draw holds.
+        /// left (else it is refused); the goods come at random from those the draw holds, into the
+        /// bag.
         /// </summary>
         [Reply(4, 5)]
         static void Draw(GameTcpServer.Connection con, Packet request)
@@ -29,12 +30,16 @@ namespace GameServer
                 if (request.jsonObj.getInt("costType") == 0)
                 {
                     if (pub.getInt("freeNum") <= 0)
+                    {
+                        con.Refuse(request, GameTcpServer.Refused);
                         return;
+                    }
                     pub.put("freeNum", pub.getInt("freeNum") - 1);
                 }
                 JSONArray goods = draw.getJSONArray("goods");
                 got.put("id", goods.getString(new System.Random().Next(goods.Count())));
                 got.put("nums", 1);
+                Items.Give(con, got.getString("id"), 1);
             }
             JSONArray items = new JSONArray();
             items.put(got);

@@ -27,7 +27,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Take the attachments: every item of the mail is marked got, and the mail comes back.
+        /// Take the attachments: every item of the mail not yet got goes to the bag (the items,
+        /// itemType 1) and is marked got, and the mail comes back. A mail without one is refused.
         /// </summary>
         [Reply(1, (int)ProtoIndexDefines.PTA_MAIL)]
         static void TakeAttachment(GameTcpServer.Connection con, Packet request)
@@ -36,15 +37,25 @@ namespace GameServer
             lock (con.State)
             {
                 JSONObject found = Find(con, request.jsonObj.getInt("mailId"));
-                if (found == null)
-                    return;
-                JSONArray items = found.getJSONArray("itemList");
-                for (int i = 0; i < items.Count(); i++)
-                    items.getJSONObject(i).put("get", true);
-                found.put("hasItem", false);
-                mail = found.ToString();
+                mail = found == null || !found.getBoolean("hasItem") ? null : found.ToString();
+                if (mail != null)
+                {
+                    JSONArray items = found.getJSONArray("itemList");
+                    for (int i = 0; i < items.Count(); i++)
+                    {
+                        JSONObject item = items.getJSONObject(i);
+                        if (!item.getBoolean("get") && item.getInt("itemType") == 1)
+                            Items.Give(con, item.getString("itemId"), item.getInt("itemNum"));
+                        item.put("get", true);
+                    }
+                    found.put("hasItem", false);
+                    mail = found.ToString();
+                }
             }
-            con.Send(request.cmdid, request.module, new JSONObject(mail));
+            if (mail == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, new JSONObject(mail));
         }
 
         [Reply(2, (int)ProtoIndexDefines.PTA_MAIL)]

@@ -17,9 +17,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Claim a finished task (status 0): it becomes claimed (1), a daily task leaves the list and
-        /// adds its liveliness; the reply names the task, its reward and the liveliness gained.
-        /// A task that is not finished gets no reward.
+        /// Claim a task ready to claim (MissionConfig.Status.Finish): it becomes claimed (Done), a
+        /// daily task leaves the list and adds its liveliness; its reward goes to the bag, and the
+        /// reply names the task, its reward and the liveliness gained. Any other task is refused.
         /// </summary>
         [Reply((int)MissionCmd.MISSION_GET_REWARD_OP, (int)MsgFaction.MISSION_OP)]
         static void GetReward(GameTcpServer.Connection con, Packet request)
@@ -36,7 +36,7 @@ namespace GameServer
                     for (int i = 0; i < tasks.Count(); i++)
                     {
                         JSONObject task = tasks.getJSONObject(i);
-                        if (task.getString("taskId") == taskId && task.getInt("status") == 0)
+                        if (task.getString("taskId") == taskId && task.getInt("status") == MissionConfig.Status.Finish)
                         {
                             int lively = task.optInt("lively");
                             content.put("livelyNum", lively);
@@ -47,15 +47,20 @@ namespace GameServer
                                 mission.put("livelyNum", mission.getInt("livelyNum") + lively);
                                 continue;
                             }
-                            task.put("status", 1);
+                            task.put("status", MissionConfig.Status.Done);
                         }
                         kept.put(task);
                     }
                     mission.put(list, kept);
                 }
             }
-            if (content.has("taskId"))
-                con.Send(request.cmdid, request.module, content);
+            if (!content.has("taskId"))
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            Rewards.Give(con, content.getString("rewardId"));
+            con.Send(request.cmdid, request.module, content);
         }
     }
 }

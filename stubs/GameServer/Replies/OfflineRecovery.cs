@@ -11,26 +11,42 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Claim one type (id) or all (-1): the times left of each claimed type come back as the
-        /// times received, and none are left.
+        /// Claim one type (id) or all (-1), paid in gold (type 2) or diamonds (type 1): the times
+        /// left of each claimed type come back as the times received, and none are left; each time
+        /// costs the type's price and gives its reward (OutReturnProcess.csv: typeId, -, title, -,
+        /// showReward, -, rmbBack and goldBack as "id|price"). Money that cannot pay is refused.
         /// </summary>
         [Reply(9, 40)]
         static void Claim(GameTcpServer.Connection con, Packet request)
         {
             int id = request.jsonObj.getInt("id");
+            bool gold = request.jsonObj.getInt("type") == 2;
             JSONObject got = new JSONObject();
             lock (con.State)
             {
                 JSONObject left = con.State.Json.getJSONObject("offlineRecovery").getJSONObject("returnMap");
-                foreach (string type in JSONObject.getNames(left))
+                long price = 0;
+                var rewards = new System.Collections.Generic.List<string[]>();
+                foreach (string[] row in PlayerState.Table("Data/Config/OutReturnProcess.csv"))
                 {
-                    int times = left.getInt(type);
+                    string type = row[0];
+                    int times = left.has(type) ? left.getInt(type) : 0;
                     if ((id == -1 || type == id.ToString()) && times > 0)
                     {
                         got.put(type, times);
-                        left.put(type, 0);
+                        price += long.Parse((gold ? row[7] : row[6]).Split('|')[1]) * times;
+                        rewards.Add(new[] { row[4], times.ToString() });
                     }
                 }
+                if (!con.AddMoney(gold ? -price : 0, gold ? 0 : -price))
+                {
+                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
+                    return;
+                }
+                foreach (string type in JSONObject.getNames(got))
+                    left.put(type, 0);
+                foreach (string[] reward in rewards)
+                    Rewards.Give(con, reward[0], int.Parse(reward[1]));
             }
             JSONObject content = new JSONObject();
             content.put("returnMap", got);

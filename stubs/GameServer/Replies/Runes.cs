@@ -6,7 +6,7 @@ namespace GameServer
     {
         /// <summary>
         /// Strengthen a held rune ({fuwenId}): its star goes one up; the answer is {star,
-        /// runeChain}. A rune the player does not hold gets no answer.
+        /// runeChain}. A rune the player does not hold is refused.
         /// </summary>
         [Reply(2, NetCore.NetCommand.ENTITY_PROPERTY_EXTEND)]
         static void Strengthen(GameTcpServer.Connection con, Packet request)
@@ -29,6 +29,8 @@ namespace GameServer
             }
             if (content != null)
                 con.Send(request.cmdid, request.module, content);
+            else
+                con.Refuse(request, GameTcpServer.Refused);
         }
     }
 }

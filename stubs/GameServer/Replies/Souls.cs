@@ -6,7 +6,7 @@ namespace GameServer
     {
         /// <summary>
         /// Compose a soul card from its shards ({shard: count} of the soul in the souls part); the
-        /// answer is true. A soul the bag cannot pay for gets no answer.
+        /// answer is true. A soul the bag cannot pay for is refused.
         /// </summary>
         [Reply(5, 43)]
         static void Compose(GameTcpServer.Connection con, Packet request)
@@ -14,7 +14,10 @@ namespace GameServer
             JSONObject souls = (JSONObject)con.State.Part("souls");
             string soul = request.jsonObj.getString("soulId");
             if (!souls.has(soul) || !Items.Pay(con, souls.getJSONObject(soul)))
+            {
+                con.Refuse(request, GameTcpServer.Refused);
                 return;
+            }
             Items.Give(con, soul, 1);
             con.Send(request.cmdid, request.module, true);
         }

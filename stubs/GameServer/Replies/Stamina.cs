@@ -31,18 +31,36 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Buy the stamina pack: the buys of the day go down by the number bought, while any are left.
+        /// Buy the stamina pack: each buy pays the day's next price, in gold or diamonds by the
+        /// pack's price type (StoreItemTempletConfig.PriceType), and gives the pack's item; the buys
+        /// of the day go down by the number bought. Another pack, or more buys than are left, is
+        /// refused, and a price the money cannot pay is refused as the shop refuses it.
         /// </summary>
         [Reply(2, 44)]
         static void BuyItem(GameTcpServer.Connection con, Packet request)
         {
+            int num = request.jsonObj.getInt("num");
             lock (con.State)
             {
                 JSONObject stamina = con.State.Json.getJSONObject("stamina");
-                int bought = stamina.getInt("packBought") + request.jsonObj.getInt("num");
-                if (request.jsonObj.getInt("id") != stamina.getInt("packId") || bought > stamina.getJSONArray("packPrices").Count())
+                JSONArray prices = stamina.getJSONArray("packPrices");
+                int bought = stamina.getInt("packBought");
+                if (request.jsonObj.getInt("id") != stamina.getInt("packId") || num < 1 || bought + num > prices.Count())
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
                     return;
-                stamina.put("packBought", bought);
+                }
+                long price = 0;
+                for (int i = bought; i < bought + num; i++)
+                    price += prices.getInt(i);
+                bool gold = stamina.getInt("packPriceType") == (int)StoreItemTempletConfig.PriceType.JinBi;
+                if (!con.AddMoney(gold ? -price : 0, gold ? 0 : -price))
+                {
+                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
+                    return;
+                }
+                stamina.put("packBought", bought + num);
+                Items.Give(con, stamina.getString("packItem"), num);
             }
             con.Send(request.cmdid, request.module, Pack(con, "nums"));
         }

@@ -42,7 +42,7 @@ namespace GameServer
             JSONObject summoner = (JSONObject)con.State.Part("summoner");
             if (old == null || request.jsonObj.getLong("playId") != summoner.getLong("owner"))
             {
-                con.Refuse(request, -1);
+                con.Refuse(request, GameTcpServer.Refused);
                 return;
             }
             var messages = new JSONArray();
@@ -70,10 +70,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The device log and the ping: taken, nothing to answer but the code.
+        /// Requests whose answer no handler reads (the device log, the ping, and the shop gifts
+        /// and birth milestone the events hub asks for): taken, the answer is the code alone.
         /// </summary>
         [Reply(5, (int)ProtocolCode.REQUEST)]
         [Reply((int)ServerMessageCode.PING, (int)ProtocolCode.REQUEST)]
+        [Reply(5, (int)NetCore.OperateIdx.SHOP_GIFT)]
+        [Reply(7, (int)NetCore.OperateIdx.BIRTH_MILESTONE)]
         static void Taken(GameTcpServer.Connection con, Packet request)
         {
             con.Send(request.cmdid, request.module, null);

@@ -19,7 +19,9 @@ namespace GameServer
 
         /// <summary>
         /// Sign today, while today's prize is still to be had: one more sign-in this month, and none
-        /// more today; the result is the day signed, or -1.
+        /// more today, and that sign-in's prize of the month (SignInConfig.csv: month, signInNum,
+        /// itemType, itemId, itemNum; an item is itemType 1) goes to the bag; the result is the day
+        /// signed, or -1.
         /// </summary>
         [Reply(2, 39)]
         static void Sign(GameTcpServer.Connection con, Packet request)
@@ -34,6 +36,10 @@ namespace GameServer
                     result = signIn.getInt("unSeqLoginCount") + 1;
                     signIn.put("unSeqLoginCount", result);
                     signIn.put("ableGetUnSeqPrize", false);
+                    string month = UIHelper.JavaTicks2DateTime(signIn.getLong("lastLoginTime")).Month.ToString();
+                    foreach (string[] prize in PlayerState.Table("Data/Config/SignInConfig.csv"))
+                        if (prize[1] == month && prize[2] == result.ToString() && prize[3] == "1")
+                            Items.Give(con, prize[4], int.Parse(prize[5]));
                 }
                 content.put("result", result);
                 content.put("vipdouble", false);
