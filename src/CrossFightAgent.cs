@@ -39,6 +39,7 @@ public class CrossFightAgent
         RegisterAgreement(-1, RecivePushChagePos);
         // 7).得到对手信息.
         RegisterAgreement(7, ReciveFriendInfo);
+        MainThread.instance.nguiManager.mainCityAgent.AddClickCallback(SystemManager.SystemEnum.CrossFight, SendCrossInfo);
     }
 
     #endregion

@@ -32,6 +32,7 @@ public class MobaAgent {
 		NetCore.NetDispatcher.RegisterMessage((int)MobaCmd.MobaGetRecord, (int)MsgFaction.MOBA, new NetCore.NetDispatcher.OnMessage(OnGetRecord));
 		NetCore.NetDispatcher.RegisterMessage((int)MobaCmd.MobaBuyCount, (int)MsgFaction.MOBA, new NetCore.NetDispatcher.OnMessage(OnBuyCount));
 		NetCore.NetDispatcher.RegisterMessage((int)MobaCmd.MobaCheckPlayerInfo, (int)MsgFaction.MOBA, new NetCore.NetDispatcher.OnMessage(OnCheckPlayerInfo));
+		MainThread.instance.nguiManager.mainCityAgent.AddClickCallback(SystemManager.SystemEnum.Moba, () => SendGetInfo());
 	}
 
 	/// <summary>

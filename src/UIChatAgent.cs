@@ -112,6 +112,9 @@ public class UIChatAgent
             teamChatCacheArrayOther.put(content);
             TeamAgent.pushTeamListMessage();
         }
+        // The main city's chat line shows the last message of the channels it lists.
+        if (channel != CHANNEL_TEAM)
+            MainThread.instance.nguiManager.mainCityAgent.GetChatPushTip(content);
         if (!IsPanelOpen && channel != CHANNEL_TEAM)
             MainThread.instance.nguiManager.mainCityAgent.ShowFlag(SystemManager.SystemEnum.Chat);
     }

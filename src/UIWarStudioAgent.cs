@@ -358,6 +358,15 @@ public class UIWarStudioAgent
         MainThread.instance.nguiManager.mainCityAgent.AddClickCallback(SystemManager.SystemEnum.warStudio,
             OpenMainPanel
             );
+        // The modes inside the war studio open from their own icons as their go-to links open them.
+        UIMainCityAgent mainCity = MainThread.instance.nguiManager.mainCityAgent;
+        mainCity.AddClickCallback(SystemManager.SystemEnum.goldLevel1, () => TaskOpenWarStudioPanel(WarStudioBossType.GoldBoss));
+        mainCity.AddClickCallback(SystemManager.SystemEnum.smallDragon, () => TaskOpenWarStudioPanel(WarStudioBossType.SmallDragonBoss));
+        mainCity.AddClickCallback(SystemManager.SystemEnum.searchTreasure, () => TaskOpenWarStudioPanel(WarStudioBossType.TreasureHunt));
+        mainCity.AddClickCallback(SystemManager.SystemEnum.runeRob, () => TaskOpenWarStudioPanel(WarStudioBossType.RuneBoss));
+        mainCity.AddClickCallback(SystemManager.SystemEnum.chaoShenZhiLu, () => TaskOpenWarStudioPanel(WarStudioBossType.ChaoShenZhiLu));
+        mainCity.AddClickCallback(SystemManager.SystemEnum.teamLevel, () => TaskOpenWarStudioPanel(WarStudioBossType.TeamWork));
+        mainCity.AddClickCallback(SystemManager.SystemEnum.SuoYaoTa, () => TaskOpenWarStudioPanel(WarStudioBossType.SuoYaoTa));
     }
 
     public void OpenMainPanel()

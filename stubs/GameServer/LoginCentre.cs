@@ -78,18 +78,21 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The reply LoginManager.ParseLoginData reads: one server, this machine's game server, and
-        /// the player's role on it.
+        /// The reply LoginManager.ParseLoginData reads: the servers of player.json in their areas,
+        /// each this machine's game server, and the player's role on the server it was made on.
         /// </summary>
         JSONObject ServerList(string userId)
         {
-            var server = (JSONObject)mState.Part("server");
+            var servers = (JSONArray)mState.Part("servers");
             var summoner = (JSONObject)mState.Part("summoner");
-            server.put("ip", "127.0.0.1");
-            server.put("port", mGamePort.ToString());
+            for (int i = 0; i < servers.Count(); i++)
+            {
+                servers.getJSONObject(i).put("ip", "127.0.0.1");
+                servers.getJSONObject(i).put("port", mGamePort.ToString());
+            }
 
             var role = new JSONObject();
-            role.put("serverId", server.getInt("serverId"));
+            role.put("serverId", Convert.ToInt32(mState.Part("roleServerId")));
             role.put("level", summoner.getInt("level"));
             role.put("name", summoner.getString("name"));
             var roles = new JSONArray();
@@ -105,7 +108,7 @@ namespace GameServer
             json.put("userId", userId);
             json.put("accessToken", "local-" + userId);
             json.put("address", string.Empty);
-            json.put("serverList", new JSONArray().put(server));
+            json.put("serverList", servers);
             json.put("userRoles", userRoles);
             return json;
         }
