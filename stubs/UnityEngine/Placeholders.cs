@@ -45,6 +45,7 @@ namespace UnityEngine
                         Append(owner.gameObject, field.TrimEnd('[', ']'), value);
                         continue;
                     }
+                    if (colon > 0 && owner != null && value.StartsWith("@") && Refer(owner.gameObject, field, go.transform.Find(value.Substring(1)))) continue; // "field: @a/b": it refers to the part at a/b
                     int count;
                     if (colon > 0 && owner != null && int.TryParse(value, out count))
                     {
@@ -101,6 +102,25 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>The field of that name on the part's components refers to the part at (a sibling's component,
+        /// a tab's content) in place of the part the rule made for it.</summary>
+        static bool Refer(GameObject go, string field, Transform at)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || at == null) continue;
+                object v = f.GetValue(c);
+                Transform made = v is GameObject ? ((GameObject)v).transform : v is Component ? ((Component)v).transform : null;
+                if (made != null && made.parent == go.transform && made.name == field) Object.DestroyImmediate(made.gameObject);
+                f.SetValue(c, Of(at, f.FieldType));
+                return true;
+            }
+            return false;
+        }
+
+        static object Of(Transform at, Type t) { return t == typeof(GameObject) ? at.gameObject : (object)at.gameObject.GetComponent(t); }
+
         /// <summary>An empty child at the path (e.g. "frame/content"), each missing part on the way made.</summary>
         static Transform Child(Transform at, string path)
         {
@@ -156,8 +176,9 @@ namespace UnityEngine
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 int n = old == null ? 0 : old.Count;
-                object item = Item(go, field + n, et, c);
-                foreach (string pair in values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                Transform at = values.StartsWith("@") ? go.transform.root.Find(values.Substring(1)) : null; // "field[]: @a/b": the part at a/b
+                object item = at == null ? Item(go, field + n, et, c) : Of(at, et);
+                foreach (string pair in at != null ? new string[0] : values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     int eq = pair.IndexOf('=');
                     FieldInfo m = eq > 0 ? et.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
