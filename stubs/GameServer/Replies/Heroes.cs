@@ -188,31 +188,51 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Stage-up of an owned hero ({heroId, equipIds}): its stage in listHero goes one up; the
-        /// answer is {heroId, gradeLv}. A hero the player does not own is refused.
+        /// The row of a table whose cell 1 is the key (a hero, a talent type) and whose cell at
+        /// levelCell is the level, or null.
+        /// </summary>
+        static string[] Row(string table, string key, int levelCell, int level)
+        {
+            foreach (string[] row in PlayerState.Table(table))
+            {
+                string[] cells = Roster.Cells(row);
+                if (cells.Length > levelCell && cells[1] == key && cells[levelCell] == level.ToString())
+                    return cells;
+            }
+            return null;
+        }
+
+        static string Cell(string[] row, int i) { return row.Length > i ? row[i] : ""; }
+
+        /// <summary>
+        /// Stage-up of an owned hero ({heroId, equipIds}): the next stage's row of
+        /// heroUp/HeroUpGrade.csv gives the summoner level it needs and its cost, whose materials the
+        /// bag pays and whose gear the equipIds give up; the answer is {heroId, gradeLv}. A hero not
+        /// owned, at the top stage, below the level, or short of the cost is refused.
         /// </summary>
         [Reply(50, 2)]
         static void StageUp(GameTcpServer.Connection con, Packet request)
         {
             string heroId = request.jsonObj.getString("heroId");
+            JSONArray equipIds = request.jsonObj.getJSONArray("equipIds");
             int stage = -1;
             lock (con.State)
             {
-                JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                JSONArray heroes = summoner.getJSONArray("listHero"), after = new JSONArray();
-                for (int i = 0; i < heroes.Count(); i++)
+                string[] hero = Hero(con, heroId);
+                int now;
+                int.TryParse(hero == null ? "" : hero[4], out now);
+                string[] next = hero == null ? null : Row("Data/Config/heroUp/HeroUpGrade.csv", heroId, 2, now + 1);
+                JSONObject materials = new JSONObject(), gear = new JSONObject();
+                foreach (string item in JSONObject.getNames(Materials(next == null ? null : Cell(next, 5))))
+                    (Forge.IsEquip(item) ? gear : materials).put(item, Materials(Cell(next, 5)).getInt(item));
+                if (next != null && int.Parse(next[4]) <= con.State.Json.getJSONObject("summoner").getInt("level")
+                    && Forge.CanTake(con, equipIds, gear) && Items.Pay(con, materials))
                 {
-                    string[] fields = heroes.getString(i).Split(',');
-                    if (fields[0] == heroId)
-                    {
-                        if (fields.Length < 5)
-                            System.Array.Resize(ref fields, 5);
-                        int.TryParse(fields[4], out stage);
-                        fields[4] = (++stage).ToString();
-                    }
-                    after.put(string.Join(",", fields));
+                    Forge.Take(con, equipIds);
+                    stage = now + 1;
+                    hero[4] = stage.ToString();
+                    SetHero(con, hero);
                 }
-                summoner.put("listHero", after);
             }
             if (stage < 0)
             {
@@ -223,6 +243,91 @@ namespace GameServer
             content.put("heroId", heroId);
             content.put("gradeLv", stage);
             con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Talent level-up ({heroId, gradeskillType}): a talent of the hero (heroUp/HeroGradeskillMap.csv)
+        /// that its stage has opened and whose next level the stage's talent limit allows; the next
+        /// level's row of heroUp/HeroUpGradeskill.csv gives the cost. The answer is {heroId,
+        /// gradeskillType, gradeskillLv}; anything else, or a cost the bag cannot pay, is refused.
+        /// </summary>
+        [Reply(51, 2)]
+        static void StageSkillUp(GameTcpServer.Connection con, Packet request)
+        {
+            string heroId = request.jsonObj.getString("heroId");
+            int type = request.jsonObj.getInt("gradeskillType"), level = -1;
+            lock (con.State)
+            {
+                string[] hero = Hero(con, heroId);
+                int stage, opens = -1;
+                int.TryParse(hero == null ? "" : hero[4], out stage);
+                foreach (string[] row in PlayerState.Table("Data/Config/heroUp/HeroGradeskillMap.csv"))
+                {
+                    string[] cells = Roster.Cells(row);
+                    if (cells.Length > 3 && cells[1] == heroId && System.Array.IndexOf(cells[2].Split(','), type.ToString()) >= 0)
+                        opens = int.Parse(cells[3]);
+                }
+                Dictionary<string, int> talents = Levels(hero == null ? null : hero[5]);
+                int now = talents.ContainsKey(type.ToString()) ? talents[type.ToString()] : 0;
+                string[] stageRow = hero == null ? null : Row("Data/Config/heroUp/HeroUpGrade.csv", heroId, 2, stage);
+                string[] next = Row("Data/Config/heroUp/HeroUpGradeskill.csv", type.ToString(), 4, now + 1);
+                if (opens >= 0 && stage >= opens && stageRow != null && now + 1 <= int.Parse(stageRow[7]) && next != null
+                    && Items.Pay(con, Materials(Cell(next, 6))))
+                {
+                    level = talents[type.ToString()] = now + 1;
+                    hero[5] = Join(talents);
+                    SetHero(con, hero);
+                }
+            }
+            if (level < 0)
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            JSONObject content = new JSONObject();
+            content.put("heroId", heroId);
+            content.put("gradeskillType", type);
+            content.put("gradeskillLv", level);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Talent reset ({heroId}): the reset costs of the talents' levels are paid and every talent
+        /// goes back to level 0; the answer is {success, heroId, gradeSkillList}. A hero not owned, or
+        /// a reset the bag cannot pay for, is refused.
+        /// </summary>
+        [Reply(54, 2)]
+        static void StageSkillReset(GameTcpServer.Connection con, Packet request)
+        {
+            string heroId = request.jsonObj.getString("heroId");
+            JSONObject content = null;
+            lock (con.State)
+            {
+                string[] hero = Hero(con, heroId);
+                Dictionary<string, int> talents = Levels(hero == null ? null : hero[5]);
+                JSONObject cost = new JSONObject(), list = new JSONObject();
+                foreach (var talent in talents)
+                {
+                    string[] row = talent.Value > 0 ? Row("Data/Config/heroUp/HeroUpGradeskill.csv", talent.Key, 4, talent.Value) : null;
+                    Materials(row == null ? null : Cell(row, 9), cost);
+                    list.put(talent.Key, 0);
+                }
+                if (hero != null && Items.Pay(con, cost))
+                {
+                    foreach (string type in new List<string>(talents.Keys))
+                        talents[type] = 0;
+                    hero[5] = Join(talents);
+                    SetHero(con, hero);
+                    content = new JSONObject();
+                    content.put("success", true);
+                    content.put("heroId", heroId);
+                    content.put("gradeSkillList", list);
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
         }
     }
 }
