@@ -329,5 +329,102 @@ namespace GameServer
             else
                 con.Send(request.cmdid, request.module, content);
         }
+
+        /// <summary>
+        /// Module of the costume commands (the client's PacketActionID.REQUEST).
+        /// </summary>
+        const byte Costumes = 51;
+
+        /// <summary>
+        /// The costume's row of fashionNew.csv (hero, getting way "hero|way", price id), or null.
+        /// </summary>
+        static string[] Costume(string fashionId)
+        {
+            foreach (string[] row in PlayerState.Table("Data/Config/fashionNew.csv"))
+                if (row[0] == fashionId)
+                    return row;
+            return null;
+        }
+
+        /// <summary>
+        /// Costume change ({fashionMapOnHero: {heroId: fashionId}}): an owned hero wears a costume
+        /// of its own that the player bought (heroClothesMap), or its own clothes ("-1"); the answer
+        /// carries the map. Anything else is refused.
+        /// </summary>
+        [Reply(1, Costumes)]
+        static void CostumeChange(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject map = request.jsonObj.getJSONObject("fashionMapOnHero");
+            bool done = false;
+            lock (con.State)
+            {
+                JSONObject clothes = con.State.Json.getJSONObject("summoner").getJSONObject("heroClothesMap");
+                foreach (string heroId in JSONObject.getNames(map))
+                {
+                    string fashionId = map.getString(heroId);
+                    string[] hero = Hero(con, heroId);
+                    bool bought = false;
+                    JSONArray owned = clothes.has(heroId) ? clothes.getJSONArray(heroId) : new JSONArray();
+                    for (int i = 0; i < owned.Count(); i++)
+                        bought |= owned.getJSONObject(i).getString("id") == fashionId;
+                    done = hero != null && (fashionId == "-1" || bought);
+                    if (!done)
+                        break;
+                    hero[2] = fashionId;
+                    SetHero(con, hero);
+                }
+            }
+            if (!done)
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            JSONObject content = new JSONObject();
+            content.put("fashionMapOnHero", map);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Costume buy ({fashionId}): a costume sold for money (getting way 3) that the player does
+        /// not own is paid at its price and joins its hero's costumes (pushed as -1 of the module);
+        /// the answer is true. One owned already, not for sale, or too dear is refused.
+        /// </summary>
+        [Reply(2, Costumes)]
+        static void CostumeBuy(GameTcpServer.Connection con, Packet request)
+        {
+            string fashionId = request.jsonObj.getString("fashionId");
+            string[] costume = Costume(fashionId);
+            JSONObject push = null;
+            lock (con.State)
+            {
+                JSONObject summoner = con.State.Json.getJSONObject("summoner"), clothes = summoner.getJSONObject("heroClothesMap");
+                string heroId = costume == null ? null : costume[1];
+                string[] hero = heroId == null ? null : Hero(con, heroId);
+                JSONArray owned = heroId != null && clothes.has(heroId) ? clothes.getJSONArray(heroId) : new JSONArray();
+                bool bought = false;
+                for (int i = 0; i < owned.Count(); i++)
+                    bought |= owned.getJSONObject(i).getString("id") == fashionId;
+                if (hero != null && !bought && costume[5] == heroId + "|3" && Pay(con, costume[8], new JSONObject()))
+                {
+                    JSONObject vo = new JSONObject();
+                    vo.put("id", fashionId);
+                    vo.put("endDate", 0);
+                    vo.put("haveTimeLimit", false);
+                    owned.put(vo);
+                    clothes.put(heroId, owned);
+                    push = new JSONObject();
+                    push.put("heroId", heroId);
+                    push.put("fashionIdOnHero", string.IsNullOrEmpty(hero[2]) ? "-1" : hero[2]);
+                    push.put("fashionVOs", owned);
+                }
+            }
+            if (push == null)
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            con.Send(-1, Costumes, push);
+            con.Send(request.cmdid, request.module, true);
+        }
     }
 }
