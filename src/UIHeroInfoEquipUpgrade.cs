@@ -248,7 +248,7 @@ public class UIHeroInfoEquipUpgrade : MonoBehaviour
 		{
 			fun();
 		}
-		UIPanelHintEffect.HintType hintType = default(UIPanelHintEffect.HintType);
+		UIPanelHintEffect.HintType hintType = new UIPanelHintEffect.HintType();
 		hintType.effectPanel = null;
 		hintType.effectType = UIPanelHintEffect.EffectType.Upgrade;
 		hintType.onCloseCallback = null;

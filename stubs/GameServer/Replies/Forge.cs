@@ -196,5 +196,198 @@ namespace GameServer
             else
                 con.Refuse(request, GameTcpServer.Refused);
         }
+
+        /// <summary>
+        /// The gold that raises gear from the level to the next (itemLevel.csv's price of the
+        /// level, itemPrice.csv's gold), or -1 past the table.
+        /// </summary>
+        static long LevelGold(int level)
+        {
+            foreach (string[] row in PlayerState.Table("Data/Config/itemLevel.csv"))
+                if (row[0] == level.ToString())
+                    foreach (string[] price in PlayerState.Table("Data/Config/itemPrice.csv"))
+                        if (price[0] == row[1])
+                            return long.Parse(price[2]);
+            return -1;
+        }
+
+        /// <summary>
+        /// Raises the piece a level at a time, at most to the summoner's level and to count levels,
+        /// while the gold pays (pushed as -3 of module 2); the levels gained.
+        /// </summary>
+        static int Upgrade(GameTcpServer.Connection con, JSONObject equip, int count)
+        {
+            int gained = 0, top = con.State.Json.getJSONObject("summoner").getInt("level");
+            while (gained < count && equip.getInt("level") < top)
+            {
+                long gold = LevelGold(equip.getInt("level"));
+                if (gold < 0 || !con.AddMoney(-gold, 0))
+                    break;
+                equip.put("level", equip.getInt("level") + 1);
+                gained++;
+            }
+            return gained;
+        }
+
+        static JSONObject Levelled(JSONObject equip)
+        {
+            JSONObject content = new JSONObject();
+            content.put("equipId", equip.getInt("equipId"));
+            content.put("level", equip.getInt("level"));
+            content.put("id", equip.getString("id"));
+            content.put("star", equip.getInt("star"));
+            return content;
+        }
+
+        /// <summary>
+        /// Gear upgrade ({equipId}) by one level (6) or as far as the gold goes (7), each level for
+        /// the gold itemLevel.csv asks and no higher than the summoner's level; the answer is
+        /// {equipId, level, id, star}. A piece not owned, at the summoner's level, or whose next
+        /// level the gold cannot pay is refused.
+        /// </summary>
+        [Reply(6, Module)]
+        [Reply(7, Module)]
+        static void Upgrade(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                if (equip != null && Upgrade(con, equip, request.cmdid == 6 ? 1 : int.MaxValue) > 0)
+                    content = Levelled(equip);
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Upgrade of a hero's gear ({equipIds}) each as far as the gold goes; the answer lists
+        /// {equipId, level} of each. Pieces not owned, or no level gained at all, are refused.
+        /// </summary>
+        [Reply(10, Module)]
+        static void UpgradeAll(GameTcpServer.Connection con, Packet request)
+        {
+            JSONArray ids = request.jsonObj.getJSONArray("equipIds"), content = new JSONArray();
+            int gained = 0;
+            lock (con.State)
+            {
+                for (int i = 0; i < ids.Count(); i++)
+                {
+                    JSONObject equip = Equip(con, ids.getInt(i));
+                    if (equip == null)
+                        continue;
+                    gained += Upgrade(con, equip, int.MaxValue);
+                    content.put(Levelled(equip));
+                }
+            }
+            if (gained == 0)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Gear compose ({configId, equipIds}): the recipe of itemEvolve.csv for that gear; its item
+        /// materials come out of the bag, its gear materials are the equipIds given, and the new
+        /// piece joins the player's gear. An unknown recipe, or materials the player lacks, is
+        /// refused.
+        /// </summary>
+        [Reply(5, Module)]
+        static void Compose(GameTcpServer.Connection con, Packet request)
+        {
+            string target = request.jsonObj.getString("configId");
+            JSONArray equipIds = request.jsonObj.getJSONArray("equipIds");
+            bool done = false;
+            lock (con.State)
+            {
+                foreach (string[] row in PlayerState.Table("Data/Config/itemEvolve.csv"))
+                {
+                    if (row.Length < 2 || row[1] != target || done)
+                        continue;
+                    JSONObject materials = new JSONObject(), gear = new JSONObject();
+                    for (int m = 2; m + 1 < row.Length; m += 2)
+                        if (row[m].Length > 0)
+                            (IsEquip(row[m]) ? gear : materials).put(row[m], int.Parse(row[m + 1]));
+                    if (CanTake(con, equipIds, gear) && Items.Pay(con, materials))
+                    {
+                        Take(con, equipIds);
+                        Give(con, target);
+                        done = true;
+                    }
+                }
+            }
+            if (done)
+                con.Send(request.cmdid, request.module, new JSONObject());
+            else
+                con.Refuse(request, GameTcpServer.Refused);
+        }
+
+        /// <summary>
+        /// Gear decompose ({equipIds}) of pieces no hero wears: each gives back what itemStrong.csv
+        /// pays for its quality and stars, the gold its levels cost (itemLevel.csv), and what
+        /// ItemForward.csv gives back for its forging. Pieces not owned or worn are refused.
+        /// </summary>
+        [Reply(4, Module)]
+        static void Decompose(GameTcpServer.Connection con, Packet request)
+        {
+            JSONArray equipIds = request.jsonObj.getJSONArray("equipIds");
+            bool done = equipIds.Count() > 0;
+            lock (con.State)
+            {
+                JSONObject back = new JSONObject();
+                long gold = 0;
+                for (int i = 0; i < equipIds.Count() && done; i++)
+                {
+                    JSONObject equip = Equip(con, equipIds.getInt(i));
+                    done = equip != null && !Worn(con, equipIds.getInt(i));
+                    if (!done)
+                        break;
+                    string quality = Item(equip.getString("id"))[3];
+                    foreach (string[] row in PlayerState.Table("Data/Config/itemStrong.csv"))
+                    {
+                        string[] cells = Roster.Cells(row);
+                        if (cells.Length > 8 && cells[1] == quality && cells[2] == equip.getInt("star").ToString())
+                            Heroes.Materials(cells[8], back);
+                    }
+                    for (int level = 1; level < equip.getInt("level"); level++)
+                        gold += System.Math.Max(0, LevelGold(level));
+                    foreach (string[] row in PlayerState.Table("Data/Config/ItemForward.csv"))
+                    {
+                        string[] cells = Roster.Cells(row);
+                        if (cells.Length > 9 && cells[2] == equip.getInt("forwardType").ToString() && cells[3] == equip.getInt("forwardLevel").ToString())
+                            Heroes.Materials(cells[9], back);
+                    }
+                }
+                if (done)
+                {
+                    Take(con, equipIds);
+                    foreach (string item in JSONObject.getNames(back))
+                        Items.Give(con, item, back.getInt(item));
+                    if (gold > 0)
+                        con.AddMoney(gold, 0);
+                }
+            }
+            if (done)
+                con.Send(request.cmdid, request.module, new JSONObject());
+            else
+                con.Refuse(request, GameTcpServer.Refused);
+        }
+
+        /// <summary>
+        /// Whether a hero wears the piece (the caller holds the lock).
+        /// </summary>
+        static bool Worn(GameTcpServer.Connection con, int equipId)
+        {
+            JSONArray heroes = con.State.Json.getJSONObject("summoner").getJSONArray("listHero");
+            for (int i = 0; i < heroes.Count(); i++)
+            {
+                string[] fields = heroes.getString(i).Split(',');
+                if (fields.Length > 3 && System.Array.IndexOf(fields[3].Split('|'), equipId.ToString()) >= 0)
+                    return true;
+            }
+            return false;
+        }
     }
 }
