@@ -4,7 +4,7 @@
 /// </summary>
 public enum EquipForwardDefine
 {
-    NoForward = 0,
+    NoForward = -1,
     Wind = 1,
     Fire = 2,
     Thunder = 3,

@@ -2,6 +2,7 @@
 // ({equipId, id, level, star, forwardType, forwardLevel, wakeCurr, wakeMap} a piece), the equips field
 // of listHero ("equipId|..." by slot) and the game's item tables (item.csv, itemType.csv,
 // itemEquipSlot.csv). Gear given is pushed as -5 of module 6, gear taken as -6.
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -388,6 +389,256 @@ namespace GameServer
                     return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The row of ItemForward.csv for the forging type and level, or null.
+        /// </summary>
+        static string[] Forward(int type, int level)
+        {
+            foreach (string[] row in PlayerState.Table("Data/Config/ItemForward.csv"))
+            {
+                string[] cells = Roster.Cells(row);
+                if (cells.Length > 8 && cells[2] == type.ToString() && cells[3] == level.ToString())
+                    return cells;
+            }
+            return null;
+        }
+
+        static JSONObject Forged(JSONObject equip)
+        {
+            JSONObject content = Levelled(equip);
+            content.put("id", int.Parse(equip.getString("id")));
+            content.put("success", true);
+            content.put("forwardType", equip.getInt("forwardType"));
+            content.put("forwardLevel", equip.getInt("forwardLevel"));
+            return content;
+        }
+
+        /// <summary>
+        /// Gear forging ({equipId, type}): an unforged piece takes the type at level 1, a forged one
+        /// its next level; the row of ItemForward.csv gives the quality, stars and level it needs and
+        /// the cost the bag pays. The answer is the piece with its forging. A piece not owned, a type
+        /// other than its own, a top level, or a need or cost not met is refused.
+        /// </summary>
+        [Reply(14, Module)]
+        static void Advance(GameTcpServer.Connection con, Packet request)
+        {
+            int type = request.jsonObj.getInt("type");
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                int now = equip == null ? -1 : equip.getInt("forwardType");
+                string[] next = equip == null || (now != -1 && now != type) ? null : Forward(type, now == -1 ? 1 : equip.getInt("forwardLevel") + 1);
+                if (next != null && int.Parse(Item(equip.getString("id"))[3]) >= int.Parse(next[4]) && equip.getInt("star") >= int.Parse(next[5])
+                    && equip.getInt("level") >= int.Parse(next[6]) && Items.Pay(con, Heroes.Materials(next[7])))
+                {
+                    equip.put("forwardType", type);
+                    equip.put("forwardLevel", int.Parse(next[3]));
+                    content = Forged(equip);
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Undoing a forging ({equipId}): the piece is unforged and the bag gets back what
+        /// ItemForward.csv returns for its forging; a piece not owned or not forged is refused.
+        /// </summary>
+        [Reply(21, Module)]
+        static void Recast(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                string[] now = equip == null ? null : Forward(equip.getInt("forwardType"), equip.getInt("forwardLevel"));
+                if (now != null)
+                {
+                    JSONObject back = Heroes.Materials(now.Length > 9 ? now[9] : null);
+                    foreach (string item in JSONObject.getNames(back))
+                        Items.Give(con, item, back.getInt(item));
+                    equip.put("forwardType", -1);
+                    equip.put("forwardLevel", 0);
+                    content = Forged(equip);
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// A setting of ConfigWake.csv by its key, or "".
+        /// </summary>
+        static string Wake(string key)
+        {
+            foreach (string[] row in PlayerState.Table("Data/Config/ConfigWake.csv"))
+                if (row.Length > 3 && row[2] == key)
+                    return row[3];
+            return "";
+        }
+
+        /// <summary>
+        /// The row of ItemWakeQuaConfig.csv of the quality (its top level, what a power given up
+        /// returns, its level cost ratio), or null.
+        /// </summary>
+        static string[] WakeQuality(int quality)
+        {
+            foreach (string[] row in PlayerState.Table("Data/Config/ItemWakeQuaConfig.csv"))
+                if (row[0] == quality.ToString())
+                    return Roster.Cells(row);
+            return null;
+        }
+
+        static readonly Random sRandom = new Random();
+
+        static JSONObject AwakenedVO(JSONObject equip)
+        {
+            JSONObject vo = new JSONObject();
+            vo.put("equipId", equip.getInt("equipId"));
+            vo.put("wakeCurr", equip.getJSONObject("wakeCurr"));
+            vo.put("wakeMap", equip.getJSONObject("wakeMap"));
+            return vo;
+        }
+
+        /// <summary>
+        /// One awakening of the piece (the caller holds the lock): the cost ConfigWake.csv names is
+        /// paid, a power given up returns what its quality returns, and a new power (a type of
+        /// ItemWakeTypeConfig.csv at a random quality of ItemWakeQuaConfig.csv, level 1) waits to
+        /// be placed; false when the cost cannot be paid.
+        /// </summary>
+        static bool Awaken(GameTcpServer.Connection con, JSONObject equip)
+        {
+            if (!Items.Pay(con, Heroes.Materials(Wake("equip:wakeCost"))))
+                return false;
+            JSONObject pending = equip.getJSONObject("wakeCurr");
+            string[] quality = pending.has("qua") ? WakeQuality(pending.getInt("qua")) : null;
+            JSONObject back = Heroes.Materials(quality == null ? null : quality[5]);
+            foreach (string item in JSONObject.getNames(back))
+                Items.Give(con, item, back.getInt(item));
+            int types = PlayerState.Table("Data/Config/ItemWakeTypeConfig.csv").Count, qualities = PlayerState.Table("Data/Config/ItemWakeQuaConfig.csv").Count;
+            JSONObject power = new JSONObject();
+            power.put("id", 0);
+            power.put("type", sRandom.Next(types) + 1);
+            power.put("qua", sRandom.Next(qualities) + 1);
+            power.put("level", 1);
+            equip.put("wakeCurr", power);
+            return true;
+        }
+
+        /// <summary>
+        /// Awakening ({equipId}) once (15) or, for ten times the cost at most, until a power of the
+        /// quality ConfigWake.csv ends a row at (16); the answer is {equipVO, count}. A piece not
+        /// owned, below the quality or the first slot's level, or a cost not met is refused.
+        /// </summary>
+        [Reply(15, Module)]
+        [Reply(16, Module)]
+        static void Awaken(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                int count = 0, times = request.cmdid == 15 ? 1 : int.Parse(Wake("equip:tenTime"));
+                if (equip != null && int.Parse(Item(equip.getString("id"))[3]) >= int.Parse(Wake("equip:quaLimitForWake"))
+                    && equip.getInt("level") >= int.Parse(Wake("equip:levelLimitForWake").Split(':')[0]))
+                    while (count < times && Awaken(con, equip))
+                        if (++count > 0 && equip.getJSONObject("wakeCurr").getInt("qua") >= int.Parse(Wake("equip:quaEndForWake")))
+                            break;
+                if (count > 0)
+                {
+                    content = new JSONObject();
+                    content.put("equipVO", AwakenedVO(equip));
+                    content.put("count", count);
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Placing the waiting power ({equipId, wakeId}) in the slot a level of ConfigWake.csv opens
+        /// (which the piece's level must reach); the answer is {equipVO, wakeRepl}. No power
+        /// waiting, or a slot not open, is refused.
+        /// </summary>
+        [Reply(18, Module)]
+        static void Replace(GameTcpServer.Connection con, Packet request)
+        {
+            int wakeId = request.jsonObj.getInt("wakeId");
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                JSONObject pending = equip == null ? null : equip.getJSONObject("wakeCurr");
+                if (pending != null && pending.has("qua") && System.Array.IndexOf(Wake("equip:levelLimitForWake").Split(':'), wakeId.ToString()) >= 0
+                    && equip.getInt("level") >= wakeId)
+                {
+                    pending.put("id", wakeId);
+                    equip.getJSONObject("wakeMap").put(wakeId.ToString(), pending);
+                    equip.put("wakeCurr", new JSONObject());
+                    content = new JSONObject();
+                    content.put("equipVO", AwakenedVO(equip));
+                    content.put("wakeRepl", pending);
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Raising a placed power ({equipId, wakeId}) a level (17) or as far as the bag pays (19):
+        /// each level costs ItemWakeLevelCost.csv's cost of the level times its quality's ratio, up
+        /// to the quality's top level. The answer is {equipVO, wakeId, level}; a power not placed,
+        /// at its top, or a level the bag cannot pay is refused.
+        /// </summary>
+        [Reply(17, Module)]
+        [Reply(19, Module)]
+        static void AwakenLevel(GameTcpServer.Connection con, Packet request)
+        {
+            int wakeId = request.jsonObj.getInt("wakeId"), gained = 0;
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                JSONObject power = equip != null && equip.getJSONObject("wakeMap").has(wakeId.ToString()) ? equip.getJSONObject("wakeMap").getJSONObject(wakeId.ToString()) : null;
+                string[] quality = power == null ? null : WakeQuality(power.getInt("qua"));
+                while (quality != null && power.getInt("level") < int.Parse(quality[2]) && (request.cmdid == 19 || gained == 0))
+                {
+                    JSONObject cost = null;
+                    foreach (string[] row in PlayerState.Table("Data/Config/ItemWakeLevelCost.csv"))
+                        if (row[0] == power.getString("level"))
+                        {
+                            string[] item = row[2].Split('|');
+                            cost = new JSONObject();
+                            cost.put(item[0], (int)(int.Parse(item[1]) * float.Parse(quality[7], System.Globalization.CultureInfo.InvariantCulture)));
+                        }
+                    if (cost == null || !Items.Pay(con, cost))
+                        break;
+                    power.put("level", power.getInt("level") + 1);
+                    gained++;
+                }
+                if (gained > 0)
+                {
+                    content = new JSONObject();
+                    content.put("equipVO", AwakenedVO(equip));
+                    content.put("wakeId", wakeId);
+                    content.put("level", power.getInt("level"));
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
         }
     }
 }
