@@ -10,49 +10,168 @@ using Xunit;
 public class JobsRosterTests
 {
     [Fact]
-    public void TheHeroHallListsTheOwnedHero()
+    public void TheHeroHallUnlocksAHeroAndSavesTheLineup()
     {
         MainCity.Run(typeof(JobsRosterTests), nameof(HeroHall));
     }
 
     /// <summary>
-    /// The hall icon's entry: the roster lists hero 101 (owned, unlocked, its power shown) and
-    /// puts it in the first lineup slot.
+    /// Whether a hint with that text shows.
     /// </summary>
-    static void HeroHall()
+    static bool Hinted(string text)
     {
-        NGUIManager.instance.hallAgentNew.CheckOpen();
-        UIPanelSummonerHallNewTwo hall = null;
-        Assert.True(MainCity.StepUntil(() => (hall = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) as UIPanelSummonerHallNewTwo) != null
-            && hall.m_listRank.Count > 0), "the hero hall did not open with the roster");
-        EndlessSVItemNew item = hall.m_listRank.Select(go => go.GetComponent<EndlessSVItemNew>()).Single(i => i.roleid == "101");
-        Assert.False(item.sprLock.gameObject.activeSelf, "the owned hero shows locked");
-        Assert.Equal(GameData.instance.summoner.GetRoleData("101").m_attriAgent.GetRoleCapacity().ToString(), item.labPoint.text);
-
-        hall.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) == null));
+        return NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(true).Any(l => l.text == text);
     }
 
-    [Fact]
-    public void AStageUpRaisesTheHerosStage()
+    static EndlessSVItemNew HallItem(UIPanelSummonerHallNewTwo hall, string roleid)
     {
-        MainCity.Run(typeof(JobsRosterTests), nameof(StageUp));
+        return hall.m_listRank.Select(go => go.GetComponent<EndlessSVItemNew>()).Single(i => i.roleid == roleid);
     }
 
     /// <summary>
-    /// The stage-up button's request for hero 101 (no gear spent): the stand-in's answer raises the
-    /// hero's stage by one and the upgrade effect shows.
+    /// The summonerHall icon opens the hall: three heroes with their power, the Mage locked. An
+    /// empty main slot is refused with its text; the Mage is unlocked for its tokens; the detail's
+    /// lineup button puts the Swordsman back and the Archer beside him, and leaving the hall saves
+    /// the lineup.
     /// </summary>
-    static void StageUp()
+    static void HeroHall()
     {
-        StageRoleAgent stage = GameData.instance.summoner.GetRoleData("101").stageAgent;
-        int before = stage.m_stage;
-        NGUIManager.instance.heroStageAgent.SendStageUp("101", new System.Collections.Generic.List<int>());
-        UIPanelHintEffect effect = null;
-        Assert.True(MainCity.StepUntil(() => stage.m_stage == before + 1 && (effect = UIPanelBase.Get<UIPanelHintEffect>()) != null && effect.gameObject.activeSelf),
-            "the stage did not go up");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.summonerHall).button.gameObject);
+        UIPanelSummonerHallNewTwo hall = null;
+        Assert.True(MainCity.StepUntil(() => (hall = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) as UIPanelSummonerHallNewTwo) != null
+            && hall.m_listRank.Count == 3 && !hall.IsHandleing()), "the hero hall did not open with the roster");
+        Assert.Equal(new[] { "25", "30", "41" }, new[] { "101", "102", "103" }.Select(id => HallItem(hall, id).labPoint.text));
+        Assert.True(HallItem(hall, "103").sprLock.gameObject.activeSelf, "the Mage is not shown locked");
+        Assert.Equal("Swordsman", hall.m_arrayContainer[0].lab_name.text);
+        Assert.False(hall.m_arrayContainer[2].isOpen, "the third slot is open below its level");
 
-        effect.ClosePanelImmediate();
+        MainCity.Click(hall.m_arrayContainer[0].btn_del.gameObject);
+        MainCity.Click(hall.m_btnReturn.gameObject);
+        Assert.True(Hinted("Choose a main hero first."), "the empty main slot was not refused");
+        Assert.Same(hall, BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER));
+
+        SummonerDataMe summoner = GameData.instance.summoner;
+        UIHeroDetailNew detail = null;
+        MainCity.Click(HallItem(hall, "103").uiButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null), "the hero's detail did not open");
+        Assert.Equal("Unlocked with 10 Mage Tokens.", detail.m_lock_lable.text);
+        MainCity.Click(detail.btn_Open.gameObject);
+        Assert.True(MainCity.StepUntil(() => !summoner.GetRoleData("103").m_isLock), "the Mage was not unlocked");
+        Assert.Equal(0, summoner.bag.GetItemByID("30401"));
+        MainCity.Click(detail.m_btn_return.gameObject);
+
+        foreach (string id in new[] { "101", "102" })
+        {
+            MainCity.Click(HallItem(hall, id).uiButton.gameObject);
+            Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null && detail.btn_GoSite.isEnabled));
+            MainCity.Click(detail.btn_GoSite.gameObject);
+            Assert.True(MainCity.StepUntil(() => hall.m_arrayContainer.Any(c => c.heroID == id)), "the hero did not go into the lineup");
+        }
+        Assert.Equal(new[] { "101", "102" }, hall.m_arrayContainer.Take(2).Select(c => c.heroID));
+        Assert.Equal("2", HallItem(hall, "102").labSite.text);
+
+        MainCity.Click(hall.m_btnReturn.gameObject);
+        Assert.True(MainCity.StepUntil(() => summoner.GetBattleList().Count == 2 && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) == null),
+            "the lineup was not saved");
+        Assert.Equal(new[] { "101", "102" }, summoner.GetBattleList());
+    }
+
+    [Fact]
+    public void HeroDevelopmentLevelsASkillAndRaisesTheStage()
+    {
+        MainCity.Run(typeof(JobsRosterTests), nameof(HeroDevelopment));
+    }
+
+    /// <summary>
+    /// The skill icon opens the hero's skill tab: the Wind Blade's second level is learnt for its
+    /// books and gold, the third, whose gold the player lacks, is refused with its text. The stage
+    /// tab raises the hero to stage 1 for two stage stones.
+    /// </summary>
+    static void HeroDevelopment()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.skill).button.gameObject);
+        UIHeroInfoPanel info = null;
+        Assert.True(MainCity.StepUntil(() => (info = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_HERO_INFO_NEW) as UIHeroInfoPanel) != null
+            && info.skillInfo.activeSelf), "the hero's skill tab did not open");
+        UIPanelSkillNew2 skills = info.skillInfo.GetComponentInChildren<UIPanelSkillNew2>();
+        Assert.Equal(new[] { "Wind Blade", "Wind Blade II", "Wind Blade III" },
+            Enumerable.Range(0, 3).Select(i => skills.skillTreeFir.GetItem<UISkillItem>(i).name.text));
+
+        SummonerDataMe summoner = GameData.instance.summoner;
+        SkillLevelAgent hero = summoner.GetRoleData("101").skillLevelAgent;
+        UISkillItem second = skills.skillTreeFir.GetItem<UISkillItem>(1);
+        MainCity.Click(second.itemEx.gameObject);
+        Assert.Equal("Wind Blade II", skills.uiDesView.skillName.text);
+        MainCity.Click(skills.uiDesView.btnLvUp.gameObject);
+        Assert.True(MainCity.StepUntil(() => hero.GetSkillLevel(0) == 2), "the skill did not level up");
+        Assert.Equal(7000, summoner.money.GetById(0));
+        Assert.Equal(4, summoner.bag.GetItemByID("30501"));
+        Assert.Equal((int)UISkillItem.State.normal, second.itemEx.m_curState);
+
+        MainCity.Click(skills.skillTreeFir.GetItem<UISkillItem>(2).itemEx.gameObject);
+        MainCity.Click(skills.uiDesView.btnLvUp.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted("You cannot learn this skill level: too little gold or materials or too low a level.")),
+            "the level the gold cannot pay was not refused");
+        Assert.Equal(2, hero.GetSkillLevel(0));
+
+        MainCity.Click(info.stage.gameObject);
+        Assert.True(MainCity.StepUntil(() => info.stageInfo.activeSelf), "the stage tab did not open");
+        MainCity.Click(info.StageView.m_btnStageUp.gameObject);
+        UIPanelHeroStageUp stageUp = null;
+        Assert.True(MainCity.StepUntil(() => (stageUp = MainCity.Shown<UIPanelHeroStageUp>("HeroStageUp")) != null), "the stage-up screen did not open");
+        Assert.Equal("6/2", stageUp.m_costGroup.GetItem<UIStageCostMaterialItem>(0).cost.text);
+        MainCity.Click(stageUp.m_btnUp.gameObject);
+        Assert.True(MainCity.StepUntil(() => summoner.GetRoleData("101").stageAgent.m_stage == 1 && info.StageView.m_stage.text == "+1"), "the stage did not go up");
+        Assert.Equal(4, summoner.bag.GetItemByID("30601"));
+    }
+
+    [Fact]
+    public void TheForgeUpgradesAndComposesGear()
+    {
+        MainCity.Run(typeof(JobsRosterTests), nameof(Forge));
+    }
+
+    /// <summary>
+    /// The equip icon opens the forge on its upgrade tab: the Iron Sword goes up a level for the
+    /// gold itemLevel.csv asks, the Flame Sword at the summoner's level is refused with its text;
+    /// the compose tab makes a Steel Sword of ten shards.
+    /// </summary>
+    static void Forge()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.equip).button.gameObject);
+        UIEquipInfoPanel forge = null;
+        Assert.True(MainCity.StepUntil(() => (forge = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_EQUIP_INFO) as UIEquipInfoPanel) != null
+            && forge.content_upgrade.gameObject.activeSelf && !forge.content_compose.gameObject.activeSelf), "the forge did not open on its upgrade tab");
+        var weapons = forge.content_upgrade.equipItemList.Get<UIEquipInfoItemData>().Where(i => i.gameObject.activeSelf).ToList();
+        Assert.Equal(new[] { "10103", "10102", "10102", "10101" }, weapons.Select(i => (string)i.equipData.itemid));
+
+        SummonerDataMe summoner = GameData.instance.summoner;
+        UIEquipInfoUpgradeDetail detail = UIEquipInfoUpgradeDetail.instance;
+        UIEquipInfoItemData ironSword = weapons[3];
+        MainCity.Click(ironSword.toDetail.gameObject);
+        Assert.Equal("Lv5", detail.itemLevel.text);
+        MainCity.Click(detail.upgrade.gameObject);
+        MainCity.Click(detail.equipUpgradePanel.enterUpgrade.gameObject);
+        Assert.True(MainCity.StepUntil(() => ironSword.level.text == "Lv6"), "the Iron Sword did not go up a level");
+        Assert.Equal(9500, summoner.money.GetById(0));
+
+        MainCity.Click(weapons[0].toDetail.gameObject);
+        MainCity.Click(detail.upgrade.gameObject);
+        MainCity.Click(detail.equipUpgradePanel.enterUpgrade.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted("The gear cannot go up a level: it is at your level or you have too little gold.")),
+            "the gear at the summoner's level was not refused");
+        Assert.Equal(10, (int)summoner.equip.GetEquip(5).level);
+
+        MainCity.Click(forge.button_toCompose.gameObject);
+        Assert.True(MainCity.StepUntil(() => forge.content_compose.gameObject.activeSelf && UIEquipInfoComposeDetail.instance != null), "the compose tab did not open");
+        UIEquipInfoComposeDetail compose = UIEquipInfoComposeDetail.instance;
+        Assert.Equal("12/10", forge.content_compose.equipItemList.GetActive<UIEquipComposeItem>().Single().suipianData.text);
+        MainCity.Click(compose.button_toEvolveYes.gameObject);
+        Assert.True(MainCity.StepUntil(() => summoner.equip.GetEquipCountByItemId("10102").Count == 3), "the Steel Sword was not composed");
+        Assert.Equal(2, summoner.bag.GetItemByID("10112"));
     }
 
     [Fact]
