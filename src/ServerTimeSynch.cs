@@ -157,8 +157,8 @@ public class ServerTimeSynch : Singleton<ServerTimeSynch>
 
   /// <summary>
   /// If this week's start has passed by less than duration_secs, the start is kept and esctime
-  /// holds the seconds left. For example, a start 100 s ago with a 300 s duration gives esctime
-  /// 200. Otherwise the start moves a week ahead and esctime stays 0.
+  /// holds the seconds gone since it. For example, a start 100 s ago with a 300 s duration gives
+  /// esctime 100. Otherwise the start moves a week ahead and esctime stays 0.
   /// </summary>
   public int register_week_time_duration(int day, int hours, int minute, int seconds, int duration_secs, out int esctime, TimerMgr.TimerFun fun, object p = null) {
     DateTime dt = ServerTime();
@@ -170,7 +170,7 @@ public class ServerTimeSynch : Singleton<ServerTimeSynch>
     if (d < 0) {
       var sec = -(int)t1.TotalSeconds;
       if (sec < duration_secs) {
-        esctime = duration_secs - sec;
+        esctime = sec;
       } else {
         t = t.AddDays(7);
       }

@@ -2,56 +2,153 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The city jobs, each from the main city as the player reaches it, against the servers' stand-in.
+/// The city jobs and the way back to the login panel, each from the main city as the player
+/// reaches it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
 public class JobsCityTests
 {
     [Fact]
-    public void MainCityIconOpensItsFeatureAndTheCityComesBack()
+    public void MainCityIconsOpenTheirScreensAndTheCityComesBack()
     {
-        MainCity.Run(typeof(JobsCityTests), nameof(MainCityIcon));
+        MainCity.Run(typeof(JobsCityTests), nameof(MainCityIcons));
     }
 
     /// <summary>
-    /// A main-city icon as the prefab sets it up (the compose screen, system forge): a tap opens
-    /// its screen and tells the guides which system was entered; closing the screen shows the city
-    /// again with the player's data.
+    /// Two of the icons the main city's prefab ships (mail, chat): a tap opens the icon's screen
+    /// with its data and tells the guides which system was entered; the screen's close button
+    /// brings the city back with the player's data.
     /// </summary>
-    static void MainCityIcon()
+    static void MainCityIcons()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        GameObject button = new GameObject("forge");
-        button.transform.SetParent(city.transform, false);
-        UIPanelMainCity.MainCityIcon icon = new UIPanelMainCity.MainCityIcon
-        {
-            type = UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE,
-            sys = SystemManager.SystemEnum.forge,
-            direction = UIPanelMainCity.MainCityIcon.Direciton.none,
-            button = button.AddComponent<UIButton>(),
-            sprite = button.AddComponent<UISprite>(),
-        };
-        icon.Init(MainThread.instance, city);
         object entered = null;
         CE.Connection<int> onEnter = CE.GlobalEventSet.SubscribeEvent(CE.eEventType.guide_enterSysPanel, args => { entered = args.m_obj; return true; });
         try
         {
-            MainCity.Click(button);
-            UIPanelBase compose = null;
-            Assert.True(MainCity.StepUntil(() => (compose = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE)) != null),
-                "the icon did not open the compose screen");
-            Assert.Equal(SystemManager.SystemEnum.forge, entered);
+            foreach (SystemManager.SystemEnum sys in new[] { SystemManager.SystemEnum.Mail, SystemManager.SystemEnum.Chat })
+            {
+                UIPanelMainCity.MainCityIcon icon = city.GetIcon(sys);
+                MainCity.Click(icon.button.gameObject);
+                UIPanelBase screen = null;
+                Assert.True(MainCity.StepUntil(() => (screen = BootScene.ShownPanel(icon.type)) != null), "the " + sys + " icon opened nothing");
+                Assert.Equal(sys, entered);
+                if (screen is UIMail)
+                {
+                    Assert.True(MainCity.StepUntil(() => ((UIMail)screen).m_title.text == "Welcome"), "the mailbox shows no mail");
+                }
 
-            compose.ClosePanelImmediate();
-            Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) == null
-                && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null), "the city did not come back");
+                MainCity.Click(screen.closeButton.gameObject);
+                Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(icon.type) == null
+                    && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null), "the city did not come back after " + sys);
+            }
             Assert.Equal(GameData.instance.summoner.name, city.label_roleName.text);
         }
         finally
         {
             onEnter.disconnect();
-            Object.Destroy(button);
         }
+    }
+
+    [Fact]
+    public void LogoutGoesBackToTheLoginPanelWhereTheAgreementShowsAndAnotherServerIsEntered()
+    {
+        MainCity.Run(typeof(JobsCityTests), nameof(LogoutAndServerChoice));
+    }
+
+    /// <summary>
+    /// Job 1: the settings' logout (avatar, settings) goes back to the login panel offering the
+    /// server of the player's role; its agreement link pages through UserAgre.csv; its server
+    /// button lists the login centre's servers, and the second recommended one chosen is the one
+    /// the login panel enters: the main city opens again on that server.
+    /// </summary>
+    static void LogoutAndServerChoice()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.button_showRoleInfo.gameObject);
+        UIPanelSummonerInfo info = null;
+        Assert.True(MainCity.StepUntil(() => (info = MainCity.Shown<UIPanelSummonerInfo>("summonerInfo")) != null));
+        MainCity.Click(info.button_setting.gameObject);
+        UIPanelSysSetting settings = null;
+        Assert.True(MainCity.StepUntil(() => (settings = MainCity.Shown<UIPanelSysSetting>("sysSetting")) != null), "the settings did not open");
+        MainCity.Click(settings.btnLogin.gameObject);
+        LoginGamePanel login = null;
+        Assert.True(MainCity.StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
+            && LoginManager.Instance.login_state_flag, 30), "the logout did not end on the login panel");
+        Assert.Equal("Local 1", login.serverNameLable.text);
+
+        MainCity.Click(login.agreement_button.gameObject);
+        UIAgreementPanel agreement = null;
+        Assert.True(MainCity.StepUntil(() => (agreement = MainCity.Shown<UIAgreementPanel>("UiAgreement")) != null), "the agreement did not open");
+        Assert.StartsWith("User agreement page 1", agreement.mNGUISymbolText.Text);
+        Assert.Equal("/2", agreement.m_allPageLabel.text);
+        MainCity.Click(agreement.m_rightBtn.gameObject);
+        Assert.StartsWith("User agreement page 2", agreement.mNGUISymbolText.Text);
+        MainCity.Click(agreement.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIAgreementPanel>("UiAgreement") == null));
+
+        MainCity.Click(login.changeSeverButton.gameObject);
+        UIPanelServerSelect select = null;
+        Assert.True(MainCity.StepUntil(() => (select = MainCity.Shown<UIPanelServerSelect>("SelectServer")) != null), "the server list did not open");
+        MainCity.Click(select.m_groupLeft.GetItem<UIAreaItem1>(1).buttonOnclick.gameObject);
+        UIServerItem2 second = select.m_pageTuiJian.m_group.GetItem<UIServerItem2>(1);
+        Assert.Equal("Local 2", second.serverName.text);
+        MainCity.Click(second.itemEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
+            && login.serverNameLable.text == "Local 2"), "the login panel does not offer the server chosen");
+
+        MainCity.Click(login.enterButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
+            && city.label_roleName.text == GameData.instance.summoner.name, 60), "the main city did not open again");
+        Assert.Equal(2, LoginManager.Instance.lastServerId);
+    }
+
+    [Fact]
+    public void TheCityHubShowsTheHeroOtherPlayersTheShopsGoodsAndTheChatLine()
+    {
+        MainCity.Run(typeof(JobsCityTests), nameof(CityHub));
+    }
+
+    /// <summary>
+    /// Job 3: the player's hero stands on the city's born point and the other players in the city
+    /// walk in; gold + opens the shop's items and diamond + its recharge goods, as the stand-in
+    /// lists them; a world message sent from the chat shows on the city's chat line.
+    /// </summary>
+    static void CityHub()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        Vector3 hero = MainThread.instance.roleManager.battlePlayer.transform.position;
+        Assert.Equal(0f, hero.x, 2);
+        Assert.Equal(0f, hero.z, 2);
+        Assert.True(MainCity.StepUntil(() => MainThread.instance.roleManager.GetAllRoleByFlag(GlobalRemotePlayer.Remote_Player_Flag).Count == 2),
+            "the city's other players did not come");
+
+        UIShopInfoAgent shop = MainThread.instance.nguiManager.shopInfoAgent;
+        MainCity.Click(city.button_addGold.gameObject);
+        UIShopInfo panel = null;
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIShopInfo>("UIShopInfo")) != null && shop.shopItemDataList.Count == 2),
+            "gold + did not open the shop with its goods");
+        Assert.Equal("50101", shop.shopItemDataList[0].showItemId);
+        Assert.Equal(100, shop.shopItemDataList[0].priceShowNum);
+        MainCity.Click(panel.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIShopInfo>("UIShopInfo") == null));
+
+        MainCity.Click(city.button_addZS.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIShopInfo>("UIShopInfo") != null && shop.shopRechargeDataList.Count == 2),
+            "diamond + did not open the recharge goods");
+        Assert.Equal("Month card", shop.shopRechargeDataList[1].payConfig.name);
+        MainCity.Click(panel.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIShopInfo>("UIShopInfo") == null));
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Chat).button.gameObject);
+        UIChatPanel chat = null;
+        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null));
+        chat.chatWorld.m_editInput.value = "hello";
+        MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
+        Assert.True(MainCity.StepUntil(() => chat.chatWorld.m_editInput.value == string.Empty), "the message did not come back");
+        MainCity.Click(chat.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null));
+        Assert.Equal(GameData.instance.summoner.name + ":hello", city.chatPushTip.msgLabel.text);
     }
 
     [Fact]

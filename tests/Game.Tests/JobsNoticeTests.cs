@@ -10,6 +10,28 @@ using Xunit;
 public class JobsNoticeTests
 {
     [Fact]
+    public void TheMarqueeScrollsTheServersNoticeAndAGameNotice()
+    {
+        MainCity.Run(typeof(JobsNoticeTests), nameof(Marquee));
+    }
+
+    /// <summary>
+    /// Job 41: in the main city the servers push their running server notice and a game notice
+    /// (a table type whose item id the game names); the marquee scrolls the server notice first,
+    /// right to left, then the game notice.
+    /// </summary>
+    static void Marquee()
+    {
+        UINoticeManager marquee = NGUIManager.instance.hintPanel.noticeManager;
+        Assert.True(MainCity.StepUntil(() => marquee.m_textLabel.Text.Contains("The server restarts at 24:00 for maintenance.")),
+            "the marquee did not show the server notice");
+        float start = marquee.m_textLabel.transform.localPosition.x;
+        Assert.True(MainCity.StepUntil(() => marquee.m_textLabel.transform.localPosition.x < start - 50f), "the notice does not scroll");
+        Assert.True(MainCity.StepUntil(() => marquee.m_textLabel.Text.Contains("Alice bought Stamina Potion in the shop!"), 40),
+            "the marquee did not show the game notice");
+    }
+
+    [Fact]
     public void ARulesButtonShowsTheModesRulesText()
     {
         MainCity.Run(typeof(JobsNoticeTests), nameof(RulesText));
