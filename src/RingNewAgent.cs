@@ -36,6 +36,7 @@ public class RingNewAgent
         // in ring state or history.
         NetDispatcher.RegisterMessage(-1, (int)MSG.RING_NEW_MSG, ReceivePushRingInfoOnLogin);
         NetDispatcher.RegisterMessage(-2, (int)MSG.RING_NEW_MSG, ReceivePushRingStateChange);
+        MainThread.instance.nguiManager.mainCityAgent.AddClickCallback(SystemManager.SystemEnum.leitaisai, () => UIRingNewMainPanel.Open());
     }
     public void SendGetMyRingInfo(bool openPanel)
     {
