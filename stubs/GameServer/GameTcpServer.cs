@@ -162,7 +162,7 @@ namespace GameServer
             foreach (Type type in typeof(GameTcpServer).Assembly.GetTypes())
                 foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     foreach (ReplyAttribute reply in method.GetCustomAttributes(typeof(ReplyAttribute), false))
-                        replies[Key(reply.Cmd, reply.Module)] = method;
+                        replies.Add(Key(reply.Cmd, reply.Module), method);
             return replies;
         }
 

@@ -98,17 +98,6 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Players near the player in the main city: the stand-in has one player, so none.
-        /// </summary>
-        [Reply((int)SocketCmd.NEAR_PLAYER, (int)AuthType.VALIDATED)]
-        static void NearPlayers(GameTcpServer.Connection con, Packet request)
-        {
-            var content = new JSONObject();
-            content.put("playerList", new JSONArray());
-            con.Send(request.cmdid, request.module, content);
-        }
-
-        /// <summary>
         /// The VIP gifts ([{lv, state}]).
         /// </summary>
         [Reply(5, 44)]
