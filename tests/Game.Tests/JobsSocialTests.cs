@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,26 +15,54 @@ public class JobsSocialTests
     }
 
     [Fact]
-    public void ChatSendsAWorldMessageThatComesBackSignedByThePlayer()
+    public void ChatSendsAWorldMessageToTheCityChatLineAndAPrivateOneToAFriend()
     {
         MainCity.Run(typeof(JobsSocialTests), nameof(Chat));
     }
 
     /// <summary>
-    /// A world message typed and sent comes back from the channel: the game shows it and clears
-    /// the input only when its own message arrives.
+    /// Job 16: the Chat icon opens the world tab. An empty message is caught with its text; a
+    /// message sent comes back from the channel, clears the input and shows on the city's chat
+    /// line. A friend's check window opens a private chat: an offline friend is caught with the
+    /// game's text, an online one gets the chat with him, where a message sent is kept and shown.
     /// </summary>
     static void Chat()
     {
-        UIChatPanel.Open(1);
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.Chat).button.gameObject);
         UIChatPanel chat = null;
-        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null));
+        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null), "the Chat icon opened nothing");
+        MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("An empty message cannot be sent.")), "the empty message was not caught");
         chat.chatWorld.m_editInput.value = "hello world";
         MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
         Assert.True(MainCity.StepUntil(() => chat.chatWorld.m_editInput.value == string.Empty), "the own message did not come back");
-
-        chat.ClosePanelImmediate();
+        Assert.Equal("Player:hello world", city.chatPushTip.msgLabel.text);
+        MainCity.Click(chat.closeButton.gameObject);
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) == null));
+
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.social).button.gameObject);
+        UIFriendMainPanel social = null;
+        Assert.True(MainCity.StepUntil(() => (social = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) as UIFriendMainPanel) != null
+            && social.m_myFriend.GetShowList().Count == 2));
+        UIFriendPanelCheck check = social.m_myFriend.m_checkWindow.GetComponent<UIFriendPanelCheck>();
+        UIFriendItemMine[] rows = social.m_myFriend.m_gridObject.GetComponentsInChildren<UIFriendItemMine>();
+        MainCity.Click(rows.First(r => r.m_name.text == "Alice").m_checkBtn.gameObject);
+        MainCity.StepUntil(() => check.gameObject.activeSelf);
+        EngineLoop.Step(); // the window shows
+        MainCity.Click(check.m_talkBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("该玩家不在线"))), "the offline friend was not caught");
+        MainCity.Click(rows.First(r => r.m_name.text == "Bob").m_checkBtn.gameObject);
+        MainCity.StepUntil(() => check.gameObject.activeSelf);
+        EngineLoop.Step(); // the window shows
+        MainCity.Click(check.m_talkBtn.gameObject);
+        UIChatPrivateContent talk = null;
+        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null
+            && (talk = chat.chatPrivate.chatPrivateContent).gameObject.activeInHierarchy && talk.nameLabel.text == "Bob"), "the private chat with Bob did not open");
+        talk.m_editInput.value = "hi Bob";
+        MainCity.Click(talk.button_sendMsg.gameObject);
+        Assert.True(MainCity.StepUntil(() => talk.m_editInput.value == string.Empty), "the private message was not taken");
+        Assert.Equal("hi Bob", chat.chatPrivate.privateAllArray[20003].getJSONObject(0).getString("message"));
     }
 
     /// <summary>

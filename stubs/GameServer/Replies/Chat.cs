@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the chat replies (module MODULE_CHAT). The one player's world
-// message comes back to it as the channel's push, signed with the player's summoner data.
+// message comes back to it as the channel's push, signed with the player's summoner data; a
+// private message goes to the other player alone. The other players are player.json's "players".
 namespace GameServer
 {
     static class Chat
@@ -8,7 +9,7 @@ namespace GameServer
 
         /// <summary>
         /// Send: the answer (the channel id), then the message pushed (-1) to the channel, which
-        /// here holds this player alone.
+        /// here holds this player alone; a private one (to another player) is not pushed back.
         /// </summary>
         [Reply(1, Module)]
         static void Send(GameTcpServer.Connection con, Packet request)
@@ -27,7 +28,51 @@ namespace GameServer
             message.put("type", 1);
             message.put("target", request.jsonObj.getLong("target"));
             con.Send(request.cmdid, request.module, channel);
-            con.Send(-1, (byte)Module, message);
+            if (channel != (int)ComChatChannelType.Private)
+                con.Send(-1, (byte)Module, message);
+        }
+
+        /// <summary>
+        /// Whether each player of the list ({userIdsList}) is online: {"id": 1 online, 0 not}.
+        /// </summary>
+        [Reply(4, Module)]
+        static void OnlineState(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject players = (JSONObject)con.State.Part("players");
+            JSONArray ids = request.jsonObj.getJSONArray("userIdsList");
+            var content = new JSONObject();
+            for (int i = 0; i < ids.Count(); i++)
+            {
+                string id = ids.getLong(i).ToString();
+                content.put(id, players.has(id) && players.getJSONObject(id).getBoolean("online") ? 1 : 0);
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// A player to talk to, by id or by name ({id, name}): {id, name, online, vip, iconId,
+        /// level}; an unknown one is refused.
+        /// </summary>
+        [Reply(5, Module)]
+        static void Search(GameTcpServer.Connection con, Packet request)
+        {
+            JSONObject players = (JSONObject)con.State.Part("players");
+            foreach (string id in JSONObject.getNames(players))
+            {
+                JSONObject player = players.getJSONObject(id);
+                if (player.getLong("owner") != request.jsonObj.getLong("id") && player.getString("name") != request.jsonObj.getString("name"))
+                    continue;
+                var content = new JSONObject();
+                content.put("id", player.getLong("owner"));
+                content.put("name", player.getString("name"));
+                content.put("online", player.getBoolean("online"));
+                content.put("vip", player.getInt("vip"));
+                content.put("iconId", player.getString("icon"));
+                content.put("level", player.getInt("level"));
+                con.Send(request.cmdid, request.module, content);
+                return;
+            }
+            con.Refuse(request, GameTcpServer.Refused);
         }
     }
 }
