@@ -21,6 +21,12 @@ public class JobsPvpTests
     }
 
     [Fact]
+    public void ArenaLadderShowsTheGradeAndBuysFightsWithDiamonds()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(ArenaLadder));
+    }
+
+    [Fact]
     public void ArenaHubEntersTheRingMatchShowingTheRingThePlayerHolds()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(RingMatch));
@@ -89,5 +95,64 @@ public class JobsPvpTests
         ring.ClosePanelImmediate();
         hub.ClosePanelImmediate();
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) == null && !ring.gameObject.activeSelf));
+    }
+
+    /// <summary>
+    /// The hub's ladder button opens the ladder with the player's grade, place, fights left and
+    /// the players around; two bought fights cost their diamonds, a third is past the VIP's buys;
+    /// the lineup shows the defence slots, a row's history button the fight history, and a
+    /// challenge of a place above goes to the fight's start.
+    /// </summary>
+    static void ArenaLadder()
+    {
+        UIPanelArenaMain hub = OpenArenaHub();
+        MainCity.Click(hub.botton_enterQualifying.gameObject);
+        UIArenaGamePanel ladder = null;
+        Assert.True(MainCity.StepUntil(() => (ladder = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_QUALITY) as UIArenaGamePanel) != null
+            && ladder.m_danName.text == "Bronze"), "the ladder did not show the grade");
+        Assert.Equal("5", ladder.m_rankLabel.text);
+        Assert.Equal("4", ladder.m_remainTime.text);
+        Assert.Equal(5, ladder.m_enemyGrid.Count);
+        Assert.Equal("Dorn", ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_nameLabel.text);
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        foreach (string[] buy in new[] { new[] { "20", "5", "80" }, new[] { "40", "6", "40" } })
+        {
+            MainCity.Click(ladder.m_addTimeBtn.gameObject);
+            Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains(buy[0] + " diamonds")), "no price to confirm");
+            MainCity.Click(confirm.mButton_OK.gameObject);
+            Assert.True(MainCity.StepUntil(() => ladder.m_remainTime.text == buy[1] && !confirm.gameObject.activeSelf), "the bought fight did not show");
+            Assert.Equal(int.Parse(buy[2]), GameData.instance.summoner.money.GetById(1));
+        }
+        MainCity.Click(ladder.m_addTimeBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text == ClientCodeMessage.GetText("arena_1_10")), "a buy past the VIP's was not refused");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.Equal(40, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(ladder.m_dealTeamBtn.gameObject);
+        UIArenaArrayPanel lineup = null;
+        Assert.True(MainCity.StepUntil(() => (lineup = MainCity.Shown<UIArenaArrayPanel>("UIZhenYing")) != null && lineup.m_itemList[0].m_heroId == "101"), "the lineup did not show the hero");
+        lineup.ClosePanel();
+
+        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_historyBtn.gameObject);
+        UIRankFightHitoryPanel history = null;
+        Assert.True(MainCity.StepUntil(() => (history = MainCity.Shown<UIRankFightHitoryPanel>("FightHistory")) != null && history.m_longGrid.Count == 2), "the fight history did not show");
+        Assert.Equal("Dorn", history.m_longGrid.GetItem<UIRankHistoryOne>(0).m_nameLabel.text);
+        Assert.Equal("2", history.m_longGrid.GetItem<UIRankHistoryOne>(0).m_upNum.text);
+        history.ClosePanel();
+
+        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_toFightBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.arenAgentNew.lastSummonerData != null && MainCity.Shown<RingStart>("RingStart") != null), "the challenge did not start");
+        Assert.Equal("Dorn", NGUIManager.instance.arenAgentNew.lastSummonerData.name);
+    }
+
+    static UIPanelArenaMain OpenArenaHub()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
+        UIPanelArenaMain hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
+            && hub.label_canChallengeCount.text == "4"), "the arena hub did not open");
+        return hub;
     }
 }
