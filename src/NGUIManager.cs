@@ -220,6 +220,7 @@ public class NGUIManager : MonoBehaviour
         missionAgent = new UIMissionAgent();
         warStudioAgent = new UIWarStudioAgent();
         cszlAgentNew = new CSZLAgentNew();
+        ringAgent = new RingAgent();
         ringNewAgent = new RingNewAgent();
         mobaAgent = new MobaAgent();
         shareAgent = new ShareAgent();

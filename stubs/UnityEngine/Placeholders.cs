@@ -71,13 +71,15 @@ namespace UnityEngine
         }
 
         /// <summary>The part of a field the fill rule left empty (e.g. a page with a static "instance" of
-        /// its own, or one past the fill's depth): an empty child named after the field, which the field refers to.</summary>
+        /// its own, or one past the fill's depth) or pointed at a part above: an empty child named after the
+        /// field, which the field refers to.</summary>
         static Transform FieldPart(GameObject go, string field)
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || f.GetValue(c) != null || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
+                Component above = f == null ? null : f.GetValue(c) as Component; // or the rule pointed it at a part above (a list in a list's item)
+                if (f == null || (f.GetValue(c) != null && (above == null || above.gameObject == go || !go.transform.IsChildOf(above.transform))) || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
                 object part = Part(go, field, f.FieldType, 0, false, c);
                 if (part == null) return null;
                 f.SetValue(c, part);

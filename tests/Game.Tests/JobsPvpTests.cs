@@ -27,7 +27,7 @@ public class JobsPvpTests
     }
 
     [Fact]
-    public void ArenaHubEntersTheRingMatchShowingTheRingThePlayerHolds()
+    public void RingMatchBuysAChallengeTakesAnEmptyRingAndShowsItsHistory()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(RingMatch));
     }
@@ -74,27 +74,75 @@ public class JobsPvpTests
     }
 
     /// <summary>
-    /// The hub's ring button opens the ring match with the challenges left, then the server's
-    /// answer on the player's own ring: a ring held shows the held state.
+    /// The hub's ring button opens the ring match with the challenges left and the ring held; a
+    /// bought challenge costs its diamonds; a grade's list shows its rings, a protected one can't
+    /// be challenged, an empty one is taken (a challenge less, the player's ring moves); the
+    /// history lists the ring's battles and the player's ring shows its hero.
     /// </summary>
     static void RingMatch()
     {
-        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
-        UIPanelArenaMain hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
-            && hub.label_canRingCount.text == "3"), "the arena hub did not open");
+        UIPanelArenaMain hub = OpenArenaHub();
         MainCity.Click(hub.botton_enterRing.gameObject);
         RingNewAgent agent = NGUIManager.instance.ringNewAgent;
         UIRingNewMainPanel ring = null;
-        Assert.True(MainCity.StepUntil(() => (ring = NGUIManager.instance.GetPanel(typeof(UIRingNewMainPanel).Name) as UIRingNewMainPanel) != null
-            && ring.gameObject.activeSelf && agent.m_ringNewData.m_myRingData.m_ringNum == 7), "the ring match did not show the player's ring");
+        Assert.True(MainCity.StepUntil(() => (ring = MainCity.Shown<UIRingNewMainPanel>("UIRingNewMainPanel")) != null
+            && agent.m_ringNewData.m_myRingData.m_ringNum == 7), "the ring match did not show the player's ring");
         Assert.Equal("3", ring.m_challengeTimeLabel.text);
         Assert.Equal(0, ring.m_myRingState.m_curState);
 
-        ring.ClosePanelImmediate();
-        hub.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) == null && !ring.gameObject.activeSelf));
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        MainCity.Click(ring.m_buyTimeBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => ring.m_challengeTimeLabel.text == "4"), "the bought challenge did not show");
+        Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(ring.m_ring1Btn.gameObject);
+        UIRingNewListPanel list = null;
+        Assert.True(MainCity.StepUntil(() => (list = MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel")) != null), "the grade's rings did not show");
+        UIRingNewPlayerItem[] rows = list.m_playerItemGrid.GetComponentsInChildren<UIRingNewPlayerItem>();
+        Assert.Equal(8, rows.Length);
+        Assert.Equal("Arlo", rows[0].m_name.text);
+        Assert.True(rows[6].m_selfPlayerObj.activeSelf);
+
+        MainCity.Click(rows[0].m_itemBtn.gameObject);
+        UIRingNewDetailPanel detail = null;
+        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIRingNewDetailPanel>("UIRingNewDetailPanel")) != null && detail.m_playerName.text == "Arlo"), "the ring's holder did not show");
+        Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
+        MainCity.Click(detail.m_optState.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("ring_protectIng"))), "a protected ring was challenged");
+        detail.ClosePanel();
+
+        MainCity.Click(rows[2].m_itemBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => detail.gameObject.activeInHierarchy && agent.m_ringNewData.m_curSelectRingData.m_ringNum == 3), "the empty ring did not show");
+        MainCity.Click(detail.m_optState.gameObject);
+        Assert.True(MainCity.StepUntil(() => agent.m_ringNewData.m_myRingData.m_ringNum == 3 && ring.m_challengeTimeLabel.text == "3"), "the empty ring was not taken");
+        Assert.True(MainCity.StepUntil(() => rows[2].m_selfPlayerObj.activeSelf && !rows[6].m_selfPlayerObj.activeSelf), "the list did not show the ring taken");
+        detail.ClosePanel();
+        list.ClosePanel();
+
+        MainCity.Click(ring.m_historyBtn.gameObject);
+        UIRingNewHistoryPanel history = null;
+        Assert.True(MainCity.StepUntil(() => (history = MainCity.Shown<UIRingNewHistoryPanel>("UIRingNewHistoryPanel")) != null && history.m_groudHis.Count == 2), "the history did not show");
+        Assert.Equal("Dorn", history.m_groudHis.GetItem<UIRingOneHistory>(0).m_nameLable.text);
+        Assert.Equal("01:02:05", history.m_groudHis.GetItem<UIRingOneHistory>(0).m_haveTime.text);
+        history.ClosePanel();
+
+        MainCity.Click(ring.m_myRingBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => detail.gameObject.activeInHierarchy && detail.m_playerName.text == GameData.instance.summoner.name), "the player's ring did not show");
+        Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
+        Assert.Equal(1, detail.m_optState.m_curState);
+    }
+
+    /// <summary>
+    /// Whether a hint or the confirm dialog shows the text.
+    /// </summary>
+    static bool Hinted(string text)
+    {
+        foreach (UILabel label in NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>())
+            if (label.text == text && label.gameObject.activeInHierarchy)
+                return true;
+        return false;
     }
 
     /// <summary>
