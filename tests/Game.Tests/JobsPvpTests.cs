@@ -27,6 +27,12 @@ public class JobsPvpTests
     }
 
     [Fact]
+    public void CrossArenaIconShowsTheRankingBuysAFightAndStartsOne()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(CrossArena));
+    }
+
+    [Fact]
     public void RingMatchBuysAChallengeTakesAnEmptyRingAndShowsItsHistory()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(RingMatch));
@@ -66,7 +72,7 @@ public class JobsPvpTests
         Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
             && hub.label_canChallengeCount.text == "4"), "the arena hub did not show the ladder fights left");
         Assert.Equal("3", hub.label_canRingCount.text);
-        Assert.Equal("2", hub.label_canCross.text);
+        Assert.Equal("0", hub.label_canCross.text);
         Assert.Equal(3, NGUIManager.instance.ringNewAgent.m_ringNewData.m_canPKTime);
 
         hub.ClosePanelImmediate();
@@ -132,6 +138,48 @@ public class JobsPvpTests
         Assert.True(MainCity.StepUntil(() => detail.gameObject.activeInHierarchy && detail.m_playerName.text == GameData.instance.summoner.name), "the player's ring did not show");
         Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
         Assert.Equal(1, detail.m_optState.m_curState);
+    }
+
+    /// <summary>
+    /// The cross-server arena's icon opens its screen with the player's rank and score and the
+    /// players ranked before; without fights a fight is refused, a bought fight costs its
+    /// diamonds; the history lists the fights with their servers, and a fight goes to its start.
+    /// </summary>
+    static void CrossArena()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.CrossFight).button.gameObject);
+        UIPanelCross cross = null;
+        Assert.True(MainCity.StepUntil(() => (cross = MainCity.Shown<UIPanelCross>("CrossFight")) != null), "the cross-server arena did not open");
+        Assert.Equal("4", cross.m_rankNum.text);
+        Assert.Equal("1350", cross.m_scoreNum.text);
+        Assert.Equal("0", cross.m_crossTime.text);
+        Assert.Equal("Bryn", cross.m_rankGroup.GetItem<UICrossFightRank>(1).m_name.text);
+        Assert.Equal("East 1", cross.m_rankGroup.GetItem<UICrossFightRank>(1).m_serveName.text);
+        Assert.Equal(1, cross.m_rankGroup.GetItem<UICrossFightRank>(2).m_boolHasMan.m_curState);
+        Assert.Equal(0, cross.m_rankGroup.GetItem<UICrossFightRank>(3).m_boolHasMan.m_curState);
+
+        MainCity.Click(cross.m_fightBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("ring_noChallengeTimeTips"))), "a fight without fights left was not refused");
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        MainCity.Click(cross.m_buyBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => cross.m_crossTime.text == "1"), "the bought fight did not show");
+        Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(cross.m_historyBtn.gameObject);
+        UICrossRecordPanel history = null;
+        Assert.True(MainCity.StepUntil(() => (history = MainCity.Shown<UICrossRecordPanel>("CrossFightHistory")) != null && history.m_group.Count == 2), "the history did not show");
+        Assert.Equal("Dorn", history.m_group.GetItem<UIMobaRecordItem>(0).name.text);
+        Assert.Equal("East 1", history.m_group.GetItem<UIMobaRecordItem>(0).serve.text);
+        history.ClosePanel();
+
+        MainCity.Click(cross.m_fightBtn.gameObject);
+        RingStart start = null;
+        Assert.True(MainCity.StepUntil(() => (start = MainCity.Shown<RingStart>("RingStart")) != null && start.m_nameLable.text == "Cera"), "the fight did not start");
+        Assert.Equal("Local 2", start.m_serNameLable.text);
     }
 
     /// <summary>
