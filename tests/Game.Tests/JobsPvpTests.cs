@@ -33,6 +33,12 @@ public class JobsPvpTests
     }
 
     [Fact]
+    public void BrawlIconShowsTheDanAndOpponentsBuysAFightAndStartsOne()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(Brawl));
+    }
+
+    [Fact]
     public void RingMatchBuysAChallengeTakesAnEmptyRingAndShowsItsHistory()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(RingMatch));
@@ -180,6 +186,45 @@ public class JobsPvpTests
         RingStart start = null;
         Assert.True(MainCity.StepUntil(() => (start = MainCity.Shown<RingStart>("RingStart")) != null && start.m_nameLable.text == "Cera"), "the fight did not start");
         Assert.Equal("Local 2", start.m_serNameLable.text);
+    }
+
+    /// <summary>
+    /// The brawl's icon opens its screen with the player's dan, score and rank and the opponents
+    /// offered; without fights a fight is refused, a bought fight costs its diamonds; the records
+    /// list the fights, and a fight goes to its start.
+    /// </summary>
+    static void Brawl()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Moba).button.gameObject);
+        UIMobaMain brawl = null;
+        Assert.True(MainCity.StepUntil(() => (brawl = MainCity.Shown<UIMobaMain>(UIPanelName.UIMobaMain)) != null), "the brawl did not open");
+        Assert.Equal("Bronze", brawl.m_stage.text);
+        Assert.Equal("320", brawl.m_score.text);
+        Assert.Equal("12", brawl.m_rank.text);
+        Assert.Equal(3, brawl.m_fighters.Count);
+        Assert.Equal("Bryn", brawl.m_fighters.GetItem<UIMobaMainItem>(1).name.text);
+
+        MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(0).btnFight.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted("You have no brawl fights left today.")), "a fight without fights left was not refused");
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        MainCity.Click(brawl.m_btnBuyCount.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => brawl.m_fightCount.text == "[ffffff]1"), "the bought fight did not show");
+        Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(brawl.m_btnRecord.gameObject);
+        UIMobaRecord records = null;
+        Assert.True(MainCity.StepUntil(() => (records = MainCity.Shown<UIMobaRecord>(UIPanelName.UIMobaRecord)) != null && records.m_group.Count == 2), "the records did not show");
+        Assert.Equal("Dorn", records.m_group.GetItem<UIMobaRecordItem>(0).name.text);
+        Assert.False(brawl.m_tipNewRecord.activeSelf);
+        records.ClosePanel();
+
+        MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(0).btnFight.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null && NGUIManager.instance.mobaAgent.m_fightSummonerData != null), "the fight did not start");
+        Assert.Equal("Arlo", NGUIManager.instance.mobaAgent.m_fightSummonerData.name);
     }
 
     /// <summary>
