@@ -52,7 +52,8 @@ namespace UnityEngine
                         Resize(owner.gameObject, field, count);
                         continue;
                     }
-                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    bool classes = Array.TrueForAll(value.Split(' '), c => EngineLoop.FindTypeByName(c, typeof(Component)) != null); // "name: UILabel" is a part, not a text
+                    if (colon > 0 && owner != null && !classes && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))

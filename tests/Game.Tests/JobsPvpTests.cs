@@ -39,6 +39,12 @@ public class JobsPvpTests
     }
 
     [Fact]
+    public void LadderRankingButtonShowsTheLadderBoardAndTheRingTab()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(Leaderboards));
+    }
+
+    [Fact]
     public void RingMatchBuysAChallengeTakesAnEmptyRingAndShowsItsHistory()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(RingMatch));
@@ -225,6 +231,38 @@ public class JobsPvpTests
         MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(0).btnFight.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null && NGUIManager.instance.mobaAgent.m_fightSummonerData != null), "the fight did not start");
         Assert.Equal("Arlo", NGUIManager.instance.mobaAgent.m_fightSummonerData.name);
+    }
+
+    /// <summary>
+    /// The ladder's ranking button opens the leaderboards on the ladder's board: its players by
+    /// place, the player's place and grade; the ring's tab shows the ring's board by score.
+    /// </summary>
+    static void Leaderboards()
+    {
+        UIPanelArenaMain hub = OpenArenaHub();
+        MainCity.Click(hub.botton_enterQualifying.gameObject);
+        UIArenaGamePanel ladder = null;
+        Assert.True(MainCity.StepUntil(() => (ladder = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_QUALITY) as UIArenaGamePanel) != null
+            && ladder.m_danName.text == "Bronze"), "the ladder did not open");
+        MainCity.Click(ladder.m_rankBtn.gameObject);
+        UIRankingPanel boards = null;
+        Assert.True(MainCity.StepUntil(() => (boards = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_RANKING_QUALIFYING) as UIRankingPanel) != null
+            && boards.m_myRankNum.text == "5"), "the ladder's board did not show the player's place");
+        Assert.Equal("Bronze", boards.m_myRankValue.text);
+        Assert.Equal(new[] { "Arlo", "Bryn", "Cera", "Dorn", GameData.instance.summoner.name }, Rows(boards.m_arenaRanking));
+
+        MainCity.Click(boards.m_ringRanking.m_rankingBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => boards.m_myRankNum.text == "3" && Rows(boards.m_ringRanking).Length == 4), "the ring's board did not show");
+        Assert.Equal("1500", boards.m_myRankValue.text);
+        Assert.Equal(new[] { "Cera", "Arlo", GameData.instance.summoner.name, "Bryn" }, Rows(boards.m_ringRanking));
+    }
+
+    static string[] Rows(UIRankingPanel.UIRankingInfo board)
+    {
+        var names = new System.Collections.Generic.List<string>();
+        foreach (UIRankingItem row in board.m_rankingListObj.GetComponentsInChildren<UIRankingItem>())
+            names.Add(row.m_name.text);
+        return names.ToArray();
     }
 
     /// <summary>
