@@ -15,12 +15,6 @@ public class JobsPvpTests
     }
 
     [Fact]
-    public void ArenaIconOpensTheHubWithTheFightsLeftInEachMode()
-    {
-        MainCity.Run(typeof(JobsPvpTests), nameof(ArenaHub));
-    }
-
-    [Fact]
     public void ArenaLadderShowsTheGradeAndBuysFightsWithDiamonds()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(ArenaLadder));
@@ -70,25 +64,6 @@ public class JobsPvpTests
 
         panel.ClosePanelImmediate();
         Assert.True(MainCity.StepUntil(() => agent.manualPanel == null || !agent.manualPanel.gameObject.activeSelf));
-    }
-
-    /// <summary>
-    /// The arena icon's tap opens the hub, which shows the server's fights left in the ladder, the
-    /// ring and the cross-server arena, and hands the ring's count to the ring agent.
-    /// </summary>
-    static void ArenaHub()
-    {
-        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
-        UIPanelArenaMain hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
-            && hub.label_canChallengeCount.text == "4"), "the arena hub did not show the ladder fights left");
-        Assert.Equal("3", hub.label_canRingCount.text);
-        Assert.Equal("0", hub.label_canCross.text);
-        Assert.Equal(3, NGUIManager.instance.ringNewAgent.m_ringNewData.m_canPKTime);
-
-        hub.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) == null));
     }
 
     /// <summary>
@@ -331,7 +306,9 @@ public class JobsPvpTests
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
         UIPanelArenaMain hub = null;
         Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
-            && hub.label_canChallengeCount.text == "4"), "the arena hub did not open");
+            && hub.label_canChallengeCount.text == "4"), "the arena hub did not show the ladder fights left");
+        Assert.Equal("3", hub.label_canRingCount.text);
+        Assert.Equal("0", hub.label_canCross.text);
         return hub;
     }
 }
