@@ -52,7 +52,8 @@ namespace UnityEngine
                         Resize(owner.gameObject, field, count);
                         continue;
                     }
-                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    bool classes = Array.TrueForAll(value.Split(' '), c => EngineLoop.FindTypeByName(c, typeof(Component)) != null); // "name: UILabel" is a part, not a text
+                    if (colon > 0 && owner != null && !classes && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
@@ -71,13 +72,15 @@ namespace UnityEngine
         }
 
         /// <summary>The part of a field the fill rule left empty (e.g. a page with a static "instance" of
-        /// its own, or one past the fill's depth): an empty child named after the field, which the field refers to.</summary>
+        /// its own, or one past the fill's depth) or pointed at a part above: an empty child named after the
+        /// field, which the field refers to.</summary>
         static Transform FieldPart(GameObject go, string field)
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || f.GetValue(c) != null || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
+                Component above = f == null ? null : f.GetValue(c) as Component; // or the rule pointed it at a part above (a list in a list's item)
+                if (f == null || (f.GetValue(c) != null && (above == null || above.gameObject == go || !go.transform.IsChildOf(above.transform))) || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
                 object part = Part(go, field, f.FieldType, 0, false, c);
                 if (part == null) return null;
                 f.SetValue(c, part);

@@ -15,13 +15,31 @@ public class JobsPvpTests
     }
 
     [Fact]
-    public void ArenaIconOpensTheHubWithTheFightsLeftInEachMode()
+    public void ArenaLadderShowsTheGradeAndBuysFightsWithDiamonds()
     {
-        MainCity.Run(typeof(JobsPvpTests), nameof(ArenaHub));
+        MainCity.Run(typeof(JobsPvpTests), nameof(ArenaLadder));
     }
 
     [Fact]
-    public void ArenaHubEntersTheRingMatchShowingTheRingThePlayerHolds()
+    public void CrossArenaIconShowsTheRankingBuysAFightAndStartsOne()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(CrossArena));
+    }
+
+    [Fact]
+    public void BrawlIconShowsTheDanAndOpponentsBuysAFightAndStartsOne()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(Brawl));
+    }
+
+    [Fact]
+    public void LadderRankingButtonShowsTheLadderBoardAndTheRingTab()
+    {
+        MainCity.Run(typeof(JobsPvpTests), nameof(Leaderboards));
+    }
+
+    [Fact]
+    public void RingMatchBuysAChallengeTakesAnEmptyRingAndShowsItsHistory()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(RingMatch));
     }
@@ -49,10 +67,240 @@ public class JobsPvpTests
     }
 
     /// <summary>
-    /// The arena icon's tap opens the hub, which shows the server's fights left in the ladder, the
-    /// ring and the cross-server arena, and hands the ring's count to the ring agent.
+    /// The hub's ring button opens the ring match with the challenges left and the ring held; a
+    /// bought challenge costs its diamonds; a grade's list shows its rings, a protected one can't
+    /// be challenged, an empty one is taken (a challenge less, the player's ring moves); the
+    /// history lists the ring's battles and the player's ring shows its hero.
     /// </summary>
-    static void ArenaHub()
+    static void RingMatch()
+    {
+        UIPanelArenaMain hub = OpenArenaHub();
+        MainCity.Click(hub.botton_enterRing.gameObject);
+        RingNewAgent agent = NGUIManager.instance.ringNewAgent;
+        UIRingNewMainPanel ring = null;
+        Assert.True(MainCity.StepUntil(() => (ring = MainCity.Shown<UIRingNewMainPanel>("UIRingNewMainPanel")) != null
+            && agent.m_ringNewData.m_myRingData.m_ringNum == 7), "the ring match did not show the player's ring");
+        Assert.Equal("3", ring.m_challengeTimeLabel.text);
+        Assert.Equal(0, ring.m_myRingState.m_curState);
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        MainCity.Click(ring.m_buyTimeBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => ring.m_challengeTimeLabel.text == "4"), "the bought challenge did not show");
+        Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(ring.m_ring1Btn.gameObject);
+        UIRingNewListPanel list = null;
+        Assert.True(MainCity.StepUntil(() => (list = MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel")) != null), "the grade's rings did not show");
+        UIRingNewPlayerItem[] rows = list.m_playerItemGrid.GetComponentsInChildren<UIRingNewPlayerItem>();
+        Assert.Equal(8, rows.Length);
+        Assert.Equal("Arlo", rows[0].m_name.text);
+        Assert.True(rows[6].m_selfPlayerObj.activeSelf);
+
+        MainCity.Click(rows[0].m_itemBtn.gameObject);
+        UIRingNewDetailPanel detail = null;
+        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIRingNewDetailPanel>("UIRingNewDetailPanel")) != null && detail.m_playerName.text == "Arlo"), "the ring's holder did not show");
+        Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
+        MainCity.Click(detail.m_optState.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("ring_protectIng"))), "a protected ring was challenged");
+        detail.ClosePanel();
+
+        MainCity.Click(rows[2].m_itemBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => detail.gameObject.activeInHierarchy && agent.m_ringNewData.m_curSelectRingData.m_ringNum == 3), "the empty ring did not show");
+        MainCity.Click(detail.m_optState.gameObject);
+        Assert.True(MainCity.StepUntil(() => agent.m_ringNewData.m_myRingData.m_ringNum == 3 && ring.m_challengeTimeLabel.text == "3"), "the empty ring was not taken");
+        Assert.True(MainCity.StepUntil(() => rows[2].m_selfPlayerObj.activeSelf && !rows[6].m_selfPlayerObj.activeSelf), "the list did not show the ring taken");
+        detail.ClosePanel();
+        list.ClosePanel();
+
+        MainCity.Click(ring.m_historyBtn.gameObject);
+        UIRingNewHistoryPanel history = null;
+        Assert.True(MainCity.StepUntil(() => (history = MainCity.Shown<UIRingNewHistoryPanel>("UIRingNewHistoryPanel")) != null && history.m_groudHis.Count == 2), "the history did not show");
+        Assert.Equal("Dorn", history.m_groudHis.GetItem<UIRingOneHistory>(0).m_nameLable.text);
+        Assert.Equal("01:02:05", history.m_groudHis.GetItem<UIRingOneHistory>(0).m_haveTime.text);
+        history.ClosePanel();
+
+        MainCity.Click(ring.m_myRingBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => detail.gameObject.activeInHierarchy && detail.m_playerName.text == GameData.instance.summoner.name), "the player's ring did not show");
+        Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
+        Assert.Equal(1, detail.m_optState.m_curState);
+    }
+
+    /// <summary>
+    /// The cross-server arena's icon opens its screen with the player's rank and score and the
+    /// players ranked before; without fights a fight is refused, a bought fight costs its
+    /// diamonds; the history lists the fights with their servers, and a fight goes to its start.
+    /// </summary>
+    static void CrossArena()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.CrossFight).button.gameObject);
+        UIPanelCross cross = null;
+        Assert.True(MainCity.StepUntil(() => (cross = MainCity.Shown<UIPanelCross>("CrossFight")) != null), "the cross-server arena did not open");
+        Assert.Equal("4", cross.m_rankNum.text);
+        Assert.Equal("1350", cross.m_scoreNum.text);
+        Assert.Equal("0", cross.m_crossTime.text);
+        Assert.Equal("Bryn", cross.m_rankGroup.GetItem<UICrossFightRank>(1).m_name.text);
+        Assert.Equal("East 1", cross.m_rankGroup.GetItem<UICrossFightRank>(1).m_serveName.text);
+        Assert.Equal(1, cross.m_rankGroup.GetItem<UICrossFightRank>(2).m_boolHasMan.m_curState);
+        Assert.Equal(0, cross.m_rankGroup.GetItem<UICrossFightRank>(3).m_boolHasMan.m_curState);
+
+        MainCity.Click(cross.m_fightBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("ring_noChallengeTimeTips"))), "a fight without fights left was not refused");
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        MainCity.Click(cross.m_buyBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => cross.m_crossTime.text == "1"), "the bought fight did not show");
+        Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(cross.m_historyBtn.gameObject);
+        UICrossRecordPanel history = null;
+        Assert.True(MainCity.StepUntil(() => (history = MainCity.Shown<UICrossRecordPanel>("CrossFightHistory")) != null && history.m_group.Count == 2), "the history did not show");
+        Assert.Equal("Dorn", history.m_group.GetItem<UIMobaRecordItem>(0).name.text);
+        Assert.Equal("East 1", history.m_group.GetItem<UIMobaRecordItem>(0).serve.text);
+        history.ClosePanel();
+
+        MainCity.Click(cross.m_fightBtn.gameObject);
+        RingStart start = null;
+        Assert.True(MainCity.StepUntil(() => (start = MainCity.Shown<RingStart>("RingStart")) != null && start.m_nameLable.text == "Cera"), "the fight did not start");
+        Assert.Equal("Local 2", start.m_serNameLable.text);
+    }
+
+    /// <summary>
+    /// The brawl's icon opens its screen with the player's dan, score and rank and the opponents
+    /// offered; without fights a fight is refused, a bought fight costs its diamonds; the records
+    /// list the fights, and a fight goes to its start.
+    /// </summary>
+    static void Brawl()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Moba).button.gameObject);
+        UIMobaMain brawl = null;
+        Assert.True(MainCity.StepUntil(() => (brawl = MainCity.Shown<UIMobaMain>(UIPanelName.UIMobaMain)) != null), "the brawl did not open");
+        Assert.Equal("Bronze", brawl.m_stage.text);
+        Assert.Equal("320", brawl.m_score.text);
+        Assert.Equal("12", brawl.m_rank.text);
+        Assert.Equal(3, brawl.m_fighters.Count);
+        Assert.Equal("Bryn", brawl.m_fighters.GetItem<UIMobaMainItem>(1).name.text);
+
+        MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(0).btnFight.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted("You have no brawl fights left today.")), "a fight without fights left was not refused");
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        MainCity.Click(brawl.m_btnBuyCount.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => brawl.m_fightCount.text == "[ffffff]1"), "the bought fight did not show");
+        Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(brawl.m_btnRecord.gameObject);
+        UIMobaRecord records = null;
+        Assert.True(MainCity.StepUntil(() => (records = MainCity.Shown<UIMobaRecord>(UIPanelName.UIMobaRecord)) != null && records.m_group.Count == 2), "the records did not show");
+        Assert.Equal("Dorn", records.m_group.GetItem<UIMobaRecordItem>(0).name.text);
+        Assert.False(brawl.m_tipNewRecord.activeSelf);
+        records.ClosePanel();
+
+        MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(0).btnFight.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null && NGUIManager.instance.mobaAgent.m_fightSummonerData != null), "the fight did not start");
+        Assert.Equal("Arlo", NGUIManager.instance.mobaAgent.m_fightSummonerData.name);
+    }
+
+    /// <summary>
+    /// The ladder's ranking button opens the leaderboards on the ladder's board: its players by
+    /// place, the player's place and grade; the ring's tab shows the ring's board by score.
+    /// </summary>
+    static void Leaderboards()
+    {
+        UIPanelArenaMain hub = OpenArenaHub();
+        MainCity.Click(hub.botton_enterQualifying.gameObject);
+        UIArenaGamePanel ladder = null;
+        Assert.True(MainCity.StepUntil(() => (ladder = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_QUALITY) as UIArenaGamePanel) != null
+            && ladder.m_danName.text == "Bronze"), "the ladder did not open");
+        MainCity.Click(ladder.m_rankBtn.gameObject);
+        UIRankingPanel boards = null;
+        Assert.True(MainCity.StepUntil(() => (boards = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_RANKING_QUALIFYING) as UIRankingPanel) != null
+            && boards.m_myRankNum.text == "5"), "the ladder's board did not show the player's place");
+        Assert.Equal("Bronze", boards.m_myRankValue.text);
+        Assert.Equal(new[] { "Arlo", "Bryn", "Cera", "Dorn", GameData.instance.summoner.name }, Rows(boards.m_arenaRanking));
+
+        MainCity.Click(boards.m_ringRanking.m_rankingBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => boards.m_myRankNum.text == "3" && Rows(boards.m_ringRanking).Length == 4), "the ring's board did not show");
+        Assert.Equal("1500", boards.m_myRankValue.text);
+        Assert.Equal(new[] { "Cera", "Arlo", GameData.instance.summoner.name, "Bryn" }, Rows(boards.m_ringRanking));
+    }
+
+    static string[] Rows(UIRankingPanel.UIRankingInfo board)
+    {
+        var names = new System.Collections.Generic.List<string>();
+        foreach (UIRankingItem row in board.m_rankingListObj.GetComponentsInChildren<UIRankingItem>())
+            names.Add(row.m_name.text);
+        return names.ToArray();
+    }
+
+    /// <summary>
+    /// Whether a hint or the confirm dialog shows the text.
+    /// </summary>
+    static bool Hinted(string text)
+    {
+        foreach (UILabel label in NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>())
+            if (label.text == text && label.gameObject.activeInHierarchy)
+                return true;
+        return false;
+    }
+
+    /// <summary>
+    /// The hub's ladder button opens the ladder with the player's grade, place, fights left and
+    /// the players around; two bought fights cost their diamonds, a third is past the VIP's buys;
+    /// the lineup shows the defence slots, a row's history button the fight history, and a
+    /// challenge of a place above goes to the fight's start.
+    /// </summary>
+    static void ArenaLadder()
+    {
+        UIPanelArenaMain hub = OpenArenaHub();
+        MainCity.Click(hub.botton_enterQualifying.gameObject);
+        UIArenaGamePanel ladder = null;
+        Assert.True(MainCity.StepUntil(() => (ladder = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_QUALITY) as UIArenaGamePanel) != null
+            && ladder.m_danName.text == "Bronze"), "the ladder did not show the grade");
+        Assert.Equal("5", ladder.m_rankLabel.text);
+        Assert.Equal("4", ladder.m_remainTime.text);
+        Assert.Equal(5, ladder.m_enemyGrid.Count);
+        Assert.Equal("Dorn", ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_nameLabel.text);
+
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        foreach (string[] buy in new[] { new[] { "20", "5", "80" }, new[] { "40", "6", "40" } })
+        {
+            MainCity.Click(ladder.m_addTimeBtn.gameObject);
+            Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains(buy[0] + " diamonds")), "no price to confirm");
+            MainCity.Click(confirm.mButton_OK.gameObject);
+            Assert.True(MainCity.StepUntil(() => ladder.m_remainTime.text == buy[1] && !confirm.gameObject.activeSelf), "the bought fight did not show");
+            Assert.Equal(int.Parse(buy[2]), GameData.instance.summoner.money.GetById(1));
+        }
+        MainCity.Click(ladder.m_addTimeBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text == ClientCodeMessage.GetText("arena_1_10")), "a buy past the VIP's was not refused");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.Equal(40, GameData.instance.summoner.money.GetById(1));
+
+        MainCity.Click(ladder.m_dealTeamBtn.gameObject);
+        UIArenaArrayPanel lineup = null;
+        Assert.True(MainCity.StepUntil(() => (lineup = MainCity.Shown<UIArenaArrayPanel>("UIZhenYing")) != null && lineup.m_itemList[0].m_heroId == "101"), "the lineup did not show the hero");
+        lineup.ClosePanel();
+
+        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_historyBtn.gameObject);
+        UIRankFightHitoryPanel history = null;
+        Assert.True(MainCity.StepUntil(() => (history = MainCity.Shown<UIRankFightHitoryPanel>("FightHistory")) != null && history.m_longGrid.Count == 2), "the fight history did not show");
+        Assert.Equal("Dorn", history.m_longGrid.GetItem<UIRankHistoryOne>(0).m_nameLabel.text);
+        Assert.Equal("2", history.m_longGrid.GetItem<UIRankHistoryOne>(0).m_upNum.text);
+        history.ClosePanel();
+
+        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_toFightBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.arenAgentNew.lastSummonerData != null && MainCity.Shown<RingStart>("RingStart") != null), "the challenge did not start");
+        Assert.Equal("Dorn", NGUIManager.instance.arenAgentNew.lastSummonerData.name);
+    }
+
+    static UIPanelArenaMain OpenArenaHub()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
@@ -60,34 +308,7 @@ public class JobsPvpTests
         Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
             && hub.label_canChallengeCount.text == "4"), "the arena hub did not show the ladder fights left");
         Assert.Equal("3", hub.label_canRingCount.text);
-        Assert.Equal("2", hub.label_canCross.text);
-        Assert.Equal(3, NGUIManager.instance.ringNewAgent.m_ringNewData.m_canPKTime);
-
-        hub.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) == null));
-    }
-
-    /// <summary>
-    /// The hub's ring button opens the ring match with the challenges left, then the server's
-    /// answer on the player's own ring: a ring held shows the held state.
-    /// </summary>
-    static void RingMatch()
-    {
-        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
-        UIPanelArenaMain hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null
-            && hub.label_canRingCount.text == "3"), "the arena hub did not open");
-        MainCity.Click(hub.botton_enterRing.gameObject);
-        RingNewAgent agent = NGUIManager.instance.ringNewAgent;
-        UIRingNewMainPanel ring = null;
-        Assert.True(MainCity.StepUntil(() => (ring = NGUIManager.instance.GetPanel(typeof(UIRingNewMainPanel).Name) as UIRingNewMainPanel) != null
-            && ring.gameObject.activeSelf && agent.m_ringNewData.m_myRingData.m_ringNum == 7), "the ring match did not show the player's ring");
-        Assert.Equal("3", ring.m_challengeTimeLabel.text);
-        Assert.Equal(0, ring.m_myRingState.m_curState);
-
-        ring.ClosePanelImmediate();
-        hub.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) == null && !ring.gameObject.activeSelf));
+        Assert.Equal("0", hub.label_canCross.text);
+        return hub;
     }
 }
