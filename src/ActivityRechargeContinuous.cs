@@ -54,7 +54,7 @@ public class ActivityRechargeContinuous : ActivityPageBase
         {
             if (null != m_panel)
             {
-                m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.RechargeContinuous);
+                m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.RechargeContinuous, false);
             }
         }
 

@@ -52,6 +52,7 @@ namespace UnityEngine
                         Resize(owner.gameObject, field, count);
                         continue;
                     }
+                    if (colon > 0 && owner != null && value.StartsWith("@") && Refer(owner.gameObject, field, value.Substring(1), go.transform)) continue; // "field: @a/b": the part a/b
                     if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
@@ -84,6 +85,21 @@ namespace UnityEngine
                 return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
             }
             return null;
+        }
+
+        /// <summary>A Component or GameObject field of that name on the part's components refers to the part at
+        /// path (made where absent), to its component of the field's type (added where absent, filled as the rule fills one).</summary>
+        static bool Refer(GameObject go, string field, string path, Transform root)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null) continue;
+                Transform part = root.Find(path) ?? Child(root, path);
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)part.gameObject : part.gameObject.GetComponent(f.FieldType) ?? AddWithFields(part.gameObject, f.FieldType, 1));
+                return true;
+            }
+            return false;
         }
 
         /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>
@@ -126,7 +142,7 @@ namespace UnityEngine
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (f == null) continue;
                 Type ft = f.FieldType;
-                if (ft.IsPrimitive) { f.SetValue(c, Convert.ChangeType(count, ft)); return; } // "field: N" on a number field: its value
+                if (ft.IsPrimitive || ft.IsEnum) { f.SetValue(c, ft.IsEnum ? Enum.ToObject(ft, count) : Convert.ChangeType(count, ft)); return; } // "field: N" on a number or enum field: its value
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, count) : (System.Collections.IList)Activator.CreateInstance(ft);
@@ -158,13 +174,7 @@ namespace UnityEngine
                 int n = old == null ? 0 : old.Count;
                 object item = Item(go, field + n, et, c);
                 foreach (string pair in values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    int eq = pair.IndexOf('=');
-                    FieldInfo m = eq > 0 ? et.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
-                    if (m == null) { Debug.LogError("prefab " + go.name + ": no field " + pair); continue; }
-                    string v = pair.Substring(eq + 1);
-                    m.SetValue(item, m.FieldType.IsEnum ? Enum.Parse(m.FieldType, v) : Convert.ChangeType(v, m.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-                }
+                    Set(item, et, pair, '=', go.transform.root);
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, n + 1) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < n; i++)
                 {
@@ -177,6 +187,35 @@ namespace UnityEngine
                 return;
             }
             Debug.LogError("prefab " + go.name + ": no field " + field);
+        }
+
+        /// <summary>The field of the item that "name=value" names takes the value: "@a/b" is the part at a/b of
+        /// the prefab (its GameObject or its component of the field's type); a list field's value is its
+        /// items, "|" between them, each "name:value" pairs with "," between them (a UIItemEx element's states).</summary>
+        static void Set(object item, Type et, string pair, char eq, Transform root)
+        {
+            int at = pair.IndexOf(eq);
+            FieldInfo m = at > 0 ? et.GetField(pair.Substring(0, at), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+            if (m == null) { Debug.LogError("prefab " + root.name + ": no field " + pair); return; }
+            string v = pair.Substring(at + 1);
+            Type ft = m.FieldType;
+            if (v.StartsWith("@"))
+            {
+                Transform part = root.Find(v.Substring(1)) ?? Child(root, v.Substring(1));
+                m.SetValue(item, ft == typeof(GameObject) ? (object)part.gameObject : part.gameObject.GetComponent(ft));
+            }
+            else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                System.Collections.IList items = (System.Collections.IList)Activator.CreateInstance(ft);
+                foreach (string one in v.Split('|'))
+                {
+                    object o = Activator.CreateInstance(ft.GetGenericArguments()[0], true);
+                    foreach (string p in one.Split(',')) Set(o, o.GetType(), p, ':', root);
+                    items.Add(o);
+                }
+                m.SetValue(item, items);
+            }
+            else m.SetValue(item, ft.IsEnum ? Enum.Parse(ft, v) : Convert.ChangeType(v, ft, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>A new item of a list or array: a part, or a [Serializable] object filled as the rule

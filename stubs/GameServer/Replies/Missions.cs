@@ -62,5 +62,42 @@ namespace GameServer
             Rewards.Give(con, content.getString("rewardId"));
             con.Send(request.cmdid, request.module, content);
         }
-    }
+
+        /// <summary>
+        /// A liveness chest (liveness.csv: the points, the reward), while the day's liveliness
+        /// reaches its points and it is not yet had: it joins the chests had and its reward goes to
+        /// the bag; the reply lists the chests had and names the reward. Any other is refused.
+        /// </summary>
+        [Reply((int)MissionCmd.MISSION_LIVELY_REWARD, (int)MsgFaction.MISSION_OP)]
+        static void LivelyReward(GameTcpServer.Connection con, Packet request)
+        {
+            int points = (int)request.jsonObj.getDouble("livelyNum");
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject mission = con.State.Json.getJSONObject("mission");
+                JSONArray had = mission.getJSONArray("livelyRewList");
+                for (int i = 0; i < had.Count(); i++)
+                    if (had.getInt(i) == points)
+                        points = int.MaxValue;
+                foreach (string[] chest in PlayerState.Table("Data/Config/liveness.csv"))
+                    if (chest[0] == points.ToString() && points <= mission.getInt("livelyNum"))
+                    {
+                        var list = new JSONArray();
+                        for (int i = 0; i < had.Count(); i++)
+                            list.put(had.getInt(i));
+                        had.put(points);
+                        content.put("rewList", list.put(points));
+                        content.put("rewardId", chest[1]);
+                    }
+            }
+            if (!content.has("rewardId"))
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            Rewards.Give(con, content.getString("rewardId"));
+            con.Send(request.cmdid, request.module, content);
+        }
+}
 }

@@ -99,6 +99,7 @@ public class UIScrollView : MonoBehaviour
 		StopSpring();
 		Bounds b = bounds;
 		if (b.min.x == b.max.x || b.min.y == b.max.y) return;
+		if (m_panel == null) Awake(); // asked before its own Awake (a parent's OnEnable): its panel now
 		Vector4 clip = m_panel.finalClipRegion;
 		Vector2 soft = m_panel.clipping == UIDrawCall.Clipping.SoftClip ? m_panel.clipSoftness : Vector2.zero;
 		// where the window's centre goes for each end of the range
