@@ -10,7 +10,7 @@ using Xunit;
 public class JobsShopTests
 {
     [Fact]
-    public void MissionsListTheTasksAndClaimingAFinishedOneMarksItClaimed()
+    public void MissionsTabsClaimsAndLivenessChestsPayIntoTheBag()
     {
         MainCity.Run(typeof(JobsShopTests), nameof(Missions));
     }
@@ -22,24 +22,50 @@ public class JobsShopTests
     }
 
     /// <summary>
-    /// The mission panel asks for the tasks on opening and lists the main task; claiming it (it is
-    /// finished) comes back as claimed.
+    /// Job 18: the mission icon opens the tasks: the finished main task shows its reward part and
+    /// a claim that pays it into the bag (the reward shows); the daily tab shows the day's points
+    /// and the bar's five chests, the reached one opens into the bag (12,21), an unreached one only
+    /// shows its rewards; the achievement tab lists its task ready to claim.
     /// </summary>
     static void Missions()
     {
-        NGUIManager.instance.ShowPanel("missionNew", null);
-        UIMissionAgent agent = MainThread.instance.nguiManager.missionAgent;
-        Assert.True(MainCity.StepUntil(() => agent.missionPanel != null && agent.m_missionNormalDataList.Count == 1
-            && agent.m_dailyData != null && agent.m_dailyData.configDataList.Count == 1), "the mission panel did not list the tasks");
-        missionData main = agent.m_missionNormalDataList[0];
-        Assert.Equal("1001", main.configData.id);
-        Assert.Equal(MissionConfig.Status.Finish, main.status);
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int books = bag.GetItemByID("50102"), potions = bag.GetItemByID("50101");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.mission).button.gameObject);
+        UIMissionPanelNew panel = null;
+        System.Func<UIMissionNormalData> mainTask = () => System.Array.Find(panel.missionNormal.GetComponentsInChildren<UIMissionNormalData>(), r => r.missionName.text == "Reach level 10");
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIMissionPanelNew>("missionNew")) != null && mainTask() != null), "the main tasks did not show");
+        UIMissionNormalData row = mainTask();
+        Assert.Equal("10/10", row.progress.text);
+        Assert.Equal("2", row.GetComponentInChildren<UIMissionRewardData>().itemIcon.itemNum.text);
 
-        Singleton<missionNetMessage>.Instance.SendGetReward("1001");
-        Assert.True(MainCity.StepUntil(() => agent.m_missionNormalDataList.TrueForAll(m => m.configData.id != "1001" || m.status == MissionConfig.Status.Done)),
-            "the claimed task was not marked claimed");
+        MainCity.Click(row.button_getReward.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50102") == books + 2 && mainTask() == null), "the main task's claim did not pay");
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null && tip.GetComponentInChildren<UIRewardTipOneData>() != null));
+        tip.ClosePanel();
 
-        agent.missionPanel.ClosePanelImmediate();
+        MainCity.Click(panel.button_missionDaily.gameObject);
+        Assert.True(panel.missionDaily.gameObject.activeSelf && !panel.missionNormal.gameObject.activeSelf);
+        Assert.Equal("10", panel.missionDaily.vitality.text);
+        Assert.Equal(new[] { 1, 0, 0, 0, 0 }, System.Array.ConvertAll(panel.missionDaily.dailyReward, r => r.stateControl.m_curState));
+        MainCity.Click(panel.missionDaily.dailyReward[0].button_image.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 1 && panel.missionDaily.dailyReward[0].stateControl.m_curState == 2),
+            "the liveness chest did not open");
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null));
+        tip.ClosePanel();
+        MainCity.Click(panel.missionDaily.dailyReward[4].button_image.gameObject);
+        UIMissionDailyRewardView preview = null;
+        Assert.True(MainCity.StepUntil(() => (preview = MainCity.Shown<UIMissionDailyRewardView>("rewardView")) != null), "an unreached chest showed no rewards");
+        Assert.Equal(potions + 1, bag.GetItemByID("50101"));
+        preview.ClosePanel();
+
+        MainCity.Click(panel.button_missionAchieve.gameObject);
+        UIMissionAchieveData achievement = panel.missionAchieve.GetComponentInChildren<UIMissionAchieveData>();
+        Assert.Equal("Clear the first stage", achievement.missionName.text);
+        Assert.True(achievement.button_getReward.gameObject.activeSelf);
+        panel.ClosePanelImmediate();
     }
 
     /// <summary>

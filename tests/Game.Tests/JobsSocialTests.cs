@@ -8,7 +8,7 @@ using Xunit;
 public class JobsSocialTests
 {
     [Fact]
-    public void MailShowsTheMailboxAndClaimingAllGiftsDeletesTheMail()
+    public void MailGiftsGoToTheBagAndAMailWithoutAGiftHasNoClaim()
     {
         MainCity.Run(typeof(JobsSocialTests), nameof(Mail));
     }
@@ -37,24 +37,36 @@ public class JobsSocialTests
     }
 
     /// <summary>
-    /// The mailbox shows the gift mail first and marks it read; taking its gifts leaves it with
-    /// every gift got, so the game deletes it and the other mail is shown.
+    /// Job 17: the Mail icon opens the mailbox on the newest gift mail and marks it read; taking
+    /// its gift puts it in the bag and the game deletes the mail, then the next gift mail (two
+    /// items) likewise; the notice left has no gift, and taking from it is refused with its text.
     /// </summary>
     static void Mail()
     {
-        UIMail.Open();
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int potions = bag.GetItemByID("50101"), ore = bag.GetItemByID("41001"), tickets = bag.GetItemByID("30200");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Mail).button.gameObject);
         UIMail mail = null;
         Assert.True(MainCity.StepUntil(() => (mail = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAIL) as UIMail) != null
             && mail.m_title.text == "Welcome"), "the mailbox did not show the gift mail");
         UIMailAgent agent = MainThread.instance.nguiManager.mailAgent;
-        Assert.Equal(2, agent.mailCount);
+        Assert.Equal(3, agent.mailCount);
         Assert.True(agent.Get(1).isRead);
 
         MainCity.Click(mail.m_btnGet.gameObject);
-        Assert.True(MainCity.StepUntil(() => agent.mailCount == 1 && mail.m_title.text == "Notice"), "the claimed mail was not deleted");
-        Assert.Null(agent.Get(1));
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 50), "the gift did not reach the bag");
+        Assert.True(MainCity.StepUntil(() => agent.mailCount == 2 && mail.m_title.text == "Arena prize"), "the claimed mail was not deleted");
+        Assert.Equal(2, mail.m_items.Count);
 
+        MainCity.Click(mail.m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 3 && bag.GetItemByID("30200") == tickets + 1), "the two gifts did not reach the bag");
+        Assert.True(MainCity.StepUntil(() => agent.mailCount == 1 && mail.m_title.text == "Notice"), "the second mail was not deleted");
+        Assert.Equal(0, mail.m_items.Count);
+
+        MainCity.Click(mail.m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("There is nothing to take from this mail.")), "a claim without a gift was not refused");
+        Assert.Equal(1, agent.mailCount);
         mail.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAIL) == null));
     }
 }

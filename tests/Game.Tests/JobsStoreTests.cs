@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,56 +11,143 @@ using Xunit;
 public class JobsStoreTests
 {
     [Fact]
-    public void SevenDaysListsTheTasksOfTheDay()
+    public void SevenDaysShowsTheDaysTasksAndAClaimPaysItsReward()
     {
         MainCity.Run(typeof(JobsStoreTests), nameof(SevenDays));
     }
 
     /// <summary>
-    /// Job 20: the SevenDays icon opens the panel, which asks for the jobs; day 1 of sevenJob.csv
-    /// lists its two tasks with the progress the stand-in keeps (the first done, the second not).
+    /// Job 20: the SevenDays icon, shown by the login's push, opens the panel, which asks for the
+    /// jobs: day 1 of sevenJob.csv lists its two tasks with their progress. Claiming the done one
+    /// pays its reward into the bag; day 2 is not open yet (its text shows); the other task's
+    /// go-to opens the map of its stages.
     /// </summary>
     static void SevenDays()
     {
-        NGUIManager.instance.ShowPanel("SevenDays", null, false);
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int potions = bag.GetItemByID("50101");
+        UIPanelMainCity.MainCityIcon icon = ((UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY)).GetIcon(SystemManager.SystemEnum.SevenDays);
+        Assert.True(icon.IsShow);
+        MainCity.Click(icon.button.gameObject);
         UISevensDaysPanel panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = NGUIManager.instance.GetPanel("SevenDays") as UISevensDaysPanel) != null
-            && panel.gameObject.activeInHierarchy));
-        Assert.True(MainCity.StepUntil(() => panel.m_rightGrid.gameObject.activeSelf && panel.m_rightGrid.Count == 2), "the seven-day tasks did not come");
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UISevensDaysPanel>("SevenDays")) != null
+            && panel.m_rightGrid.gameObject.activeSelf && panel.m_rightGrid.Count == 2), "the seven-day tasks did not come");
         Assert.Equal(1, panel.m_day);
-        Assert.Equal("1/1", panel.m_rightGrid.GetItem<UiJobsIcon>(0).m_lableNum.text);
-        Assert.Equal("0/2", panel.m_rightGrid.GetItem<UiJobsIcon>(1).m_lableNum.text);
-        panel.ClosePanelImmediate();
+        UiJobsIcon done = panel.m_rightGrid.GetItem<UiJobsIcon>(0), open = panel.m_rightGrid.GetItem<UiJobsIcon>(1);
+        Assert.Equal("1/1", done.m_lableNum.text);
+        Assert.Equal("0/2", open.m_lableNum.text);
+
+        MainCity.Click(done.m_itemEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 5 && done.m_itemEx.m_curState == (int)UiJobsIcon.FourState.ALREADY_GET),
+            "the claim did not pay");
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null && tip.GetComponentInChildren<UIRewardTipOneData>() != null));
+        tip.ClosePanel();
+
+        MainCity.Click(panel.m_gridEx.GetItem(1).gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("This day opens in 1 more day(s).")), "day 2 opened early");
+
+        MainCity.Click(open.m_itemEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP) != null), "the task's go-to did not open the map");
+        UIPanelMapNew.Close();
     }
 
     [Fact]
-    public void TheSignInCalendarCountsTheMonthsSignIns()
+    public void TheEventsHubShowsItsTabsAndItsPacksMilestonesAndSignInPay()
     {
-        MainCity.Run(typeof(JobsStoreTests), nameof(SignIn));
+        MainCity.Run(typeof(JobsStoreTests), nameof(EventsHub));
     }
 
     /// <summary>
-    /// Job 19: the month's sign-ins (2 in player.json, today's prize still open) come with the day's
-    /// timer; the events hub opens on its sign-in tab, whose calendar counts them, marks the first
-    /// two days signed and lights the third as today's.
+    /// Job 19: the operateActivities icon asks for the activities and opens the events hub on the
+    /// first running event, with the tabs of the running ones. The daily discount's cheap pack
+    /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
+    /// held (the offer to recharge shows); the recharge total's reached milestone pays; the sign-in
+    /// tab claims today's day. The dailyBonus icon then opens the hub on the sign-in, now signed.
     /// </summary>
-    static void SignIn()
+    static void EventsHub()
     {
-        UISignInAgent agent = NGUIManager.instance.signInAgent;
-        agent.SendMonthDataRequest(null);
-        Assert.True(MainCity.StepUntil(() => agent.dateMonth == 12), "the month's sign-ins did not come");
-        NGUIManager.instance.operatingActivitiesAgent.onOpenActivityPage(UIPanelOperatingActivities.ActivitiesType.SignReward);
-        UIPanelOperatingActivities panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_OPERATINGACTIVITIES) as UIPanelOperatingActivities) != null),
-            "the events hub did not open");
-        // What choosing the sign-in tab does.
-        UISignInPanel page = panel.m_pageActivitySign;
-        page.UpdatePanel(null);
-        Assert.Contains("[ffe4ae]2[ffffff]", page.signInNum.text);
-        Assert.True(page.m_group.GetItem<UISignInRewardData>(1).background_yes.activeSelf);
-        Assert.False(page.m_group.GetItem<UISignInRewardData>(2).background_yes.activeSelf);
-        Assert.Same(page.m_group.GetItem(2).transform, page.m_group.GetItem<UISignInRewardData>(2).nowAwake.parent);
-        panel.ClosePanelImmediate();
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int tickets = bag.GetItemByID("30200"), ore = bag.GetItemByID("41001"), potions = bag.GetItemByID("50101");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null
+            && hub.m_pgeActivityRechargeContinuous.gameObject.activeSelf), "the events hub did not open on the running recharge event");
+        MainCity.StepUntil(() => false, 1); // the tabs take taps from their first frame on
+        List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
+        Assert.Equal(new[] { 3, 4, 6, 9, 12 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.DailyDiscount].gameObject);
+        DiscountItem[] packs = null;
+        Assert.True(MainCity.StepUntil(() => (packs = hub.m_pgeActivityDailyDiscount.GetComponentsInChildren<DiscountItem>()).Length == 2), "the packs did not show");
+        Assert.Equal(new[] { "Daily pack", "Grand pack" }, packs.Select(p => p.m_lblName.text));
+        MainCity.Click(packs[0].m_btnBuy.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("30200") == tickets + 2 && city.label_zs.text == "80" && packs[0].m_lblLeftCount.text == "0"),
+            "the pack was not bought");
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null));
+        tip.ClosePanel();
+        MainCity.Click(packs[1].m_btnBuy.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == StrUtil.GetStr("钻石不足，是否前往充值？")), "the dear pack was not checked");
+        MainCity.Click(confirm.mButton_Cancel.gameObject);
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.RechargeAccumulation].gameObject);
+        ActivitiesPresentItem milestone = hub.m_pgeActivityRechargeAccumulated.GetComponentInChildren<ActivitiesPresentItem>();
+        Assert.Equal("60/60", milestone.m_lblMaxCount.text);
+        MainCity.Click(milestone.m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the milestone did not pay");
+        tip.ClosePanel();
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.SignReward].gameObject);
+        UISignInPanel sign = hub.m_pageActivitySign;
+        Assert.Contains("[ffe4ae]2[ffffff]", sign.signInNum.text);
+        MainCity.Click(sign.m_group.GetItem(2).gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 3 && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "today's sign-in did not pay");
+        tip.ClosePanel();
+        Assert.True(MainCity.StepUntil(() => sign.signInNum.text.Contains("[ffe4ae]3[ffffff]")));
+        hub.ClosePanelImmediate();
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.dailyBonus).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null && hub.m_pageActivitySign.gameObject.activeSelf),
+            "the dailyBonus icon did not open the sign-in");
+        Assert.True(hub.m_pageActivitySign.m_group.GetItem<UISignInRewardData>(2).background_yes.activeSelf);
+        hub.ClosePanelImmediate();
+    }
+
+    [Fact]
+    public void FeedingLLPaysItsCostAndGivesDiamonds()
+    {
+        MainCity.Run(typeof(JobsStoreTests), nameof(FeedLL));
+    }
+
+    /// <summary>
+    /// Job 19, feed-LL: the icon shows while feeds are left (the login's push); its panel shows the
+    /// first feed's cost and rewards (BussinessFeedLLReward.csv); a feed pays the cost, and after
+    /// LL has eaten the diamonds won show, the money holds them and the panel moves to the next feed.
+    /// </summary>
+    static void FeedLL()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        int diamonds = GameData.instance.summoner.money.GetById(1);
+        UIPanelMainCity.MainCityIcon icon = city.GetIcon(SystemManager.SystemEnum.feedLL);
+        Assert.True(MainCity.StepUntil(() => icon.IsShow), "the feed icon did not show");
+        MainCity.Click(icon.button.gameObject);
+        ActivityFeedLL feed = null;
+        Assert.True(MainCity.StepUntil(() => (feed = MainCity.Shown<ActivityFeedLL>("weiyangluoluo")) != null && feed.m_lblFeedCost.text == "20"), "the feed panel did not open");
+        Assert.Equal(new[] { "10", "20", "30", "40", "50" }, feed.m_lblFeedReward.Select(l => l.text));
+
+        MainCity.Click(feed.m_btnFeed.gameObject);
+        UIPanelGetDiamond won = null;
+        Assert.True(MainCity.StepUntil(() => (won = MainCity.Shown<UIPanelGetDiamond>("UIPanelGetDiamond")) != null && won.closeButton.gameObject.activeSelf, 20),
+            "the diamonds won did not show");
+        int gained = int.Parse(won.m_lblDiamondNumber.text);
+        Assert.Contains(gained, new[] { 10, 20, 30, 40, 50 });
+        Assert.Equal(diamonds - 20 + gained, GameData.instance.summoner.money.GetById(1));
+        MainCity.Click(won.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => feed.m_lblFeedCost.text == "40" && feed.m_lblHaveReward.text == gained.ToString()), "the next feed did not show");
+        feed.ClosePanelImmediate();
     }
 
     [Fact]

@@ -123,6 +123,17 @@ public static class MainCity
         return cond();
     }
 
+    /// <summary>
+    /// Whether a hint with that text shows now (the rising texts of the hint panel).
+    /// </summary>
+    public static bool Hinted(string text)
+    {
+        foreach (UIHintTips hint in NGUIManager.instance.hintPanel.hintManager.GetComponentsInChildren<UIHintTips>())
+            if (hint.label.text == text)
+                return true;
+        return false;
+    }
+
     public static int FreePort()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
