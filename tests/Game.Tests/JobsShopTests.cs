@@ -58,6 +58,7 @@ public class JobsShopTests
         MainCity.Click(panel.missionDaily.dailyReward[4].button_image.gameObject);
         UIMissionDailyRewardView preview = null;
         Assert.True(MainCity.StepUntil(() => (preview = MainCity.Shown<UIMissionDailyRewardView>("rewardView")) != null), "an unreached chest showed no rewards");
+        Assert.Equal(StrUtil.GetStr("每日任务奖励"), preview.titleName.text);
         Assert.Equal(potions + 1, bag.GetItemByID("50101"));
         preview.ClosePanel();
 

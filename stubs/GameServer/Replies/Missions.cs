@@ -99,5 +99,5 @@ namespace GameServer
             Rewards.Give(con, content.getString("rewardId"));
             con.Send(request.cmdid, request.module, content);
         }
-}
+    }
 }

@@ -156,5 +156,5 @@ namespace GameServer
             }
             con.Send(request.cmdid, request.module, content);
         }
-}
+    }
 }
