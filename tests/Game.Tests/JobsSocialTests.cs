@@ -39,7 +39,8 @@ public class JobsSocialTests
     /// <summary>
     /// Job 17: the Mail icon opens the mailbox on the newest gift mail and marks it read; taking
     /// its gift puts it in the bag and the game deletes the mail, then the next gift mail (two
-    /// items) likewise; the notice left has no gift, and taking from it is refused with its text.
+    /// items) likewise; the notice left has no gift and no claim, and deleting it leaves the
+    /// mailbox empty (its text shows).
     /// </summary>
     static void Mail()
     {
@@ -63,10 +64,10 @@ public class JobsSocialTests
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 3 && bag.GetItemByID("30200") == tickets + 1), "the two gifts did not reach the bag");
         Assert.True(MainCity.StepUntil(() => agent.mailCount == 1 && mail.m_title.text == "Notice"), "the second mail was not deleted");
         Assert.Equal(0, mail.m_items.Count);
+        Assert.False(mail.m_btnGet.gameObject.activeSelf);
 
-        MainCity.Click(mail.m_btnGet.gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("There is nothing to take from this mail.")), "a claim without a gift was not refused");
-        Assert.Equal(1, agent.mailCount);
+        MainCity.Click(mail.m_btnDel.gameObject);
+        Assert.True(MainCity.StepUntil(() => agent.mailCount == 0 && mail.m_noTip.text == "You have no mail."), "the notice was not deleted");
         mail.ClosePanelImmediate();
     }
 }
