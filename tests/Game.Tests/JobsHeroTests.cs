@@ -16,28 +16,50 @@ public class JobsHeroTests
     }
 
     /// <summary>
-    /// The compose screen, a recipe picked (3 ore make 1 ingot), the compose button: the bag loses
-    /// the ore and gains the ingot.
+    /// Job 9: the ItemCompose icon opens the recipes (ItemCompose.csv: 3 iron ore make an iron
+    /// ingot, 4 copper ore a copper ingot); the iron recipe picked and composed, the bag gives up
+    /// the ore for the ingot and the result popup shows it. The copper recipe with 2 ore of 4 is
+    /// refused with the stand-in's text. The profile's bag then shows the ingot's cell.
     /// </summary>
     static void ItemCompose()
     {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         SummonerBag bag = GameData.instance.summoner.bag;
         int ore = bag.GetItemByID("41001");
-        int ingots = bag.GetItemByID("41002");
-        Assert.True(ore >= 3, "the stand-in's bag holds too little ore");
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE), null);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.ItemCompose).button.gameObject);
         UIItemComposePanel panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) as UIItemComposePanel) != null),
-            "the compose screen did not open");
-        panel.DealShow(UIItemComposeConfigLoad.Get(1).itemComposeConfigList[0]);
+        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) as UIItemComposePanel) != null
+            && panel.itemList.itemObjList.Count > 0), "the compose screen did not open with its recipes");
+        UIItemComposeItemShow ingots = panel.itemList.itemObjList[0].GetComponent<UIItemComposeItemShow>();
+        Assert.Equal("Ingots", ingots.titleName.text);
+        MainCity.Click(ingots.showItemList[0].btnTip.gameObject);
         Assert.Equal("100%", panel.successRateText.text);
+        Assert.Equal("[ffffff]" + ore + "[ffffff]/3", panel.costIconRank.GetActiveIconList()[0].itemNum.text);
 
         MainCity.Click(panel.button_compose.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41002") == ingots + 1), "the ingot did not come into the bag");
+        UIPanelHintEffect result = null;
+        Assert.True(MainCity.StepUntil(() => (result = UIPanelBase.Get<UIPanelHintEffect>()) != null && result.gameObject.activeSelf, 15), "the compose showed no result");
+        Assert.Equal(1, bag.GetItemByID("41002"));
         Assert.Equal(ore - 3, bag.GetItemByID("41001"));
+        Assert.Contains("Iron Ingot", result.m_itemTemplate.itemName.text);
+        result.ClosePanelImmediate();
 
+        MainCity.Click(ingots.showItemList[1].btnTip.gameObject);
+        Assert.Equal("[ff0000]2[ffffff]/4", panel.costIconRank.GetActiveIconList()[0].itemNum.text);
+        MainCity.Click(panel.button_compose.gameObject);
+        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>().Any(l => l.text == "You do not have enough materials.")),
+            "too little ore was not refused");
+        Assert.Equal(2, bag.GetItemByID("41003"));
         panel.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) == null));
+
+        MainCity.Click(city.button_showRoleInfo.gameObject);
+        UIPanelSummonerInfo profile = null;
+        Assert.True(MainCity.StepUntil(() => (profile = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER_INFO) as UIPanelSummonerInfo) != null));
+        MainCity.Click(profile.button_bag.gameObject);
+        UIBagInfoItem cell = null;
+        Assert.True(MainCity.StepUntil(() => (cell = profile.bagInfo.svCacheList.FirstOrDefault(c => c.itemIcon.itemName.text.Contains("Iron Ingot"))) != null), "the bag shows no ingot");
+        Assert.Equal("2", profile.bagInfo.svCacheList.Single(c => c.itemIcon.itemName.text.Contains("Iron Ore")).itemIcon.itemNum.text);
+        profile.ClosePanelImmediate();
     }
 
     [Fact]

@@ -1,5 +1,5 @@
-// Stand-in for the game's servers: the item replies (module 6), from the bag and itemCompose parts
-// of the player state.
+// Stand-in for the game's servers: the item replies (module 6), from the bag part of the player state
+// and the game's compose table.
 using System;
 
 namespace GameServer
@@ -69,25 +69,57 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Compose: the recipe's materials for its target, which comes at the recipe's rate (in
-        /// hundredths of a percent); the answer says whether it succeeded. An unknown recipe, or one
-        /// the bag cannot pay for, is refused.
+        /// Compose: the recipe of the game's table (ItemCompose.csv: id, type, typeName, target,
+        /// targetNum, material "itemId|count", rate in hundredths of a percent, remarks) takes its
+        /// material for its target, which comes at the recipe's rate; the answer says whether it
+        /// succeeded. An unknown recipe, or one the bag cannot pay for, is refused.
         /// </summary>
         [Reply(20, Module)]
         static void Compose(GameTcpServer.Connection con, Packet request)
         {
-            JSONObject recipe = (JSONObject)con.State.Part("itemCompose");
-            string key = request.jsonObj.getInt("composeId").ToString();
-            if (!recipe.has(key) || !Pay(con, recipe.getJSONObject(key).getJSONObject("materials")))
+            string[] recipe = PlayerState.Table("Data/Config/ItemCompose.csv").Find(row => row[0] == request.jsonObj.getInt("composeId").ToString());
+            JSONObject materials = new JSONObject();
+            if (recipe != null)
+                materials.put(recipe[5].Split('|')[0], int.Parse(recipe[5].Split('|')[1]));
+            if (recipe == null || !Pay(con, materials))
             {
                 con.Refuse(request, GameTcpServer.Refused);
                 return;
             }
-            recipe = recipe.getJSONObject(key);
-            bool success = new Random().Next(10000) < recipe.getInt("rate");
+            bool success = new Random().Next(10000) < int.Parse(recipe[6]);
             if (success)
-                Give(con, recipe.getString("target"), recipe.getInt("targetNum"));
+                Give(con, recipe[3], int.Parse(recipe[4]));
             con.Send(request.cmdid, request.module, success);
+        }
+
+        /// <summary>
+        /// Use ({itemId, num}, module 55): the items leave the bag and each gives the stamina its
+        /// row of the game's itemUse.csv names ("{30017:60}": 30017 is stamina), pushed as -1 of
+        /// module 4. An item without a row, or more than the bag holds, is refused.
+        /// </summary>
+        [Reply(13, (int)ProtoType.proto3)]
+        static void Use(GameTcpServer.Connection con, Packet request)
+        {
+            string id = request.jsonObj.getString("itemId");
+            int num = request.jsonObj.getInt("num");
+            string[] row = PlayerState.Table("Data/Config/itemUse.csv").Find(r => r[0] == id);
+            JSONObject items = new JSONObject();
+            items.put(id, num);
+            if (row == null || num < 1 || !Pay(con, items))
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            JSONObject energy = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                summoner.put("staminaNums", summoner.getInt("staminaNums") + num * int.Parse(row[2].Trim('{', '}').Split(':')[1]));
+                energy.put("value", summoner.getInt("staminaNums"));
+                energy.put("times", con.State.Json.getJSONObject("energy").getInt("times"));
+            }
+            con.Send(-1, 4, energy);
+            con.Send(request.cmdid, request.module, null);
         }
     }
 }
