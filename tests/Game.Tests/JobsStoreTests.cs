@@ -68,18 +68,40 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 12: the draw panel asks for the draws' free times (one free in player.json); a tap on the
-    /// draw spends it, and the result shows the single reveal of what was drawn.
+    /// Job 12: the recruit icon opens the draws of slavePubData.csv with their prices and free
+    /// times (one free gold draw in player.json). The free draw reveals what came into the bag and
+    /// starts the draw's cooldown; the next gold draw is paid (1000 gold); the diamond draw (200)
+    /// with 100 diamonds is refused by its check, with its text.
     /// </summary>
     static void LuckyDraw()
     {
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SLAVE_DEAW), null);
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        SummonerBag bag = GameData.instance.summoner.bag;
+        System.Func<int> drawn = () => bag.GetItemByID("50101") + bag.GetItemByID("50102");
+        int held = drawn();
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.recruit).button.gameObject);
         UIPanelDraw panel = null;
         Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SLAVE_DEAW) as UIPanelDraw) != null
             && panel.drawItems[0].count == 1), "the draws' free times did not come");
-        Assert.False(panel.drawResult.gameObject.activeSelf);
+        Assert.Equal("1000", panel.drawItems[0].label_price.text);
+        Assert.Equal("200", panel.drawItems[2].label_price.text);
+
         MainCity.Click(panel.drawItems[0].button.gameObject);
-        Assert.True(MainCity.StepUntil(() => panel.drawResult.gameObject.activeSelf && panel.drawResult.oneDrawItem.gameObject.activeSelf), "the draw showed no result");
+        Assert.True(MainCity.StepUntil(() => panel.drawResult.button_ok.gameObject.activeInHierarchy), "the draw showed no result");
+        Assert.Equal(held + 1, drawn());
+        Assert.Matches("Stamina Potion|Exp Book", panel.drawResult.oneDrawItem.itemIcon.itemName.text);
+        Assert.True(MainCity.StepUntil(() => panel.drawItems[0].time > 0), "the free draw started no cooldown");
+        MainCity.Click(panel.drawResult.button_ok.gameObject);
+
+        MainCity.Click(panel.drawItems[0].button.gameObject);
+        Assert.True(MainCity.StepUntil(() => panel.label_gold.text == "9000" && panel.drawResult.button_ok.gameObject.activeInHierarchy), "the paid draw was not charged");
+        Assert.Equal(held + 2, drawn());
+        MainCity.Click(panel.drawResult.button_ok.gameObject);
+
+        MainCity.Click(panel.drawItems[2].button.gameObject);
+        Assert.Contains(NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("You do not have enough diamonds."));
+        Assert.False(panel.drawResult.gameObject.activeSelf);
+        Assert.Equal("100", panel.label_RMB.text);
         panel.ClosePanelImmediate();
     }
 }

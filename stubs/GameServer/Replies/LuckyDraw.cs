@@ -1,54 +1,127 @@
-// Stand-in for the game's servers: the lucky draw (module 5: 3 the draws' free times, 4 draw one), from
-// the draw part of the player state (each draw's free times and cooldown, and the goods it draws from).
+// Stand-in for the game's servers: the lucky draw (module 5: 3 the draws' free times and cooldowns, 4 draw),
+// from the game's draw table (slave/slavePubData.csv: each draw's cooldown, free times, price, kind and cost
+// item; the prices in itemPrice.csv) and the draw part of the player state (each draw's free times left and
+// when its cooldown ends, and the goods drawn from).
+using System;
+
 namespace GameServer
 {
     static class LuckyDraw
     {
+        /// <summary>
+        /// The row of the draw table whose index column is index, or null.
+        /// </summary>
+        static string[] Pub(int index)
+        {
+            return PlayerState.Table("Data/Config/slave/slavePubData.csv").Find(row => row[2] == index.ToString());
+        }
+
+        static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
+
+        /// <summary>
+        /// The draw's state (the caller holds the lock) as the client reads it: a draw without free
+        /// times has -1 of them; a cooldown that has run out brings the free times back.
+        /// </summary>
+        static JSONObject Free(JSONObject state, string[] pub)
+        {
+            JSONObject entry = new JSONObject();
+            long left = Math.Max(0, state.getLong("cdEnd") - Now());
+            if (left == 0 && state.getLong("cdEnd") > 0)
+            {
+                state.put("freeNum", int.Parse(pub[5]));
+                state.put("cdEnd", 0);
+            }
+            entry.put("freeNum", int.Parse(pub[5]) == 0 ? -1 : state.getInt("freeNum"));
+            entry.put("cdLeftTime", (int)((left + 999) / 1000));
+            return entry;
+        }
+
         [Reply(3, 5)]
         static void Draws(GameTcpServer.Connection con, Packet request)
         {
-            JSONObject content = new JSONObject();
+            JSONArray pubs = new JSONArray();
             lock (con.State)
-                content.put("pubsList", con.State.Json.getJSONObject("draw").getJSONArray("pubsList"));
+            {
+                JSONArray states = con.State.Json.getJSONObject("draw").getJSONArray("pubsList");
+                for (int i = 0; i < states.Count() && Pub(i) != null; i++)
+                    pubs.put(Free(states.getJSONObject(i), Pub(i)));
+            }
+            JSONObject content = new JSONObject();
+            content.put("pubsList", pubs);
             con.Send(request.cmdid, request.module, content);
         }
 
         /// <summary>
-        /// One draw of the draw asked for (pubsIndex): a free one uses up a free time, while any are
-        /// left (else it is refused); the goods come at random from those the draw holds, into the
-        /// bag.
+        /// A draw of the draw asked for (pubsIndex): a free one (costType 0) uses up a free time, while
+        /// any are left and its cooldown has run out, and the last one starts the cooldown; a paid one
+        /// pays the draw's cost item where the bag holds it, else its price. The goods (ten for a ten
+        /// draw) come at random from those the draw part holds, into the bag. A draw not free now, or
+        /// one the money cannot pay, is refused.
         /// </summary>
         [Reply(4, 5)]
         static void Draw(GameTcpServer.Connection con, Packet request)
         {
             int index = request.jsonObj.getInt("pubsIndex");
-            JSONObject got = new JSONObject();
+            string[] pub = Pub(index);
+            JSONArray items = new JSONArray();
             lock (con.State)
             {
                 JSONObject draw = con.State.Json.getJSONObject("draw");
-                JSONObject pub = draw.getJSONArray("pubsList").getJSONObject(index);
-                if (request.jsonObj.getInt("costType") == 0)
+                if (pub == null)
                 {
-                    if (pub.getInt("freeNum") <= 0)
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                JSONObject state = draw.getJSONArray("pubsList").getJSONObject(index);
+                if (request.jsonObj.getInt("costType") == (int)UIPanelDraw.CostType.FREE)
+                {
+                    JSONObject free = Free(state, pub);
+                    if (free.getInt("freeNum") <= 0 || free.getInt("cdLeftTime") > 0)
                     {
                         con.Refuse(request, GameTcpServer.Refused);
                         return;
                     }
-                    pub.put("freeNum", pub.getInt("freeNum") - 1);
+                    state.put("freeNum", state.getInt("freeNum") - 1);
+                    if (state.getInt("freeNum") == 0)
+                        state.put("cdEnd", Now() + int.Parse(pub[4]) * 1000L);
+                }
+                else
+                {
+                    JSONObject costItem = new JSONObject();
+                    if (pub.Length > 12 && pub[12].Contains("|"))
+                        costItem.put(pub[12].Split('|')[0], int.Parse(pub[12].Split('|')[1]));
+                    string[] price = PlayerState.Table("Data/Config/itemPrice.csv").Find(row => row[0] == pub[6]);
+                    if ((costItem.Count() == 0 || !Items.Pay(con, costItem))
+                        && (price == null || !con.AddMoney(-Amount(price, 2), -Amount(price, 3))))
+                    {
+                        con.Refuse(request, GameTcpServer.NotEnoughMoney);
+                        return;
+                    }
                 }
                 JSONArray goods = draw.getJSONArray("goods");
-                got.put("id", goods.getString(new System.Random().Next(goods.Count())));
-                got.put("nums", 1);
-                Items.Give(con, got.getString("id"), 1);
+                for (int i = pub[7] == ((int)global::Pub.DrawType.Ten).ToString() ? 10 : 1; i > 0; i--)
+                {
+                    JSONObject got = new JSONObject();
+                    got.put("id", goods.getString(new Random().Next(goods.Count())));
+                    got.put("nums", 1);
+                    items.put(got);
+                    Items.Give(con, got.getString("id"), 1);
+                }
             }
-            JSONArray items = new JSONArray();
-            items.put(got);
             JSONObject content = new JSONObject();
             content.put("pubsIndex", index);
-            content.put("drawOffType", 0);
+            content.put("drawOffType", int.Parse(pub[7]));
             content.put("itemList", items);
             content.put("itemOtherList", new JSONArray());
             con.Send(request.cmdid, request.module, content);
+        }
+
+        static long Amount(string[] price, int column)
+        {
+            return price.Length > column && price[column].Length > 0 ? long.Parse(price[column]) : 0;
         }
     }
 }
