@@ -3,5 +3,5 @@
 /// </summary>
 public enum CommandCodeManage
 {
-    Summoner = 33,
+    Summoner = 43,
 }

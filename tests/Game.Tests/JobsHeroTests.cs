@@ -69,29 +69,59 @@ public class JobsHeroTests
     }
 
     /// <summary>
-    /// The soul atlas, a soul's shard popup (as tapping its card opens it: 12 held, 10 needed), the
-    /// compose button: the bag gives up 10 shards and holds the soul card.
+    /// Job 11: the slave icon opens the soul atlas (SoulOdd.csv's three souls, with the cards
+    /// held). The Fire Soul's card opens its page (12 shards of 10): compose brings the card, and
+    /// its dispose gives 5 crystals. The Water Soul's page (4 shards of 10) refuses to compose with
+    /// its text. The fragment tab counts the shards; disposing all green and blue souls gives their
+    /// crystals (2 x 2 + 1 x 3) and empties them from the bag.
     /// </summary>
     static void SoulCompose()
     {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         SummonerBag bag = GameData.instance.summoner.bag;
-        int shardsHeld = bag.GetItemByID("51101");
-        int cards = bag.GetItemByID("51001");
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED), null);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.slave).button.gameObject);
         SoulIllustrated atlas = null;
-        Assert.True(MainCity.StepUntil(() => (atlas = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED) as SoulIllustrated) != null),
-            "the soul atlas did not open");
-        SoulFragmentInformation shards = atlas.m_pgeSoulFragmentInformation;
-        shards.gameObject.SetActive(true);
-        shards.init("51001");
-        Assert.Contains(shardsHeld.ToString(), shards.m_lblItemNumber.text);
-        Assert.True(shards.m_btnCompose.gameObject.activeSelf, "enough shards but no compose button");
+        Assert.True(MainCity.StepUntil(() => (atlas = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED) as SoulIllustrated) != null
+            && atlas.GetComponentsInChildren<SoulItem>().Length == 3), "the soul atlas did not open with its souls");
+        System.Func<string, SoulItem> soul = id => atlas.GetComponentsInChildren<SoulItem>().Single(i => i.m_soulID == id);
+        Assert.Equal("2", soul("51002").m_item.itemNum.text);
 
-        MainCity.Click(shards.m_btnCompose.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("51001") == cards + 1), "the soul card did not come into the bag");
-        Assert.Equal(shardsHeld - 10, bag.GetItemByID("51101"));
+        MainCity.Click(soul("51001").m_btnButton.gameObject);
+        SoulInformation card = null;
+        Assert.True(MainCity.StepUntil(() => (card = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_INFORMATION) as SoulInformation) != null), "the card did not open its page");
+        Assert.Equal("12/10", card.m_lblSoulFragmentCount.text);
+        MainCity.Click(card.m_btnComposeSoul.gameObject);
+        Assert.True(MainCity.StepUntil(() => card.m_lblSoulCount.text == "[c48d51]拥有：1张"), "the compose brought no card");
+        Assert.Equal(2, bag.GetItemByID("51101"));
+        Assert.True(MainCity.StepUntil(() => UIPanelBase.Get<UIPanelHintEffect>() != null && UIPanelBase.Get<UIPanelHintEffect>().gameObject.activeSelf));
+        UIPanelBase.Get<UIPanelHintEffect>().ClosePanelImmediate();
+        MainCity.Click(card.m_btnDisposeSoul.gameObject);
+        Assert.Equal("X 5", card.m_SoulPageConfirmDispose.m_lblItemNumber.text);
+        MainCity.Click(card.m_SoulPageConfirmDispose.m_btnConfirm.gameObject);
+        Assert.True(MainCity.StepUntil(() => card.m_lblSoulCount.text == "[c48d51]拥有：0张"), "the dispose took no card");
+        Assert.Equal(5, bag.GetItemByID("51100"));
+        Assert.True(MainCity.StepUntil(() => UIPanelBase.Get<UIPanelHintEffect>() != null && UIPanelBase.Get<UIPanelHintEffect>().gameObject.activeSelf));
+        UIPanelBase.Get<UIPanelHintEffect>().ClosePanelImmediate();
+        card.ClosePanel();
 
+        MainCity.Click(soul("51002").m_btnButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => card.gameObject.activeInHierarchy && card.m_lblSoulFragmentCount.text == "4/10"));
+        MainCity.Click(card.m_btnUnComposeSoul.gameObject);
+        Assert.Contains(NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(), l => l.text == "Too few shards to compose this soul.");
+        card.ClosePanel();
+
+        MainCity.Click(atlas.m_gopItemGruop.m_itemExList[1].gameObject);
+        Assert.Equal("4", soul("51002").m_item.itemNum.text);
+        MainCity.Click(atlas.m_gopItemGruop.m_itemExList[0].gameObject);
+        MainCity.Click(atlas.m_btnDisposeAll.gameObject);
+        SoulPageDispose dispose = atlas.m_pgeSoulDispose;
+        EngineLoop.Step();
+        MainCity.Click(dispose.m_tgeGreen.gameObject);
+        MainCity.Click(dispose.m_tgeBlue.gameObject);
+        Assert.Equal(new[] { "0", "4", "3" }, dispose.m_list_resolve.Select(l => l.text));
+        MainCity.Click(dispose.m_btnConfirm.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("51100") == 5 + 4 + 3), "the dispose gave no crystals");
+        Assert.Equal(0, bag.GetItemByID("51002") + bag.GetItemByID("51003"));
         atlas.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED) == null));
     }
 }

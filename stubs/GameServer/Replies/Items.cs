@@ -28,6 +28,18 @@ namespace GameServer
         }
 
         /// <summary>
+        /// How many of the item the bag holds.
+        /// </summary>
+        public static int Count(GameTcpServer.Connection con, string id)
+        {
+            lock (con.State)
+            {
+                JSONObject have = Find(con.State.Json.getJSONArray("bag"), id);
+                return have == null ? 0 : have.getInt("nums");
+            }
+        }
+
+        /// <summary>
         /// Takes materials ({id: count}) out of the bag (pushes -3); false, and no change, when the
         /// bag cannot pay.
         /// </summary>
