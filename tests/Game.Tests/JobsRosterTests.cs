@@ -62,18 +62,54 @@ public class JobsRosterTests
     }
 
     /// <summary>
-    /// The rune bag pushed on the way in holds rune 60001 at one star; the strengthen request for it
-    /// brings it to two stars and the strengthen effect shows.
+    /// Job 10: the rune icon opens the runes (three held, no hole open). The first hole is bought
+    /// (500 gold, FuWenOpenConfig.csv); the Rune of Might is set in it from its details and shows
+    /// its effect (FuWenEffect.csv). Strengthened twice it pays 3 then 5 dust (FuWenQuaStar.csv) for
+    /// star 3; a third time, 4 dust of 8, its check refuses with its text. Taken off, the hole is
+    /// empty again.
     /// </summary>
     static void RuneStrengthen()
     {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         RuneNewData runes = GameData.instance.summoner.runeNewData;
-        Assert.Equal(1, runes.RuneStar("60001"));
-        NGUIManager.instance.runeAgent.SendUpgrade("60001");
-        UIPanelHintEffect effect = null;
-        Assert.True(MainCity.StepUntil(() => runes.RuneStar("60001") == 2 && (effect = UIPanelBase.Get<UIPanelHintEffect>()) != null && effect.gameObject.activeSelf),
-            "the rune's star did not go up");
+        SummonerBag bag = GameData.instance.summoner.bag;
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.rune).button.gameObject);
+        UIRunePanelShow panel = null;
+        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_RUNE) as UIRunePanelShow) != null
+            && panel.m_group.Count == 3), "the rune panel did not list the runes");
+        MainCity.Click(panel.m_listItem[0].m_itemEx.gameObject);
+        MainCity.Click(NGUIManager.instance.hintPanel.comfirmManager.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => runes.m_rune_hole_id.Count == 1), "the hole did not open");
+        Assert.Equal(9500, GameData.instance.summoner.money.GetById(0));
 
-        effect.ClosePanelImmediate();
+        UIItemRune might = Enumerable.Range(0, 3).Select(i => panel.m_group.GetItem<UIItemRune>(i)).Single(r => r.GetComponent<UIRuneIcon>().m_lable.text.Contains("Might"));
+        MainCity.Click(might.m_item_ex.gameObject);
+        UIRuneDetailsPanel details = null;
+        Assert.True(MainCity.StepUntil(() => (details = MainCity.Shown<UIRuneDetailsPanel>("RuneDetailPanel")) != null), "the rune's details did not open");
+        MainCity.Click(details.m_equipEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => runes.IsEquip("60001") == 1 && panel.m_show_text.m_item_text[0].m_now_lable.text == "Armour +2"), "the rune was not set in");
+
+        MainCity.Click(panel.m_listItem[0].m_itemEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIRuneDetailsPanel>("RuneDetailPanel") != null));
+        MainCity.Click(details.m_intensifyEx.gameObject);
+        UIRuneIntensify strengthen = null;
+        Assert.True(MainCity.StepUntil(() => (strengthen = MainCity.Shown<UIRuneIntensify>("FuwenIntensify")) != null), "the strengthen screen did not open");
+        Assert.Equal("[ffffff]12/3", strengthen.m_rune_need[0].m_value_lable.text);
+        MainCity.Click(strengthen.m_intensify_btn.gameObject);
+        Assert.True(MainCity.StepUntil(() => runes.RuneStar("60001") == 2 && strengthen.m_rune_need[0].m_value_lable.text == "[ffffff]9/5"), "the first strengthen did not pay");
+        MainCity.Click(strengthen.m_intensify_btn.gameObject);
+        Assert.True(MainCity.StepUntil(() => runes.RuneStar("60001") == 3 && bag.GetItemByID("60101") == 4), "the second strengthen did not pay");
+        Assert.Equal("Armour +8", strengthen.m_next_lable.text);
+        Assert.True(MainCity.StepUntil(() => strengthen.m_rune_need[0].m_value_lable.text == "[fb3939]4/8"));
+        MainCity.Click(strengthen.m_intensify_btn.gameObject);
+        Assert.Contains(NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(), l => l.text == "材料不足");
+        Assert.Equal(3, runes.RuneStar("60001"));
+        strengthen.ClosePanel();
+
+        MainCity.Click(panel.m_listItem[0].m_itemEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIRuneDetailsPanel>("RuneDetailPanel") != null));
+        MainCity.Click(details.m_takeOffBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => runes.IsEquip("60001") == -1 && runes.m_rune_hole_id[0] == "0"), "the rune was not taken off");
+        panel.ClosePanelImmediate();
     }
 }
