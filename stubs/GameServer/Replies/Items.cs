@@ -1,5 +1,5 @@
-// Stand-in for the game's servers: the item replies (module 6), from the bag part of the player state
-// and the game's compose table.
+// Stand-in for the game's servers: the item replies (module 6; the use, module 55), from the bag part
+// of the player state and the game's compose and use tables.
 using System;
 
 namespace GameServer
