@@ -1,0 +1,280 @@
+// Stand-in for the game's servers: the guild replies (module 41, ProtocalType.Union), from the guild
+// part of the player state (the guilds with their members and logs, and the player's own place);
+// the page size and the cost of a new guild come from the game's GameGuild.csv.
+using System;
+
+namespace GameServer
+{
+    static class Guild
+    {
+        const byte Module = (byte)NetCore.ProtocalType.Union;
+
+        /// <summary>
+        /// A value of GameGuild.csv (key and value in its third and fourth columns), or "".
+        /// </summary>
+        static string Setting(string key)
+        {
+            foreach (string[] row in PlayerState.Table("Data/Config/GameGuild.csv"))
+                if (row.Length > 3 && row[2] == key)
+                    return row[3];
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The guild of the given id (the caller holds the lock), or null.
+        /// </summary>
+        static JSONObject Find(JSONObject guild, long id)
+        {
+            JSONArray unions = guild.getJSONArray("unions");
+            for (int i = 0; i < unions.Count(); i++)
+                if (unions.getJSONObject(i).getLong("id") == id)
+                    return unions.getJSONObject(i);
+            return null;
+        }
+
+        /// <summary>
+        /// A guild as the lists show it: its fields, without its members and logs.
+        /// </summary>
+        static JSONObject Info(JSONObject union)
+        {
+            JSONObject info = new JSONObject(union);
+            info.remove("members");
+            info.remove("uLogs");
+            return info;
+        }
+
+        /// <summary>
+        /// The guilds from start on, one page (union:rankLimit) of them.
+        /// </summary>
+        static JSONArray Page(JSONObject guild, int start)
+        {
+            JSONArray unions = guild.getJSONArray("unions"), page = new JSONArray();
+            int end = Math.Min(unions.Count(), start + int.Parse(Setting("union:rankLimit")));
+            for (int i = Math.Max(start, 0); i < end; i++)
+                page.put(Info(unions.getJSONObject(i)));
+            return page;
+        }
+
+        /// <summary>
+        /// What the guild screens open with: the player's place (inUnionId -1 without a guild), the
+        /// first page of guilds and the player's own guild.
+        /// </summary>
+        static JSONObject OpenInfo(GameTcpServer.Connection con)
+        {
+            JSONObject guild = con.State.Json.getJSONObject("guild");
+            JSONObject open = new JSONObject();
+            foreach (string key in new[] { "inUnionId", "pos", "contribute", "contriToday", "convertItemMap", "applyUnionIds" })
+                open.put(key, guild.get(key));
+            open.put("owner", con.State.Json.getJSONObject("summoner").getLong("owner"));
+            open.put("unionInfoRank", Page(guild, 0));
+            JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+            open.put("unionInfoVO", mine == null ? new JSONObject() : Info(mine));
+            return open;
+        }
+
+        static JSONObject Log(JSONObject summoner, int type)
+        {
+            JSONObject log = new JSONObject();
+            log.put("type", type);
+            log.put("mainName", summoner.getString("name"));
+            log.put("icon", summoner.getString("icon"));
+            log.put("level", summoner.getInt("level"));
+            log.put("lastDate", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            log.put("oddList", new JSONArray());
+            return log;
+        }
+
+        /// <summary>
+        /// The player becomes a member of the guild at the position (the caller holds the lock); its
+        /// log tells of it (logType: 1 joined, 8 created).
+        /// </summary>
+        static void Join(GameTcpServer.Connection con, JSONObject union, int pos, int logType)
+        {
+            JSONObject guild = con.State.Json.getJSONObject("guild");
+            JSONObject summoner = con.State.Json.getJSONObject("summoner");
+            JSONObject member = new JSONObject();
+            member.put("owner", summoner.getLong("owner"));
+            member.put("name", summoner.getString("name"));
+            member.put("level", summoner.getInt("level"));
+            member.put("pos", pos);
+            member.put("iconId", summoner.getString("icon"));
+            member.put("vip", summoner.getInt("vip"));
+            member.put("fight", 0);
+            member.put("contribute", 0);
+            member.put("contriToday", 0);
+            member.put("contriRecent", 0);
+            member.put("lastDate", 0);
+            union.getJSONArray("members").put(member);
+            union.put("inUnionerNum", union.getJSONArray("members").Count());
+            union.getJSONArray("uLogs").put(Log(summoner, logType));
+            guild.put("inUnionId", union.getLong("id"));
+            guild.put("pos", pos);
+            guild.put("applyUnionIds", new JSONArray());
+            summoner.put("unionName", union.getString("name"));
+        }
+
+        [Reply(2, Module)]
+        static void Open(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+                con.Send(request.cmdid, request.module, OpenInfo(con));
+        }
+
+        /// <summary>
+        /// The next page of the guild list, from startIndex.
+        /// </summary>
+        [Reply(5, Module)]
+        static void Paging(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+                con.Send(request.cmdid, request.module, Page(con.State.Json.getJSONObject("guild"), request.jsonObj.getInt("startIndex")));
+        }
+
+        /// <summary>
+        /// Search by the guild's mark (its shown ID): the guilds that have it.
+        /// </summary>
+        [Reply(4, Module)]
+        static void Search(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONArray unions = con.State.Json.getJSONObject("guild").getJSONArray("unions"), found = new JSONArray();
+                for (int i = 0; i < unions.Count(); i++)
+                    if (unions.getJSONObject(i).getInt("markId") == request.jsonObj.getInt("markId"))
+                        found.put(Info(unions.getJSONObject(i)));
+                con.Send(request.cmdid, request.module, found);
+            }
+        }
+
+        /// <summary>
+        /// Apply: a guild open to all (applyStatus 0) takes the player at once, and the answer brings
+        /// the guild screens' data; another one records the application. A player in a guild, below
+        /// the guild's level, or a guild closed to applications (-1), is refused.
+        /// </summary>
+        [Reply(3, Module)]
+        static void Apply(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject union = Find(guild, request.jsonObj.getLong("unionId"));
+                if (union == null || guild.getLong("inUnionId") != -1 || union.getInt("applyStatus") == -1
+                    || con.State.Json.getJSONObject("summoner").getInt("level") < union.getInt("applyLevel"))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                JSONObject answer = new JSONObject();
+                answer.put("joinUnion", union.getInt("applyStatus") == 0);
+                if (union.getInt("applyStatus") == 0)
+                {
+                    Join(con, union, 1, 1);
+                    answer.put("unionAllInfoForOpen", OpenInfo(con));
+                }
+                else
+                    guild.getJSONArray("applyUnionIds").put(union.getLong("id"));
+                con.Send(request.cmdid, request.module, answer);
+            }
+        }
+
+        /// <summary>
+        /// Create: the cost of its type (union:createCost1 gold, 2 diamonds, "priceType|amount") is
+        /// paid, and the player leads the new guild. A player in a guild, a name in use, or money
+        /// that cannot pay, is refused.
+        /// </summary>
+        [Reply(1, Module)]
+        static void Create(GameTcpServer.Connection con, Packet request)
+        {
+            string name = request.jsonObj.getString("name");
+            string[] cost = Setting("union:createCost" + request.jsonObj.getInt("type")).Split('|');
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONArray unions = guild.getJSONArray("unions");
+                long id = 0, markId = 1000;
+                bool taken = false;
+                for (int i = 0; i < unions.Count(); i++)
+                {
+                    id = Math.Max(id, unions.getJSONObject(i).getLong("id"));
+                    markId = Math.Max(markId, unions.getJSONObject(i).getLong("markId"));
+                    taken |= unions.getJSONObject(i).getString("name") == name;
+                }
+                if (guild.getLong("inUnionId") != -1 || taken || name.Length == 0 || cost.Length != 2)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                long amount = long.Parse(cost[1]);
+                if (!con.AddMoney(cost[0] == "0" ? -amount : 0, cost[0] == "1" ? -amount : 0))
+                {
+                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
+                    return;
+                }
+                JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                JSONObject union = new JSONObject();
+                union.put("id", id + 1);
+                union.put("markId", markId + 1);
+                union.put("name", name);
+                union.put("level", 1);
+                union.put("iconId", request.jsonObj.getInt("iconId"));
+                union.put("content", request.jsonObj.getString("content"));
+                union.put("applyLevel", int.Parse(Setting("union:openLevel")));
+                union.put("applyStatus", 1);
+                union.put("limit", guild.getInt("memberLimit"));
+                union.put("bossId", summoner.getLong("owner"));
+                union.put("bossName", summoner.getString("name"));
+                union.put("prosperity", 0);
+                union.put("needProForNextLevel", 100);
+                union.put("status", -1);
+                union.put("members", new JSONArray());
+                union.put("uLogs", new JSONArray());
+                unions.put(union);
+                Join(con, union, 3, 8);
+                JSONObject answer = Info(union);
+                foreach (string key in new[] { "inUnionId", "pos", "contribute", "contriToday" })
+                    answer.put(key, guild.get(key));
+                answer.put("owner", summoner.getLong("owner"));
+                con.Send(request.cmdid, request.module, answer);
+            }
+        }
+
+        /// <summary>
+        /// The members of the player's guild; a player without a guild is refused.
+        /// </summary>
+        [Reply(30, Module)]
+        static void Members(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                if (mine == null)
+                    con.Refuse(request, GameTcpServer.Refused);
+                else
+                    con.Send(request.cmdid, request.module, mine.getJSONArray("members"));
+            }
+        }
+
+        /// <summary>
+        /// The log of the player's guild (id and uLogs); a player without a guild is refused.
+        /// </summary>
+        [Reply(17, Module)]
+        static void GuildLog(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                if (mine == null)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                JSONObject log = new JSONObject();
+                log.put("id", mine.getLong("id"));
+                log.put("uLogs", mine.getJSONArray("uLogs"));
+                con.Send(request.cmdid, request.module, log);
+            }
+        }
+    }
+}
