@@ -448,6 +448,7 @@ public class UIPanelTeamInformation : UIPanelBase
             jsonTeammateInfo.put("fightUnit", fightInfo);
             jsonTeammateInfo.put("id", id);
             jsonTeammateInfo.put("name", name);
+            jsonTeammateInfo.put("icon", teammate.getString("icon"));
 
             SummonerData summoner = SummonerDataParse.ParseSummonerBattle(jsonTeammateInfo);
             TeamAgent.addTeammate(summoner);

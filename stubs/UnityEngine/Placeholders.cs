@@ -53,6 +53,7 @@ namespace UnityEngine
                         continue;
                     }
                     if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    if (colon > 0 && owner != null && value == "null" && Empty(owner.gameObject, field)) continue; // "field: null": the view has no such part
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
@@ -84,6 +85,21 @@ namespace UnityEngine
                 return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
             }
             return null;
+        }
+
+        /// <summary>The Component or GameObject field of that name on the part's components is left empty, the part
+        /// the fill rule made for it gone.</summary>
+        static bool Empty(GameObject go, string field)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || !(f.GetValue(c) is Object)) continue;
+                Object.DestroyImmediate(f.GetValue(c) is Component ? ((Component)f.GetValue(c)).gameObject : (Object)f.GetValue(c));
+                f.SetValue(c, null);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>

@@ -15,6 +15,12 @@ public class JobsGuildTests
         MainCity.Run(typeof(JobsGuildTests), nameof(Guild));
     }
 
+    [Fact]
+    public void TeamDungeonIconListsTheDungeonsAndTeamsAndATeamJoinedLeftLedAndStartedEntersItsDungeon()
+    {
+        MainCity.Run(typeof(JobsGuildTests), nameof(TeamDungeon));
+    }
+
     /// <summary>
     /// The texts of the hints on the screen.
     /// </summary>
@@ -68,5 +74,58 @@ public class JobsGuildTests
         GuildUIDailyRecord log = null;
         Assert.True(MainCity.StepUntil(() => (log = MainCity.Shown<GuildUIDailyRecord>("GuildDailyRecord")) != null), "the log did not open");
         Assert.Equal("[34e3c1]Player[ffffff]创建了公会\n", log.m_group.GetItem<GuildUIDailyItem>(1).m_lbContent.text);
+    }
+
+    /// <summary>
+    /// Job 31: the team dungeon's icon opens, through the war studio, the dungeons (the one above
+    /// the player's level locked), the teams published on the team channel and the attempts left.
+    /// Creating without a dungeon chosen, or joining a full team, is refused; a team with room is
+    /// joined and left; a team led by the player and started (not full, so it asks) goes into its
+    /// dungeon with its members' fighting data (the level itself is the battle's).
+    /// </summary>
+    static void TeamDungeon()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.teamLevel).button.gameObject);
+        UIPanelTeamInstance dungeons = null;
+        Assert.True(MainCity.StepUntil(() => (dungeons = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INSTANCE) as UIPanelTeamInstance) != null
+            && dungeons.teamList.currentItemIndex == 2), "the team dungeons did not show the published teams");
+        Assert.Equal("[7e94a5]今日剩余次数：[e8d49b]3/3", dungeons.m_lblAtackTime.text);
+        TeamInstanceItem goblins = dungeons.instanceList.getGameObject(0).GetComponent<TeamInstanceItem>();
+        Assert.Equal("Goblin Camp", goblins.m_lblInstanceName.text);
+        Assert.False(dungeons.instanceList.getGameObject(1).GetComponent<TeamInstanceItem>().m_btnSelect.enabled);
+
+        MainCity.Click(dungeons.m_btnCreate.gameObject);
+        Assert.Contains("请选择副本", Hints());
+        TeamInstanceMessageItem alice = dungeons.teamList.getGameObject(0).GetComponent<TeamInstanceMessageItem>();
+        TeamInstanceMessageItem carol = dungeons.teamList.getGameObject(1).GetComponent<TeamInstanceMessageItem>();
+        Assert.StartsWith("[u][34e3c1]Carol[/u]", carol.m_lblMessage.text);
+        MainCity.Click(carol.m_btnJoin.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("This team is full.")), "the full team was not refused");
+
+        MainCity.Click(alice.m_btnJoin.gameObject);
+        UIPanelTeamInformation other = null;
+        Assert.True(MainCity.StepUntil(() => (other = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_JOIN_TEAM) as UIPanelTeamInformation) != null), "Alice's team did not show");
+        MainCity.Click(other.m_btnJoinTeam.gameObject);
+        UIPanelTeamInformation team = null;
+        Assert.True(MainCity.StepUntil(() => (team = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) as UIPanelTeamInformation) != null
+            && team.teammateList.getGameObject(1).GetComponent<TeammateItem>().m_lblName.text == "Player"), "the joined team did not show the player");
+        Assert.Equal("Alice", team.teammateList.getGameObject(0).GetComponent<TeammateItem>().m_lblName.text);
+        MainCity.Click(team.m_btnLeave.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) == null
+            && (dungeons = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INSTANCE) as UIPanelTeamInstance) != null), "leaving did not go back to the dungeons");
+
+        MainCity.Click(dungeons.instanceList.getGameObject(0).GetComponent<TeamInstanceItem>().m_btnSelect.gameObject);
+        MainCity.Click(dungeons.m_btnCreate.gameObject);
+        Assert.True(MainCity.StepUntil(() => (team = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) as UIPanelTeamInformation) != null
+            && team.m_btnPublish.gameObject.activeSelf), "the new team did not show its captain's buttons");
+        Assert.Equal("3/3", team.m_lblAtackTime.text);
+        MainCity.Click(team.m_btnBegin.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Your team is not full. Enter the dungeon anyway?"));
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => TeamAgent.getTeammateList() != null && TeamAgent.getTeammateList().Count == 1
+            && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) == null), "the team did not go into its dungeon");
+        Assert.Equal("Player", TeamAgent.getTeammateList()[0].name);
     }
 }
