@@ -161,7 +161,8 @@ namespace UnityEngine
         }
 
         /// <summary>Appends to the array or list field of that name on the part's components one item
-        /// whose fields take the "name=value" pairs given.</summary>
+        /// whose fields take the "name=value" pairs given (a button's onClick entry: "m_script=@a/b
+        /// m_methodName=OnX" calls OnX of the part a/b's script).</summary>
         static void Append(GameObject go, string field, string values)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -179,7 +180,10 @@ namespace UnityEngine
                     FieldInfo m = eq > 0 ? et.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
                     if (m == null) { Debug.LogError("prefab " + go.name + ": no field " + pair); continue; }
                     string v = pair.Substring(eq + 1);
-                    m.SetValue(item, m.FieldType.IsEnum ? Enum.Parse(m.FieldType, v) : Convert.ChangeType(v, m.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    // "name=@a/b": the part at a/b of the prefab ("@" the root), its component of the field's type
+                    Transform part = !v.StartsWith("@") ? null : v.Length == 1 ? go.transform.root : go.transform.root.Find(v.Substring(1)) ?? Child(go.transform.root, v.Substring(1));
+                    m.SetValue(item, part != null ? (m.FieldType == typeof(GameObject) ? part.gameObject : (object)part.gameObject.GetComponent(m.FieldType))
+                        : m.FieldType.IsEnum ? Enum.Parse(m.FieldType, v) : Convert.ChangeType(v, m.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, n + 1) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < n; i++)

@@ -16,6 +16,12 @@ public class JobsGuildTests
     }
 
     [Fact]
+    public void GuildWarOfAJoinedGuildShowsItsStrongholdsWhereATeamOfThePlayersHeroesIsSet()
+    {
+        MainCity.Run(typeof(JobsGuildTests), nameof(GuildWar));
+    }
+
+    [Fact]
     public void TeamDungeonIconListsTheDungeonsAndTeamsAndATeamJoinedLeftLedAndStartedEntersItsDungeon()
     {
         MainCity.Run(typeof(JobsGuildTests), nameof(TeamDungeon));
@@ -127,5 +133,56 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => TeamAgent.getTeammateList() != null && TeamAgent.getTeammateList().Count == 1
             && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) == null), "the team did not go into its dungeon");
         Assert.Equal("Player", TeamAgent.getTeammateList()[0].name);
+    }
+
+    /// <summary>
+    /// Job 30: a guild open to all is joined from the list, and its screen's guild war opens the
+    /// war's map before the battle: the guild against the one it meets, its strongholds with their
+    /// teams. A stronghold shows its teams; adding one without a hero is refused; a hero chosen
+    /// makes the player's team, which the stronghold and the map then count, and the war's record
+    /// lists both guilds.
+    /// </summary>
+    static void GuildWar()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
+        GuildUIApply apply = null;
+        Assert.True(MainCity.StepUntil(() => (apply = MainCity.Shown<GuildUIApply>("GuildApply")) != null && apply.m_group.Count == 3));
+        MainCity.Click(apply.m_group.GetItem<GuildUIApplyItem>(0).m_btnApplyNow.gameObject);
+        GuildUIMain main = null;
+        Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<GuildUIMain>("GuildMain")) != null && main.m_lbGuildName.text == "Dragons"), "the guild open to all was not joined");
+
+        MainCity.Click(main.guildwarItem.m_btnEnter.gameObject);
+        GWBattleMap map = null;
+        Assert.True(MainCity.StepUntil(() => (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null && map.state == GWBattleMap.State.Prepare), "the war's map did not open before the battle");
+        UILabel[] guildNames = map.GetComponentsInChildren<GWGuildBattle>().Select(g => g.transform.Find("guildName").GetComponent<UILabel>()).ToArray();
+        Assert.Equal(new[] { "Dragons", "Tigers" }, guildNames.Select(l => l.text));
+        GWBattleLocal north = map.GetComponentsInChildren<GWBattleLocal>()[0];
+        UILabel northTeams = north.transform.Find("teamNum").GetComponent<UILabel>();
+        Assert.Equal("1/3", northTeams.text);
+
+        MainCity.Click(north.gameObject);
+        GWStrongHold hold = null;
+        Assert.True(MainCity.StepUntil(() => (hold = MainCity.Shown<GWStrongHold>("GWStrongHold")) != null && hold.storngData != null), "the stronghold did not open");
+        Assert.Equal("Alice", hold.storngData.Teams[0].name);
+        MainCity.Click(hold.transform.Find("addButton").gameObject);
+        GWSelectBattleHero heroes = null;
+        Assert.True(MainCity.StepUntil(() => (heroes = MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero")) != null
+            && heroes.GetComponentsInChildren<GWSelectHeroItem>().Length == 1), "the player's heroes did not show");
+        GameObject sure = heroes.transform.Find("SureButton").gameObject;
+        MainCity.Click(sure);
+        Assert.Contains("Choose at least one hero.", Hints());
+
+        MainCity.Click(heroes.GetComponentsInChildren<GWSelectHeroItem>()[0].gameObject);
+        MainCity.Click(sure);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero") == null
+            && hold.storngData.Teams.Count(t => t != null) == 2 && northTeams.text == "2/3"), "the player's team was not set at the stronghold");
+        Assert.Equal("Player", hold.storngData.Teams.First(t => t != null && t.isSelf).name);
+
+        hold.ClosePanel();
+        MainCity.Click(map.transform.Find("battleInfoButton").gameObject);
+        GWBattleInfo record = null;
+        Assert.True(MainCity.StepUntil(() => (record = MainCity.Shown<GWBattleInfo>("GWBattleInfo")) != null), "the war's record did not open");
+        Assert.Contains("Player", record.GetComponentsInChildren<GWBattleMemberItem>().Select(m => m.transform.Find("name").GetComponent<UILabel>().text));
     }
 }

@@ -23,7 +23,7 @@ namespace GameServer
         /// <summary>
         /// The guild of the given id (the caller holds the lock), or null.
         /// </summary>
-        static JSONObject Find(JSONObject guild, long id)
+        internal static JSONObject Find(JSONObject guild, long id)
         {
             JSONArray unions = guild.getJSONArray("unions");
             for (int i = 0; i < unions.Count(); i++)

@@ -1,12 +1,14 @@
 // Replacement for the NGUI library, written from the game's calls: EventDelegate, one entry of a
 // widget's handler list (onClick, onChange, onFinished...). An entry wraps a C# callback, or names a
-// method of a script that is looked up by reflection when the entry runs. The static helpers are how
+// method of a script that is looked up by reflection when the entry runs (such an entry is saved
+// with its prefab, and a copy calls the copy's script). The static helpers are how
 // the game fills, empties and runs such lists.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -15,8 +17,8 @@ public class EventDelegate
 	public bool oneShot;
 
 	Callback m_callback;
-	MonoBehaviour m_script;
-	string m_methodName;
+	[SerializeField] MonoBehaviour m_script;
+	[SerializeField] string m_methodName;
 
 	public EventDelegate() { }
 
