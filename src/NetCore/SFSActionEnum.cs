@@ -1,7 +1,8 @@
 namespace NetCore
 {
     /// <summary>
-    /// Guild commands in module ProtocalType.Union, numbered as MODULE_GUILD.
+    /// Guild commands in module ProtocalType.Union, numbered as MODULE_GUILD (a donation is
+    /// COMMAND_CONTRI_WITH_CONFIG, as the donation panel sends it).
     /// </summary>
     public enum SFSActionEnum
     {
@@ -24,12 +25,12 @@ namespace NetCore
         unionPositionUp = 13,
         UnionPositionFirePersion = 14,
         unionTranPosition = 15,
-        unionContribute = 16,
         showUnionLog = 17,
         unionRankList = 18,
         unionChangeStatus = 19,
         unionAccuse = 20,
         unionAccuseAgree = 21,
+        unionContribute = 22,
         unionBuyGoods = 23,
         unionSetBoss = 24,
         unionEnterBarrier = 25,

@@ -10,7 +10,7 @@ using Xunit;
 public class JobsGuildTests
 {
     [Fact]
-    public void GuildIconListsTheGuildsAndCreatingOneChargesItsCostAndShowsItsMembersAndLog()
+    public void GuildIconListsTheGuildsAndANewGuildPaysItsCostTakesDonationsSellsGoodsAndShowsItsMembersAndLog()
     {
         MainCity.Run(typeof(JobsGuildTests), nameof(Guild));
     }
@@ -38,7 +38,8 @@ public class JobsGuildTests
     /// <summary>
     /// Job 29: without a guild the icon opens the guild list, its first page and the next one
     /// (union:rankLimit 2); a guild above the player's level refuses the application; a search
-    /// by ID finds its guild; a new guild costs its diamonds and opens the guild's screen, whose
+    /// by ID finds its guild; a new guild costs its diamonds and opens the guild's screen, where a
+    /// gold donation (once a day) gives contribution that buys the guild shop's goods, and whose
     /// members and log show its leader.
     /// </summary>
     static void Guild()
@@ -70,6 +71,26 @@ public class JobsGuildTests
         Assert.Equal("Wolves", main.m_lbGuildName.text);
         Assert.Equal(diamonds - 20, GameData.instance.summoner.money.GetById(1));
         Assert.Null(MainCity.Shown<GuildUIApply>("GuildApply"));
+
+        int gold = GameData.instance.summoner.money.GetById(0);
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(0).m_btnEnter.gameObject);
+        GuildUIGive give = null;
+        Assert.True(MainCity.StepUntil(() => (give = MainCity.Shown<GuildUIGive>("GuildGive")) != null), "the donations did not open");
+        MainCity.Click(give.m_btnGold.gameObject);
+        Assert.True(MainCity.StepUntil(() => give.m_lbContributeNum.text == "个人贡献：[36dbfe]10"), "the gold donation gave no contribution");
+        Assert.Equal(gold - 5000, GameData.instance.summoner.money.GetById(0));
+        MainCity.Click(give.m_btnGold.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("You cannot donate this way again today.")), "a second gold donation was not refused");
+        give.ClosePanel();
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(1).m_btnEnter.gameObject);
+        GuildUIShop shop = null;
+        Assert.True(MainCity.StepUntil(() => (shop = MainCity.Shown<GuildUIShop>("GuildShop")) != null), "the guild shop did not open");
+        int potions = UIGetItemNum.GetitemNum("50101");
+        MainCity.Click(shop.m_group.GetItem<GuildUIShopItem>(0).m_btnBuy.gameObject);
+        Assert.True(MainCity.StepUntil(() => UIGetItemNum.GetitemNum("50101") == potions + 1), "the goods bought did not come");
+        Assert.Equal("可购买2次", shop.m_group.GetItem<GuildUIShopItem>(0).m_lbLeftTimes.text);
+        Assert.Equal(0, NGUIManager.instance.gameGuildAgent.m_guildInfo.contribute);
+        shop.ClosePanel();
 
         MainCity.Click(main.m_btnMember.gameObject);
         GuildUIMember members = null;

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the guild replies (module 41, ProtocalType.Union), from the guild
 // part of the player state (the guilds with their members and logs, and the player's own place);
-// the page size and the cost of a new guild come from the game's GameGuild.csv.
+// the page size and the cost of a new guild come from the game's GameGuild.csv, the donations from
+// union/UnionContri.csv and the guild shop's goods from union/UnionShop.csv.
 using System;
 
 namespace GameServer
@@ -40,6 +41,8 @@ namespace GameServer
             JSONObject info = new JSONObject(union);
             info.remove("members");
             info.remove("uLogs");
+            info.remove("contriLogs");
+            info.remove("contriUIds");
             return info;
         }
 
@@ -274,6 +277,137 @@ namespace GameServer
                 log.put("id", mine.getLong("id"));
                 log.put("uLogs", mine.getJSONArray("uLogs"));
                 con.Send(request.cmdid, request.module, log);
+            }
+        }
+
+        /// <summary>
+        /// The list of that key of a guild or of the guild part (made empty where absent).
+        /// </summary>
+        static JSONArray List(JSONObject part, string key)
+        {
+            if (!part.has(key))
+                part.put(key, new JSONArray());
+            return part.getJSONArray(key);
+        }
+
+        static JSONObject Counts(JSONObject part, string key)
+        {
+            if (!part.has(key))
+                part.put(key, new JSONObject());
+            return part.getJSONObject(key);
+        }
+
+        /// <summary>
+        /// The donations of the day: the guild's donors and their donations, what the player gave
+        /// of each kind, and how many members may donate.
+        /// </summary>
+        static JSONObject Donations(JSONObject guild, JSONObject mine)
+        {
+            JSONObject answer = new JSONObject();
+            answer.put("contriLogList", List(mine, "contriLogs"));
+            answer.put("contriUIds", List(mine, "contriUIds"));
+            answer.put("contriMap", Counts(guild, "contriMap"));
+            answer.put("contriLimitForUnion", int.Parse(Setting("union:unionerContriLimit")));
+            return answer;
+        }
+
+        [Reply(32, Module)]
+        static void DonationInfo(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                if (mine == null)
+                    con.Refuse(request, GameTcpServer.Refused);
+                else
+                    con.Send(request.cmdid, request.module, Donations(guild, mine));
+            }
+        }
+
+        /// <summary>
+        /// Donate one of UnionContri.csv's kinds (id): its gold or diamonds are paid, and the player
+        /// gains its contribution and the guild its prosperity. A kind given as often as it may be
+        /// today, or above the player's VIP level, is refused, and money that cannot pay.
+        /// </summary>
+        [Reply(22, Module)]
+        static void Donate(GameTcpServer.Connection con, Packet request)
+        {
+            string id = request.jsonObj.getInt("id").ToString();
+            string[] kind = null;
+            foreach (string[] row in PlayerState.Table("Data/Config/union/UnionContri.csv"))
+                if (row[0] == id)
+                    kind = row;
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild"), summoner = con.State.Json.getJSONObject("summoner");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                JSONObject given = Counts(guild, "contriMap");
+                if (mine == null || kind == null || (given.has(id) && given.getInt(id) >= int.Parse(kind[4])) || summoner.getInt("vip") < int.Parse(kind[3]))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (!con.AddMoney(-long.Parse(kind[1]), -long.Parse(kind[2])))
+                {
+                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
+                    return;
+                }
+                int contribute = int.Parse(kind[5]);
+                given.put(id, (given.has(id) ? given.getInt(id) : 0) + 1);
+                guild.put("contribute", guild.getInt("contribute") + contribute);
+                guild.put("contriToday", guild.getInt("contriToday") + contribute);
+                mine.put("prosperity", mine.getInt("prosperity") + int.Parse(kind[6]));
+                JSONArray members = mine.getJSONArray("members");
+                for (int i = 0; i < members.Count(); i++)
+                    if (members.getJSONObject(i).getLong("owner") == summoner.getLong("owner"))
+                        foreach (string key in new[] { "contribute", "contriToday", "contriRecent" })
+                            members.getJSONObject(i).put(key, members.getJSONObject(i).getInt(key) + contribute);
+                JSONArray donors = List(mine, "contriUIds");
+                bool known = false;
+                for (int i = 0; i < donors.Count(); i++)
+                    known |= donors.getLong(i) == summoner.getLong("owner");
+                if (!known)
+                    donors.put(summoner.getLong("owner"));
+                JSONObject log = Log(summoner, 0);
+                log.put("id", int.Parse(id));
+                List(mine, "contriLogs").put(log);
+                JSONObject answer = Donations(guild, mine);
+                answer.put("contribute", guild.getInt("contribute"));
+                answer.put("contriThisTime", contribute);
+                answer.put("unionInfoVO", Info(mine));
+                con.Send(request.cmdid, request.module, answer);
+            }
+        }
+
+        /// <summary>
+        /// Buy one of UnionShop.csv's goods (id) with contribution: its items go to the bag. Goods
+        /// above the guild's level, bought as often as they may be, or dearer than the player's
+        /// contribution, are refused.
+        /// </summary>
+        [Reply(23, Module)]
+        static void Buy(GameTcpServer.Connection con, Packet request)
+        {
+            string id = request.jsonObj.getInt("id").ToString();
+            string[] goods = null;
+            foreach (string[] row in PlayerState.Table("Data/Config/union/UnionShop.csv"))
+                if (row[0] == id)
+                    goods = row;
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                JSONObject bought = Counts(guild, "convertItemMap");
+                if (mine == null || goods == null || mine.getInt("level") < int.Parse(goods[2])
+                    || (bought.has(id) && bought.getInt(id) >= int.Parse(goods[1])) || guild.getInt("contribute") < int.Parse(goods[5]))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                guild.put("contribute", guild.getInt("contribute") - int.Parse(goods[5]));
+                bought.put(id, (bought.has(id) ? bought.getInt(id) : 0) + 1);
+                Items.Give(con, goods[3], int.Parse(goods[4]));
+                con.Send(request.cmdid, request.module, int.Parse(id));
             }
         }
     }
