@@ -55,6 +55,7 @@ namespace UnityEngine
                     bool classes = Array.TrueForAll(value.Split(' '), c => EngineLoop.FindTypeByName(c, typeof(Component)) != null); // "name: UILabel" is a part, not a text
                     if (colon > 0 && owner != null && value.StartsWith("@") && Refer(owner.gameObject, field, value.Substring(1), go.transform)) continue; // "field: @a/b": the part a/b
                     if (colon > 0 && owner != null && !classes && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    if (colon > 0 && owner != null && value == "null" && Empty(owner.gameObject, field)) continue; // "field: null": the view has no such part
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
@@ -100,6 +101,21 @@ namespace UnityEngine
                 if (f == null) continue;
                 Transform part = root.Find(path) ?? Child(root, path);
                 f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)part.gameObject : part.gameObject.GetComponent(f.FieldType) ?? AddWithFields(part.gameObject, f.FieldType, 1));
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>The Component or GameObject field of that name on the part's components is left empty, the part
+        /// the fill rule made for it gone.</summary>
+        static bool Empty(GameObject go, string field)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || !(f.GetValue(c) is Object)) continue;
+                Object.DestroyImmediate(f.GetValue(c) is Component ? ((Component)f.GetValue(c)).gameObject : (Object)f.GetValue(c));
+                f.SetValue(c, null);
                 return true;
             }
             return false;
@@ -164,7 +180,8 @@ namespace UnityEngine
         }
 
         /// <summary>Appends to the array or list field of that name on the part's components one item
-        /// whose fields take the "name=value" pairs given.</summary>
+        /// whose fields take the "name=value" pairs given (a button's onClick entry: "m_script=@a/b
+        /// m_methodName=OnX" calls OnX of the part a/b's script).</summary>
         static void Append(GameObject go, string field, string values)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -204,7 +221,7 @@ namespace UnityEngine
             Type ft = m.FieldType;
             if (v.StartsWith("@"))
             {
-                Transform part = root.Find(v.Substring(1)) ?? Child(root, v.Substring(1));
+                Transform part = v.Length == 1 ? root : root.Find(v.Substring(1)) ?? Child(root, v.Substring(1));
                 m.SetValue(item, ft == typeof(GameObject) ? (object)part.gameObject : part.gameObject.GetComponent(ft));
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))

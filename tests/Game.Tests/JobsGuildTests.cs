@@ -1,0 +1,209 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The guild jobs (guild, guild war, team dungeon), each from the main city as the player reaches
+/// it, against the servers' stand-in.
+/// </summary>
+[Collection("EngineLoop")]
+public class JobsGuildTests
+{
+    [Fact]
+    public void GuildIconListsTheGuildsAndANewGuildPaysItsCostTakesDonationsSellsGoodsAndShowsItsMembersAndLog()
+    {
+        MainCity.Run(typeof(JobsGuildTests), nameof(Guild));
+    }
+
+    [Fact]
+    public void GuildWarOfAJoinedGuildShowsItsStrongholdsWhereATeamOfThePlayersHeroesIsSet()
+    {
+        MainCity.Run(typeof(JobsGuildTests), nameof(GuildWar));
+    }
+
+    [Fact]
+    public void TeamDungeonIconListsTheDungeonsAndTeamsAndATeamJoinedLeftLedAndStartedEntersItsDungeon()
+    {
+        MainCity.Run(typeof(JobsGuildTests), nameof(TeamDungeon));
+    }
+
+    /// <summary>
+    /// The texts of the hints on the screen.
+    /// </summary>
+    static string[] Hints()
+    {
+        return NGUIManager.instance.hintPanel.hintManager.GetComponentsInChildren<UIHintTips>().Select(h => h.label.text).ToArray();
+    }
+
+    /// <summary>
+    /// Job 29: without a guild the icon opens the guild list, its first page and the next one
+    /// (union:rankLimit 2); a guild above the player's level refuses the application; a search
+    /// by ID finds its guild; a new guild costs its diamonds and opens the guild's screen, where a
+    /// gold donation (once a day) gives contribution that buys the guild shop's goods, and whose
+    /// members and log show its leader.
+    /// </summary>
+    static void Guild()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
+        GuildUIApply apply = null;
+        Assert.True(MainCity.StepUntil(() => (apply = MainCity.Shown<GuildUIApply>("GuildApply")) != null && apply.m_group.Count == 3), "the guild list did not show its two pages");
+        Assert.Equal("Tigers (ID:1002)", apply.m_group.GetItem<GuildUIApplyItem>(1).m_lbGuildName.text);
+        Assert.Equal("Owls (ID:1003)", apply.m_group.GetItem<GuildUIApplyItem>(2).m_lbGuildName.text);
+
+        MainCity.Click(apply.m_group.GetItem<GuildUIApplyItem>(1).m_btnApply.gameObject);
+        Assert.Contains("等级不足", Hints());
+        Assert.Empty(NGUIManager.instance.gameGuildAgent.m_RequestGuildList);
+
+        apply.m_input.value = "1003";
+        MainCity.Click(apply.m_btnSearch.gameObject);
+        Assert.True(MainCity.StepUntil(() => apply.m_group.Count == 1 && apply.m_group.GetItem<GuildUIApplyItem>(0).m_lbGuildName.text == "Owls (ID:1003)"), "the search did not find its guild");
+
+        int diamonds = GameData.instance.summoner.money.GetById(1);
+        MainCity.Click(apply.m_btnCreate.gameObject);
+        GuildUICreate create = null;
+        Assert.True(MainCity.StepUntil(() => (create = MainCity.Shown<GuildUICreate>("GuildCreate")) != null));
+        Assert.Equal("20", create.m_lblDiamondCost.text);
+        create.m_input.value = "Wolves";
+        MainCity.Click(create.m_btnCreate.gameObject);
+        GuildUIMain main = null;
+        Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<GuildUIMain>("GuildMain")) != null), "the new guild's screen did not open");
+        Assert.Equal("Wolves", main.m_lbGuildName.text);
+        Assert.Equal(diamonds - 20, GameData.instance.summoner.money.GetById(1));
+        Assert.Null(MainCity.Shown<GuildUIApply>("GuildApply"));
+
+        int gold = GameData.instance.summoner.money.GetById(0);
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(0).m_btnEnter.gameObject);
+        GuildUIGive give = null;
+        Assert.True(MainCity.StepUntil(() => (give = MainCity.Shown<GuildUIGive>("GuildGive")) != null), "the donations did not open");
+        MainCity.Click(give.m_btnGold.gameObject);
+        Assert.True(MainCity.StepUntil(() => give.m_lbContributeNum.text == "个人贡献：[36dbfe]10"), "the gold donation gave no contribution");
+        Assert.Equal(gold - 5000, GameData.instance.summoner.money.GetById(0));
+        MainCity.Click(give.m_btnGold.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("You cannot donate this way again today.")), "a second gold donation was not refused");
+        give.ClosePanel();
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(1).m_btnEnter.gameObject);
+        GuildUIShop shop = null;
+        Assert.True(MainCity.StepUntil(() => (shop = MainCity.Shown<GuildUIShop>("GuildShop")) != null), "the guild shop did not open");
+        int potions = UIGetItemNum.GetitemNum("50101");
+        MainCity.Click(shop.m_group.GetItem<GuildUIShopItem>(0).m_btnBuy.gameObject);
+        Assert.True(MainCity.StepUntil(() => UIGetItemNum.GetitemNum("50101") == potions + 1), "the goods bought did not come");
+        Assert.Equal("可购买2次", shop.m_group.GetItem<GuildUIShopItem>(0).m_lbLeftTimes.text);
+        Assert.Equal(0, NGUIManager.instance.gameGuildAgent.m_guildInfo.contribute);
+        shop.ClosePanel();
+
+        MainCity.Click(main.m_btnMember.gameObject);
+        GuildUIMember members = null;
+        Assert.True(MainCity.StepUntil(() => (members = MainCity.Shown<GuildUIMember>("GuildMember")) != null), "the members did not open");
+        Assert.Equal("Player（会长）", members.m_page1.GetItem<GuildUIMemberOnlineItem>(0).m_lbName.text);
+
+        MainCity.Click(main.m_btnLog.gameObject);
+        GuildUIDailyRecord log = null;
+        Assert.True(MainCity.StepUntil(() => (log = MainCity.Shown<GuildUIDailyRecord>("GuildDailyRecord")) != null), "the log did not open");
+        Assert.Equal("[34e3c1]Player[ffffff]创建了公会\n", log.m_group.GetItem<GuildUIDailyItem>(1).m_lbContent.text);
+    }
+
+    /// <summary>
+    /// Job 31: the team dungeon's icon opens, through the war studio, the dungeons (the one above
+    /// the player's level locked), the teams published on the team channel and the attempts left.
+    /// Creating without a dungeon chosen, or joining a full team, is refused; a team with room is
+    /// joined and left; a team led by the player and started (not full, so it asks) goes into its
+    /// dungeon with its members' fighting data (the level itself is the battle's).
+    /// </summary>
+    static void TeamDungeon()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.teamLevel).button.gameObject);
+        UIPanelTeamInstance dungeons = null;
+        Assert.True(MainCity.StepUntil(() => (dungeons = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INSTANCE) as UIPanelTeamInstance) != null
+            && dungeons.teamList.currentItemIndex == 2), "the team dungeons did not show the published teams");
+        Assert.Equal("[7e94a5]今日剩余次数：[e8d49b]3/3", dungeons.m_lblAtackTime.text);
+        TeamInstanceItem goblins = dungeons.instanceList.getGameObject(0).GetComponent<TeamInstanceItem>();
+        Assert.Equal("Goblin Camp", goblins.m_lblInstanceName.text);
+        Assert.False(dungeons.instanceList.getGameObject(1).GetComponent<TeamInstanceItem>().m_btnSelect.enabled);
+
+        MainCity.Click(dungeons.m_btnCreate.gameObject);
+        Assert.Contains("请选择副本", Hints());
+        TeamInstanceMessageItem alice = dungeons.teamList.getGameObject(0).GetComponent<TeamInstanceMessageItem>();
+        TeamInstanceMessageItem carol = dungeons.teamList.getGameObject(1).GetComponent<TeamInstanceMessageItem>();
+        Assert.StartsWith("[u][34e3c1]Carol[/u]", carol.m_lblMessage.text);
+        MainCity.Click(carol.m_btnJoin.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("This team is full.")), "the full team was not refused");
+
+        MainCity.Click(alice.m_btnJoin.gameObject);
+        UIPanelTeamInformation other = null;
+        Assert.True(MainCity.StepUntil(() => (other = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_JOIN_TEAM) as UIPanelTeamInformation) != null), "Alice's team did not show");
+        MainCity.Click(other.m_btnJoinTeam.gameObject);
+        UIPanelTeamInformation team = null;
+        Assert.True(MainCity.StepUntil(() => (team = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) as UIPanelTeamInformation) != null
+            && team.teammateList.getGameObject(1).GetComponent<TeammateItem>().m_lblName.text == "Player"), "the joined team did not show the player");
+        Assert.Equal("Alice", team.teammateList.getGameObject(0).GetComponent<TeammateItem>().m_lblName.text);
+        MainCity.Click(team.m_btnLeave.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) == null
+            && (dungeons = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INSTANCE) as UIPanelTeamInstance) != null), "leaving did not go back to the dungeons");
+
+        MainCity.Click(dungeons.instanceList.getGameObject(0).GetComponent<TeamInstanceItem>().m_btnSelect.gameObject);
+        MainCity.Click(dungeons.m_btnCreate.gameObject);
+        Assert.True(MainCity.StepUntil(() => (team = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) as UIPanelTeamInformation) != null
+            && team.m_btnPublish.gameObject.activeSelf), "the new team did not show its captain's buttons");
+        Assert.Equal("3/3", team.m_lblAtackTime.text);
+        MainCity.Click(team.m_btnBegin.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Your team is not full. Enter the dungeon anyway?"));
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => TeamAgent.getTeammateList() != null && TeamAgent.getTeammateList().Count == 1
+            && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) == null), "the team did not go into its dungeon");
+        Assert.Equal("Player", TeamAgent.getTeammateList()[0].name);
+    }
+
+    /// <summary>
+    /// Job 30: a guild open to all is joined from the list, and its screen's guild war opens the
+    /// war's map before the battle: the guild against the one it meets, its strongholds with their
+    /// teams. A stronghold shows its teams; adding one without a hero is refused; a hero chosen
+    /// makes the player's team, which the stronghold and the map then count, and the war's record
+    /// lists both guilds.
+    /// </summary>
+    static void GuildWar()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
+        GuildUIApply apply = null;
+        Assert.True(MainCity.StepUntil(() => (apply = MainCity.Shown<GuildUIApply>("GuildApply")) != null && apply.m_group.Count == 3));
+        MainCity.Click(apply.m_group.GetItem<GuildUIApplyItem>(0).m_btnApplyNow.gameObject);
+        GuildUIMain main = null;
+        Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<GuildUIMain>("GuildMain")) != null && main.m_lbGuildName.text == "Dragons"), "the guild open to all was not joined");
+
+        MainCity.Click(main.guildwarItem.m_btnEnter.gameObject);
+        GWBattleMap map = null;
+        Assert.True(MainCity.StepUntil(() => (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null && map.state == GWBattleMap.State.Prepare), "the war's map did not open before the battle");
+        UILabel[] guildNames = map.GetComponentsInChildren<GWGuildBattle>().Select(g => g.transform.Find("guildName").GetComponent<UILabel>()).ToArray();
+        Assert.Equal(new[] { "Dragons", "Tigers" }, guildNames.Select(l => l.text));
+        GWBattleLocal north = map.GetComponentsInChildren<GWBattleLocal>()[0];
+        UILabel northTeams = north.transform.Find("teamNum").GetComponent<UILabel>();
+        Assert.Equal("1/3", northTeams.text);
+
+        MainCity.Click(north.gameObject);
+        GWStrongHold hold = null;
+        Assert.True(MainCity.StepUntil(() => (hold = MainCity.Shown<GWStrongHold>("GWStrongHold")) != null && hold.storngData != null), "the stronghold did not open");
+        Assert.Equal("Alice", hold.storngData.Teams[0].name);
+        MainCity.Click(hold.transform.Find("addButton").gameObject);
+        GWSelectBattleHero heroes = null;
+        Assert.True(MainCity.StepUntil(() => (heroes = MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero")) != null
+            && heroes.GetComponentsInChildren<GWSelectHeroItem>().Length == 1), "the player's heroes did not show");
+        GameObject sure = heroes.transform.Find("SureButton").gameObject;
+        MainCity.Click(sure);
+        Assert.Contains("Choose at least one hero.", Hints());
+
+        MainCity.Click(heroes.GetComponentsInChildren<GWSelectHeroItem>()[0].gameObject);
+        MainCity.Click(sure);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero") == null
+            && hold.storngData.Teams.Count(t => t != null) == 2 && northTeams.text == "2/3"), "the player's team was not set at the stronghold");
+        Assert.Equal("Player", hold.storngData.Teams.First(t => t != null && t.isSelf).name);
+
+        hold.ClosePanel();
+        MainCity.Click(map.transform.Find("battleInfoButton").gameObject);
+        GWBattleInfo record = null;
+        Assert.True(MainCity.StepUntil(() => (record = MainCity.Shown<GWBattleInfo>("GWBattleInfo")) != null), "the war's record did not open");
+        Assert.Contains("Player", record.GetComponentsInChildren<GWBattleMemberItem>().Select(m => m.transform.Find("name").GetComponent<UILabel>().text));
+    }
+}
