@@ -627,6 +627,10 @@ public class UIWarStudioAgent
         {
             NGUIManager.instance.suoYaoTaAgent.SendGetSYTInfo();
         }
+        else if (bossType == WarStudioBossType.CutEnergy)
+        {
+            UIPaneCutEnergy.Open();
+        }
         
     }
 

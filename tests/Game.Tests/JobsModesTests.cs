@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The war studio's modes (jobs 32-36), each from the main city as the player reaches it, against
+/// the servers' stand-in, up to the entry of the mode's level.
+/// </summary>
+[Collection("EngineLoop")]
+public class JobsModesTests
+{
+    static void Tap(SystemManager.SystemEnum sys)
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.icons.First(i => i.sys == sys).button.gameObject);
+    }
+
+    [Fact]
+    public void TheWarStudioRobsRunesAndEntersTheGoldBossStage()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(WarStudio));
+    }
+
+    /// <summary>
+    /// Job 32: the warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
+    /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
+    /// costs diamonds and adds one, a refresh brings other opponents. The gold boss's tile lists
+    /// its difficulties with the fights left; one with none left, and one above the player's
+    /// level, are refused; the first enters the gold boss's stage.
+    /// </summary>
+    static void WarStudio()
+    {
+        Tap(SystemManager.SystemEnum.warStudio);
+        UIWarStudioPanel hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel")) != null), "the hub did not open");
+        for (int type = 1; type <= 9; type++)
+            Assert.True(hub.GetUIActivityItem((WarStudioBossType)type).gameObject.activeSelf);
+        Assert.Equal("Gold Boss", hub.GetUIActivityItem(WarStudioBossType.GoldBoss).bossItemTitleTxt.text);
+        MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.EscapedBoss).attackButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Escaped Boss需要等级30,等级不足!")), "the escaped boss was not refused");
+
+        MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.RuneBoss).attackButton.gameObject);
+        UIWarStudioRuneInfosPanel robbery = null;
+        Assert.True(MainCity.StepUntil(() => (robbery = MainCity.Shown<UIWarStudioRuneInfosPanel>("WarStudioRuneInfosPanel")) != null), "the robbery did not open");
+        Assert.Equal("1/3", robbery.leftCountLabel.text);
+        Assert.Equal(new[] { "Alice Lv.12 3200", "Carol Lv.15 4100" }, robbery.opGroup.m_itemExList.Select(i => i.GetComponentInChildren<UILabel>().text));
+        int diamonds = GameData.instance.summoner.money.GetById(Money.RMB);
+        MainCity.Click(robbery.btnBuyCount.gameObject);
+        Assert.True(MainCity.StepUntil(() => robbery.leftCountLabel.text == "2/3" && MainCity.Hinted("One more robbery bought.")), "no fight was bought");
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.money.GetById(Money.RMB) == diamonds - 20));
+        Assert.False(robbery.btnBuyCount.isEnabled);
+        MainCity.Click(robbery.btnRefresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => robbery.opGroup.m_itemExList[0].GetComponentInChildren<UILabel>().text == "Bob Lv.8 1500"), "the opponents were not refreshed");
+        MainCity.Click(robbery.btnClose.gameObject);
+
+        MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.GoldBoss).attackButton.gameObject);
+        UIWarStudioChooseDifficultyPanel choice = null;
+        Assert.True(MainCity.StepUntil(() => (choice = MainCity.Shown<UIWarStudioChooseDifficultyPanel>("WarStudioChooseDifficultyPanel")) != null), "the difficulties did not open");
+        WarStudioDifficultyItem[] items = choice.grid.GetComponentsInChildren<WarStudioDifficultyItem>();
+        Assert.Equal(new[] { "[00ff00]2[-]/2", "[ff0000]0[-]/2" }, items.Take(2).Select(i => i.count.text));
+        Assert.Equal("Gold Vault", items[0].name.text);
+        Assert.True(items[2].objLock.activeSelf);
+        MainCity.Click(items[1].doneButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No challenges are left today.")), "the spent difficulty was not refused");
+        MainCity.Click(items[2].doneButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("20级开启【】")), "the locked difficulty was not refused");
+        MainCity.Click(items[0].doneButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossGoldOrEscaped, 20), "the gold boss's stage was not entered");
+        Assert.Equal("play_jinbi_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+    }
+}
