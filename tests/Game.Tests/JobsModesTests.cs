@@ -68,4 +68,29 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossGoldOrEscaped, 20), "the gold boss's stage was not entered");
         Assert.Equal("play_jinbi_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
     }
+
+    [Fact]
+    public void TheDemonTowerShowsTheFloorAndFatigueAndEntersTheFloor()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(DemonTower));
+    }
+
+    /// <summary>
+    /// Job 34: the SuoYaoTa icon opens the war studio and the tower, which shows the floor reached
+    /// and today's fatigue (75 of 100) with the team; start enters the floor's level.
+    /// </summary>
+    static void DemonTower()
+    {
+        Tap(SystemManager.SystemEnum.SuoYaoTa);
+        SuoYaoTaMain tower = null;
+        Assert.True(MainCity.StepUntil(() => (tower = MainCity.Shown<SuoYaoTaMain>("SuoYaoTaMain")) != null), "the tower did not open");
+        Assert.Equal("1", tower.m_levelNum.text);
+        Assert.Equal("75%", tower.m_tiredNum.text);
+        Assert.Equal(1, tower.m_btnState.m_curState);
+        Assert.True(tower.m_heros[0].mHeroLogo.gameObject.activeSelf);
+        Assert.False(tower.m_heros[1].mHeroLogo.gameObject.activeSelf);
+        MainCity.Click(tower.m_startBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicSuoYaoTa, 20), "the floor was not entered");
+        Assert.Equal("play_suoyaota_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+    }
 }
