@@ -627,10 +627,6 @@ public class UIWarStudioAgent
         {
             NGUIManager.instance.suoYaoTaAgent.SendGetSYTInfo();
         }
-        else if (bossType == WarStudioBossType.CutEnergy)
-        {
-            UIPaneCutEnergy.Open();
-        }
         
     }
 
@@ -641,6 +637,12 @@ public class UIWarStudioAgent
     /// <param name="bossType">boss类型</param>
     public void SendOpenAttackPanel(int socketMsgNum, int bossType)
     {
+        // A mode with no command of its own (GetSocketMsgCmdNum) opens as SendOpenBossPanel opens it.
+        if (socketMsgNum == int.MinValue)
+        {
+            SendOpenBossPanel((WarStudioBossType)bossType);
+            return;
+        }
         JSONObject json = new JSONObject();
         json.put("activityType", bossType);
         AgreementSocketSend(socketMsgNum, json);

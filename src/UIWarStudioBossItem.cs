@@ -301,11 +301,6 @@ public class UIWarStudioBossItem : MonoBehaviour
             {
                 MainThread.instance.nguiManager.adventureAgent.SendAdventureDataRequest(true);
             }
-            else if (mBossItemData.sockectMsgNum == int.MinValue)
-            {
-                // A mode with no command of its own opens as the agent opens it by type.
-                MainThread.instance.nguiManager.warStudioAgent.SendOpenBossPanel(mBossItemData.bossType);
-            }
             else
             {
                 MainThread.instance.nguiManager.warStudioAgent.

@@ -93,4 +93,49 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicSuoYaoTa, 20), "the floor was not entered");
         Assert.Equal("play_suoyaota_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
     }
+
+    [Fact]
+    public void ATreasureHuntDoneGivesItsRewardAndTheRefreshesRunOut()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(TreasureHunt));
+    }
+
+    /// <summary>
+    /// Job 36: the searchTreasure icon opens the hunt with today's hunts used up (0/5) and its two
+    /// tasks, the one done first. Claiming it shows its reward and puts it in the bag; going to
+    /// the other is refused with no hunts left. The free refresh brings new tasks; the next would
+    /// cost, and with no hunts left it is refused with its text.
+    /// </summary>
+    static void TreasureHunt()
+    {
+        Tap(SystemManager.SystemEnum.searchTreasure);
+        UIAdventurePanel hunt = null;
+        Assert.True(MainCity.StepUntil(() => (hunt = MainCity.Shown<UIAdventurePanel>("UIAdventurePanel")) != null), "the hunt did not open");
+        Assert.Equal("0/5", hunt.challengeNum.text);
+        UIAdventureItemData[] rows = hunt.adventureDataItemList.Get<UIAdventureItemData>().ToArray();
+        Assert.Equal(new[] { "Forest Path", "Forest Path (Hard)" }, rows.Select(r => r.guanQiaName.text));
+        Assert.Equal(2, rows[0].buttonStateEx.m_curState);
+        Assert.Equal(0, rows[1].buttonStateEx.m_curState);
+
+        int ore = GameData.instance.summoner.bag.GetItemByID("41001");
+        int shards = GameData.instance.summoner.bag.GetItemByID("51101");
+        MainCity.Click(rows[0].button_getReward.gameObject);
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the claim showed no reward");
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == ore + 3 && GameData.instance.summoner.bag.GetItemByID("51101") == shards + 2),
+            "the reward was not granted");
+        tip.ClosePanel();
+        rows = hunt.adventureDataItemList.Get<UIAdventureItemData>().Where(r => r.gameObject.activeSelf).ToArray();
+        Assert.Equal("Forest Path (Hard)", rows.Single().guanQiaName.text);
+        MainCity.Click(rows[0].button_go.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No hunts are left today.")), "going was not refused");
+
+        Assert.Equal(0, hunt.refreshStateEx.m_curState);
+        MainCity.Click(hunt.button_refresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => hunt.refreshConsumeNum.text == "20"), "the hunt was not refreshed");
+        Assert.Equal("Forest Path", hunt.adventureDataItemList.Get<UIAdventureItemData>()[0].guanQiaName.text);
+        Assert.Equal(1, hunt.refreshStateEx.m_curState);
+        MainCity.Click(hunt.button_noCanRefresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("今日无剩余次数，无法刷新")), "the paid refresh was not refused");
+    }
 }
