@@ -138,4 +138,42 @@ public class JobsModesTests
         MainCity.Click(hunt.button_noCanRefresh.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("今日无剩余次数，无法刷新")), "the paid refresh was not refused");
     }
+
+    [Fact]
+    public void TheRoadToGodhoodRefusesALockedTierAndEntersAnOpenOne()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(RoadToGodhood));
+    }
+
+    /// <summary>
+    /// Job 33: the chaoShenZhiLu icon opens the war studio and the road's tiers, the first passed
+    /// (selected, with its wave's rewards), the second open and the third locked. Starting the
+    /// locked one and sweeping below the VIP level are refused; starting the second begins its run
+    /// on the stand-in and enters its first wave's level.
+    /// </summary>
+    static void RoadToGodhood()
+    {
+        Tap(SystemManager.SystemEnum.chaoShenZhiLu);
+        CSZLMain road = null;
+        Assert.True(MainCity.StepUntil(() => (road = MainCity.Shown<CSZLMain>("CSZLMain")) != null), "the road did not open");
+        Assert.Equal(new[] { "Bronze Road", "Silver Road", "Golden Road" }, Enumerable.Range(0, road.m_hardGroup.Count).Select(i => road.m_hardGroup.GetItem<CSZLMainItem>(i).hard.text));
+        Assert.Equal(new[] { (int)CSZLHardInfo.enState.passAndUnover, (int)CSZLHardInfo.enState.unpassAndUnover, (int)CSZLHardInfo.enState.locked },
+            Enumerable.Range(0, 3).Select(i => road.m_hardGroup.GetItem<CSZLMainItem>(i).state.m_curState));
+        Assert.Equal(0, road.m_hardGroup.GetSel());
+        Assert.Equal(2, road.m_rewardGroup.Count);
+
+        MainCity.Click(road.m_hardGroup.GetItem(2).gameObject);
+        MainCity.Click(road.m_btnStart.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("通关上一难度解锁")), "the locked tier was not refused");
+        MainCity.Click(road.m_hardGroup.GetItem(0).gameObject);
+        MainCity.Click(road.m_btnSaodang.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("VIP1可扫荡")), "the sweep below its VIP level was not refused");
+        MainCity.Click(road.m_hardGroup.GetItem(1).gameObject);
+        MainCity.Click(road.m_btnStart.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicChaoShenZhiLu, 20), "the run's level was not entered");
+        Assert.Equal("play_cszl_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        CSZLLevel hud = null;
+        Assert.True(MainCity.StepUntil(() => (hud = MainCity.Shown<CSZLLevel>("CSZLevel")) != null), "the run's screen did not show");
+        Assert.StartsWith("1-", hud.m_waveInfo.text);
+    }
 }
