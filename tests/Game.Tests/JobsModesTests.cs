@@ -176,4 +176,55 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => (hud = MainCity.Shown<CSZLLevel>("CSZLevel")) != null), "the run's screen did not show");
         Assert.StartsWith("1-", hud.m_waveInfo.text);
     }
+
+    [Fact]
+    public void TheLittleDragonRanksBoostsAndEntersTheDragonsLevel()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(LittleDragon));
+    }
+
+    /// <summary>
+    /// Job 35: the smallDragon icon opens the war studio and the dragon's entry with the team and
+    /// the fights left. The ranking lists the player's level band with his own place, and another
+    /// band on its tab. A fight first asks for the gold boost, paid in gold; the gem boost is
+    /// refused without the diamonds; the team with empty places is asked about, and going on
+    /// enters the dragon's level.
+    /// </summary>
+    static void LittleDragon()
+    {
+        Tap(SystemManager.SystemEnum.smallDragon);
+        UILittleDragonPanel dragon = null;
+        Assert.True(MainCity.StepUntil(() => (dragon = MainCity.Shown<UILittleDragonPanel>("UILittleDragonPanel")) != null), "the dragon did not open");
+        LittleDragonEntryPanel entry = dragon.entry_panel;
+        Assert.Equal("2", entry.m_textTime.text);
+        Assert.Equal("0%", entry.m_my_gold_buff.text);
+
+        MainCity.Click(entry.goto_rank_button.gameObject);
+        LittleDragonRankPanel rank = dragon.rank_panel;
+        Assert.True(MainCity.StepUntil(() => rank.itemList.itemObjList.Count(o => o.activeSelf) == 2), "the ranking did not come");
+        Assert.Equal(new[] { "Alice", "Player" }, rank.itemList.itemObjList.Select(o => o.GetComponent<UILittleDragonRankData>().playerName.text));
+        Assert.Contains("第2名", rank.myselfRankData.rankDes_rank.text);
+        MainCity.Click(rank.button_2.gameObject);
+        Assert.True(MainCity.StepUntil(() => rank.itemList.itemObjList.Count(o => o.activeSelf) == 1), "the second band's ranking did not come");
+        Assert.Equal("Carol", rank.itemList.itemObjList[0].GetComponent<UILittleDragonRankData>().playerName.text);
+        MainCity.Click(rank.cancle_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => !rank.gameObject.activeSelf));
+
+        int gold = GameData.instance.summoner.money.GetById(Money.GOLD);
+        MainCity.Click(entry.m_itemZhuangTai.gameObject);
+        Assert.True(MainCity.StepUntil(() => dragon.add_buff_panel.gameObject.activeSelf), "the gold boost was not offered");
+        MainCity.Click(dragon.add_buff_panel.gold_add_buff_stop_buttun.gameObject);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.money.GetById(Money.GOLD) == gold - 1000), "the gold boost was not paid");
+        Assert.True(MainCity.StepUntil(() => dragon.add_gem_panel.gameObject.activeSelf), "the gem boost was not offered");
+        MainCity.Click(dragon.add_gem_panel.gem_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("The gem boost needs 150 diamonds.")), "the gem boost was not refused");
+
+        MainCity.Click(dragon.add_gem_panel.m_to_fight_btn.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy), "the team was not asked about");
+        Assert.Equal("您有未上阵英雄，是否需要添加出战英雄！", confirm.mText.text);
+        MainCity.Click(confirm.mButton_Cancel.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossSmallDragon, 20), "the dragon's level was not entered");
+        Assert.Equal("play_xiaolong1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+    }
 }
