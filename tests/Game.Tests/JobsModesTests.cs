@@ -1,0 +1,230 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The war studio's modes (jobs 32-36), each from the main city as the player reaches it, against
+/// the servers' stand-in, up to the entry of the mode's level.
+/// </summary>
+[Collection("EngineLoop")]
+public class JobsModesTests
+{
+    static void Tap(SystemManager.SystemEnum sys)
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.icons.First(i => i.sys == sys).button.gameObject);
+    }
+
+    [Fact]
+    public void TheWarStudioRobsRunesAndEntersTheGoldBossStage()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(WarStudio));
+    }
+
+    /// <summary>
+    /// Job 32: the warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
+    /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
+    /// costs diamonds and adds one, a refresh brings other opponents. The gold boss's tile lists
+    /// its difficulties with the fights left; one with none left, and one above the player's
+    /// level, are refused; the first enters the gold boss's stage.
+    /// </summary>
+    static void WarStudio()
+    {
+        Tap(SystemManager.SystemEnum.warStudio);
+        UIWarStudioPanel hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel")) != null), "the hub did not open");
+        for (int type = 1; type <= 9; type++)
+            Assert.True(hub.GetUIActivityItem((WarStudioBossType)type).gameObject.activeSelf);
+        Assert.Equal("Gold Boss", hub.GetUIActivityItem(WarStudioBossType.GoldBoss).bossItemTitleTxt.text);
+        MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.EscapedBoss).attackButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Escaped Boss需要等级30,等级不足!")), "the escaped boss was not refused");
+
+        MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.RuneBoss).attackButton.gameObject);
+        UIWarStudioRuneInfosPanel robbery = null;
+        Assert.True(MainCity.StepUntil(() => (robbery = MainCity.Shown<UIWarStudioRuneInfosPanel>("WarStudioRuneInfosPanel")) != null), "the robbery did not open");
+        Assert.Equal("1/3", robbery.leftCountLabel.text);
+        Assert.Equal(new[] { "Alice Lv.12 3200", "Carol Lv.15 4100" }, robbery.opGroup.m_itemExList.Select(i => i.GetComponentInChildren<UILabel>().text));
+        int diamonds = GameData.instance.summoner.money.GetById(Money.RMB);
+        MainCity.Click(robbery.btnBuyCount.gameObject);
+        Assert.True(MainCity.StepUntil(() => robbery.leftCountLabel.text == "2/3" && MainCity.Hinted("One more robbery bought.")), "no fight was bought");
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.money.GetById(Money.RMB) == diamonds - 20));
+        Assert.False(robbery.btnBuyCount.isEnabled);
+        MainCity.Click(robbery.btnRefresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => robbery.opGroup.m_itemExList[0].GetComponentInChildren<UILabel>().text == "Bob Lv.8 1500"), "the opponents were not refreshed");
+        MainCity.Click(robbery.btnClose.gameObject);
+
+        MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.GoldBoss).attackButton.gameObject);
+        UIWarStudioChooseDifficultyPanel choice = null;
+        Assert.True(MainCity.StepUntil(() => (choice = MainCity.Shown<UIWarStudioChooseDifficultyPanel>("WarStudioChooseDifficultyPanel")) != null), "the difficulties did not open");
+        WarStudioDifficultyItem[] items = choice.grid.GetComponentsInChildren<WarStudioDifficultyItem>();
+        Assert.Equal(new[] { "[00ff00]2[-]/2", "[ff0000]0[-]/2" }, items.Take(2).Select(i => i.count.text));
+        Assert.Equal("Gold Vault", items[0].name.text);
+        Assert.True(items[2].objLock.activeSelf);
+        MainCity.Click(items[1].doneButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No challenges are left today.")), "the spent difficulty was not refused");
+        MainCity.Click(items[2].doneButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("20级开启【】")), "the locked difficulty was not refused");
+        MainCity.Click(items[0].doneButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossGoldOrEscaped, 20), "the gold boss's stage was not entered");
+        Assert.Equal("play_jinbi_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+    }
+
+    [Fact]
+    public void TheDemonTowerShowsTheFloorAndFatigueAndEntersTheFloor()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(DemonTower));
+    }
+
+    /// <summary>
+    /// Job 34: the SuoYaoTa icon opens the war studio and the tower, which shows the floor reached
+    /// and today's fatigue (75 of 100) with the team; start enters the floor's level.
+    /// </summary>
+    static void DemonTower()
+    {
+        Tap(SystemManager.SystemEnum.SuoYaoTa);
+        SuoYaoTaMain tower = null;
+        Assert.True(MainCity.StepUntil(() => (tower = MainCity.Shown<SuoYaoTaMain>("SuoYaoTaMain")) != null), "the tower did not open");
+        Assert.Equal("1", tower.m_levelNum.text);
+        Assert.Equal("75%", tower.m_tiredNum.text);
+        Assert.Equal(1, tower.m_btnState.m_curState);
+        Assert.True(tower.m_heros[0].mHeroLogo.gameObject.activeSelf);
+        Assert.False(tower.m_heros[1].mHeroLogo.gameObject.activeSelf);
+        MainCity.Click(tower.m_startBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicSuoYaoTa, 20), "the floor was not entered");
+        Assert.Equal("play_suoyaota_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+    }
+
+    [Fact]
+    public void ATreasureHuntDoneGivesItsRewardAndTheRefreshesRunOut()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(TreasureHunt));
+    }
+
+    /// <summary>
+    /// Job 36: the searchTreasure icon opens the hunt with today's hunts used up (0/5) and its two
+    /// tasks, the one done first. Claiming it shows its reward and puts it in the bag; going to
+    /// the other is refused with no hunts left. The free refresh brings new tasks; the next would
+    /// cost, and with no hunts left it is refused with its text.
+    /// </summary>
+    static void TreasureHunt()
+    {
+        Tap(SystemManager.SystemEnum.searchTreasure);
+        UIAdventurePanel hunt = null;
+        Assert.True(MainCity.StepUntil(() => (hunt = MainCity.Shown<UIAdventurePanel>("UIAdventurePanel")) != null), "the hunt did not open");
+        Assert.Equal("0/5", hunt.challengeNum.text);
+        UIAdventureItemData[] rows = hunt.adventureDataItemList.Get<UIAdventureItemData>().ToArray();
+        Assert.Equal(new[] { "Forest Path", "Forest Path (Hard)" }, rows.Select(r => r.guanQiaName.text));
+        Assert.Equal(2, rows[0].buttonStateEx.m_curState);
+        Assert.Equal(0, rows[1].buttonStateEx.m_curState);
+
+        int ore = GameData.instance.summoner.bag.GetItemByID("41001");
+        int shards = GameData.instance.summoner.bag.GetItemByID("51101");
+        MainCity.Click(rows[0].button_getReward.gameObject);
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the claim showed no reward");
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == ore + 3 && GameData.instance.summoner.bag.GetItemByID("51101") == shards + 2),
+            "the reward was not granted");
+        tip.ClosePanel();
+        rows = hunt.adventureDataItemList.Get<UIAdventureItemData>().Where(r => r.gameObject.activeSelf).ToArray();
+        Assert.Equal("Forest Path (Hard)", rows.Single().guanQiaName.text);
+        MainCity.Click(rows[0].button_go.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No hunts are left today.")), "going was not refused");
+
+        Assert.Equal(0, hunt.refreshStateEx.m_curState);
+        MainCity.Click(hunt.button_refresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => hunt.refreshConsumeNum.text == "20"), "the hunt was not refreshed");
+        Assert.Equal("Forest Path", hunt.adventureDataItemList.Get<UIAdventureItemData>()[0].guanQiaName.text);
+        Assert.Equal(1, hunt.refreshStateEx.m_curState);
+        MainCity.Click(hunt.button_noCanRefresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("今日无剩余次数，无法刷新")), "the paid refresh was not refused");
+    }
+
+    [Fact]
+    public void TheRoadToGodhoodRefusesALockedTierAndEntersAnOpenOne()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(RoadToGodhood));
+    }
+
+    /// <summary>
+    /// Job 33: the chaoShenZhiLu icon opens the war studio and the road's tiers, the first passed
+    /// (selected, with its wave's rewards), the second open and the third locked. Starting the
+    /// locked one and sweeping below the VIP level are refused; starting the second begins its run
+    /// on the stand-in and enters its first wave's level.
+    /// </summary>
+    static void RoadToGodhood()
+    {
+        Tap(SystemManager.SystemEnum.chaoShenZhiLu);
+        CSZLMain road = null;
+        Assert.True(MainCity.StepUntil(() => (road = MainCity.Shown<CSZLMain>("CSZLMain")) != null), "the road did not open");
+        Assert.Equal(new[] { "Bronze Road", "Silver Road", "Golden Road" }, Enumerable.Range(0, road.m_hardGroup.Count).Select(i => road.m_hardGroup.GetItem<CSZLMainItem>(i).hard.text));
+        Assert.Equal(new[] { (int)CSZLHardInfo.enState.passAndUnover, (int)CSZLHardInfo.enState.unpassAndUnover, (int)CSZLHardInfo.enState.locked },
+            Enumerable.Range(0, 3).Select(i => road.m_hardGroup.GetItem<CSZLMainItem>(i).state.m_curState));
+        Assert.Equal(0, road.m_hardGroup.GetSel());
+        Assert.Equal(2, road.m_rewardGroup.Count);
+
+        MainCity.Click(road.m_hardGroup.GetItem(2).gameObject);
+        MainCity.Click(road.m_btnStart.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("通关上一难度解锁")), "the locked tier was not refused");
+        MainCity.Click(road.m_hardGroup.GetItem(0).gameObject);
+        MainCity.Click(road.m_btnSaodang.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("VIP1可扫荡")), "the sweep below its VIP level was not refused");
+        MainCity.Click(road.m_hardGroup.GetItem(1).gameObject);
+        MainCity.Click(road.m_btnStart.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicChaoShenZhiLu, 20), "the run's level was not entered");
+        Assert.Equal("play_cszl_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        CSZLLevel hud = null;
+        Assert.True(MainCity.StepUntil(() => (hud = MainCity.Shown<CSZLLevel>("CSZLevel")) != null), "the run's screen did not show");
+        Assert.StartsWith("1-", hud.m_waveInfo.text);
+    }
+
+    [Fact]
+    public void TheLittleDragonRanksBoostsAndEntersTheDragonsLevel()
+    {
+        MainCity.Run(typeof(JobsModesTests), nameof(LittleDragon));
+    }
+
+    /// <summary>
+    /// Job 35: the smallDragon icon opens the war studio and the dragon's entry with the team and
+    /// the fights left. The ranking lists the player's level band with his own place, and another
+    /// band on its tab. A fight first asks for the gold boost, paid in gold; the gem boost is
+    /// refused without the diamonds; the team with empty places is asked about, and going on
+    /// enters the dragon's level.
+    /// </summary>
+    static void LittleDragon()
+    {
+        Tap(SystemManager.SystemEnum.smallDragon);
+        UILittleDragonPanel dragon = null;
+        Assert.True(MainCity.StepUntil(() => (dragon = MainCity.Shown<UILittleDragonPanel>("UILittleDragonPanel")) != null), "the dragon did not open");
+        LittleDragonEntryPanel entry = dragon.entry_panel;
+        Assert.Equal("2", entry.m_textTime.text);
+        Assert.Equal("0%", entry.m_my_gold_buff.text);
+
+        MainCity.Click(entry.goto_rank_button.gameObject);
+        LittleDragonRankPanel rank = dragon.rank_panel;
+        Assert.True(MainCity.StepUntil(() => rank.itemList.itemObjList.Count(o => o.activeSelf) == 2), "the ranking did not come");
+        Assert.Equal(new[] { "Alice", "Player" }, rank.itemList.itemObjList.Select(o => o.GetComponent<UILittleDragonRankData>().playerName.text));
+        Assert.Contains("第2名", rank.myselfRankData.rankDes_rank.text);
+        MainCity.Click(rank.button_2.gameObject);
+        Assert.True(MainCity.StepUntil(() => rank.itemList.itemObjList.Count(o => o.activeSelf) == 1), "the second band's ranking did not come");
+        Assert.Equal("Carol", rank.itemList.itemObjList[0].GetComponent<UILittleDragonRankData>().playerName.text);
+        MainCity.Click(rank.cancle_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => !rank.gameObject.activeSelf));
+
+        int gold = GameData.instance.summoner.money.GetById(Money.GOLD);
+        MainCity.Click(entry.m_itemZhuangTai.gameObject);
+        Assert.True(MainCity.StepUntil(() => dragon.add_buff_panel.gameObject.activeSelf), "the gold boost was not offered");
+        MainCity.Click(dragon.add_buff_panel.gold_add_buff_stop_buttun.gameObject);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.money.GetById(Money.GOLD) == gold - 1000), "the gold boost was not paid");
+        Assert.True(MainCity.StepUntil(() => dragon.add_gem_panel.gameObject.activeSelf), "the gem boost was not offered");
+        MainCity.Click(dragon.add_gem_panel.gem_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("The gem boost needs 150 diamonds.")), "the gem boost was not refused");
+
+        MainCity.Click(dragon.add_gem_panel.m_to_fight_btn.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy), "the team was not asked about");
+        Assert.Equal("您有未上阵英雄，是否需要添加出战英雄！", confirm.mText.text);
+        MainCity.Click(confirm.mButton_Cancel.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossSmallDragon, 20), "the dragon's level was not entered");
+        Assert.Equal("play_xiaolong1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+    }
+}
