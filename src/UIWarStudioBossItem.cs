@@ -301,6 +301,10 @@ public class UIWarStudioBossItem : MonoBehaviour
             {
                 MainThread.instance.nguiManager.adventureAgent.SendAdventureDataRequest(true);
             }
+            else if(mBossItemData.bossType == WarStudioBossType.CutEnergy)
+            {
+                UIPaneCutEnergy.Open();
+            }
             else
             {
                 MainThread.instance.nguiManager.warStudioAgent.

@@ -81,7 +81,15 @@ namespace UnityEngine
         {
             foreach (AnimationState s in m_States)
                 if (s.m_Name == name && !s.m_QueuedCopy) return s;
-            return null;
+            if (clip == null || clip.name != name) return null;
+            // the default clip is among the states, as a saved Animation holds it
+            AnimationState d = new AnimationState();
+            d.m_Animation = this;
+            d.m_Name = name;
+            d.m_Clip = clip;
+            d.wrapMode = clip.wrapMode;
+            m_States.Add(d);
+            return d;
         }
 
         void StopOthers(AnimationState keep, PlayMode mode)

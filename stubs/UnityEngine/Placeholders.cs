@@ -45,6 +45,7 @@ namespace UnityEngine
                         Append(owner.gameObject, field.TrimEnd('[', ']'), value);
                         continue;
                     }
+                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
                     int count;
                     if (colon > 0 && owner != null && int.TryParse(value, out count))
                     {
@@ -52,7 +53,6 @@ namespace UnityEngine
                         Resize(owner.gameObject, field, count);
                         continue;
                     }
-                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
@@ -86,7 +86,8 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>
+        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text;
+        /// an asset field (an animation's clip) takes an empty asset of that name.</summary>
         static bool Text(GameObject go, string field, string text)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -94,6 +95,7 @@ namespace UnityEngine
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 PropertyInfo p = f == null ? c.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public) : null;
                 if (f != null && f.FieldType == typeof(string)) f.SetValue(c, text);
+                else if (f != null && typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, Asset(f.FieldType, text));
                 else if (p != null && p.PropertyType == typeof(string) && p.CanWrite) p.SetValue(c, text);
                 else continue;
                 return true;
@@ -145,7 +147,7 @@ namespace UnityEngine
         }
 
         /// <summary>Appends to the array or list field of that name on the part's components one item
-        /// whose fields take the "name=value" pairs given.</summary>
+        /// whose fields take the "name=value" pairs given (a GameObject field: the part at that path).</summary>
         static void Append(GameObject go, string field, string values)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -163,6 +165,7 @@ namespace UnityEngine
                     FieldInfo m = eq > 0 ? et.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
                     if (m == null) { Debug.LogError("prefab " + go.name + ": no field " + pair); continue; }
                     string v = pair.Substring(eq + 1);
+                    if (m.FieldType == typeof(GameObject)) { m.SetValue(item, go.transform.root.Find(v).gameObject); continue; } // a part, by its path
                     m.SetValue(item, m.FieldType.IsEnum ? Enum.Parse(m.FieldType, v) : Convert.ChangeType(v, m.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, n + 1) : (System.Collections.IList)Activator.CreateInstance(ft);

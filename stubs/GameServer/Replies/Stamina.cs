@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: the stamina pack of the shop (module 44: one goods, buy one
-// item), which the main city's energy "+" opens, from the stamina part of the player state.
+// item), which the main city's energy "+" opens, from the stamina part of the player state; using
+// a stamina item (module 55) and the energy-cutting game (module 4), which bring energy (the
+// summoner's staminaNums).
 namespace GameServer
 {
     static class Stamina
@@ -33,8 +35,9 @@ namespace GameServer
         /// <summary>
         /// Buy the stamina pack: each buy pays the day's next price, in gold or diamonds by the
         /// pack's price type (StoreItemTempletConfig.PriceType), and gives the pack's item; the buys
-        /// of the day go down by the number bought. Another pack, or more buys than are left, is
-        /// refused, and a price the money cannot pay is refused as the shop refuses it.
+        /// of the day go down by the number bought. More buys than are left are refused, and a price
+        /// the money cannot pay is refused as the shop refuses it; other goods are the shop's
+        /// (Shop.BuyGoods).
         /// </summary>
         [Reply(2, 44)]
         static void BuyItem(GameTcpServer.Connection con, Packet request)
@@ -45,7 +48,12 @@ namespace GameServer
                 JSONObject stamina = con.State.Json.getJSONObject("stamina");
                 JSONArray prices = stamina.getJSONArray("packPrices");
                 int bought = stamina.getInt("packBought");
-                if (request.jsonObj.getInt("id") != stamina.getInt("packId") || num < 1 || bought + num > prices.Count())
+                if (request.jsonObj.getInt("id") != stamina.getInt("packId"))
+                {
+                    Shop.BuyGoods(con, request);
+                    return;
+                }
+                if (num < 1 || bought + num > prices.Count())
                 {
                     con.Refuse(request, GameTcpServer.Refused);
                     return;
@@ -63,6 +71,84 @@ namespace GameServer
                 Items.Give(con, stamina.getString("packItem"), num);
             }
             con.Send(request.cmdid, request.module, Pack(con, "nums"));
+        }
+
+        /// <summary>
+        /// The item that stands for energy in the game's tables (the cut-energy reward counts it
+        /// so).
+        /// </summary>
+        const string Energy = "30017";
+
+        /// <summary>
+        /// Adds energy to the summoner and pushes the current stamina ({value, times}, -1 of
+        /// module 4, as RoleEnergyAgent reads it); the caller holds the lock.
+        /// </summary>
+        static void AddEnergy(GameTcpServer.Connection con, int energy)
+        {
+            JSONObject summoner = con.State.Json.getJSONObject("summoner");
+            summoner.put("staminaNums", summoner.getInt("staminaNums") + energy);
+            var current = new JSONObject();
+            current.put("value", summoner.getInt("staminaNums"));
+            current.put("times", con.State.Json.getJSONObject("energy").getInt("times"));
+            con.Send(-1, 4, current);
+        }
+
+        /// <summary>
+        /// Use of a stamina item ({itemId, num}): the items leave the bag and each brings the
+        /// energy its row of itemUse.csv gives (itemId, remark, {item:count}). An item whose use
+        /// brings no energy, or more than the bag holds, is refused.
+        /// </summary>
+        [Reply(13, 55)]
+        static void UseItem(GameTcpServer.Connection con, Packet request)
+        {
+            string itemId = request.jsonObj.getString("itemId");
+            int num = request.jsonObj.getInt("num");
+            int energy = 0;
+            foreach (string[] row in PlayerState.Table("Data/Config/itemUse.csv"))
+            {
+                string[] gives = row[2].Trim('{', '}').Split(':');
+                if (row[0] == itemId && gives[0] == Energy)
+                    energy = int.Parse(gives[1]);
+            }
+            lock (con.State)
+            {
+                if (energy == 0 || num < 1 || !Items.Pay(con, new JSONObject().put(itemId, num)))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                AddEnergy(con, energy * num);
+            }
+            con.Send(request.cmdid, request.module, null);
+        }
+
+        /// <summary>
+        /// The score of an energy-cutting game ({mark}): the game's reward (player.json's
+        /// cutEnergy.rewardId, a row of reward.csv whose energy item comes as energy, any other
+        /// item to the bag) and the time of this cut, which the cut-energy info (4 of module 4)
+        /// answers from then on. The answer is {date, rewardId}.
+        /// </summary>
+        [Reply(5, 4)]
+        static void CutEnergy(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                string rewardId = con.State.Json.getJSONObject("cutEnergy").getString("rewardId");
+                foreach (string[] row in PlayerState.Table("Data/Config/reward.csv"))
+                {
+                    string[] item = row[0] == rewardId ? row[2].Split('|') : new string[0];
+                    if (item.Length == 2 && item[0] == Energy)
+                        AddEnergy(con, int.Parse(item[1]));
+                    else if (item.Length == 2)
+                        Items.Give(con, item[0], int.Parse(item[1]));
+                }
+                long now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                con.State.Json.getJSONObject("energy").put("date", now);
+                content.put("date", now);
+                content.put("rewardId", rewardId);
+            }
+            con.Send(request.cmdid, request.module, content);
         }
     }
 }
