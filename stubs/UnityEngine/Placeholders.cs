@@ -59,7 +59,7 @@ namespace UnityEngine
                     {
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
                         if (cls == "inactive") at.gameObject.SetActive(false); // the part is saved inactive
-                        else if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
+                        else if (c != null && !(owner != null && Subclass(owner.gameObject, field, at.gameObject, c))) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
                         else Debug.LogError("prefab " + name + ": no component " + cls);
                     }
                 }
@@ -84,6 +84,28 @@ namespace UnityEngine
                 return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
             }
             return null;
+        }
+
+        /// <summary>"field: Class" where the field holds a part's component of a base class of Class (a
+        /// saved field refers to a subclass's component): the part's component becomes one of Class,
+        /// keeping the parts it had; the fields Class adds are filled as the rule fills them.</summary>
+        static bool Subclass(GameObject owner, string field, GameObject at, Type type)
+        {
+            foreach (Component c in owner.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Component old = f == null ? null : f.GetValue(c) as Component;
+                if (old == null || old.gameObject != at || !type.IsSubclassOf(old.GetType())) continue;
+                Component sub = at.AddComponent(type);
+                for (Type bt = old.GetType(); bt != typeof(MonoBehaviour); bt = bt.BaseType)
+                    foreach (FieldInfo of in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        of.SetValue(sub, of.GetValue(old));
+                f.SetValue(c, sub);
+                Object.DestroyImmediate(old);
+                FillFields(sub, type, old.GetType(), at, 1);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>A string field or property of that name on the part's components (a label's text) takes the text;
