@@ -28,7 +28,8 @@ public class JobsPvpTests
 
     /// <summary>
     /// The energy "+" of the main city opens the stamina pack with the server's price and buys
-    /// left; a buy brings the next price and one buy less.
+    /// left; a buy pays the gold and brings the pack, the next price and one buy less; using the
+    /// pack brings its 60 energy, which the city shows.
     /// </summary>
     static void Stamina()
     {
@@ -43,6 +44,13 @@ public class JobsPvpTests
         MainCity.Click(panel.button_buy.gameObject);
         Assert.True(MainCity.StepUntil(() => panel.nowBuyNumLimit.text == "[f8e9bb]4次"), "the buy did not use one buy of the day");
         Assert.Equal("100", panel.costNum.text);
+        Assert.True(MainCity.StepUntil(() => city.label_gold.text == "9950"), "the city did not show the gold paid");
+        Assert.Equal("[f8e9bb]1个", panel.nowHaveNumText.text);
+
+        MainCity.Click(panel.button_use.gameObject);
+        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == 160), "the pack's energy did not come");
+        Assert.True(MainCity.StepUntil(() => city.label_energy.text == "[7ed259]160[-]/120"), "the city did not show the energy");
+        Assert.Equal(0, GameData.instance.summoner.bag.GetItemByID("30017"));
 
         panel.ClosePanelImmediate();
         Assert.True(MainCity.StepUntil(() => agent.manualPanel == null || !agent.manualPanel.gameObject.activeSelf));
