@@ -59,7 +59,8 @@ namespace UnityEngine
                     {
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
                         if (cls == "inactive") at.gameObject.SetActive(false); // the part is saved inactive
-                        else if (c != null && !(owner != null && Subclass(owner.gameObject, field, at.gameObject, c))) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
+                        else if (c != null && owner != null && Subclass(owner.gameObject, field, at.gameObject, c)) continue;
+                        else if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
                         else Debug.LogError("prefab " + name + ": no component " + cls);
                     }
                 }
