@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: buying in the shop (module 44) with the player's gold or
 // diamonds: the goods of player.json's "shop" and the VIP gifts of "vipGifts" (their prices and
-// rewards from the game's VipGiftConfig.csv and reward.csv); the VIP week gifts ("vipWeekGifts").
+// rewards from the game's VipGiftConfig.csv and reward.csv) and the VIP week gifts of
+// "vipWeekGifts" (VipWeekGiftConfig.csv).
 namespace GameServer
 {
     static class Shop
@@ -73,45 +74,76 @@ namespace GameServer
         /// <summary>
         /// Buys the VIP gift of a level ({lv}) for its price in diamonds (VipGiftConfig.csv: level,
         /// name, icon, text, old price, price, reward id) and gives its reward; the answer is
-        /// {vipLv, success}. A gift above the player's VIP level, or one already bought, is refused.
+        /// {vipLv, success}.
         /// </summary>
         [Reply(6, 44)]
         static void BuyVipGift(GameTcpServer.Connection con, Packet request)
         {
+            if (BuyGift(con, request, "Data/Config/VipGiftConfig.csv", "vipGifts") == null)
+                return;
+            var content = new JSONObject();
+            content.put("vipLv", request.jsonObj.getInt("lv"));
+            content.put("success", true);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Buys the VIP week gift of a level ({lv}) as a VIP gift is bought (VipWeekGiftConfig.csv:
+        /// level, name, shown items, text, old price, price, reward id); the answer is {vipLv,
+        /// success, items: [{id, nums}]}.
+        /// </summary>
+        [Reply(9, 44)]
+        static void BuyVipWeekGift(GameTcpServer.Connection con, Packet request)
+        {
+            string[] reward = BuyGift(con, request, "Data/Config/VipWeekGiftConfig.csv", "vipWeekGifts");
+            if (reward == null)
+                return;
+            var items = new JSONArray();
+            items.put(new JSONObject().put("id", reward[0]).put("nums", int.Parse(reward[1])));
+            var content = new JSONObject();
+            content.put("vipLv", request.jsonObj.getInt("lv"));
+            content.put("success", true);
+            content.put("items", items);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// Pays the gift of the level ({lv}) of the table (price in diamonds in column 5, reward id
+        /// in column 6) from the player state's gifts ([{lv, state}]), marks it bought and gives
+        /// its reward; the reward's item ("id", "count"). A gift above the player's VIP level is
+        /// refused as the shop refuses it, one already bought or unknown is refused, and a price
+        /// the diamonds cannot pay is refused as the shop refuses it (null).
+        /// </summary>
+        static string[] BuyGift(GameTcpServer.Connection con, Packet request, string table, string part)
+        {
             int lv = request.jsonObj.getInt("lv");
             string[] config = null;
-            foreach (string[] row in PlayerState.Table("Data/Config/VipGiftConfig.csv"))
+            foreach (string[] row in PlayerState.Table(table))
                 if (row[0] == lv.ToString())
                     config = row;
+            string[] reward = null;
+            foreach (string[] row in PlayerState.Table("Data/Config/reward.csv"))
+                if (config != null && row[0] == config[6])
+                    reward = row[2].Split('|');
             lock (con.State)
             {
-                JSONArray gifts = con.State.Json.getJSONArray("vipGifts");
+                JSONArray gifts = con.State.Json.getJSONArray(part);
                 JSONObject gift = null;
                 for (int i = 0; i < gifts.Count(); i++)
                     if (gifts.getJSONObject(i).getInt("lv") == lv)
                         gift = gifts.getJSONObject(i);
-                if (gift == null || config == null || gift.getInt("state") != 0)
+                int code = gift == null || reward == null || gift.getInt("state") != 0 ? GameTcpServer.Refused
+                    : con.State.Json.getJSONObject("summoner").getInt("vip") < lv ? VipTooLow
+                    : !con.AddMoney(0, -long.Parse(config[5])) ? GameTcpServer.NotEnoughMoney : 0;
+                if (code != 0)
                 {
-                    con.Refuse(request, GameTcpServer.Refused);
-                    return;
-                }
-                if (con.State.Json.getJSONObject("summoner").getInt("vip") < lv)
-                {
-                    con.Refuse(request, VipTooLow);
-                    return;
-                }
-                if (!con.AddMoney(0, -long.Parse(config[5])))
-                {
-                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
-                    return;
+                    con.Refuse(request, code);
+                    return null;
                 }
                 gift.put("state", 1);
                 Rewards.Give(con, config[6]);
             }
-            var content = new JSONObject();
-            content.put("vipLv", lv);
-            content.put("success", true);
-            con.Send(request.cmdid, request.module, content);
+            return reward;
         }
     }
 }
