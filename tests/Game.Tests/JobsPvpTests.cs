@@ -9,7 +9,7 @@ using Xunit;
 public class JobsPvpTests
 {
     [Fact]
-    public void EnergyPlusOpensTheStaminaPackAndBuyingUsesOneBuyOfTheDay()
+    public void TheStaminaPackIsBoughtWithGoldAndUsedForEnergyAndTheCutEnergyTileOpensItsGame()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(Stamina));
     }
@@ -29,7 +29,8 @@ public class JobsPvpTests
     /// <summary>
     /// The energy "+" of the main city opens the stamina pack with the server's price and buys
     /// left; a buy pays the gold and brings the pack, the next price and one buy less; using the
-    /// pack brings its 60 energy, which the city shows.
+    /// pack brings its 60 energy, which the city shows. The war studio's cut-energy tile opens the
+    /// energy cutting, which names its next time window.
     /// </summary>
     static void Stamina()
     {
@@ -54,6 +55,15 @@ public class JobsPvpTests
 
         panel.ClosePanelImmediate();
         Assert.True(MainCity.StepUntil(() => agent.manualPanel == null || !agent.manualPanel.gameObject.activeSelf));
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
+        UIActivityBossItem tile = null;
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIWarStudioPanel>("WarStudioPanel") != null
+            && (tile = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel").GetUIActivityItem(WarStudioBossType.CutEnergy)) != null), "the war studio did not show the cut-energy tile");
+        MainCity.Click(tile.attackButton.gameObject);
+        UIPaneCutEnergy cut = null;
+        Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
+        Assert.Matches("1[28]:00-(14|20):00$", cut.m_time.text);
     }
 
     /// <summary>
