@@ -45,7 +45,7 @@ namespace UnityEngine
                         Append(owner.gameObject, field.TrimEnd('[', ']'), value);
                         continue;
                     }
-                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    if (colon > 0 && owner != null && Named(owner.gameObject, field, value)) continue; // "field: name" on an asset field (an animation's clip): an empty asset of that name
                     int count;
                     if (colon > 0 && owner != null && int.TryParse(value, out count))
                     {
@@ -53,6 +53,7 @@ namespace UnityEngine
                         Resize(owner.gameObject, field, count);
                         continue;
                     }
+                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
@@ -87,30 +88,7 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>"field: Class" where the field holds a part's component of a base class of Class (a
-        /// saved field refers to a subclass's component): the part's component becomes one of Class,
-        /// keeping the parts it had; the fields Class adds are filled as the rule fills them.</summary>
-        static bool Subclass(GameObject owner, string field, GameObject at, Type type)
-        {
-            foreach (Component c in owner.GetComponents<Component>())
-            {
-                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                Component old = f == null ? null : f.GetValue(c) as Component;
-                if (old == null || old.gameObject != at || !type.IsSubclassOf(old.GetType())) continue;
-                Component sub = at.AddComponent(type);
-                for (Type bt = old.GetType(); bt != typeof(MonoBehaviour); bt = bt.BaseType)
-                    foreach (FieldInfo of in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        of.SetValue(sub, of.GetValue(old));
-                f.SetValue(c, sub);
-                Object.DestroyImmediate(old);
-                FillFields(sub, type, old.GetType(), at, 1);
-                return true;
-            }
-            return false;
-        }
-
-        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text;
-        /// an asset field (an animation's clip) takes an empty asset of that name.</summary>
+        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>
         static bool Text(GameObject go, string field, string text)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -118,7 +96,6 @@ namespace UnityEngine
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 PropertyInfo p = f == null ? c.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public) : null;
                 if (f != null && f.FieldType == typeof(string)) f.SetValue(c, text);
-                else if (f != null && typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, Asset(f.FieldType, text));
                 else if (p != null && p.PropertyType == typeof(string) && p.CanWrite) p.SetValue(c, text);
                 else continue;
                 return true;
@@ -140,6 +117,41 @@ namespace UnityEngine
                 at = next;
             }
             return at;
+        }
+
+        /// <summary>An asset field (not a part) of that name on the part's components takes an empty asset of that name.</summary>
+        static bool Named(GameObject go, string field, string name)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || !typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                f.SetValue(c, Asset(f.FieldType, name));
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>"field: Class" where the field holds a part's component of a base class of Class (a
+        /// saved field refers to a subclass's component): the part's component becomes one of Class,
+        /// keeping the parts it had; the fields Class adds are filled as the rule fills them.</summary>
+        static bool Subclass(GameObject owner, string field, GameObject at, Type type)
+        {
+            foreach (Component c in owner.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Component old = f == null ? null : f.GetValue(c) as Component;
+                if (old == null || old.gameObject != at || !type.IsSubclassOf(old.GetType())) continue;
+                Component sub = at.AddComponent(type);
+                for (Type bt = old.GetType(); bt != typeof(MonoBehaviour); bt = bt.BaseType)
+                    foreach (FieldInfo of in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        of.SetValue(sub, of.GetValue(old));
+                f.SetValue(c, sub);
+                Object.DestroyImmediate(old);
+                FillFields(sub, type, old.GetType(), at, 1);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>The array or list field of that name on the part's components gets count items, the
