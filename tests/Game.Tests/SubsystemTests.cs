@@ -66,8 +66,8 @@ public class SubsystemTests
     }
 
     /// <summary>
-    /// The level logic LevelLogicManage makes for a room, by the rows of Room.csv: the main city and
-    /// a dungeon get their own, the summoner scene (a type with no logic) the plain base.
+    /// The level logic LevelLogicManage makes for a room, by the rows of Room.csv: the main city, the
+    /// login scene (which starts the login again after a logout) and a dungeon each get their own.
     /// </summary>
     [Fact]
     public void EachSceneTypeOfRoomCsvGetsItsLevelLogic()
@@ -81,7 +81,7 @@ public class SubsystemTests
         room.Reset(MapLevelInfo.Get("Zhucheng"));
         Assert.IsType<LevelLogicMainCity>(LevelLogicFactory.GetLevelLogic(room));
         room.Reset(MapLevelInfo.Get("Summoner"));
-        Assert.IsType<LevelLogicBase>(LevelLogicFactory.GetLevelLogic(room));
+        Assert.IsType<LevelLogicLogin>(LevelLogicFactory.GetLevelLogic(room));
         room.Reset(MapLevelInfo.Get("10101"));
         LevelLogicBase dungeon = LevelLogicFactory.GetLevelLogic(room);
         Assert.IsType<LevelLogicDuplicateNormal>(dungeon);
