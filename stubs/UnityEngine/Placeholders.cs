@@ -45,6 +45,7 @@ namespace UnityEngine
                         Append(owner.gameObject, field.TrimEnd('[', ']'), value);
                         continue;
                     }
+                    if (colon > 0 && owner != null && Named(owner.gameObject, field, value)) continue; // "field: name" on an asset field (an animation's clip): an empty asset of that name
                     int count;
                     if (colon > 0 && owner != null && int.TryParse(value, out count))
                     {
@@ -62,6 +63,7 @@ namespace UnityEngine
                     {
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
                         if (cls == "inactive") at.gameObject.SetActive(false); // the part is saved inactive
+                        else if (c != null && owner != null && Subclass(owner.gameObject, field, at.gameObject, c)) continue;
                         else if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
                         else Debug.LogError("prefab " + name + ": no component " + cls);
                     }
@@ -150,6 +152,41 @@ namespace UnityEngine
                 at = next;
             }
             return at;
+        }
+
+        /// <summary>An asset field (not a part) of that name on the part's components takes an empty asset of that name.</summary>
+        static bool Named(GameObject go, string field, string name)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || !typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                f.SetValue(c, Asset(f.FieldType, name));
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>"field: Class" where the field holds a part's component of a base class of Class (a
+        /// saved field refers to a subclass's component): the part's component becomes one of Class,
+        /// keeping the parts it had; the fields Class adds are filled as the rule fills them.</summary>
+        static bool Subclass(GameObject owner, string field, GameObject at, Type type)
+        {
+            foreach (Component c in owner.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Component old = f == null ? null : f.GetValue(c) as Component;
+                if (old == null || old.gameObject != at || !type.IsSubclassOf(old.GetType())) continue;
+                Component sub = at.AddComponent(type);
+                for (Type bt = old.GetType(); bt != typeof(MonoBehaviour); bt = bt.BaseType)
+                    foreach (FieldInfo of in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        of.SetValue(sub, of.GetValue(old));
+                f.SetValue(c, sub);
+                Object.DestroyImmediate(old);
+                FillFields(sub, type, old.GetType(), at, 1);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>The array or list field of that name on the part's components gets count items, the

@@ -9,7 +9,7 @@ using Xunit;
 public class JobsPvpTests
 {
     [Fact]
-    public void EnergyPlusOpensTheStaminaPackAndBuyingUsesOneBuyOfTheDay()
+    public void TheStaminaPackIsBoughtWithGoldAndUsedForEnergyAndTheCutEnergyTileOpensItsGame()
     {
         MainCity.Run(typeof(JobsPvpTests), nameof(Stamina));
     }
@@ -46,7 +46,9 @@ public class JobsPvpTests
 
     /// <summary>
     /// The energy "+" of the main city opens the stamina pack with the server's price and buys
-    /// left; a buy brings the next price and one buy less.
+    /// left; a buy pays the gold and brings the pack, the next price and one buy less; using the
+    /// pack brings its 60 energy, which the city shows. The war studio's cut-energy tile opens the
+    /// energy cutting, which names its next time window.
     /// </summary>
     static void Stamina()
     {
@@ -61,9 +63,25 @@ public class JobsPvpTests
         MainCity.Click(panel.button_buy.gameObject);
         Assert.True(MainCity.StepUntil(() => panel.nowBuyNumLimit.text == "[f8e9bb]4次"), "the buy did not use one buy of the day");
         Assert.Equal("100", panel.costNum.text);
+        Assert.True(MainCity.StepUntil(() => city.label_gold.text == "9950"), "the city did not show the gold paid");
+        Assert.Equal("[f8e9bb]1个", panel.nowHaveNumText.text);
+
+        MainCity.Click(panel.button_use.gameObject);
+        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == 160), "the pack's energy did not come");
+        Assert.True(MainCity.StepUntil(() => city.label_energy.text == "[7ed259]160[-]/120"), "the city did not show the energy");
+        Assert.Equal(0, GameData.instance.summoner.bag.GetItemByID("30017"));
 
         panel.ClosePanelImmediate();
         Assert.True(MainCity.StepUntil(() => agent.manualPanel == null || !agent.manualPanel.gameObject.activeSelf));
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
+        UIActivityBossItem tile = null;
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIWarStudioPanel>("WarStudioPanel") != null
+            && (tile = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel").GetUIActivityItem(WarStudioBossType.CutEnergy)) != null), "the war studio did not show the cut-energy tile");
+        MainCity.Click(tile.attackButton.gameObject);
+        UIPaneCutEnergy cut = null;
+        Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
+        Assert.Matches("1[28]:00-(14|20):00$", cut.m_time.text);
     }
 
     /// <summary>
