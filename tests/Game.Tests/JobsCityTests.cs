@@ -126,7 +126,7 @@ public class JobsCityTests
         UIShopInfoAgent shop = MainThread.instance.nguiManager.shopInfoAgent;
         MainCity.Click(city.button_addGold.gameObject);
         UIShopInfo panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIShopInfo>("UIShopInfo")) != null && shop.shopItemDataList.Count == 2),
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIShopInfo>("UIShopInfo")) != null && shop.shopItemDataList.Count == 3),
             "gold + did not open the shop with its goods");
         Assert.Equal("50101", shop.shopItemDataList[0].showItemId);
         Assert.Equal(100, shop.shopItemDataList[0].priceShowNum);

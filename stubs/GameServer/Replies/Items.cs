@@ -103,35 +103,5 @@ namespace GameServer
                 Give(con, recipe[3], int.Parse(recipe[4]));
             con.Send(request.cmdid, request.module, success);
         }
-
-        /// <summary>
-        /// Use ({itemId, num}, module 55): the items leave the bag and each gives the stamina its
-        /// row of the game's itemUse.csv names ("{30017:60}": 30017 is stamina), pushed as -1 of
-        /// module 4. An item without a row, or more than the bag holds, is refused.
-        /// </summary>
-        [Reply(13, (int)ProtoType.proto3)]
-        static void Use(GameTcpServer.Connection con, Packet request)
-        {
-            string id = request.jsonObj.getString("itemId");
-            int num = request.jsonObj.getInt("num");
-            string[] row = PlayerState.Table("Data/Config/itemUse.csv").Find(r => r[0] == id);
-            JSONObject items = new JSONObject();
-            items.put(id, num);
-            if (row == null || num < 1 || !Pay(con, items))
-            {
-                con.Refuse(request, GameTcpServer.Refused);
-                return;
-            }
-            JSONObject energy = new JSONObject();
-            lock (con.State)
-            {
-                JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                summoner.put("staminaNums", summoner.getInt("staminaNums") + num * int.Parse(row[2].Trim('{', '}').Split(':')[1]));
-                energy.put("value", summoner.getInt("staminaNums"));
-                energy.put("times", con.State.Json.getJSONObject("energy").getInt("times"));
-            }
-            con.Send(-1, 4, energy);
-            con.Send(request.cmdid, request.module, null);
-        }
     }
 }
