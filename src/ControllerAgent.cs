@@ -130,7 +130,10 @@ public class ControllerAgent
     private void InitDefaultCtrl()
     {
         BaseRole role = m_baseController.character;
-        if (role.prototype.category == RoleManager.RoleCategory.ROLE)
+        // Fighting roles (heroes, minions, monsters, bosses, elites: the Npc roles); scene
+        // augmentations and extra roles (traps, props, obstructions) take the branch below.
+        RoleManager.RoleCategory category = role.prototype.category;
+        if (category != RoleManager.RoleCategory.SCENEAGUMENTATION && category != RoleManager.RoleCategory.EXTRA_ROLE)
         {
             // The player's own hero is born straight into its idle state rather than the born
             // state.

@@ -25,20 +25,29 @@ namespace UnityEngine
                 foreach (string line in System.IO.File.ReadAllLines(viewFile))
                 {
                     int colon = line.IndexOf(':');
-                    if (colon > 2 && line.Substring(0, colon).Trim().EndsWith("[]"))
+                    // "part/field: ...": a field of that part's components, as the root's below
+                    GameObject owner = go;
+                    string key = colon > 0 ? line.Substring(0, colon).Trim() : string.Empty;
+                    int slash = key.LastIndexOf('/');
+                    if (slash > 0 && go.transform.Find(key.Substring(0, slash)) != null && go.transform.Find(key.TrimEnd('[', ']')) == null)
+                    {
+                        owner = go.transform.Find(key.Substring(0, slash)).gameObject;
+                        key = key.Substring(slash + 1);
+                    }
+                    if (colon > 2 && key.EndsWith("[]"))
                     {
                         // "field[]: a=1 b=x": one more item of the root's array or list field, with those values
-                        Append(go, line.Substring(0, colon).Trim().TrimEnd('[', ']'), line.Substring(colon + 1));
+                        Append(owner, key.TrimEnd('[', ']'), line.Substring(colon + 1));
                         continue;
                     }
                     int count;
                     if (colon > 0 && int.TryParse(line.Substring(colon + 1).Trim(), out count))
                     {
                         // "field: N": the root's array or list field holds N items (a number field: is N)
-                        Resize(go, line.Substring(0, colon).Trim(), count);
+                        Resize(owner, key, count);
                         continue;
                     }
-                    if (colon > 0 && Text(go, line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim())) continue; // "field: text" on a string field: its value
+                    if (colon > 0 && Text(owner, key, line.Substring(colon + 1).Trim())) continue; // "field: text" on a string field: its value
                     Transform at = colon < 0 ? go.transform : go.transform.Find(line.Substring(0, colon).Trim()) ?? FieldPart(go, line.Substring(0, colon).Trim());
                     if (at == null && line.Substring(colon + 1).Trim().Length == 0) at = Child(go.transform, line.Substring(0, colon).Trim()); // "a/b:" an empty child at that path
                     if (at == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
@@ -72,12 +81,18 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A string field of that name on the root's components takes the text.</summary>
+        /// <summary>A string field of that name on the root's components takes the text (a vector field "x,y,z").</summary>
         static bool Text(GameObject go, string field, string text)
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                string[] xyz = text.Split(',');
+                if (f != null && f.FieldType == typeof(Vector3) && xyz.Length == 3) // "field: x,y,z" on a vector field: its value
+                {
+                    f.SetValue(c, new Vector3(float.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture)));
+                    return true;
+                }
                 if (f == null || f.FieldType != typeof(string)) continue;
                 f.SetValue(c, text);
                 return true;
@@ -112,9 +127,10 @@ namespace UnityEngine
                 if (ft.IsPrimitive) { f.SetValue(c, Convert.ChangeType(count, ft)); return; } // "field: N" on a number field: its value
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, count) : (System.Collections.IList)Activator.CreateInstance(ft);
+                System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 for (int i = 0; i < count; i++)
                 {
-                    object item = Part(go, field + i, et, 0, false, c);
+                    object item = old != null && i < old.Count ? old[i] : Part(go, field + i, et, 0, false, c); // the items the fill rule made stay
                     if (ft.IsArray) items[i] = item;
                     else items.Add(item);
                 }
