@@ -81,24 +81,26 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A string field of that name on the root's components takes the text (a vector field "x,y,z").</summary>
+        /// <summary>A string field of that name on the root's components takes the text (an enum field a
+        /// member's name, a vector field "x,y,z").</summary>
         static bool Text(GameObject go, string field, string text)
         {
+            string[] xyz = text.Split(',');
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                string[] xyz = text.Split(',');
-                if (f != null && f.FieldType == typeof(Vector3) && xyz.Length == 3) // "field: x,y,z" on a vector field: its value
-                {
-                    f.SetValue(c, new Vector3(float.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture)));
-                    return true;
-                }
-                if (f == null || f.FieldType != typeof(string)) continue;
-                f.SetValue(c, text);
+                if (f == null) continue;
+                object value = f.FieldType == typeof(string) ? text
+                    : f.FieldType.IsEnum && Enum.IsDefined(f.FieldType, text) ? Enum.Parse(f.FieldType, text)
+                    : f.FieldType == typeof(Vector3) && xyz.Length == 3 ? (object)new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])) : null;
+                if (value == null) continue;
+                f.SetValue(c, value);
                 return true;
             }
             return false;
         }
+
+        static float Number(string text) { return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 
         /// <summary>An empty child at the path (e.g. "frame/content"), each missing part on the way made.</summary>
         static Transform Child(Transform at, string path)

@@ -48,5 +48,85 @@ namespace GameServer
             content.put("rewards", rewards);
             con.Send(request.cmdid, request.module, content);
         }
+
+        /// <summary>
+        /// A level won (the chest of its end): its record keeps the best stars and counts the run;
+        /// the level's gold (pushed as the new currency, -3 of module 2), exp (pushed, -4 of module
+        /// 2) and drops (pushed into the bag) are given; the answer names the level, the stars and
+        /// the rewards. A level the state has no rewards for is answered with its stars alone.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_OPEN_CHEST, GameTcpServer.BarrierModule)]
+        static void Win(GameTcpServer.Connection con, Packet request)
+        {
+            string level = request.jsonObj.getString("barrierId");
+            int star = request.jsonObj.getInt("star");
+            JSONObject content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject barriers = con.State.Json.getJSONObject("barriers");
+                JSONObject stars = barriers.getJSONObject("barriers");
+                JSONObject times = barriers.getJSONObject("barrierTimes");
+                stars.put(level, stars.has(level) ? System.Math.Max(star, stars.getInt(level)) : star);
+                times.put(level, (times.has(level) ? times.getInt(level) : 0) + 1);
+                content.put("barrierId", level);
+                content.put("star", star);
+                JSONObject levels = con.State.Json.getJSONObject("sweep").getJSONObject("levels");
+                if (levels.has(level))
+                {
+                    JSONObject reward = levels.getJSONObject(level);
+                    JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                    string[] money = summoner.getString("goldNums").Split(',');
+                    money[0] = (long.Parse(money[0]) + reward.getInt("gold")).ToString();
+                    summoner.put("goldNums", string.Join(",", money));
+                    con.Send(-3, 2, summoner.getString("goldNums"));
+                    summoner.put("exp", summoner.getInt("exp") + reward.getInt("exp"));
+                    JSONObject exp = new JSONObject();
+                    exp.put("exp", summoner.getInt("exp"));
+                    exp.put("level", summoner.getInt("level"));
+                    con.Send(-4, 2, exp);
+                    JSONArray drops = reward.getJSONArray("dropItems");
+                    JSONArray given = new JSONArray();
+                    for (int i = 0; i < drops.Count(); i++)
+                    {
+                        Items.Give(con, drops.getJSONObject(i).getString("id"), drops.getJSONObject(i).getInt("nums"));
+                        given.put(new JSONObject(drops.getJSONObject(i).ToString()));
+                    }
+                    content.put("gold", reward.getInt("gold"));
+                    content.put("exp", reward.getInt("exp"));
+                    content.put("dropItems", given);
+                }
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The card flip after a won level: of the level's four cards (sweep.levels.cards) the one
+        /// under the chosen place is won (pushed into the bag), the other three are shown as missed.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_OPENRANDOMREWARD, GameTcpServer.BarrierModule)]
+        static void FlipCard(GameTcpServer.Connection con, Packet request)
+        {
+            string level = request.jsonObj.getString("barrierId");
+            int index = request.jsonObj.getInt("index");
+            JSONObject flip = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject levels = con.State.Json.getJSONObject("sweep").getJSONObject("levels");
+                if (!levels.has(level) || !levels.getJSONObject(level).has("cards"))
+                    return;
+                JSONArray cards = levels.getJSONObject(level).getJSONArray("cards");
+                JSONArray hit = new JSONArray();
+                JSONArray miss = new JSONArray();
+                for (int i = 0; i < cards.Count(); i++)
+                    (i == index % cards.Count() ? hit : miss).put(new JSONObject(cards.getJSONObject(i).ToString()));
+                Items.Give(con, hit.getJSONObject(0).getString("id"), hit.getJSONObject(0).getInt("nums"));
+                flip.put("hitReward", hit);
+                flip.put("missReward", miss);
+                flip.put("sn", 1);
+            }
+            JSONObject content = new JSONObject();
+            content.put("randomReward", flip);
+            con.Send(request.cmdid, request.module, content);
+        }
     }
 }
