@@ -136,6 +136,8 @@ namespace UnityEngine
                     if (ft.IsArray) items[i] = item;
                     else items.Add(item);
                 }
+                for (int i = count; old != null && i < old.Count; i++)
+                    if (old[i] is Component || old[i] is GameObject) Object.DestroyImmediate(old[i] is Component ? ((Component)old[i]).gameObject : (GameObject)old[i]); // fewer items: the parts left over go
                 f.SetValue(c, items);
                 return;
             }
