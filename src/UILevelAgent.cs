@@ -475,6 +475,7 @@ public class UILevelAgent
             return;
         }
         GameData.instance.summoner.battleRecord.UpdateNodeStar(m_starNode, m_starIdx);
+        UIPanelLevelBox.Fresh();
         MainThread.instance.nguiManager.hintPanel.ShowHint(StrUtil.GetStr("领取成功"), 0);
     }
     #endregion

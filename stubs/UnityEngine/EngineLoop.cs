@@ -24,7 +24,7 @@ namespace UnityEngine
         static readonly Dictionary<string, List<Type>> s_TypesByName = new Dictionary<string, List<Type>>();
         static readonly HashSet<Assembly> s_IndexedAssemblies = new HashSet<Assembly>();
 
-        /// <summary>Runs one frame: Start of new behaviours, Update, coroutines, Invoke timers, LateUpdate,
+        /// <summary>Runs one frame: Start of new behaviours, trigger contacts, Update, coroutines, Invoke timers, LateUpdate,
         /// end-of-frame coroutines, then the Destroys asked for.</summary>
         public static void Step(float deltaTime = DefaultDeltaTime)
         {
@@ -37,6 +37,7 @@ namespace UnityEngine
                 }
 
             RunStarts();
+            Physics.StepTriggers();
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled) CallMessage(mb, "Update");
             RunCoroutines(false);
@@ -77,6 +78,7 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_PendingDestroy.Clear();
             s_DelayedDestroy.Clear();
+            Physics.ResetTriggers();
             QuitRequested = false;
             Time.Reset();
         }

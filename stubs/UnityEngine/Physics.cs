@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine: Physics. No simulation runs; raycasts test the world boxes (bounds) of the
 // enabled colliders of the active objects, respecting the layer mask, nearest first. A ray that starts
-// inside a collider does not hit it, as in the engine.
+// inside a collider does not hit it, as in the engine. Each frame the trigger contacts are found as the
+// engine finds them: a trigger collider and a collider on an object with a body (Rigidbody or
+// CharacterController) whose boxes overlap send OnTriggerEnter(other) to both objects when they start to
+// overlap, and OnTriggerExit when they stop.
 using System;
 using System.Collections.Generic;
 
@@ -52,5 +55,56 @@ namespace UnityEngine
             return hits.Count > 0;
         }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+
+        static HashSet<KeyValuePair<Collider, Collider>> s_Contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        static bool HasBody(Collider c)
+        {
+            return c is CharacterController || c.GetComponent<Rigidbody>() != null;
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
+        }
+
+        static void Send(KeyValuePair<Collider, Collider> pair, string message)
+        {
+            if (pair.Key && pair.Value && pair.Key.gameObject.activeInHierarchy && pair.Value.gameObject.activeInHierarchy)
+            {
+                EngineLoop.SendMessageTo(pair.Key.gameObject, message, pair.Value);
+                EngineLoop.SendMessageTo(pair.Value.gameObject, message, pair.Key);
+            }
+        }
+
+        internal static void StepTriggers()
+        {
+            List<Collider> all = new List<Collider>();
+            foreach (Object o in EngineLoop.FindSceneObjects(typeof(Collider), false))
+                if (((Collider)o).enabled) all.Add((Collider)o);
+            HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (Collider a in all)
+            {
+                if (!HasBody(a)) continue;
+                Bounds box = a.bounds;
+                foreach (Collider b in all)
+                {
+                    if (b.gameObject == a.gameObject || (!a.isTrigger && !b.isTrigger)) continue;
+                    if (HasBody(b) && b.GetInstanceID() < a.GetInstanceID()) continue; // two bodies: the pair once
+                    if (Overlap(box, b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+                }
+            }
+            HashSet<KeyValuePair<Collider, Collider>> before = s_Contacts;
+            s_Contacts = now;
+            foreach (var pair in now)
+                if (!before.Contains(pair)) Send(pair, "OnTriggerEnter");
+            foreach (var pair in before)
+                if (!now.Contains(pair)) Send(pair, "OnTriggerExit");
+        }
+
+        internal static void ResetTriggers()
+        {
+            s_Contacts.Clear();
+        }
     }
 }

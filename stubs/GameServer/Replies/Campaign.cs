@@ -128,5 +128,44 @@ namespace GameServer
             content.put("randomReward", flip);
             con.Send(request.cmdid, request.module, content);
         }
+
+        /// <summary>
+        /// A star chest of a map node (starChests: the node's levels and, for each chest, the stars
+        /// it needs and its items): when the node's levels hold enough stars and the chest is not
+        /// yet claimed, it is marked claimed (barriers.fullStar) and its items are pushed into the bag.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_OBTAIN_STAR_CHEST, GameTcpServer.BarrierModule)]
+        static void StarChest(GameTcpServer.Connection con, Packet request)
+        {
+            string node = request.jsonObj.getString("nodeId");
+            int index = request.jsonObj.getInt("index");
+            lock (con.State)
+            {
+                JSONObject chests = con.State.Json.getJSONObject("starChests");
+                JSONObject barriers = con.State.Json.getJSONObject("barriers");
+                if (!chests.has(node) || index < 0 || index >= chests.getJSONObject(node).getJSONArray("chests").Count())
+                    return;
+                JSONArray levels = chests.getJSONObject(node).getJSONArray("levels");
+                int stars = 0;
+                for (int i = 0; i < levels.Count(); i++)
+                    if (barriers.getJSONObject("barriers").has(levels.getString(i)))
+                        stars += barriers.getJSONObject("barriers").getInt(levels.getString(i));
+                JSONObject chest = chests.getJSONObject(node).getJSONArray("chests").getJSONObject(index);
+                JSONObject fullStar = barriers.getJSONObject("fullStar");
+                if (!fullStar.has(node))
+                    fullStar.put(node, new JSONArray());
+                JSONArray claimed = fullStar.getJSONArray(node);
+                for (int i = 0; i < claimed.Count(); i++)
+                    if (claimed.getInt(i) == index)
+                        return;
+                if (stars < chest.getInt("star"))
+                    return;
+                claimed.put(index);
+                JSONArray items = chest.getJSONArray("items");
+                for (int i = 0; i < items.Count(); i++)
+                    Items.Give(con, items.getJSONObject(i).getString("id"), items.getJSONObject(i).getInt("nums"));
+            }
+            con.Send(request.cmdid, request.module, new JSONObject());
+        }
     }
 }
