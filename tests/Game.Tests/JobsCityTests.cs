@@ -61,34 +61,53 @@ public class JobsCityTests
     }
 
     /// <summary>
-    /// A go-to link to a level cleared with three stars: the world map opens the level's select
-    /// screen (its name, the sweep tickets held); the sweep button pays one ticket and brings the
-    /// level's gold and drop, and the sweep rewards show.
+    /// The Wolf Den task's Go opens the level's select screen, where a level without stars can't be
+    /// swept (saodang_not_open). Forest Path, cleared with three stars, sweeps once a ticket: each
+    /// pays one and brings the level's gold and drop, and the rewards show; with no ticket left a
+    /// sweep is refused (saodang_no_item). The node's star chest of 3 stars is claimed, the one of
+    /// 6 needs more stars (level_box_2).
     /// </summary>
     static void Sweep()
     {
-        SummonerBag bag = GameData.instance.summoner.bag;
-        int tickets = bag.GetItemByID(UISaoDangAgent.SAO_DANG_ITEM_ID);
-        int ore = bag.GetItemByID("41003");
-        int gold = GameData.instance.summoner.money.GetById(0);
-        UIPanelMapNew.OpenByLevelId("10101");
-        UIPanelLevelSelectNew select = null;
-        Assert.True(MainCity.StepUntil(() => (select = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) as UIPanelLevelSelectNew) != null
-            && select.m_levelName.text == "Forest Path"), "the map did not open the level's select screen");
-        Assert.Equal(tickets.ToString(), select.m_saoDangNum.text);
-
+        SummonerDataMe summoner = GameData.instance.summoner;
+        int tickets = summoner.bag.GetItemByID(UISaoDangAgent.SAO_DANG_ITEM_ID);
+        int ore = summoner.bag.GetItemByID("41003");
+        int powder = summoner.bag.GetItemByID("41001");
+        int gold = summoner.money.GetById(0);
+        UIPanelLevelSelectNew select = JobsBattleTests.OpenWolfDen();
         MainCity.Click(select.m_btnSaoDang.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41003") == ore + 1), "the sweep brought no drop");
-        Assert.Equal(tickets - 1, bag.GetItemByID(UISaoDangAgent.SAO_DANG_ITEM_ID));
-        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.money.GetById(0) == gold + 100), "the sweep brought no gold");
-        UIPanelBase rewards = null;
-        Assert.True(MainCity.StepUntil(() => (rewards = NGUIManager.instance.GetPanel("SaoDangPage")) != null && rewards.gameObject.activeInHierarchy),
-            "the sweep rewards did not show");
+        Assert.True(MainCity.StepUntil(() => JobsBattleTests.Hint("Clear the level with three stars to sweep it.")), "a level without stars was swept");
 
-        rewards.ClosePanelImmediate();
-        UIPanelLevelSelectNew.Close();
-        UIPanelMapNew.Close();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP) == null
-            && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) == null));
+        JobsBattleTests.Choose(select, "Forest Path");
+        Assert.Equal(tickets.ToString(), select.m_saoDangNum.text);
+        for (int i = 1; i <= tickets; i++)
+        {
+            MainCity.Click(select.m_btnSaoDang.gameObject);
+            UIPanelSaoDang rewards = null;
+            Assert.True(MainCity.StepUntil(() => (rewards = MainCity.Shown<UIPanelSaoDang>("SaoDangPage")) != null && summoner.bag.GetItemByID("41003") == ore + i),
+                "the sweep brought no drop");
+            Assert.Equal(tickets - i, summoner.bag.GetItemByID(UISaoDangAgent.SAO_DANG_ITEM_ID));
+            Assert.True(MainCity.StepUntil(() => summoner.money.GetById(0) == gold + 100 * i), "the sweep brought no gold");
+            Assert.True(MainCity.StepUntil(() =>
+            {
+                MainCity.Click(rewards.mTouchClose.gameObject);
+                return !rewards.gameObject.activeSelf;
+            }, 20), "the sweep rewards did not close");
+        }
+        Assert.Equal("0", select.m_saoDangNum.text);
+        MainCity.Click(select.m_btnSaoDang.gameObject);
+        Assert.True(MainCity.StepUntil(() => JobsBattleTests.Hint("You have no sweep tickets left.")), "a sweep without tickets was not refused");
+
+        MainCity.Click(select.m_btnBox.gameObject);
+        UIPanelLevelBox box = null;
+        Assert.True(MainCity.StepUntil(() => (box = MainCity.Shown<UIPanelLevelBox>("xinGuanQiaBox")) != null), "the star chests did not open");
+        Assert.Equal("3/9", box.m_starCount.text);
+        MainCity.Click(box.m_get.gameObject);
+        Assert.True(MainCity.StepUntil(() => summoner.bag.GetItemByID("41001") == powder + 2), "the chest of 3 stars was not claimed");
+        Assert.True(summoner.battleRecord.IsGetStarBox("1", 0));
+        MainCity.Click(box.m_groupItem.GetItem<UIItemEx>(1).gameObject);
+        MainCity.Click(box.m_get.gameObject);
+        Assert.True(MainCity.StepUntil(() => JobsBattleTests.Hint("This chest needs 6 stars.")), "the chest of 6 stars was not refused");
+        Assert.Equal(powder + 2, summoner.bag.GetItemByID("41001"));
     }
 }

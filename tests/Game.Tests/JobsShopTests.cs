@@ -29,7 +29,7 @@ public class JobsShopTests
     {
         NGUIManager.instance.ShowPanel("missionNew", null);
         UIMissionAgent agent = MainThread.instance.nguiManager.missionAgent;
-        Assert.True(MainCity.StepUntil(() => agent.missionPanel != null && agent.m_missionNormalDataList.Count == 1
+        Assert.True(MainCity.StepUntil(() => agent.missionPanel != null && agent.m_missionNormalDataList.Count == 2
             && agent.m_dailyData != null && agent.m_dailyData.configDataList.Count == 1), "the mission panel did not list the tasks");
         missionData main = agent.m_missionNormalDataList[0];
         Assert.Equal("1001", main.configData.id);

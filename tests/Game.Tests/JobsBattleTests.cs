@@ -1,0 +1,211 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The campaign and battle jobs (4, 5, 45-49), each from the main city as the player reaches a
+/// level: the missions icon, the Wolf Den task's Go, the world map and the level's select screen,
+/// against the servers' stand-in.
+/// </summary>
+[Collection("EngineLoop")]
+public class JobsBattleTests
+{
+    [Fact]
+    public void AMissionLeadsToWolfDenWhichIsWonForItsStarsAndRewards()
+    {
+        MainCity.Run(typeof(JobsBattleTests), nameof(WinWolfDen));
+    }
+
+    [Fact]
+    public void TheSkillBarsProjectileHitsAndItsBuffEndsWhileTheWolvesChaseAndHowl()
+    {
+        MainCity.Run(typeof(JobsBattleTests), nameof(SkillsBuffsAndAI));
+    }
+
+    [Fact]
+    public void ThePauseMenuStopsTheBattleAndLeavingEndsItWithoutARecord()
+    {
+        MainCity.Run(typeof(JobsBattleTests), nameof(PauseAndLeave));
+    }
+
+    [Fact]
+    public void NightHuntIsLostAndTheFailScreenLeadsBackToTheCity()
+    {
+        MainCity.Run(typeof(JobsBattleTests), nameof(LoseNightHunt));
+    }
+
+    /// <summary>
+    /// The missions icon lists the tasks; the Wolf Den task's Go opens the world map, which opens
+    /// the level's select screen once the city has loaded.
+    /// </summary>
+    internal static UIPanelLevelSelectNew OpenWolfDen()
+    {
+        Assert.True(MainCity.StepUntil(() => !MainThread.instance.roomManager.isChangeing, 30), "the city did not finish loading");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.mission).button.gameObject);
+        UIMissionNormalData task = null;
+        Assert.True(MainCity.StepUntil(() => UIMissionNormal.instance != null && (task = UIMissionNormal.instance.GetComponentsInChildren<UIMissionNormalData>()
+            .FirstOrDefault(t => t.missionName.text == "Clear the Wolf Den")) != null && task.button_go.gameObject.activeSelf), "the missions did not list the Wolf Den task");
+        MainCity.Click(task.button_go.gameObject);
+        UIPanelLevelSelectNew select = null;
+        Assert.True(MainCity.StepUntil(() => (select = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) as UIPanelLevelSelectNew) != null
+            && select.m_levelName.text == "Wolf Den"), "the task's Go did not open the level's select screen");
+        Assert.NotNull(BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP));
+        return select;
+    }
+
+    /// <summary>
+    /// The level's select screen with another of the node's levels chosen by a tap on its item.
+    /// </summary>
+    internal static void Choose(UIPanelLevelSelectNew select, string levelName)
+    {
+        UILevelSelectItem item = Enumerable.Range(0, select.m_group.Count).Select(i => select.m_group.GetItem<UILevelSelectItem>(i)).First(i => i.name.text == levelName);
+        MainCity.Click(item.gameObject);
+        Assert.True(MainCity.StepUntil(() => select.m_levelName.text == levelName), "the level was not selected");
+    }
+
+    /// <summary>
+    /// The enter button: the level loads with its battle HUD and its wave.
+    /// </summary>
+    static List<BaseRole> Enter(UIPanelLevelSelectNew select, int monsters)
+    {
+        MainCity.Click(select.m_btnEnter.gameObject);
+        Assert.True(MainCity.StepUntil(() => UIGameLevelPanel.instance != null && UIGameLevelPanel.instance.gameObject.activeInHierarchy
+            && !MainThread.instance.roomManager.isChangeing && Enemies().Count == monsters, 30), "the level did not load with its wave");
+        return Enemies();
+    }
+
+    static List<BaseRole> Enemies()
+    {
+        return MainThread.instance.roleManager.GetRoles().Where(r => r.m_team == IObject.Team.Enemy && r.transform != null).ToList();
+    }
+
+    static bool BackInCity()
+    {
+        return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null;
+    }
+
+    /// <summary>
+    /// A hint now on screen with that text.
+    /// </summary>
+    internal static bool Hint(string text)
+    {
+        return NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>().Any(l => l.text == text);
+    }
+
+    /// <summary>
+    /// Jobs 4 and 49: Wolf Den (6 stamina) loads its wave of three; the hero fights it on its own
+    /// and wins. The server's answer (3 stars, 150 gold, 2 ore) shows on the score screen and is
+    /// kept in the player's record, money and bag; a card of the flip is won, and the flip leads
+    /// back to the city.
+    /// </summary>
+    static void WinWolfDen()
+    {
+        SummonerDataMe summoner = GameData.instance.summoner;
+        int gold = summoner.money.GetById(0);
+        int ore = summoner.bag.GetItemByID("41003");
+        int powder = summoner.bag.GetItemByID("41001");
+        UIPanelLevelSelectNew select = OpenWolfDen();
+        Assert.Equal("6", select.m_energy.text);
+        Assert.Null(summoner.battleRecord.GetRecord("10102"));
+
+        Enter(select, 3);
+        UIPanelLevelScoreNew2 score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null, 60), "the level was not won");
+        Assert.True(MainCity.StepUntil(() => !score.IsPlaying, 20));
+        Assert.Equal("150", score.m_gold.text);
+        Assert.Equal(3, (int)summoner.battleRecord.GetRecord("10102").star);
+        Assert.Equal(gold + 150, summoner.money.GetById(0));
+        Assert.Equal(ore + 2, summoner.bag.GetItemByID("41003"));
+
+        MainCity.Click(score.m_touchClose.gameObject);
+        UIPanelLevelRewardNew flip = null;
+        Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
+        MainCity.Click(flip.cards[1].m_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => flip.isChooseed && summoner.bag.GetItemByID("41001") == powder + 2), "the chosen card was not won");
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            if (flip.CanTouchClose())
+                MainCity.Click(flip.m_touchClose.gameObject);
+            return BackInCity();
+        }, 30), "the flip did not lead back to the city");
+    }
+
+    /// <summary>
+    /// Jobs 45-48: the wolves chase the hero and bite; the skill bar's first slot throws the Wind
+    /// Blade, whose hit deals damage by the game's rules and sunders the wolf's armour (5 to 0); the
+    /// hurt Wolf Leader's AI howls, which raises its attack by 10 for three seconds, and then it
+    /// falls back.
+    /// </summary>
+    static void SkillsBuffsAndAI()
+    {
+        List<BaseRole> wolves = Enter(OpenWolfDen(), 3);
+        Role hero = MainThread.instance.roleManager.battlePlayer;
+        BaseRole leader = wolves.First(w => w.prototype.id == "202");
+        float far = Vector3.Distance(leader.transform.position, hero.transform.position);
+        Dictionary<BaseRole, float> armour = wolves.ToDictionary(w => w, w => w.m_attriAgent.GetRoleAttribute(2));
+
+        UIJiNengItem slot = UIGameLevelPanel.instance.jinengTouch.jineng[0];
+        MainCity.Click(slot.useJiNeng.gameObject);
+        Assert.True(MainCity.StepUntil(() => wolves.Any(w => !w.isdeath && w.hp < w.max_hp && w.m_attriAgent.GetRoleAttribute(2) == Mathf.Max(0, armour[w] - 8)), 10),
+            "the Wind Blade did not hit and sunder a wolf");
+        Assert.True(MainCity.StepUntil(() => hero.hp < hero.max_hp && Vector3.Distance(leader.transform.position, hero.transform.position) < far - 2, 20),
+            "the wolves did not chase and bite the hero");
+
+        Assert.True(MainCity.StepUntil(() => leader.m_attriAgent.GetRoleAttribute(1) == 50, 20), "the hurt leader did not howl");
+        Assert.True(MainCity.StepUntil(() => leader.m_attriAgent.GetRoleAttribute(1) == 40 || leader.isdeath, 10), "the howl did not end");
+        Assert.False(leader.isdeath);
+    }
+
+    /// <summary>
+    /// Job 5: the battle HUD's auto-battle button tells when it opens; its leave button opens the
+    /// pause menu, which stops the battle until continue; leaving asks first (zhandou_3), and the
+    /// answer ends the level as lost, back in the city with no record of it.
+    /// </summary>
+    static void PauseAndLeave()
+    {
+        Enter(OpenWolfDen(), 3);
+        UIGameFuj fuj = UIGameLevelPanel.instance.fujiang;
+        MainCity.Click(fuj.guaji.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hint("第6关可开启挂机功能")), "auto battle did not tell when it opens");
+        Assert.False(AutoPlayManage.instance.IsAutoPlay());
+
+        MainCity.Click(fuj.leave.gameObject);
+        UIGameBattleSetting menu = null;
+        Assert.True(MainCity.StepUntil(() => (menu = MainCity.Shown<UIGameBattleSetting>(typeof(UIGameBattleSetting).Name)) != null && MainTime.instance.IsGameStop()), "the pause menu did not stop the battle");
+        MainCity.Click(menu.m_continueBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => !MainTime.instance.IsGameStop() && MainCity.Shown<UIGameBattleSetting>(typeof(UIGameBattleSetting).Name) == null));
+
+        MainCity.Click(fuj.leave.gameObject);
+        Assert.True(MainCity.StepUntil(() => (menu = MainCity.Shown<UIGameBattleSetting>(typeof(UIGameBattleSetting).Name)) != null));
+        MainCity.Click(menu.m_exitBtn.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Leave the battle? It will count as a loss."), "leaving did not ask first");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(BackInCity, 30), "leaving did not lead back to the city");
+        Assert.Null(GameData.instance.summoner.battleRecord.GetRecord("10102"));
+    }
+
+    /// <summary>
+    /// Job 4's loss: Night Hunt, chosen on the select screen, sends three night wolves the hero
+    /// cannot beat; when it falls the fail screen shows, and its close leads back to the city with
+    /// no record of the level.
+    /// </summary>
+    static void LoseNightHunt()
+    {
+        UIPanelLevelSelectNew select = OpenWolfDen();
+        Choose(select, "Night Hunt");
+        Enter(select, 3);
+        UIPanelLevelFailNew fail = null;
+        Assert.True(MainCity.StepUntil(() => (fail = MainCity.Shown<UIPanelLevelFailNew>("xinTongGuanShiBai")) != null, 60), "the level was not lost");
+        Assert.True(MainThread.instance.roleManager.battlePlayer.isdeath);
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            if (fail.CanTouchClose())
+                MainCity.Click(fail.m_touchClose.gameObject);
+            return BackInCity();
+        }, 30), "the fail screen did not lead back to the city");
+        Assert.Null(GameData.instance.summoner.battleRecord.GetRecord("10103"));
+    }
+}
