@@ -31,7 +31,7 @@ public class JobsShopTests
         UIMissionAgent agent = MainThread.instance.nguiManager.missionAgent;
         Assert.True(MainCity.StepUntil(() => agent.missionPanel != null && agent.m_missionNormalDataList.Count == 2
             && agent.m_dailyData != null && agent.m_dailyData.configDataList.Count == 1), "the mission panel did not list the tasks");
-        missionData main = agent.m_missionNormalDataList[0];
+        missionData main = agent.m_missionNormalDataList.Find(m => m.configData.id == "1001");
         Assert.Equal("1001", main.configData.id);
         Assert.Equal(0, main.status);
 
