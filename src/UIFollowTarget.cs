@@ -34,7 +34,8 @@ public class UIFollowTarget : MonoBehaviour
     public void SetTarget(IObject role)
     {
         m_role = role;
-        if (role != null)
+        // A role whose model is still loading has no place yet.
+        if (role != null && role.transform != null)
             Follow(GetRolePos(role));
     }
 

@@ -53,6 +53,7 @@ namespace UnityEngine
                     if (at == null) { Debug.LogError("prefab " + name + ": no part " + line); continue; }
                     foreach (string cls in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
+                        if (cls == "inactive") { at.gameObject.SetActive(false); continue; } // "part: inactive": the part is saved inactive
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
                         if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
                         else Debug.LogError("prefab " + name + ": no component " + cls);

@@ -35,6 +35,12 @@ public class JobsBattleTests
         MainCity.Run(typeof(JobsBattleTests), nameof(LoseNightHunt));
     }
 
+    [Fact]
+    public void ARingChallengeIsFoughtAgainstTheHoldersTeamAndWonForTheRing()
+    {
+        MainCity.Run(typeof(JobsBattleTests), nameof(RingFight));
+    }
+
     /// <summary>
     /// The missions icon lists the tasks; the Wolf Den task's Go opens the world map, which opens
     /// the level's select screen once the city has loaded.
@@ -207,5 +213,52 @@ public class JobsBattleTests
             return BackInCity();
         }, 30), "the fail screen did not lead back to the city");
         Assert.Null(GameData.instance.summoner.battleRecord.GetRecord("10103"));
+    }
+
+    /// <summary>
+    /// Job 5's ring fight: the arena icon, the hub's ring match, the first grade's rings, Alice's
+    /// ring 3 and its challenge (one of the three fights left) show both teams on the versus
+    /// screen, then the ring level, where the hero beats Alice's Swordsman; the score screen shows
+    /// the 5 medals the server gave with the ring, and its tap leads back to the city.
+    /// </summary>
+    static void RingFight()
+    {
+        Assert.True(MainCity.StepUntil(() => !MainThread.instance.roomManager.isChangeing, 30));
+        SummonerDataMe summoner = GameData.instance.summoner;
+        int medals = summoner.bag.GetItemByID("30212");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
+        UIPanelArenaMain hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null && hub.label_canRingCount.text == "3"));
+        MainCity.Click(hub.botton_enterRing.gameObject);
+        UIRingNewMainPanel main = null;
+        Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<UIRingNewMainPanel>("UIRingNewMainPanel")) != null));
+        MainCity.Click(main.m_ring1Btn.gameObject);
+        UIRingNewPlayerItem alice = null;
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel") != null
+            && (alice = MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel").GetComponentsInChildren<UIRingNewPlayerItem>().FirstOrDefault(i => i.m_name.text == "Alice")) != null),
+            "the rings did not list Alice's");
+        MainCity.Click(alice.m_itemBtn.gameObject);
+        UIRingNewDetailPanel detail = null;
+        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIRingNewDetailPanel>("UIRingNewDetailPanel")) != null && detail.m_playerName.text == "Alice"));
+        Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
+
+        MainCity.Click(detail.m_optState.gameObject);
+        RingStart versus = null;
+        Assert.True(MainCity.StepUntil(() => (versus = MainCity.Shown<RingStart>("RingStart")) != null), "the challenge did not start");
+        Assert.Equal("Swordsman", versus.mRightHeros.GetItem<RingStartHeroItem>(0).name.text);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicRing && Enemies().Count == 1, 30), "the ring level did not load");
+
+        RingScore score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 60), "the ring fight did not end");
+        Assert.False(MainThread.instance.roleManager.battlePlayer.isdeath);
+        Assert.Equal(medals + 5, summoner.bag.GetItemByID("30212"));
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            MainCity.Click(score.mBtnTouch.gameObject);
+            return BackInCity();
+        }, 30), "the score did not lead back to the city");
+        RingNewDataInfo rings = NGUIManager.instance.ringNewAgent.m_ringNewData;
+        Assert.True(MainCity.StepUntil(() => rings.m_myRingData.m_ringNum == 3 && rings.m_canPKTime == 2), "the won ring and the fight paid were not kept");
     }
 }
