@@ -41,6 +41,12 @@ public class JobsBattleTests
         MainCity.Run(typeof(JobsBattleTests), nameof(RingFight));
     }
 
+    [Fact]
+    public void AnArenaChallengeIsFoughtOnTheArenaHudAndItsResultShowsTheDamage()
+    {
+        MainCity.Run(typeof(JobsBattleTests), nameof(ArenaFight));
+    }
+
     /// <summary>
     /// The missions icon lists the tasks; the Wolf Den task's Go opens the world map, which opens
     /// the level's select screen once the city has loaded.
@@ -260,5 +266,48 @@ public class JobsBattleTests
         }, 30), "the score did not lead back to the city");
         RingNewDataInfo rings = NGUIManager.instance.ringNewAgent.m_ringNewData;
         Assert.True(MainCity.StepUntil(() => rings.m_myRingData.m_ringNum == 3 && rings.m_canPKTime == 2), "the won ring and the fight paid were not kept");
+    }
+
+    /// <summary>
+    /// Job 5's arena fight: the hub's ladder lists Bob (place 9) to challenge; the versus screen
+    /// leads to the arena level with its own HUD (game_ArenaNew), where the hero beats Bob; the
+    /// score screen shows the win's medals the server gave, its data button the heroes' damage
+    /// (UIOverPanel), and its tap leads back to the city.
+    /// </summary>
+    static void ArenaFight()
+    {
+        Assert.True(MainCity.StepUntil(() => !MainThread.instance.roomManager.isChangeing, 30));
+        SummonerDataMe summoner = GameData.instance.summoner;
+        int medals = summoner.bag.GetItemByID("30212");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
+        UIPanelArenaMain hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null && hub.label_canChallengeCount.text == "4"));
+        MainCity.Click(hub.botton_enterQualifying.gameObject);
+        UIArenaGamePanel ladder = null;
+        Assert.True(MainCity.StepUntil(() => (ladder = MainCity.Shown<UIArenaGamePanel>("arenaQuality")) != null && ladder.m_enemyGrid.Count > 0
+            && ladder.m_enemyGrid.GetItem<UIRankFightInformation>(0).m_nameLabel.text == "Bob"), "the ladder did not list Bob");
+        Assert.Equal("12", ladder.m_rankLabel.text);
+        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(0).m_toFightBtn.gameObject);
+
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null), "the challenge did not start");
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicRodeo && MainCity.Shown<UIGameArenaPanel>("game_ArenaNew") != null
+            && Enemies().Count == 1, 30), "the arena level did not load");
+        RingScore score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 60), "the arena fight did not end");
+        Assert.False(MainThread.instance.roleManager.battlePlayer.isdeath);
+        Assert.Equal(medals + 3, summoner.bag.GetItemByID("30212"));
+
+        Assert.True(MainCity.StepUntil(() => score.m_btnData.gameObject.activeSelf, 20));
+        MainCity.Click(score.m_btnData.gameObject);
+        UIOverHurtPanel damage = null;
+        Assert.True(MainCity.StepUntil(() => (damage = MainCity.Shown<UIOverHurtPanel>("UIOverPanel")) != null), "the damage table did not open");
+        MainCity.Click(damage.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIOverHurtPanel>("UIOverPanel") == null), "the damage table did not close");
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            MainCity.Click(score.mBtnTouch.gameObject);
+            return BackInCity();
+        }, 30), "the score did not lead back to the city");
     }
 }
