@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The start: the real boot (the player's boot scene, the game's own code) against the servers'
+/// The start: the real boot (from the player's logo scene, the game's own code) against the servers'
 /// stand-in, frame by frame. Each boot runs as a fresh start of the program would: the game, engine
 /// and SDK are loaded anew, in a load context of their own, so no static state passes between boots.
 /// </summary>
@@ -39,7 +39,7 @@ public class BootTests
         {
             using (GameServer.Servers.Start(loginPort, gamePort, playerFile))
             {
-                BootScene.Build();
+                BootScene.Start();
                 Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null
                     && LoginManager.Instance.login_state_flag, 60), "the login panel did not offer a server");
                 LoginGamePanel login = (LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL);
@@ -53,6 +53,7 @@ public class BootTests
                     city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity;
                     return city != null && city.label_roleName.text == summoner.getString("name");
                 }, 60), "the main city did not open with the player's name");
+                Assert.Null(LogoResolution.instance);
                 Assert.Equal(summoner.getInt("level").ToString(), city.label_level.text);
                 Assert.Equal(money[0], city.label_gold.text);
                 Assert.Equal(money[1], city.label_zs.text);
@@ -82,7 +83,7 @@ public class BootTests
         Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
         try
         {
-            BootScene.Build();
+            BootScene.Start();
             Assert.True(MainCity.StepUntil(() => LoginManager.Instance.isSauthEnd
                 && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null, 60), "the login did not end");
             EngineLoop.Step();

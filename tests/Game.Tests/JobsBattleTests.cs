@@ -222,9 +222,9 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Job 5's ring fight: the arena icon, the hub's ring match, the first grade's rings, Alice's
-    /// ring 3 and its challenge (one of the three fights left) show both teams on the versus
-    /// screen, then the ring level, where the hero beats Alice's Swordsman; the score screen shows
+    /// Job 5's ring fight: the arena icon, the hub's ring match, the first grade's rings, Bryn's
+    /// ring 2 and its challenge (one of the three fights left) show both teams on the versus
+    /// screen, then the ring level, where the hero beats Bryn's Swordsman; the score screen shows
     /// the 5 medals the server gave with the ring, and its tap leads back to the city.
     /// </summary>
     static void RingFight()
@@ -240,13 +240,13 @@ public class JobsBattleTests
         UIRingNewMainPanel main = null;
         Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<UIRingNewMainPanel>("UIRingNewMainPanel")) != null));
         MainCity.Click(main.m_ring1Btn.gameObject);
-        UIRingNewPlayerItem alice = null;
+        UIRingNewPlayerItem bryn = null;
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel") != null
-            && (alice = MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel").GetComponentsInChildren<UIRingNewPlayerItem>().FirstOrDefault(i => i.m_name.text == "Alice")) != null),
-            "the rings did not list Alice's");
-        MainCity.Click(alice.m_itemBtn.gameObject);
+            && (bryn = MainCity.Shown<UIRingNewListPanel>("UIRingNewListPanel").GetComponentsInChildren<UIRingNewPlayerItem>().FirstOrDefault(i => i.m_name.text == "Bryn")) != null),
+            "the rings did not list Bryn's");
+        MainCity.Click(bryn.m_itemBtn.gameObject);
         UIRingNewDetailPanel detail = null;
-        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIRingNewDetailPanel>("UIRingNewDetailPanel")) != null && detail.m_playerName.text == "Alice"));
+        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIRingNewDetailPanel>("UIRingNewDetailPanel")) != null && detail.m_playerName.text == "Bryn"));
         Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
 
         MainCity.Click(detail.m_optState.gameObject);
@@ -265,12 +265,12 @@ public class JobsBattleTests
             return BackInCity();
         }, 30), "the score did not lead back to the city");
         RingNewDataInfo rings = NGUIManager.instance.ringNewAgent.m_ringNewData;
-        Assert.True(MainCity.StepUntil(() => rings.m_myRingData.m_ringNum == 3 && rings.m_canPKTime == 2), "the won ring and the fight paid were not kept");
+        Assert.True(MainCity.StepUntil(() => rings.m_myRingData.m_ringNum == 2 && rings.m_canPKTime == 2), "the won ring and the fight paid were not kept");
     }
 
     /// <summary>
-    /// Job 5's arena fight: the hub's ladder lists Bob (place 9) to challenge; the versus screen
-    /// leads to the arena level with its own HUD (game_ArenaNew), where the hero beats Bob; the
+    /// Job 5's arena fight: the hub's ladder lists Dorn (place 4) to challenge; the versus screen
+    /// leads to the arena level with its own HUD (game_ArenaNew), where the hero beats Dorn; the
     /// score screen shows the win's medals the server gave, its data button the heroes' damage
     /// (UIOverPanel), and its tap leads back to the city.
     /// </summary>
@@ -285,10 +285,10 @@ public class JobsBattleTests
         Assert.True(MainCity.StepUntil(() => (hub = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ARENA_MAIN) as UIPanelArenaMain) != null && hub.label_canChallengeCount.text == "4"));
         MainCity.Click(hub.botton_enterQualifying.gameObject);
         UIArenaGamePanel ladder = null;
-        Assert.True(MainCity.StepUntil(() => (ladder = MainCity.Shown<UIArenaGamePanel>("arenaQuality")) != null && ladder.m_enemyGrid.Count > 0
-            && ladder.m_enemyGrid.GetItem<UIRankFightInformation>(0).m_nameLabel.text == "Bob"), "the ladder did not list Bob");
-        Assert.Equal("12", ladder.m_rankLabel.text);
-        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(0).m_toFightBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => (ladder = MainCity.Shown<UIArenaGamePanel>("arenaQuality")) != null && ladder.m_enemyGrid.Count > 3
+            && ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_nameLabel.text == "Dorn"), "the ladder did not list Dorn");
+        Assert.Equal("5", ladder.m_rankLabel.text);
+        MainCity.Click(ladder.m_enemyGrid.GetItem<UIRankFightInformation>(3).m_toFightBtn.gameObject);
 
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null), "the challenge did not start");
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicRodeo && MainCity.Shown<UIGameArenaPanel>("game_ArenaNew") != null

@@ -74,8 +74,8 @@ public static class MainCity
     }
 
     /// <summary>
-    /// In the context: the servers' stand-in, the boot scene, the login panel's Enter, until the
-    /// main city shows.
+    /// In the context: the servers' stand-in, the start at the logo scene, the login panel's Enter,
+    /// until the main city shows.
     /// </summary>
     static void Boot()
     {
@@ -83,7 +83,7 @@ public static class MainCity
         int loginPort = FreePort();
         Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
         sServers = GameServer.Servers.Start(loginPort, FreePort(), Path.Combine(AppContext.BaseDirectory, "player.json"));
-        BootScene.Build();
+        BootScene.Start();
         if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null && LoginManager.Instance.login_state_flag, 60))
             throw new Exception("the login panel did not offer a server");
         Click(((LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL)).enterButton.gameObject);
@@ -121,6 +121,17 @@ public static class MainCity
             Thread.Sleep(5);
         }
         return cond();
+    }
+
+    /// <summary>
+    /// Whether a hint with that text shows now (the rising texts of the hint panel).
+    /// </summary>
+    public static bool Hinted(string text)
+    {
+        foreach (UIHintTips hint in NGUIManager.instance.hintPanel.hintManager.GetComponentsInChildren<UIHintTips>())
+            if (hint.label.text == text)
+                return true;
+        return false;
     }
 
     public static int FreePort()

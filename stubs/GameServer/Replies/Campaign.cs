@@ -74,11 +74,8 @@ namespace GameServer
                 if (levels.has(level))
                 {
                     JSONObject reward = levels.getJSONObject(level);
+                    con.AddMoney(reward.getInt("gold"), 0);
                     JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                    string[] money = summoner.getString("goldNums").Split(',');
-                    money[0] = (long.Parse(money[0]) + reward.getInt("gold")).ToString();
-                    summoner.put("goldNums", string.Join(",", money));
-                    con.Send(-3, 2, summoner.getString("goldNums"));
                     summoner.put("exp", summoner.getInt("exp") + reward.getInt("exp"));
                     JSONObject exp = new JSONObject();
                     exp.put("exp", summoner.getInt("exp"));
