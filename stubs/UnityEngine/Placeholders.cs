@@ -123,20 +123,25 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>
+        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text
+        /// (a vector field "x,y,z").</summary>
         static bool Text(GameObject go, string field, string text)
         {
+            string[] xyz = text.Split(',');
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 PropertyInfo p = f == null ? c.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public) : null;
                 if (f != null && f.FieldType == typeof(string)) f.SetValue(c, text);
+                else if (f != null && f.FieldType == typeof(Vector3) && xyz.Length == 3) f.SetValue(c, new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])));
                 else if (p != null && p.PropertyType == typeof(string) && p.CanWrite) p.SetValue(c, text);
                 else continue;
                 return true;
             }
             return false;
         }
+
+        static float Number(string text) { return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 
         /// <summary>An empty child at the path (e.g. "frame/content"), each missing part on the way made.</summary>
         static Transform Child(Transform at, string path)

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the arena ladder replies (module NetProtoDefine.ARENA), from the
-// arena part of the player state (the hub's fights left, the ladder's ranks and the fight history)
-// and the ladder's tables (RankFighterGrade.csv, qualityBuyCount.csv).
+// arena part of the player state (the hub's fights left, the ladder's ranks, the fight's rewards and
+// the fight history) and the ladder's tables (RankFighterGrade.csv, qualityBuyCount.csv).
 using System;
 using System.Collections.Generic;
 
@@ -124,8 +124,8 @@ namespace GameServer
 
         /// <summary>
         /// Challenge the player of a rank: one of the three places above the player's is met
-        /// (status 0, with the opponent's fighting data); another rank answers that the ladder has
-        /// changed (status 1). Without fights left the challenge is refused.
+        /// (status 0, with the opponent's fighting data), which pays one of the day's fights; another
+        /// rank answers that the ladder has changed (status 1). Without fights left the challenge is refused.
         /// </summary>
         [Reply((int)NetProtoDefine.ARENA_PK_CHECK, (int)NetProtoDefine.ARENA)]
         static void Challenge(GameTcpServer.Connection con, Packet request)
@@ -147,7 +147,42 @@ namespace GameServer
                     {
                         content.put("status", 0);
                         content.put("battleInfo", Opponents.BattleInfo(Opponents.Find(con, long.Parse(id))));
+                        arena.put("challenged", id);
+                        JSONObject hub = arena.getJSONObject("hub");
+                        hub.put("rankFightNum", hub.getInt("rankFightNum") - 1);
                     }
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The fight's end: a win over the player challenged, who stood above, swaps their ranks; the
+        /// win's or the loss's reward (arena.winReward, lostReward of reward.csv) comes to the bag, and
+        /// the places before and after are answered.
+        /// </summary>
+        [Reply((int)NetProtoDefine.ARENA_PK_RESULT_RANK, (int)NetProtoDefine.ARENA)]
+        static void Result(GameTcpServer.Connection con, Packet request)
+        {
+            bool won = request.jsonObj.getBoolean("succ");
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject arena = con.State.Json.getJSONObject("arena"), ladder = arena.getJSONObject("ladder"), ranks = ladder.getJSONObject("ranks");
+                int oldRank = MyRank(con, ranks), newRank = oldRank;
+                string beaten = arena.optString("challenged", "");
+                if (won && ranks.has(beaten) && ranks.getInt(beaten) < oldRank)
+                {
+                    newRank = ranks.getInt(beaten);
+                    ranks.put(beaten, oldRank);
+                    ranks.put(con.State.Json.getJSONObject("summoner").getString("owner"), newRank);
+                }
+                string reward = arena.getString(won ? "winReward" : "lostReward");
+                Rewards.Give(con, reward);
+                content.put("success", won);
+                content.put("rewardId", reward);
+                content.put("oldRank", oldRank - ladder.getInt("rankBefore"));
+                content.put("newRank", newRank - ladder.getInt("rankBefore"));
+                content.put("dropItems", new JSONArray());
             }
             con.Send(request.cmdid, request.module, content);
         }

@@ -1,8 +1,8 @@
 // Stand-in for the game's servers: the ring match replies (module MSG.RING_NEW_MSG), from the ring
 // part of the player state: the player's challenges and ring, the rings the other players hold
-// ("rings": ringNum, owner, status, ends of occupation and protection) and the battle history. The
-// rings of a grade are numbered after those of the grades before it (ring/RingGrade.csv: id, name,
-// number of rings, medals a minute, occupation hours, protection hours).
+// ("rings": ringNum, owner, status, ends of occupation and protection), a won ring's medals and the
+// battle history. The rings of a grade are numbered after those of the grades before it
+// (ring/RingGrade.csv: id, name, number of rings, medals a minute, occupation hours, protection hours).
 using System;
 
 namespace GameServer
@@ -245,17 +245,61 @@ namespace GameServer
                 if (entry.getInt("status") == 0)
                 {
                     content.put("status", (int)CHALLENGESTATUS.FAIL_TAKE);
-                    ring.put("gradeId", entry.getInt("gradeId"));
-                    ring.put("ringNum", ringNum);
-                    ring.put("status", 1);
-                    ring.put("ocupyEndTime", now + (long)(double.Parse(grade[4]) * 3600000));
-                    ring.put("protectEndTime", now + (long)(Math.Min(double.Parse(grade[5]), double.Parse(grade[4])) * 3600000));
+                    Take(ring, entry.getInt("gradeId"), ringNum, grade);
                 }
                 else if (entry.getLong("protectEndTime") > now)
                     content.put("status", (int)CHALLENGESTATUS.FAIL_PROTECT);
                 else
                     content.put("enterBattleSceneResult", Opponents.BattleInfo(Opponents.Find(con, entry.getLong("owner"))));
             }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The ring becomes the player's (the ring held before is left): the occupation and
+        /// protection run from now.
+        /// </summary>
+        static void Take(JSONObject ring, int gradeId, int ringNum, string[] grade)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            ring.put("gradeId", gradeId);
+            ring.put("ringNum", ringNum);
+            ring.put("status", 1);
+            ring.put("ocupyEndTime", now + (long)(double.Parse(grade[4]) * 3600000));
+            ring.put("protectEndTime", now + (long)(Math.Min(double.Parse(grade[5]), double.Parse(grade[4])) * 3600000));
+        }
+
+        /// <summary>
+        /// The fight's end: a won ring passes to the player (its holder loses it) and pays its
+        /// medals (ring.winReward, pushed into the bag); a lost one pays nothing.
+        /// </summary>
+        [Reply((int)MSG_RING_NEW.ID_battleRingResult, (int)MSG.RING_NEW_MSG)]
+        static void Result(GameTcpServer.Connection con, Packet request)
+        {
+            bool won = request.jsonObj.getBoolean("isSuccess");
+            var drops = new JSONArray();
+            lock (con.State)
+            {
+                JSONObject ring = con.State.Json.getJSONObject("ring");
+                int ringNum = request.jsonObj.getInt("ringNum"), first;
+                string[] grade = Grade(GradeOf(ringNum), out first);
+                if (won && grade != null)
+                {
+                    JSONArray rings = ring.getJSONArray("rings"), kept = new JSONArray();
+                    for (int i = 0; i < rings.Count(); i++)
+                        if (rings.getJSONObject(i).getInt("ringNum") != ringNum)
+                            kept.put(rings.getJSONObject(i));
+                    ring.put("rings", kept);
+                    Take(ring, GradeOf(ringNum), ringNum, grade);
+                    JSONObject reward = ring.getJSONObject("winReward");
+                    Items.Give(con, reward.getString("id"), reward.getInt("nums"));
+                    drops.put(new JSONObject(reward.ToString()));
+                }
+            }
+            var content = new JSONObject();
+            content.put("success", won);
+            content.put("dropItems", drops);
+            content.put("robItems", new JSONArray());
             con.Send(request.cmdid, request.module, content);
         }
 
