@@ -87,7 +87,7 @@ public static class MainCity
         if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null && LoginManager.Instance.login_state_flag, 60))
             throw new Exception("the login panel did not offer a server");
         Click(((LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL)).enterButton.gameObject);
-        if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null, 60))
+        if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null && !MainThread.instance.roomManager.isChangeing, 60))
             throw new Exception("the main city did not open");
     }
 
