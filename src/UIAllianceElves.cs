@@ -297,7 +297,7 @@ public class UIAllianceElves : UIPanelBase
 
     IEnumerator RequestElvasAnswer(string content, bool isHotWord, Action<string, string> onReceiveAnswer, bool isClick = false, bool isRequestHotWord = false)
     {
-        string url = "http://chatbot.example/cgi-bin/bot.cgi?ques={0}&user={1}&encode=utf8";
+        string url = "http://" + UtilAllianceElves.host + "/cgi-bin/bot.cgi?ques={0}&user={1}&encode=utf8";
 		string urs = string.Empty;
 		urs = UniSDKU3DManager.Instance.SdkFullUid();
 			

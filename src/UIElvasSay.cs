@@ -87,7 +87,7 @@ public class UIElvasSay : MonoBehaviour
     /// </summary>
     private IEnumerator SendEvaluation(int result)
     {
-        string url = "http://chatbot.example:8080/cgi-bin/save_evaluate.py?gameid={0}&question={1}&answer={2}&evaluate={3}&remarks={4}&encode=utf8";
+        string url = "http://" + UtilAllianceElves.host + "/cgi-bin/save_evaluate.py?gameid={0}&question={1}&answer={2}&evaluate={3}&remarks={4}&encode=utf8";
         string gameid = "YOUR_GAME_ID";
         string evaluate = result.ToString();
         yield return 0;

@@ -3,6 +3,12 @@ using System.Text.RegularExpressions;
 
 public class UtilAllianceElves
 {
+    /// <summary>
+    /// The help assistant's server (host:port), from the setting GAME_CHATBOT_HOST; by default the
+    /// login centre's address, whose stand-in answers it.
+    /// </summary>
+    public static string host { get { return Environment.GetEnvironmentVariable("GAME_CHATBOT_HOST") ?? LoginInfo.ip; } }
+
     public enum AskType
     {
         Interior,

@@ -5,7 +5,8 @@
 public enum linkContentType
 {
     None = 0,
-    Normal,
+    // a plain ask link: UILinkHY hands it on as Normal, the assistant's chat reads it as None
+    Normal = None,
     Random,
     Vip,
     Level,

@@ -16,7 +16,7 @@ namespace JALVIVO
     ///   #xN         N pixels of empty width
     ///   #yN         the line is at least N pixels high
     ///   #htext{link}#h   hyperlink: text is shown, {link} goes to the click; "[no]" in the link
-    ///                    draws it without underline
+    ///                    draws it without underline; a #cRRGGBB before the text colours the link
     ///   #aname#a    emoticon (CartoonConfig), the name may end in ":{w,h}"
     ///   #isprite#i  image, "atlas:sprite" or "sprite", may end in {w,h} or [w,h]
     /// Plain text is cut into one node a wide (CJK) character and one node a word otherwise, so
@@ -242,6 +242,13 @@ namespace JALVIVO
             int brace = FindLinkStart(body);
             string show = Unescape(brace == -1 ? body : body.Substring(0, brace));
             string link = brace == -1 ? show : body.Substring(brace);
+            Color color = mColor;
+            if (show.Length >= 8 && show.StartsWith("#c") && IsHex(show, 2, 6))
+            {
+                // the link's own colour leads its text ("#h#c13ebffname{link}#h")
+                color = ParseColor(show, 2);
+                show = show.Substring(8);
+            }
             if (show.Length == 0)
             {
                 return;
@@ -250,7 +257,7 @@ namespace JALVIVO
             {
                 sInitHyerlinkData data = new sInitHyerlinkData(run);
                 data.appendText = link;
-                data.color = mColor;
+                data.color = color;
                 data.font = mFont;
                 data.bUnderline = link.IndexOf("[no]") == -1;
                 data.bGlint = mGlint;

@@ -1,5 +1,5 @@
 // Stand-in for the game's login centre (not the real one): the server list and the notice, over
-// HTTP on 127.0.0.1.
+// HTTP on 127.0.0.1 (with the patch lists and the help assistant's robot beside them).
 using System;
 using System.IO;
 using System.Net;
@@ -61,6 +61,10 @@ namespace GameServer
             else if (PatchFiles.Has(path))
             {
                 reply = PatchFiles.Read(path);
+            }
+            else if (Chatbot.Has(path))
+            {
+                reply = Encoding.UTF8.GetBytes(Chatbot.Answer(path, context.Request.Url.Query));
             }
             else
             {

@@ -301,7 +301,8 @@ namespace UnityEngine
                             if (up.gameObject.GetComponent(ft) != null && !ReferenceEquals(up.gameObject.GetComponent(ft), target)) f.SetValue(target, up.gameObject.GetComponent(ft));
                     }
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
-                        && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth)
+                        && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth
+                        && ft.Name != "AnchorPoint") // a widget's anchors are saved unset: a target of their own would pin it to a point
                     {
                         object inner = value;
                         if (inner == null)

@@ -20,6 +20,72 @@ public class JobsSocialTests
         MainCity.Run(typeof(JobsSocialTests), nameof(Chat));
     }
 
+    [Fact]
+    public void TheHelpSpriteAnswersTypedTappedAndHotQuestionsAndOpensCustomerService()
+    {
+        MainCity.Run(typeof(JobsSocialTests), nameof(Help));
+    }
+
+    /// <summary>
+    /// The texts of the help sprite's chat bubbles, oldest first, each as its rendered runs read.
+    /// </summary>
+    static string[] Bubbles(UIAllianceElves elves)
+    {
+        return elves.talk_1.chatLayoutManager.talkView.GetComponentsInChildren<UIChatTipMsg>()
+            .Select(b => string.Concat(b.chatText.GetComponentsInChildren<UILabel>().OrderBy(l => -l.transform.localPosition.y).ThenBy(l => l.transform.localPosition.x).Select(l => l.text)))
+            .ToArray();
+    }
+
+    /// <summary>
+    /// Job 43: the social screen's help sprite opens the assistant, which greets the player and
+    /// lists the robot's hot questions. An empty question is caught with its text; a typed one, a
+    /// tapped link of an answer and a tapped hot question each show in the player's bubble and get
+    /// the robot's answer to them, and rating an answer reaches the robot. Customer service asks
+    /// the server for the support site's token and opens the site with it.
+    /// </summary>
+    static void Help()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.social).button.gameObject);
+        UIFriendMainPanel social = null;
+        Assert.True(MainCity.StepUntil(() => (social = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) as UIFriendMainPanel) != null));
+        MainCity.Click(social.m_myFriend.m_elvesAskBtn.gameObject);
+        UIAllianceElves elves = null;
+        Assert.True(MainCity.StepUntil(() => (elves = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS) as UIAllianceElves) != null
+            && Bubbles(elves).Length == 1), "the help sprite did not greet");
+        Assert.StartsWith("Hello Player, welcome to Local 1!", Bubbles(elves)[0]);
+        UIHotWordItem[] hot = elves.hotWordPage.GetComponentsInChildren<UIHotWordItem>(true).Where(h => h.gameObject.activeSelf).ToArray();
+        Assert.Equal(new[] { "·How do I get gold?·", "How do I get diamonds?", "·How do I raise my VIP level?·", "How do I add a friend?" }, hot.Select(h => h.m_lblHotWord.text).ToArray());
+
+        MainCity.Click(elves.button_send.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("提问内容不能为空"))), "the empty question was not caught");
+        elves.mInput.value = "How do I get gold";
+        MainCity.Click(elves.button_send.gameObject);
+        Assert.True(MainCity.StepUntil(() => Bubbles(elves).Length == 3), "the question was not answered");
+        Assert.Equal("How do I get gold", Bubbles(elves)[1]);
+        Assert.Equal("Gold comes from levels, missions and mail gifts; the Daily sign-in gives some every day.", Bubbles(elves)[2]);
+        Assert.Equal(UIElvasSay.SayState.YesOrNo, elves.elvasSay.sayState);
+        MainCity.Click(elves.elvasSay.button_yes.gameObject);
+        Assert.True(MainCity.StepUntil(() => elves.elvasSay.sayState == UIElvasSay.SayState.YesSay), "the rating did not reach the robot");
+
+        UIChatTipMsg answer = elves.talk_1.chatLayoutManager.talkView.GetComponentsInChildren<UIChatTipMsg>()[2];
+        MainCity.Click(answer.chatText.GetComponentsInChildren<UILabel>().First(l => l.text == "sign-in").gameObject);
+        Assert.True(MainCity.StepUntil(() => Bubbles(elves).Length == 5), "the answer's link asked nothing");
+        Assert.Equal("Daily sign-in", Bubbles(elves)[3]);
+        Assert.Equal("The daily sign-in gives a reward each day of the month.", Bubbles(elves)[4]);
+
+        MainCity.Click(elves.button_recommendElvas.gameObject);
+        Assert.False(elves.talk_1.gameObject.activeSelf);
+        MainCity.Click(hot[1].m_btnAsk.gameObject);
+        Assert.True(MainCity.StepUntil(() => Bubbles(elves).Length == 7 && elves.talk_1.gameObject.activeSelf), "the hot question was not answered");
+        Assert.Equal("How do I get diamonds?", Bubbles(elves)[5]);
+        Assert.Equal("Diamonds come from top-ups, the arena's weekly prizes and the Seven days event.", Bubbles(elves)[6]);
+
+        MainCity.Click(elves.button_customerService.gameObject);
+        Assert.True(elves.customerCdCollider.activeSelf);
+        Assert.True(MainCity.StepUntil(() => NtUniSdk.Unity3d.SdkU3d.openedGMSite == "lm gm-10001-1"), "the support site was not opened with the server's token");
+    }
+
     /// <summary>
     /// Job 16: the Chat icon opens the world tab. An empty message is caught with its text; a
     /// message sent comes back from the channel, clears the input and shows on the city's chat

@@ -1,68 +1,107 @@
 using System.Linq;
-using JALVIVO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The subsystems behind the jobs, each through its own entry: rich text, sound, level logic.
+/// The subsystems behind the jobs: rich text and sound on the screens the player opens, level logic.
 /// </summary>
 [Collection("EngineLoop")]
 public class SubsystemTests
 {
     /// <summary>
-    /// A notice line as UINoticeManager and the chat hand it over: the markup is cut into runs,
-    /// laid left to right on one line in their colours, and a tap on the link runs the
-    /// notice-link callback with the link's payload.
+    /// Job 52: the rich text of a mail the player opens. The Notice mail's markup is cut into runs
+    /// in their colours (the default, a red pair, the assistant's blue link), its emoticon plays its
+    /// frames, and a tap on the link asks the help sprite the linked question, which it answers.
     /// </summary>
     [Fact]
-    public void RichTextLaysOutColouredRunsAndALinkThatAnswersATap()
+    public void AMailsRichTextShowsItsColoursAndEmoticonAndItsLinkAsksTheHelpSprite()
     {
-        UIFont font = new GameObject("font").AddComponent<UIFont>();
-        font.defaultSize = 20;
-        NGUISymbolText text = new GameObject("notice").AddComponent<NGUISymbolText>();
-        text.Font = font;
-        text.width = 600;
-        text.height = 40;
-        string tapped = null;
-        text.SetNoticeLinkFunc(link => tapped = link);
-        text.Text = "Gold #cFF0000hot#n now #hgo{notice=7}#h";
-        text.Reposition();
+        MainCity.Run(typeof(SubsystemTests), nameof(RichText));
+    }
 
-        UILabel[] labels = text.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeSelf && l.text.Trim().Length > 0).OrderBy(l => l.transform.localPosition.x).ToArray();
-        Assert.Equal(new[] { "Gold ", "hot", "now ", "go" }, labels.Select(l => l.text).ToArray());
-        Assert.Equal(new Color(1f, 0f, 0f, 1f), labels[1].color);
-        Assert.Equal(text.color, labels[2].color);
-        Assert.All(labels, l => Assert.Equal(labels[0].transform.localPosition.y, l.transform.localPosition.y));
+    static void RichText()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Mail).button.gameObject);
+        UIMail mail = null;
+        Assert.True(MainCity.StepUntil(() => (mail = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAIL) as UIMail) != null && mail.m_mails.Count == 3));
+        MainCity.Click(mail.m_mails.m_itemExList.First(row => row.GetComponent<UIMailListItem>().m.title == "Notice").gameObject);
+        UILabel[] runs = null;
+        Assert.True(MainCity.StepUntil(() => mail.m_title.text == "Notice" && (runs = mail.m_context.GetComponentsInChildren<UILabel>()
+            .OrderBy(l => -l.transform.localPosition.y).ThenBy(l => l.transform.localPosition.x).ToArray())[0].text == "Maintenance "), "the notice did not show");
+        Assert.Equal("Maintenance is done. Double gold all weekend Questions? How do I get gold?", string.Concat(runs.Select(l => l.text)).Replace("  ", " "));
+        Color blue = new Color(0x13 / 255f, 0xeb / 255f, 1f, 1f);
+        Assert.All(runs.Where(l => l.text.StartsWith("Double") || l.text == "gold"), l => Assert.Equal(Color.red, l.color));
+        Assert.All(runs.Where(l => l.text.StartsWith("Maintenance") || l.text.StartsWith("Questions")), l => Assert.Equal(mail.m_context.color, l.color));
+        UILabel link = runs.Last();
+        Assert.Equal("gold?", link.text);
+        Assert.Equal(blue, link.color);
+        UISprite smile = mail.m_context.GetComponentsInChildren<UISprite>().Single();
+        Assert.True(MainCity.StepUntil(() => smile.spriteName == "bq_smile_2"), "the emoticon does not play");
 
-        Assert.True(labels[1].transform.localPosition.x > labels[0].transform.localPosition.x + labels[0].width);
-        UICamera.Notify(labels[1].gameObject, "OnClick", null);
-        Assert.Null(tapped);
-        UICamera.Notify(labels[3].gameObject, "OnClick", null);
-        Assert.Equal("notice=7", tapped);
+        MainCity.Click(link.gameObject);
+        UIAllianceElves elves = null;
+        Assert.True(MainCity.StepUntil(() => (elves = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS) as UIAllianceElves) != null
+            && elves.talk_1.chatLayoutManager.talkView.GetComponentsInChildren<UIChatTipMsg>().Length == 3), "the link did not ask the help sprite");
+        UIChatTipMsg asked = elves.talk_1.chatLayoutManager.talkView.GetComponentsInChildren<UIChatTipMsg>()[1];
+        Assert.Equal(UIChatTipMsg.PlayerType.Myself, asked.playerType);
+        Assert.Equal("How do I get gold?", string.Concat(asked.chatText.GetComponentsInChildren<UILabel>().OrderBy(l => -l.transform.localPosition.y).ThenBy(l => l.transform.localPosition.x).Select(l => l.text)));
     }
 
     /// <summary>
-    /// A UI sound of Snd/sndDefine.csv, in the booted game (FMOD set up by MainThread.Init, the
-    /// table read by AllConfigLoad): it plays its FMOD event until stopped; an id the table lacks
-    /// plays nothing.
+    /// Job 51: the main city plays the music and ambience Room.csv names for it (the login's music
+    /// stopped), and a tap's sound is a one-shot that ends and is let go. The settings' music toggle
+    /// silences the music and brings it back; with the sound toggle off a tap's sound is silent.
     /// </summary>
     [Fact]
-    public void UiSoundPlaysItsFmodEventUntilStopped()
+    public void TheCityPlaysItsMusicAndTheSettingsTurnMusicAndSoundOffAndOn()
     {
-        MainCity.Run(typeof(SubsystemTests), nameof(UiSoundScenario));
+        MainCity.Run(typeof(SubsystemTests), nameof(Sound));
     }
 
-    static void UiSoundScenario()
+    static float Volume(string path)
     {
-        SndManage.SndClip clip = SndManage.PlayEffectSnd("ui_btn_close");
-        Assert.Equal("event:/ui/ui_btn_close", clip.sndInfo.file);
-        FmodEventData sound = clip.dataImpl;
-        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, sound.getPlaybackState());
-        Assert.False(sound.HasFinished());
-        Assert.Null(SndManage.PlayEffectSnd("ui_no_such_sound"));
+        float volume, final;
+        FMOD_StudioSystem.System.instances.Last(i => i.path == path).getVolume(out volume, out final);
+        return volume;
+    }
 
-        SndManage.StopEffectSnd(clip);
-        Assert.True(sound.HasFinished());
+    static int Playing(string path)
+    {
+        return FMOD_StudioSystem.System.instances.Count(i => i.path == path);
+    }
+
+    static void Sound()
+    {
+        Assert.True(MainCity.StepUntil(() => Playing("event:/music/bg_zhucheng") == 1), "the city plays no music");
+        Assert.Equal(1, Playing("event:/amb/amb_zhucheng"));
+        Assert.Equal(0, Playing("event:/music/bg_login"));
+        float music = Volume("event:/music/bg_zhucheng");
+        Assert.True(music > 0);
+
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.button_showRoleInfo.gameObject);
+        UIPanelSummonerInfo info = null;
+        Assert.True(MainCity.StepUntil(() => (info = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER_INFO) as UIPanelSummonerInfo) != null));
+        MainCity.Click(info.button_setting.gameObject);
+        UIPanelSysSetting settings = null;
+        Assert.True(MainCity.StepUntil(() => (settings = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SYSTEM_SETTING) as UIPanelSysSetting) != null
+            && settings.teMusic.value && settings.teSound.value), "the settings did not open");
+        Assert.True(MainCity.StepUntil(() => Playing("event:/ui/ui_btn_normal") == 0), "the taps' sounds did not end");
+
+        MainCity.Click(settings.teMusic.gameObject);
+        Assert.Equal(0f, Volume("event:/music/bg_zhucheng"));
+        Assert.True(Volume("event:/ui/ui_btn_normal") > 0);
+        MainCity.Click(settings.teMusic.gameObject);
+        Assert.Equal(music, Volume("event:/music/bg_zhucheng"));
+        Assert.True(MainCity.StepUntil(() => Playing("event:/ui/ui_btn_normal") == 0), "the taps' sounds did not end");
+
+        MainCity.Click(settings.teSound.gameObject);
+        MainCity.Click(settings.teMembers.gameObject);
+        Assert.Equal(0f, Volume("event:/ui/ui_btn_normal"));
+        Assert.Equal(music, Volume("event:/music/bg_zhucheng"));
+        MainCity.Click(settings.teSound.gameObject);
+        Assert.True(Volume("event:/ui/ui_btn_normal") > 0);
     }
 
     /// <summary>

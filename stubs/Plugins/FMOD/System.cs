@@ -1,12 +1,19 @@
 using System.Collections.Generic;
 
 // Stand-in for the FMOD Studio sound device (no sound is made): the studio system, holding the
-// banks loaded from files and handing out event instances.
+// banks loaded from files and handing out event instances; what it holds now (the instances not
+// released) is its "instances".
 namespace FMOD.Studio
 {
     public class System
     {
         private readonly List<Bank> banks = new List<Bank>();
+        private readonly List<EventInstance> made = new List<EventInstance>();
+
+        public EventInstance[] instances
+        {
+            get { lock (made) { made.RemoveAll(i => !i.isValid()); return made.ToArray(); } }
+        }
 
         public RESULT loadBankFile(string filename, out Bank bank)
         {
@@ -28,6 +35,7 @@ namespace FMOD.Studio
             instance = null;
             if (string.IsNullOrEmpty(path) || !path.StartsWith("event:/")) return RESULT.ERR_EVENT_NOTFOUND;
             instance = new EventInstance(path);
+            lock (made) { made.RemoveAll(i => !i.isValid()); made.Add(instance); }
             return RESULT.OK;
         }
     }

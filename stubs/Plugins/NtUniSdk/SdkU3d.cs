@@ -164,7 +164,9 @@ namespace NtUniSdk.Unity3d
         public static void ntOpenExitView() { Log("exit view"); }
         public static void ntShowDaren() { Log("daren view"); }
         public static void initGM() { Log("GM init"); }
-        public static void ntOpenGMSite(string appCode, string serverToken) { Log("GM site " + appCode); }
+        // the support site is the SDK's web view: the stand-in keeps what it would show (app code and token)
+        public static string openedGMSite { get; private set; }
+        public static void ntOpenGMSite(string appCode, string serverToken) { openedGMSite = appCode + " " + serverToken; Log("GM site " + openedGMSite); }
 
         // ---- billing (answers unpaid)
         public static void regProduct(string pId, string pName, float pPrice, int eRatio)
