@@ -17,36 +17,42 @@ public class JobsEventTests
     }
 
     /// <summary>
-    /// Job 39: the OfflineRecovery icon opens the panel, which asks for the times left (3 of type 1,
-    /// 2 of type 2 in player.json); the totals are priced from OutReturnProcess.csv. A row's gold
-    /// claim of type 1 brings the reward popup with its cell (the three times' 15 potions), and the
-    /// list then prices type 2 alone.
+    /// Job 39: the OfflineRecovery icon opens the panel, which lists the times left (3 of type 1,
+    /// 2 of type 2 in player.json) priced from OutReturnProcess.csv. A row's gold claim of type 1
+    /// costs its 3000 gold and brings the three times' 15 potions (the reward popup shows them);
+    /// claim-all in diamonds then takes type 2 for 20 diamonds; claim-all once more has nothing
+    /// left and says so.
     /// </summary>
     static void OfflineRecovery()
     {
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY), null);
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int Money(int id) => GameData.instance.summoner.money.GetById(id);
+        int gold = Money(0), diamonds = Money(1), potions = bag.GetItemByID("50101"), arenaPotions = bag.GetItemByID("50102");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.OfflineRecovery).button.gameObject);
         UIOfflineRecovery panel = null;
         Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY) as UIOfflineRecovery) != null
             && panel.rmbCost.text == "80"), "the offline recovery list did not come");
-        Assert.Equal(Money.GetGoldShow(1000 * 3 + 500 * 2), panel.goldCost.text);
-        Assert.Equal(2, panel.itemList.itemObjList.Count(o => o.activeSelf));
+        Assert.Equal(global::Money.GetGoldShow(1000 * 3 + 500 * 2), panel.goldCost.text);
+        List<UIOfflineRecoveryData> rows = panel.itemList.GetActive<UIOfflineRecoveryData>();
+        Assert.Equal(new[] { "Daily dungeon", "Arena" }, rows.Select(r => r.titleName.text));
+        Assert.Equal("3000", rows[0].goldCostNum.text);
+        Assert.Equal("15", rows[0].itemIconList[0].itemNum.text);
 
-        NGUIManager.instance.offlineRecoveryAgent.OffLineRewardRequest(1, 2);
+        MainCity.Click(rows[0].button_goldBack.gameObject);
         UIGetRewardTip tip = null;
         Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null),
             "the claim showed no reward");
-        UIRewardTipOneData cell = null;
-        Assert.True(MainCity.StepUntil(() => (cell = tip.GetComponentInChildren<UIRewardTipOneData>()) != null), "the reward popup showed no reward cell");
-        Assert.Equal("15", cell.itemIcon.itemNum.text);
+        Assert.True(MainCity.StepUntil(() => Money(0) == gold - 3000 && bag.GetItemByID("50101") == potions + 15), "the claim was not charged or granted");
+        Assert.Equal(1, rows[0].button_goldBack.GetComponent<UIItemEx>().m_curState);
         tip.ClosePanel();
-        panel.ClosePanel();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY) == null));
 
-        // Type 1 has no times left now: only type 2's two times are priced.
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY), null);
-        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY) as UIOfflineRecovery) != null
-            && panel.rmbCost.text == "20"), "the claim was not kept");
-        panel.ClosePanel();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_OFFLINERECOVERY) == null));
+        MainCity.Click(panel.button_allRmbBack.gameObject);
+        Assert.True(MainCity.StepUntil(() => Money(1) == diamonds - 20 && bag.GetItemByID("50102") == arenaPotions + 4), "claim-all was not charged or granted");
+        Assert.True(MainCity.StepUntil(() => rows[1].button_rmbBack.GetComponent<UIItemEx>().m_curState == 1), "the claimed row still offers its claim");
+
+        MainCity.Click(panel.button_allGoldBack.gameObject);
+        Assert.True(MainCity.Hinted("There is nothing left to get back."));
+        Assert.Equal(gold - 3000, Money(0));
     }
 }
