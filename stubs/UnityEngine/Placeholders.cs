@@ -350,6 +350,7 @@ namespace UnityEngine
                 return type.IsAbstract ? go.GetComponent(type) : AddWithFields(go, type, 0);
             }
             if (type.IsAbstract) return null;
+            if (type == typeof(Texture)) type = typeof(Texture2D); // a picture loads as a Texture2D
             Object o;
             try { o = (Object)Activator.CreateInstance(type, true); }
             catch (MissingMethodException)

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The event jobs (34-39), each from the main city as the player reaches it, against the servers'
+/// The event jobs (34-39, 42), each from the main city as the player reaches it, against the servers'
 /// stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -54,5 +54,49 @@ public class JobsEventTests
         MainCity.Click(panel.button_allGoldBack.gameObject);
         Assert.True(MainCity.Hinted("There is nothing left to get back."));
         Assert.Equal(gold - 3000, Money(0));
+    }
+
+    [Fact]
+    public void ASharedTaskReportsDoneAndPaysItsReward()
+    {
+        MainCity.Run(typeof(JobsEventTests), nameof(Share));
+    }
+
+    /// <summary>
+    /// Job 42: the events hub's share tab lists the share tasks (ShareTask.csv, player.json's
+    /// shareTasks: two to share, one not reached). Sharing the first through the share panel's
+    /// Facebook button reports it done (18 of 46) and its reward is then claimed into the bag; the
+    /// second likewise through WeChat; the unreached one says it can't be had yet.
+    /// </summary>
+    static void Share()
+    {
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int potions = bag.GetItemByID("50101"), ore = bag.GetItemByID("41001");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(hub.m_gopItemGruop.GetItem((int)UIPanelOperatingActivities.ActivitiesType.ShareReward).gameObject);
+        ActivityShare page = hub.m_pageActivityShare;
+        Assert.True(MainCity.StepUntil(() => page.gameObject.activeInHierarchy && page.m_group.Count == 3), "the share tab did not list its tasks");
+        ActivityShareItem[] rows = Enumerable.Range(0, 3).Select(i => page.m_group.GetItem<ActivityShareItem>(i)).ToArray();
+        Assert.Equal(new[] { "Share an arena win", "Share a level's victory", "Share a ladder win" }, rows.Select(r => r.lableSpr.m_lable.text));
+        Assert.Equal(new[] { true, true, false }, rows.Select(r => r.btnShare.gameObject.activeSelf));
+
+        foreach (var (row, channel, item, count) in new[] { (rows[0], 0, "50101", potions + 2), (rows[1], 1, "41001", ore + 1) })
+        {
+            MainCity.Click(row.btnShare.gameObject);
+            UIPanelShare share = null;
+            Assert.True(MainCity.StepUntil(() => (share = MainCity.Shown<UIPanelShare>("UIPanelFenXiang")) != null), "the share panel did not open");
+            MainCity.Click((channel == 0 ? share.m_btnShare0 : share.m_btnShare1).gameObject);
+            Assert.True(MainCity.StepUntil(() => row.btnGetReward.gameObject.activeSelf), "the share was not reported done");
+            MainCity.Click(row.btnGetReward.gameObject);
+            Assert.True(MainCity.StepUntil(() => bag.GetItemByID(item) == count && row.state.m_curState == (int)ShareTask.enState.hasGet), "the share's reward was not had");
+        }
+
+        MainCity.Click(rows[2].btnUnShare.gameObject);
+        Assert.True(MainCity.Hinted(StrUtil.GetStr("达成指定条件后才可以领取奖励")));
+        hub.ClosePanelImmediate();
     }
 }

@@ -76,7 +76,7 @@ public class JobsStoreTests
             && hub.m_pgeActivityRechargeContinuous.gameObject.activeSelf), "the events hub did not open on the running recharge event");
         MainCity.StepUntil(() => false, 1); // the tabs take taps from their first frame on
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
-        Assert.Equal(new[] { 3, 4, 6, 9, 12 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
+        Assert.Equal(new[] { 3, 4, 6, 9, 12, 13 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
 
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.DailyDiscount].gameObject);
         DiscountItem[] packs = null;
