@@ -99,4 +99,70 @@ public class JobsEventTests
         Assert.True(MainCity.Hinted(StrUtil.GetStr("达成指定条件后才可以领取奖励")));
         hub.ClosePanelImmediate();
     }
+
+    [Fact]
+    public void TheSpringFestivalsTasksAndStagesPayAndItsWordsExchange()
+    {
+        MainCity.Run(typeof(JobsEventTests), nameof(SpringFestival));
+    }
+
+    /// <summary>
+    /// Job 38: the login's pushes show the ChunJieLinkBag and SpringDrag icons. The festival opens on
+    /// its first stage, whose reward waits for its tasks and whose next stage is locked (both say
+    /// so): the finished task pays its Spring word, the unfinished one (1 of 3 done) is finished for
+    /// 20 diamonds and pays; the stage's reward (two Fortune words) opens the second stage. The word exchange then takes one of each word for its
+    /// gift and is used up; the five-Fortune exchange says the words are too few.
+    /// </summary>
+    static void SpringFestival()
+    {
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int Money(int id) => GameData.instance.summoner.money.GetById(id);
+        int diamonds = Money(1), potions = bag.GetItemByID("50101");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        Assert.True(MainCity.StepUntil(() => city.GetIcon(SystemManager.SystemEnum.ChunJieLinkBag).IsShow && city.GetIcon(SystemManager.SystemEnum.SpringDrag).IsShow),
+            "the festival's icons did not show");
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.ChunJieLinkBag).button.gameObject);
+        UISpringFestivalPanel festival = null;
+        Assert.True(MainCity.StepUntil(() => (festival = MainCity.Shown<UISpringFestivalPanel>("SpringFestival")) != null && festival.m_missionGroup.Count == 2),
+            "the festival did not open on its first stage");
+        Assert.Equal(3, festival.m_allMissonGroup.Count);
+        UISpringOneMission[] tasks = { festival.m_missionGroup.GetItem<UISpringOneMission>(0), festival.m_missionGroup.GetItem<UISpringOneMission>(1) };
+        Assert.Equal(new[] { "Log in during the festival", "Win 3 arena fights" }, tasks.Select(t => t.m_desLabel.text));
+        Assert.Equal("20", tasks[1].m_costMoney.text);
+        MainCity.Click(festival.m_missionEx.gameObject);
+        Assert.True(MainCity.Hinted("Finish every task of the stage first."));
+        MainCity.Click(festival.m_allMissonGroup.GetItem(1).gameObject);
+        Assert.True(MainCity.Hinted("This stage is not open yet."));
+
+        MainCity.Click(tasks[0].m_getReward.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("90102") == 1 && tasks[0].m_stateEx.m_curState == 2), "the finished task did not pay");
+        MainCity.Click(tasks[1].m_quickBtn.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Finish the task now for 20 diamonds?"));
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => Money(1) == diamonds - 20 && tasks[1].m_progressLable.text == "3/3" && tasks[1].m_getReward.gameObject.activeSelf),
+            "the task was not finished for diamonds");
+        MainCity.Click(tasks[1].m_getReward.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 1 && festival.m_missionEx.m_curState == 0), "the second task did not pay");
+        MainCity.Click(festival.m_missionEx.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("90101") == 2 && NGUIManager.instance.springFestivalAgent.springData.m_springMissionList[1].state == 1),
+            "the stage's reward did not open the next stage");
+        festival.ClosePanelImmediate();
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.SpringDrag).button.gameObject);
+        UISpringDropPanel words = null;
+        UISpringDropConvertItem[] exchanges = null;
+        Assert.True(MainCity.StepUntil(() => (words = UIPanelBase.Get<UISpringDropPanel>()) != null && words.gameObject.activeInHierarchy
+            && (exchanges = words.m_listGrid.GetComponentsInChildren<UISpringDropConvertItem>()).Length == 2), "the word exchange did not open");
+        Assert.Equal("2", words.m_itemList[0].itemNum.text);
+        Assert.Equal(new[] { "1/1", "3/3" }, exchanges.Select(e => e.m_convertCnt.text));
+        MainCity.Click(exchanges[0].m_convertBtn0.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 4 && bag.GetItemByID("90102") == 0 && exchanges[0].m_convertCnt.text == "0/1"),
+            "the exchange did not take the words for its gift");
+        Assert.Equal(2, exchanges[0].m_btnMgr.m_curState);
+        MainCity.Click(exchanges[1].m_convertBtn1.gameObject);
+        Assert.True(MainCity.Hinted("You have not collected enough words."));
+        Assert.Equal(1, bag.GetItemByID("90101"));
+    }
 }

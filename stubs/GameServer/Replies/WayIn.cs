@@ -27,6 +27,7 @@ namespace GameServer
             JSONObject vip = (JSONObject)con.State.Part("vip");
             vip.put("vipLv", ((JSONObject)con.State.Part("summoner")).getInt("vip"));
             con.Send(-1, 44, vip);
+            Spring.PushTimes(con);
         }
 
         /// <summary>
