@@ -53,6 +53,7 @@ public class QiyuAgent
 		{
             MainThread.instance.nguiManager.mainCityAgent.HideFlag(SystemManager.SystemEnum.adventure);
         });
+        MainThread.instance.nguiManager.mainCityAgent.AddClickCallback(SystemManager.SystemEnum.qiyuShop, () => MainThread.instance.nguiManager.ShowPanel("qiyuShop"));
 
         // 发包协议注册
         NetDispatcher.RegisterMessage((int)MessageType.GET, MessageModule.QIYU, OnGetAll);

@@ -157,15 +157,17 @@ public class UILevelAgent
     }
 
     /// <summary>
-    /// Applies a level result {barrierId, star, gold, exp, dropItems[{id, nums}]}: the record and
-    /// stars, then the victory scene and the score screen; the card flip follows when the level
-    /// has one.
+    /// Applies a level result {barrierId, star, gold, exp, dropItems[{id, nums}], qiyu: the
+    /// encounters met, by QIYU_TYPE}: the encounters, the record and stars, then the victory scene
+    /// and the score screen; the card flip follows when the level has one.
     /// </summary>
     public void ImplRecriveReward(JSONObject result)
     {
         int star = result.has("star") ? result.getInt("star") : 3;
         int gold = result.has("gold") ? result.getInt("gold") : 0;
         int exp = result.has("exp") ? result.getInt("exp") : 0;
+        if (result.has("qiyu"))
+            MainThread.instance.nguiManager.qiyuAgent.LevelEndHandle(result.getJSONArray("qiyu"));
         LevelRoleAgent roleAgent = GameData.instance.levelRoleAgent;
         roleAgent.ReceiveSceneReward(gold, exp, star);
         if (star < 0)
@@ -372,6 +374,8 @@ public class UILevelAgent
             return;
         }
         JSONObject content = packet.jsonObj.getJSONObject("content");
+        if (content.has("qiyu"))
+            MainThread.instance.nguiManager.qiyuAgent.LevelEndHandle(content.getJSONArray("qiyu"));
         List<LevelRewardInfo> list = new List<LevelRewardInfo>();
         JSONArray rewards = content.has("rewards") ? content.getJSONArray("rewards") : new JSONArray();
         for (int i = 0; i < rewards.Count(); i++)

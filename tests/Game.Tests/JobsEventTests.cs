@@ -165,4 +165,62 @@ public class JobsEventTests
         Assert.True(MainCity.Hinted("You have not collected enough words."));
         Assert.Equal(1, bag.GetItemByID("90101"));
     }
+
+    [Fact]
+    public void ASweepMeetsTheMerchantAndTheVaultGuard()
+    {
+        MainCity.Run(typeof(JobsEventTests), nameof(Encounters));
+    }
+
+    /// <summary>
+    /// Job 37: a sweep (from a go-to link to a three-star level) meets the goblin merchant and the
+    /// vault guard; when its rewards are closed, the encounter tips show one after the other. The
+    /// adventure icon then opens the guard's coffer (its gold and time left), which is let go; the
+    /// qiyuShop icon opens the merchant, whose potions are bought for 500 gold, and whose ingots,
+    /// dearer than the diamonds held, show their price in red and stay unsold.
+    /// </summary>
+    static void Encounters()
+    {
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int Money(int id) => GameData.instance.summoner.money.GetById(id);
+        int potions = bag.GetItemByID("50101"), ingots = bag.GetItemByID("41002");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        UIPanelMapNew.OpenByLevelId("10101");
+        UIPanelLevelSelectNew select = null;
+        Assert.True(MainCity.StepUntil(() => (select = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) as UIPanelLevelSelectNew) != null));
+        MainCity.Click(select.m_btnSaoDang.gameObject);
+        UIPanelSaoDang sweep = null;
+        Assert.True(MainCity.StepUntil(() => (sweep = MainCity.Shown<UIPanelSaoDang>("SaoDangPage")) != null), "the sweep rewards did not show");
+        Assert.True(MainCity.StepUntil(() => { MainCity.Click(sweep.mTouchClose.gameObject); return !sweep.gameObject.activeSelf; }), "the sweep rewards did not close");
+        UIPanelQiyuTongguanTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIPanelQiyuTongguanTip>("qiyuTongguanTip")) != null), "no encounter was told");
+        Assert.Equal("神秘商店", tip.m_name.text);
+        Assert.True(MainCity.StepUntil(() => { UICamera.Notify(tip.gameObject, "OnPress", true); return tip.m_name.text == "金库看守"; }), "the coffer was not told");
+        Assert.True(MainCity.StepUntil(() => { UICamera.Notify(tip.gameObject, "OnPress", true); return !tip.gameObject.activeSelf; }));
+        UIPanelLevelSelectNew.Close();
+        UIPanelMapNew.Close();
+
+        UIPanelMainCity.MainCityIcon adventure = city.GetIcon(SystemManager.SystemEnum.adventure);
+        Assert.True(MainCity.StepUntil(() => adventure.IsShow), "the adventure icon did not show");
+        MainCity.Click(adventure.button.gameObject);
+        UIPanelQiyuCoffer coffer = null;
+        Assert.True(MainCity.StepUntil(() => (coffer = MainCity.Shown<UIPanelQiyuCoffer>("qiyuCoffer")) != null), "the coffer did not open");
+        Assert.Equal("1500", coffer.reward.text);
+        Assert.Contains(coffer.endTime.text, new[] { "57分钟", "58分钟" });
+        MainCity.Click(coffer.btnLeaveCoffer.gameObject);
+        Assert.True(MainCity.StepUntil(() => !NGUIManager.instance.qiyuAgent.IsHaveQiyuCoffer() && !coffer.gameObject.activeSelf), "the coffer was not let go");
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.qiyuShop).button.gameObject);
+        UIPanelQiyuShop shop = null;
+        Assert.True(MainCity.StepUntil(() => (shop = MainCity.Shown<UIPanelQiyuShop>("qiyuShop")) != null && shop.shopItems[1].gameObject.activeSelf), "the merchant did not open");
+        Assert.Equal(new[] { "Stamina Potion", "Iron Ingot" }, shop.shopItems.Select(i => i.name.text));
+        Assert.Equal(new[] { "[66ceff]500", "[ff0000]300" }, shop.shopItems.Select(i => i.spend.text));
+        int gold = Money(0);
+        MainCity.Click(shop.shopItems[0].btn.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 5 && Money(0) == gold - 500 && shop.shopItems[0].tip.text == "售罄"), "the potions were not bought");
+        MainCity.Click(shop.shopItems[1].btn.gameObject);
+        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.qiyuAgent.m_hasReceiveBuyResult), "the ingots' purchase was not answered");
+        Assert.Equal(ingots, bag.GetItemByID("41002"));
+        Assert.False(shop.shopItems[1].zhezhao.activeSelf);
+    }
 }

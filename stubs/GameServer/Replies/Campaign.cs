@@ -7,8 +7,8 @@ namespace GameServer
         /// <summary>
         /// Sweep: a three-star level, once a ticket (sweep.ticket) is paid for each run; every run
         /// gives the level's gold (pushed as the new currency, -3 of module 2) and drops, and is
-        /// counted in barrierTimes. A level not cleared with three stars, or too few tickets, gets
-        /// no answer.
+        /// counted in barrierTimes, and the encounters met at its end are told (qiyu). A level not
+        /// cleared with three stars, or too few tickets, gets no answer.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_REQUEST_WIPEOUT, GameTcpServer.BarrierModule)]
         static void Sweep(GameTcpServer.Connection con, Packet request)
@@ -46,6 +46,7 @@ namespace GameServer
             JSONObject content = new JSONObject();
             content.put("time", time);
             content.put("rewards", rewards);
+            content.put("qiyu", Encounters.Meet(con));
             con.Send(request.cmdid, request.module, content);
         }
     }
