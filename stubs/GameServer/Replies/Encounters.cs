@@ -60,7 +60,10 @@ namespace GameServer
                 {
                     int type = int.Parse(row[1]);
                     bool meet = !live[type] && random.Next(100) < int.Parse(row[3]);
-                    foreach (string[] reward in meet ? PlayerState.Table("Data/Config/qiyu/qiyuReward.csv") : new System.Collections.Generic.List<string[]>())
+                    met.put(meet);
+                    if (!meet)
+                        continue;
+                    foreach (string[] reward in PlayerState.Table("Data/Config/qiyu/qiyuReward.csv"))
                     {
                         if (reward[2] != row[1])
                             continue;
@@ -71,12 +74,11 @@ namespace GameServer
                         else if (type == 2)
                             coffers.put(reward[0], Now);
                     }
-                    if (meet && type == 1)
+                    if (type == 1)
                     {
                         qiyu.put("earthAventureTime", Now);
                         qiyu.put("rewardShopGoods", goods);
                     }
-                    met.put(meet);
                 }
             }
             return met;
@@ -163,10 +165,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The coffer fought ({hp: the guard's HP taken}): the gold of the bands the HP taken
-        /// reaches, as a share of the guard's HP (qiyu.cofferBossHp), each band (qiyuCofferDrop.csv:
-        /// bloodRight, percent) paying its reward's gold (qiyuCofferMonsterProp.csv's reward of
-        /// that band; reward.csv's gold "值:n") for each percent of it; the coffer is then gone.
+        /// The coffer fought ({hp: the guard's HP taken, maxProgress: the player's furthest level}):
+        /// the gold of the bands the HP taken reaches, as a share of the guard's HP
+        /// (qiyu.cofferBossHp), each band (qiyuCofferDrop.csv: bloodRight, percent) paying its
+        /// reward's gold (the band's reward of the qiyuCofferMonsterProp.csv row of the player's
+        /// level; reward.csv's gold "值:n") for each percent of it; the coffer is then gone.
         /// Without a live coffer it is refused.
         /// </summary>
         [Reply((int)MessageType.CONTROL, MessageModule.QIYU)]
@@ -187,7 +190,10 @@ namespace GameServer
                 }
                 coffers.remove(live);
                 long cut = Math.Min(100, request.jsonObj.getLong("hp") * 100 / qiyu.getLong("cofferBossHp"));
-                string[] rewards = PlayerState.Table("Data/Config/qiyu/qiyuCofferMonsterProp.csv")[0];
+                string[] rewards = null;
+                foreach (string[] prop in PlayerState.Table("Data/Config/qiyu/qiyuCofferMonsterProp.csv"))
+                    if (rewards == null || int.Parse(prop[0]) <= request.jsonObj.getInt("maxProgress"))
+                        rewards = prop;
                 int left = 0, band = 2;
                 foreach (string[] drop in PlayerState.Table("Data/Config/qiyu/qiyuCofferDrop.csv"))
                 {
