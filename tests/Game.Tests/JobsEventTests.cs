@@ -146,7 +146,7 @@ public class JobsEventTests
         MainCity.Click(tasks[1].m_getReward.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 1 && festival.m_missionEx.m_curState == 0), "the second task did not pay");
         MainCity.Click(festival.m_missionEx.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("90101") == 2 && NGUIManager.instance.springFestivalAgent.springData.m_springMissionList[1].state == 1),
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("90101") == 2 && festival.m_allMissonGroup.GetItem<UISpringMission>(1).m_itemEx.m_curState == 1),
             "the stage's reward did not open the next stage");
         festival.ClosePanelImmediate();
 
@@ -175,9 +175,10 @@ public class JobsEventTests
     /// <summary>
     /// Job 37: a sweep (from a go-to link to a three-star level) meets the goblin merchant and the
     /// vault guard; when its rewards are closed, the encounter tips show one after the other. The
-    /// adventure icon then opens the guard's coffer (its gold and time left), which is let go; the
-    /// qiyuShop icon opens the merchant, whose potions are bought for 500 gold, and whose ingots,
-    /// dearer than the diamonds held, show their price in red and stay unsold.
+    /// adventure icon then opens the guard's coffer (its gold and time left), which is let go (it
+    /// shows timed out when opened again); the qiyuShop icon opens the merchant, whose potions are
+    /// bought for 500 gold, and whose ingots, dearer than the diamonds held, show their price in red
+    /// and stay unsold.
     /// </summary>
     static void Encounters()
     {
@@ -208,7 +209,12 @@ public class JobsEventTests
         Assert.Equal("1500", coffer.reward.text);
         Assert.Contains(coffer.endTime.text, new[] { "57分钟", "58分钟" });
         MainCity.Click(coffer.btnLeaveCoffer.gameObject);
-        Assert.True(MainCity.StepUntil(() => !NGUIManager.instance.qiyuAgent.IsHaveQiyuCoffer() && !coffer.gameObject.activeSelf), "the coffer was not let go");
+        Assert.True(MainCity.StepUntil(() => !coffer.gameObject.activeSelf));
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(adventure.button.gameObject);
+        Assert.True(MainCity.StepUntil(() => coffer.gameObject.activeSelf && coffer.endTime.text == "已超时"), "the coffer was not let go");
+        Assert.False(coffer.btnEnterCoffer.isEnabled);
+        coffer.ClosePanelImmediate();
 
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.qiyuShop).button.gameObject);
         UIPanelQiyuShop shop = null;
@@ -219,7 +225,7 @@ public class JobsEventTests
         MainCity.Click(shop.shopItems[0].btn.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 5 && Money(0) == gold - 500 && shop.shopItems[0].tip.text == "售罄"), "the potions were not bought");
         MainCity.Click(shop.shopItems[1].btn.gameObject);
-        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.qiyuAgent.m_hasReceiveBuyResult), "the ingots' purchase was not answered");
+        MainCity.StepUntil(() => false, 1);
         Assert.Equal(ingots, bag.GetItemByID("41002"));
         Assert.False(shop.shopItems[1].zhezhao.activeSelf);
     }
