@@ -7,8 +7,8 @@ namespace GameServer
         /// <summary>
         /// Sweep: a three-star level, once a ticket (sweep.ticket) is paid for each run; every run
         /// gives the level's gold (pushed as the new currency, -3 of module 2) and drops, and is
-        /// counted in barrierTimes. A level not cleared with three stars, or too few tickets, gets
-        /// no answer.
+        /// counted in barrierTimes, and the encounters met at its end are told (qiyu). A level not
+        /// cleared with three stars, or too few tickets, gets no answer.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_REQUEST_WIPEOUT, GameTcpServer.BarrierModule)]
         static void Sweep(GameTcpServer.Connection con, Packet request)
@@ -46,6 +46,7 @@ namespace GameServer
             JSONObject content = new JSONObject();
             content.put("time", time);
             content.put("rewards", rewards);
+            content.put("qiyu", Encounters.Meet(con));
             con.Send(request.cmdid, request.module, content);
         }
 
@@ -53,7 +54,8 @@ namespace GameServer
         /// A level won (the chest of its end): its record keeps the best stars and counts the run;
         /// the level's gold (pushed as the new currency, -3 of module 2), exp (pushed, -4 of module
         /// 2) and drops (pushed into the bag) are given; the answer names the level, the stars and
-        /// the rewards. A level the state has no rewards for is answered with its stars alone.
+        /// the rewards and the encounters met (qiyu). A level the state has no rewards for is answered
+        /// with its stars and encounters.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_OPEN_CHEST, GameTcpServer.BarrierModule)]
         static void Win(GameTcpServer.Connection con, Packet request)
@@ -92,6 +94,7 @@ namespace GameServer
                     content.put("exp", reward.getInt("exp"));
                     content.put("dropItems", given);
                 }
+                content.put("qiyu", Encounters.Meet(con));
             }
             con.Send(request.cmdid, request.module, content);
         }
