@@ -45,7 +45,7 @@ namespace UnityEngine
                         Append(owner.gameObject, field.TrimEnd('[', ']'), value);
                         continue;
                     }
-                    if (colon > 0 && owner != null && value.StartsWith("@") && Refer(owner.gameObject, field, go.transform.Find(value.Substring(1)))) continue; // "field: @a/b": it refers to the part at a/b
+                    if (colon > 0 && owner != null && Named(owner.gameObject, field, value)) continue; // "field: name" on an asset field (an animation's clip): an empty asset of that name
                     int count;
                     if (colon > 0 && owner != null && int.TryParse(value, out count))
                     {
@@ -53,13 +53,17 @@ namespace UnityEngine
                         Resize(owner.gameObject, field, count);
                         continue;
                     }
-                    if (colon > 0 && owner != null && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    bool classes = Array.TrueForAll(value.Split(' '), c => EngineLoop.FindTypeByName(c, typeof(Component)) != null); // "name: UILabel" is a part, not a text
+                    if (colon > 0 && owner != null && value.StartsWith("@") && Refer(owner.gameObject, field, value.Substring(1), go.transform)) continue; // "field: @a/b": the part a/b
+                    if (colon > 0 && owner != null && !classes && Text(owner.gameObject, field, value)) continue; // "field: text" on a string field or property (a label's text): its value
+                    if (colon > 0 && owner != null && value == "null" && Empty(owner.gameObject, field)) continue; // "field: null": the view has no such part
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
                         if (cls == "inactive") at.gameObject.SetActive(false); // the part is saved inactive
+                        else if (c != null && owner != null && Subclass(owner.gameObject, field, at.gameObject, c)) continue;
                         else if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
                         else Debug.LogError("prefab " + name + ": no component " + cls);
                     }
@@ -72,13 +76,15 @@ namespace UnityEngine
         }
 
         /// <summary>The part of a field the fill rule left empty (e.g. a page with a static "instance" of
-        /// its own, or one past the fill's depth): an empty child named after the field, which the field refers to.</summary>
+        /// its own, or one past the fill's depth) or pointed at a part above: an empty child named after the
+        /// field, which the field refers to.</summary>
         static Transform FieldPart(GameObject go, string field)
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || f.GetValue(c) != null || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
+                Component above = f == null ? null : f.GetValue(c) as Component; // or the rule pointed it at a part above (a list in a list's item)
+                if (f == null || (f.GetValue(c) != null && (above == null || above.gameObject == go || !go.transform.IsChildOf(above.transform))) || (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract))) continue;
                 object part = Part(go, field, f.FieldType, 0, false, c);
                 if (part == null) return null;
                 f.SetValue(c, part);
@@ -87,14 +93,47 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text.</summary>
+        /// <summary>A Component or GameObject field of that name on the part's components refers to the part at
+        /// path (made where absent), to its component of the field's type (added where absent, filled as the rule fills one).</summary>
+        static bool Refer(GameObject go, string field, string path, Transform root)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null) continue;
+                Transform part = root.Find(path) ?? Child(root, path);
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)part.gameObject : part.gameObject.GetComponent(f.FieldType) ?? AddWithFields(part.gameObject, f.FieldType, 1));
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>The Component or GameObject field of that name on the part's components is left empty, the part
+        /// the fill rule made for it gone.</summary>
+        static bool Empty(GameObject go, string field)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || !(f.GetValue(c) is Object)) continue;
+                Object.DestroyImmediate(f.GetValue(c) is Component ? ((Component)f.GetValue(c)).gameObject : (Object)f.GetValue(c));
+                f.SetValue(c, null);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>A string field or property of that name on the part's components (a label's text) takes the text
+        /// (a vector field "x,y,z").</summary>
         static bool Text(GameObject go, string field, string text)
         {
+            string[] xyz = text.Split(',');
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 PropertyInfo p = f == null ? c.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public) : null;
                 if (f != null && f.FieldType == typeof(string)) f.SetValue(c, text);
+                else if (f != null && f.FieldType == typeof(Vector3) && xyz.Length == 3) f.SetValue(c, new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])));
                 else if (p != null && p.PropertyType == typeof(string) && p.CanWrite) p.SetValue(c, text);
                 else continue;
                 return true;
@@ -102,24 +141,7 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>The field of that name on the part's components refers to the part at (a sibling's component,
-        /// a tab's content) in place of the part the rule made for it.</summary>
-        static bool Refer(GameObject go, string field, Transform at)
-        {
-            foreach (Component c in go.GetComponents<Component>())
-            {
-                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || at == null) continue;
-                object v = f.GetValue(c);
-                Transform made = v is GameObject ? ((GameObject)v).transform : v is Component ? ((Component)v).transform : null;
-                if (made != null && made.parent == go.transform && made.name == field) Object.DestroyImmediate(made.gameObject);
-                f.SetValue(c, Of(at, f.FieldType));
-                return true;
-            }
-            return false;
-        }
-
-        static object Of(Transform at, Type t) { return t == typeof(GameObject) ? at.gameObject : (object)at.gameObject.GetComponent(t); }
+        static float Number(string text) { return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 
         /// <summary>An empty child at the path (e.g. "frame/content"), each missing part on the way made.</summary>
         static Transform Child(Transform at, string path)
@@ -137,6 +159,41 @@ namespace UnityEngine
             return at;
         }
 
+        /// <summary>An asset field (not a part) of that name on the part's components takes an empty asset of that name.</summary>
+        static bool Named(GameObject go, string field, string name)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null || !typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                f.SetValue(c, Asset(f.FieldType, name));
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>"field: Class" where the field holds a part's component of a base class of Class (a
+        /// saved field refers to a subclass's component): the part's component becomes one of Class,
+        /// keeping the parts it had; the fields Class adds are filled as the rule fills them.</summary>
+        static bool Subclass(GameObject owner, string field, GameObject at, Type type)
+        {
+            foreach (Component c in owner.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Component old = f == null ? null : f.GetValue(c) as Component;
+                if (old == null || old.gameObject != at || !type.IsSubclassOf(old.GetType())) continue;
+                Component sub = at.AddComponent(type);
+                for (Type bt = old.GetType(); bt != typeof(MonoBehaviour); bt = bt.BaseType)
+                    foreach (FieldInfo of in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        of.SetValue(sub, of.GetValue(old));
+                f.SetValue(c, sub);
+                Object.DestroyImmediate(old);
+                FillFields(sub, type, old.GetType(), at, 1);
+                return true;
+            }
+            return false;
+        }
+
         /// <summary>The array or list field of that name on the part's components gets count items, the
         /// ones it holds first (parts it no longer holds go).</summary>
         static void Resize(GameObject go, string field, int count)
@@ -146,7 +203,7 @@ namespace UnityEngine
                 FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (f == null) continue;
                 Type ft = f.FieldType;
-                if (ft.IsPrimitive) { f.SetValue(c, Convert.ChangeType(count, ft)); return; } // "field: N" on a number field: its value
+                if (ft.IsPrimitive || ft.IsEnum) { f.SetValue(c, ft.IsEnum ? Enum.ToObject(ft, count) : Convert.ChangeType(count, ft)); return; } // "field: N" on a number or enum field: its value
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, count) : (System.Collections.IList)Activator.CreateInstance(ft);
@@ -165,7 +222,8 @@ namespace UnityEngine
         }
 
         /// <summary>Appends to the array or list field of that name on the part's components one item
-        /// whose fields take the "name=value" pairs given.</summary>
+        /// whose fields take the "name=value" pairs given (a button's onClick entry: "m_script=@a/b
+        /// m_methodName=OnX" calls OnX of the part a/b's script).</summary>
         static void Append(GameObject go, string field, string values)
         {
             foreach (Component c in go.GetComponents<Component>())
@@ -176,16 +234,10 @@ namespace UnityEngine
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 System.Collections.IList old = (System.Collections.IList)f.GetValue(c);
                 int n = old == null ? 0 : old.Count;
-                Transform at = values.StartsWith("@") ? go.transform.root.Find(values.Substring(1)) : null; // "field[]: @a/b": the part at a/b
-                object item = at == null ? Item(go, field + n, et, c) : Of(at, et);
-                foreach (string pair in at != null ? new string[0] : values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    int eq = pair.IndexOf('=');
-                    FieldInfo m = eq > 0 ? et.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
-                    if (m == null) { Debug.LogError("prefab " + go.name + ": no field " + pair); continue; }
-                    string v = pair.Substring(eq + 1);
-                    m.SetValue(item, m.FieldType.IsEnum ? Enum.Parse(m.FieldType, v) : Convert.ChangeType(v, m.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-                }
+                bool whole = values.StartsWith("@") && values.IndexOf('=') < 0; // "field[]: @a/b": the item is the part a/b (a tab's content)
+                object item = whole ? At(go.transform.root, values, et) : Item(go, field + n, et, c);
+                foreach (string pair in whole ? new string[0] : values.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                    Set(item, et, pair, '=', go.transform.root);
                 System.Collections.IList items = ft.IsArray ? Array.CreateInstance(et, n + 1) : (System.Collections.IList)Activator.CreateInstance(ft);
                 for (int i = 0; i < n; i++)
                 {
@@ -198,6 +250,39 @@ namespace UnityEngine
                 return;
             }
             Debug.LogError("prefab " + go.name + ": no field " + field);
+        }
+
+        /// <summary>The field of the item that "name=value" names takes the value: "@a/b" is the part at a/b of
+        /// the prefab (its GameObject or its component of the field's type); a list field's value is its
+        /// items, "|" between them, each "name:value" pairs with "," between them (a UIItemEx element's states).</summary>
+        static void Set(object item, Type et, string pair, char eq, Transform root)
+        {
+            int at = pair.IndexOf(eq);
+            FieldInfo m = at > 0 ? et.GetField(pair.Substring(0, at), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+            if (m == null) { Debug.LogError("prefab " + root.name + ": no field " + pair); return; }
+            string v = pair.Substring(at + 1);
+            Type ft = m.FieldType;
+            if (v.StartsWith("@"))
+                m.SetValue(item, At(root, v, ft));
+            else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                System.Collections.IList items = (System.Collections.IList)Activator.CreateInstance(ft);
+                foreach (string one in v.Split('|'))
+                {
+                    object o = Activator.CreateInstance(ft.GetGenericArguments()[0], true);
+                    foreach (string p in one.Split(',')) Set(o, o.GetType(), p, ':', root);
+                    items.Add(o);
+                }
+                m.SetValue(item, items);
+            }
+            else m.SetValue(item, ft.IsEnum ? Enum.Parse(ft, v) : Convert.ChangeType(v, ft, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>"@a/b": the part at a/b of the prefab ("@" the root), its GameObject or its component of that type.</summary>
+        static object At(Transform root, string v, Type ft)
+        {
+            Transform part = v.Length == 1 ? root : root.Find(v.Substring(1)) ?? Child(root, v.Substring(1));
+            return ft == typeof(GameObject) ? (object)part.gameObject : part.gameObject.GetComponent(ft);
         }
 
         /// <summary>A new item of a list or array: a part, or a [Serializable] object filled as the rule
@@ -280,7 +365,8 @@ namespace UnityEngine
                             if (up.gameObject.GetComponent(ft) != null && !ReferenceEquals(up.gameObject.GetComponent(ft), target)) f.SetValue(target, up.gameObject.GetComponent(ft));
                     }
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
-                        && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth)
+                        && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(ft) && depth < MaxDepth
+                        && ft.Name != "AnchorPoint") // a widget's anchors are saved unset: a target of their own would pin it to a point
                     {
                         object inner = value;
                         if (inner == null)
@@ -329,6 +415,7 @@ namespace UnityEngine
                 return type.IsAbstract ? go.GetComponent(type) : AddWithFields(go, type, 0);
             }
             if (type.IsAbstract) return null;
+            if (type == typeof(Texture)) type = typeof(Texture2D); // a picture loads as a Texture2D
             Object o;
             try { o = (Object)Activator.CreateInstance(type, true); }
             catch (MissingMethodException)

@@ -16,28 +16,50 @@ public class JobsHeroTests
     }
 
     /// <summary>
-    /// The compose screen, a recipe picked (3 ore make 1 ingot), the compose button: the bag loses
-    /// the ore and gains the ingot.
+    /// Job 9: the ItemCompose icon opens the recipes (ItemCompose.csv: 3 iron ore make an iron
+    /// ingot, 4 copper ore a copper ingot); the iron recipe picked and composed, the bag gives up
+    /// the ore for the ingot and the result popup shows it. The copper recipe with 2 ore of 4 is
+    /// refused with the stand-in's text. The profile's bag then shows the ingot's cell.
     /// </summary>
     static void ItemCompose()
     {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         SummonerBag bag = GameData.instance.summoner.bag;
         int ore = bag.GetItemByID("41001");
-        int ingots = bag.GetItemByID("41002");
-        Assert.True(ore >= 3, "the stand-in's bag holds too little ore");
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE), null);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.ItemCompose).button.gameObject);
         UIItemComposePanel panel = null;
-        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) as UIItemComposePanel) != null),
-            "the compose screen did not open");
-        panel.DealShow(UIItemComposeConfigLoad.Get(1).itemComposeConfigList[0]);
+        Assert.True(MainCity.StepUntil(() => (panel = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) as UIItemComposePanel) != null
+            && panel.itemList.itemObjList.Count > 0), "the compose screen did not open with its recipes");
+        UIItemComposeItemShow ingots = panel.itemList.itemObjList[0].GetComponent<UIItemComposeItemShow>();
+        Assert.Equal("Ingots", ingots.titleName.text);
+        MainCity.Click(ingots.showItemList[0].btnTip.gameObject);
         Assert.Equal("100%", panel.successRateText.text);
+        Assert.Equal("[ffffff]" + ore + "[ffffff]/3", panel.costIconRank.GetActiveIconList()[0].itemNum.text);
 
         MainCity.Click(panel.button_compose.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41002") == ingots + 1), "the ingot did not come into the bag");
+        UIPanelHintEffect result = null;
+        Assert.True(MainCity.StepUntil(() => (result = UIPanelBase.Get<UIPanelHintEffect>()) != null && result.gameObject.activeSelf, 15), "the compose showed no result");
+        Assert.Equal(1, bag.GetItemByID("41002"));
         Assert.Equal(ore - 3, bag.GetItemByID("41001"));
+        Assert.Contains("Iron Ingot", result.m_itemTemplate.itemName.text);
+        result.ClosePanelImmediate();
 
+        MainCity.Click(ingots.showItemList[1].btnTip.gameObject);
+        Assert.Equal("[ff0000]2[ffffff]/4", panel.costIconRank.GetActiveIconList()[0].itemNum.text);
+        MainCity.Click(panel.button_compose.gameObject);
+        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>().Any(l => l.text == "You do not have enough materials.")),
+            "too little ore was not refused");
+        Assert.Equal(2, bag.GetItemByID("41003"));
         panel.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) == null));
+
+        MainCity.Click(city.button_showRoleInfo.gameObject);
+        UIPanelSummonerInfo profile = null;
+        Assert.True(MainCity.StepUntil(() => (profile = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER_INFO) as UIPanelSummonerInfo) != null));
+        MainCity.Click(profile.button_bag.gameObject);
+        UIBagInfoItem cell = null;
+        Assert.True(MainCity.StepUntil(() => (cell = profile.bagInfo.svCacheList.FirstOrDefault(c => c.itemIcon.itemName.text.Contains("Iron Ingot"))) != null), "the bag shows no ingot");
+        Assert.Equal("2", profile.bagInfo.svCacheList.Single(c => c.itemIcon.itemName.text.Contains("Iron Ore")).itemIcon.itemNum.text);
+        profile.ClosePanelImmediate();
     }
 
     [Fact]
@@ -47,29 +69,59 @@ public class JobsHeroTests
     }
 
     /// <summary>
-    /// The soul atlas, a soul's shard popup (as tapping its card opens it: 12 held, 10 needed), the
-    /// compose button: the bag gives up 10 shards and holds the soul card.
+    /// Job 11: the slave icon opens the soul atlas (SoulOdd.csv's three souls, with the cards
+    /// held). The Fire Soul's card opens its page (12 shards of 10): compose brings the card, and
+    /// its dispose gives 5 crystals. The Water Soul's page (4 shards of 10) refuses to compose with
+    /// its text. The fragment tab counts the shards; disposing all green and blue souls gives their
+    /// crystals (2 x 2 + 1 x 3) and empties them from the bag.
     /// </summary>
     static void SoulCompose()
     {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         SummonerBag bag = GameData.instance.summoner.bag;
-        int shardsHeld = bag.GetItemByID("51101");
-        int cards = bag.GetItemByID("51001");
-        NGUIManager.instance.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED), null);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.slave).button.gameObject);
         SoulIllustrated atlas = null;
-        Assert.True(MainCity.StepUntil(() => (atlas = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED) as SoulIllustrated) != null),
-            "the soul atlas did not open");
-        SoulFragmentInformation shards = atlas.m_pgeSoulFragmentInformation;
-        shards.gameObject.SetActive(true);
-        shards.init("51001");
-        Assert.Contains(shardsHeld.ToString(), shards.m_lblItemNumber.text);
-        Assert.True(shards.m_btnCompose.gameObject.activeSelf, "enough shards but no compose button");
+        Assert.True(MainCity.StepUntil(() => (atlas = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED) as SoulIllustrated) != null
+            && atlas.GetComponentsInChildren<SoulItem>().Length == 3), "the soul atlas did not open with its souls");
+        System.Func<string, SoulItem> soul = id => atlas.GetComponentsInChildren<SoulItem>().Single(i => i.m_soulID == id);
+        Assert.Equal("2", soul("51002").m_item.itemNum.text);
 
-        MainCity.Click(shards.m_btnCompose.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("51001") == cards + 1), "the soul card did not come into the bag");
-        Assert.Equal(shardsHeld - 10, bag.GetItemByID("51101"));
+        MainCity.Click(soul("51001").m_btnButton.gameObject);
+        SoulInformation card = null;
+        Assert.True(MainCity.StepUntil(() => (card = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_INFORMATION) as SoulInformation) != null), "the card did not open its page");
+        Assert.Equal("12/10", card.m_lblSoulFragmentCount.text);
+        MainCity.Click(card.m_btnComposeSoul.gameObject);
+        Assert.True(MainCity.StepUntil(() => card.m_lblSoulCount.text == "[c48d51]拥有：1张"), "the compose brought no card");
+        Assert.Equal(2, bag.GetItemByID("51101"));
+        Assert.True(MainCity.StepUntil(() => UIPanelBase.Get<UIPanelHintEffect>() != null && UIPanelBase.Get<UIPanelHintEffect>().gameObject.activeSelf));
+        UIPanelBase.Get<UIPanelHintEffect>().ClosePanelImmediate();
+        MainCity.Click(card.m_btnDisposeSoul.gameObject);
+        Assert.Equal("X 5", card.m_SoulPageConfirmDispose.m_lblItemNumber.text);
+        MainCity.Click(card.m_SoulPageConfirmDispose.m_btnConfirm.gameObject);
+        Assert.True(MainCity.StepUntil(() => card.m_lblSoulCount.text == "[c48d51]拥有：0张"), "the dispose took no card");
+        Assert.Equal(5, bag.GetItemByID("51100"));
+        Assert.True(MainCity.StepUntil(() => UIPanelBase.Get<UIPanelHintEffect>() != null && UIPanelBase.Get<UIPanelHintEffect>().gameObject.activeSelf));
+        UIPanelBase.Get<UIPanelHintEffect>().ClosePanelImmediate();
+        card.ClosePanel();
 
+        MainCity.Click(soul("51002").m_btnButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => card.gameObject.activeInHierarchy && card.m_lblSoulFragmentCount.text == "4/10"));
+        MainCity.Click(card.m_btnUnComposeSoul.gameObject);
+        Assert.Contains(NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(), l => l.text == "Too few shards to compose this soul.");
+        card.ClosePanel();
+
+        MainCity.Click(atlas.m_gopItemGruop.m_itemExList[1].gameObject);
+        Assert.Equal("4", soul("51002").m_item.itemNum.text);
+        MainCity.Click(atlas.m_gopItemGruop.m_itemExList[0].gameObject);
+        MainCity.Click(atlas.m_btnDisposeAll.gameObject);
+        SoulPageDispose dispose = atlas.m_pgeSoulDispose;
+        EngineLoop.Step();
+        MainCity.Click(dispose.m_tgeGreen.gameObject);
+        MainCity.Click(dispose.m_tgeBlue.gameObject);
+        Assert.Equal(new[] { "0", "4", "3" }, dispose.m_list_resolve.Select(l => l.text));
+        MainCity.Click(dispose.m_btnConfirm.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("51100") == 5 + 4 + 3), "the dispose gave no crystals");
+        Assert.Equal(0, bag.GetItemByID("51002") + bag.GetItemByID("51003"));
         atlas.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOUL_ILLUSTRATED) == null));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,53 +9,160 @@ using Xunit;
 public class JobsSocialTests
 {
     [Fact]
-    public void MailShowsTheMailboxAndClaimingAllGiftsDeletesTheMail()
+    public void MailGiftsGoToTheBagAndAMailWithoutAGiftHasNoClaim()
     {
         MainCity.Run(typeof(JobsSocialTests), nameof(Mail));
     }
 
     [Fact]
-    public void ChatSendsAWorldMessageThatComesBackSignedByThePlayer()
+    public void ChatSendsAWorldMessageToTheCityChatLineAndAPrivateOneToAFriend()
     {
         MainCity.Run(typeof(JobsSocialTests), nameof(Chat));
     }
 
-    /// <summary>
-    /// A world message typed and sent comes back from the channel: the game shows it and clears
-    /// the input only when its own message arrives.
-    /// </summary>
-    static void Chat()
+    [Fact]
+    public void TheHelpSpriteAnswersTypedTappedAndHotQuestionsAndOpensCustomerService()
     {
-        UIChatPanel.Open(1);
-        UIChatPanel chat = null;
-        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null));
-        chat.chatWorld.m_editInput.value = "hello world";
-        MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
-        Assert.True(MainCity.StepUntil(() => chat.chatWorld.m_editInput.value == string.Empty), "the own message did not come back");
-
-        chat.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) == null));
+        MainCity.Run(typeof(JobsSocialTests), nameof(Help));
     }
 
     /// <summary>
-    /// The mailbox shows the gift mail first and marks it read; taking its gifts leaves it with
-    /// every gift got, so the game deletes it and the other mail is shown.
+    /// The texts of the help sprite's chat bubbles, oldest first, each as its rendered runs read.
+    /// </summary>
+    static string[] Bubbles(UIAllianceElves elves)
+    {
+        return elves.talk_1.chatLayoutManager.talkView.GetComponentsInChildren<UIChatTipMsg>()
+            .Select(b => string.Concat(b.chatText.GetComponentsInChildren<UILabel>().OrderBy(l => -l.transform.localPosition.y).ThenBy(l => l.transform.localPosition.x).Select(l => l.text)))
+            .ToArray();
+    }
+
+    /// <summary>
+    /// Job 43: the social screen's help sprite opens the assistant, which greets the player and
+    /// lists the robot's hot questions. An empty question is caught with its text; a typed one, a
+    /// tapped link of an answer and a tapped hot question each show in the player's bubble and get
+    /// the robot's answer to them, and rating an answer reaches the robot. Customer service asks
+    /// the server for the support site's token and opens the site with it.
+    /// </summary>
+    static void Help()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.social).button.gameObject);
+        UIFriendMainPanel social = null;
+        Assert.True(MainCity.StepUntil(() => (social = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) as UIFriendMainPanel) != null));
+        MainCity.Click(social.m_myFriend.m_elvesAskBtn.gameObject);
+        UIAllianceElves elves = null;
+        Assert.True(MainCity.StepUntil(() => (elves = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS) as UIAllianceElves) != null
+            && Bubbles(elves).Length == 1), "the help sprite did not greet");
+        Assert.StartsWith("Hello Player, welcome to Local 1!", Bubbles(elves)[0]);
+        UIHotWordItem[] hot = elves.hotWordPage.GetComponentsInChildren<UIHotWordItem>(true).Where(h => h.gameObject.activeSelf).ToArray();
+        Assert.Equal(new[] { "·How do I get gold?·", "How do I get diamonds?", "·How do I raise my VIP level?·", "How do I add a friend?" }, hot.Select(h => h.m_lblHotWord.text).ToArray());
+
+        MainCity.Click(elves.button_send.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("提问内容不能为空"))), "the empty question was not caught");
+        elves.mInput.value = "How do I get gold";
+        MainCity.Click(elves.button_send.gameObject);
+        Assert.True(MainCity.StepUntil(() => Bubbles(elves).Length == 3), "the question was not answered");
+        Assert.Equal("How do I get gold", Bubbles(elves)[1]);
+        Assert.Equal("Gold comes from levels, missions and mail gifts; the Daily sign-in gives some every day.", Bubbles(elves)[2]);
+        Assert.Equal(UIElvasSay.SayState.YesOrNo, elves.elvasSay.sayState);
+        MainCity.Click(elves.elvasSay.button_yes.gameObject);
+        Assert.True(MainCity.StepUntil(() => elves.elvasSay.sayState == UIElvasSay.SayState.YesSay), "the rating did not reach the robot");
+
+        UIChatTipMsg answer = elves.talk_1.chatLayoutManager.talkView.GetComponentsInChildren<UIChatTipMsg>()[2];
+        MainCity.Click(answer.chatText.GetComponentsInChildren<UILabel>().First(l => l.text == "sign-in").gameObject);
+        Assert.True(MainCity.StepUntil(() => Bubbles(elves).Length == 5), "the answer's link asked nothing");
+        Assert.Equal("Daily sign-in", Bubbles(elves)[3]);
+        Assert.Equal("The daily sign-in gives a reward each day of the month.", Bubbles(elves)[4]);
+
+        MainCity.Click(elves.button_recommendElvas.gameObject);
+        Assert.False(elves.talk_1.gameObject.activeSelf);
+        MainCity.Click(hot[1].m_btnAsk.gameObject);
+        Assert.True(MainCity.StepUntil(() => Bubbles(elves).Length == 7 && elves.talk_1.gameObject.activeSelf), "the hot question was not answered");
+        Assert.Equal("How do I get diamonds?", Bubbles(elves)[5]);
+        Assert.Equal("Diamonds come from top-ups, the arena's weekly prizes and the Seven days event.", Bubbles(elves)[6]);
+
+        MainCity.Click(elves.button_customerService.gameObject);
+        Assert.True(elves.customerCdCollider.activeSelf);
+        Assert.True(MainCity.StepUntil(() => NtUniSdk.Unity3d.SdkU3d.openedGMSite == "lm gm-10001-1"), "the support site was not opened with the server's token");
+    }
+
+    /// <summary>
+    /// Job 16: the Chat icon opens the world tab. An empty message is caught with its text; a
+    /// message sent comes back from the channel, clears the input and shows on the city's chat
+    /// line. A friend's check window opens a private chat: an offline friend is caught with the
+    /// game's text, an online one gets the chat with him, where a message sent is kept and shown.
+    /// </summary>
+    static void Chat()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.Chat).button.gameObject);
+        UIChatPanel chat = null;
+        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null), "the Chat icon opened nothing");
+        MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("An empty message cannot be sent.")), "the empty message was not caught");
+        chat.chatWorld.m_editInput.value = "hello world";
+        MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
+        Assert.True(MainCity.StepUntil(() => chat.chatWorld.m_editInput.value == string.Empty), "the own message did not come back");
+        Assert.Equal("Player:hello world", city.chatPushTip.msgLabel.text);
+        MainCity.Click(chat.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) == null));
+
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.social).button.gameObject);
+        UIFriendMainPanel social = null;
+        Assert.True(MainCity.StepUntil(() => (social = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) as UIFriendMainPanel) != null
+            && social.m_myFriend.GetShowList().Count == 2));
+        UIFriendPanelCheck check = social.m_myFriend.m_checkWindow.GetComponent<UIFriendPanelCheck>();
+        UIFriendItemMine[] rows = social.m_myFriend.m_gridObject.GetComponentsInChildren<UIFriendItemMine>();
+        MainCity.Click(rows.First(r => r.m_name.text == "Alice").m_checkBtn.gameObject);
+        MainCity.StepUntil(() => check.gameObject.activeSelf);
+        EngineLoop.Step(); // the window shows
+        MainCity.Click(check.m_talkBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("该玩家不在线"))), "the offline friend was not caught");
+        MainCity.Click(rows.First(r => r.m_name.text == "Bob").m_checkBtn.gameObject);
+        MainCity.StepUntil(() => check.gameObject.activeSelf);
+        EngineLoop.Step(); // the window shows
+        MainCity.Click(check.m_talkBtn.gameObject);
+        UIChatPrivateContent talk = null;
+        Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null
+            && (talk = chat.chatPrivate.chatPrivateContent).gameObject.activeInHierarchy && talk.nameLabel.text == "Bob"), "the private chat with Bob did not open");
+        talk.m_editInput.value = "hi Bob";
+        MainCity.Click(talk.button_sendMsg.gameObject);
+        Assert.True(MainCity.StepUntil(() => talk.m_editInput.value == string.Empty), "the private message was not taken");
+        Assert.Equal("hi Bob", chat.chatPrivate.privateAllArray[20003].getJSONObject(0).getString("message"));
+    }
+
+    /// <summary>
+    /// Job 17: the Mail icon opens the mailbox on the newest gift mail and marks it read; taking
+    /// its gift puts it in the bag and the game deletes the mail, then the next gift mail (two
+    /// items) likewise; the notice left has no gift and no claim, and deleting it leaves the
+    /// mailbox empty (its text shows).
     /// </summary>
     static void Mail()
     {
-        UIMail.Open();
+        SummonerBag bag = GameData.instance.summoner.bag;
+        int potions = bag.GetItemByID("50101"), ore = bag.GetItemByID("41001"), tickets = bag.GetItemByID("30200");
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Mail).button.gameObject);
         UIMail mail = null;
         Assert.True(MainCity.StepUntil(() => (mail = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAIL) as UIMail) != null
             && mail.m_title.text == "Welcome"), "the mailbox did not show the gift mail");
         UIMailAgent agent = MainThread.instance.nguiManager.mailAgent;
-        Assert.Equal(2, agent.mailCount);
+        Assert.Equal(3, agent.mailCount);
         Assert.True(agent.Get(1).isRead);
 
         MainCity.Click(mail.m_btnGet.gameObject);
-        Assert.True(MainCity.StepUntil(() => agent.mailCount == 1 && mail.m_title.text == "Notice"), "the claimed mail was not deleted");
-        Assert.Null(agent.Get(1));
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 50), "the gift did not reach the bag");
+        Assert.True(MainCity.StepUntil(() => agent.mailCount == 2 && mail.m_title.text == "Arena prize"), "the claimed mail was not deleted");
+        Assert.Equal(2, mail.m_items.Count);
 
+        MainCity.Click(mail.m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 3 && bag.GetItemByID("30200") == tickets + 1), "the two gifts did not reach the bag");
+        Assert.True(MainCity.StepUntil(() => agent.mailCount == 1 && mail.m_title.text == "Notice"), "the second mail was not deleted");
+        Assert.Equal(0, mail.m_items.Count);
+        Assert.False(mail.m_btnGet.gameObject.activeSelf);
+
+        MainCity.Click(mail.m_btnDel.gameObject);
+        Assert.True(MainCity.StepUntil(() => agent.mailCount == 0 && mail.m_noTip.text == "You have no mail."), "the notice was not deleted");
         mail.ClosePanelImmediate();
-        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAIL) == null));
     }
 }

@@ -7,8 +7,8 @@ namespace GameServer
         /// <summary>
         /// Sweep: a three-star level, once a ticket (sweep.ticket) is paid for each run; every run
         /// gives the level's gold (pushed as the new currency, -3 of module 2) and drops, and is
-        /// counted in barrierTimes. A level not cleared with three stars, or too few tickets, gets
-        /// no answer.
+        /// counted in barrierTimes, and the encounters met at its end are told (qiyu). A level not
+        /// cleared with three stars, or too few tickets, gets no answer.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_REQUEST_WIPEOUT, GameTcpServer.BarrierModule)]
         static void Sweep(GameTcpServer.Connection con, Packet request)
@@ -46,7 +46,126 @@ namespace GameServer
             JSONObject content = new JSONObject();
             content.put("time", time);
             content.put("rewards", rewards);
+            content.put("qiyu", Encounters.Meet(con));
             con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// A level won (the chest of its end): its record keeps the best stars and counts the run;
+        /// the level's gold (pushed as the new currency, -3 of module 2), exp (pushed, -4 of module
+        /// 2) and drops (pushed into the bag) are given; the answer names the level, the stars and
+        /// the rewards and the encounters met (qiyu). A level the state has no rewards for is answered
+        /// with its stars and encounters.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_OPEN_CHEST, GameTcpServer.BarrierModule)]
+        static void Win(GameTcpServer.Connection con, Packet request)
+        {
+            string level = request.jsonObj.getString("barrierId");
+            int star = request.jsonObj.getInt("star");
+            JSONObject content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject barriers = con.State.Json.getJSONObject("barriers");
+                JSONObject stars = barriers.getJSONObject("barriers");
+                JSONObject times = barriers.getJSONObject("barrierTimes");
+                stars.put(level, stars.has(level) ? System.Math.Max(star, stars.getInt(level)) : star);
+                times.put(level, (times.has(level) ? times.getInt(level) : 0) + 1);
+                content.put("barrierId", level);
+                content.put("star", star);
+                JSONObject levels = con.State.Json.getJSONObject("sweep").getJSONObject("levels");
+                if (levels.has(level))
+                {
+                    JSONObject reward = levels.getJSONObject(level);
+                    con.AddMoney(reward.getInt("gold"), 0);
+                    JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                    summoner.put("exp", summoner.getInt("exp") + reward.getInt("exp"));
+                    JSONObject exp = new JSONObject();
+                    exp.put("exp", summoner.getInt("exp"));
+                    exp.put("level", summoner.getInt("level"));
+                    con.Send(-4, 2, exp);
+                    JSONArray drops = reward.getJSONArray("dropItems");
+                    JSONArray given = new JSONArray();
+                    for (int i = 0; i < drops.Count(); i++)
+                    {
+                        Items.Give(con, drops.getJSONObject(i).getString("id"), drops.getJSONObject(i).getInt("nums"));
+                        given.put(new JSONObject(drops.getJSONObject(i).ToString()));
+                    }
+                    content.put("gold", reward.getInt("gold"));
+                    content.put("exp", reward.getInt("exp"));
+                    content.put("dropItems", given);
+                }
+                content.put("qiyu", Encounters.Meet(con));
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The card flip after a won level: of the level's four cards (sweep.levels.cards) the one
+        /// under the chosen place is won (pushed into the bag), the other three are shown as missed.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_OPENRANDOMREWARD, GameTcpServer.BarrierModule)]
+        static void FlipCard(GameTcpServer.Connection con, Packet request)
+        {
+            string level = request.jsonObj.getString("barrierId");
+            int index = request.jsonObj.getInt("index");
+            JSONObject flip = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject levels = con.State.Json.getJSONObject("sweep").getJSONObject("levels");
+                if (!levels.has(level) || !levels.getJSONObject(level).has("cards"))
+                    return;
+                JSONArray cards = levels.getJSONObject(level).getJSONArray("cards");
+                JSONArray hit = new JSONArray();
+                JSONArray miss = new JSONArray();
+                for (int i = 0; i < cards.Count(); i++)
+                    (i == index % cards.Count() ? hit : miss).put(new JSONObject(cards.getJSONObject(i).ToString()));
+                Items.Give(con, hit.getJSONObject(0).getString("id"), hit.getJSONObject(0).getInt("nums"));
+                flip.put("hitReward", hit);
+                flip.put("missReward", miss);
+                flip.put("sn", 1);
+            }
+            JSONObject content = new JSONObject();
+            content.put("randomReward", flip);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// A star chest of a map node (starChests: the node's levels and, for each chest, the stars
+        /// it needs and its items): when the node's levels hold enough stars and the chest is not
+        /// yet claimed, it is marked claimed (barriers.fullStar) and its items are pushed into the bag.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_OBTAIN_STAR_CHEST, GameTcpServer.BarrierModule)]
+        static void StarChest(GameTcpServer.Connection con, Packet request)
+        {
+            string node = request.jsonObj.getString("nodeId");
+            int index = request.jsonObj.getInt("index");
+            lock (con.State)
+            {
+                JSONObject chests = con.State.Json.getJSONObject("starChests");
+                JSONObject barriers = con.State.Json.getJSONObject("barriers");
+                if (!chests.has(node) || index < 0 || index >= chests.getJSONObject(node).getJSONArray("chests").Count())
+                    return;
+                JSONArray levels = chests.getJSONObject(node).getJSONArray("levels");
+                int stars = 0;
+                for (int i = 0; i < levels.Count(); i++)
+                    if (barriers.getJSONObject("barriers").has(levels.getString(i)))
+                        stars += barriers.getJSONObject("barriers").getInt(levels.getString(i));
+                JSONObject chest = chests.getJSONObject(node).getJSONArray("chests").getJSONObject(index);
+                JSONObject fullStar = barriers.getJSONObject("fullStar");
+                if (!fullStar.has(node))
+                    fullStar.put(node, new JSONArray());
+                JSONArray claimed = fullStar.getJSONArray(node);
+                for (int i = 0; i < claimed.Count(); i++)
+                    if (claimed.getInt(i) == index)
+                        return;
+                if (stars < chest.getInt("star"))
+                    return;
+                claimed.put(index);
+                JSONArray items = chest.getJSONArray("items");
+                for (int i = 0; i < items.Count(); i++)
+                    Items.Give(con, items.getJSONObject(i).getString("id"), items.getJSONObject(i).getInt("nums"));
+            }
+            con.Send(request.cmdid, request.module, new JSONObject());
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the game's servers: the item replies (module 6), from the bag and itemCompose parts
-// of the player state.
+// Stand-in for the game's servers: the item replies (module 6; the use, module 55), from the bag part
+// of the player state and the game's compose and use tables.
 using System;
 
 namespace GameServer
@@ -25,6 +25,18 @@ namespace GameServer
             item.put("id", int.Parse(id));
             item.put("nums", nums);
             return item;
+        }
+
+        /// <summary>
+        /// How many of the item the bag holds.
+        /// </summary>
+        public static int Count(GameTcpServer.Connection con, string id)
+        {
+            lock (con.State)
+            {
+                JSONObject have = Find(con.State.Json.getJSONArray("bag"), id);
+                return have == null ? 0 : have.getInt("nums");
+            }
         }
 
         /// <summary>
@@ -69,24 +81,26 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Compose: the recipe's materials for its target, which comes at the recipe's rate (in
-        /// hundredths of a percent); the answer says whether it succeeded. An unknown recipe, or one
-        /// the bag cannot pay for, is refused.
+        /// Compose: the recipe of the game's table (ItemCompose.csv: id, type, typeName, target,
+        /// targetNum, material "itemId|count", rate in hundredths of a percent, remarks) takes its
+        /// material for its target, which comes at the recipe's rate; the answer says whether it
+        /// succeeded. An unknown recipe, or one the bag cannot pay for, is refused.
         /// </summary>
         [Reply(20, Module)]
         static void Compose(GameTcpServer.Connection con, Packet request)
         {
-            JSONObject recipe = (JSONObject)con.State.Part("itemCompose");
-            string key = request.jsonObj.getInt("composeId").ToString();
-            if (!recipe.has(key) || !Pay(con, recipe.getJSONObject(key).getJSONObject("materials")))
+            string[] recipe = PlayerState.Table("Data/Config/ItemCompose.csv").Find(row => row[0] == request.jsonObj.getInt("composeId").ToString());
+            JSONObject materials = new JSONObject();
+            if (recipe != null)
+                materials.put(recipe[5].Split('|')[0], int.Parse(recipe[5].Split('|')[1]));
+            if (recipe == null || !Pay(con, materials))
             {
                 con.Refuse(request, GameTcpServer.Refused);
                 return;
             }
-            recipe = recipe.getJSONObject(key);
-            bool success = new Random().Next(10000) < recipe.getInt("rate");
+            bool success = new Random().Next(10000) < int.Parse(recipe[6]);
             if (success)
-                Give(con, recipe.getString("target"), recipe.getInt("targetNum"));
+                Give(con, recipe[3], int.Parse(recipe[4]));
             con.Send(request.cmdid, request.module, success);
         }
     }

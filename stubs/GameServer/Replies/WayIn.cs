@@ -18,6 +18,7 @@ namespace GameServer
             con.Send((int)ITEM_OP.OPEN_SYS_STATE_LIST, (byte)Utility.ServerModule.SYS_OPEN_STATE, con.State.Part("guide"));
             Mail.PushList(con);
             con.Send(-2, 44, con.State.Part("firstRecharge"));
+            con.Send((int)NetMesType.NetCmd.SMSG_GIFT_BEGIN_PUSH, (byte)NetMesType.NetModule.GIFT_BAG, con.State.Part("giftBag"));
             con.Send(-1, (byte)NetCore.OperateIdx.ACTIVE, con.State.Part("activities"));
             con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, con.State.Part("activityInit"));
             con.Send(-1, (byte)MsgFaction.MISSION_OP, con.State.Part("mission"));
@@ -27,6 +28,7 @@ namespace GameServer
             JSONObject vip = (JSONObject)con.State.Part("vip");
             vip.put("vipLv", ((JSONObject)con.State.Part("summoner")).getInt("vip"));
             con.Send(-1, 44, vip);
+            Spring.PushTimes(con);
         }
 
         /// <summary>
@@ -94,17 +96,6 @@ namespace GameServer
             content.put("value", summoner.getInt("staminaNums"));
             content.put("times", energy.getInt("times"));
             content.put("lastValueTime", energy.getLong("lastValueTime"));
-            con.Send(request.cmdid, request.module, content);
-        }
-
-        /// <summary>
-        /// Players near the player in the main city: the stand-in has one player, so none.
-        /// </summary>
-        [Reply((int)SocketCmd.NEAR_PLAYER, (int)AuthType.VALIDATED)]
-        static void NearPlayers(GameTcpServer.Connection con, Packet request)
-        {
-            var content = new JSONObject();
-            content.put("playerList", new JSONArray());
             con.Send(request.cmdid, request.module, content);
         }
 
