@@ -183,6 +183,11 @@ public class UILevelAgent
         {
             record.UpdateRecord(levelId, star, old != null ? old.enterCount + 1 : 1, old != null ? (int)old.buyCount : 0, old != null ? (int)old.resetTime : 0);
         }
+        // The opening level has no score screen: it ends in the character creation.
+        if (levelId == LevelLogicFactory.YINDAO)
+        {
+            return;
+        }
 
         UIPanelLevelScoreNew2.ScoreCxt cxt = new UIPanelLevelScoreNew2.ScoreCxt();
         cxt.star = star;

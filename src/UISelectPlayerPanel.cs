@@ -102,6 +102,7 @@ public class UISelectPlayerPanel : UIPanelBase
             m_uiScene = NGUIManager.instance.selectPlayerAgent.m_selectPlayerScene;
             // Lets a failed create reply show the controls again.
             NGUIManager.instance.selectPlayerAgent.ResetUIPanel = SetUIActive;
+            NGUIManager.instance.selectPlayerAgent.SendFactionRecommend();
         }
         if (m_uiScene != null)
         {

@@ -50,7 +50,7 @@ namespace PackTool
 
 		static List<PrefabData> sWaitList = new List<PrefabData>();
 
-		public static PrefabData Load(string name, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = true, bool bSync = false)
+		public static PrefabData Load(string name, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = false, bool bSync = false)
 		{
 			return LoadAsyncGroup(DefaultGroup, name, fun, funp, isInstantiate, bSync);
 		}
@@ -58,20 +58,20 @@ namespace PackTool
 		/// <summary>
 		/// Like Load, but the caller holds a reference on the prefab until it calls SubRef.
 		/// </summary>
-		public static PrefabData LoadAsync(string name, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = true, bool bSync = false)
+		public static PrefabData LoadAsync(string name, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = false, bool bSync = false)
 		{
 			PrefabData d = Load(name, fun, funp, isInstantiate, bSync);
 			d.AddRef();
 			return d;
 		}
 
-		public static PrefabData LoadAsyncGroup(string group, string name, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = true, bool bSync = false)
+		public static PrefabData LoadAsyncGroup(string group, string name, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = false, bool bSync = false)
 		{
 			PrefabData d = LoadAsyncFullPath(FullPath(group, name), fun, funp, isInstantiate, bSync);
 			return d;
 		}
 
-		public static PrefabData LoadAsyncFullPath(string path, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = true, bool bSync = false)
+		public static PrefabData LoadAsyncFullPath(string path, ResourcesEnd<GameObject> fun = null, object funp = null, bool isInstantiate = false, bool bSync = false)
 		{
 			PrefabData data = new PrefabData() { fun = fun, funp = funp, isInstantiate = isInstantiate };
 			++CurrentLoading;

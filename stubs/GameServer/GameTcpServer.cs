@@ -107,7 +107,11 @@ namespace GameServer
                 Send(request.cmdid, request.module, code, null);
             }
 
-            void Send(int cmd, byte module, int code, object content)
+            /// <summary>
+            /// Sends {code, content} as the packet (cmd, module): a refusal whose handler reads
+            /// its content before its code.
+            /// </summary>
+            public void Send(int cmd, byte module, int code, object content)
             {
                 var json = new JSONObject();
                 json.put("code", code);

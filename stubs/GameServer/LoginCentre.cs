@@ -92,7 +92,7 @@ namespace GameServer
         JSONObject ServerList(string userId)
         {
             var servers = (JSONArray)mState.Part("servers");
-            var summoner = (JSONObject)mState.Part("summoner");
+            var summoner = (JSONObject)mState.Account(userId).Part("summoner");
             for (int i = 0; i < servers.Count(); i++)
             {
                 servers.getJSONObject(i).put("ip", "127.0.0.1");
@@ -104,7 +104,10 @@ namespace GameServer
             role.put("level", summoner.getInt("level"));
             role.put("name", summoner.getString("name"));
             var roles = new JSONArray();
-            roles.put(role);
+            if (summoner.getString("name").Length == 0)
+                role = new JSONObject();
+            else
+                roles.put(role);
             var userRoles = new JSONObject();
             userRoles.put("userId", userId);
             userRoles.put("preRole", role);

@@ -14,6 +14,7 @@ namespace GameServer
     {
         public readonly JSONObject Json;
         readonly object mLock = new object();
+        readonly Dictionary<string, PlayerState> mAccounts = new Dictionary<string, PlayerState>();
 
         PlayerState(JSONObject json)
         {
@@ -23,6 +24,33 @@ namespace GameServer
         public static PlayerState Load(string path)
         {
             return new PlayerState(new JSONObject(File.ReadAllText(path)));
+        }
+
+        /// <summary>
+        /// The state of the account userId signs in with: this one for the player of player.json
+        /// (its summoner's owner); any other user id is an account of its own, made on its first
+        /// sign-in as new: this state with the parts of "newAccount" in place of its own (a
+        /// summoner with no first hero and no name), the user id its owner.
+        /// </summary>
+        public PlayerState Account(string userId)
+        {
+            lock (mLock)
+            {
+                if (string.IsNullOrEmpty(userId) || userId == Json.getJSONObject("summoner").getLong("owner").ToString())
+                    return this;
+                PlayerState account;
+                if (!mAccounts.TryGetValue(userId, out account))
+                {
+                    JSONObject json = new JSONObject(Json.ToString());
+                    foreach (var part in json.getJSONObject("newAccount"))
+                        json.put(part.Key, part.Value);
+                    json.getJSONObject("summoner").put("owner", long.Parse(userId));
+                    json.getJSONObject("summoner").put("userid", userId);
+                    account = new PlayerState(json);
+                    mAccounts.Add(userId, account);
+                }
+                return account;
+            }
         }
 
         /// <summary>

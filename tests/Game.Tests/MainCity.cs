@@ -23,10 +23,33 @@ public static class MainCity
     /// </summary>
     public static void Run(Type testClass, string scenario)
     {
+        Run(testClass, scenario, nameof(Boot));
+    }
+
+    /// <summary>
+    /// Runs the static method scenario of testClass in a fresh start signed in with a new account
+    /// (a user id the servers' stand-in has no player for): it starts when the login panel's Enter
+    /// is tapped, where the game takes a new account its own way.
+    /// </summary>
+    public static void RunNewAccount(Type testClass, string scenario)
+    {
+        Environment.SetEnvironmentVariable("NTUNISDK_UID", "10002");
+        try
+        {
+            Run(testClass, scenario, nameof(Enter));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("NTUNISDK_UID", null);
+        }
+    }
+
+    static void Run(Type testClass, string scenario, string boot)
+    {
         sContext = new FreshStart();
         try
         {
-            Invoke(typeof(MainCity), nameof(Boot));
+            Invoke(typeof(MainCity), boot);
             Invoke(testClass, scenario);
         }
         finally
@@ -79,6 +102,16 @@ public static class MainCity
     /// </summary>
     static void Boot()
     {
+        Enter();
+        if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null && !MainThread.instance.roomManager.isChangeing, 60))
+            throw new Exception("the main city did not open");
+    }
+
+    /// <summary>
+    /// In the context: the servers' stand-in, the start at the logo scene, the login panel's Enter.
+    /// </summary>
+    static void Enter()
+    {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "main-city-" + Guid.NewGuid().ToString("N")));
         int loginPort = FreePort();
         Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
@@ -87,8 +120,6 @@ public static class MainCity
         if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null && LoginManager.Instance.login_state_flag, 60))
             throw new Exception("the login panel did not offer a server");
         Click(((LoginGamePanel)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL)).enterButton.gameObject);
-        if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null && !MainThread.instance.roomManager.isChangeing, 60))
-            throw new Exception("the main city did not open");
     }
 
     /// <summary>

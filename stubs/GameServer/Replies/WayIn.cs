@@ -5,11 +5,12 @@ namespace GameServer
     {
         /// <summary>
         /// Login: the answer, then the pushes of the way in, summoner data first since the others
-        /// are stored on it.
+        /// are stored on it; the connection is answered from the state of the user id signed in.
         /// </summary>
         [Reply(1, (int)ProtocolCode.REQUEST)]
         static void Login(GameTcpServer.Connection con, Packet request)
         {
+            con.State = con.State.Account(request.jsonObj.optString("userid"));
             con.Send(request.cmdid, request.module, null);
             con.Send((int)ServerMessageCode.SUMMONER, (byte)ProtocolCode.REQUEST, con.State.Part("summoner"));
             con.Send(2, 2, new JSONObject());
@@ -41,6 +42,8 @@ namespace GameServer
         static void Relogin(GameTcpServer.Connection con, Packet request)
         {
             GameTcpServer.Connection old = con.Previous;
+            if (old != null)
+                con.State = old.State;
             JSONObject summoner = (JSONObject)con.State.Part("summoner");
             if (old == null || request.jsonObj.getLong("playId") != summoner.getLong("owner"))
             {

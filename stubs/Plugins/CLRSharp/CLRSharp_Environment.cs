@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using Mono.Cecil.Cil;
 
 // Stand-in for the L# (CLRSharp) hot-script interpreter (plain: it interprets nothing). LoadModule
-// loads no script, so only the host's own (system) types are known: GetType(Type) wraps them, and
-// GetType(name) finds no script type and answers null.
+// runs the script module as .NET code, loaded beside the host's own assemblies; its types and the
+// host's (system) types are reached by reflection: GetType(Type) wraps a host type, GetType(name)
+// a type of the module (null when no module is loaded or it has no such type).
 namespace CLRSharp
 {
     public class CLRSharp_Environment
@@ -13,6 +16,7 @@ namespace CLRSharp
         public ICLRSharp_Logger logger { get; private set; }
 
         private readonly Dictionary<Type, ICLRType> systemTypes = new Dictionary<Type, ICLRType>();
+        private Assembly module;
 
         public CLRSharp_Environment(ICLRSharp_Logger logger)
         {
@@ -21,13 +25,18 @@ namespace CLRSharp
 
         public void LoadModule(Stream dllStream, Stream pdbStream, ISymbolReaderProvider debugInfoLoader)
         {
-            logger.Log_Warning("CLRSharp stand-in: no interpreter, the script module is not loaded");
+            module = AssemblyLoadContext.GetLoadContext(typeof(CLRSharp_Environment).Assembly).LoadFromStream(dllStream);
         }
 
         public ICLRType GetType(string fullname)
         {
-            logger.Log_Error("CLRSharp stand-in: no script type " + fullname);
-            return null;
+            Type type = module == null ? null : module.GetType(fullname);
+            if (type == null)
+            {
+                logger.Log_Error("CLRSharp stand-in: no script type " + fullname);
+                return null;
+            }
+            return GetType(type);
         }
 
         public ICLRType GetType(Type systemType)

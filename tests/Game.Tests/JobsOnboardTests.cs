@@ -1,0 +1,96 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The onboarding of a new account (job 2) and the story's dialogues (job 40), as the player meets
+/// them, against the servers' stand-in.
+/// </summary>
+[Collection("EngineLoop")]
+public class JobsOnboardTests
+{
+    [Fact]
+    public void ANewAccountFightsTheOpeningLevelCreatesItsHeroAndIsGuidedInTheCity()
+    {
+        MainCity.RunNewAccount(typeof(JobsOnboardTests), nameof(NewAccount));
+    }
+
+    /// <summary>
+    /// Job 2: a user id the stand-in has no player for signs in.
+    /// </summary>
+    static void NewAccount()
+    {
+        UIPlotTalkPanel plot = null;
+        Assert.True(MainCity.StepUntil(() => (plot = MainCity.Shown<UIPlotTalkPanel>("plot")) != null
+            && plot.contentLabel.text == "Wolves have crossed the border. I must drive them off!", 60), "the opening level's story did not show");
+        Assert.Equal("100000", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        Assert.True(MainCity.StepUntil(() => plot.contentLabel.text == "Grr... this wood is ours now."), "the story's next line did not show");
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlotTalkPanel>("plot") == null, 20), "the story did not end");
+
+        UISelectPlayerPanel select = null;
+        Assert.True(MainCity.StepUntil(() => (select = MainCity.Shown<UISelectPlayerPanel>("UISelectPlayerPanel")) != null
+            && select.m_roleBtnList[0].gameObject.activeSelf, 90), "the opening level did not lead to the character creation");
+        Assert.Equal(new[] { "Swordsman", "Archer", "Mage" }, select.m_roleNames.Select(l => l.text));
+        MainCity.Click(select.m_roleBtnList[0].gameObject);
+        Assert.Equal("Swordsman", select.m_destriptionTitle.text);
+        Assert.NotEqual("", select.m_nameLabel.text);
+
+        select.m_nameInput.value = "";
+        MainCity.Click(select.m_sureBtn.gameObject);
+        Assert.True(MainCity.Hinted("Please enter a name."), "an empty name was not refused");
+
+        select.m_nameInput.value = "Alice";
+        MainCity.Click(select.m_sureBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("That name is already taken.") && select.m_sureBtn.gameObject.activeSelf), "a taken name was not refused");
+
+        select.m_nameInput.value = "Rowan";
+        MainCity.Click(select.m_sureBtn.gameObject);
+        UIPanelMainCity city = null;
+        Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
+            && !MainThread.instance.roomManager.isChangeing, 60), "the created hero did not reach the main city");
+        Assert.Equal("Rowan", city.label_roleName.text);
+        Assert.Equal("101", GameData.instance.summoner.firstHeroId);
+
+        Assert.True(MainCity.StepUntil(() => Object.FindObjectsOfType<UIModuleOpen>().Any(o => o.gameObject.activeInHierarchy
+            && o.m_descriptionLabel.text == "Get Stronger is open: the ways to make your hero stronger."), 20), "no module was announced");
+        UIPanelMainCity.MainCityIcon stronger = city.GetIcon(SystemManager.SystemEnum.ToStronger);
+        Assert.True(MainCity.StepUntil(() => stronger.IsShow), "the announced module's icon did not show");
+        Assert.False(city.GetIcon(SystemManager.SystemEnum.hero).IsShow);
+        UIGuideMask mask = null;
+        Assert.True(MainCity.StepUntil(() => (mask = Object.FindObjectsOfType<UIGuideMask>().FirstOrDefault(m => m.m_handObj.activeInHierarchy)) != null
+            && GuideWords() == "Tap Get Stronger to see how your hero grows.", 30), "the first guide did not start");
+        Assert.Equal(stronger.button.transform.position, mask.m_handObj.transform.position);
+        Read();
+        MainCity.Click(stronger.button.gameObject);
+        UIToStrongerPanel panel = null;
+        Assert.True(MainCity.StepUntil(() => (panel = MainCity.Shown<UIToStrongerPanel>("UIToStrongerPanel")) != null, 20), "the icon did not open get stronger");
+        UIToStrongerItem[] items = panel.m_uiToStrongerTypeList[0].m_itemsGrid.GetComponentsInChildren<UIToStrongerItem>();
+        Assert.Equal(new[] { "Clear levels for exp and gear", "Upgrade your hero's gear", "Level your hero's skills" }, items.Select(i => i.m_moduleName.text));
+        Assert.True(MainCity.StepUntil(() => GuideWords() == "Clearing levels is the surest way to grow. Tap here."), "the guide did not go on to the levels");
+        Assert.Equal(items[0].m_moduleBtn.transform.position, mask.m_handObj.transform.position);
+        Read();
+
+        MainCity.Click(items[1].m_moduleBtn.gameObject);
+        Assert.True(MainCity.Hinted("功能未解锁"), "a locked way was not refused");
+        MainCity.Click(items[0].m_moduleBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP) != null, 20), "the way did not lead to the world map");
+        Assert.True(MainCity.StepUntil(() => NGUIManager.instance.uiGuideAgent.IsHasSendFinishedGuide("1001") && !UIGuideMgr.IsGuidePlaying), "the guide was not recorded as done");
+    }
+
+    /// <summary>
+    /// The guide's words now on screen.
+    /// </summary>
+    static string GuideWords()
+    {
+        HUDBigSpirit spirit = HUDBigSpirit.s_curHudBigSprite;
+        return spirit != null && spirit.gameObject.activeInHierarchy && spirit.m_middleTips.gameObject.activeSelf ? spirit.m_middleTips.m_tipsLabel.text : null;
+    }
+
+    /// <summary>
+    /// The player reads what the screen shows before tapping on.
+    /// </summary>
+    static void Read()
+    {
+        MainCity.StepUntil(() => false, 1);
+    }
+}
