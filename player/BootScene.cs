@@ -58,7 +58,8 @@ public static class BootScene
         main.AddComponent<ShareSDK>();
         MainThread mainThread = main.AddComponent<MainThread>();
 
-        // The camera rig: "Camera" holds the three preset cameras (GameCameraController.Type).
+        // The camera rig: "Camera" holds the three preset cameras (GameCameraController.Type),
+        // tagged MainCamera: the one SetCamera shows is the scene's Camera.main.
         GameObject host = new GameObject("GameCameraHost");
         host.SetActive(false);
         GameCameraController cameraCtrl = host.AddComponent<GameCameraController>();
@@ -68,6 +69,7 @@ public static class BootScene
         for (int i = 0; i < presets.Length; i++)
         {
             cameraCtrl.m_cams[i] = Child(rig, presets[i]).AddComponent<Camera>();
+            cameraCtrl.m_cams[i].tag = "MainCamera";
         }
         cameraCtrl.currentCamera = cameraCtrl.m_cams[0];
         // The sound listener's follower, which the scene holds beside the cameras.

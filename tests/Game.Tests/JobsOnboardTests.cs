@@ -77,6 +77,53 @@ public class JobsOnboardTests
         Assert.True(MainCity.StepUntil(() => NGUIManager.instance.uiGuideAgent.IsHasSendFinishedGuide("1001") && !UIGuideMgr.IsGuidePlaying), "the guide was not recorded as done");
     }
 
+    [Fact]
+    public void TheCitysNpcsTalkAndTheSmithLeadsToTheForge()
+    {
+        MainCity.Run(typeof(JobsOnboardTests), nameof(CityNpcs));
+    }
+
+    /// <summary>
+    /// Job 40: the city's people (room/Zhucheng.xml) stand in the city. A tap on the elder starts
+    /// his talk, whose line shows and ends; a tap on the smith shows his line with the way to his
+    /// work, which opens the equipment screen.
+    /// </summary>
+    static void CityNpcs()
+    {
+        CityNpcController elder = null, smith = null;
+        Assert.True(MainCity.StepUntil(() => (elder = Npc("npc_elder")) != null && (smith = Npc("npc_smith")) != null, 20), "the city's people are not there");
+
+        Tap(elder.transform.position);
+        UIPlotTalkPanel plot = null;
+        string[] lines = { "Welcome to the city. Speak to me whenever you are lost.", "The border is quiet today. Train while you can." };
+        Assert.True(MainCity.StepUntil(() => (plot = MainCity.Shown<UIPlotTalkPanel>("plot")) != null && lines.Contains(plot.contentLabel.text)), "the elder did not talk");
+        Assert.Equal("[66ceff]Elder Rowe", plot.rightItem.nameLab.text);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlotTalkPanel>("plot") == null && !PlotManager.IsPlaying, 20), "the elder's talk did not end");
+
+        Tap(smith.transform.position);
+        Assert.True(MainCity.StepUntil(() => (plot = MainCity.Shown<UIPlotTalkPanel>("plot")) != null
+            && plot.contentLabel.text == "A good blade wants good care. Let me see your gear." && plot.m_moduleEntryBtn.gameObject.activeInHierarchy), "the smith did not offer his work");
+        Assert.Equal("Show me my gear", plot.m_entryLabel.text);
+        MainCity.Click(plot.m_moduleEntryBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_EQUIP_INFO) != null
+            && MainCity.Shown<UIPlotTalkPanel>("plot") == null), "the smith's way did not open the equipment");
+    }
+
+    static CityNpcController Npc(string roleId)
+    {
+        return Object.FindObjectsOfType<CityNpcController>().FirstOrDefault(n => n.m_roleID == roleId);
+    }
+
+    /// <summary>
+    /// A tap on the screen where the world shows the point (no UI under the finger).
+    /// </summary>
+    static void Tap(Vector3 world)
+    {
+        UICamera.lastEventPosition = Camera.main.WorldToScreenPoint(world + Vector3.up * 0.5f);
+        UICamera.Notify(InputHandler.Instance.gameObject, "OnPress", true);
+        UICamera.Notify(InputHandler.Instance.gameObject, "OnPress", false);
+    }
+
     /// <summary>
     /// The guide's words now on screen.
     /// </summary>
