@@ -108,10 +108,12 @@ public class JobsGuildTests
     /// the player's level locked), the teams published on the team channel and the attempts left.
     /// Creating without a dungeon chosen, or joining a full team, is refused; a team with room is
     /// joined and left; a team led by the player and started (not full, so it asks) goes into its
-    /// dungeon with its members' fighting data (the level itself is the battle's).
+    /// dungeon with its members' fighting data, its three goblins are beaten, and the win's gold and
+    /// drop show on the score screen and come into the player's money and bag.
     /// </summary>
     static void TeamDungeon()
     {
+        int gold = GameData.instance.summoner.money.GetById(0), ingots = GameData.instance.summoner.bag.GetItemByID("41002");
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.teamLevel).button.gameObject);
         UIPanelTeamInstance dungeons = null;
@@ -154,6 +156,14 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => TeamAgent.getTeammateList() != null && TeamAgent.getTeammateList().Count == 1
             && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_TEAM_INFORMATION) == null), "the team did not go into its dungeon");
         Assert.Equal("Player", TeamAgent.getTeammateList()[0].name);
+
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicFriendTeam && !MainThread.instance.roomManager.isChangeing
+            && MainThread.instance.roleManager.GetRoles().Count(r => r.m_team == IObject.Team.Enemy) == 3, 30), "the dungeon did not load with its goblins");
+        UIPanelLevelScoreNew2 score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 60), "the dungeon was not won");
+        Assert.Equal("200", score.m_gold.text);
+        Assert.Equal(gold + 200, GameData.instance.summoner.money.GetById(0));
+        Assert.Equal(ingots + 1, GameData.instance.summoner.bag.GetItemByID("41002"));
     }
 
     /// <summary>
