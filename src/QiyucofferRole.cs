@@ -4,6 +4,7 @@ public class QiyuCofferRole : BaseRole
 {
     public QiyuCofferRole(RolePrototype prototype, Vector3 pos, Vector3 rot)
     {
+        InitNew();
         CreateObject(prototype, pos, Quaternion.Euler(rot), Team.Enemy, false);
     }
 

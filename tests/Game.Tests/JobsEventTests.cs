@@ -175,7 +175,8 @@ public class JobsEventTests
     /// <summary>
     /// Job 37: a sweep (from a go-to link to a three-star level) meets the goblin merchant and the
     /// vault guard; when its rewards are closed, the encounter tips show one after the other. The
-    /// adventure icon then opens the guard's coffer (its gold and time left), which is let go (it
+    /// adventure icon then opens the guard's coffer (its gold and time left), whose guard is fought
+    /// in its level for the gold its lost HP drops, paid and shown on the score screen (the coffer
     /// shows timed out when opened again); the qiyuShop icon opens the merchant, whose potions are
     /// bought for 500 gold, and whose ingots, dearer than the diamonds held, show their price in red
     /// and stay unsold.
@@ -208,11 +209,18 @@ public class JobsEventTests
         Assert.True(MainCity.StepUntil(() => (coffer = MainCity.Shown<UIPanelQiyuCoffer>("qiyuCoffer")) != null), "the coffer did not open");
         Assert.Equal("1500", coffer.reward.text);
         Assert.Contains(coffer.endTime.text, new[] { "57分钟", "58分钟" });
-        MainCity.Click(coffer.btnLeaveCoffer.gameObject);
-        Assert.True(MainCity.StepUntil(() => !coffer.gameObject.activeSelf));
-        MainCity.StepUntil(() => false, 1);
+        int before = Money(0);
+        MainCity.Click(coffer.btnEnterCoffer.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicQiyuCoffer logic && logic.boss != null && !MainThread.instance.roomManager.isChangeing, 30),
+            "the coffer's level did not load with its guard");
+        UIPanelLevelScoreNew2 score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 90), "the coffer's fight did not end");
+        Assert.True(QiyuAgent.obtainGold > 0 && Money(0) == before + QiyuAgent.obtainGold, "the guard's gold was not paid");
+        Assert.Equal(QiyuAgent.obtainGold.ToString(), score.mGrid.GetChild(0).Find("item").GetComponent<UIItemIcon>().itemNum.text);
+        MainCity.Click(score.m_touchClose.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing, 30), "the score screen did not lead back to the city");
         MainCity.Click(adventure.button.gameObject);
-        Assert.True(MainCity.StepUntil(() => coffer.gameObject.activeSelf && coffer.endTime.text == "已超时"), "the coffer was not let go");
+        Assert.True(MainCity.StepUntil(() => coffer.gameObject.activeSelf && coffer.endTime.text == "已超时"), "the coffer was not gone");
         Assert.False(coffer.btnEnterCoffer.isEnabled);
         coffer.ClosePanelImmediate();
 
