@@ -148,7 +148,9 @@ public class JobsPvpTests
     /// <summary>
     /// The cross-server arena's icon opens its screen with the player's rank and score and the
     /// players ranked before; without fights a fight is refused, a bought fight costs its
-    /// diamonds; the history lists the fights with their servers, and a fight goes to its start.
+    /// diamonds; the history lists the fights with their servers, and a fight goes to its start and
+    /// its level, where the hero beats Cera; the score screen shows the score won, and the win's
+    /// medals come into the bag.
     /// </summary>
     static void CrossArena()
     {
@@ -181,10 +183,17 @@ public class JobsPvpTests
         Assert.Equal("East 1", history.m_group.GetItem<UIMobaRecordItem>(0).serve.text);
         history.ClosePanel();
 
+        int medals = GameData.instance.summoner.bag.GetItemByID("30212");
         MainCity.Click(cross.m_fightBtn.gameObject);
         RingStart start = null;
         Assert.True(MainCity.StepUntil(() => (start = MainCity.Shown<RingStart>("RingStart")) != null && start.m_nameLable.text == "Cera"), "the fight did not start");
         Assert.Equal("Local 2", start.m_serNameLable.text);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicCrossServerPvP && MainCity.Shown<UIGameArenaPanel>("game_ArenaNew") != null
+            && MainThread.instance.roleManager.GetRoles().FindAll(r => r.m_team == IObject.Team.Enemy).Count == 1, 30), "the cross-server level did not load");
+        RingScore score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 60), "the cross-server fight did not end");
+        Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+30", 10), "the score won did not show");
+        Assert.Equal(medals + 4, GameData.instance.summoner.bag.GetItemByID("30212"));
     }
 
     /// <summary>

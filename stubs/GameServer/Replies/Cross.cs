@@ -130,6 +130,42 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The fight's end ({succ, pkId}): it pays one of the fights left; a win adds cross.winScore
+        /// to the player's score and gives cross.winReward (pushed into the bag), a loss takes
+        /// cross.lostScore. The answer tells the result, the rewards and the score changed. An
+        /// unknown opponent, or no fight left, is refused.
+        /// </summary>
+        [Reply(4, Module)]
+        static void Result(GameTcpServer.Connection con, Packet request)
+        {
+            bool won = request.jsonObj.getBoolean("succ");
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject cross = con.State.Json.getJSONObject("cross"), hub = con.State.Json.getJSONObject("arena").getJSONObject("hub");
+                if (Opponents.Find(con, request.jsonObj.getLong("pkId")) == null || hub.getInt("csShowFightNum") <= 0)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                hub.put("csShowFightNum", hub.getInt("csShowFightNum") - 1);
+                int change = cross.getInt(won ? "winScore" : "lostScore");
+                cross.put("score", cross.getInt("score") + (won ? change : -change));
+                var rewards = new JSONArray();
+                if (won)
+                {
+                    JSONObject reward = cross.getJSONObject("winReward");
+                    Items.Give(con, reward.getString("id"), reward.getInt("nums"));
+                    rewards.put(new JSONObject().put("code", reward.getString("id")).put("amount", reward.getInt("nums")));
+                }
+                content.put("success", won);
+                content.put("rewards", rewards);
+                content.put("changeScore", change);
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
         /// The fight history, as the player state keeps it.
         /// </summary>
         [Reply(5, Module)]
