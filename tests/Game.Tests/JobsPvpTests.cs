@@ -199,7 +199,9 @@ public class JobsPvpTests
     /// <summary>
     /// The brawl's icon opens its screen with the player's dan, score and rank and the opponents
     /// offered; without fights a fight is refused, a bought fight costs its diamonds; the records
-    /// list the fights, and a fight goes to its start.
+    /// list the fights, and a fight goes to its start and its level, where the hero beats Arlo and
+    /// his crystal; the score screen shows the streak's score won, and the dan's win reward comes
+    /// into the bag.
     /// </summary>
     static void Brawl()
     {
@@ -230,9 +232,15 @@ public class JobsPvpTests
         Assert.False(brawl.m_tipNewRecord.activeSelf);
         records.ClosePanel();
 
+        int coins = GameData.instance.summoner.bag.GetItemByID("30225");
         MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(0).btnFight.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null && NGUIManager.instance.mobaAgent.m_fightSummonerData != null), "the fight did not start");
         Assert.Equal("Arlo", NGUIManager.instance.mobaAgent.m_fightSummonerData.name);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicMoba && !MainThread.instance.roomManager.isChangeing, 30), "the brawl's level did not load");
+        RingScore score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the brawl did not end");
+        Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+150", 10), "the score won did not show");
+        Assert.Equal(coins + 15, GameData.instance.summoner.bag.GetItemByID("30225"));
     }
 
     /// <summary>

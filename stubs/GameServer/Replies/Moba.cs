@@ -67,6 +67,44 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The fight's end ({id, isWin}): it pays one of the fights left; a win counts in the win
+        /// streak (winNum) and adds the score of the streak reached (moba/MobaWin.csv: winCount,
+        /// score, the row of the most wins reached), a loss ends the streak; the dan's win or loss
+        /// reward (moba/MobaDan.csv's fightWinRewordId, fightLostRewordId) comes to the bag. The
+        /// answer tells the dan, the result and the score won. Without a fight left it is refused.
+        /// </summary>
+        [Reply((int)MobaCmd.MobaFightFinish, (int)MsgFaction.MOBA)]
+        static void FightFinish(GameTcpServer.Connection con, Packet request)
+        {
+            bool won = request.jsonObj.getInt("isWin") == 1;
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject moba = con.State.Json.getJSONObject("moba");
+                if (moba.getInt("challengesNum") <= 0)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                moba.put("challengesNum", moba.getInt("challengesNum") - 1);
+                moba.put("winNum", won ? moba.getInt("winNum") + 1 : 0);
+                int score = 0;
+                foreach (string[] row in PlayerState.Table("Data/Config/moba/MobaWin.csv"))
+                    if (won && int.Parse(row[0]) <= moba.getInt("winNum"))
+                        score = int.Parse(row[1]);
+                moba.put("integral", moba.getInt("integral") + score);
+                string[] dan = PlayerState.Table("Data/Config/moba/MobaDan.csv").Find(row => row[0] == moba.getInt("dan").ToString());
+                Rewards.Give(con, dan[won ? 4 : 6]);
+                content.put("beforeDan", moba.getInt("dan"));
+                content.put("currentDan", moba.getInt("dan"));
+                content.put("integral", score);
+                content.put("isWin", won ? 1 : 0);
+                content.put("list", new JSONArray());
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
         /// Buy one more fight: the buy costs the diamonds of its row (by the buys made); the answer
         /// says it was bought. A buy the table has no row for is refused, and a cost the diamonds
         /// cannot pay.
