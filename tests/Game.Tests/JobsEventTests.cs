@@ -173,7 +173,7 @@ public class JobsEventTests
     }
 
     /// <summary>
-    /// Job 37: a sweep (from a go-to link to a three-star level) meets the goblin merchant and the
+    /// Job 37: a sweep (from the Wolf Den task's Go, on the three-star Forest Path) meets the goblin merchant and the
     /// vault guard; when its rewards are closed, the encounter tips show one after the other. The
     /// adventure icon then opens the guard's coffer (its gold and time left), whose guard is fought
     /// in its level for the gold its lost HP drops, paid and shown on the score screen (the coffer
@@ -187,9 +187,8 @@ public class JobsEventTests
         int Money(int id) => GameData.instance.summoner.money.GetById(id);
         int potions = bag.GetItemByID("50101"), ingots = bag.GetItemByID("41002");
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        UIPanelMapNew.OpenByLevelId("10101");
-        UIPanelLevelSelectNew select = null;
-        Assert.True(MainCity.StepUntil(() => (select = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) as UIPanelLevelSelectNew) != null));
+        UIPanelLevelSelectNew select = JobsBattleTests.OpenWolfDen();
+        JobsBattleTests.Choose(select, "Forest Path");
         MainCity.Click(select.m_btnSaoDang.gameObject);
         UIPanelSaoDang sweep = null;
         Assert.True(MainCity.StepUntil(() => (sweep = MainCity.Shown<UIPanelSaoDang>("SaoDangPage")) != null), "the sweep rewards did not show");
@@ -199,8 +198,8 @@ public class JobsEventTests
         Assert.Equal("神秘商店", tip.m_name.text);
         Assert.True(MainCity.StepUntil(() => { UICamera.Notify(tip.gameObject, "OnPress", true); return tip.m_name.text == "金库看守"; }), "the coffer was not told");
         Assert.True(MainCity.StepUntil(() => { UICamera.Notify(tip.gameObject, "OnPress", true); return !tip.gameObject.activeSelf; }));
-        UIPanelLevelSelectNew.Close();
-        UIPanelMapNew.Close();
+        MainCity.Click(((UIPanelMapNew)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP)).closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) == null), "the world map did not close");
 
         UIPanelMainCity.MainCityIcon adventure = city.GetIcon(SystemManager.SystemEnum.adventure);
         Assert.True(MainCity.StepUntil(() => adventure.IsShow), "the adventure icon did not show");
