@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The war studio's modes (jobs 32-36), each from the main city as the player reaches it, against
-/// the servers' stand-in, up to the entry of the mode's level.
+/// the servers' stand-in, through the mode's level to its result.
 /// </summary>
 [Collection("EngineLoop")]
 public class JobsModesTests
@@ -26,7 +26,8 @@ public class JobsModesTests
     /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
     /// costs diamonds and adds one, a refresh brings other opponents. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
-    /// level, are refused; the first enters the gold boss's stage.
+    /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
+    /// on the score screen and in the player's money.
     /// </summary>
     static void WarStudio()
     {
@@ -64,9 +65,14 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No challenges are left today.")), "the spent difficulty was not refused");
         MainCity.Click(items[2].doneButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("20级开启【】")), "the locked difficulty was not refused");
+        int gold = GameData.instance.summoner.money.GetById(Money.GOLD);
         MainCity.Click(items[0].doneButton.gameObject);
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossGoldOrEscaped, 20), "the gold boss's stage was not entered");
         Assert.Equal("play_jinbi_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        UIPanelLevelScoreNew2 score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 90), "the gold boss was not beaten");
+        Assert.Equal("500", score.m_gold.text);
+        Assert.Equal(gold + 500, GameData.instance.summoner.money.GetById(Money.GOLD));
     }
 
     [Fact]
@@ -77,7 +83,8 @@ public class JobsModesTests
 
     /// <summary>
     /// Job 34: the SuoYaoTa icon opens the war studio and the tower, which shows the floor reached
-    /// and today's fatigue (75 of 100) with the team; start enters the floor's level.
+    /// and today's fatigue (75 of 100) with the team; start enters the floor's level. The floor won
+    /// fills the fatigue, so the tower's end shows the floor passed and leads back to the city.
     /// </summary>
     static void DemonTower()
     {
@@ -92,6 +99,12 @@ public class JobsModesTests
         MainCity.Click(tower.m_startBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicSuoYaoTa, 20), "the floor was not entered");
         Assert.Equal("play_suoyaota_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        SuoYaoTaEnd end = null;
+        Assert.True(MainCity.StepUntil(() => (end = MainCity.Shown<SuoYaoTaEnd>("SuoYaoTaEnd")) != null, 90), "the floor was not won");
+        Assert.Equal("1/3", end.m_progressLabel.text);
+        Assert.Equal(2, NGUIManager.instance.suoYaoTaAgent.LayerNum);
+        MainCity.Click(end.m_closeBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing, 30), "leaving did not lead back to the city");
     }
 
     [Fact]
@@ -149,7 +162,8 @@ public class JobsModesTests
     /// Job 33: the chaoShenZhiLu icon opens the war studio and the road's tiers, the first passed
     /// (selected, with its wave's rewards), the second open and the third locked. Starting the
     /// locked one and sweeping below the VIP level are refused; starting the second begins its run
-    /// on the stand-in and enters its first wave's level.
+    /// on the stand-in and enters its first wave's level; the wave won shows its reward, given into
+    /// the bag, and leaving leads back to the city.
     /// </summary>
     static void RoadToGodhood()
     {
@@ -175,6 +189,14 @@ public class JobsModesTests
         CSZLLevel hud = null;
         Assert.True(MainCity.StepUntil(() => (hud = MainCity.Shown<CSZLLevel>("CSZLevel")) != null), "the run's screen did not show");
         Assert.StartsWith("1-", hud.m_waveInfo.text);
+        int powder = GameData.instance.summoner.bag.GetItemByID("41001");
+        CSZLReward2 reward = null;
+        Assert.True(MainCity.StepUntil(() => (reward = MainCity.Shown<CSZLReward2>("CSZLReward2")) != null, 60), "the first wave was not won");
+        Assert.Equal("第1层", reward.m_lblWave.text);
+        Assert.Equal(1, reward.m_rewardGroup.Count);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == powder + 2), "the wave's reward was not granted");
+        MainCity.Click(reward.m_btnLeave.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing, 30), "leaving did not lead back to the city");
     }
 
     [Fact]
@@ -188,7 +210,8 @@ public class JobsModesTests
     /// the fights left. The ranking lists the player's level band with his own place, and another
     /// band on its tab. A fight first asks for the gold boost, paid in gold; the gem boost is
     /// refused without the diamonds; the team with empty places is asked about, and going on
-    /// enters the dragon's level.
+    /// enters the dragon's level. The dragon beaten shows the player's place and the damage done,
+    /// the stages' rewards are given, and leaving leads back to the city.
     /// </summary>
     static void LittleDragon()
     {
@@ -226,5 +249,14 @@ public class JobsModesTests
         MainCity.Click(confirm.mButton_Cancel.gameObject);
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossSmallDragon, 20), "the dragon's level was not entered");
         Assert.Equal("play_xiaolong1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        int scales = GameData.instance.summoner.bag.GetItemByID("30223");
+        UILittleDragonOverStatusPanel over = null;
+        Assert.True(MainCity.StepUntil(() => (over = MainCity.Shown<UILittleDragonOverStatusPanel>("UILittleDragonOverStatusPanel")) != null, 120), "the dragon's fight did not end");
+        Assert.Equal("2", over.over_status.my_rank_label.text);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("30223") == scales + 30), "the stages' rewards were not granted");
+        Assert.True(MainCity.StepUntil(() => over.leave_room_button.enabled, 30), "leaving was not offered");
+        Assert.Equal("100.00%", over.over_status.m_precent_text.text);
+        MainCity.Click(over.leave_room_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing, 30), "leaving did not lead back to the city");
     }
 }
