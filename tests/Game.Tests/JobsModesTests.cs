@@ -24,7 +24,8 @@ public class JobsModesTests
     /// <summary>
     /// Job 32: the warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
     /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
-    /// costs diamonds and adds one, a refresh brings other opponents. The gold boss's tile lists
+    /// costs diamonds and adds one, a refresh brings other opponents; one of them robbed, the fight
+    /// won gives the robbery's reward into the bag and leads back to the city. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
     /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
     /// on the score screen and in the player's money.
@@ -52,7 +53,20 @@ public class JobsModesTests
         Assert.False(robbery.btnBuyCount.isEnabled);
         MainCity.Click(robbery.btnRefresh.gameObject);
         Assert.True(MainCity.StepUntil(() => robbery.opGroup.m_itemExList[0].GetComponentInChildren<UILabel>().text == "Bob Lv.8 1500"), "the opponents were not refreshed");
-        MainCity.Click(robbery.btnClose.gameObject);
+        int powder = GameData.instance.summoner.bag.GetItemByID("41001");
+        MainCity.Click(robbery.opGroup.m_itemExList[0].gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null), "the robbery did not start");
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossRune, 30), "the robbery's level was not entered");
+        RingScore robbed = null;
+        Assert.True(MainCity.StepUntil(() => (robbed = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the robbery did not end");
+        Assert.Equal(powder + 2, GameData.instance.summoner.bag.GetItemByID("41001"));
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            MainCity.Click(robbed.mBtnTouch.gameObject);
+            return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing;
+        }, 30), "the robbery did not lead back to the city");
+        Tap(SystemManager.SystemEnum.warStudio);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel")) != null), "the hub did not open again");
 
         MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.GoldBoss).attackButton.gameObject);
         UIWarStudioChooseDifficultyPanel choice = null;
