@@ -24,11 +24,11 @@ public class JobsModesTests
     /// <summary>
     /// Job 32: the warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
     /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
-    /// costs diamonds and adds one, a refresh brings other opponents; one of them robbed, the fight
-    /// won gives the robbery's reward into the bag and leads back to the city. The gold boss's tile lists
+    /// costs diamonds and adds one, a refresh brings other opponents; one of them robbed, the end of
+    /// the fight gives the robbery's reward if it is won and leads back to the city. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
     /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
-    /// on the score screen and in the player's money.
+    /// on the score screen and in the player's money, and its card flip leads back to the city.
     /// </summary>
     static void WarStudio()
     {
@@ -59,7 +59,9 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossRune, 30), "the robbery's level was not entered");
         RingScore robbed = null;
         Assert.True(MainCity.StepUntil(() => (robbed = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the robbery did not end");
-        Assert.Equal(powder + 2, GameData.instance.summoner.bag.GetItemByID("41001"));
+        // The fight is even (the same hero, two levels apart), so either end may come; a win shows
+        // the reward and gives it.
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == powder + (robbed.mRewardInfoTitleGO.activeSelf ? 2 : 0)), "the robbery's reward was not given as shown");
         Assert.True(MainCity.StepUntil(() =>
         {
             MainCity.Click(robbed.mBtnTouch.gameObject);
@@ -87,6 +89,16 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 90), "the gold boss was not beaten");
         Assert.Equal("500", score.m_gold.text);
         Assert.Equal(gold + 500, GameData.instance.summoner.money.GetById(Money.GOLD));
+        MainCity.Click(score.m_touchClose.gameObject);
+        UIPanelLevelRewardNew flip = null;
+        Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
+        MainCity.Click(flip.cards[0].m_button.gameObject);
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            if (flip.CanTouchClose())
+                MainCity.Click(flip.m_touchClose.gameObject);
+            return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing;
+        }, 30), "the flip did not lead back to the city");
     }
 
     [Fact]
