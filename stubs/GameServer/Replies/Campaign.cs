@@ -5,6 +5,15 @@ namespace GameServer
     static class Campaign
     {
         /// <summary>
+        /// A lost battle's details, sent before the next level is entered: the client waits for no
+        /// answer.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_BATTLE_LOST, GameTcpServer.BarrierModule)]
+        static void BattleLost(GameTcpServer.Connection con, Packet request)
+        {
+        }
+
+        /// <summary>
         /// Sweep: a three-star level, once a ticket (sweep.ticket) is paid for each run; every run
         /// gives the level's gold (pushed as the new currency, -3 of module 2) and drops, and is
         /// counted in barrierTimes, and the encounters met at its end are told (qiyu). A level not

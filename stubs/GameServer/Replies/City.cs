@@ -48,5 +48,14 @@ namespace GameServer
             for (int i = 0; i < notices.Count(); i++)
                 con.Send(-1, 22, notices.getJSONObject(i));
         }
+
+        /// <summary>
+        /// The registration for near players cancelled on leaving the city: the client waits for no
+        /// answer.
+        /// </summary>
+        [Reply((int)SocketCmd.NEAR_PLAYER_CANCEL, (int)AuthType.VALIDATED)]
+        static void CancelNearPlayers(GameTcpServer.Connection con, Packet request)
+        {
+        }
     }
 }
