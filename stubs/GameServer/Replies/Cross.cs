@@ -76,17 +76,8 @@ namespace GameServer
             {
                 JSONObject cross = con.State.Json.getJSONObject("cross"), hub = con.State.Json.getJSONObject("arena").getJSONObject("hub");
                 int bought = cross.getInt("haveBuyTime");
-                string[] buy = PlayerState.Table("Data/Config/ShowFightBuyNeedItem.csv").Find(row => row[0] == (bought + 1).ToString());
-                if (buy == null)
-                {
-                    con.Refuse(request, GameTcpServer.Refused);
+                if (!Ring.PayBuy(con, request, "Data/Config/ShowFightBuyNeedItem.csv", bought))
                     return;
-                }
-                if (!con.AddMoney(0, -int.Parse(buy[1].Split('|')[1])))
-                {
-                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
-                    return;
-                }
                 cross.put("haveBuyTime", bought + 1);
                 hub.put("csShowFightNum", hub.getInt("csShowFightNum") + 1);
                 con.Send(request.cmdid, request.module, Fights(con));

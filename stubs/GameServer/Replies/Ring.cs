@@ -43,21 +43,33 @@ namespace GameServer
             {
                 JSONObject ring = con.State.Json.getJSONObject("ring");
                 int bought = ring.getInt("haveBuyTime");
-                string[] buy = PlayerState.Table("Data/Config/ring/BuyNeedItem.csv").Find(row => row[0] == (bought + 1).ToString());
-                if (buy == null)
-                {
-                    con.Refuse(request, GameTcpServer.Refused);
+                if (!PayBuy(con, request, "Data/Config/ring/BuyNeedItem.csv", bought))
                     return;
-                }
-                if (!con.AddMoney(0, -int.Parse(buy[1].Split('|')[1])))
-                {
-                    con.Refuse(request, GameTcpServer.NotEnoughMoney);
-                    return;
-                }
                 ring.put("haveBuyTime", bought + 1);
                 ring.put("canPKTime", ring.getInt("canPKTime") + 1);
             }
             con.Send(request.cmdid, request.module, Mine(con));
+        }
+
+        /// <summary>
+        /// Pays the diamonds of the next buy of the day (a table of rows: buy, "type|cost"); a buy
+        /// the table has no row for, or a cost the diamonds cannot pay, is refused (the caller holds
+        /// the lock).
+        /// </summary>
+        internal static bool PayBuy(GameTcpServer.Connection con, Packet request, string table, int bought)
+        {
+            string[] buy = PlayerState.Table(table).Find(row => row[0] == (bought + 1).ToString());
+            if (buy == null)
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return false;
+            }
+            if (!con.AddMoney(0, -int.Parse(buy[1].Split('|')[1])))
+            {
+                con.Refuse(request, GameTcpServer.NotEnoughMoney);
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
