@@ -271,14 +271,14 @@ public class JobsBattleTests
     /// <summary>
     /// Job 5's arena fight: the hub's ladder lists Dorn (place 4) to challenge; the versus screen
     /// leads to the arena level with its own HUD (game_ArenaNew), where the hero beats Dorn; the
-    /// score screen shows the win's medals the server gave, its data button the heroes' damage
+    /// score screen shows the win's honour the server gave, its data button the heroes' damage
     /// (UIOverPanel), and its tap leads back to the city.
     /// </summary>
     static void ArenaFight()
     {
         Assert.True(MainCity.StepUntil(() => !MainThread.instance.roomManager.isChangeing, 30));
         SummonerDataMe summoner = GameData.instance.summoner;
-        int medals = summoner.bag.GetItemByID("30212");
+        int honour = summoner.arenaHonour;
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.arena).button.gameObject);
         UIPanelArenaMain hub = null;
@@ -296,7 +296,7 @@ public class JobsBattleTests
         RingScore score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 60), "the arena fight did not end");
         Assert.False(MainThread.instance.roleManager.battlePlayer.isdeath);
-        Assert.Equal(medals + 3, summoner.bag.GetItemByID("30212"));
+        Assert.Equal(honour + 20, summoner.arenaHonour);
 
         Assert.True(MainCity.StepUntil(() => score.m_btnData.gameObject.activeSelf, 20));
         MainCity.Click(score.m_btnData.gameObject);

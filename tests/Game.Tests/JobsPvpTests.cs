@@ -9,9 +9,9 @@ using Xunit;
 public class JobsPvpTests
 {
     [Fact]
-    public void TheStaminaPackIsBoughtWithGoldAndUsedForEnergyAndTheCutEnergyTileOpensItsGame()
+    public void TheStaminaPackIsBoughtWithGoldAndUsedForEnergyAndALowCutBringsLittleEnergy()
     {
-        MainCity.Run(typeof(JobsPvpTests), nameof(Stamina));
+        RunAt("13:00", nameof(Stamina));
     }
 
     [Fact]
@@ -33,9 +33,26 @@ public class JobsPvpTests
     }
 
     [Fact]
-    public void LadderRankingButtonShowsTheLadderBoardAndTheRingTab()
+    public void LadderRankingButtonShowsEachBoardAndAFullCutBringsTheMostEnergy()
     {
-        MainCity.Run(typeof(JobsPvpTests), nameof(Leaderboards));
+        RunAt("18:30", nameof(Leaderboards));
+    }
+
+    /// <summary>
+    /// Runs the scenario with the servers' clock at that time of today (the energy cutting's
+    /// windows are 12:00-14:00 and 18:00-20:00).
+    /// </summary>
+    static void RunAt(string clock, string scenario)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock);
+        try
+        {
+            MainCity.Run(typeof(JobsPvpTests), scenario);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+        }
     }
 
     [Fact]
@@ -47,8 +64,9 @@ public class JobsPvpTests
     /// <summary>
     /// The energy "+" of the main city opens the stamina pack with the server's price and buys
     /// left; a buy pays the gold and brings the pack, the next price and one buy less; using the
-    /// pack brings its 60 energy, which the city shows. The war studio's cut-energy tile opens the
-    /// energy cutting, which names its next time window.
+    /// pack brings its 60 energy, which the city shows. At 13:00 the war studio's cut-energy tile
+    /// opens the energy cutting, which names its next time window; a cut of a low score (100)
+    /// brings the low score's 5 energy, and a second cut in the same window is refused.
     /// </summary>
     static void Stamina()
     {
@@ -81,7 +99,32 @@ public class JobsPvpTests
         MainCity.Click(tile.attackButton.gameObject);
         UIPaneCutEnergy cut = null;
         Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
-        Assert.Matches("1[28]:00-(14|20):00$", cut.m_time.text);
+        Assert.EndsWith("18:00-20:00", cut.m_time.text);
+        Cut(cut, 1000000, "100", "5", 165);
+        MainCity.Click(cut.m_start.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("energy_cut_over"))), "a second cut in the window was not refused");
+        Assert.Equal(165, RoleEnergyAgent.CurValue);
+    }
+
+    /// <summary>
+    /// A cut: its start, swipes over the game of that length in all, the score and the energy the
+    /// reward shows when the game ends, the energy after it; a tap closes the reward.
+    /// </summary>
+    static void Cut(UIPaneCutEnergy cut, int swipes, string score, string energy, int energyAfter)
+    {
+        MainCity.Click(cut.m_start.gameObject);
+        Assert.True(MainCity.StepUntil(() => cut.m_game.m_drag.enabled), "the cutting did not start");
+        for (int i = 0; i < 5; i++)
+            UICamera.Notify(cut.m_game.m_drag.gameObject, "OnDrag", new Vector2(swipes / 5, 0));
+        UIPaneCutEnergyReward reward = null;
+        Assert.True(MainCity.StepUntil(() => (reward = MainCity.Shown<UIPaneCutEnergyReward>("CutEnergyReward")) != null
+            && reward.m_score.text == score && reward.m_energy.text.EndsWith(energy), 25), "the cut's reward did not show");
+        Assert.Equal(energyAfter, RoleEnergyAgent.CurValue);
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            MainCity.Click(reward.m_touch.gameObject);
+            return MainCity.Shown<UIPaneCutEnergyReward>("CutEnergyReward") == null;
+        }), "the reward did not close");
     }
 
     /// <summary>
@@ -150,7 +193,7 @@ public class JobsPvpTests
     /// players ranked before; without fights a fight is refused, a bought fight costs its
     /// diamonds; the history lists the fights with their servers, and a fight goes to its start and
     /// its level, where the hero beats Cera; the score screen shows the score won, and the win's
-    /// medals come into the bag.
+    /// cross medals (the screen's and its shop's currency) come into the bag.
     /// </summary>
     static void CrossArena()
     {
@@ -173,7 +216,7 @@ public class JobsPvpTests
         MainCity.Click(cross.m_buyBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeSelf && confirm.mText.text.Contains("20 diamonds")), "no price to confirm");
         MainCity.Click(confirm.mButton_OK.gameObject);
-        Assert.True(MainCity.StepUntil(() => cross.m_crossTime.text == "1"), "the bought fight did not show");
+        Assert.True(MainCity.StepUntil(() => cross.m_crossTime.text == "1" && Hinted("One more fight bought.")), "the bought fight did not show");
         Assert.Equal(80, GameData.instance.summoner.money.GetById(1));
 
         MainCity.Click(cross.m_historyBtn.gameObject);
@@ -183,7 +226,7 @@ public class JobsPvpTests
         Assert.Equal("East 1", history.m_group.GetItem<UIMobaRecordItem>(0).serve.text);
         history.ClosePanel();
 
-        int medals = GameData.instance.summoner.bag.GetItemByID("30212");
+        int medals = GameData.instance.summoner.bag.GetItemByID("30226");
         MainCity.Click(cross.m_fightBtn.gameObject);
         RingStart start = null;
         Assert.True(MainCity.StepUntil(() => (start = MainCity.Shown<RingStart>("RingStart")) != null && start.m_nameLable.text == "Cera"), "the fight did not start");
@@ -193,7 +236,7 @@ public class JobsPvpTests
         RingScore score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 60), "the cross-server fight did not end");
         Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+30", 10), "the score won did not show");
-        Assert.Equal(medals + 4, GameData.instance.summoner.bag.GetItemByID("30212"));
+        Assert.Equal(medals + 4, GameData.instance.summoner.bag.GetItemByID("30226"));
     }
 
     /// <summary>
@@ -245,7 +288,9 @@ public class JobsPvpTests
 
     /// <summary>
     /// The ladder's ranking button opens the leaderboards on the ladder's board: its players by
-    /// place, the player's place and grade; the ring's tab shows the ring's board by score.
+    /// place, the player's place and grade; each other tab shows its board: power, stars, level,
+    /// brawl score, ring score, cross-server score and the guilds by level. At 18:30 the war
+    /// studio's energy cutting, cut to its full score, brings the full score's 40 energy.
     /// </summary>
     static void Leaderboards()
     {
@@ -265,13 +310,43 @@ public class JobsPvpTests
         Assert.True(MainCity.StepUntil(() => boards.m_myRankNum.text == "3" && Rows(boards.m_ringRanking).Length == 4), "the ring's board did not show");
         Assert.Equal("1500", boards.m_myRankValue.text);
         Assert.Equal(new[] { "Cera", "Arlo", GameData.instance.summoner.name, "Bryn" }, Rows(boards.m_ringRanking));
+
+        string me = GameData.instance.summoner.name;
+        foreach (var tab in new[] {
+            (boards.m_prowerRanking, "5", "1200", new[] { "Arlo 2400", "Bryn 2100", "Cera 1900", "Dorn 1600", me + " 1200" }),
+            (boards.m_mapStarsRanking, "5", "3", new[] { "Arlo 30", "Bryn 24", "Cera 12", "Dorn 6", me + " 3" }),
+            (boards.m_levelRanking, "1", "10", new[] { me + " 10", "Arlo 5", "Bryn 4", "Cera 3", "Dorn 2" }),
+            (boards.m_mobaRanking, "12", "320", new[] { "Arlo 610", "Bryn 480", me + " 320", "Cera 250" }),
+            (boards.m_crosspvpRanking, "4", "", new[] { "Arlo(Local 2) 2400", "Bryn(East 1) 2200", "Cera(Local 2) 1900", me + "(Local 1) 1350", "Dorn(East 1) 1100" }),
+            (boards.m_unionRanking, "", "", new[] { "Tigers 5", "Dragons 3", "Owls 1" }) })
+        {
+            MainCity.Click(tab.Item1.m_rankingBtn.gameObject);
+            Assert.True(MainCity.StepUntil(() => boards.m_myRankNum.text == tab.Item2 && Rows(tab.Item1, true).Length == tab.Item4.Length), "a board did not show: " + tab.Item4[0]);
+            Assert.Equal(tab.Item3, boards.m_myRankValue.text);
+            Assert.Equal(tab.Item4, Rows(tab.Item1, true));
+        }
+        Assert.Equal("1", boards.m_unionRanking.m_rankingListObj.GetComponentInChildren<UIRankingItem>().m_countLabel.text);
+
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
+        UIActivityBossItem tile = null;
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIWarStudioPanel>("WarStudioPanel") != null
+            && (tile = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel").GetUIActivityItem(WarStudioBossType.CutEnergy)) != null), "the war studio did not show the cut-energy tile");
+        MainCity.Click(tile.attackButton.gameObject);
+        UIPaneCutEnergy cut = null;
+        Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
+        Assert.EndsWith("12:00-14:00", cut.m_time.text);
+        Cut(cut, 100000000, "1000", "40", 140);
     }
 
-    static string[] Rows(UIRankingPanel.UIRankingInfo board)
+    /// <summary>
+    /// The names the board's rows show, with the value each shows after it.
+    /// </summary>
+    static string[] Rows(UIRankingPanel.UIRankingInfo board, bool values = false)
     {
         var names = new System.Collections.Generic.List<string>();
         foreach (UIRankingItem row in board.m_rankingListObj.GetComponentsInChildren<UIRankingItem>())
-            names.Add(row.m_name.text);
+            names.Add(row.m_name.text + (!values ? "" : " " + (row.m_prowerLabel.gameObject.activeSelf ? row.m_prowerLabel.text : row.m_labelValue.text)));
         return names.ToArray();
     }
 

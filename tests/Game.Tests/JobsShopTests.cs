@@ -22,7 +22,7 @@ public class JobsShopTests
     }
 
     [Fact]
-    public void TheRingMedalShopExchangesMedalsAndRefusesWithoutEnough()
+    public void TheRingHonourAndCrossShopsExchangeTheirCurrenciesAndRefuseWithoutEnough()
     {
         MainCity.Run(typeof(JobsShopTests), nameof(MedalShop));
     }
@@ -127,7 +127,9 @@ public class JobsShopTests
     /// <summary>
     /// Job 22: arena, its ring, the ring's medal shop: two potions for 20 of the 30 medals, which
     /// the goods' exchanges left show; the ingot (25 medals) is refused for the medals, with the
-    /// game's text.
+    /// game's text. The ladder's honour shop: two potions for 40 of the 50 honour, the ingot (60)
+    /// refused; a refresh pays the refresh token, then shows the diamonds' price. The cross-server
+    /// arena's medal shop: two exp books for 20 of the 25 medals, the ingot (40) refused.
     /// </summary>
     static void MedalShop()
     {
@@ -145,24 +147,69 @@ public class JobsShopTests
         Assert.True(MainCity.StepUntil(() => (shop = MainCity.Shown<UIDuiHuanPanel>("UIDuiHuanPanel")) != null
             && shop.duiHuanShopData.duihuanItemList.itemObjList.Count == 2), "the medal shop did not list its goods");
         UIDuiHuanChooseBuyNum choose = ((UIDuiHuanNormalData)shop.duiHuanShopData).chooseBuyNum;
-        UIDuiHuanItem potion = shop.duiHuanShopData.duihuanItemList.GetOneActive<UIDuiHuanItem>(0);
-
-        MainCity.Click(potion.button_duihuan.gameObject);
-        MainCity.Click(choose.button_addNum.gameObject);
-        Assert.Equal("20", choose.costRmbText.text);
-        MainCity.Click(choose.button_buy.gameObject);
-        Assert.True(MainCity.StepUntil(() => potion.todayLimit.text.EndsWith("3/5")), "the exchange did not come back");
-        Assert.Equal(10, GameData.instance.summoner.bag.GetItemByID("30212"));
+        Exchange(shop.duiHuanShopData.duihuanItemList.GetOneActive<UIDuiHuanItem>(0), choose, "20", "30212", 10, "3/5");
         Assert.Equal(2, GameData.instance.summoner.bag.GetItemByID("50101"));
-
-        UIDuiHuanItem ingot = shop.duiHuanShopData.duihuanItemList.GetOneActive<UIDuiHuanItem>(1);
-        MainCity.Click(ingot.button_duihuan.gameObject);
-        MainCity.Click(choose.button_buy.gameObject);
-        Assert.True(MainCity.StepUntil(() => System.Array.Exists(NGUIManager.instance.hintPanel.hintManager.GetComponentsInChildren<UILabel>(true),
-            l => l.text == "Ring Medal数量不足")), "the ingot was not refused for the medals");
+        Refused(shop.duiHuanShopData.duihuanItemList.GetOneActive<UIDuiHuanItem>(1), choose, "Ring Medal数量不足");
         Assert.Equal(0, GameData.instance.summoner.bag.GetItemByID("41002"));
 
         shop.ClosePanel();
         Assert.True(MainCity.StepUntil(() => ring.m_medalNumLabel.text == "10"), "the ring did not show the medals left");
+        ring.ClosePanel();
+
+        MainCity.Click(hub.botton_enterQualifying.gameObject);
+        UIArenaGamePanel ladder = null;
+        Assert.True(MainCity.StepUntil(() => (ladder = MainCity.Shown<UIArenaGamePanel>("arenaQuality")) != null && ladder.m_honorNum.text == "50"), "the ladder did not show the honour");
+        MainCity.Click(ladder.m_duiHuanBtn.gameObject);
+        UIDuiHuanShenMiData honourShop = null;
+        Assert.True(MainCity.StepUntil(() => (shop = MainCity.Shown<UIDuiHuanPanel>("UIDuiHuanPanel")) != null
+            && (honourShop = (UIDuiHuanShenMiData)shop.shenMiShopData).gameObject.activeSelf && honourShop.duihuanItemList.itemObjList.Count == 2), "the honour shop did not list its goods");
+        Assert.Equal("1", honourShop.buttonRefreshNum.text);
+        Exchange(honourShop.duihuanItemList.itemObjList[0].GetComponent<UIDuiHuanItem>(), choose, "40", "30019", 10, "3/5");
+        Assert.Equal(4, GameData.instance.summoner.bag.GetItemByID("50101"));
+        Refused(honourShop.duihuanItemList.itemObjList[1].GetComponent<UIDuiHuanItem>(), choose, "Honour数量不足");
+        Assert.Equal(0, GameData.instance.summoner.bag.GetItemByID("41002"));
+        MainCity.Click(honourShop.button_refresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => honourShop.buttonRefreshNum.text == "20" && NGUIManager.instance.duihuanAgent.nowInfo.shopInfoList[501].canConvertTimes == 5), "the refresh did not restore the goods");
+        Assert.Equal(0, GameData.instance.summoner.bag.GetItemByID("30020"));
+        shop.ClosePanel();
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIDuiHuanPanel>("UIDuiHuanPanel") == null && ladder.m_honorNum.text == "10"), "the ladder did not show the honour left");
+        ladder.ClosePanel();
+        hub.ClosePanel();
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.CrossFight).button.gameObject);
+        UIPanelCross cross = null;
+        Assert.True(MainCity.StepUntil(() => (cross = MainCity.Shown<UIPanelCross>("CrossFight")) != null && cross.m_iconNum.text == "25"), "the cross-server arena did not show its medals");
+        MainCity.Click(cross.m_duihuanBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => (shop = MainCity.Shown<UIDuiHuanPanel>("UIDuiHuanPanel")) != null && shop.duiHuanShopData.gameObject.activeSelf
+            && shop.duiHuanShopData.duihuanItemList.itemObjList.Count == 2), "the cross medal shop did not list its goods");
+        Exchange(shop.duiHuanShopData.duihuanItemList.GetOneActive<UIDuiHuanItem>(0), choose, "20", "30226", 5, "3/5");
+        Assert.Equal(2, GameData.instance.summoner.bag.GetItemByID("50102"));
+        Refused(shop.duiHuanShopData.duihuanItemList.GetOneActive<UIDuiHuanItem>(1), choose, "Cross Medal数量不足");
+        shop.ClosePanel();
+        Assert.True(MainCity.StepUntil(() => cross.m_iconNum.text == "5"), "the cross-server arena did not show the medals left");
+    }
+
+    /// <summary>
+    /// Two of the goods exchanged: the price of two, then the currency left and the goods'
+    /// exchanges left.
+    /// </summary>
+    static void Exchange(UIDuiHuanItem goods, UIDuiHuanChooseBuyNum choose, string price, string currency, int currencyLeft, string left)
+    {
+        MainCity.Click(goods.button_duihuan.gameObject);
+        MainCity.Click(choose.button_addNum.gameObject);
+        Assert.Equal(price, choose.costRmbText.text);
+        MainCity.Click(choose.button_buy.gameObject);
+        Assert.True(MainCity.StepUntil(() => UIGetItemNum.GetitemNum(currency) == currencyLeft && goods.todayLimit.text.EndsWith(left)), "the exchange did not come back");
+    }
+
+    /// <summary>
+    /// One of the goods refused with the game's text.
+    /// </summary>
+    static void Refused(UIDuiHuanItem goods, UIDuiHuanChooseBuyNum choose, string text)
+    {
+        MainCity.Click(goods.button_duihuan.gameObject);
+        MainCity.Click(choose.button_buy.gameObject);
+        Assert.True(MainCity.StepUntil(() => System.Array.Exists(NGUIManager.instance.hintPanel.hintManager.GetComponentsInChildren<UILabel>(true), l => l.text == text)),
+            "the goods were not refused: " + text);
     }
 }

@@ -1,6 +1,9 @@
 // Stand-in for the game's servers: the exchange shops (module 53, MODULE_BM_SHOP), from
-// player.json's "exchange" (by shop: the exchanges made today, the shop's daily limit (-1: none) and
-// each goods' "left:limit") and the goods' prices of the game's Shop/ShopItem.csv.
+// player.json's "exchange" (by shop: the exchanges made today, the shop's daily limit (-1: none),
+// its refreshes and each goods' "left:limit"), the goods' prices of the game's Shop/ShopItem.csv,
+// the refresh prices of Shop/Shop.csv and the shops' refresh time of xunbao/Config_qita.csv.
+using System;
+
 namespace GameServer
 {
     static class Exchange
@@ -8,8 +11,9 @@ namespace GameServer
         const byte Module = 53;
 
         /// <summary>
-        /// A shop's goods ({shopId}): {type, convertTimes, convertLimit, endDate, refTime,
-        /// convertGoods: ["goodsId:left:limit"]}. A shop the stand-in does not keep is refused.
+        /// A shop's goods ({shopId}): {type, convertTimes, convertLimit, endDate (the shops' next
+        /// refresh, Store:refTime's "sec min hour * * *"), refTime, convertGoods:
+        /// ["goodsId:left:limit"]}. A shop the stand-in does not keep is refused.
         /// </summary>
         [Reply(7, Module)]
         static void ShopGoods(GameTcpServer.Connection con, Packet request)
@@ -21,17 +25,54 @@ namespace GameServer
                 con.Refuse(request, GameTcpServer.Refused);
                 return;
             }
+            con.Send(request.cmdid, request.module, Goods(shopId, shop));
+        }
+
+        static JSONObject Goods(string shopId, JSONObject shop)
+        {
             var goods = new JSONArray();
             foreach (string id in JSONObject.getNames(shop.getJSONObject("goods")))
                 goods.put(id + ":" + shop.getJSONObject("goods").getString(id));
+            string[] cron = PlayerState.Table("Data/Config/xunbao/Config_qita.csv").Find(row => row[2] == "Store:refTime")[3].Split(' ');
+            DateTime refresh = Clock.Now.Date.Add(new TimeSpan(int.Parse(cron[2]), int.Parse(cron[1]), int.Parse(cron[0])));
             var content = new JSONObject();
             content.put("type", int.Parse(shopId));
             content.put("convertTimes", shop.getInt("convertTimes"));
             content.put("convertLimit", shop.getInt("convertLimit"));
-            content.put("endDate", 0);
-            content.put("refTime", 0);
+            content.put("endDate", new DateTimeOffset(refresh > Clock.Now ? refresh : refresh.AddDays(1)).ToUnixTimeMilliseconds());
+            content.put("refTime", shop.optInt("refTime"));
             content.put("convertGoods", goods);
-            con.Send(request.cmdid, request.module, content);
+            return content;
+        }
+
+        /// <summary>
+        /// A paid refresh ({shopId}): the shop's first refresh price (Shop.csv) while the player
+        /// holds its item, else its second, brings each goods' exchanges back to their limit; the
+        /// answer is the shop's goods. A shop without a refresh price, or a price the player
+        /// cannot pay, is refused.
+        /// </summary>
+        [Reply(8, Module)]
+        static void Refresh(GameTcpServer.Connection con, Packet request)
+        {
+            string shopId = request.jsonObj.getInt("shopId").ToString();
+            string[] row = PlayerState.Table("Data/Config/Shop/Shop.csv").Find(r => r[0] == shopId);
+            lock (con.State)
+            {
+                JSONObject shop = con.State.Json.getJSONObject("exchange").optJSONObject(shopId);
+                string[] price = row == null || row[7].Length == 0 ? null : row[7].Split('|');
+                if (price != null && Items.Count(con, price[0]) == 0 && row[8].Length > 0)
+                    price = row[8].Split('|');
+                if (shop == null || price == null || !Pay(con, price, 1))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                JSONObject goods = shop.getJSONObject("goods");
+                foreach (string id in JSONObject.getNames(goods))
+                    goods.put(id, goods.getString(id).Split(':')[1] + ":" + goods.getString(id).Split(':')[1]);
+                shop.put("refTime", shop.optInt("refTime") + 1);
+                con.Send(request.cmdid, request.module, Goods(shopId, shop));
+            }
         }
 
         /// <summary>
@@ -77,13 +118,16 @@ namespace GameServer
 
         /// <summary>
         /// Pays num times a price ({item, count}): gold (30001) and diamonds (30002) from the money,
-        /// other items from the bag; false, and no change, when it cannot be paid.
+        /// honour from the honour, other items from the bag; false, and no change, when it cannot
+        /// be paid.
         /// </summary>
         static bool Pay(GameTcpServer.Connection con, string[] price, int num)
         {
             long total = long.Parse(price[1]) * num;
             if (price[0] == "30001" || price[0] == "30002")
                 return con.AddMoney(price[0] == "30001" ? -total : 0, price[0] == "30002" ? -total : 0);
+            if (price[0] == Items.Honour)
+                return Items.AddHonour(con, -(int)total);
             return Items.Pay(con, new JSONObject().put(price[0], (int)total));
         }
     }

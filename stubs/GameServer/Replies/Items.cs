@@ -65,10 +65,38 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Puts nums of the item into the bag (push -2).
+        /// The ladder's honour, counted as this item (UIGetItemNum) but kept apart from the bag.
+        /// </summary>
+        public const string Honour = "30019";
+
+        /// <summary>
+        /// Adds honour (negative to pay) to the summoner's arenaHonour and pushes it (-5 of module 2,
+        /// as SummonerAgent reads it); false, and no change, when the honour cannot pay.
+        /// </summary>
+        public static bool AddHonour(GameTcpServer.Connection con, int honour)
+        {
+            lock (con.State)
+            {
+                JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                honour += summoner.getInt("arenaHonour");
+                if (honour < 0)
+                    return false;
+                summoner.put("arenaHonour", honour);
+                con.Send(-5, 2, honour);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Puts nums of the item into the bag (push -2); honour goes to the summoner's honour.
         /// </summary>
         public static void Give(GameTcpServer.Connection con, string id, int nums)
         {
+            if (id == Honour)
+            {
+                AddHonour(con, nums);
+                return;
+            }
             lock (con.State)
             {
                 JSONArray bag = con.State.Json.getJSONArray("bag");

@@ -1,6 +1,8 @@
 // Stand-in for the game's servers: the leaderboards (module MessageOPType, one command a board),
 // from the player state's standings: the ladder's ranks, the brawl's ranks and scores, the ring's
-// scores and the cross-server ranking. A page holds ten places.
+// scores, the cross-server ranking, the power, stars and level of the player and of "pvpPlayers",
+// and the guilds. A page holds ten places.
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -55,6 +57,18 @@ namespace GameServer
             var places = new List<KeyValuePair<long, int>>();
             foreach (string id in JSONObject.getNames(ids))
                 places.Add(new KeyValuePair<long, int>(long.Parse(id), ids.getInt(id)));
+            return places;
+        }
+
+        /// <summary>
+        /// Places by value, the highest first (1, 2, ...).
+        /// </summary>
+        static List<KeyValuePair<long, int>> ByValue(Dictionary<long, int> values)
+        {
+            var places = new List<KeyValuePair<long, int>>(values);
+            places.Sort((a, b) => b.Value.CompareTo(a.Value));
+            for (int i = 0; i < places.Count; i++)
+                places[i] = new KeyValuePair<long, int>(places[i].Key, i + 1);
             return places;
         }
 
@@ -132,12 +146,10 @@ namespace GameServer
             lock (con.State)
             {
                 JSONObject scores = con.State.Json.getJSONObject("ring").getJSONObject("scores");
-                var places = new List<KeyValuePair<long, int>>();
+                var values = new Dictionary<long, int>();
                 foreach (string id in JSONObject.getNames(scores))
-                    places.Add(new KeyValuePair<long, int>(long.Parse(id), -scores.getInt(id)));
-                places.Sort((a, b) => a.Value.CompareTo(b.Value));
-                for (int i = 0; i < places.Count; i++)
-                    places[i] = new KeyValuePair<long, int>(places[i].Key, i + 1);
+                    values[long.Parse(id)] = scores.getInt(id);
+                List<KeyValuePair<long, int>> places = ByValue(values);
                 string me = con.State.Json.getJSONObject("summoner").getString("owner");
                 content.put("rankMySelf", PlaceOf(places, long.Parse(me)));
                 content.put("ringSelf", scores.optInt(me));
@@ -173,6 +185,95 @@ namespace GameServer
                     entry.put("serverId", rows[id].getInt("serverId"));
                 }));
             }
+            con.Send(request.cmdid, request.module, content);
+        }
+        /// <summary>
+        /// A board of the player and "pvpPlayers" by a value of theirs (key), the highest first:
+        /// the page of its places (list) with each value (entryKey), the player's place and value
+        /// (selfKey).
+        /// </summary>
+        static void PlayersBoard(GameTcpServer.Connection con, Packet request, string list, string key, string entryKey, string selfKey, Func<JSONObject, int> mine)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                long me = con.State.Json.getJSONObject("summoner").getLong("owner");
+                var values = new Dictionary<long, int> { { me, mine(con.State.Json) } };
+                JSONArray players = con.State.Json.getJSONArray("pvpPlayers");
+                for (int i = 0; i < players.Count(); i++)
+                    values[players.getJSONObject(i).getLong("id")] = players.getJSONObject(i).getInt(key);
+                List<KeyValuePair<long, int>> places = ByValue(values);
+                content.put("rankMySelf", PlaceOf(places, me));
+                content.put(selfKey, values[me]);
+                content.put("needUpdateImi", false);
+                content.put(list, Page(con, places, request.jsonObj.getInt("page"), PlayerKeys, (entry, id) => entry.put(entryKey, values[id])));
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The power board: the player's power is the fight the ladder shows.
+        /// </summary>
+        [Reply((int)MessageID.MSG_FIGHT_RANKING, (int)MessageOPType.FIGHT_RANKING_RANKINFO)]
+        static void Power(GameTcpServer.Connection con, Packet request)
+        {
+            PlayersBoard(con, request, "fightRankList", "fight", "maxFight", "fightSelf", json => json.getJSONObject("arena").getJSONObject("ladder").getInt("fight"));
+        }
+
+        /// <summary>
+        /// The stars board: the player's stars are those of the levels won.
+        /// </summary>
+        [Reply((int)MessageID.MSG_BARRIERRANKING, (int)MessageOPType.BARRIERRANKING_RANKING_RANKINFO)]
+        static void Stars(GameTcpServer.Connection con, Packet request)
+        {
+            PlayersBoard(con, request, "barrierStarRank", "stars", "star", "starSelf", json =>
+            {
+                JSONObject barriers = json.getJSONObject("barriers").getJSONObject("barriers");
+                int stars = 0;
+                foreach (string id in JSONObject.getNames(barriers))
+                    stars += barriers.getInt(id);
+                return stars;
+            });
+        }
+
+        /// <summary>
+        /// The level board.
+        /// </summary>
+        [Reply((int)MessageID.MSG_LEVELRANKING, (int)MessageOPType.LEVELRANKING_RANKING_RANKINFO)]
+        static void Level(GameTcpServer.Connection con, Packet request)
+        {
+            PlayersBoard(con, request, "levelRankList", "level", "level", "levelSelf", json => json.getJSONObject("summoner").getInt("level"));
+        }
+
+        /// <summary>
+        /// The guild board: the guilds by level, then prosperity, with their members' number.
+        /// </summary>
+        [Reply((int)MessageID.MSG_UNION, (int)MessageOPType.UNION_RANKING)]
+        static void Guilds(GameTcpServer.Connection con, Packet request)
+        {
+            int page = request.jsonObj.getInt("page");
+            var list = new JSONArray();
+            lock (con.State)
+            {
+                JSONArray unions = con.State.Json.getJSONObject("guild").getJSONArray("unions");
+                var sorted = new List<JSONObject>();
+                for (int i = 0; i < unions.Count(); i++)
+                    sorted.Add(unions.getJSONObject(i));
+                sorted.Sort((a, b) => a.getInt("level") != b.getInt("level") ? b.getInt("level").CompareTo(a.getInt("level")) : b.getInt("prosperity").CompareTo(a.getInt("prosperity")));
+                for (int i = (page - 1) * PageSize; i >= 0 && i < sorted.Count && i < page * PageSize; i++)
+                {
+                    var entry = new JSONObject();
+                    entry.put("id", sorted[i].getLong("id"));
+                    entry.put("ranking", i + 1);
+                    entry.put("name", sorted[i].getString("name"));
+                    entry.put("level", sorted[i].getInt("level"));
+                    entry.put("count", sorted[i].getInt("inUnionerNum"));
+                    list.put(entry);
+                }
+            }
+            var content = new JSONObject();
+            content.put("needUpdateImi", false);
+            content.put("unionRankList", list);
             con.Send(request.cmdid, request.module, content);
         }
     }

@@ -123,18 +123,24 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The score of an energy-cutting game ({mark}): the game's reward (player.json's
-        /// cutEnergy.rewardId, a row of reward.csv whose energy item comes as energy, any other
-        /// item to the bag) and the time of this cut, which the cut-energy info (4 of module 4)
-        /// answers from then on. The answer is {date, rewardId}.
+        /// The score of an energy-cutting game ({mark}): the reward of the highest mark it reaches
+        /// (player.json's cutEnergy.rewards, mark -> a row of reward.csv, whose energy item comes as
+        /// energy, any other item to the bag) and the time of this cut, which the cut-energy info
+        /// (4 of module 4) answers from then on. The answer is {date, rewardId}.
         /// </summary>
         [Reply(5, 4)]
         static void CutEnergy(GameTcpServer.Connection con, Packet request)
         {
+            int mark = request.jsonObj.getInt("mark");
             var content = new JSONObject();
             lock (con.State)
             {
-                string rewardId = con.State.Json.getJSONObject("cutEnergy").getString("rewardId");
+                JSONObject rewards = con.State.Json.getJSONObject("cutEnergy").getJSONObject("rewards");
+                int reached = -1;
+                foreach (string least in JSONObject.getNames(rewards))
+                    if (int.Parse(least) <= mark && int.Parse(least) > reached)
+                        reached = int.Parse(least);
+                string rewardId = rewards.getString(reached.ToString());
                 foreach (string[] row in PlayerState.Table("Data/Config/reward.csv"))
                 {
                     string[] item = row[0] == rewardId ? row[2].Split('|') : new string[0];
@@ -143,7 +149,7 @@ namespace GameServer
                     else if (item.Length == 2)
                         Items.Give(con, item[0], int.Parse(item[1]));
                 }
-                long now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                long now = Clock.Millis;
                 con.State.Json.getJSONObject("energy").put("date", now);
                 content.put("date", now);
                 content.put("rewardId", rewardId);

@@ -66,12 +66,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Time sync: the server's clock, in milliseconds since 1970 (UTC).
+        /// Time sync: the server's clock (Clock), in milliseconds since 1970 (UTC).
         /// </summary>
         [Reply(1, 1)]
         static void TimeSync(GameTcpServer.Connection con, Packet request)
         {
-            con.Send(request.cmdid, request.module, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            con.Send(request.cmdid, request.module, Clock.Millis);
         }
 
         /// <summary>
