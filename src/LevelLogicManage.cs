@@ -75,6 +75,7 @@ public class LevelLogicManage
         BuffManager.buffPool.ClearPool();
 
         EffectCntManage.Clear();
+        RoleDropManage.Clear();
         LevelLogicRecord.instance.Reset();
     }
 

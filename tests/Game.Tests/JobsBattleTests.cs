@@ -107,10 +107,11 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Jobs 4 and 49: Wolf Den (6 stamina) loads its wave of three; the hero fights it on its own
-    /// and wins. The server's answer (3 stars, 150 gold, 2 ore) shows on the score screen and is
-    /// kept in the player's record, money and bag; a card of the flip is won, and the flip leads
-    /// back to the city.
+    /// Jobs 4 and 49, two levels in one session: Forest Path, then Wolf Den (6 stamina each, paid on
+    /// entry), each loads its wave of three; the hero fights it on its own and wins. The server's
+    /// answer (3 stars, the level's gold, exp and ore) shows on the score screen and is kept in the
+    /// player's record, money, exp and bag; a card of the flip is won, and the flip leads back to
+    /// the city.
     /// </summary>
     static void WinWolfDen()
     {
@@ -118,30 +119,51 @@ public class JobsBattleTests
         int gold = summoner.money.GetById(0);
         int ore = summoner.bag.GetItemByID("41003");
         int powder = summoner.bag.GetItemByID("41001");
+        long exp = summoner.exp;
         UIPanelLevelSelectNew select = OpenWolfDen();
+        Choose(select, "Forest Path");
+        Win(select, 100, 1, "41003", ore + 1 + 1);
+        Assert.Equal(exp + 20, (long)summoner.exp);
+
+        select = OpenWolfDen();
         Assert.Equal("6", select.m_energy.text);
         Assert.Null(summoner.battleRecord.GetRecord("10102"));
-
-        Enter(select, 3);
-        UIPanelLevelScoreNew2 score = null;
-        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null, 60), "the level was not won");
-        Assert.True(MainCity.StepUntil(() => !score.IsPlaying, 20));
-        Assert.Equal("150", score.m_gold.text);
+        Win(select, 150, 1, "41001", powder + 2);
         Assert.Equal(3, (int)summoner.battleRecord.GetRecord("10102").star);
-        Assert.Equal(gold + 150, summoner.money.GetById(0));
-        Assert.Equal(ore + 2, summoner.bag.GetItemByID("41003"));
+        Assert.Equal(gold + 100 + 150, summoner.money.GetById(0));
+        Assert.Equal(ore + 1 + 1 + 2, summoner.bag.GetItemByID("41003"));
+        Assert.Equal(exp + 20 + 30, (long)summoner.exp);
+    }
+
+    /// <summary>
+    /// The selected level entered (its stamina paid) and won: its score screen shows the gold; the
+    /// card at place card is won (the item then held); the flip leads back to the city.
+    /// </summary>
+    static void Win(UIPanelLevelSelectNew select, int gold, int card, string item, int held)
+    {
+        int energy = RoleEnergyAgent.CurValue;
+        Enter(select, 3);
+        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == energy - 6), "the level's stamina was not paid");
+        UIPanelLevelScoreNew2 score = null;
+        bool healed = false;
+        Transform head = UIGameLevelPanel.instance.head.transform;
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            healed |= head.GetComponentsInChildren<UILabel>().Any(l => l.text.StartsWith("+"));
+            return (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null;
+        }, 60), "the level was not won");
+        Assert.True(healed, "the picked-up life showed no heal");
+        Assert.True(MainCity.StepUntil(() => !score.IsPlaying, 20));
+        Assert.Equal(gold.ToString(), score.m_gold.text);
 
         MainCity.Click(score.m_touchClose.gameObject);
         UIPanelLevelRewardNew flip = null;
         Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
-        MainCity.Click(flip.cards[1].m_button.gameObject);
-        Assert.True(MainCity.StepUntil(() => flip.isChooseed && summoner.bag.GetItemByID("41001") == powder + 2), "the chosen card was not won");
-        Assert.True(MainCity.StepUntil(() =>
-        {
-            if (flip.CanTouchClose())
-                MainCity.Click(flip.m_touchClose.gameObject);
-            return BackInCity();
-        }, 30), "the flip did not lead back to the city");
+        MainCity.Click(flip.cards[card].m_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => flip.isChooseed && GameData.instance.summoner.bag.GetItemByID(item) == held), "the chosen card was not won");
+        Assert.True(MainCity.StepUntil(() => flip.CanTouchClose() && !flip.m_clickTween.IsPlaying));
+        MainCity.Click(flip.m_touchClose.gameObject);
+        Assert.True(MainCity.StepUntil(BackInCity, 30), "the flip did not lead back to the city");
     }
 
     /// <summary>
@@ -172,8 +194,9 @@ public class JobsBattleTests
 
     /// <summary>
     /// Job 5: the battle HUD's auto-battle button tells when it opens; its leave button opens the
-    /// pause menu, which stops the battle until continue; leaving asks first (zhandou_3), and the
-    /// answer ends the level as lost, back in the city with no record of it.
+    /// pause menu, which stops the battle until continue; its joystick mode shows the move stick and
+    /// the touch mode hides it again; leaving asks first (zhandou_3), and the answer ends the level
+    /// as lost, back in the city with no record of it.
     /// </summary>
     static void PauseAndLeave()
     {
@@ -186,6 +209,10 @@ public class JobsBattleTests
         MainCity.Click(fuj.leave.gameObject);
         UIGameBattleSetting menu = null;
         Assert.True(MainCity.StepUntil(() => (menu = MainCity.Shown<UIGameBattleSetting>(typeof(UIGameBattleSetting).Name)) != null && MainTime.instance.IsGameStop()), "the pause menu did not stop the battle");
+        MainCity.Click(menu.m_joystickModeBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => !RoleInput.IsTouchInput && Joystick.instance != null && Joystick.instance.gameObject.activeInHierarchy), "the joystick did not show");
+        MainCity.Click(menu.m_touchModeBtn.gameObject);
+        Assert.True(RoleInput.IsTouchInput && !Joystick.instance.gameObject.activeSelf, "the joystick did not hide");
         MainCity.Click(menu.m_continueBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => !MainTime.instance.IsGameStop() && MainCity.Shown<UIGameBattleSetting>(typeof(UIGameBattleSetting).Name) == null));
 
@@ -200,25 +227,40 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Job 4's loss: Night Hunt, chosen on the select screen, sends three night wolves the hero
-    /// cannot beat; when it falls the fail screen shows, and its close leads back to the city with
-    /// no record of the level.
+    /// Job 4's loss: Night Hunt (60 stamina), chosen on the select screen, sends three night wolves
+    /// the hero cannot beat; when it falls the fail screen shows two pieces of advice as
+    /// FailMessage.csv names them (the souls the hero can link, then skills), and the skills advice leads back to the city, to the hero's skill tab, with
+    /// no record of the level. The 40 stamina left can't pay Night Hunt again (energy_7).
     /// </summary>
     static void LoseNightHunt()
     {
         UIPanelLevelSelectNew select = OpenWolfDen();
         Choose(select, "Night Hunt");
+        Assert.Equal("60", select.m_energy.text);
         Enter(select, 3);
         UIPanelLevelFailNew fail = null;
         Assert.True(MainCity.StepUntil(() => (fail = MainCity.Shown<UIPanelLevelFailNew>("xinTongGuanShiBai")) != null, 60), "the level was not lost");
         Assert.True(MainThread.instance.roleManager.battlePlayer.isdeath);
-        Assert.True(MainCity.StepUntil(() =>
-        {
-            if (fail.CanTouchClose())
-                MainCity.Click(fail.m_touchClose.gameObject);
-            return BackInCity();
-        }, 30), "the fail screen did not lead back to the city");
+        Assert.Equal(40, RoleEnergyAgent.CurValue);
+        Assert.Equal(new[] { "Link your heroes' souls.", "Upgrade your heroes' skills." },
+            fail.m_grid.GetChildList().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponentInChildren<UILabel>().text).OrderBy(t => t));
+        MainCity.Click(fail.m_failMsgInfos[0].btnFailMsg.gameObject);
+        UIHeroInfoPanel info = null;
+        Assert.True(MainCity.StepUntil(() => BackInCity() && (info = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_HERO_INFO_NEW) as UIHeroInfoPanel) != null, 30),
+            "the skills advice did not lead back to the city's hero screen");
+        Assert.True(MainCity.StepUntil(() => info.skillInfo.activeSelf), "the advice did not open the skill tab");
         Assert.Null(GameData.instance.summoner.battleRecord.GetRecord("10103"));
+        MainCity.Click(info.back.gameObject);
+
+        select = OpenWolfDen();
+        Choose(select, "Night Hunt");
+        MainCity.Click(select.m_btnEnter.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Not enough stamina to enter the level."), "too little stamina was not refused");
+        MainCity.Click(confirm.mButton_Cancel.gameObject);
+        Assert.True(MainCity.StepUntil(() => !confirm.gameObject.activeInHierarchy));
+        Assert.True(LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing);
+        Assert.Equal(40, RoleEnergyAgent.CurValue);
     }
 
     /// <summary>

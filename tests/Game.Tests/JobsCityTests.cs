@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -160,8 +161,8 @@ public class JobsCityTests
     /// <summary>
     /// The Wolf Den task's Go opens the level's select screen, where a level without stars can't be
     /// swept (saodang_not_open). Forest Path, cleared with three stars, sweeps once a ticket: each
-    /// pays one and brings the level's gold and drop, and the rewards show; with no ticket left a
-    /// sweep is refused (saodang_no_item). The node's star chest of 3 stars is claimed, the one of
+    /// pays one and the level's stamina and brings the level's gold, exp and drop, which the sweep
+    /// page shows (a row for the ore); with no ticket left a sweep is refused (saodang_no_item). The node's star chest of 3 stars is claimed, the one of
     /// 6 needs more stars (level_box_2).
     /// </summary>
     static void Sweep()
@@ -171,6 +172,8 @@ public class JobsCityTests
         int ore = summoner.bag.GetItemByID("41003");
         int powder = summoner.bag.GetItemByID("41001");
         int gold = summoner.money.GetById(0);
+        long exp = summoner.exp;
+        int energy = RoleEnergyAgent.CurValue;
         UIPanelLevelSelectNew select = JobsBattleTests.OpenWolfDen();
         MainCity.Click(select.m_btnSaoDang.gameObject);
         Assert.True(MainCity.StepUntil(() => JobsBattleTests.Hint("Clear the level with three stars to sweep it.")), "a level without stars was swept");
@@ -184,7 +187,10 @@ public class JobsCityTests
             Assert.True(MainCity.StepUntil(() => (rewards = MainCity.Shown<UIPanelSaoDang>("SaoDangPage")) != null && summoner.bag.GetItemByID("41003") == ore + i),
                 "the sweep brought no drop");
             Assert.Equal(tickets - i, summoner.bag.GetItemByID(UISaoDangAgent.SAO_DANG_ITEM_ID));
-            Assert.True(MainCity.StepUntil(() => summoner.money.GetById(0) == gold + 100 * i), "the sweep brought no gold");
+            Assert.True(MainCity.StepUntil(() => summoner.money.GetById(0) == gold + 100 * i && summoner.exp == exp + 20 * i && RoleEnergyAgent.CurValue == energy - 6 * i),
+                "the sweep brought no gold or exp or took no stamina");
+            Assert.True(MainCity.StepUntil(() => rewards.mGold.text == "100" && rewards.mExp.text == "20" && rewards.mTip.activeSelf, 20), "the sweep page did not count its rewards");
+            Assert.Equal(new[] { "item01" }, rewards.mGrid.GetChildList().Select(row => row.name));
             Assert.True(MainCity.StepUntil(() =>
             {
                 MainCity.Click(rewards.mTouchClose.gameObject);

@@ -28,7 +28,8 @@ public class JobsModesTests
     /// the fight gives the robbery's reward if it is won and leads back to the city. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
     /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
-    /// on the score screen and in the player's money, and its card flip leads back to the city.
+    /// on the score screen and in the player's money; its card flip, the stage having no cards, is
+    /// refused and leads back to the city.
     /// </summary>
     static void WarStudio()
     {
@@ -93,6 +94,7 @@ public class JobsModesTests
         UIPanelLevelRewardNew flip = null;
         Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
         MainCity.Click(flip.cards[0].m_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("This level has no cards to flip.")), "the flip of a level without cards was not answered");
         Assert.True(MainCity.StepUntil(() =>
         {
             if (flip.CanTouchClose())

@@ -5,6 +5,60 @@ namespace GameServer
     static class Campaign
     {
         /// <summary>
+        /// Refusal codes, which the handlers show as the text of that id (clientmessage.csv).
+        /// </summary>
+        const int NoEnergyToEnter = -7021, NoCards = -7061, NotSweepable = -7091, NoTicket = -7092,
+            NoEnergyToSweep = -7093, ChestClaimed = -7131, ChestNeedsStars = -7132;
+
+        /// <summary>
+        /// The stamina a level costs (Room.csv's energyNeed, read as the client reads it: empty is
+        /// 0), 0 for a level not in the table.
+        /// </summary>
+        static int Energy(string level)
+        {
+            int energy = 0;
+            foreach (string[] row in PlayerState.Table("Data/Config/Room.csv"))
+                if (row[0] == level)
+                    int.TryParse(row[17], out energy);
+            return energy;
+        }
+
+        /// <summary>
+        /// Entering a level (every level change, the city's included): its stamina is paid (the
+        /// new stamina pushed, -1 of module 4); too little stamina is refused.
+        /// </summary>
+        [Reply(MODULE_BARRIER.COMMAND_ENTER_BARRIER, GameTcpServer.BarrierModule)]
+        static void Enter(GameTcpServer.Connection con, Packet request)
+        {
+            int energy = Energy(request.jsonObj.getString("barrierId"));
+            lock (con.State)
+            {
+                if (con.State.Json.getJSONObject("summoner").getInt("staminaNums") < energy)
+                {
+                    con.Refuse(request, NoEnergyToEnter);
+                    return;
+                }
+                if (energy > 0)
+                    Stamina.AddEnergy(con, -energy);
+            }
+            con.Send(request.cmdid, request.module, request.jsonObj);
+        }
+
+        /// <summary>
+        /// Adds the level's exp to the summoner and pushes it (-4 of module 2); the caller holds
+        /// the lock.
+        /// </summary>
+        static void AddExp(GameTcpServer.Connection con, int exp)
+        {
+            JSONObject summoner = con.State.Json.getJSONObject("summoner");
+            summoner.put("exp", summoner.getInt("exp") + exp);
+            JSONObject push = new JSONObject();
+            push.put("exp", summoner.getInt("exp"));
+            push.put("level", summoner.getInt("level"));
+            con.Send(-4, 2, push);
+        }
+
+        /// <summary>
         /// A lost battle's details, sent before the next level is entered: the client waits for no
         /// answer.
         /// </summary>
@@ -14,10 +68,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Sweep: a three-star level, once a ticket (sweep.ticket) is paid for each run; every run
-        /// gives the level's gold (pushed as the new currency, -3 of module 2) and drops, and is
-        /// counted in barrierTimes, and the encounters met at its end are told (qiyu). A level not
-        /// cleared with three stars, or too few tickets, gets no answer.
+        /// Sweep: a three-star level, once a ticket (sweep.ticket) and the level's stamina are paid
+        /// for each run; every run gives the level's gold (pushed as the new currency, -3 of module
+        /// 2), exp (pushed, -4 of module 2) and drops, and is counted in barrierTimes, and the
+        /// encounters met at its end are told (qiyu). A level not cleared with three stars, too few
+        /// tickets or too little stamina is refused, each with its code.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_REQUEST_WIPEOUT, GameTcpServer.BarrierModule)]
         static void Sweep(GameTcpServer.Connection con, Packet request)
@@ -30,18 +85,20 @@ namespace GameServer
                 JSONObject barriers = con.State.Json.getJSONObject("barriers");
                 JSONObject sweep = con.State.Json.getJSONObject("sweep");
                 JSONObject stars = barriers.getJSONObject("barriers");
-                if (time < 1 || !stars.has(level) || stars.getInt(level) < 3 || !sweep.getJSONObject("levels").has(level))
+                int energy = Energy(level) * time;
+                int code = time < 1 || !stars.has(level) || stars.getInt(level) < 3 || !sweep.getJSONObject("levels").has(level) ? NotSweepable
+                    : con.State.Json.getJSONObject("summoner").getInt("staminaNums") < energy ? NoEnergyToSweep
+                    : !Items.Pay(con, new JSONObject().put(sweep.getString("ticket"), time)) ? NoTicket : 0;
+                if (code != 0)
+                {
+                    con.Refuse(request, code);
                     return;
-                JSONObject tickets = new JSONObject();
-                tickets.put(sweep.getString("ticket"), time);
-                if (!Items.Pay(con, tickets))
-                    return;
+                }
+                if (energy > 0)
+                    Stamina.AddEnergy(con, -energy);
                 JSONObject reward = sweep.getJSONObject("levels").getJSONObject(level);
-                JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                string[] money = summoner.getString("goldNums").Split(',');
-                money[0] = (long.Parse(money[0]) + (long)reward.getInt("gold") * time).ToString();
-                summoner.put("goldNums", string.Join(",", money));
-                con.Send(-3, 2, summoner.getString("goldNums"));
+                con.AddMoney((long)reward.getInt("gold") * time, 0);
+                AddExp(con, reward.getInt("exp") * time);
                 JSONArray drops = reward.getJSONArray("dropItems");
                 for (int i = 0; i < time; i++)
                 {
@@ -86,12 +143,7 @@ namespace GameServer
                 {
                     JSONObject reward = levels.getJSONObject(level);
                     con.AddMoney(reward.getInt("gold"), 0);
-                    JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                    summoner.put("exp", summoner.getInt("exp") + reward.getInt("exp"));
-                    JSONObject exp = new JSONObject();
-                    exp.put("exp", summoner.getInt("exp"));
-                    exp.put("level", summoner.getInt("level"));
-                    con.Send(-4, 2, exp);
+                    AddExp(con, reward.getInt("exp"));
                     JSONArray drops = reward.getJSONArray("dropItems");
                     JSONArray given = new JSONArray();
                     for (int i = 0; i < drops.Count(); i++)
@@ -111,6 +163,7 @@ namespace GameServer
         /// <summary>
         /// The card flip after a won level: of the level's four cards (sweep.levels.cards) the one
         /// under the chosen place is won (pushed into the bag), the other three are shown as missed.
+        /// A level without cards is refused.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_OPENRANDOMREWARD, GameTcpServer.BarrierModule)]
         static void FlipCard(GameTcpServer.Connection con, Packet request)
@@ -122,7 +175,10 @@ namespace GameServer
             {
                 JSONObject levels = con.State.Json.getJSONObject("sweep").getJSONObject("levels");
                 if (!levels.has(level) || !levels.getJSONObject(level).has("cards"))
+                {
+                    con.Refuse(request, NoCards);
                     return;
+                }
                 JSONArray cards = levels.getJSONObject(level).getJSONArray("cards");
                 JSONArray hit = new JSONArray();
                 JSONArray miss = new JSONArray();
@@ -141,7 +197,8 @@ namespace GameServer
         /// <summary>
         /// A star chest of a map node (starChests: the node's levels and, for each chest, the stars
         /// it needs and its items): when the node's levels hold enough stars and the chest is not
-        /// yet claimed, it is marked claimed (barriers.fullStar) and its items are pushed into the bag.
+        /// yet claimed, it is marked claimed (barriers.fullStar) and its items are pushed into the bag;
+        /// else it is refused with the code of the reason.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_OBTAIN_STAR_CHEST, GameTcpServer.BarrierModule)]
         static void StarChest(GameTcpServer.Connection con, Packet request)
@@ -153,7 +210,10 @@ namespace GameServer
                 JSONObject chests = con.State.Json.getJSONObject("starChests");
                 JSONObject barriers = con.State.Json.getJSONObject("barriers");
                 if (!chests.has(node) || index < 0 || index >= chests.getJSONObject(node).getJSONArray("chests").Count())
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
                     return;
+                }
                 JSONArray levels = chests.getJSONObject(node).getJSONArray("levels");
                 int stars = 0;
                 for (int i = 0; i < levels.Count(); i++)
@@ -164,11 +224,15 @@ namespace GameServer
                 if (!fullStar.has(node))
                     fullStar.put(node, new JSONArray());
                 JSONArray claimed = fullStar.getJSONArray(node);
+                int code = stars < chest.getInt("star") ? ChestNeedsStars : 0;
                 for (int i = 0; i < claimed.Count(); i++)
                     if (claimed.getInt(i) == index)
-                        return;
-                if (stars < chest.getInt("star"))
+                        code = ChestClaimed;
+                if (code != 0)
+                {
+                    con.Refuse(request, code);
                     return;
+                }
                 claimed.put(index);
                 JSONArray items = chest.getJSONArray("items");
                 for (int i = 0; i < items.Count(); i++)

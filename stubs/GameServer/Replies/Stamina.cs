@@ -83,7 +83,7 @@ namespace GameServer
         /// Adds energy to the summoner and pushes the current stamina ({value, times}, -1 of
         /// module 4, as RoleEnergyAgent reads it); the caller holds the lock.
         /// </summary>
-        static void AddEnergy(GameTcpServer.Connection con, int energy)
+        internal static void AddEnergy(GameTcpServer.Connection con, int energy)
         {
             JSONObject summoner = con.State.Json.getJSONObject("summoner");
             summoner.put("staminaNums", summoner.getInt("staminaNums") + energy);

@@ -135,12 +135,6 @@ namespace GameServer
             con.Send(request.cmdid, request.module, con.State.Part("barriers"));
         }
 
-        [Reply(MODULE_BARRIER.COMMAND_ENTER_BARRIER, GameTcpServer.BarrierModule)]
-        static void EnterScene(GameTcpServer.Connection con, Packet request)
-        {
-            con.Send(request.cmdid, request.module, request.jsonObj);
-        }
-
         [Reply((int)MessageType.GET, MessageModule.QIYU)]
         static void Encounters(GameTcpServer.Connection con, Packet request)
         {
