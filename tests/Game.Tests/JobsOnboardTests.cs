@@ -16,7 +16,10 @@ public class JobsOnboardTests
     }
 
     /// <summary>
-    /// Job 2: a user id the stand-in has no player for signs in.
+    /// Job 2: a user id the stand-in has no player for signs in. Job 40: the opening level's story,
+    /// whose first line a tap goes on from; the first wolf down, the other howls (its sound and
+    /// words), the pack gathers (the cutscene and its sound) and the hero answers, his line shown
+    /// whole by a tap and ended by another.
     /// </summary>
     static void NewAccount()
     {
@@ -24,8 +27,20 @@ public class JobsOnboardTests
         Assert.True(MainCity.StepUntil(() => (plot = MainCity.Shown<UIPlotTalkPanel>("plot")) != null
             && plot.contentLabel.text == "Wolves have crossed the border. I must drive them off!", 60), "the opening level's story did not show");
         Assert.Equal("100000", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        TapScreen();
+        Assert.True(MainCity.StepUntil(() => plot.contentLabel.text != "Wolves have crossed the border. I must drive them off!", 2), "a tap did not go on to the next line");
         Assert.True(MainCity.StepUntil(() => plot.contentLabel.text == "Grr... this wood is ours now."), "the story's next line did not show");
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlotTalkPanel>("plot") == null, 20), "the story did not end");
+
+        Assert.True(MainCity.StepUntil(() => Object.FindObjectsOfType<HUDBubble>().Any(b => b.gameObject.activeInHierarchy && b.content_lab.text == "Awoooo!"), 60), "the wolf left did not howl");
+        Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/misc/wolf_howl");
+        Assert.True(MainCity.StepUntil(() => SceneAnimPlayer.Instance.isPlay && SceneAnimPlayer.Instance.current.name == "wolves_gather", 10), "the pack did not gather");
+        Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/cg/cg_wolves_gather");
+        Assert.True(MainCity.StepUntil(() => (plot = MainCity.Shown<UIPlotTalkPanel>("plot")) != null && plot.contentLabel.text.Length > 10, 20), "the hero did not answer");
+        TapScreen();
+        Assert.Equal("The whole pack is coming. Let them come!", plot.contentLabel.text);
+        TapScreen();
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlotTalkPanel>("plot") == null && !PlotManager.IsPlaying, 5), "a tap did not end the talk");
 
         UISelectPlayerPanel select = null;
         Assert.True(MainCity.StepUntil(() => (select = MainCity.Shown<UISelectPlayerPanel>("UISelectPlayerPanel")) != null
@@ -122,6 +137,17 @@ public class JobsOnboardTests
         UICamera.lastEventPosition = Camera.main.WorldToScreenPoint(world + Vector3.up * 0.5f);
         UICamera.Notify(InputHandler.Instance.gameObject, "OnPress", true);
         UICamera.Notify(InputHandler.Instance.gameObject, "OnPress", false);
+    }
+
+    /// <summary>
+    /// A tap of the finger on the middle of the screen, as FingerGestures reads it.
+    /// </summary>
+    static void TapScreen()
+    {
+        Input.Press(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+        EngineLoop.Step();
+        Input.Release();
+        EngineLoop.Step();
     }
 
     /// <summary>
