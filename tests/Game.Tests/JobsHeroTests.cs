@@ -42,6 +42,7 @@ public class JobsHeroTests
         Assert.Equal(1, bag.GetItemByID("41002"));
         Assert.Equal(ore - 3, bag.GetItemByID("41001"));
         Assert.Contains("Iron Ingot", result.m_itemTemplate.itemName.text);
+        Assert.False(result.m_failSpri.gameObject.activeInHierarchy);
         result.ClosePanelImmediate();
 
         MainCity.Click(ingots.showItemList[1].btnTip.gameObject);

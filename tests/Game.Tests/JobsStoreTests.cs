@@ -63,7 +63,8 @@ public class JobsStoreTests
     /// first running event, with the tabs of the running ones. The daily discount's cheap pack
     /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
     /// held (the offer to recharge shows); the recharge total's reached milestone pays; the sign-in
-    /// tab claims today's day. The dailyBonus icon then opens the hub on the sign-in, now signed.
+    /// tab claims today's day, and a later day's tap shows its item. The dailyBonus icon then opens
+    /// the hub on the sign-in, now signed.
     /// </summary>
     static void EventsHub()
     {
@@ -107,6 +108,13 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 3 && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "today's sign-in did not pay");
         tip.ClosePanel();
         Assert.True(MainCity.StepUntil(() => sign.signInNum.text.Contains("[ffe4ae]3[ffffff]")));
+        MainCity.Click(sign.m_group.GetItem(5).gameObject);
+        UIItemTips3 item = null;
+        Assert.True(MainCity.StepUntil(() => (item = MainCity.Shown<UIItemTips3>("UIItemTips3")) != null), "a later day's tap showed no item");
+        Assert.Equal("[3fa9f5]Stamina Potion[-]", item.itemIcon.itemName.text);
+        Assert.Equal("现有:" + (potions + 3) + "件", item.itemIcon.itemNum.text);
+        MainCity.Click(item.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIItemTips3>("UIItemTips3") == null), "the item did not close");
         hub.ClosePanelImmediate();
 
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.dailyBonus).button.gameObject);
