@@ -179,7 +179,7 @@ public class JobsEventTests
     /// in its level for the gold its lost HP drops, paid and shown on the score screen (the coffer
     /// shows timed out when opened again); the qiyuShop icon opens the merchant, whose potions are
     /// bought for 500 gold, and whose ingots, dearer than the diamonds held, show their price in red
-    /// and stay unsold.
+    /// and stay unsold, refused with the shop's text.
     /// </summary>
     static void Encounters()
     {
@@ -232,7 +232,7 @@ public class JobsEventTests
         MainCity.Click(shop.shopItems[0].btn.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 5 && Money(0) == gold - 500 && shop.shopItems[0].tip.text == "售罄"), "the potions were not bought");
         MainCity.Click(shop.shopItems[1].btn.gameObject);
-        MainCity.StepUntil(() => false, 1);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("You do not have enough money.")), "the ingots were not refused with their text");
         Assert.Equal(ingots, bag.GetItemByID("41002"));
         Assert.False(shop.shopItems[1].zhezhao.activeSelf);
     }
