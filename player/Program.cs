@@ -57,6 +57,7 @@ public static class Program
                 Thread.Sleep(TimeSpan.FromSeconds(rest));
             }
         }
+        EngineLoop.Quit();
         if (servers != null)
         {
             servers.Dispose();

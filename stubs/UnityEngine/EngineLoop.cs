@@ -68,6 +68,14 @@ namespace UnityEngine
             return cond();
         }
 
+        /// <summary>The player quits, as Unity's does: OnApplicationQuit to every behaviour of the scene (the game
+        /// lets go of its sockets and threads there).</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (mb.m_Awoken && !mb.m_Destroyed) CallMessage(mb, "OnApplicationQuit");
+        }
+
         /// <summary>Destroys every object of the scene, stops every coroutine and timer, and sets the clocks to zero.</summary>
         public static void Reset()
         {
