@@ -50,6 +50,29 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The settings' team-members toggle ({playermax}): 0 removes the city's other players,
+        /// more adds that many of them again ({removeList, addList}).
+        /// </summary>
+        [Reply((int)SocketCmd.NEAR_PLAYER_CHANGE_SHOW, (int)AuthType.VALIDATED)]
+        static void ShowNearPlayers(GameTcpServer.Connection con, Packet request)
+        {
+            var players = (JSONArray)con.State.Part("cityPlayers");
+            var removed = new JSONArray();
+            var added = new JSONArray();
+            for (int i = 0; i < players.Count(); i++)
+            {
+                if (request.jsonObj.getInt("playermax") == 0)
+                    removed.put(players.getJSONObject(i).getLong("id"));
+                else if (i < request.jsonObj.getInt("playermax"))
+                    added.put(players.getJSONObject(i));
+            }
+            var content = new JSONObject();
+            content.put("removeList", removed);
+            content.put("addList", added);
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
         /// The registration for near players cancelled on leaving the city: the client waits for no
         /// answer.
         /// </summary>
