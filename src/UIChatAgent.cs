@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Chat state behind UIChatPanel: keeps the messages of each channel (world, guild, private, team)
-/// while the panel is closed and replays them when a tab opens, holds the block list and the tab
-/// red dots, and sends through ChatNetMessage.
+/// that come while the panel is closed and replays them once when a tab opens (the panel keeps
+/// what it has shown), holds the block list and the tab red dots, and sends through ChatNetMessage.
 /// Message content: {channelId, id, name, message, vip, iconId, level, guildTitle, unionName,
 /// type, target}; a private message is keyed by the other player's id.
 /// </summary>
@@ -82,15 +82,18 @@ public class UIChatAgent
         int channel = content.getInt("channelId");
         if (channel == (int)ComChatChannelType.World)
         {
-            AddCache(m_worldCache, content);
             if (IsPanelOpen)
                 ShowWorld(content);
             else
+            {
+                AddCache(m_worldCache, content);
                 m_redWorld = true;
+            }
         }
         else if (channel == CHANNEL_GUILD)
         {
-            AddCache(m_guildCache, content);
+            if (!IsPanelOpen)
+                AddCache(m_guildCache, content);
             m_guildContent.Add(UIChatGuild.GetEditContent(content.getString("name"), id, content.getString("message"), GetInt(content, "vip"), GetInt(content, "guildTitle"), GetString(content, "iconId"), GetInt(content, "level"), GetString(content, "unionName")));
             if (m_guildContent.Count > MAX_CACHE)
                 m_guildContent.RemoveAt(0);
@@ -152,6 +155,7 @@ public class UIChatAgent
             return;
         foreach (JSONObject c in m_worldCache)
             ShowWorld(c);
+        m_worldCache.Clear();
         m_redWorld = false;
     }
     public void DealGuildChatArray()
@@ -160,6 +164,7 @@ public class UIChatAgent
             return;
         foreach (JSONObject c in m_guildCache)
             ShowGuild(c);
+        m_guildCache.Clear();
         m_redGuild = false;
     }
     public void DealPrivateChatArray()

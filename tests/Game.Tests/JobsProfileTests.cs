@@ -10,7 +10,7 @@ using Xunit;
 public class JobsProfileTests
 {
     [Fact]
-    public void TheSummonerCardRenamesChangesHeadWearsATitleRedeemsAGiftCodeAndSetsTheMusic()
+    public void TheSummonerCardRenamesChangesHeadWearsATitleRedeemsAGiftCodeSetsTheMusicAndSwitchesLanguage()
     {
         MainCity.Run(typeof(JobsProfileTests), nameof(Profile));
     }
@@ -30,8 +30,10 @@ public class JobsProfileTests
     /// another player has is refused with its text; a new one, paid in gold, shows on the card. A
     /// head of the head table is taken. The card's title button lists the two titles, and the
     /// usable one is worn. An unknown gift code shows the game's text; a known one puts its items
-    /// in the bag and shows the reward popup. The language list offers the game's languages, and
-    /// the settings' music toggle turns the music off.
+    /// in the bag and shows the reward popup. The settings' music toggle turns the music off; the
+    /// team-members toggle hides the city's other players and shows them again. The language list
+    /// offers the game's languages: the one in use only closes it; English logs in again with the
+    /// English texts and back to Chinese with the Chinese ones.
     /// </summary>
     static void Profile()
     {
@@ -86,12 +88,6 @@ public class JobsProfileTests
             && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW) != null && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_GIFTPACKS) == null),
             "the gift code gave nothing");
 
-        MainCity.Click(info.m_langugeBtn.gameObject);
-        UILangugePanle languages = null;
-        Assert.True(MainCity.StepUntil(() => (languages = MainCity.Shown<UILangugePanle>("LangugeChage")) != null), "the languages did not open");
-        Assert.Equal(ComLanguage.LanguageTypesCN.Length, languages.m_langgugeGroup.Count);
-        MainCity.Click(languages.m_cancelBtn.gameObject);
-
         MainCity.Click(info.button_setting.gameObject);
         UIPanelSysSetting settings = null;
         Assert.True(MainCity.StepUntil(() => (settings = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SYSTEM_SETTING) as UIPanelSysSetting) != null
@@ -100,10 +96,60 @@ public class JobsProfileTests
         Assert.Equal(0, SysSettingLoader.MusicOpen);
         Assert.Equal(0, PlayerPrefs.GetInt("SysSetingMusicOpen", 1));
         Assert.True(settings.scMusic.disable);
+        Assert.NotNull(MainThread.instance.roleManager.GetRoleByDBID(20003));
+        MainCity.Click(settings.teMembers.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainThread.instance.roleManager.GetRoleByDBID(20003) == null), "the team members still show");
+        MainCity.Click(settings.teMembers.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainThread.instance.roleManager.GetRoleByDBID(20003) != null), "the team members did not come back");
+        MainCity.Click(settings.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SYSTEM_SETTING) == null));
+        info = OpenCard();
+
+        string ok;
+        Assert.Null(SwitchLanguage(info, 0, out ok));
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UILangugePanle>("LangugeChage") == null && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) == null),
+            "the language in use did not only close the list");
+        info = SwitchLanguage(info, 1, out ok);
+        Assert.Equal("确定", ok);
+        Assert.Equal("lvl.10", info.label_summonerLevel.text);
+        info = SwitchLanguage(info, 0, out ok);
+        Assert.Equal("OK", ok);
+        Assert.Equal("Lv10", info.label_summonerLevel.text);
+    }
+
+    /// <summary>
+    /// The card's language button, the language of that index and Sure; the confirmation's OK
+    /// switches to another language, which logs in again: the login panel's Enter goes back to the
+    /// city, whose card opens again (null for the language in use, which only closes the list).
+    /// ok is the confirmation's OK as it read, in the texts of the language left.
+    /// </summary>
+    static UIPanelSummonerInfo SwitchLanguage(UIPanelSummonerInfo info, int language, out string ok)
+    {
+        MainCity.Click(info.m_langugeBtn.gameObject);
+        UILangugePanle languages = null;
+        Assert.True(MainCity.StepUntil(() => (languages = MainCity.Shown<UILangugePanle>("LangugeChage")) != null), "the languages did not open");
+        Assert.Equal(ComLanguage.LanguageTypesCN, languages.m_langgugeGroup.m_itemExList.ConvertAll(l => l.GetComponent<UILabel>().text));
+        MainCity.Click(languages.m_langgugeGroup.GetItem(language).gameObject);
+        MainCity.Click(languages.m_sureBtn.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy));
+        bool other = (int)ComLanguage.instance.UseLanguage != language;
+        ok = confirm.m_okText.text;
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        if (!other)
+            return null;
+        LoginGamePanel login = null;
+        Assert.True(MainCity.StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
+            && LoginManager.Instance.login_state_flag, 30), "the switch did not log in again");
+        Assert.Equal(language, (int)ComLanguage.instance.UseLanguage);
+        MainCity.Click(login.enterButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) != null && !MainThread.instance.roomManager.isChangeing, 60),
+            "the city did not open again");
+        return OpenCard();
     }
 
     [Fact]
-    public void AFriendsCardShowsHisHeroesAndRemovingHimTwiceIsChecked()
+    public void OtherPlayersCardsShowTheirHeroesAndLineupAndRemovingAFriendTwiceIsChecked()
     {
         MainCity.Run(typeof(JobsProfileTests), nameof(OtherPlayers));
     }
@@ -126,7 +172,9 @@ public class JobsProfileTests
     /// <summary>
     /// Job 14: a friend's row, its check window and the info button show the other player's card
     /// as the server sends it: name, level and his heroes. From Alice's card she is removed as a
-    /// friend; a second tap of the button is caught with its text.
+    /// friend; a second tap of the button is caught with its text. The brawl's show buttons show
+    /// two opponents' cards, and a cross-server rival's look button his; the lineup button
+    /// shows the other's lineup beside the player's.
     /// </summary>
     static void OtherPlayers()
     {
@@ -159,10 +207,62 @@ public class JobsProfileTests
         Assert.True(MainCity.StepUntil(() => NGUIManager.instance.friendAgent.m_friendData.MyFriendCnt == 1), "Alice was not removed");
         MainCity.Click(card.m_deleteBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("This player is no longer your friend.")), "the second removal was not caught");
+        MainCity.Click(card.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel") == null && !social.isAniOpening));
+        MainCity.Click(social.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) == null));
+
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.Moba).button.gameObject);
+        UIMobaMain brawl = null;
+        Assert.True(MainCity.StepUntil(() => (brawl = MainCity.Shown<UIMobaMain>(UIPanelName.UIMobaMain)) != null && brawl.m_fighters.Count == 3), "the brawl did not open");
+        foreach (string name in new[] { "Arlo", "Bryn" })
+        {
+            MainCity.Click(brawl.m_fighters.GetItem<UIMobaMainItem>(name == "Arlo" ? 0 : 1).btnShow.gameObject);
+            Assert.True(MainCity.StepUntil(() => (card = MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel")) != null && card.m_playerName.text == name),
+                "the brawl's show button did not show " + name + "'s card");
+            Assert.True(card.m_addBtn.gameObject.activeSelf);
+            if (name == "Arlo")
+            {
+                Assert.Equal("Lv5", card.m_playerLevel.text);
+                MainCity.Click(card.closeButton.gameObject);
+                Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel") == null));
+            }
+        }
+        Lineup(card, "排位赛阵型");
+        MainCity.Click(card.closeButton.gameObject);
+        MainCity.Click(brawl.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel") == null && MainCity.Shown<UIMobaMain>(UIPanelName.UIMobaMain) == null));
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.CrossFight).button.gameObject);
+        UIPanelCross cross = null;
+        Assert.True(MainCity.StepUntil(() => (cross = MainCity.Shown<UIPanelCross>("CrossFight")) != null && cross.m_rankGroup.Count > 2), "the cross-server arena did not open");
+        MainCity.Click(cross.m_rankGroup.GetItem<UICrossFightRank>(2).m_lookInfo.gameObject);
+        Assert.True(MainCity.StepUntil(() => (card = MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel")) != null && card.m_playerName.text == "Cera"),
+            "the rival's look button did not show his card");
+        Assert.False(card.m_addBtn.gameObject.activeSelf);
+        Lineup(card, "跨服阵型");
+    }
+
+    /// <summary>
+    /// The card's lineup button: the player's lineup beside the other's, whose one hero stands
+    /// first, under the mode's title.
+    /// </summary>
+    static void Lineup(UIPlayerInfoPanel card, string title)
+    {
+        Assert.Equal(title, card.m_arenaArrayLabel.text);
+        MainCity.Click(card.m_arenaArrayBtn.gameObject);
+        UIPlayerArenaArrayPanel lineup = null;
+        Assert.True(MainCity.StepUntil(() => (lineup = MainCity.Shown<UIPlayerArenaArrayPanel>("UIZhenYingTwo")) != null), "the lineup did not open");
+        Assert.Equal(title, lineup.m_titleName.text);
+        Assert.Equal(new[] { "101", null, null }, lineup.m_rightArenaArray.ConvertAll(i => i.m_heroId));
+        Assert.Equal("1", lineup.m_rightArenaArray[0].m_numLable.text);
+        MainCity.Click(lineup.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlayerArenaArrayPanel>("UIZhenYingTwo") == null));
     }
 
     [Fact]
-    public void FriendsGiveAndTakeGiftsFindPlayersAndRemoveAFriend()
+    public void FriendsGiveAndTakeGiftsFindPlayersRemoveAFriendAndAnswerRequests()
     {
         MainCity.Run(typeof(JobsProfileTests), nameof(Friends));
     }
@@ -172,7 +272,8 @@ public class JobsProfileTests
     /// gift; with nobody left, the one-key gift is caught with its text. The gift tab lists the
     /// two gifts sent; taking one brings a stamina. The find tab recommends the two players who
     /// are no friends, and the search window finds one by name and none by an unknown name (its
-    /// text). Alice is removed through her check window.
+    /// text). Alice is removed through her check window. The requests tab lists the two requests
+    /// sent to the player: Carol's accepted makes her a friend, Dave's refused leaves the tab empty.
     /// </summary>
     static void Friends()
     {
@@ -224,5 +325,20 @@ public class JobsProfileTests
         MainCity.Click(confirm.mButton_OK.gameObject);
         Assert.True(MainCity.StepUntil(() => social.m_friendCount.text == "1/" + UIFriendAgent.MaxFriendMineCount && social.m_myFriend.GetShowList().Count == 1),
             "Alice was not removed");
+
+        Assert.True(social.m_friendRequestRedTips.activeSelf);
+        Assert.Equal("2", social.m_friendRequestTipsLabel.text);
+        MainCity.Click(social.m_requestFriendBtn.gameObject);
+        System.Func<UIFriendItemRequest[]> requests = () => social.m_requestFriend.m_gridObject.GetComponentsInChildren<UIFriendItemRequest>();
+        Assert.True(MainCity.StepUntil(() => requests().Length == 2), "the requests were not listed");
+        Assert.Equal(new[] { "Carol", "Dave" }, requests().Select(r => r.m_name.text));
+        MainCity.Click(requests()[0].m_acceptBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("A new friend is added.") && social.m_friendCount.text == "2/" + UIFriendAgent.MaxFriendMineCount),
+            "the accepted request made no friend");
+        MainCity.Click(requests()[0].m_refuseBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => requests().Length == 0 && social.m_requestFriend.m_panelTips.activeSelf), "the refused request stayed");
+        MainCity.Click(social.m_myFriendBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => social.m_myFriend.GetShowList().Count == 2));
+        Assert.Equal(new[] { "Bob", "Carol" }, social.m_myFriend.m_gridObject.GetComponentsInChildren<UIFriendItemMine>().Select(r => r.m_name.text));
     }
 }

@@ -15,7 +15,7 @@ public class JobsSocialTests
     }
 
     [Fact]
-    public void ChatSendsAWorldMessageToTheCityChatLineAndAPrivateOneToAFriend()
+    public void ChatShowsAnotherPlayersMessageBlocksHimSendsAnEmoticonToTheWorldAndAPrivateMessageToAFriend()
     {
         MainCity.Run(typeof(JobsSocialTests), nameof(Chat));
     }
@@ -87,9 +87,11 @@ public class JobsSocialTests
     }
 
     /// <summary>
-    /// Job 16: the Chat icon opens the world tab. An empty message is caught with its text; a
-    /// message sent comes back from the channel, clears the input and shows on the city's chat
-    /// line. A friend's check window opens a private chat: an offline friend is caught with the
+    /// Job 16: the Chat icon opens the world tab with another player's message. An empty message
+    /// is caught with its text. Her name opens her popup: she is blocked, her card shows, and the
+    /// block list lists her until she is unblocked from it. An emoticon picked goes into the world
+    /// message; the message sent comes back from the channel, clears the input and shows on the
+    /// city's chat line; the chat opened again shows the messages once. A friend's check window opens a private chat: an offline friend is caught with the
     /// game's text, an online one gets the chat with him, where a message sent is kept and shown.
     /// </summary>
     static void Chat()
@@ -98,12 +100,52 @@ public class JobsSocialTests
         MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.Chat).button.gameObject);
         UIChatPanel chat = null;
         Assert.True(MainCity.StepUntil(() => (chat = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) as UIChatPanel) != null), "the Chat icon opened nothing");
+        UILabel carol = null;
+        Assert.True(MainCity.StepUntil(() => (carol = chat.chatWorld.symbolText.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.text == "Carol")) != null),
+            "another player's message did not show");
         MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("An empty message cannot be sent.")), "the empty message was not caught");
+
+        UIChatPlayerData popup = chat.chatPlayerData;
+        MainCity.Click(carol.gameObject);
+        Assert.True(popup.gameObject.activeSelf && popup.playerName.text == "Carol" && popup.playerLevel.text == "Lv.15", "her name did not open her popup");
+        MainCity.Click(popup.button_shield.gameObject);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy));
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => popup.shieldState == UIChatPlayerData.ShieldState.DoneShield), "she was not blocked");
+        MainCity.Click(popup.button_see.gameObject);
+        UIPlayerInfoPanel card = null;
+        Assert.True(MainCity.StepUntil(() => (card = MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel")) != null && card.m_playerName.text == "Carol"), "her card did not show");
+        Assert.False(popup.gameObject.activeSelf);
+        MainCity.Click(card.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPlayerInfoPanel>("UIPlayerInfoPanel") == null));
+
+        MainCity.Click(chat.button_openShieldList.gameObject);
+        UIChatShieldList blocked = chat.chatShieldList;
+        Assert.Equal(new[] { "Carol" }, blocked.grid.GetComponentsInChildren<UILabel>().Select(l => l.text));
+        MainCity.Click(blocked.grid.GetComponentInChildren<UIButton>().gameObject);
+        Assert.True(MainCity.StepUntil(() => blocked.grid.GetComponentsInChildren<UILabel>().Length == 0 && blocked.emptyTip.activeSelf), "she was not unblocked");
+        MainCity.Click(blocked.button_close.gameObject);
+
         chat.chatWorld.m_editInput.value = "hello world";
+        MainCity.Click(chat.chatWorld.button_openBq.gameObject);
+        UISprite smile = null;
+        Assert.True(MainCity.StepUntil(() => (smile = chat.chatExpression.symbolText.GetComponentsInChildren<UISprite>().FirstOrDefault(e => e.GetComponent<NodeMouseEvent>() != null)) != null),
+            "the emoticons did not show");
+        MainCity.Click(smile.gameObject);
+        Assert.Equal("hello world#1", chat.chatWorld.m_editInput.value);
+        Assert.False(chat.chatExpression.gameObject.activeSelf);
         MainCity.Click(chat.chatWorld.button_sendMsg.gameObject);
         Assert.True(MainCity.StepUntil(() => chat.chatWorld.m_editInput.value == string.Empty), "the own message did not come back");
-        Assert.Equal("Player:hello world", city.chatPushTip.msgLabel.text);
+        Assert.Equal("Player:hello world#1", city.chatPushTip.msgLabel.text);
+        Assert.True(MainCity.StepUntil(() => chat.chatWorld.symbolText.GetComponentsInChildren<UISprite>().Any(e => e.spriteName.StartsWith("bq_smile"))),
+            "the emoticon did not show in the world");
+        MainCity.Click(chat.closeButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) == null));
+        MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.Chat).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) != null && chat.chatWorld.gameObject.activeInHierarchy));
+        Assert.False(MainCity.StepUntil(() => chat.chatWorld.symbolText.GetComponentsInChildren<UILabel>().Count(l => l.text == "Carol") > 1, 1), "the messages showed twice");
         MainCity.Click(chat.closeButton.gameObject);
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) == null));
 

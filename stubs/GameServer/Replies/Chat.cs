@@ -1,6 +1,8 @@
 // Stand-in for the game's servers: the chat replies (module MODULE_CHAT). The one player's world
 // message comes back to it as the channel's push, signed with the player's summoner data; a
-// private message goes to the other player alone. The other players are player.json's "players".
+// private message goes to the other player alone. The other players are player.json's "players";
+// the world channel's messages of the others and the player's block list are its "chat", pushed at
+// login.
 namespace GameServer
 {
     static class Chat
@@ -30,6 +32,54 @@ namespace GameServer
             con.Send(request.cmdid, request.module, channel);
             if (channel != (int)ComChatChannelType.Private)
                 con.Send(-1, (byte)Module, message);
+        }
+
+        /// <summary>
+        /// At login: the block list (-3: [{id, name}]), then the world channel's messages of the
+        /// other players (-1).
+        /// </summary>
+        public static void PushAtLogin(GameTcpServer.Connection con)
+        {
+            JSONObject chat = (JSONObject)con.State.Part("chat");
+            con.Send(-3, (byte)Module, chat.getJSONArray("blocked"));
+            JSONArray world = chat.getJSONArray("world");
+            for (int i = 0; i < world.Count(); i++)
+                con.Send(-1, (byte)Module, world.getJSONObject(i));
+        }
+
+        /// <summary>
+        /// Blocks (type 0) or unblocks (type 1) a player ({refBlackId, type}): the answer is the
+        /// request with the player's id and name; an unknown player is refused.
+        /// </summary>
+        [Reply(3, Module)]
+        static void Block(GameTcpServer.Connection con, Packet request)
+        {
+            long id = request.jsonObj.getLong("refBlackId");
+            JSONObject player = Friends.Player(con, id, null);
+            if (player == null)
+            {
+                con.Refuse(request, GameTcpServer.Refused);
+                return;
+            }
+            JSONObject content = request.jsonObj;
+            content.put("id", id);
+            content.put("name", player.getString("name"));
+            lock (con.State)
+            {
+                JSONArray blocked = con.State.Json.getJSONObject("chat").getJSONArray("blocked"), kept = new JSONArray();
+                for (int i = 0; i < blocked.Count(); i++)
+                    if (blocked.getJSONObject(i).getLong("id") != id)
+                        kept.put(blocked.get(i));
+                if (request.jsonObj.getInt("type") == 0)
+                {
+                    var entry = new JSONObject();
+                    entry.put("id", id);
+                    entry.put("name", player.getString("name"));
+                    kept.put(entry);
+                }
+                con.State.Json.getJSONObject("chat").put("blocked", kept);
+            }
+            con.Send(request.cmdid, request.module, content);
         }
 
         /// <summary>

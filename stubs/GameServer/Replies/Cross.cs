@@ -166,6 +166,21 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A rival's card ({otherId}): his summoner data; an unknown player is refused.
+        /// </summary>
+        [Reply(7, Module)]
+        static void Rival(GameTcpServer.Connection con, Packet request)
+        {
+            long id;
+            long.TryParse(request.jsonObj.getString("otherId"), out id);
+            JSONObject player = Friends.Player(con, id, null);
+            if (player == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, player);
+        }
+
+        /// <summary>
         /// The cross-server lineup ({heroPos: {heroId: slot}}): kept as the player's cross hero
         /// positions and answered back.
         /// </summary>

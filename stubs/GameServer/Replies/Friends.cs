@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the friends replies (module MSG_TYPE.NET_CLIENT_REQUEST_SERVER),
 // from the friends part of the player state, the gifts the friends sent ("friendGifts") and the
-// other players the server knows ("players", by id: their summoner data and fight).
+// other players the server knows ("players", by id: their summoner data and fight; and the PvP
+// opponents, "pvpPlayers"), and the requests other players sent ("friendRequests", pushed at login).
 namespace GameServer
 {
     static class Friends
@@ -34,9 +35,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Another player's summoner data, found by id or by name, or null.
+        /// Another player's summoner data, found by id or by name among the players and the PvP
+        /// opponents, or null.
         /// </summary>
-        static JSONObject Player(GameTcpServer.Connection con, long id, string name)
+        public static JSONObject Player(GameTcpServer.Connection con, long id, string name)
         {
             JSONObject players = (JSONObject)con.State.Part("players");
             foreach (string key in JSONObject.getNames(players))
@@ -45,6 +47,10 @@ namespace GameServer
                 if (player.getLong("owner") == id || player.getString("name") == name)
                     return player;
             }
+            JSONArray opponents = (JSONArray)con.State.Part("pvpPlayers");
+            for (int i = 0; i < opponents.Count(); i++)
+                if (opponents.getJSONObject(i).getLong("id") == id || opponents.getJSONObject(i).getString("name") == name)
+                    return Opponents.Summoner(opponents.getJSONObject(i));
             return null;
         }
 
@@ -183,12 +189,55 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A friend request ({friendIdList}): taken; the other player answers it, not the player.
+        /// A friend request ({friendIdList}): the other player answers it, not the player; the
+        /// client waits for no answer.
         /// </summary>
         [Reply((int)MSG_OPCODE.FRIENDS_REQUESTADD, Module)]
         static void RequestAdd(GameTcpServer.Connection con, Packet request)
         {
-            con.Send(request.cmdid, request.module, null);
+        }
+
+        /// <summary>
+        /// Accepts or refuses friend requests ({agree, friendIdList}): each is taken off the
+        /// requests, and an accepted one joins the friends, pushed (-1) as a row of the friend
+        /// list. The answer is 0.
+        /// </summary>
+        [Reply((int)MSG_OPCODE.FRIENDS_AGREE_ADD, Module)]
+        static void Agree(GameTcpServer.Connection con, Packet request)
+        {
+            JSONArray ids = request.jsonObj.getJSONArray("friendIdList");
+            var added = new JSONArray();
+            lock (con.State)
+            {
+                JSONObject requests = con.State.Json.getJSONObject("friendRequests");
+                JSONArray list = requests.getJSONArray("frientInfoList"), kept = new JSONArray();
+                for (int i = 0; i < list.Count(); i++)
+                {
+                    JSONObject from = list.getJSONObject(i);
+                    bool answered = false;
+                    for (int j = 0; j < ids.Count(); j++)
+                        answered |= ids.getLong(j) == from.getLong("id");
+                    if (!answered)
+                        kept.put(from);
+                    else if (request.jsonObj.getBoolean("agree") && Friend(con, from.getLong("id")) == null)
+                    {
+                        from.remove("reqDate");
+                        from.put("onLine", false);
+                        from.put("loginTime", 0);
+                        from.put("giftState", 0);
+                        con.State.Json.getJSONObject("friends").getJSONArray("frientInfoList").put(from);
+                        added.put(from);
+                    }
+                }
+                requests.put("frientInfoList", kept);
+            }
+            if (added.Count() > 0)
+            {
+                var friends = new JSONObject();
+                friends.put("frientInfoList", added);
+                con.Send((int)MSG_OPCODE.PUSH_FRIENDS_ADD_SUCCESS, request.module, friends);
+            }
+            con.Send(request.cmdid, request.module, 0);
         }
 
         /// <summary>

@@ -17,6 +17,24 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The player's summoner data, as the client parses another player's card
+        /// (SummonerDataParse.ParseSummonerNormal): no guild, runes, gear or saved lineup.
+        /// </summary>
+        public static JSONObject Summoner(JSONObject player)
+        {
+            var summoner = new JSONObject("{\"vip\":0,\"sportsLevel\":1,\"unionName\":\"\",\"runeList\":[],\"runeChain\":[],\"heroEquipList\":[],"
+                + "\"soulInfo\":{\"heroSoulMap\":{}},\"heroPos\":{},\"crossHeroPos\":{},\"heroClothesMap\":{},\"secondHeroId\":[]}");
+            summoner.put("owner", player.getLong("id"));
+            summoner.put("level", player.getInt("level"));
+            summoner.put("name", player.getString("name"));
+            summoner.put("icon", player.getString("icon"));
+            summoner.put("fight", player.getInt("fight"));
+            summoner.put("listHero", new JSONArray().put(player.getString("hero") + ",,,,"));
+            summoner.put("currentHero", player.getString("hero"));
+            return summoner;
+        }
+
+        /// <summary>
         /// The fighting data of the player, as the client parses an enemy (SummonerDataParse.
         /// ParseSummonerBattle): its name and icon, and its fight unit of one hero.
         /// </summary>

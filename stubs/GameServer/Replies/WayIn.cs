@@ -30,6 +30,8 @@ namespace GameServer
             vip.put("vipLv", ((JSONObject)con.State.Part("summoner")).getInt("vip"));
             con.Send(-1, 44, vip);
             Spring.PushTimes(con);
+            Chat.PushAtLogin(con);
+            con.Send((int)MSG_OPCODE.FRIENDS_GETREQUESTLIST, (byte)MSG_TYPE.NET_CLIENT_REQUEST_SERVER, con.State.Part("friendRequests"));
         }
 
         /// <summary>
