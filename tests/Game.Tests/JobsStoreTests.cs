@@ -53,7 +53,7 @@ public class JobsStoreTests
     }
 
     [Fact]
-    public void TheEventsHubShowsItsTabsAndItsPacksMilestonesAndSignInPay()
+    public void TheEventsHubShowsItsTabsItsPacksMilestonesAndSignInPayAndTheMasterVIPGift()
     {
         MainCity.Run(typeof(JobsStoreTests), nameof(EventsHub));
     }
@@ -62,8 +62,9 @@ public class JobsStoreTests
     /// Job 19: the operateActivities icon asks for the activities and opens the events hub on the
     /// first running event, with the tabs of the running ones. The daily discount's cheap pack
     /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
-    /// held (the offer to recharge shows); the recharge total's reached milestone pays; the sign-in
-    /// tab claims today's day. The dailyBonus icon then opens the hub on the sign-in, now signed.
+    /// held (the offer to recharge shows); the recharge total's reached milestone pays; the Master
+    /// VIP tab shows the VIP 4 gift, and its shop button the VIP 4 page; the sign-in tab claims
+    /// today's day. The dailyBonus icon then opens the hub on the sign-in, now signed.
     /// </summary>
     static void EventsHub()
     {
@@ -100,6 +101,16 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the milestone did not pay");
         tip.ClosePanel();
 
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.MasterVIP].gameObject);
+        UIItemIcon gift = hub.m_pgeActivityMasterVIP.rewardList.m_gidGrid.GetComponentInChildren<UIItemIcon>();
+        Assert.Equal("20", gift.itemNum.text);
+        Assert.Contains("Exp Book", gift.itemName.text);
+        MainCity.Click(hub.m_pgeActivityMasterVIP.m_btnGoShop.gameObject);
+        UIShopVipPowerShow vip = null;
+        Assert.True(MainCity.StepUntil(() => (vip = MainCity.Shown<UIShopVipPowerShow>("UIShopVipPowerShow")) != null && vip.titleVipLevel.text == "VIP4"), "the Master's VIP page did not open");
+        Assert.Equal("500", vip.vipGiftNewPriceText.text);
+        vip.ClosePanel();
+
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.SignReward].gameObject);
         UISignInPanel sign = hub.m_pageActivitySign;
         Assert.Contains("[ffe4ae]2[ffffff]", sign.signInNum.text);
@@ -117,7 +128,7 @@ public class JobsStoreTests
     }
 
     [Fact]
-    public void FeedingLLPaysItsCostAndGivesDiamonds()
+    public void FeedingLLTwicePaysItsCostsAndGivesDiamonds()
     {
         MainCity.Run(typeof(JobsStoreTests), nameof(FeedLL));
     }
@@ -125,7 +136,8 @@ public class JobsStoreTests
     /// <summary>
     /// Job 19, feed-LL: the icon shows while feeds are left (the login's push); its panel shows the
     /// first feed's cost and rewards (BussinessFeedLLReward.csv); a feed pays the cost, and after
-    /// LL has eaten the diamonds won show, the money holds them and the panel moves to the next feed.
+    /// LL has eaten the diamonds won show, the money holds them and the panel moves to the next feed,
+    /// which is fed in turn.
     /// </summary>
     static void FeedLL()
     {
@@ -138,15 +150,22 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => (feed = MainCity.Shown<ActivityFeedLL>("weiyangluoluo")) != null && feed.m_lblFeedCost.text == "20"), "the feed panel did not open");
         Assert.Equal(new[] { "10", "20", "30", "40", "50" }, feed.m_lblFeedReward.Select(l => l.text));
 
-        MainCity.Click(feed.m_btnFeed.gameObject);
-        UIPanelGetDiamond won = null;
-        Assert.True(MainCity.StepUntil(() => (won = MainCity.Shown<UIPanelGetDiamond>("UIPanelGetDiamond")) != null && won.closeButton.gameObject.activeSelf, 20),
-            "the diamonds won did not show");
-        int gained = int.Parse(won.m_lblDiamondNumber.text);
-        Assert.Contains(gained, new[] { 10, 20, 30, 40, 50 });
-        Assert.Equal(diamonds - 20 + gained, GameData.instance.summoner.money.GetById(1));
-        MainCity.Click(won.closeButton.gameObject);
-        Assert.True(MainCity.StepUntil(() => feed.m_lblFeedCost.text == "40" && feed.m_lblHaveReward.text == gained.ToString()), "the next feed did not show");
+        int had = 0;
+        foreach (int cost in new[] { 20, 40 })
+        {
+            string[] rewards = feed.m_lblFeedReward.Select(l => l.text).ToArray();
+            MainCity.Click(feed.m_btnFeed.gameObject);
+            UIPanelGetDiamond won = null;
+            Assert.True(MainCity.StepUntil(() => (won = MainCity.Shown<UIPanelGetDiamond>("UIPanelGetDiamond")) != null && won.closeButton.gameObject.activeSelf, 20),
+                "the diamonds won did not show");
+            int gained = int.Parse(won.m_lblDiamondNumber.text);
+            Assert.Contains(gained.ToString(), rewards);
+            diamonds += gained - cost;
+            had += gained;
+            Assert.Equal(diamonds, GameData.instance.summoner.money.GetById(1));
+            MainCity.Click(won.closeButton.gameObject);
+            Assert.True(MainCity.StepUntil(() => feed.m_lblFeedCost.text == (cost + 20).ToString() && feed.m_lblHaveReward.text == had.ToString()), "the next feed did not show");
+        }
         feed.ClosePanelImmediate();
     }
 

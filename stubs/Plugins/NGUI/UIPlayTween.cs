@@ -1,6 +1,8 @@
 // Replacement for the NGUI library, written from the game's calls: UIPlayTween, plays all the tweens
 // of one group on a target object (itself unless set) together, on a click or when the game calls
-// Play, and runs onFinished with UIPlayTween.current set once the last of them has ended.
+// Play, and runs onFinished with UIPlayTween.current set once the last of them has ended. With
+// resetOnPlay (or resetIfDisabled, for a tween that is off, e.g. one that has ended) a tween starts
+// again from where the play direction starts instead of ending at once.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +12,8 @@ public class UIPlayTween : MonoBehaviour
 
 	public GameObject tweenTarget;
 	public int tweenGroup = 0;
+	public bool resetOnPlay = false;
+	public bool resetIfDisabled = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int m_running;
@@ -26,6 +30,8 @@ public class UIPlayTween : MonoBehaviour
 		{
 			if (tween.tweenGroup != tweenGroup) continue;
 			++m_running;
+			if (resetOnPlay || (resetIfDisabled && !tween.enabled))
+				tween.tweenFactor = forward ? 0f : 1f;
 			EventDelegate.Add(tween.onFinished, OneEnded, true);
 			tween.Play(forward);
 		}
