@@ -16,7 +16,8 @@ public class JobsOnboardTests
     }
 
     /// <summary>
-    /// Job 2: a user id the stand-in has no player for signs in.
+    /// Job 2: a user id the stand-in has no player for signs in, fights the opening level and
+    /// creates the Archer, who stands in the city.
     /// </summary>
     static void NewAccount()
     {
@@ -31,8 +32,8 @@ public class JobsOnboardTests
         Assert.True(MainCity.StepUntil(() => (select = MainCity.Shown<UISelectPlayerPanel>("UISelectPlayerPanel")) != null
             && select.m_roleBtnList[0].gameObject.activeSelf, 90), "the opening level did not lead to the character creation");
         Assert.Equal(new[] { "Swordsman", "Archer", "Mage" }, select.m_roleNames.Select(l => l.text));
-        MainCity.Click(select.m_roleBtnList[0].gameObject);
-        Assert.Equal("Swordsman", select.m_destriptionTitle.text);
+        MainCity.Click(select.m_roleBtnList[1].gameObject);
+        Assert.Equal("Archer", select.m_destriptionTitle.text);
         Assert.NotEqual("", select.m_nameLabel.text);
 
         select.m_nameInput.value = "";
@@ -49,7 +50,9 @@ public class JobsOnboardTests
         Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
             && !MainThread.instance.roomManager.isChangeing, 60), "the created hero did not reach the main city");
         Assert.Equal("Rowan", city.label_roleName.text);
-        Assert.Equal("101", GameData.instance.summoner.firstHeroId);
+        Assert.Equal("102", GameData.instance.summoner.firstHeroId);
+        Assert.Equal("102", SndFollowCamera.instance.m_role.m_roleModel.prototype.id);
+        Assert.NotNull(SndFollowCamera.instance.m_role.m_roleModel.followBone);
 
         Assert.True(MainCity.StepUntil(() => Object.FindObjectsOfType<UIModuleOpen>().Any(o => o.gameObject.activeInHierarchy
             && o.m_descriptionLabel.text == "Get Stronger is open: the ways to make your hero stronger."), 20), "no module was announced");
