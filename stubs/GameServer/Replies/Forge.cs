@@ -290,6 +290,54 @@ namespace GameServer
         }
 
         /// <summary>
+        /// Gear strengthening ({equipId, dissEquipIds}) by a star: the row of itemStrong.csv for the
+        /// piece's quality and star asks its copies of the piece (the dissEquipIds, taken), its
+        /// items and its gold (an itemPrice.csv id), and succeeds at its odd (hundredths of a
+        /// percent); the cost is paid either way. The answer is the piece with its star and
+        /// success. A piece not owned, at its limit, or a cost not met is refused.
+        /// </summary>
+        [Reply(11, Module)]
+        static void Strengthen(GameTcpServer.Connection con, Packet request)
+        {
+            JSONArray equipIds = request.jsonObj.getJSONArray("dissEquipIds");
+            JSONObject content = null;
+            lock (con.State)
+            {
+                JSONObject equip = Equip(con, request.jsonObj.getInt("equipId"));
+                string[] row = null;
+                foreach (string[] r in PlayerState.Table("Data/Config/itemStrong.csv"))
+                {
+                    string[] cells = Roster.Cells(r);
+                    if (equip != null && cells.Length > 7 && cells[1] == Item(equip.getString("id"))[3] && cells[2] == equip.getInt("star").ToString())
+                        row = cells;
+                }
+                JSONObject copies = new JSONObject();
+                bool itself = false;
+                for (int i = 0; i < equipIds.Count(); i++)
+                    itself |= equip != null && equipIds.getInt(i) == equip.getInt("equipId");
+                if (row != null && int.Parse(row[5].Length > 0 ? row[5] : "0") > 0)
+                    copies.put(equip.getString("id"), int.Parse(row[5]));
+                if (row != null && equip.getInt("star") < int.Parse(row[3]) && int.Parse(row[4]) > 0
+                    && !itself && CanTake(con, equipIds, copies)
+                    && Heroes.Pay(con, row[7], Heroes.Materials(row[6])))
+                {
+                    Take(con, equipIds);
+                    bool success = sRandom.Next(10000) < int.Parse(row[4]);
+                    if (success)
+                        equip.put("star", equip.getInt("star") + 1);
+                    content = Forged(equip);
+                    content.put("success", success);
+                    content.put("wakeCurr", equip.getJSONObject("wakeCurr"));
+                    content.put("wakeMap", equip.getJSONObject("wakeMap"));
+                }
+            }
+            if (content == null)
+                con.Refuse(request, GameTcpServer.Refused);
+            else
+                con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
         /// Gear compose ({configId, equipIds}): the recipe of itemEvolve.csv for that gear; its item
         /// materials come out of the bag, its gear materials are the equipIds given, and the new
         /// piece joins the player's gear. An unknown recipe, or materials the player lacks, is
