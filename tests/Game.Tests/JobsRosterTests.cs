@@ -30,9 +30,9 @@ public class JobsRosterTests
 
     /// <summary>
     /// The summonerHall icon opens the hall: three heroes with their power, the Mage locked. An
-    /// empty main slot is refused with its text; the Mage is unlocked for its tokens; the detail's
-    /// lineup button puts the Swordsman back and the Archer beside him, and leaving the hall saves
-    /// the lineup.
+    /// empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
+    /// (the draw brings the rest: JobsStoreTests); the detail's lineup button puts the Swordsman
+    /// back and the Archer beside him, and leaving the hall saves the lineup.
     /// </summary>
     static void HeroHall()
     {
@@ -57,8 +57,8 @@ public class JobsRosterTests
         Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null), "the hero's detail did not open");
         Assert.Equal("Unlocked with 10 Mage Tokens.", detail.m_lock_lable.text);
         MainCity.Click(detail.btn_Open.gameObject);
-        Assert.True(MainCity.StepUntil(() => !summoner.GetRoleData("103").m_isLock), "the Mage was not unlocked");
-        Assert.Equal(0, summoner.bag.GetItemByID("30401"));
+        Assert.True(Hinted("Not enough materials to unlock this hero."), "the Mage was unlocked with 5 tokens of 10");
+        Assert.True(summoner.GetRoleData("103").m_isLock);
         MainCity.Click(detail.m_btn_return.gameObject);
 
         foreach (string id in new[] { "101", "102" })
@@ -86,7 +86,8 @@ public class JobsRosterTests
     /// <summary>
     /// The skill icon opens the hero's skill tab: the Wind Blade's second level is learnt for its
     /// books and gold, the third, whose gold the player lacks, is refused with its text. The stage
-    /// tab raises the hero to stage 1 for two stage stones.
+    /// tab raises the hero to stage 1 for two stage stones. On the soul chain tab the Blade chain,
+    /// whose Fire Soul is not held, answers a tap with its text.
     /// </summary>
     static void HeroDevelopment()
     {
@@ -125,6 +126,14 @@ public class JobsRosterTests
         MainCity.Click(stageUp.m_btnUp.gameObject);
         Assert.True(MainCity.StepUntil(() => summoner.GetRoleData("101").stageAgent.m_stage == 1 && info.StageView.m_stage.text == "+1"), "the stage did not go up");
         Assert.Equal(4, summoner.bag.GetItemByID("30601"));
+        stageUp.ClosePanelImmediate();
+
+        MainCity.Click(info.fightSpirit.gameObject);
+        SoulChainItem chain = null;
+        Assert.True(MainCity.StepUntil(() => (chain = info.fightSpiritInfo.GetComponentInChildren<SoulChainItem>()) != null), "the soul chain tab did not open");
+        Assert.Equal("[909090]Blade chain", chain.m_lblName.text);
+        MainCity.Click(chain.m_btnActiveless.gameObject);
+        Assert.True(Hinted("Hold this chain's souls to activate it."), "the chain whose soul is not held gave no hint");
     }
 
     [Fact]
@@ -135,8 +144,9 @@ public class JobsRosterTests
 
     /// <summary>
     /// The equip icon opens the forge on its upgrade tab: the Iron Sword goes up a level for the
-    /// gold itemLevel.csv asks, the Flame Sword at the summoner's level is refused with its text;
-    /// the compose tab makes a Steel Sword of ten shards.
+    /// gold itemLevel.csv asks, the Flame Sword at the summoner's level is refused with its text.
+    /// The Iron Sword gains a star for a Star Stone and 500 gold (itemStrong.csv); the Flame Sword's
+    /// star, 20000 gold, is refused by its check. The compose tab makes a Steel Sword of ten shards.
     /// </summary>
     static void Forge()
     {
@@ -165,6 +175,24 @@ public class JobsRosterTests
             "the gear at the summoner's level was not refused");
         Assert.Equal(10, (int)summoner.equip.GetEquip(5).level);
 
+        UIEquipStrengthTip strengthen = detail.equipStrengthTip;
+        MainCity.Click(ironSword.toDetail.gameObject);
+        MainCity.Click(detail.strengthen.gameObject);
+        Assert.True(strengthen.gameObject.activeInHierarchy && strengthen.strengthen.gameObject.activeSelf, "the strengthening did not open");
+        Assert.Equal("[f8e9bb]成功率:100%", strengthen.strenghenRate.text);
+        Assert.Equal(new[] { "[7ed259]3[ffffff]/1", "[7ed259]9500[ffffff]/500" }, strengthen.consumeIcon.Take(2).Select(c => c.consumeIcon.itemNum.text));
+        MainCity.Click(strengthen.strengthen.gameObject);
+        Assert.True(MainCity.StepUntil(() => summoner.equip.GetEquip(1).star == 1 && strengthen.consumeIcon[0].consumeIcon.itemNum.text == "[7ed259]2[ffffff]/2"), "the Iron Sword gained no star");
+        Assert.Equal(9000, summoner.money.GetById(0));
+        Assert.Equal(2, summoner.bag.GetItemByID("30704"));
+
+        MainCity.Click(weapons[0].toDetail.gameObject);
+        MainCity.Click(detail.strengthen.gameObject);
+        Assert.Equal("[ff4242]9000[ffffff]/20000", strengthen.consumeIcon[1].consumeIcon.itemNum.text);
+        MainCity.Click(strengthen.strengthen_no.gameObject);
+        Assert.True(Hinted("Gold数量不足"), "the Flame Sword's star the gold cannot pay was not refused");
+        Assert.Equal(0, (int)summoner.equip.GetEquip(5).star);
+
         MainCity.Click(forge.button_toCompose.gameObject);
         Assert.True(MainCity.StepUntil(() => forge.content_compose.gameObject.activeSelf && UIEquipInfoComposeDetail.instance != null), "the compose tab did not open");
         UIEquipInfoComposeDetail compose = UIEquipInfoComposeDetail.instance;
@@ -175,7 +203,7 @@ public class JobsRosterTests
     }
 
     [Fact]
-    public void StrengtheningARuneRaisesItsStar()
+    public void RunesAreSetInStrengthenedFilteredAndDismantled()
     {
         MainCity.Run(typeof(JobsRosterTests), nameof(RuneStrengthen));
     }
@@ -184,8 +212,10 @@ public class JobsRosterTests
     /// Job 10: the rune icon opens the runes (three held, no hole open). The first hole is bought
     /// (500 gold, FuWenOpenConfig.csv); the Rune of Might is set in it from its details and shows
     /// its effect (FuWenEffect.csv). Strengthened twice it pays 3 then 5 dust (FuWenQuaStar.csv) for
-    /// star 3; a third time, 4 dust of 8, its check refuses with its text. Taken off, the hole is
-    /// empty again.
+    /// star 3; a third time, 4 dust of 8, its check refuses with its text. The filter shows the rune
+    /// set in, then none, then the others but the highest, and its sort the highest first. Taken
+    /// off, the hole is empty again. The dismantle refuses the junior runes (none at one star) with
+    /// its text and turns the Rune of Guard into 4 dust.
     /// </summary>
     static void RuneStrengthen()
     {
@@ -225,10 +255,51 @@ public class JobsRosterTests
         Assert.Equal(3, runes.RuneStar("60001"));
         strengthen.ClosePanel();
 
+        RuneShaiXuan filter = null;
+        System.Action openFilter = () =>
+        {
+            MainCity.Click(panel.m_shuaiXuan_btn.gameObject);
+            Assert.True(MainCity.StepUntil(() => (filter = MainCity.Shown<RuneShaiXuan>("RuneShaiXuan")) != null && !filter.IsHandleing()), "the rune filter did not open");
+        };
+        openFilter();
+        Assert.Equal("Filter runes", filter.outTitle.m_label.text);
+        Assert.All(filter.m_list_ex, e => Assert.Equal((int)RuneShaiXuan.ThisDraw.DRAW, e.m_curState));
+        MainCity.Click(filter.m_list_ex[0].gameObject);
+        MainCity.Click(filter.m_close_btn.gameObject);
+        Assert.Equal(new[] { "60001" }, panel.m_temp_list);
+        Assert.Equal(1, panel.m_group.Count);
+        openFilter();
+        MainCity.Click(filter.m_list_ex[1].gameObject);
+        MainCity.Click(filter.m_close_btn.gameObject);
+        Assert.Empty(panel.m_temp_list);
+        openFilter();
+        MainCity.Click(filter.m_list_ex[0].gameObject);
+        MainCity.Click(filter.m_list_ex[5].gameObject);
+        MainCity.Click(filter.m_close_btn.gameObject);
+        Assert.Equal(new[] { "60002" }, panel.m_temp_list);
+        openFilter();
+        MainCity.Click(filter.queReBtn.gameObject);
+        Assert.Equal(new[] { "60003", "60002", "60001" }, panel.m_temp_list);
+        MainCity.Click(filter.m_close_btn.gameObject);
+
         MainCity.Click(panel.m_listItem[0].m_itemEx.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIRuneDetailsPanel>("RuneDetailPanel") != null));
         MainCity.Click(details.m_takeOffBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => runes.IsEquip("60001") == -1 && runes.m_rune_hole_id[0] == "0"), "the rune was not taken off");
+
+        MainCity.Click(panel.m_resolve_btn.gameObject);
+        UIRuneHuaHun dismantle = null;
+        Assert.True(MainCity.StepUntil(() => (dismantle = MainCity.Shown<UIRuneHuaHun>("RuneHuaHun")) != null), "the dismantle did not open");
+        Assert.Equal(new[] { "0", "1", "0" }, new[] { dismantle.m_junior_lable, dismantle.m_middle_lable, dismantle.m_high_lable }.Select(l => l.text));
+        Assert.Equal(new[] { "0", "4", "0" }, dismantle.m_list_resolve.Select(l => l.text));
+        MainCity.Click(dismantle.m_sure_btn.gameObject);
+        Assert.True(Hinted("当前没有可分解的符文"), "dismantling no rune gave no hint");
+        MainCity.Click(panel.m_resolve_btn.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIRuneHuaHun>("RuneHuaHun") != null));
+        MainCity.Click(dismantle.m_middle_btn.gameObject);
+        MainCity.Click(dismantle.m_sure_btn.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("60101") == 8 && panel.m_group.Count == 2), "the Rune of Guard was not dismantled");
+        Assert.DoesNotContain("60002", runes.m_rune_item_id);
         panel.ClosePanelImmediate();
     }
 }

@@ -160,7 +160,9 @@ public class JobsStoreTests
     /// Job 12: the recruit icon opens the draws of slavePubData.csv with their prices and free
     /// times (one free gold draw in player.json). The free draw reveals what came into the bag and
     /// starts the draw's cooldown; the next gold draw is paid (1000 gold); the diamond draw (200)
-    /// with 100 diamonds is refused by its check, with its text.
+    /// with 100 diamonds is refused by its check, with its text. The diamond ten draw, paid with
+    /// ten of its tickets, brings Mage Tokens among its goods (slavePubData.csv): with the 5 held
+    /// the Mage is unlocked and revealed, and the hall makes him the main hero of the city.
     /// </summary>
     static void LuckyDraw()
     {
@@ -191,6 +193,35 @@ public class JobsStoreTests
         Assert.Contains(NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("You do not have enough diamonds."));
         Assert.False(panel.drawResult.gameObject.activeSelf);
         Assert.Equal("100", panel.label_RMB.text);
+
+        SummonerDataMe summoner = GameData.instance.summoner;
+        Assert.True(summoner.GetRoleData("103").m_isLock, "the Mage is not locked");
+        MainCity.Click(panel.drawItems[3].button.gameObject);
+        Assert.True(MainCity.StepUntil(() => panel.drawResult.button_ok.gameObject.activeInHierarchy, 30), "the ten draw showed no result");
+        Assert.Equal(40, bag.GetItemByID("30223"));
+        Assert.Contains(panel.drawResult.tenDraw.drawItemCacheList, i => i.itemIcon.itemName.text.Contains("Mage Token") && i.itemIcon.itemNum.text == "5");
+        UiGetNewHero reveal = null;
+        Assert.True(MainCity.StepUntil(() => (reveal = MainCity.Shown<UiGetNewHero>("GetNewHero")) != null && reveal.m_sure.gameObject.activeSelf), "the drawn hero was not revealed");
+        Assert.Equal("[e79e36]Mage", reveal.m_lable.text);
+        Assert.False(summoner.GetRoleData("103").m_isLock);
+        MainCity.Click(reveal.m_sure.gameObject);
+        MainCity.Click(panel.drawResult.button_ok.gameObject);
         panel.ClosePanelImmediate();
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.summonerHall).button.gameObject);
+        UIPanelSummonerHallNewTwo hall = null;
+        Assert.True(MainCity.StepUntil(() => (hall = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) as UIPanelSummonerHallNewTwo) != null
+            && !hall.IsHandleing()), "the hero hall did not open");
+        MainCity.Click(hall.m_arrayContainer[0].btn_del.gameObject);
+        MainCity.Click(hall.m_listRank.Select(go => go.GetComponent<EndlessSVItemNew>()).Single(i => i.roleid == "103").uiButton.gameObject);
+        UIHeroDetailNew detail = null;
+        Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null && detail.btn_GoSite.isEnabled), "the Mage's detail did not open");
+        MainCity.Click(detail.btn_GoSite.gameObject);
+        Assert.True(MainCity.StepUntil(() => hall.m_arrayContainer[0].heroID == "103"), "the Mage did not take the main slot");
+        MainCity.Click(hall.m_btnReturn.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) == null
+            && SndFollowCamera.instance.m_role.m_roleModel.prototype.id == "103"), "the Mage did not become the main hero in the city");
+        Assert.Equal(new[] { "103" }, summoner.GetBattleList());
+        Assert.NotNull(SndFollowCamera.instance.m_role.m_roleModel.followBone);
     }
 }

@@ -1,20 +1,24 @@
 // Stand-in for the game's servers: the lucky draw (module 5: 3 the draws' free times and cooldowns, 4 draw),
-// from the game's draw table (slave/slavePubData.csv: each draw's cooldown, free times, price, kind and cost
-// item; the prices in itemPrice.csv) and the draw part of the player state (each draw's free times left and
-// when its cooldown ends, and the goods drawn from).
+// from the game's draw table (slave/slavePubData.csv: each draw's cooldown, free times, price, kind, goods and
+// cost item; the prices in itemPrice.csv) and the draw part of the player state (each draw's free times left
+// and when its cooldown ends).
 using System;
+using System.Linq;
 
 namespace GameServer
 {
     static class LuckyDraw
     {
         /// <summary>
-        /// The row of the draw table whose index column is index, or null.
+        /// The cells of the draw table's row whose index column is index, or null.
         /// </summary>
         static string[] Pub(int index)
         {
-            return PlayerState.Table("Data/Config/slave/slavePubData.csv").Find(row => row[2] == index.ToString());
+            string[] row = PlayerState.Table("Data/Config/slave/slavePubData.csv").Find(r => r[2] == index.ToString());
+            return row == null ? null : Roster.Cells(row);
         }
+
+        static readonly Random sRandom = new Random();
 
         static long Now()
         {
@@ -58,8 +62,9 @@ namespace GameServer
         /// A draw of the draw asked for (pubsIndex): a free one (costType 0) uses up a free time, while
         /// any are left and its cooldown has run out, and the last one starts the cooldown; a paid one
         /// pays the draw's cost item where the bag holds it, else its price. The goods (ten for a ten
-        /// draw) come at random from those the draw part holds, into the bag. A draw not free now, or
-        /// one the money cannot pay, is refused.
+        /// draw) come from the draw's goods ("itemId|count,...", a hero's as its tokens), each once in
+        /// a random order before any comes again, into the bag. A draw not free now, or one the money
+        /// cannot pay, is refused.
         /// </summary>
         [Reply(4, 5)]
         static void Draw(GameTcpServer.Connection con, Packet request)
@@ -101,14 +106,18 @@ namespace GameServer
                         return;
                     }
                 }
-                JSONArray goods = draw.getJSONArray("goods");
+                string[] goods = pub[8].Split(','), round = new string[0];
                 for (int i = pub[7] == ((int)global::Pub.DrawType.Ten).ToString() ? 10 : 1; i > 0; i--)
                 {
+                    if (round.Length == 0)
+                        round = goods.OrderBy(g => sRandom.Next()).ToArray();
+                    string[] good = round[0].Split('|');
+                    round = round.Skip(1).ToArray();
                     JSONObject got = new JSONObject();
-                    got.put("id", goods.getString(new Random().Next(goods.Count())));
-                    got.put("nums", 1);
+                    got.put("id", good[0]);
+                    got.put("nums", int.Parse(good[1]));
                     items.put(got);
-                    Items.Give(con, got.getString("id"), 1);
+                    Items.Give(con, good[0], int.Parse(good[1]));
                 }
             }
             JSONObject content = new JSONObject();
