@@ -54,7 +54,9 @@ public class JobsSocialTests
         Assert.True(MainCity.StepUntil(() => (elves = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS) as UIAllianceElves) != null
             && Bubbles(elves).Length == 1), "the help sprite did not greet");
         Assert.StartsWith("Hello Player, welcome to Local 1!", Bubbles(elves)[0]);
-        UIHotWordItem[] hot = elves.hotWordPage.GetComponentsInChildren<UIHotWordItem>(true).Where(h => h.gameObject.activeSelf).ToArray();
+        UIHotWordItem[] hot = null;
+        Assert.True(MainCity.StepUntil(() => (hot = elves.hotWordPage.GetComponentsInChildren<UIHotWordItem>(true).Where(h => h.gameObject.activeSelf).ToArray()).Length == 4),
+            "the hot questions did not show");
         Assert.Equal(new[] { "·How do I get gold?·", "How do I get diamonds?", "·How do I raise my VIP level?·", "How do I add a friend?" }, hot.Select(h => h.m_lblHotWord.text).ToArray());
 
         MainCity.Click(elves.button_send.gameObject);
