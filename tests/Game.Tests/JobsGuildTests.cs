@@ -10,9 +10,15 @@ using Xunit;
 public class JobsGuildTests
 {
     [Fact]
-    public void GuildIconListsTheGuildsAndANewGuildPaysItsCostTakesDonationsSellsGoodsAndShowsItsMembersAndLog()
+    public void GuildIconListsTheGuildsAndANewGuildPaysItsCostTakesDonationsSellsGoodsShowsItsMembersLogAndRankAndIsManagedByItsLeader()
     {
         MainCity.Run(typeof(JobsGuildTests), nameof(Guild));
+    }
+
+    [Fact]
+    public void GuildBossOfAJoinedGuildIsFoughtToItsDeathAndItsRewardsClaimed()
+    {
+        MainCity.Run(typeof(JobsGuildTests), nameof(GuildBoss));
     }
 
     [Fact]
@@ -39,8 +45,9 @@ public class JobsGuildTests
     /// Job 29: without a guild the icon opens the guild list, its first page and the next one
     /// (union:rankLimit 2); a guild above the player's level refuses the application; a search
     /// by ID finds its guild; a new guild costs its diamonds and opens the guild's screen, where a
-    /// gold donation (once a day) gives contribution that buys the guild shop's goods, and whose
-    /// members and log show its leader.
+    /// gold donation (once a day; the VIP one refused below its VIP level) gives contribution that
+    /// buys the guild shop's goods, whose members and log show its leader, and whose ranking lists
+    /// the guilds by strength, the new one last, with its rules.
     /// </summary>
     static void Guild()
     {
@@ -81,6 +88,8 @@ public class JobsGuildTests
         Assert.Equal(gold - 5000, GameData.instance.summoner.money.GetById(0));
         MainCity.Click(give.m_btnGold.gameObject);
         Assert.True(MainCity.StepUntil(() => Hints().Contains("You cannot donate this way again today.")), "a second gold donation was not refused");
+        MainCity.Click(give.m_btnDiamond2.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("Your VIP level is too low for this donation.")), "the VIP donation was not refused for the VIP level");
         give.ClosePanel();
         MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(1).m_btnEnter.gameObject);
         GuildUIShop shop = null;
@@ -101,6 +110,122 @@ public class JobsGuildTests
         GuildUIDailyRecord log = null;
         Assert.True(MainCity.StepUntil(() => (log = MainCity.Shown<GuildUIDailyRecord>("GuildDailyRecord")) != null), "the log did not open");
         Assert.Equal("[34e3c1]Player[ffffff]创建了公会\n", log.m_group.GetItem<GuildUIDailyItem>(1).m_lbContent.text);
+        log.ClosePanel();
+
+        MainCity.Click(main.m_btnRank.gameObject);
+        GuildUIRank rank = null;
+        Assert.True(MainCity.StepUntil(() => (rank = MainCity.Shown<GuildUIRank>("GuildRank")) != null), "the guild ranking did not open");
+        Assert.Equal(new[] { "Tigers  (ID 1002)", "Dragons  (ID 1001)", "Owls  (ID 1003)", "Wolves  (ID 1004)" },
+            Enumerable.Range(0, rank.m_group.Count).Select(i => rank.m_group.GetItem<GuildUIRankItem>(i).m_lbGuildName.text));
+        Assert.Equal("9000", rank.m_group.GetItem<GuildUIRankItem>(0).m_lbGuildProsperity.text);
+        Assert.Equal("3", rank.m_seasonNum.text);
+        Assert.True(rank.m_group.GetItem<GuildUIRankItem>(3).m_rankBg.gameObject.activeSelf);
+        MainCity.Click(rank.m_btnRule.gameObject);
+        UIPanelDescEx rules = null;
+        Assert.True(MainCity.StepUntil(() => (rules = MainCity.Shown<UIPanelDescEx>("UIPanelDescEx")) != null && rules.desText.Text.StartsWith("Guilds are ranked")), "the ranking's rules did not open");
+        MainCity.Click(rules.button_close.gameObject);
+        rank.ClosePanel();
+
+        Manage(main);
+    }
+
+    /// <summary>
+    /// Job 29, the leader's part: the applications to the new guild, one agreed and one ignored;
+    /// its notice and who may join set; the member who joined made a manager, then put out of the
+    /// guild; tomorrow's boss chosen (the one above the guild's level refused); at last the guild
+    /// broken up.
+    /// </summary>
+    static void Manage(GuildUIMain main)
+    {
+        MainCity.Click(main.m_btnManage.gameObject);
+        GuildUIManage1 manage = null;
+        Assert.True(MainCity.StepUntil(() => (manage = MainCity.Shown<GuildUIManage1>("GuildManage1")) != null), "the leader's manage panel did not open");
+        MainCity.Click(manage.m_btnApply.gameObject);
+        GuildUIApplyList applications = null;
+        Assert.True(MainCity.StepUntil(() => (applications = MainCity.Shown<GuildUIApplyList>("GuildApplyList")) != null), "the applications did not open");
+        Assert.Equal(new[] { "Frank", "Eve" }, Enumerable.Range(0, applications.m_group.Count).Select(i => applications.m_group.GetItem<GuildUIApplyListItem>(i).m_lblName.text));
+        MainCity.Click(applications.m_group.GetItem<GuildUIApplyListItem>(1).m_btnAgree.gameObject);
+        Assert.True(MainCity.StepUntil(() => applications.m_group.Count == 1), "the agreed application stayed");
+        MainCity.Click(applications.m_group.GetItem<GuildUIApplyListItem>(0).m_btnIgnore.gameObject);
+        Assert.True(MainCity.StepUntil(() => applications.m_lbEmptyDesc.gameObject.activeSelf), "the ignored application stayed");
+        applications.ClosePanel();
+
+        MainCity.Click(manage.m_btnDesc.gameObject);
+        GuildUISetDesc notice = null;
+        Assert.True(MainCity.StepUntil(() => (notice = MainCity.Shown<GuildUISetDesc>("GuildSetDesc")) != null), "the notice did not open");
+        notice.m_lbInput.value = "Wolves hunt at night.";
+        MainCity.Click(notice.m_btnModify.gameObject);
+        Assert.True(MainCity.StepUntil(() => main.m_lbNotice.text == "Wolves hunt at night."), "the notice was not set");
+        MainCity.Click(manage.m_btnSetting.gameObject);
+        GuildUISetting setting = null;
+        Assert.True(MainCity.StepUntil(() => (setting = MainCity.Shown<GuildUISetting>("GuildSetting")) != null), "who may join did not open");
+        Assert.Equal("申请加入", setting.m_lbType.text);
+        Assert.Equal("5", setting.m_lbLevel.text);
+        MainCity.Click(setting.m_btnLType.gameObject);
+        Assert.Equal("无需申请", setting.m_lbType.text);
+        MainCity.Click(setting.m_btnOK.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("修改成功")), "who may join was not set");
+        MainCity.Click(manage.m_btnClose.gameObject);
+
+        MainCity.Click(main.m_btnMember.gameObject);
+        GuildUIMember members = null;
+        Assert.True(MainCity.StepUntil(() => (members = MainCity.Shown<GuildUIMember>("GuildMember")) != null && members.m_page1.Count == 2), "the new member was not listed");
+        GuildUIMemberOnlineItem eve = Enumerable.Range(0, 2).Select(i => members.m_page1.GetItem<GuildUIMemberOnlineItem>(i)).Single(m => m.m_lbName.text.StartsWith("Eve"));
+        GuildUIEditor editor = Edit(eve, 2);
+        MainCity.Click(editor.m_group.GetItem<GuildUIEditorItem>(0).m_btnItem.gameObject);
+        Confirm("你确定要提升【Eve】为管理吗？");
+        Assert.True(MainCity.StepUntil(() => eve.m_lbName.text == "Eve（管理）"), "Eve was not made a manager");
+        editor = Edit(eve, 3);
+        Assert.Equal("踢出公会", editor.m_group.GetItem<GuildUIEditorItem>(2).m_lbBtnDesc.text);
+        MainCity.Click(editor.m_group.GetItem<GuildUIEditorItem>(2).m_btnItem.gameObject);
+        Confirm("你确定要移除成员【Eve】吗？");
+        Assert.True(MainCity.StepUntil(() => members.m_page1.Count == 1), "Eve was not put out of the guild");
+        members.ClosePanel();
+
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(2).m_btnEnter.gameObject);
+        GuildUIFuben bosses = null;
+        Assert.True(MainCity.StepUntil(() => (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")) != null), "the guild's bosses did not open");
+        Assert.Equal("会长没有把该BOSS设为目标", bosses.m_group.GetItem<GuildUIFubenItem>(0).m_lbState.text);
+        Assert.Equal("[e23333]公会达到4级开启", bosses.m_group.GetItem<GuildUIFubenItem>(1).m_lbState.text);
+        MainCity.Click(bosses.m_btnSetBoss.gameObject);
+        GuildUISetBoss choice = null;
+        Assert.True(MainCity.StepUntil(() => (choice = MainCity.Shown<GuildUISetBoss>("GuildSetBoss")) != null), "tomorrow's boss was not offered");
+        MainCity.Click(choice.m_group.GetItem<GuildUISetBossItem>(1).m_btnSet.gameObject);
+        MainCity.Click(choice.m_group.GetItem<GuildUISetBossItem>(0).m_btnSet.gameObject);
+        Assert.Equal(1, choice.m_group.GetItem(0).m_curState);
+        choice.ClosePanel();
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("成功设置公会BOSS")), "tomorrow's boss was not set");
+        bosses.ClosePanel();
+
+        MainCity.Click(main.m_btnManage.gameObject);
+        Assert.True(MainCity.StepUntil(() => (manage = MainCity.Shown<GuildUIManage1>("GuildManage1")) != null));
+        MainCity.Click(manage.m_btnBreakGuild.gameObject);
+        Confirm("Leave and break up the guild?");
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GuildUIMain>("GuildMain") == null && Hints().Contains("已退出Wolves公会")), "the guild was not broken up");
+        Assert.Equal("", GameData.instance.summoner.guildName);
+        MainCity.Click(((UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY)).GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GuildUIApply>("GuildApply") != null), "without the guild the icon did not open the guild list");
+    }
+
+    /// <summary>
+    /// The member's row edited: the editor with its buttons.
+    /// </summary>
+    static GuildUIEditor Edit(GuildUIMemberOnlineItem member, int buttons)
+    {
+        MainCity.Click(member.m_btnEdit.gameObject);
+        GuildUIEditor editor = null;
+        Assert.True(MainCity.StepUntil(() => (editor = MainCity.Shown<GuildUIEditor>("GuildEditor")) != null && editor.m_group.Count == buttons), "the member's editor did not open");
+        return editor;
+    }
+
+    /// <summary>
+    /// The confirmation with that text, agreed.
+    /// </summary>
+    static void Confirm(string text)
+    {
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == text), "no confirmation: " + text);
+        MainCity.Click(confirm.mButton_OK.gameObject);
     }
 
     /// <summary>
@@ -167,13 +292,9 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 30: a guild open to all is joined from the list, and its screen's guild war opens the
-    /// war's map before the battle: the guild against the one it meets, its strongholds with their
-    /// teams. A stronghold shows its teams; adding one without a hero is refused; a hero chosen
-    /// makes the player's team, which the stronghold and the map then count, and the war's record
-    /// lists both guilds.
+    /// The guild open to all joined from the guild icon's list: its screen.
     /// </summary>
-    static void GuildWar()
+    static GuildUIMain JoinDragons()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
@@ -182,7 +303,69 @@ public class JobsGuildTests
         MainCity.Click(apply.m_group.GetItem<GuildUIApplyItem>(0).m_btnApplyNow.gameObject);
         GuildUIMain main = null;
         Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<GuildUIMain>("GuildMain")) != null && main.m_lbGuildName.text == "Dragons"), "the guild open to all was not joined");
+        return main;
+    }
 
+    /// <summary>
+    /// Job 29, the guild boss: in a guild open to all, joined, the leader (online) cannot be
+    /// impeached. Today's boss, with 30% of its life left, is challenged from the guild's bosses:
+    /// its level is entered and the boss killed; back in the city the challenge's contribution is
+    /// shown and given, and the kill's rewards, the last shot's with them, are claimed into the bag.
+    /// </summary>
+    static void GuildBoss()
+    {
+        GuildUIMain main = JoinDragons();
+        MainCity.Click(main.m_btnTanhe.gameObject);
+        GuildUIStartTanhe impeach = null;
+        Assert.True(MainCity.StepUntil(() => (impeach = MainCity.Shown<GuildUIStartTanhe>("GuildStartTanhe")) != null), "the impeachment did not open");
+        MainCity.Click(impeach.m_btnStart.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("The leader cannot be impeached now.")), "the impeachment of a leader online was not refused");
+        MainCity.Click(impeach.m_btnCancle.gameObject);
+
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(2).m_btnEnter.gameObject);
+        GuildUIFuben bosses = null;
+        Assert.True(MainCity.StepUntil(() => (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")) != null), "the guild's bosses did not open");
+        Assert.Equal("30%", bosses.m_group.GetItem<GuildUIFubenItem>(0).m_lbProgress.text);
+        MainCity.Click(bosses.m_group.GetItem<GuildUIFubenItem>(0).m_btnChallenge.gameObject);
+        GuildUIChallenge challenge = null;
+        Assert.True(MainCity.StepUntil(() => (challenge = MainCity.Shown<GuildUIChallenge>("GuildChallenge")) != null), "the challenge did not open");
+        Assert.Equal("3/3", challenge.m_lbLeftTimes.text);
+        Assert.Equal("Wolf Leader", challenge.m_lbBossName.text);
+        MainCity.Click(challenge.m_btnChallenge.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicGuildBoss, 20), "the boss's level was not entered");
+        Assert.Equal("guild_boss_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+
+        GuildUIReward reward = null;
+        Assert.True(MainCity.StepUntil(() => (reward = MainCity.Shown<GuildUIReward>("GuildReward")) != null && LevelLogicManage.instance.IsMainCity(), 90), "the boss was not killed and the challenge's reward not shown");
+        Assert.Equal(new[] { "30221|20" }, reward.m_rewardList);
+        Assert.Equal(20, NGUIManager.instance.gameGuildAgent.m_guildInfo.contribute);
+        MainCity.Click(reward.m_btnReward.gameObject);
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the challenge's reward was not claimed");
+        tip.ClosePanel();
+
+        GuildUIFubenItem boss = (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")).m_group.GetItem<GuildUIFubenItem>(0);
+        Assert.True(boss.m_sptKillIcon.gameObject.activeSelf);
+        int ore = GameData.instance.summoner.bag.GetItemByID("41001"), copper = GameData.instance.summoner.bag.GetItemByID("41003"), ingots = GameData.instance.summoner.bag.GetItemByID("41002");
+        MainCity.Click(boss.m_btnGetReward.gameObject);
+        Assert.True(MainCity.StepUntil(() => (reward = MainCity.Shown<GuildUIReward>("GuildReward")) != null && reward.m_rewardList.Count == 3), "the kill's rewards were not shown");
+        Assert.Equal(new[] { "41001|1", "41003|1", "41002|2" }, reward.m_rewardList);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == ore + 1 && GameData.instance.summoner.bag.GetItemByID("41003") == copper + 1
+            && GameData.instance.summoner.bag.GetItemByID("41002") == ingots + 2), "the kill's rewards were not given");
+        MainCity.Click(reward.m_btnReward.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIGetRewardTip>("getRewardTip") != null && !boss.m_btnGetReward.gameObject.activeSelf), "the kill's rewards were claimed twice");
+    }
+
+    /// <summary>
+    /// Job 30: a guild open to all is joined from the list, and its screen's guild war opens the
+    /// war's map before the battle: the guild against the one it meets, its strongholds with their
+    /// teams. A stronghold shows its teams; adding one without a hero is refused; a hero chosen
+    /// makes the player's team, which the stronghold and the map then count, and the war's record
+    /// lists both guilds.
+    /// </summary>
+    static void GuildWar()
+    {
+        GuildUIMain main = JoinDragons();
         MainCity.Click(main.guildwarItem.m_btnEnter.gameObject);
         GWBattleMap map = null;
         Assert.True(MainCity.StepUntil(() => (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null && map.state == GWBattleMap.State.Prepare), "the war's map did not open before the battle");

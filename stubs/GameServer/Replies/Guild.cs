@@ -11,6 +11,11 @@ namespace GameServer
         const byte Module = (byte)NetCore.ProtocalType.Union;
 
         /// <summary>
+        /// Refusal of a donation above the player's VIP level.
+        /// </summary>
+        const int VipTooLow = -2;
+
+        /// <summary>
         /// A value of GameGuild.csv (key and value in its third and fourth columns), or "".
         /// </summary>
         static string Setting(string key)
@@ -36,7 +41,7 @@ namespace GameServer
         /// <summary>
         /// A guild as the lists show it: its fields, without its members and logs.
         /// </summary>
-        static JSONObject Info(JSONObject union)
+        internal static JSONObject Info(JSONObject union)
         {
             JSONObject info = new JSONObject(union);
             info.remove("members");
@@ -326,9 +331,24 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The player gains contribution in the guild (the caller holds the lock): what he may
+        /// spend, and his member's counts.
+        /// </summary>
+        internal static void Contribute(GameTcpServer.Connection con, JSONObject mine, int contribute)
+        {
+            JSONObject guild = con.State.Json.getJSONObject("guild");
+            guild.put("contribute", guild.getInt("contribute") + contribute);
+            guild.put("contriToday", guild.getInt("contriToday") + contribute);
+            JSONObject member = Member(mine, con.State.Json.getJSONObject("summoner").getLong("owner"));
+            foreach (string key in new[] { "contribute", "contriToday", "contriRecent" })
+                member.put(key, member.getInt(key) + contribute);
+        }
+
+        /// <summary>
         /// Donate one of UnionContri.csv's kinds (id): its gold or diamonds are paid, and the player
         /// gains its contribution and the guild its prosperity. A kind given as often as it may be
-        /// today, or above the player's VIP level, is refused, and money that cannot pay.
+        /// today is refused, one above the player's VIP level with its own code, and money that cannot
+        /// pay.
         /// </summary>
         [Reply(22, Module)]
         static void Donate(GameTcpServer.Connection con, Packet request)
@@ -343,9 +363,14 @@ namespace GameServer
                 JSONObject guild = con.State.Json.getJSONObject("guild"), summoner = con.State.Json.getJSONObject("summoner");
                 JSONObject mine = Find(guild, guild.getLong("inUnionId"));
                 JSONObject given = Counts(guild, "contriMap");
-                if (mine == null || kind == null || (given.has(id) && given.getInt(id) >= int.Parse(kind[4])) || summoner.getInt("vip") < int.Parse(kind[3]))
+                if (mine == null || kind == null || (given.has(id) && given.getInt(id) >= int.Parse(kind[4])))
                 {
                     con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (summoner.getInt("vip") < int.Parse(kind[3]))
+                {
+                    con.Refuse(request, VipTooLow);
                     return;
                 }
                 if (!con.AddMoney(-long.Parse(kind[1]), -long.Parse(kind[2])))
@@ -355,14 +380,8 @@ namespace GameServer
                 }
                 int contribute = int.Parse(kind[5]);
                 given.put(id, (given.has(id) ? given.getInt(id) : 0) + 1);
-                guild.put("contribute", guild.getInt("contribute") + contribute);
-                guild.put("contriToday", guild.getInt("contriToday") + contribute);
                 mine.put("prosperity", mine.getInt("prosperity") + int.Parse(kind[6]));
-                JSONArray members = mine.getJSONArray("members");
-                for (int i = 0; i < members.Count(); i++)
-                    if (members.getJSONObject(i).getLong("owner") == summoner.getLong("owner"))
-                        foreach (string key in new[] { "contribute", "contriToday", "contriRecent" })
-                            members.getJSONObject(i).put(key, members.getJSONObject(i).getInt(key) + contribute);
+                Contribute(con, mine, contribute);
                 JSONArray donors = List(mine, "contriUIds");
                 bool known = false;
                 for (int i = 0; i < donors.Count(); i++)
@@ -408,6 +427,315 @@ namespace GameServer
                 bought.put(id, (bought.has(id) ? bought.getInt(id) : 0) + 1);
                 Items.Give(con, goods[3], int.Parse(goods[4]));
                 con.Send(request.cmdid, request.module, int.Parse(id));
+            }
+        }
+            /// <summary>
+        /// The member of the guild with that owner, or null.
+        /// </summary>
+        internal static JSONObject Member(JSONObject union, long owner)
+        {
+            JSONArray members = union.getJSONArray("members");
+            for (int i = 0; i < members.Count(); i++)
+                if (members.getJSONObject(i).getLong("owner") == owner)
+                    return members.getJSONObject(i);
+            return null;
+        }
+
+        /// <summary>
+        /// The list without that item.
+        /// </summary>
+        static JSONArray Without(JSONArray list, object item)
+        {
+            JSONArray kept = new JSONArray();
+            for (int i = 0; i < list.Count(); i++)
+                if (list.get(i) != item)
+                    kept.put(list.get(i));
+            return kept;
+        }
+
+        /// <summary>
+        /// The member leaves the guild (the caller holds the lock).
+        /// </summary>
+        static void Leave(JSONObject union, JSONObject member)
+        {
+            union.put("members", Without(union.getJSONArray("members"), member));
+            union.put("inUnionerNum", union.getJSONArray("members").Count());
+        }
+
+        /// <summary>
+        /// The guilds ranked by their strength (their members' fight, which the ranking shows as
+        /// liveNum), and the guild war's season with the rounds it has had.
+        /// </summary>
+        [Reply(18, Module)]
+        static void Rank(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONArray unions = con.State.Json.getJSONObject("guild").getJSONArray("unions");
+                var ranked = new System.Collections.Generic.List<JSONObject>();
+                for (int i = 0; i < unions.Count(); i++)
+                {
+                    JSONObject info = Info(unions.getJSONObject(i));
+                    JSONArray members = unions.getJSONObject(i).getJSONArray("members");
+                    int strength = 0;
+                    for (int j = 0; j < members.Count(); j++)
+                        strength += members.getJSONObject(j).getInt("fight");
+                    info.put("liveNum", strength);
+                    ranked.Add(info);
+                }
+                ranked.Sort((a, b) => b.getInt("liveNum").CompareTo(a.getInt("liveNum")));
+                JSONObject war = con.State.Json.getJSONObject("guildWar"), season = new JSONObject(), answer = new JSONObject();
+                season.put("season", war.getInt("season"));
+                season.put("week", war.getJSONArray("schedules").Count());
+                answer.put("season", season);
+                answer.put("unionListRank", JSONArray.Create(ranked));
+                con.Send(request.cmdid, request.module, answer);
+            }
+        }
+
+        /// <summary>
+        /// The player's guild when he holds at least that position in it (the caller holds the
+        /// lock), or null.
+        /// </summary>
+        static JSONObject Led(GameTcpServer.Connection con, int pos)
+        {
+            JSONObject guild = con.State.Json.getJSONObject("guild");
+            return guild.getInt("pos") >= pos ? Find(guild, guild.getLong("inUnionId")) : null;
+        }
+
+        /// <summary>
+        /// The applications to the guild the player leads or manages (guild.applicants: the players
+        /// who ask to join it), or an empty list.
+        /// </summary>
+        static JSONArray Applications(GameTcpServer.Connection con)
+        {
+            return Led(con, 2) == null ? new JSONArray() : List(con.State.Json.getJSONObject("guild"), "applicants");
+        }
+
+        [Reply(8, Module)]
+        static void ApplyList(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                if (Led(con, 2) == null)
+                    con.Refuse(request, GameTcpServer.Refused);
+                else
+                    con.Send(request.cmdid, request.module, Applications(con));
+            }
+        }
+
+        /// <summary>
+        /// An application agreed (9: the player joins the guild as a member; a full guild is
+        /// refused) or ignored (11); either leaves the list, which the answer is.
+        /// </summary>
+        [Reply(9, Module)]
+        [Reply(11, Module)]
+        static void Answer(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject mine = Led(con, 2);
+                JSONArray applicants = Applications(con), left = new JSONArray();
+                JSONObject applicant = null;
+                for (int i = 0; i < applicants.Count(); i++)
+                    if (applicants.getJSONObject(i).getLong("owner") == request.jsonObj.getLong("applyerId"))
+                        applicant = applicants.getJSONObject(i);
+                    else
+                        left.put(applicants.getJSONObject(i));
+                bool join = request.cmdid == 9;
+                if (applicant == null || (join && mine.getJSONArray("members").Count() >= mine.getInt("limit")))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (join)
+                {
+                    JSONObject member = new JSONObject(applicant.ToString());
+                    member.put("pos", 1);
+                    foreach (string key in new[] { "contribute", "contriToday", "contriRecent" })
+                        member.put(key, 0);
+                    mine.getJSONArray("members").put(member);
+                    mine.put("inUnionerNum", mine.getJSONArray("members").Count());
+                    JSONObject log = new JSONObject();
+                    log.put("type", 1);
+                    log.put("mainName", applicant.getString("name"));
+                    log.put("icon", applicant.getString("iconId"));
+                    log.put("level", applicant.getInt("level"));
+                    log.put("lastDate", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                    log.put("oddList", new JSONArray());
+                    mine.getJSONArray("uLogs").put(log);
+                }
+                con.State.Json.getJSONObject("guild").put("applicants", left);
+                con.Send(request.cmdid, request.module, left);
+            }
+        }
+
+        /// <summary>
+        /// The guild's notice (6) set by its leader or a manager; the answer is the guild. A notice
+        /// longer than union:contentLimit is refused.
+        /// </summary>
+        [Reply(6, Module)]
+        static void Notice(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject mine = Led(con, 2);
+                string content = request.jsonObj.getString("content");
+                if (mine == null || content.Length > int.Parse(Setting("union:contentLimit")))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                mine.put("content", content);
+                con.Send(request.cmdid, request.module, Info(mine));
+            }
+        }
+
+        /// <summary>
+        /// Who may join (19): applyStatus (-1 none, 0 anyone, 1 by application) and the least level,
+        /// set by the leader or a manager; the answer says whether it was set.
+        /// </summary>
+        [Reply(19, Module)]
+        static void Condition(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject mine = Led(con, 2);
+                if (mine != null)
+                {
+                    mine.put("applyStatus", request.jsonObj.getInt("applyStatus"));
+                    mine.put("applyLevel", request.jsonObj.getInt("applyLevel"));
+                }
+                con.Send(request.cmdid, request.module, mine != null);
+            }
+        }
+
+        /// <summary>
+        /// Leaving the guild (7); the leader's leaving breaks it up. The answer says whether the
+        /// player left.
+        /// </summary>
+        [Reply(7, Module)]
+        static void Quit(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild"), summoner = con.State.Json.getJSONObject("summoner");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                if (mine != null)
+                {
+                    if (guild.getInt("pos") == 3)
+                        guild.put("unions", Without(guild.getJSONArray("unions"), mine));
+                    else
+                        Leave(mine, Member(mine, summoner.getLong("owner")));
+                    guild.put("inUnionId", -1);
+                    guild.put("pos", 0);
+                    summoner.put("unionName", "");
+                }
+                con.Send(request.cmdid, request.module, mine != null);
+            }
+        }
+
+        /// <summary>
+        /// The leader's or a manager's change to another member: 13 makes a member a manager, 14 a
+        /// manager a member again, 15 hands the lead to a manager (the leader becomes a member), 10
+        /// puts out of the guild a member of lower position. The answer is the guild; a change the
+        /// player's position does not allow is refused.
+        /// </summary>
+        [Reply(13, Module)]
+        [Reply(14, Module)]
+        [Reply(15, Module)]
+        [Reply(10, Module)]
+        static void Position(GameTcpServer.Connection con, Packet request)
+        {
+            string key = request.cmdid == 13 ? "uperId" : request.cmdid == 14 ? "firerId" : request.cmdid == 15 ? "tranerId" : "beDeleteId";
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild"), summoner = con.State.Json.getJSONObject("summoner");
+                JSONObject mine = Led(con, request.cmdid == 10 ? 2 : 3);
+                JSONObject other = mine == null ? null : Member(mine, request.jsonObj.getLong(key));
+                int pos = other == null ? 0 : other.getInt("pos");
+                if (other == null || pos >= guild.getInt("pos") || (request.cmdid == 13 && pos != 1) || (request.cmdid != 13 && request.cmdid != 10 && pos != 2))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (request.cmdid == 10)
+                    Leave(mine, other);
+                else if (request.cmdid == 15)
+                {
+                    other.put("pos", 3);
+                    Member(mine, summoner.getLong("owner")).put("pos", 1);
+                    guild.put("pos", 1);
+                    mine.put("bossId", other.getLong("owner"));
+                    mine.put("bossName", other.getString("name"));
+                }
+                else
+                    other.put("pos", request.cmdid == 13 ? 2 : 1);
+                JSONObject answer = new JSONObject();
+                answer.put("unionInfoVO", Info(mine));
+                con.Send(request.cmdid, request.module, answer);
+            }
+        }
+            /// <summary>
+        /// The impeachment of the guild's leader as its panels show it: who started it (0 none),
+        /// its votes and end, whether the leader has been away long enough for one
+        /// (union:outOfLeaderToQuit days; lastDate 0 is online) and the player's total
+        /// contribution (the caller holds the lock).
+        /// </summary>
+        static JSONObject Accusation(GameTcpServer.Connection con, JSONObject mine)
+        {
+            JSONObject info = Info(mine), leader = Member(mine, mine.getLong("bossId"));
+            foreach (string key in new[] { "accusePromoter", "agreeNum", "accuseEndTime" })
+                if (!info.has(key))
+                    info.put(key, 0);
+            if (!info.has("accuseName"))
+                info.put("accuseName", "");
+            long away = leader == null ? 0 : leader.getLong("lastDate");
+            info.put("canBeAccuse", away != 0 && DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - away > TimeSpan.FromDays(int.Parse(Setting("union:outOfLeaderToQuit"))).TotalMilliseconds);
+            info.put("contriAll", Member(mine, con.State.Json.getJSONObject("summoner").getLong("owner")).getInt("contribute"));
+            info.put("haveAgree", info.getLong("accusePromoter") == con.State.Json.getJSONObject("summoner").getLong("owner"));
+            return info;
+        }
+
+        [Reply(31, Module)]
+        static void OpenAccusation(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                if (mine == null)
+                    con.Refuse(request, GameTcpServer.Refused);
+                else
+                    con.Send(request.cmdid, request.module, Accusation(con, mine));
+            }
+        }
+
+        /// <summary>
+        /// A member starts the impeachment of the leader, which then runs union:accuseTime hours.
+        /// The leader himself, a leader not away long enough, one already running, or a
+        /// contribution below union:accuseContriLimit, is refused.
+        /// </summary>
+        [Reply(20, Module)]
+        static void Accuse(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild"), summoner = con.State.Json.getJSONObject("summoner");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                JSONObject accusation = mine == null ? null : Accusation(con, mine);
+                if (accusation == null || guild.getInt("pos") == 3 || accusation.getLong("accusePromoter") != 0 || !accusation.getBoolean("canBeAccuse")
+                    || accusation.getInt("contriAll") < int.Parse(Setting("union:accuseContriLimit")))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                mine.put("accusePromoter", summoner.getLong("owner"));
+                mine.put("accuseName", summoner.getString("name"));
+                mine.put("agreeNum", 1);
+                mine.put("status", 0);
+                mine.put("accuseEndTime", DateTimeOffset.UtcNow.AddHours(int.Parse(Setting("union:accuseTime"))).ToUnixTimeMilliseconds());
+                con.Send(request.cmdid, request.module, true);
             }
         }
     }
