@@ -13,8 +13,13 @@ public class JSONArray
     {
     }
 
+    /// <summary>
+    /// The array of the values, or null for no list (written as JSON null).
+    /// </summary>
     public static JSONArray Create<T>(List<T> values)
     {
+        if (values == null)
+            return null;
         var array = new JSONArray();
         foreach (var value in values)
             array.list.Add(value);

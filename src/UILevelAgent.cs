@@ -96,7 +96,9 @@ public class UILevelAgent
 
     #region 进入关卡
     /// <summary>
-    /// The level change starts only when the server allows it (SceneChange.AllowChangeLevel).
+    /// The level change starts only when the server allows it (SceneChange.AllowChangeLevel). A
+    /// treasure hunt's level is asked for with isSeek 1 (SceneChange.isSeek, set while its
+    /// ChangeLevel runs).
     /// </summary>
     public static void SendRequstEnterScene(string sceneId, Action loadEndAction)
     {
@@ -104,6 +106,7 @@ public class UILevelAgent
         s_enterEndAction = loadEndAction;
         JSONObject json = new JSONObject();
         json.put("barrierId", sceneId);
+        json.put("isSeek", SceneChange.isSeek);
         Send(MODULE_BARRIER.COMMAND_ENTER_BARRIER, json);
     }
 

@@ -151,6 +151,22 @@ public class WarStudioDifficultyItem : MonoBehaviour
 
         finishObect.SetActive(false);
 
+        #region 获取关卡name.started
+
+        // Reset on every call because the item can be refilled with other data. If the config
+        // entry or map level is missing, the name stays empty.
+        m_szName = string.Empty;
+        UIWarStudioBossDifficultyInfoData bossDiffInfo = UIWarStudioDifficultyCfg.GetCfgBossDiffData(itemData.bossType, itemData.difficulty_index);
+        if (null != bossDiffInfo)
+        {
+            MapLevelInfo m = MapLevelInfo.Get(bossDiffInfo.roomId);
+            if (null != m)
+            {
+                m_szName = m.levelName;
+            }
+        }
+        #endregion
+
         int playerLvl = (int)GameData.instance.summoner.level;
         if (itemData.limitLvL <= playerLvl)
         {
@@ -179,22 +195,7 @@ public class WarStudioDifficultyItem : MonoBehaviour
             }
             objLock.SetActive(false);
 
-            #region 获取关卡name.started
-
-            // Reset on every call because the item can be refilled with other data. If the config
-            // entry or map level is missing, the name stays empty.
-            m_szName = string.Empty;
-            UIWarStudioBossDifficultyInfoData bossDiffInfo = UIWarStudioDifficultyCfg.GetCfgBossDiffData(itemData.bossType, itemData.difficulty_index);
-            if (null != bossDiffInfo)
-            {
-                MapLevelInfo m = MapLevelInfo.Get(bossDiffInfo.roomId);
-                if (null != m)
-                {
-                    m_szName = m.levelName;
-                }
-            }
             name.text = m_szName;
-            #endregion
         }
         else
         {

@@ -30,6 +30,7 @@ namespace GameServer
         /// </summary>
         public static IDisposable Start(int loginPort, int gamePort, string playerFile = null)
         {
+            Clock.Start();
             var state = PlayerState.Load(playerFile ?? System.IO.Path.Combine(AppContext.BaseDirectory, "player.json"));
             var game = new GameTcpServer(gamePort, state);
             var login = new LoginCentre(loginPort, gamePort, state);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,9 +23,20 @@ public class JobsGuildTests
     }
 
     [Fact]
-    public void GuildWarOfAJoinedGuildShowsItsStrongholdsWhereATeamOfThePlayersHeroesIsSet()
+    public void GuildWarOfAJoinedGuildSetsATeamBeforeTheBattleAndTakesAnEnemyStrongholdInIt()
     {
-        MainCity.Run(typeof(JobsGuildTests), nameof(GuildWar));
+        // The servers' clock 45 seconds before the week's battle (GameNoticeItems.csv's notice 11:
+        // Saturdays at 20:00).
+        DateTime now = DateTime.Now, start = now.Date.AddDays(((int)DayOfWeek.Saturday - (int)now.DayOfWeek + 7) % 7).AddHours(20);
+        Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", (start < now ? start.AddDays(7) : start).AddSeconds(-45).ToString("s"));
+        try
+        {
+            MainCity.Run(typeof(JobsGuildTests), nameof(GuildWar));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+        }
     }
 
     [Fact]
@@ -117,7 +129,7 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => (rank = MainCity.Shown<GuildUIRank>("GuildRank")) != null), "the guild ranking did not open");
         Assert.Equal(new[] { "Tigers  (ID 1002)", "Dragons  (ID 1001)", "Owls  (ID 1003)", "Wolves  (ID 1004)" },
             Enumerable.Range(0, rank.m_group.Count).Select(i => rank.m_group.GetItem<GuildUIRankItem>(i).m_lbGuildName.text));
-        Assert.Equal("9000", rank.m_group.GetItem<GuildUIRankItem>(0).m_lbGuildProsperity.text);
+        Assert.Equal("9600", rank.m_group.GetItem<GuildUIRankItem>(0).m_lbGuildProsperity.text);
         Assert.Equal("3", rank.m_seasonNum.text);
         Assert.True(rank.m_group.GetItem<GuildUIRankItem>(3).m_rankBg.gameObject.activeSelf);
         MainCity.Click(rank.m_btnRule.gameObject);
@@ -360,8 +372,11 @@ public class JobsGuildTests
     /// Job 30: a guild open to all is joined from the list, and its screen's guild war opens the
     /// war's map before the battle: the guild against the one it meets, its strongholds with their
     /// teams. A stronghold shows its teams; adding one without a hero is refused; a hero chosen
-    /// makes the player's team, which the stronghold and the map then count, and the war's record
-    /// lists both guilds.
+    /// makes the player's team, which the stronghold and the map then count, and which is edited
+    /// to another hero; the war's record lists both guilds. When the battle starts the map shows
+    /// it with the enemy's strongholds: one is attacked (a hero in a team is refused), its only
+    /// team beaten in the war's level, and back on the map the stronghold is the guild's; the
+    /// rankings list the guilds and the members by their points.
     /// </summary>
     static void GuildWar()
     {
@@ -380,9 +395,7 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => (hold = MainCity.Shown<GWStrongHold>("GWStrongHold")) != null && hold.storngData != null), "the stronghold did not open");
         Assert.Equal("Alice", hold.storngData.Teams[0].name);
         MainCity.Click(hold.transform.Find("addButton").gameObject);
-        GWSelectBattleHero heroes = null;
-        Assert.True(MainCity.StepUntil(() => (heroes = MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero")) != null
-            && heroes.GetComponentsInChildren<GWSelectHeroItem>().Length == 2), "the player's heroes did not show");
+        GWSelectBattleHero heroes = Heroes();
         GameObject sure = heroes.transform.Find("SureButton").gameObject;
         MainCity.Click(sure);
         Assert.Contains("Choose at least one hero.", Hints());
@@ -393,10 +406,65 @@ public class JobsGuildTests
             && hold.storngData.Teams.Count(t => t != null) == 2 && northTeams.text == "2/3"), "the player's team was not set at the stronghold");
         Assert.Equal("Player", hold.storngData.Teams.First(t => t != null && t.isSelf).name);
 
+        // The team edited: the Mage in the Swordsman's place, who is then free to attack.
+        SHTeamItem mine = hold.GetComponentsInChildren<SHTeamItem>().Single(t => t.state == SHTeamItem.State.Self);
+        MainCity.Click(mine.transform.Find("editBtn").gameObject);
+        heroes = Heroes();
+        MainCity.Click(heroes.GetComponentsInChildren<GWSelectHeroItem>()[0].gameObject);
+        MainCity.Click(heroes.GetComponentsInChildren<GWSelectHeroItem>()[1].gameObject);
+        MainCity.Click(heroes.transform.Find("SureButton").gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero") == null
+            && hold.storngData.Teams.First(t => t != null && t.isSelf).heros.SequenceEqual(new[] { "102" })), "the player's team was not edited");
         hold.ClosePanel();
+
         MainCity.Click(map.transform.Find("battleInfoButton").gameObject);
         GWBattleInfo record = null;
         Assert.True(MainCity.StepUntil(() => (record = MainCity.Shown<GWBattleInfo>("GWBattleInfo")) != null), "the war's record did not open");
         Assert.Contains("Player", record.GetComponentsInChildren<GWBattleMemberItem>().Select(m => m.transform.Find("name").GetComponent<UILabel>().text));
+        record.ClosePanel();
+
+        // The prepare's time runs out at the battle's start: the map asks again and shows the
+        // battle, with the enemy's strongholds.
+        Assert.True(MainCity.StepUntil(() => map.state == GWBattleMap.State.Battling, 90), "the war did not go into battle");
+        GWBattleLocal south = map.GetComponentsInChildren<GWBattleLocal>()[4];
+        UILabel southTeams = south.transform.Find("teamNum").GetComponent<UILabel>();
+        Assert.Equal("1/3", southTeams.text);
+        MainCity.Click(south.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hold = MainCity.Shown<GWStrongHold>("GWStrongHold")) != null && hold.storngData != null && !hold.storngData.currentSelf), "the enemy's stronghold did not open");
+        SHTeamItem gus = hold.GetComponentsInChildren<SHTeamItem>().Single(t => t.state == SHTeamItem.State.Red);
+        MainCity.Click(gus.transform.Find("attackBtn").gameObject);
+        heroes = Heroes();
+        MainCity.Click(heroes.GetComponentsInChildren<GWSelectHeroItem>()[1].gameObject);
+        Assert.Contains("This hero is already in another team.", Hints());
+        MainCity.Click(heroes.GetComponentsInChildren<GWSelectHeroItem>()[0].gameObject);
+        MainCity.Click(heroes.transform.Find("SureButton").gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicGuildWar && !MainThread.instance.roomManager.isChangeing, 30), "the war's level was not entered");
+        Assert.Equal("play_unionWar", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPanelLevelWin>("xinTongShengLi") != null, 90), "the enemy's team was not beaten");
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null
+            && map.state == GWBattleMap.State.Battling, 60), "the fight did not lead back to the war's map");
+        south = map.GetComponentsInChildren<GWBattleLocal>()[4];
+        Assert.True(MainCity.StepUntil(() => south.teamState == GWBattleLocal.TeamState.Self), "the emptied stronghold was not taken");
+        Assert.Equal("0/3", south.transform.Find("teamNum").GetComponent<UILabel>().text);
+
+        MainCity.Click(map.transform.Find("rankingButton").gameObject);
+        GWRankingInfo ranking = null;
+        Assert.True(MainCity.StepUntil(() => (ranking = MainCity.Shown<GWRankingInfo>("GWRankingInfo")) != null
+            && ranking.GetComponentsInChildren<GWGuildRankingItem>().Length == 2), "the guilds' ranking did not open");
+        Assert.Equal(new[] { "Dragons", "Tigers" }, ranking.GetComponentsInChildren<GWGuildRankingItem>().Select(r => r.transform.Find("guildName").GetComponent<UILabel>().text));
+        MainCity.Click(ranking.m_tabGroup.GetItem(1).gameObject);
+        Assert.True(MainCity.StepUntil(() => ranking.GetComponentsInChildren<GWMemberRankingItem>().Length == 3), "the members' ranking did not open");
+        Assert.Equal(new[] { "Alice", "Bob", "Player" }, ranking.GetComponentsInChildren<GWMemberRankingItem>().Select(r => r.transform.Find("guildName").GetComponent<UILabel>().text));
+    }
+
+    /// <summary>
+    /// The player's heroes for a team, once they show.
+    /// </summary>
+    static GWSelectBattleHero Heroes()
+    {
+        GWSelectBattleHero heroes = null;
+        Assert.True(MainCity.StepUntil(() => (heroes = MainCity.Shown<GWSelectBattleHero>("GWSelectBattleHero")) != null
+            && heroes.GetComponentsInChildren<GWSelectHeroItem>().Length == 2), "the player's heroes did not show");
+        return heroes;
     }
 }

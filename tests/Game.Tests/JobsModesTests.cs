@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -24,8 +25,9 @@ public class JobsModesTests
     /// <summary>
     /// Job 32: the warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
     /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
-    /// costs diamonds and adds one, a refresh brings other opponents; one of them robbed, the end of
-    /// the fight gives the robbery's reward if it is won and leads back to the city. The gold boss's tile lists
+    /// costs diamonds and adds one, a refresh brings other opponents; each of the two robbed, the end
+    /// of the fight gives the reward of robbing him if it is won and leads back to the city and the
+    /// robbery. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
     /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
     /// on the score screen and in the player's money, and its card flip leads back to the city.
@@ -53,20 +55,10 @@ public class JobsModesTests
         Assert.False(robbery.btnBuyCount.isEnabled);
         MainCity.Click(robbery.btnRefresh.gameObject);
         Assert.True(MainCity.StepUntil(() => robbery.opGroup.m_itemExList[0].GetComponentInChildren<UILabel>().text == "Bob Lv.8 1500"), "the opponents were not refreshed");
-        int powder = GameData.instance.summoner.bag.GetItemByID("41001");
-        MainCity.Click(robbery.opGroup.m_itemExList[0].gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null), "the robbery did not start");
-        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossRune, 30), "the robbery's level was not entered");
-        RingScore robbed = null;
-        Assert.True(MainCity.StepUntil(() => (robbed = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the robbery did not end");
-        // The fight is even (the same hero, two levels apart), so either end may come; a win shows
-        // the reward and gives it.
-        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == powder + (robbed.mRewardInfoTitleGO.activeSelf ? 2 : 0)), "the robbery's reward was not given as shown");
-        Assert.True(MainCity.StepUntil(() =>
-        {
-            MainCity.Click(robbed.mBtnTouch.gameObject);
-            return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing;
-        }, 30), "the robbery did not lead back to the city");
+        Rob(robbery, 0, "60101", "Rune Dust", 3);
+        Assert.True(MainCity.StepUntil(() => (robbery = MainCity.Shown<UIWarStudioRuneInfosPanel>("WarStudioRuneInfosPanel")) != null), "the robbery did not open again");
+        Assert.Equal("Dave Lv.6 900", robbery.opGroup.m_itemExList[1].GetComponentInChildren<UILabel>().text);
+        Rob(robbery, 1, "41003", "Copper Ore", 2);
         Tap(SystemManager.SystemEnum.warStudio);
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel")) != null), "the hub did not open again");
 
@@ -80,7 +72,7 @@ public class JobsModesTests
         MainCity.Click(items[1].doneButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No challenges are left today.")), "the spent difficulty was not refused");
         MainCity.Click(items[2].doneButton.gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("20级开启【】")), "the locked difficulty was not refused");
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("20级开启【Gold Vault (Hard)】")), "the locked difficulty was not refused");
         int gold = GameData.instance.summoner.money.GetById(Money.GOLD);
         MainCity.Click(items[0].doneButton.gameObject);
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossGoldOrEscaped, 20), "the gold boss's stage was not entered");
@@ -99,6 +91,30 @@ public class JobsModesTests
                 MainCity.Click(flip.m_touchClose.gameObject);
             return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing;
         }, 30), "the flip did not lead back to the city");
+    }
+
+    /// <summary>
+    /// The opponent of that row robbed: the end of the fight gives the reward of robbing him if it
+    /// is won (the same hero, two or more levels apart, so either end may come), and leads back to
+    /// the city, where the robbery shows again.
+    /// </summary>
+    static void Rob(UIWarStudioRuneInfosPanel robbery, int row, string item, string name, int num)
+    {
+        int had = GameData.instance.summoner.bag.GetItemByID(item);
+        MainCity.Click(robbery.opGroup.m_itemExList[row].gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null), "the robbery did not start");
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossRune, 30), "the robbery's level was not entered");
+        RingScore robbed = null;
+        Assert.True(MainCity.StepUntil(() => (robbed = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the robbery did not end");
+        bool won = robbed.mRewardInfoTitleGO.activeSelf;
+        if (won)
+            Assert.Equal(new[] { name, "x" + num }, new[] { Regex.Replace(robbed.mArenaOverRewardItem.itemNameTxt.text, @"\[[0-9a-f-]*\]", ""), robbed.mArenaOverRewardItem.itemValueTxt.text });
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID(item) == had + (won ? num : 0)), "the robbery's reward was not given as shown");
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            MainCity.Click(robbed.mBtnTouch.gameObject);
+            return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing;
+        }, 30), "the robbery did not lead back to the city");
     }
 
     [Fact]
@@ -134,48 +150,93 @@ public class JobsModesTests
     }
 
     [Fact]
-    public void ATreasureHuntDoneGivesItsRewardAndTheRefreshesRunOut()
+    public void ATreasureHuntIsStartedWonAndClaimedAndTheRefreshesCostAndRunOut()
     {
         MainCity.Run(typeof(JobsModesTests), nameof(TreasureHunt));
     }
 
     /// <summary>
-    /// Job 36: the searchTreasure icon opens the hunt with today's hunts used up (0/5) and its two
-    /// tasks, the one done first. Claiming it shows its reward and puts it in the bag; going to
-    /// the other is refused with no hunts left. The free refresh brings new tasks; the next would
-    /// cost, and with no hunts left it is refused with its text.
+    /// Job 36: the searchTreasure icon opens the hunt with one hunt left today (1/5) and its two
+    /// tasks, the one done first; claiming it shows its reward and puts it in the bag. While hunts
+    /// are left the free refresh brings new tasks and the next one costs its diamonds; one of the
+    /// tasks it brings is gone to: its level is won, and back in the city the hunt shows the task
+    /// done and no hunt left; its reward claimed, going to the other task and the next paid
+    /// refresh are refused with no hunts left.
     /// </summary>
     static void TreasureHunt()
     {
         Tap(SystemManager.SystemEnum.searchTreasure);
         UIAdventurePanel hunt = null;
         Assert.True(MainCity.StepUntil(() => (hunt = MainCity.Shown<UIAdventurePanel>("UIAdventurePanel")) != null), "the hunt did not open");
-        Assert.Equal("0/5", hunt.challengeNum.text);
+        Assert.Equal("1/5", hunt.challengeNum.text);
         UIAdventureItemData[] rows = hunt.adventureDataItemList.Get<UIAdventureItemData>().ToArray();
         Assert.Equal(new[] { "Forest Path", "Forest Path (Hard)" }, rows.Select(r => r.guanQiaName.text));
         Assert.Equal(2, rows[0].buttonStateEx.m_curState);
         Assert.Equal(0, rows[1].buttonStateEx.m_curState);
-
-        int ore = GameData.instance.summoner.bag.GetItemByID("41001");
-        int shards = GameData.instance.summoner.bag.GetItemByID("51101");
-        MainCity.Click(rows[0].button_getReward.gameObject);
-        UIGetRewardTip tip = null;
-        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the claim showed no reward");
-        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41001") == ore + 3 && GameData.instance.summoner.bag.GetItemByID("51101") == shards + 2),
-            "the reward was not granted");
-        tip.ClosePanel();
-        rows = hunt.adventureDataItemList.Get<UIAdventureItemData>().Where(r => r.gameObject.activeSelf).ToArray();
-        Assert.Equal("Forest Path (Hard)", rows.Single().guanQiaName.text);
-        MainCity.Click(rows[0].button_go.gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No hunts are left today.")), "going was not refused");
+        Claim(hunt, rows[0], "41001", 3, "51101", 2);
+        Assert.True(MainCity.StepUntil(() => Rows(hunt).Length == 1 && Rows(hunt)[0].guanQiaName.text == "Forest Path (Hard)"), "the claimed task stayed");
 
         Assert.Equal(0, hunt.refreshStateEx.m_curState);
         MainCity.Click(hunt.button_refresh.gameObject);
-        Assert.True(MainCity.StepUntil(() => hunt.refreshConsumeNum.text == "20"), "the hunt was not refreshed");
-        Assert.Equal("Forest Path", hunt.adventureDataItemList.Get<UIAdventureItemData>()[0].guanQiaName.text);
+        Assert.True(MainCity.StepUntil(() => hunt.refreshConsumeNum.text == "20" && Rows(hunt).Length == 2), "the hunt was not refreshed");
+        Assert.Equal(new[] { "Forest Path", "Forest Path (Hard)" }, Rows(hunt).Select(r => r.guanQiaName.text).OrderBy(n => n));
+        int diamonds = GameData.instance.summoner.money.GetById(Money.RMB);
+        Assert.Equal(0, hunt.refreshStateEx.m_curState);
+        MainCity.Click(hunt.button_refresh.gameObject);
+        Assert.True(MainCity.StepUntil(() => Rows(hunt).Any(r => r.guanQiaName.text == "Wolf Den") && GameData.instance.summoner.money.GetById(Money.RMB) == diamonds - 20),
+            "the paid refresh did not bring new tasks for its diamonds");
+        Assert.Equal(new[] { "Forest Path", "Wolf Den" }, Rows(hunt).Select(r => r.guanQiaName.text).OrderBy(n => n));
+
+        MainCity.Click(Rows(hunt).Single(r => r.guanQiaName.text == "Forest Path").button_go.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.GetMapLevelInfo().levelId == "10101" && !MainThread.instance.roomManager.isChangeing, 20), "the task's level was not entered");
+        UIPanelLevelScoreNew2 score = null;
+        Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 60), "the task's level was not won");
+        MainCity.Click(score.m_touchClose.gameObject);
+        UIPanelLevelRewardNew flip = null;
+        Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
+        MainCity.Click(flip.cards[0].m_button.gameObject);
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            if (flip.CanTouchClose())
+                MainCity.Click(flip.m_touchClose.gameObject);
+            return LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing;
+        }, 30), "the flip did not lead back to the city");
+        // The encounters met at the level's end are told first.
+        UIPanelQiyuTongguanTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIPanelQiyuTongguanTip>("qiyuTongguanTip")) != null), "no encounter was told");
+        Assert.True(MainCity.StepUntil(() => { UICamera.Notify(tip.gameObject, "OnPress", true); return !tip.gameObject.activeSelf; }, 20));
+        Tap(SystemManager.SystemEnum.searchTreasure);
+        Assert.True(MainCity.StepUntil(() => (hunt = MainCity.Shown<UIAdventurePanel>("UIAdventurePanel")) != null), "the hunt did not open again");
+        Assert.Equal("0/5", hunt.challengeNum.text);
+        Assert.Equal("Forest Path", Rows(hunt)[0].guanQiaName.text);
+        Assert.Equal(2, Rows(hunt)[0].buttonStateEx.m_curState);
+        Claim(hunt, Rows(hunt)[0], "50101", 2, "41001", 2);
+        Assert.True(MainCity.StepUntil(() => Rows(hunt).Length == 1 && Rows(hunt)[0].guanQiaName.text == "Wolf Den"), "the claimed task stayed");
+        MainCity.Click(Rows(hunt)[0].button_go.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("No hunts are left today.")), "going with no hunt left was not refused");
+
         Assert.Equal(1, hunt.refreshStateEx.m_curState);
         MainCity.Click(hunt.button_noCanRefresh.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("今日无剩余次数，无法刷新")), "the paid refresh was not refused");
+    }
+
+    static UIAdventureItemData[] Rows(UIAdventurePanel hunt)
+    {
+        return hunt.adventureDataItemList.Get<UIAdventureItemData>().Where(r => r.gameObject.activeSelf).ToArray();
+    }
+
+    /// <summary>
+    /// The done task's reward claimed: shown, and its reward and drop put in the bag.
+    /// </summary>
+    static void Claim(UIAdventurePanel hunt, UIAdventureItemData row, string reward, int rewards, string drop, int drops)
+    {
+        int had = GameData.instance.summoner.bag.GetItemByID(reward), dropped = GameData.instance.summoner.bag.GetItemByID(drop);
+        MainCity.Click(row.button_getReward.gameObject);
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the claim showed no reward");
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID(reward) == had + rewards && GameData.instance.summoner.bag.GetItemByID(drop) == dropped + drops),
+            "the reward was not granted");
+        tip.ClosePanel();
     }
 
     [Fact]
@@ -226,7 +287,7 @@ public class JobsModesTests
     }
 
     [Fact]
-    public void TheLittleDragonRanksBoostsAndEntersTheDragonsLevel()
+    public void TheLittleDragonRanksBoostsAndIsFoughtTwiceTheRunTakingItsPlaceInTheRanking()
     {
         MainCity.Run(typeof(JobsModesTests), nameof(LittleDragon));
     }
@@ -234,10 +295,10 @@ public class JobsModesTests
     /// <summary>
     /// Job 35: the smallDragon icon opens the war studio and the dragon's entry with the team and
     /// the fights left. The ranking lists the player's level band with his own place, and another
-    /// band on its tab. A fight first asks for the gold boost, paid in gold; the gem boost is
-    /// refused without the diamonds; the team with empty places is asked about, and going on
-    /// enters the dragon's level. The dragon beaten shows the player's place and the damage done,
-    /// the stages' rewards are given, and leaving leads back to the city.
+    /// band on its tab. A fight (below) with the dragon killed shows the player's new place, the
+    /// first, and the damage done, and leaving leads back to the city. Opened again, the dragon
+    /// shows a fight left and no boost (the one bought was spent), the ranking has the player
+    /// first, and a second fight asks for the gold boost again.
     /// </summary>
     static void LittleDragon()
     {
@@ -259,14 +320,47 @@ public class JobsModesTests
         MainCity.Click(rank.cancle_button.gameObject);
         Assert.True(MainCity.StepUntil(() => !rank.gameObject.activeSelf));
 
+        Fight(dragon, true);
+        Assert.Equal("100.00%", MainCity.Shown<UILittleDragonOverStatusPanel>("UILittleDragonOverStatusPanel").over_status.m_precent_text.text);
+        Leave();
+
+        Tap(SystemManager.SystemEnum.smallDragon);
+        Assert.True(MainCity.StepUntil(() => (dragon = MainCity.Shown<UILittleDragonPanel>("UILittleDragonPanel")) != null), "the dragon did not open again");
+        entry = dragon.entry_panel;
+        Assert.Equal("1", entry.m_textTime.text);
+        Assert.Equal("0%", entry.m_my_gold_buff.text);
+        MainCity.Click(entry.goto_rank_button.gameObject);
+        rank = dragon.rank_panel;
+        Assert.True(MainCity.StepUntil(() => rank.itemList.itemObjList.Count(o => o.activeSelf) == 2
+            && rank.itemList.itemObjList[0].GetComponent<UILittleDragonRankData>().playerName.text == "Player"), "the run did not take the first place of the ranking");
+        Assert.Contains("第1名", rank.myselfRankData.rankDes_rank.text);
+        MainCity.Click(rank.cancle_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => !rank.gameObject.activeSelf));
+        Fight(dragon, false);
+        Leave();
+    }
+
+    /// <summary>
+    /// A fight with the dragon from its entry: the gold boost is asked for (the one bought for the
+    /// last fight is spent) and paid in gold; the gem boost is refused without the diamonds (the
+    /// first time); the team with empty places is asked about, and going on enters the dragon's
+    /// level. The dragon killed sooner than the band's best run takes the first place, and the
+    /// stages' rewards are given.
+    /// </summary>
+    static void Fight(UILittleDragonPanel dragon, bool tryGems)
+    {
+        LittleDragonEntryPanel entry = dragon.entry_panel;
         int gold = GameData.instance.summoner.money.GetById(Money.GOLD);
         MainCity.Click(entry.m_itemZhuangTai.gameObject);
         Assert.True(MainCity.StepUntil(() => dragon.add_buff_panel.gameObject.activeSelf), "the gold boost was not offered");
         MainCity.Click(dragon.add_buff_panel.gold_add_buff_stop_buttun.gameObject);
         Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.money.GetById(Money.GOLD) == gold - 1000), "the gold boost was not paid");
         Assert.True(MainCity.StepUntil(() => dragon.add_gem_panel.gameObject.activeSelf), "the gem boost was not offered");
-        MainCity.Click(dragon.add_gem_panel.gem_button.gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("The gem boost needs 150 diamonds.")), "the gem boost was not refused");
+        if (tryGems)
+        {
+            MainCity.Click(dragon.add_gem_panel.gem_button.gameObject);
+            Assert.True(MainCity.StepUntil(() => MainCity.Hinted("The gem boost needs 150 diamonds.")), "the gem boost was not refused");
+        }
 
         MainCity.Click(dragon.add_gem_panel.m_to_fight_btn.gameObject);
         UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
@@ -278,11 +372,17 @@ public class JobsModesTests
         int scales = GameData.instance.summoner.bag.GetItemByID("30223");
         UILittleDragonOverStatusPanel over = null;
         Assert.True(MainCity.StepUntil(() => (over = MainCity.Shown<UILittleDragonOverStatusPanel>("UILittleDragonOverStatusPanel")) != null, 120), "the dragon's fight did not end");
-        Assert.Equal("2", over.over_status.my_rank_label.text);
+        Assert.Equal("1", over.over_status.my_rank_label.text);
         Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("30223") == scales + 30), "the stages' rewards were not granted");
         Assert.True(MainCity.StepUntil(() => over.leave_room_button.enabled, 30), "leaving was not offered");
-        Assert.Equal("100.00%", over.over_status.m_precent_text.text);
-        MainCity.Click(over.leave_room_button.gameObject);
+    }
+
+    /// <summary>
+    /// The dragon's result left: back to the city.
+    /// </summary>
+    static void Leave()
+    {
+        MainCity.Click(MainCity.Shown<UILittleDragonOverStatusPanel>("UILittleDragonOverStatusPanel").leave_room_button.gameObject);
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing, 30), "leaving did not lead back to the city");
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the game's servers: the guild war replies (module 56, GuildWarMgr's
-// GUILDBATTLE_MODULE), from the guildWar part of the player state (the season, its stage, the
-// guilds matched, the teams at each guild's strongholds, the points) and the guild part; the
-// strongholds come from the game's union/FactionSpotTemplet.csv and the war's weekly start from
-// its GameNoticeItems.csv (notice 11, the guild war's).
+// GUILDBATTLE_MODULE), from the guildWar part of the player state (the season, the guilds
+// matched, the player's heroes, the teams at each guild's strongholds with their heroes' life, the
+// points) and the guild part; the strongholds come from the game's union/FactionSpotTemplet.csv,
+// and the war's weekly battle, which its stages follow on the servers' clock, from its
+// GameNoticeItems.csv (notice 11, the guild war's).
 using System;
 using System.Collections.Generic;
 
@@ -54,32 +55,60 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The stage of the player's guild: Stop without a match.
+        /// The stage of the player's guild: Stop without a match; else the battle while the
+        /// servers' clock is in the week's battle, and before it the teams set up.
         /// </summary>
         static int Stage(GameTcpServer.Connection con, JSONObject mine)
         {
-            return Opponent(con, mine) == null ? Stop : War(con).getInt("stage");
+            return Opponent(con, mine) == null ? Stop : Clock.Now >= Start() ? Battling : Prepare;
         }
 
         /// <summary>
-        /// The next start of the war (from now on, or the one running), in Java milliseconds: the
-        /// weekly "day,hour,minute,minutes" of GameNoticeItems.csv's notice 11 (day 1 Monday).
+        /// The week's battle of notice 11 in GameNoticeItems.csv ("day,hour,minute,minutes", day 1
+        /// Monday): the start of the one running, or else of the next, weeks later; and its minutes.
         /// </summary>
-        static long NextStart(int weeksLater = 0)
+        static DateTime Start(int weeksLater, out int minutes)
         {
+            minutes = 0;
             foreach (string[] row in PlayerState.Table("Data/Config/GameNoticeItems.csv"))
             {
                 if (row[0] != "11")
                     continue;
                 string[] week = string.Join(",", row, 5, row.Length - 5).Trim('"').Split('|')[0].Split(',');
-                DateTime now = DateTime.Now;
+                DateTime now = Clock.Now;
                 int today = now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek;
                 DateTime start = now.Date.AddDays(int.Parse(week[0]) - today).AddHours(int.Parse(week[1])).AddMinutes(int.Parse(week[2]));
-                if (start.AddMinutes(int.Parse(week[3])) < now)
+                minutes = int.Parse(week[3]);
+                if (start.AddMinutes(minutes) < now)
                     start = start.AddDays(7);
-                return new DateTimeOffset(start.AddDays(7 * weeksLater)).ToUnixTimeMilliseconds();
+                return start.AddDays(7 * weeksLater);
             }
-            return 0;
+            return DateTime.MaxValue;
+        }
+
+        static DateTime Start()
+        {
+            int minutes;
+            return Start(0, out minutes);
+        }
+
+        /// <summary>
+        /// The start of the week's battle (weeks later), in Java milliseconds.
+        /// </summary>
+        static long NextStart(int weeksLater = 0)
+        {
+            int minutes;
+            return Clock.Millis(Start(weeksLater, out minutes));
+        }
+
+        /// <summary>
+        /// When the stage of the player's guild ends: the battle's start before it, its end in it.
+        /// </summary>
+        static long StageEnd(int stage)
+        {
+            int minutes;
+            DateTime start = Start(0, out minutes);
+            return Clock.Millis(stage == Battling ? start.AddMinutes(minutes) : start);
         }
 
         /// <summary>
@@ -113,12 +142,27 @@ namespace GameServer
             War(con).getJSONObject("spots").getJSONObject(guildId.ToString()).put(spotId.ToString(), teams);
         }
 
+        /// <summary>
+        /// The strongholds of a guild taken in the battle (made empty where none are).
+        /// </summary>
+        static JSONArray Taken(GameTcpServer.Connection con, long guildId)
+        {
+            JSONObject taken = War(con).has("taken") ? War(con).getJSONObject("taken") : new JSONObject();
+            War(con).put("taken", taken);
+            if (!taken.has(guildId.ToString()))
+                taken.put(guildId.ToString(), new JSONArray());
+            return taken.getJSONArray(guildId.ToString());
+        }
+
         static JSONObject Spot(GameTcpServer.Connection con, long guildId, int spotId, bool own)
         {
+            bool taken = false;
+            for (int i = 0; i < Taken(con, guildId).Count(); i++)
+                taken |= Taken(con, guildId).getInt(i) == spotId;
             JSONObject spot = new JSONObject();
             spot.put("spotId", spotId);
             spot.put("startOwn", own ? 0 : 1);
-            spot.put("currenOwn", own ? 0 : 1);
+            spot.put("currenOwn", own != taken ? 0 : 1);
             spot.put("protectTime", 0);
             spot.put("memberNum", Teams(con, guildId, spotId).Count());
             spot.put("isFight", false);
@@ -153,7 +197,7 @@ namespace GameServer
                 info.put("stage", stage);
                 info.put("isDeserve", enemy != null);
                 info.put("factionId", mine.getLong("id"));
-                info.put("startDate", NextStart());
+                info.put("startDate", StageEnd(stage));
                 if (stage != Stop)
                 {
                     info.put("factionName", mine.getString("name"));
@@ -287,7 +331,7 @@ namespace GameServer
 
         /// <summary>
         /// Set a team at one of the guild's strongholds before the battle (teamId -1 a new one),
-        /// or take it out (heros absent). A full stronghold, a hero of another team, or a team
+        /// or take it out (heros null). A full stronghold, a hero of another team, or a team
         /// below the least fight, is refused.
         /// </summary>
         [Reply(5, Module)]
@@ -315,7 +359,7 @@ namespace GameServer
                     else
                         kept.put(t);
                 }
-                if (!request.jsonObj.has("heros"))
+                if (request.jsonObj.opt("heros") == null)
                 {
                     SetTeams(con, mine.getLong("id"), spotId, kept);
                     con.Send(request.cmdid, request.module, true);
@@ -406,6 +450,22 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The life of an enemy team's heroes (its lives).
+        /// </summary>
+        static JSONArray TeamLives(JSONObject team)
+        {
+            JSONArray lives = new JSONArray();
+            foreach (string heroId in JSONObject.getNames(team.getJSONObject("lives")))
+            {
+                JSONObject life = new JSONObject();
+                life.put("heroId", heroId);
+                life.put("currentHp", team.getJSONObject("lives").getInt(heroId));
+                lives.put(life);
+            }
+            return lives;
+        }
+
+        /// <summary>
         /// Attack an enemy team in the battle with the player's heroes: the enemy's fighting data
         /// and both sides' heroes' life, with which the client enters the war's level. Before the
         /// battle, or a team that is gone, is refused.
@@ -429,15 +489,16 @@ namespace GameServer
                 answer.put("icon", "1");
                 answer.put("fightUnit", Team.FightUnit(team.getInt("lv"), team.getJSONArray("heros").getString(0)));
                 answer.put("factionHeros", HeroLives(con, request.jsonObj.getJSONArray("heros")));
-                answer.put("opponentFactionHeros", HeroLives(con, team.getJSONArray("heros")));
+                answer.put("opponentFactionHeros", TeamLives(team));
                 con.Send(request.cmdid, request.module, answer);
             }
         }
 
         /// <summary>
-        /// The end of a fight in the battle: the player's heroes keep the life they have left; an
-        /// enemy team without life leaves its stronghold, and a stronghold left empty is taken
-        /// (pushed, -1) for its points.
+        /// The end of a fight in the battle: the heroes of both sides keep the life they have left,
+        /// and the fight is told to the guild (pushed, -2). An enemy team without life leaves its
+        /// stronghold, for the stronghold's points a hero to the player, and a stronghold left
+        /// empty is taken (pushed, -1) for its points to the guild.
         /// </summary>
         [Reply(7, Module)]
         static void EndFight(GameTcpServer.Connection con, Packet request)
@@ -459,8 +520,17 @@ namespace GameServer
                 int left = 0;
                 foreach (string heroId in JSONObject.getNames(theirs))
                     left += theirs.getInt(heroId);
+                team.put("lives", new JSONObject(theirs.ToString()));
                 int spotId = request.jsonObj.getInt("spotId");
+                string[] row = PlayerState.Table("Data/Config/union/FactionSpotTemplet.csv").Find(r => r[0] == spotId.ToString());
                 con.Send(request.cmdid, request.module, true);
+                JSONObject notice = Spot(con, enemy.getLong("id"), spotId, false);
+                notice.put("attckName", mine.getString("name"));
+                notice.put("defendName", enemy.getString("name"));
+                notice.put("attckSkillNum", team.getJSONArray("heros").Count() - (left > 0 ? 1 : 0));
+                notice.put("isWin", left == 0);
+                notice.put("attckFlag", 0);
+                con.Send(-2, Module, notice);
                 if (left > 0)
                     return;
                 JSONArray teams = Teams(con, enemy.getLong("id"), spotId), kept = new JSONArray();
@@ -468,12 +538,13 @@ namespace GameServer
                     if (teams.get(i) != team)
                         kept.put(teams.get(i));
                 SetTeams(con, enemy.getLong("id"), spotId, kept);
+                JSONObject points = War(con).getJSONObject("points").getJSONObject(mine.getString("id")), members = points.getJSONObject("members");
+                string me = Summoner(con).getLong("owner").ToString();
+                members.put(me, (members.has(me) ? members.getInt(me) : 0) + int.Parse(row[9]) * team.getJSONArray("heros").Count());
                 if (kept.Count() > 0)
                     return;
-                JSONObject points = War(con).getJSONObject("points").getJSONObject(mine.getString("id"));
-                foreach (string[] row in PlayerState.Table("Data/Config/union/FactionSpotTemplet.csv"))
-                    if (row[0] == spotId.ToString())
-                        points.put("point", points.getInt("point") + int.Parse(row[7]));
+                points.put("point", points.getInt("point") + int.Parse(row[7]));
+                Taken(con, enemy.getLong("id")).put(spotId);
                 JSONObject taken = Spot(con, enemy.getLong("id"), spotId, false);
                 taken.put("type", 0);
                 con.Send(-1, Module, taken);

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the little dragon event (module 25, MODULE_LITTLE_DRAGON), from
-// the littleDragon part of the player state (boosts bought, fights left, the rankings of each
-// level band) and the game's dragon tables (FlyDragonDiff.csv, FlyDragonConfig.csv,
+// the littleDragon part of the player state (boosts bought for the next fight, fights left, the
+// rankings of each level band and the player's place in them) and the game's dragon tables (FlyDragonDiff.csv, FlyDragonConfig.csv,
 // FlyDragonStage.csv, FlyDragonReward.csv).
 namespace GameServer
 {
@@ -53,7 +53,10 @@ namespace GameServer
 
         /// <summary>
         /// The end of a fight: the stage reached by the dragon's blood left (FlyDragonStage.csv)
-        /// gives the rewards of the band's stages up to it (FlyDragonReward.csv), into the bag.
+        /// gives the rewards of the band's stages up to it (FlyDragonReward.csv), into the bag. The
+        /// run takes the player's place in the band's ranking when it is better than his record
+        /// (the dragon killed sooner, or more damage done without the kill), and the boosts bought
+        /// for it are spent. The answer has the player's place and the band's best run.
         /// </summary>
         [Reply(2, Module)]
         static void Over(GameTcpServer.Connection con, Packet request)
@@ -76,18 +79,60 @@ namespace GameServer
                     Rewards.Give(con, row[3]);
                     rewards.put(row[3]);
                 }
-                JSONObject best = dragon.getJSONObject("best");
+                JSONObject run = new JSONObject();
+                run.put("name", con.State.Json.getJSONObject("summoner").getString("name"));
+                run.put("bossDead", blood <= 0);
+                run.put("costTime", request.jsonObj.getInt("costTime"));
+                run.put("damage", request.jsonObj.getInt("damage"));
+                run.put("goldRate", dragon.getDouble("goldAddRate"));
+                run.put("stoneRate", dragon.getDouble("stoneAddRate"));
+                run.put("heroInfo", request.jsonObj.getString("heroInfo"));
+                JSONArray ranks = Ranking(dragon, difficulty);
+                var ranked = new System.Collections.Generic.List<JSONObject>();
+                JSONObject record = null;
+                for (int i = 0; i < ranks.Count(); i++)
+                    if (ranks.getJSONObject(i).getString("name") == run.getString("name"))
+                        record = ranks.getJSONObject(i);
+                    else
+                        ranked.Add(ranks.getJSONObject(i));
+                ranked.Add(record == null || Better(run, record) < 0 ? run : record);
+                ranked.Sort(Better);
+                dragon.getJSONObject("ranks").put(difficulty, JSONArray.Create(ranked));
+                dragon.getJSONObject("myRank").put(difficulty, ranked.FindIndex(r => r.getString("name") == run.getString("name")) + 1);
+                dragon.put("goldAddRate", 0);
+                dragon.put("stoneAddRate", 0);
                 content.put("rewardId", rewards);
-                content.put("rank", dragon.getJSONObject("myRank").has(difficulty) ? dragon.getJSONObject("myRank").getInt(difficulty) : 0);
-                content.put("maxDamage", best.getInt("maxDamage"));
-                content.put("maxCostTime", best.getInt("maxCostTime"));
+                content.put("rank", dragon.getJSONObject("myRank").getInt(difficulty));
+                content.put("maxDamage", ranked[0].getInt("damage"));
+                content.put("maxCostTime", ranked[0].getInt("costTime"));
                 content.put("stage", stage);
             }
             con.Send(request.cmdid, request.module, content);
         }
 
         /// <summary>
-        /// A boost for the next fight (type 0 gold, 1 gems), paid in gold or diamonds as
+        /// The order of two runs in a ranking (negative: a before b): the dragon killed first, the
+        /// sooner the better; else the more damage the better.
+        /// </summary>
+        static int Better(JSONObject a, JSONObject b)
+        {
+            if (a.getBoolean("bossDead") != b.getBoolean("bossDead"))
+                return a.getBoolean("bossDead") ? -1 : 1;
+            return a.getBoolean("bossDead") ? a.getInt("costTime").CompareTo(b.getInt("costTime")) : b.getInt("damage").CompareTo(a.getInt("damage"));
+        }
+
+        /// <summary>
+        /// The ranking of a level band (made empty where the state has none).
+        /// </summary>
+        static JSONArray Ranking(JSONObject dragon, string difficulty)
+        {
+            if (!dragon.getJSONObject("ranks").has(difficulty))
+                dragon.getJSONObject("ranks").put(difficulty, new JSONArray());
+            return dragon.getJSONObject("ranks").getJSONArray(difficulty);
+        }
+
+        /// <summary>
+        /// A boost for the next fight (type 0 gold, 1 gems), kept until that fight's end, paid in gold or diamonds as
         /// FlyDragonConfig.csv prices it; refused without the money.
         /// </summary>
         [Reply(3, Module)]

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the war studio's rune robbery (module 31, MODULE_RUNE commands
 // 6-10), from the runeRobbery part of the player state (fights left, times bought, the opponents
-// chosen from "players" and the reward of a won robbery).
+// chosen from "players" and the reward of robbing each of them).
 namespace GameServer
 {
     static class RuneRobbery
@@ -103,8 +103,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The end of a robbery: a win gives the reward (pushed into the bag) and answers with it and
-        /// the new screen; a loss gives nothing.
+        /// The end of a robbery: a win gives the reward of robbing that opponent (pushed into the
+        /// bag) and answers with it and the new screen; a loss gives nothing.
         /// </summary>
         [Reply(10, Module)]
         static void Result(GameTcpServer.Connection con, Packet request)
@@ -118,13 +118,21 @@ namespace GameServer
             {
                 if (success)
                 {
-                    JSONObject reward = con.State.Json.getJSONObject("runeRobbery").getJSONObject("reward");
+                    JSONObject reward = Reward(con, request.jsonObj.getLong("robotPlayId").ToString());
                     Items.Give(con, reward.getString("itemId"), reward.getInt("num"));
                     content.put("reward", new JSONObject(reward.ToString()));
                     content.put("fuWenRobVO", Info(con));
                 }
             }
             con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The reward of robbing that opponent (the caller holds the lock).
+        /// </summary>
+        static JSONObject Reward(GameTcpServer.Connection con, string id)
+        {
+            return con.State.Json.getJSONObject("runeRobbery").getJSONObject("rewards").getJSONObject(id);
         }
 
         static bool Shown(JSONArray enemies, string id)
@@ -171,7 +179,7 @@ namespace GameServer
                 enemy.put("heroInfos", heroes);
                 JSONObject unit = new JSONObject();
                 unit.put("enemy", enemy);
-                unit.put("reward", new JSONObject(robbery.getJSONObject("reward").ToString()));
+                unit.put("reward", new JSONObject(Reward(con, enemies.getString(i)).ToString()));
                 units.put(unit);
             }
             info.put("fightInfoUnit", units);

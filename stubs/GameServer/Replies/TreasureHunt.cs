@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the treasure hunt (module 52, MegType.AdvertureDataEx), from the
-// seek part of the player state (hunts made today, refreshes, the tasks shown and the pool new
-// tasks come from) and the game's hunt tables (xunbao/Config_xunbao.csv, SeekRefreshCost.csv,
-// SeekTreasureReward.csv, itemPrice.csv).
+// seek part of the player state (hunts made today, refreshes, the tasks shown, the pool new tasks
+// come from and the hunt under way) and the game's hunt tables (xunbao/Config_xunbao.csv,
+// SeekRefreshCost.csv, SeekTreasureReward.csv, itemPrice.csv).
 using System;
 
 namespace GameServer
@@ -22,9 +22,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// New tasks in the places of those not done, from the pool; a refresh past the free ones
-        /// costs the diamonds of its price (SeekRefreshCost.csv's consumeId in itemPrice.csv), and is
-        /// refused without them.
+        /// New tasks, from the pool, in the places of those not waiting for their reward to be
+        /// claimed; a refresh past the free ones costs the diamonds of its price (SeekRefreshCost.csv's
+        /// consumeId in itemPrice.csv), and is refused without them.
         /// </summary>
         [Reply(10, Module)]
         static void Refresh(GameTcpServer.Connection con, Packet request)
@@ -44,10 +44,10 @@ namespace GameServer
                 JSONArray pool = seek.getJSONArray("pool");
                 for (int i = 0; i < tasks.Count(); i++)
                 {
-                    if (tasks.getJSONObject(i).getInt("nums") != 0)
+                    if (tasks.getJSONObject(i).getInt("nums") == 1)
                         continue;
                     JSONObject task = new JSONObject(pool.getJSONObject((times * tasks.Count() + i) % pool.Count()).ToString());
-                    task.put("nums", 0);
+                    tasks.getJSONObject(i).put("nums", 0);
                     tasks.getJSONObject(i).put("id", task.getInt("id"));
                     tasks.getJSONObject(i).put("barrierId", task.getString("barrierId"));
                     tasks.getJSONObject(i).put("items", task.getJSONArray("items"));
@@ -89,9 +89,52 @@ namespace GameServer
             }
         }
 
+        static int Runs(GameTcpServer.Connection con, string level)
+        {
+            JSONObject times = con.State.Json.getJSONObject("barriers").getJSONObject("barrierTimes");
+            return times.has(level) ? times.getInt(level) : 0;
+        }
+
+        /// <summary>
+        /// A hunt's level entered (its entry asks with isSeek 1, WayIn.EnterScene): while hunts are
+        /// left and the level is a task to do, the hunt is kept with the level's runs so far, so
+        /// that the level won (one run more) makes the task done.
+        /// </summary>
+        public static void Enter(GameTcpServer.Connection con, string level)
+        {
+            lock (con.State)
+            {
+                JSONObject seek = con.State.Json.getJSONObject("seek");
+                JSONArray tasks = seek.getJSONArray("tasks");
+                bool task = false;
+                for (int i = 0; i < tasks.Count(); i++)
+                    task |= tasks.getJSONObject(i).getString("barrierId") == level && tasks.getJSONObject(i).getInt("nums") == 0;
+                if (!task || seek.getInt("seekNums") >= int.Parse(PlayerState.Table("Data/Config/xunbao/Config_xunbao.csv").Find(row => row[2] == "Seek:seekMax")[3]))
+                    return;
+                JSONObject hunt = new JSONObject();
+                hunt.put("barrierId", level);
+                hunt.put("runs", Runs(con, level));
+                seek.put("hunt", hunt);
+            }
+        }
+
+        /// <summary>
+        /// The hunts and tasks as they stand (the caller holds the lock): the hunt's level won since
+        /// it was entered makes its task done (nums 1) and counts a hunt made today.
+        /// </summary>
         static JSONObject State(GameTcpServer.Connection con)
         {
             JSONObject seek = con.State.Json.getJSONObject("seek");
+            JSONObject hunt = seek.has("hunt") ? seek.getJSONObject("hunt") : null;
+            JSONArray tasks = seek.getJSONArray("tasks");
+            for (int i = 0; hunt != null && Runs(con, hunt.getString("barrierId")) > hunt.getInt("runs") && i < tasks.Count(); i++)
+                if (tasks.getJSONObject(i).getString("barrierId") == hunt.getString("barrierId") && tasks.getJSONObject(i).getInt("nums") == 0)
+                {
+                    tasks.getJSONObject(i).put("nums", 1);
+                    seek.put("seekNums", seek.getInt("seekNums") + 1);
+                    seek.remove("hunt");
+                    break;
+                }
             string minutes = PlayerState.Table("Data/Config/xunbao/Config_xunbao.csv").Find(row => row[2] == "Seek:cron")[3];
             JSONObject state = new JSONObject();
             state.put("refreshDate", DateTimeOffset.UtcNow.AddMinutes(int.Parse(minutes)).ToUnixTimeMilliseconds());

@@ -66,12 +66,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Time sync: the server's clock, in milliseconds since 1970 (UTC).
+        /// Time sync: the servers' clock, in milliseconds since 1970 (UTC).
         /// </summary>
         [Reply(1, 1)]
         static void TimeSync(GameTcpServer.Connection con, Packet request)
         {
-            con.Send(request.cmdid, request.module, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            con.Send(request.cmdid, request.module, Clock.Millis(Clock.Now));
         }
 
         /// <summary>
@@ -135,9 +135,14 @@ namespace GameServer
             con.Send(request.cmdid, request.module, con.State.Part("barriers"));
         }
 
+        /// <summary>
+        /// A level entered; a treasure hunt's (isSeek 1) is kept as the hunt under way.
+        /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_ENTER_BARRIER, GameTcpServer.BarrierModule)]
         static void EnterScene(GameTcpServer.Connection con, Packet request)
         {
+            if (request.jsonObj.has("isSeek") && request.jsonObj.getInt("isSeek") == 1)
+                TreasureHunt.Enter(con, request.jsonObj.getString("barrierId"));
             con.Send(request.cmdid, request.module, request.jsonObj);
         }
 
