@@ -386,7 +386,7 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null && map.state == GWBattleMap.State.Prepare), "the war's map did not open before the battle");
         UILabel[] guildNames = map.GetComponentsInChildren<GWGuildBattle>().Select(g => g.transform.Find("guildName").GetComponent<UILabel>()).ToArray();
         Assert.Equal(new[] { "Dragons", "Tigers" }, guildNames.Select(l => l.text));
-        GWBattleLocal north = map.GetComponentsInChildren<GWBattleLocal>()[0];
+        GWBattleLocal north = Stronghold(map, "SelfLocalItems0");
         UILabel northTeams = north.transform.Find("teamNum").GetComponent<UILabel>();
         Assert.Equal("1/3", northTeams.text);
 
@@ -426,7 +426,7 @@ public class JobsGuildTests
         // The prepare's time runs out at the battle's start: the map asks again and shows the
         // battle, with the enemy's strongholds.
         Assert.True(MainCity.StepUntil(() => map.state == GWBattleMap.State.Battling, 90), "the war did not go into battle");
-        GWBattleLocal south = map.GetComponentsInChildren<GWBattleLocal>()[4];
+        GWBattleLocal south = Stronghold(map, "EnemyLocalItems1");
         UILabel southTeams = south.transform.Find("teamNum").GetComponent<UILabel>();
         Assert.Equal("1/3", southTeams.text);
         MainCity.Click(south.gameObject);
@@ -443,7 +443,7 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPanelLevelWin>("xinTongShengLi") != null, 90), "the enemy's team was not beaten");
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null
             && map.state == GWBattleMap.State.Battling, 60), "the fight did not lead back to the war's map");
-        south = map.GetComponentsInChildren<GWBattleLocal>()[4];
+        south = Stronghold(map, "EnemyLocalItems1");
         Assert.True(MainCity.StepUntil(() => south.teamState == GWBattleLocal.TeamState.Self), "the emptied stronghold was not taken");
         Assert.Equal("0/3", south.transform.Find("teamNum").GetComponent<UILabel>().text);
 
@@ -455,6 +455,15 @@ public class JobsGuildTests
         MainCity.Click(ranking.m_tabGroup.GetItem(1).gameObject);
         Assert.True(MainCity.StepUntil(() => ranking.GetComponentsInChildren<GWMemberRankingItem>().Length == 3), "the members' ranking did not open");
         Assert.Equal(new[] { "Alice", "Bob", "Player" }, ranking.GetComponentsInChildren<GWMemberRankingItem>().Select(r => r.transform.Find("guildName").GetComponent<UILabel>().text));
+    }
+
+    /// <summary>
+    /// The map's stronghold of that part (SelfLocalItemsN the guild's, EnemyLocalItemsN the
+    /// enemy's, N+1 its id).
+    /// </summary>
+    static GWBattleLocal Stronghold(GWBattleMap map, string part)
+    {
+        return map.GetComponentsInChildren<GWBattleLocal>().Single(l => l.name == part);
     }
 
     /// <summary>
