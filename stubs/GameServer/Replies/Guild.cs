@@ -1,7 +1,9 @@
 // Stand-in for the game's servers: the guild replies (module 41, ProtocalType.Union), from the guild
-// part of the player state (the guilds with their members and logs, and the player's own place);
-// the page size and the cost of a new guild come from the game's GameGuild.csv, the donations from
-// union/UnionContri.csv and the guild shop's goods from union/UnionShop.csv.
+// part of the player state (the guilds with their members, logs and impeachments, the player's own
+// place, and the players who ask to join the guild he leads); the page size, the cost of a new
+// guild, the notice's length and the impeachment's rules come from the game's GameGuild.csv, the
+// donations from union/UnionContri.csv and the guild shop's goods from union/UnionShop.csv. The
+// guild boss's replies stand in GuildBoss.cs.
 using System;
 
 namespace GameServer
