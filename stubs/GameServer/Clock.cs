@@ -1,6 +1,7 @@
-// Stand-in for the game's servers: the servers' clock, which the time sync hands to the client. It
-// is the machine's time unless the setting GAME_SERVER_CLOCK (a local time, "13:00", or a date and
-// time, "2026-12-14 13:00") names the time it shows when the servers start; it runs on from there.
+// Stand-in for the game's servers: the servers' clock, which the client keeps its time by (time
+// sync, 1 of module 1) and the guild war's weekly battle follows. It is the machine's clock, unless
+// the setting GAME_SERVER_CLOCK (a local time, 13:00, or date and time, 2026-06-06T19:59:20) says
+// where it stands when the servers start; from there it runs.
 using System;
 using System.Globalization;
 
@@ -10,20 +11,26 @@ namespace GameServer
     {
         static TimeSpan sOffset;
 
-        internal static void Start()
+        public static void Start()
         {
             string setting = Environment.GetEnvironmentVariable("GAME_SERVER_CLOCK");
             sOffset = string.IsNullOrEmpty(setting) ? TimeSpan.Zero : DateTime.Parse(setting, CultureInfo.InvariantCulture) - DateTime.Now;
         }
 
         /// <summary>
-        /// The local time the clock shows.
+        /// The servers' local time.
         /// </summary>
-        public static DateTime Now { get { return DateTime.Now + sOffset; } }
+        public static DateTime Now
+        {
+            get { return DateTime.Now + sOffset; }
+        }
 
         /// <summary>
-        /// The clock's time in milliseconds since 1970 (UTC), as the packets carry a time.
+        /// The servers' time in Java milliseconds (since 1970, UTC).
         /// </summary>
-        public static long Millis { get { return new DateTimeOffset(Now).ToUnixTimeMilliseconds(); } }
+        public static long Millis(DateTime local)
+        {
+            return new DateTimeOffset(local).ToUnixTimeMilliseconds();
+        }
     }
 }

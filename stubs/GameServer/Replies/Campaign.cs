@@ -25,7 +25,8 @@ namespace GameServer
 
         /// <summary>
         /// Entering a level (every level change, the city's included): its stamina is paid (the
-        /// new stamina pushed, -1 of module 4); too little stamina is refused.
+        /// new stamina pushed, -1 of module 4); too little stamina is refused. A treasure hunt's
+        /// level (isSeek 1) is kept as the hunt under way.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_ENTER_BARRIER, GameTcpServer.BarrierModule)]
         static void Enter(GameTcpServer.Connection con, Packet request)
@@ -41,6 +42,8 @@ namespace GameServer
                 if (energy > 0)
                     Stamina.AddEnergy(con, -energy);
             }
+            if (request.jsonObj.has("isSeek") && request.jsonObj.getInt("isSeek") == 1)
+                TreasureHunt.Enter(con, request.jsonObj.getString("barrierId"));
             con.Send(request.cmdid, request.module, request.jsonObj);
         }
 

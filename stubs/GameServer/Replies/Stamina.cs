@@ -149,7 +149,7 @@ namespace GameServer
                     else if (item.Length == 2)
                         Items.Give(con, item[0], int.Parse(item[1]));
                 }
-                long now = Clock.Millis;
+                long now = Clock.Millis(Clock.Now);
                 con.State.Json.getJSONObject("energy").put("date", now);
                 content.put("date", now);
                 content.put("rewardId", rewardId);

@@ -68,12 +68,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Time sync: the server's clock (Clock), in milliseconds since 1970 (UTC).
+        /// Time sync: the servers' clock (Clock), in milliseconds since 1970 (UTC).
         /// </summary>
         [Reply(1, 1)]
         static void TimeSync(GameTcpServer.Connection con, Packet request)
         {
-            con.Send(request.cmdid, request.module, Clock.Millis);
+            con.Send(request.cmdid, request.module, Clock.Millis(Clock.Now));
         }
 
         /// <summary>
