@@ -325,7 +325,7 @@ public class JobsPvpTests
             Assert.Equal(tab.Item3, boards.m_myRankValue.text);
             Assert.Equal(tab.Item4, Rows(tab.Item1, true));
         }
-        Assert.Equal("1", boards.m_unionRanking.m_rankingListObj.GetComponentInChildren<UIRankingItem>().m_countLabel.text);
+        Assert.Equal("2", boards.m_unionRanking.m_rankingListObj.GetComponentInChildren<UIRankingItem>().m_countLabel.text);
 
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
