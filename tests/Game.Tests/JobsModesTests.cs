@@ -207,6 +207,9 @@ public class JobsModesTests
         UIPanelQiyuTongguanTip tip = null;
         Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIPanelQiyuTongguanTip>("qiyuTongguanTip")) != null), "no encounter was told");
         Assert.True(MainCity.StepUntil(() => { UICamera.Notify(tip.gameObject, "OnPress", true); return !tip.gameObject.activeSelf; }, 20));
+        // The hunt's task done is told with the win: the war studio's icon shows its badge.
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        Assert.True(city.GetIcon(SystemManager.SystemEnum.warStudio).flag.gameObject.activeSelf, "the hunt's task done was not told");
         Tap(SystemManager.SystemEnum.searchTreasure);
         Assert.True(MainCity.StepUntil(() => (hunt = MainCity.Shown<UIAdventurePanel>("UIAdventurePanel")) != null), "the hunt did not open again");
         Assert.Equal("0/5", hunt.challengeNum.text);

@@ -124,7 +124,7 @@ namespace GameServer
         /// the level's gold (pushed as the new currency, -3 of module 2), exp (pushed, -4 of module
         /// 2) and drops (pushed into the bag) are given; the answer names the level, the stars and
         /// the rewards and the encounters met (qiyu). A level the state has no rewards for is answered
-        /// with its stars and encounters.
+        /// with its stars and encounters. A treasure hunt's level won makes its task done.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_OPEN_CHEST, GameTcpServer.BarrierModule)]
         static void Win(GameTcpServer.Connection con, Packet request)
@@ -159,6 +159,7 @@ namespace GameServer
                     content.put("dropItems", given);
                 }
                 content.put("qiyu", Encounters.Meet(con));
+                TreasureHunt.Won(con, level);
             }
             con.Send(request.cmdid, request.module, content);
         }

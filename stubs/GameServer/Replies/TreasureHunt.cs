@@ -96,7 +96,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A hunt's level entered (its entry asks with isSeek 1, WayIn.EnterScene): while hunts are
+        /// A hunt's level entered (its entry asks with isSeek 1, Campaign.Enter): while hunts are
         /// left and the level is a task to do, the hunt is kept with the level's runs so far, so
         /// that the level won (one run more) makes the task done.
         /// </summary>
@@ -116,6 +116,20 @@ namespace GameServer
                 hunt.put("runs", Runs(con, level));
                 seek.put("hunt", hunt);
             }
+        }
+
+        /// <summary>
+        /// A level won (Campaign.Win, the caller holds the lock): when it is the hunt's level, its
+        /// task is done and the client is told (-2 of the module, the level's id).
+        /// </summary>
+        public static void Won(GameTcpServer.Connection con, string level)
+        {
+            JSONObject seek = con.State.Json.getJSONObject("seek");
+            if (!seek.has("hunt") || seek.getJSONObject("hunt").getString("barrierId") != level)
+                return;
+            State(con);
+            if (!seek.has("hunt"))
+                con.Send(-2, Module, level);
         }
 
         /// <summary>
