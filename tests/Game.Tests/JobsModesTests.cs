@@ -30,8 +30,8 @@ public class JobsModesTests
     /// robbery. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
     /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
-    /// on the score screen and in the player's money; its card flip, the stage having no cards, is
-    /// refused and leads back to the city.
+    /// on the score screen and in the player's money; the card under the chosen place is won into
+    /// the bag, and the flip leads back to the city.
     /// </summary>
     static void WarStudio()
     {
@@ -85,8 +85,9 @@ public class JobsModesTests
         MainCity.Click(score.m_touchClose.gameObject);
         UIPanelLevelRewardNew flip = null;
         Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
+        int ore = GameData.instance.summoner.bag.GetItemByID("41002");
         MainCity.Click(flip.cards[0].m_button.gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("This level has no cards to flip.")), "the flip of a level without cards was not answered");
+        Assert.True(MainCity.StepUntil(() => flip.isChooseed && GameData.instance.summoner.bag.GetItemByID("41002") == ore + 2), "the chosen card was not won");
         Assert.True(MainCity.StepUntil(() =>
         {
             if (flip.CanTouchClose())
