@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace PackTool
@@ -93,7 +94,7 @@ namespace PackTool
 		/// </summary>
 		static string FullPath(string group, string name)
 		{
-			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(group) || ResourcesGroup.Files.Count == 0)
+			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(group) || !ResourcesGroup.Files.Any(f => f.Contains("/" + group + "/")))
 			{
 				return name;
 			}

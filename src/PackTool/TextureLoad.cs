@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace PackTool
@@ -10,7 +11,8 @@ namespace PackTool
 		public static Data LoadEx(string name, string group, ResourcesEnd<Texture> fun, object funp)
 		{
 			string path = name;
-			if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(group) && ResourcesGroup.Files.Count != 0)
+			// A pack without that group's files (no art shipped) gives the name itself.
+			if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(group) && ResourcesGroup.Files.Any(f => f.Contains("/" + group + "/")))
 			{
 				string full = ResourcesGroup.GetFullPath(group, name);
 				if (!string.IsNullOrEmpty(full))
