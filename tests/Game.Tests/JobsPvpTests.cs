@@ -39,6 +39,21 @@ public class JobsPvpTests
     }
 
     /// <summary>
+    /// The city's war studio icon, then its cut-energy tile: the energy cutting opens.
+    /// </summary>
+    static UIPaneCutEnergy OpenCutEnergy(UIPanelMainCity city)
+    {
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
+        UIActivityBossItem tile = null;
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIWarStudioPanel>("WarStudioPanel") != null
+            && (tile = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel").GetUIActivityItem(WarStudioBossType.CutEnergy)) != null), "the war studio did not show the cut-energy tile");
+        MainCity.Click(tile.attackButton.gameObject);
+        UIPaneCutEnergy cut = null;
+        Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
+        return cut;
+    }
+
+    /// <summary>
     /// Runs the scenario with the servers' clock at that time of today (the energy cutting's
     /// windows are 12:00-14:00 and 18:00-20:00).
     /// </summary>
@@ -92,13 +107,7 @@ public class JobsPvpTests
         panel.ClosePanelImmediate();
         Assert.True(MainCity.StepUntil(() => agent.manualPanel == null || !agent.manualPanel.gameObject.activeSelf));
 
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
-        UIActivityBossItem tile = null;
-        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIWarStudioPanel>("WarStudioPanel") != null
-            && (tile = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel").GetUIActivityItem(WarStudioBossType.CutEnergy)) != null), "the war studio did not show the cut-energy tile");
-        MainCity.Click(tile.attackButton.gameObject);
-        UIPaneCutEnergy cut = null;
-        Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
+        UIPaneCutEnergy cut = OpenCutEnergy(city);
         Assert.EndsWith("18:00-20:00", cut.m_time.text);
         Cut(cut, 1000000, "100", "5", 165);
         MainCity.Click(cut.m_start.gameObject);
@@ -328,13 +337,7 @@ public class JobsPvpTests
         Assert.Equal("2", boards.m_unionRanking.m_rankingListObj.GetComponentInChildren<UIRankingItem>().m_countLabel.text);
 
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.warStudio).button.gameObject);
-        UIActivityBossItem tile = null;
-        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIWarStudioPanel>("WarStudioPanel") != null
-            && (tile = MainCity.Shown<UIWarStudioPanel>("WarStudioPanel").GetUIActivityItem(WarStudioBossType.CutEnergy)) != null), "the war studio did not show the cut-energy tile");
-        MainCity.Click(tile.attackButton.gameObject);
-        UIPaneCutEnergy cut = null;
-        Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
+        UIPaneCutEnergy cut = OpenCutEnergy(city);
         Assert.EndsWith("12:00-14:00", cut.m_time.text);
         Cut(cut, 100000000, "1000", "40", 140);
     }

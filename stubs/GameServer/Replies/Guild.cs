@@ -249,10 +249,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The members of the player's guild; a player without a guild is refused.
+        /// Answers with a part of the player's guild (part of the guilds' state and his own guild);
+        /// a player without a guild is refused.
         /// </summary>
-        [Reply(30, Module)]
-        static void Members(GameTcpServer.Connection con, Packet request)
+        static void SendOfMine(GameTcpServer.Connection con, Packet request, Func<JSONObject, JSONObject, object> part)
         {
             lock (con.State)
             {
@@ -261,8 +261,17 @@ namespace GameServer
                 if (mine == null)
                     con.Refuse(request, GameTcpServer.Refused);
                 else
-                    con.Send(request.cmdid, request.module, mine.getJSONArray("members"));
+                    con.Send(request.cmdid, request.module, part(guild, mine));
             }
+        }
+
+        /// <summary>
+        /// The members of the player's guild; a player without a guild is refused.
+        /// </summary>
+        [Reply(30, Module)]
+        static void Members(GameTcpServer.Connection con, Packet request)
+        {
+            SendOfMine(con, request, (guild, mine) => mine.getJSONArray("members"));
         }
 
         /// <summary>
@@ -321,15 +330,7 @@ namespace GameServer
         [Reply(32, Module)]
         static void DonationInfo(GameTcpServer.Connection con, Packet request)
         {
-            lock (con.State)
-            {
-                JSONObject guild = con.State.Json.getJSONObject("guild");
-                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
-                if (mine == null)
-                    con.Refuse(request, GameTcpServer.Refused);
-                else
-                    con.Send(request.cmdid, request.module, Donations(guild, mine));
-            }
+            SendOfMine(con, request, Donations);
         }
 
         /// <summary>
@@ -702,15 +703,7 @@ namespace GameServer
         [Reply(31, Module)]
         static void OpenAccusation(GameTcpServer.Connection con, Packet request)
         {
-            lock (con.State)
-            {
-                JSONObject guild = con.State.Json.getJSONObject("guild");
-                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
-                if (mine == null)
-                    con.Refuse(request, GameTcpServer.Refused);
-                else
-                    con.Send(request.cmdid, request.module, Accusation(con, mine));
-            }
+            SendOfMine(con, request, (guild, mine) => Accusation(con, mine));
         }
 
         /// <summary>
