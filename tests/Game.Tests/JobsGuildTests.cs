@@ -13,13 +13,16 @@ public class JobsGuildTests
     [Fact]
     public void GuildIconListsTheGuildsAndANewGuildPaysItsCostTakesDonationsSellsGoodsShowsItsMembersLogAndRankAndIsManagedByItsLeader()
     {
-        MainCity.Run(typeof(JobsGuildTests), nameof(Guild));
+        // The servers' clock before Friday's midnight: the boss set for tomorrow becomes today's.
+        RunBefore(nameof(Guild), DayOfWeek.Saturday, 0, 18);
     }
 
     [Fact]
     public void GuildBossOfAJoinedGuildIsFoughtToItsDeathAndItsRewardsClaimed()
     {
-        MainCity.Run(typeof(JobsGuildTests), nameof(GuildBoss));
+        // The servers' clock before the boss's hours (GameGuild.csv: 20 to 22) on the Sunday after
+        // the guild war's battle.
+        RunBefore(nameof(GuildBoss), DayOfWeek.Sunday, 20, 12);
     }
 
     [Fact]
@@ -27,11 +30,25 @@ public class JobsGuildTests
     {
         // The servers' clock 45 seconds before the week's battle (GameNoticeItems.csv's notice 11:
         // Saturdays at 20:00).
-        DateTime now = DateTime.Now, start = now.Date.AddDays(((int)DayOfWeek.Saturday - (int)now.DayOfWeek + 7) % 7).AddHours(20);
-        Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", (start < now ? start.AddDays(7) : start).AddSeconds(-45).ToString("s"));
+        RunBefore(nameof(GuildWar), DayOfWeek.Saturday, 20, 45);
+    }
+
+    [Fact]
+    public void GuildWarOfAFoundedGuildHasItsLimitSetAndFiresInTheBattleByItsLeader()
+    {
+        RunBefore(nameof(FoundedGuildWar), DayOfWeek.Saturday, 20, 12);
+    }
+
+    /// <summary>
+    /// Runs the scenario with the servers' clock the seconds before the hour of the next such day.
+    /// </summary>
+    static void RunBefore(string scenario, DayOfWeek day, int hour, int seconds)
+    {
+        DateTime now = DateTime.Now, at = now.Date.AddDays(((int)day - (int)now.DayOfWeek + 7) % 7).AddHours(hour);
+        Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", (at < now ? at.AddDays(7) : at).AddSeconds(-seconds).ToString("s"));
         try
         {
-            MainCity.Run(typeof(JobsGuildTests), nameof(GuildWar));
+            MainCity.Run(typeof(JobsGuildTests), scenario);
         }
         finally
         {
@@ -59,7 +76,8 @@ public class JobsGuildTests
     /// by ID finds its guild; a new guild costs its diamonds and opens the guild's screen, where a
     /// gold donation (once a day; the VIP one refused below its VIP level) gives contribution that
     /// buys the guild shop's goods, whose members and log show its leader, and whose ranking lists
-    /// the guilds by strength, the new one last, with its rules.
+    /// the guilds by strength (the new one's the player's power, the ladder's 1200), the new one
+    /// last, with its rules.
     /// </summary>
     static void Guild()
     {
@@ -130,6 +148,7 @@ public class JobsGuildTests
         Assert.Equal(new[] { "Tigers  (ID 1002)", "Dragons  (ID 1001)", "Owls  (ID 1003)", "Wolves  (ID 1004)" },
             Enumerable.Range(0, rank.m_group.Count).Select(i => rank.m_group.GetItem<GuildUIRankItem>(i).m_lbGuildName.text));
         Assert.Equal("9600", rank.m_group.GetItem<GuildUIRankItem>(0).m_lbGuildProsperity.text);
+        Assert.Equal("1200", rank.m_group.GetItem<GuildUIRankItem>(3).m_lbGuildProsperity.text);
         Assert.Equal("3", rank.m_seasonNum.text);
         Assert.True(rank.m_group.GetItem<GuildUIRankItem>(3).m_rankBg.gameObject.activeSelf);
         MainCity.Click(rank.m_btnRule.gameObject);
@@ -144,8 +163,10 @@ public class JobsGuildTests
     /// <summary>
     /// Job 29, the leader's part: the applications to the new guild, one agreed and one ignored;
     /// its notice and who may join set; the member who joined made a manager, then put out of the
-    /// guild; tomorrow's boss chosen (the one above the guild's level refused); at last the guild
-    /// broken up.
+    /// guild; tomorrow's boss chosen (the one above the guild's level refused), which is today's
+    /// once the servers' clock passes midnight (whole, and after the boss's hours shown as not
+    /// killed); at last the guild broken up. Then the guild open to all whose leader has been away
+    /// is joined, and its impeachment refused for the player's contribution below 100.
     /// </summary>
     static void Manage(GuildUIMain main)
     {
@@ -208,6 +229,15 @@ public class JobsGuildTests
         choice.ClosePanel();
         Assert.True(MainCity.StepUntil(() => Hints().Contains("成功设置公会BOSS")), "tomorrow's boss was not set");
         bosses.ClosePanel();
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime().DayOfWeek == DayOfWeek.Saturday, 40), "the servers' clock did not pass midnight");
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(2).m_btnEnter.gameObject);
+        Assert.True(MainCity.StepUntil(() => (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")) != null && bosses.m_group.GetItem<GuildUIFubenItem>(0).m_lbProgress.gameObject.activeSelf),
+            "tomorrow's boss did not become today's");
+        GuildUIFubenItem wolf = bosses.m_group.GetItem<GuildUIFubenItem>(0);
+        Assert.Equal("100%", wolf.m_lbProgress.text);
+        Assert.False(wolf.m_lbState.gameObject.activeSelf);
+        Assert.True(wolf.m_lbKillFaild.gameObject.activeSelf);
+        bosses.ClosePanel();
 
         MainCity.Click(main.m_btnManage.gameObject);
         Assert.True(MainCity.StepUntil(() => (manage = MainCity.Shown<GuildUIManage1>("GuildManage1")) != null));
@@ -216,7 +246,16 @@ public class JobsGuildTests
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<GuildUIMain>("GuildMain") == null && Hints().Contains("已退出Wolves公会")), "the guild was not broken up");
         Assert.Equal("", GameData.instance.summoner.guildName);
         MainCity.Click(((UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY)).GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
-        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GuildUIApply>("GuildApply") != null), "without the guild the icon did not open the guild list");
+        GuildUIApply apply = null;
+        Assert.True(MainCity.StepUntil(() => (apply = MainCity.Shown<GuildUIApply>("GuildApply")) != null && apply.m_group.Count == 3), "without the guild the icon did not open the guild list");
+
+        MainCity.Click(apply.m_group.GetItem<GuildUIApplyItem>(2).m_btnApplyNow.gameObject);
+        Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<GuildUIMain>("GuildMain")) != null && main.m_lbGuildName.text == "Owls"), "the Owls were not joined");
+        MainCity.Click(main.m_btnTanhe.gameObject);
+        GuildUIStartTanhe impeach = null;
+        Assert.True(MainCity.StepUntil(() => (impeach = MainCity.Shown<GuildUIStartTanhe>("GuildStartTanhe")) != null), "the impeachment did not open");
+        MainCity.Click(impeach.m_btnStart.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hints().Contains("Your contribution is too low to start an impeachment.")), "the impeachment was not refused for the contribution");
     }
 
     /// <summary>
@@ -319,24 +358,40 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 29, the guild boss: in a guild open to all, joined, the leader (online) cannot be
-    /// impeached. Today's boss, with 30% of its life left, is challenged from the guild's bosses:
+    /// Job 29, the guild boss: in a guild open to all, joined, the impeachment of its leader,
+    /// started by Bob, is agreed to (the votes 1/3, then 2/3). Before the boss's hours today's boss
+    /// is not open; in them, with 30% of its life left, it is challenged from the guild's bosses:
     /// its level is entered and the boss killed; back in the city the challenge's contribution is
     /// shown and given, and the kill's rewards, the last shot's with them, are claimed into the bag.
+    /// The guild war's map shows the week's battle won against the Tigers (120 to 90 points).
     /// </summary>
     static void GuildBoss()
     {
         GuildUIMain main = JoinDragons();
         MainCity.Click(main.m_btnTanhe.gameObject);
-        GuildUIStartTanhe impeach = null;
-        Assert.True(MainCity.StepUntil(() => (impeach = MainCity.Shown<GuildUIStartTanhe>("GuildStartTanhe")) != null), "the impeachment did not open");
-        MainCity.Click(impeach.m_btnStart.gameObject);
-        Assert.True(MainCity.StepUntil(() => Hints().Contains("The leader cannot be impeached now.")), "the impeachment of a leader online was not refused");
-        MainCity.Click(impeach.m_btnCancle.gameObject);
+        GuildUIAgreeTanhe vote = null;
+        Assert.True(MainCity.StepUntil(() => (vote = MainCity.Shown<GuildUIAgreeTanhe>("GuildAgreeTanhe")) != null), "the impeachment running did not open");
+        Assert.Equal("弹劾发起人：[34e3c1]Bob", vote.m_lbStartPlayer.text);
+        Assert.Equal("赞成弹劾人数：[f87266]1[ffffff]/3", vote.m_lbAgreeNum.text);
+        MainCity.Click(vote.m_itemAgree.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GuildUIAgreeTanhe>("GuildAgreeTanhe") == null && Hints().Contains("已经赞成弹劾")), "the impeachment was not agreed to");
+        MainCity.Click(main.m_btnTanhe.gameObject);
+        Assert.True(MainCity.StepUntil(() => (vote = MainCity.Shown<GuildUIAgreeTanhe>("GuildAgreeTanhe")) != null && vote.m_lbAgreeNum.text == "赞成弹劾人数：[f87266]2[ffffff]/3"),
+            "the vote was not counted");
+        Assert.False(vote.m_itemAgree.gameObject.activeSelf);
+        vote.ClosePanel();
 
         MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(2).m_btnEnter.gameObject);
         GuildUIFuben bosses = null;
         Assert.True(MainCity.StepUntil(() => (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")) != null), "the guild's bosses did not open");
+        GuildUIFubenItem wolf = bosses.m_group.GetItem<GuildUIFubenItem>(0);
+        Assert.Equal(1, wolf.m_btnChallenge.m_curState);
+        Assert.False(wolf.m_lbProgress.gameObject.activeSelf);
+        MainCity.Click(wolf.m_btnChallenge.gameObject);
+        Assert.Contains("This boss is not open yet.", Hints());
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime().Hour == 20, 30), "the boss's hours did not come");
+        MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(2).m_btnEnter.gameObject);
+        Assert.True(MainCity.StepUntil(() => wolf.m_btnChallenge.m_curState == 0 && wolf.m_lbProgress.gameObject.activeSelf), "the boss did not open in its hours");
         Assert.Equal("30%", bosses.m_group.GetItem<GuildUIFubenItem>(0).m_lbProgress.text);
         MainCity.Click(bosses.m_group.GetItem<GuildUIFubenItem>(0).m_btnChallenge.gameObject);
         GuildUIChallenge challenge = null;
@@ -366,6 +421,15 @@ public class JobsGuildTests
             && GameData.instance.summoner.bag.GetItemByID("41002") == ingots + 2), "the kill's rewards were not given");
         MainCity.Click(reward.m_btnReward.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIGetRewardTip>("getRewardTip") != null && !boss.m_btnGetReward.gameObject.activeSelf), "the kill's rewards were claimed twice");
+        MainCity.Shown<UIGetRewardTip>("getRewardTip").ClosePanel();
+        MainCity.Shown<GuildUIFuben>("GuildFuben").ClosePanel();
+
+        MainCity.Click(main.guildwarItem.m_btnEnter.gameObject);
+        GWBattleMap map = null;
+        Assert.True(MainCity.StepUntil(() => (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null && map.state == GWBattleMap.State.Battled), "the war's map did not show the battle's result");
+        GWGuildBattle[] guilds = map.GetComponentsInChildren<GWGuildBattle>();
+        Assert.Equal(new[] { "Dragons", "Tigers" }, guilds.Select(g => g.transform.Find("guildName").GetComponent<UILabel>().text));
+        Assert.Equal(new[] { GWGuildBattle.State.Win, GWGuildBattle.State.Lose }, guilds.Select(g => g.state));
     }
 
     /// <summary>
@@ -376,7 +440,8 @@ public class JobsGuildTests
     /// to another hero; the war's record lists both guilds. When the battle starts the map shows
     /// it with the enemy's strongholds: one is attacked (a hero in a team is refused), its only
     /// team beaten in the war's level, and back on the map the stronghold is the guild's; the
-    /// rankings list the guilds and the members by their points.
+    /// rankings list the guilds and the members by their points, with their power (the player's the
+    /// ladder's 1200).
     /// </summary>
     static void GuildWar()
     {
@@ -455,6 +520,49 @@ public class JobsGuildTests
         MainCity.Click(ranking.m_tabGroup.GetItem(1).gameObject);
         Assert.True(MainCity.StepUntil(() => ranking.GetComponentsInChildren<GWMemberRankingItem>().Length == 3), "the members' ranking did not open");
         Assert.Equal(new[] { "Alice", "Bob", "Player" }, ranking.GetComponentsInChildren<GWMemberRankingItem>().Select(r => r.transform.Find("guildName").GetComponent<UILabel>().text));
+        Assert.Equal(new[] { "3200", "1500", "1200" }, ranking.GetComponentsInChildren<GWMemberRankingItem>().Select(r => r.transform.Find("battle").GetComponent<UILabel>().text));
+    }
+
+    /// <summary>
+    /// Job 30, the leader's part: a guild founded before the week's battle is matched for it
+    /// against the guild that had no opponent (the Owls). On the war's map its leader sets the
+    /// least fight of a team (100); in the battle he fires at an enemy stronghold, which the map
+    /// then marks while the fire cools down.
+    /// </summary>
+    static void FoundedGuildWar()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.guild).button.gameObject);
+        GuildUIApply apply = null;
+        Assert.True(MainCity.StepUntil(() => (apply = MainCity.Shown<GuildUIApply>("GuildApply")) != null));
+        MainCity.Click(apply.m_btnCreate.gameObject);
+        GuildUICreate create = null;
+        Assert.True(MainCity.StepUntil(() => (create = MainCity.Shown<GuildUICreate>("GuildCreate")) != null));
+        create.m_input.value = "Bears";
+        MainCity.Click(create.m_btnCreate.gameObject);
+        GuildUIMain main = null;
+        Assert.True(MainCity.StepUntil(() => (main = MainCity.Shown<GuildUIMain>("GuildMain")) != null), "the new guild's screen did not open");
+
+        MainCity.Click(main.guildwarItem.m_btnEnter.gameObject);
+        GWBattleMap map = null;
+        Assert.True(MainCity.StepUntil(() => (map = MainCity.Shown<GWBattleMap>("GWBattleMap")) != null && map.state == GWBattleMap.State.Prepare), "the war's map did not open before the battle");
+        Assert.Equal(new[] { "Bears", "Owls" }, map.GetComponentsInChildren<GWGuildBattle>().Select(g => g.transform.Find("guildName").GetComponent<UILabel>().text));
+        MainCity.Click(map.transform.Find("managerBtn").gameObject);
+        GWJoinBattleLimit limit = null;
+        Assert.True(MainCity.StepUntil(() => (limit = MainCity.Shown<GWJoinBattleLimit>("GWJoinBattleLimit")) != null), "the least fight did not open");
+        GameObject more = limit.transform.Find("BattleLimit/addBtn").gameObject;
+        UICamera.Notify(more, "OnPress", true);
+        UICamera.Notify(more, "OnPress", false);
+        Assert.Equal("100", limit.transform.Find("BattleLimit/valueLabel").GetComponent<UILabel>().text);
+        MainCity.Click(limit.transform.Find("sureButton").gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<GWJoinBattleLimit>("GWJoinBattleLimit") == null && Singleton<GuildWarMgr>.Instance.GetBattleData().limitBattle == 100),
+            "the least fight was not set");
+
+        Assert.True(MainCity.StepUntil(() => map.state == GWBattleMap.State.Battling, 40), "the war did not go into battle");
+        MainCity.Click(map.transform.Find("chat/fireItem").gameObject);
+        GWBattleLocal target = Stronghold(map, "EnemyLocalItems0");
+        MainCity.Click(target.gameObject);
+        Assert.True(MainCity.StepUntil(() => target.isFireing && GWChatInfo.instance.fireState == GWChatInfo.FireState.CD), "the fire was not shown on the enemy's stronghold");
     }
 
     /// <summary>

@@ -18,9 +18,14 @@ namespace GameServer
         const int VipTooLow = -2;
 
         /// <summary>
+        /// Refusal of an impeachment started with less contribution than union:accuseContriLimit.
+        /// </summary>
+        const int ContributionTooLow = -2;
+
+        /// <summary>
         /// A value of GameGuild.csv (key and value in its third and fourth columns), or "".
         /// </summary>
-        static string Setting(string key)
+        internal static string Setting(string key)
         {
             foreach (string[] row in PlayerState.Table("Data/Config/GameGuild.csv"))
                 if (row.Length > 3 && row[2] == key)
@@ -50,6 +55,7 @@ namespace GameServer
             info.remove("uLogs");
             info.remove("contriLogs");
             info.remove("contriUIds");
+            info.remove("accuseAgrees");
             return info;
         }
 
@@ -95,8 +101,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The player becomes a member of the guild at the position (the caller holds the lock); its
-        /// log tells of it (logType: 1 joined, 8 created).
+        /// The player becomes a member of the guild at the position, with his power (the fight the
+        /// ladder shows, as the power board has it; the caller holds the lock); its log tells of it
+        /// (logType: 1 joined, 8 created).
         /// </summary>
         static void Join(GameTcpServer.Connection con, JSONObject union, int pos, int logType)
         {
@@ -109,7 +116,7 @@ namespace GameServer
             member.put("pos", pos);
             member.put("iconId", summoner.getString("icon"));
             member.put("vip", summoner.getInt("vip"));
-            member.put("fight", 0);
+            member.put("fight", con.State.Json.getJSONObject("arena").getJSONObject("ladder").getInt("fight"));
             member.put("contribute", 0);
             member.put("contriToday", 0);
             member.put("contriRecent", 0);
@@ -189,8 +196,8 @@ namespace GameServer
 
         /// <summary>
         /// Create: the cost of its type (union:createCost1 gold, 2 diamonds, "priceType|amount") is
-        /// paid, and the player leads the new guild. A player in a guild, a name in use, or money
-        /// that cannot pay, is refused.
+        /// paid, and the player leads the new guild, matched in the guild war for the coming week.
+        /// A player in a guild, a name in use, or money that cannot pay, is refused.
         /// </summary>
         [Reply(1, Module)]
         static void Create(GameTcpServer.Connection con, Packet request)
@@ -240,6 +247,7 @@ namespace GameServer
                 union.put("uLogs", new JSONArray());
                 unions.put(union);
                 Join(con, union, 3, 8);
+                GuildWar.Match(con, union);
                 JSONObject answer = Info(union);
                 foreach (string key in new[] { "inUnionId", "pos", "contribute", "contriToday" })
                     answer.put(key, guild.get(key));
@@ -681,9 +689,10 @@ namespace GameServer
         }
             /// <summary>
         /// The impeachment of the guild's leader as its panels show it: who started it (0 none),
-        /// its votes and end, whether the leader has been away long enough for one
-        /// (union:outOfLeaderToQuit days; lastDate 0 is online) and the player's total
-        /// contribution (the caller holds the lock).
+        /// its votes and end, whether the player has agreed to it (accuseAgrees: the members who
+        /// have), whether the leader has been away long enough for one (union:outOfLeaderToQuit
+        /// days; lastDate 0 is online) and the player's total contribution (the caller holds the
+        /// lock).
         /// </summary>
         static JSONObject Accusation(GameTcpServer.Connection con, JSONObject mine)
         {
@@ -694,9 +703,13 @@ namespace GameServer
             if (!info.has("accuseName"))
                 info.put("accuseName", "");
             long away = leader == null ? 0 : leader.getLong("lastDate");
-            info.put("canBeAccuse", away != 0 && DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - away > TimeSpan.FromDays(int.Parse(Setting("union:outOfLeaderToQuit"))).TotalMilliseconds);
+            info.put("canBeAccuse", away != 0 && Clock.Millis(Clock.Now) - away > TimeSpan.FromDays(int.Parse(Setting("union:outOfLeaderToQuit"))).TotalMilliseconds);
             info.put("contriAll", Member(mine, con.State.Json.getJSONObject("summoner").getLong("owner")).getInt("contribute"));
-            info.put("haveAgree", info.getLong("accusePromoter") == con.State.Json.getJSONObject("summoner").getLong("owner"));
+            JSONArray agrees = List(mine, "accuseAgrees");
+            bool agreed = false;
+            for (int i = 0; i < agrees.Count(); i++)
+                agreed |= agrees.getLong(i) == con.State.Json.getJSONObject("summoner").getLong("owner");
+            info.put("haveAgree", agreed);
             return info;
         }
 
@@ -708,8 +721,8 @@ namespace GameServer
 
         /// <summary>
         /// A member starts the impeachment of the leader, which then runs union:accuseTime hours.
-        /// The leader himself, a leader not away long enough, one already running, or a
-        /// contribution below union:accuseContriLimit, is refused.
+        /// The leader himself, a leader not away long enough, or one already running, is refused;
+        /// a contribution below union:accuseContriLimit with its own code.
         /// </summary>
         [Reply(20, Module)]
         static void Accuse(GameTcpServer.Connection con, Packet request)
@@ -719,18 +732,48 @@ namespace GameServer
                 JSONObject guild = con.State.Json.getJSONObject("guild"), summoner = con.State.Json.getJSONObject("summoner");
                 JSONObject mine = Find(guild, guild.getLong("inUnionId"));
                 JSONObject accusation = mine == null ? null : Accusation(con, mine);
-                if (accusation == null || guild.getInt("pos") == 3 || accusation.getLong("accusePromoter") != 0 || !accusation.getBoolean("canBeAccuse")
-                    || accusation.getInt("contriAll") < int.Parse(Setting("union:accuseContriLimit")))
+                if (accusation == null || guild.getInt("pos") == 3 || accusation.getLong("accusePromoter") != 0 || !accusation.getBoolean("canBeAccuse"))
                 {
                     con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (accusation.getInt("contriAll") < int.Parse(Setting("union:accuseContriLimit")))
+                {
+                    con.Refuse(request, ContributionTooLow);
                     return;
                 }
                 mine.put("accusePromoter", summoner.getLong("owner"));
                 mine.put("accuseName", summoner.getString("name"));
                 mine.put("agreeNum", 1);
+                mine.put("accuseAgrees", new JSONArray().put(summoner.getLong("owner")));
                 mine.put("status", 0);
-                mine.put("accuseEndTime", DateTimeOffset.UtcNow.AddHours(int.Parse(Setting("union:accuseTime"))).ToUnixTimeMilliseconds());
+                mine.put("accuseEndTime", Clock.Millis(Clock.Now.AddHours(int.Parse(Setting("union:accuseTime")))));
                 con.Send(request.cmdid, request.module, true);
+            }
+        }
+
+        /// <summary>
+        /// A member agrees to the impeachment running (before its end): his vote is counted, and
+        /// the answer is the impeachment. None running, or a member who has agreed already, is
+        /// refused.
+        /// </summary>
+        [Reply(21, Module)]
+        static void Agree(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject guild = con.State.Json.getJSONObject("guild");
+                JSONObject mine = Find(guild, guild.getLong("inUnionId"));
+                JSONObject accusation = mine == null ? null : Accusation(con, mine);
+                if (accusation == null || accusation.getLong("accusePromoter") == 0 || accusation.getInt("status") != 0
+                    || accusation.getLong("accuseEndTime") < Clock.Millis(Clock.Now) || accusation.getBoolean("haveAgree"))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                List(mine, "accuseAgrees").put(con.State.Json.getJSONObject("summoner").getLong("owner"));
+                mine.put("agreeNum", mine.getInt("agreeNum") + 1);
+                con.Send(request.cmdid, request.module, Accusation(con, mine));
             }
         }
     }

@@ -3,14 +3,23 @@
 // tomorrow's boss level, the life it has left) and the player's own fights (guild.bossFight), and
 // the game's union/UnionBarrierConfig.csv (level, guild level, life, prosperity for the kill, the
 // last shot's reward "itemId|count", challenges a day, boss, its rewards, a challenge's
-// contribution "itemId|count").
+// contribution "itemId|count"). Both keep the day of the servers' clock they stand for: when it
+// passes midnight, tomorrow's boss becomes today's with its whole life, and the player's fights
+// start again. The boss is fought in the hours of GameGuild.csv (union:barrierPKStart to
+// union:barrierPKEnd).
 using System;
+using System.Globalization;
 
 namespace GameServer
 {
     static class GuildBoss
     {
         const byte Module = (byte)NetCore.ProtocalType.Union;
+
+        /// <summary>
+        /// Refusal of a challenge outside the boss's hours.
+        /// </summary>
+        const int Closed = -2;
 
         /// <summary>
         /// The boss level's row of UnionBarrierConfig.csv, its rewards (the quoted list before the
@@ -36,8 +45,29 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The boss of the player's guild (made where the guild has none: no boss set), or null
-        /// without a guild.
+        /// Whether the servers' clock has passed midnight since the part's day (a part without one
+        /// stands for today); the part stands for today from now on.
+        /// </summary>
+        static bool NewDay(JSONObject part)
+        {
+            string today = Clock.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            bool passed = part.has("day") && string.CompareOrdinal(part.getString("day"), today) < 0;
+            part.put("day", today);
+            return passed;
+        }
+
+        /// <summary>
+        /// Whether the servers' clock is in the boss's hours.
+        /// </summary>
+        static bool InHours()
+        {
+            int hour = Clock.Now.Hour;
+            return hour >= int.Parse(GameServer.Guild.Setting("union:barrierPKStart")) && hour < int.Parse(GameServer.Guild.Setting("union:barrierPKEnd"));
+        }
+
+        /// <summary>
+        /// The boss of the player's guild (made where the guild has none: no boss set; on a new day
+        /// tomorrow's), or null without a guild.
         /// </summary>
         static JSONObject Boss(GameTcpServer.Connection con)
         {
@@ -46,22 +76,32 @@ namespace GameServer
                 return null;
             if (!mine.has("boss"))
                 mine.put("boss", new JSONObject("{\"today\":\"\",\"tomorrow\":\"\",\"hp\":0}"));
-            return mine.getJSONObject("boss");
+            JSONObject boss = mine.getJSONObject("boss");
+            if (NewDay(boss))
+            {
+                string[] row = Row(boss.getString("tomorrow"));
+                boss.put("today", boss.getString("tomorrow"));
+                boss.put("hp", row == null ? 0 : int.Parse(row[2]));
+            }
+            return boss;
         }
 
         /// <summary>
-        /// The player's own fights with the boss today.
+        /// The player's own fights with the boss today (none on a new day).
         /// </summary>
         static JSONObject Fights(GameTcpServer.Connection con)
         {
-            if (!Guild(con).has("bossFight"))
+            if (!Guild(con).has("bossFight") || NewDay(Guild(con).getJSONObject("bossFight")))
+            {
                 Guild(con).put("bossFight", new JSONObject("{\"pkTime\":0,\"pkHurt\":0,\"lastShoot\":false,\"statusRewForWin\":-1}"));
+                NewDay(Guild(con).getJSONObject("bossFight"));
+            }
             return Guild(con).getJSONObject("bossFight");
         }
 
         /// <summary>
-        /// The boss as the guild's screens show it (statusRewForWin: -1 nothing to claim, 0 the
-        /// kill's reward to claim, 1 claimed).
+        /// The boss as the guild's screens show it (endFlag: outside its hours; statusRewForWin: -1
+        /// nothing to claim, 0 the kill's reward to claim, 1 claimed).
         /// </summary>
         static JSONObject Info(GameTcpServer.Connection con, JSONObject boss)
         {
@@ -69,7 +109,7 @@ namespace GameServer
             string[] row = Row(boss.getString("today"));
             info.put("barrierIdToday", boss.getString("today"));
             info.put("barrierIdTomor", boss.getString("tomorrow"));
-            info.put("endFlag", false);
+            info.put("endFlag", !InHours());
             info.put("hp", boss.getInt("hp"));
             info.put("hpAll", row == null ? 0 : int.Parse(row[2]));
             info.put("pkTimelimit", row == null ? 0 : int.Parse(row[5]));
@@ -113,7 +153,8 @@ namespace GameServer
         /// <summary>
         /// A challenge of today's boss: one of the day's is spent, and the answer is the life it
         /// has left, with which the client enters its level (or not, when it is dead). Without a
-        /// boss today, or with no challenge left, it is refused.
+        /// boss today, or with no challenge left, it is refused; outside the boss's hours with its
+        /// own code.
         /// </summary>
         [Reply(25, Module)]
         static void Enter(GameTcpServer.Connection con, Packet request)
@@ -125,6 +166,11 @@ namespace GameServer
                 if (row == null || fights.getInt("pkTime") >= int.Parse(row[5]))
                 {
                     con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (!InHours())
+                {
+                    con.Refuse(request, Closed);
                     return;
                 }
                 if (boss.getInt("hp") > 0)
@@ -140,7 +186,8 @@ namespace GameServer
         /// <summary>
         /// The end of a challenge: the damage done (hp) is taken from the boss's life, the
         /// challenge's contribution is given, and the shot that kills it gives the guild the
-        /// kill's prosperity and the player the kill's reward to claim.
+        /// kill's prosperity and the player the kill's reward to claim; endFlag tells a challenge
+        /// that ends outside the boss's hours.
         /// </summary>
         [Reply(26, Module)]
         static void End(GameTcpServer.Connection con, Packet request)
@@ -166,7 +213,7 @@ namespace GameServer
                     mine.put("prosperity", mine.getInt("prosperity") + int.Parse(row[3]));
                 }
                 JSONObject answer = new JSONObject();
-                answer.put("endFlag", false);
+                answer.put("endFlag", !InHours());
                 answer.put("hpRemain", boss.getInt("hp"));
                 answer.put("lastShoot", fights.getBoolean("lastShoot"));
                 answer.put("statusRewForWin", fights.getInt("statusRewForWin"));

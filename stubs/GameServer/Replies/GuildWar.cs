@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the guild war replies (module 56, GuildWarMgr's
 // GUILDBATTLE_MODULE), from the guildWar part of the player state (the season, the guilds
-// matched, the player's heroes, the teams at each guild's strongholds with their heroes' life, the
+// matched, with the start of their first battle where they were matched later, the player's heroes, the teams at each guild's strongholds with their heroes' life, the
 // points) and the guild part; the strongholds come from the game's union/FactionSpotTemplet.csv,
 // and the war's weekly battle, which its stages follow on the servers' clock, from its
 // GameNoticeItems.csv (notice 11, the guild war's).
@@ -15,9 +15,9 @@ namespace GameServer
 
         /// <summary>
         /// Stages of the war (GuildWarMgr.GetGuildInfo): no war for the guild, teams set up, the
-        /// battle.
+        /// battle, its result.
         /// </summary>
-        const int Stop = 0, Prepare = 1, Battling = 2;
+        const int Stop = 0, Prepare = 1, Battling = 2, Battled = 3;
 
         static JSONObject War(GameTcpServer.Connection con)
         {
@@ -39,28 +39,65 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The guild the player's guild is matched against this season, or null.
+        /// The match of the guild this season (the two guilds' ids, and the start of their first
+        /// battle where they were matched later), or null.
         /// </summary>
-        static JSONObject Opponent(GameTcpServer.Connection con, JSONObject mine)
+        static JSONArray Pair(GameTcpServer.Connection con, JSONObject union)
         {
             JSONArray matches = War(con).getJSONArray("matches");
             for (int i = 0; i < matches.Count(); i++)
-            {
-                JSONArray pair = matches.getJSONArray(i);
-                for (int j = 0; j < 2; j++)
-                    if (pair.getLong(j) == mine.getLong("id"))
-                        return Guild.Find(con.State.Json.getJSONObject("guild"), pair.getLong(1 - j));
-            }
+                if (matches.getJSONArray(i).getLong(0) == union.getLong("id") || matches.getJSONArray(i).getLong(1) == union.getLong("id"))
+                    return matches.getJSONArray(i);
             return null;
         }
 
         /// <summary>
+        /// The guild the player's guild is matched against this season, or null.
+        /// </summary>
+        static JSONObject Opponent(GameTcpServer.Connection con, JSONObject mine)
+        {
+            JSONArray pair = Pair(con, mine);
+            return pair == null ? null : Guild.Find(con.State.Json.getJSONObject("guild"), pair.getLong(pair.getLong(0) == mine.getLong("id") ? 1 : 0));
+        }
+
+        /// <summary>
+        /// A new guild is matched for the coming week's battle against the first guild that has
+        /// no opponent, as the guilds of the state are (the caller holds the lock).
+        /// </summary>
+        internal static void Match(GameTcpServer.Connection con, JSONObject union)
+        {
+            JSONArray unions = con.State.Json.getJSONObject("guild").getJSONArray("unions");
+            for (int i = 0; i < unions.Count(); i++)
+                if (unions.getJSONObject(i) != union && Opponent(con, unions.getJSONObject(i)) == null)
+                {
+                    War(con).getJSONArray("matches").put(new JSONArray().put(union.getLong("id")).put(unions.getJSONObject(i).getLong("id")).put(NextStart()));
+                    return;
+                }
+        }
+
+        /// <summary>
         /// The stage of the player's guild: Stop without a match; else the battle while the
-        /// servers' clock is in the week's battle, and before it the teams set up.
+        /// servers' clock is in the week's battle, its result from its end until the week is over
+        /// (where the guild has had the battle), and else the teams set up.
         /// </summary>
         static int Stage(GameTcpServer.Connection con, JSONObject mine)
         {
-            return Opponent(con, mine) == null ? Stop : Clock.Now >= Start() ? Battling : Prepare;
+            if (Opponent(con, mine) == null)
+                return Stop;
+            JSONArray pair = Pair(con, mine);
+            DateTime start = Start();
+            if (Clock.Now >= start)
+                return Battling;
+            bool fought = pair.Count() < 3 || pair.getLong(2) <= Clock.Millis(start.AddDays(-7));
+            return fought && Clock.Now < WeekStart(start) ? Battled : Prepare;
+        }
+
+        /// <summary>
+        /// The start of the week (Monday, 0:00) of that time.
+        /// </summary>
+        static DateTime WeekStart(DateTime time)
+        {
+            return time.Date.AddDays(-(((int)time.DayOfWeek + 6) % 7));
         }
 
         /// <summary>
@@ -102,13 +139,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// When the stage of the player's guild ends: the battle's start before it, its end in it.
+        /// When the stage of the player's guild ends: the battle's start before it, its end in it,
+        /// the week's end after it.
         /// </summary>
         static long StageEnd(int stage)
         {
             int minutes;
             DateTime start = Start(0, out minutes);
-            return Clock.Millis(stage == Battling ? start.AddMinutes(minutes) : start);
+            return Clock.Millis(stage == Battling ? start.AddMinutes(minutes) : stage == Battled ? WeekStart(start) : start);
         }
 
         /// <summary>
@@ -177,7 +215,8 @@ namespace GameServer
 
         /// <summary>
         /// The war as the guild's map shows it: the season and its stage, and in a war the two
-        /// guilds and the strongholds (the player's guild's first, then the other's in battle).
+        /// guilds and the strongholds (the player's guild's first, then the other's in and after
+        /// the battle); after it, whether the guild won (its points above the other's).
         /// </summary>
         [Reply(1, Module)]
         static void Info(GameTcpServer.Connection con, Packet request)
@@ -213,9 +252,10 @@ namespace GameServer
                     foreach (int id in SpotTeams().Keys)
                         spots.put(Spot(con, mine.getLong("id"), id, true));
                     foreach (int id in SpotTeams().Keys)
-                        if (stage == Battling)
+                        if (stage == Battling || stage == Battled)
                             spots.put(Spot(con, enemy.getLong("id"), id, false));
                     info.put("factionSpotInfos", spots);
+                    info.put("isWin", Point(con, mine.getLong("id")) > Point(con, enemy.getLong("id")));
                     info.put("spotId", 0);
                     info.put("type", 0);
                 }
