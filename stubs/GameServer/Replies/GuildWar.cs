@@ -1,9 +1,10 @@
 // Stand-in for the game's servers: the guild war replies (module 56, GuildWarMgr's
 // GUILDBATTLE_MODULE), from the guildWar part of the player state (the season, the guilds
-// matched, with the start of their first battle where they were matched later, the player's heroes, the teams at each guild's strongholds with their heroes' life, the
-// points) and the guild part; the strongholds come from the game's union/FactionSpotTemplet.csv,
-// and the war's weekly battle, which its stages follow on the servers' clock, from its
-// GameNoticeItems.csv (notice 11, the guild war's).
+// matched, with the start of their first battle where they were matched later, the player's
+// heroes, the teams at each guild's strongholds with their heroes' life, the points) and the guild
+// part; the strongholds come from the game's union/FactionSpotTemplet.csv, and the war's weekly
+// battle, which its stages follow on the servers' clock, from its GameNoticeItems.csv (notice 11,
+// the guild war's).
 using System;
 using System.Collections.Generic;
 
