@@ -60,12 +60,16 @@ public class JobsStoreTests
 
     /// <summary>
     /// Job 19: the operateActivities icon asks for the activities and opens the events hub on the
-    /// first running event, with the tabs of the running ones. The daily discount's cheap pack
+    /// first running event (the mystery gift), with the tabs of the running ones. The daily discount's cheap pack
     /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
     /// held (the offer to recharge shows); the recharge total's reached milestone pays; the Master
     /// VIP tab shows the VIP 4 gift, and its shop button the VIP 4 page; the sign-in tab claims
-    /// today's day, and a later day's tap shows its item. The dailyBonus icon then opens the hub on
-    /// the sign-in, now signed.
+    /// today's day, and a later day's tap shows its item. A mystery stone's four balls give a gift;
+    /// the limited sale's pack takes its diamonds and gives one of its items; the diamonds spent
+    /// reach the consume milestone, which pays; the fight-power race pays its fight reward, and its
+    /// rank reward is not yet due; the investment plan needs VIP 2, and its all-people gift pays;
+    /// the double-reward tab lists its events. The dailyBonus icon then opens the hub on the
+    /// sign-in, now signed.
     /// </summary>
     static void EventsHub()
     {
@@ -75,10 +79,10 @@ public class JobsStoreTests
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
         UIPanelOperatingActivities hub = null;
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null
-            && hub.m_pgeActivityRechargeContinuous.gameObject.activeSelf), "the events hub did not open on the running recharge event");
+            && hub.m_pageActivityShenMiGift.gameObject.activeSelf), "the events hub did not open on the mystery gift");
         MainCity.StepUntil(() => false, 1); // the tabs take taps from their first frame on
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
-        Assert.Equal(new[] { 3, 4, 6, 9, 12, 13 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 6, 7, 8, 9, 10, 12, 13 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
 
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.DailyDiscount].gameObject);
         DiscountItem[] packs = null;
@@ -126,6 +130,74 @@ public class JobsStoreTests
         Assert.Equal("现有:" + (potions + 3) + "件", item.itemIcon.itemNum.text);
         MainCity.Click(item.closeButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIItemTips3>("UIItemTips3") == null), "the item did not close");
+
+        string[] gifts = { "41001", "50102", "51101" };
+        int gifted = gifts.Sum(bag.GetItemByID);
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.ShenMiGift].gameObject);
+        ShenMiGiftOpen balls = hub.m_pageActivityShenMiGift.giftOpen;
+        Assert.Equal("拥有神秘魔石：2", hub.m_pageActivityShenMiGift.canNumText.text);
+        MainCity.Click(hub.m_pageActivityShenMiGift.button_open.gameObject);
+        foreach (UIButton ball in new[] { balls.buttonOpen_1, balls.buttonOpen_2, balls.buttonOpen_3, balls.buttonOpen_4 })
+            MainCity.Click(ball.gameObject);
+        Assert.True(MainCity.StepUntil(() => gifts.Sum(bag.GetItemByID) > gifted), "the mystery gift was not given");
+        MainCity.Click(balls.button_getGift.gameObject);
+        Assert.True(MainCity.StepUntil(() => balls.button_againEx.m_curState == (int)UIButtonState.Normal && balls.nextDes.text != ""), "the gift did not show");
+        MainCity.Click(balls.button_again.gameObject);
+        Assert.Equal("拥有神秘魔石：1", hub.m_pageActivityShenMiGift.canNumText.text);
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.BuyLimite].gameObject);
+        ActivityBuyLimiteItem sale = null;
+        Assert.True(MainCity.StepUntil(() => (sale = hub.m_pageActivityBuyLimite.GetComponentInChildren<ActivityBuyLimiteItem>()) != null && sale.m_lbBuyTimes.text == "可购次数：2"), "the sale did not show");
+        int saleItems = bag.GetItemByID("30200") + bag.GetItemByID("50101");
+        MainCity.Click(sale.m_btnBuy.gameObject);
+        Assert.True(MainCity.StepUntil(() => sale.m_lbBuyTimes.text == "可购次数：1" && city.label_zs.text == "60" && bag.GetItemByID("30200") + bag.GetItemByID("50101") > saleItems
+            && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the sale's pack was not bought");
+        tip.ClosePanel();
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.Consume].gameObject);
+        ActivitiesPresentItem spent = hub.m_pgeActivityConsume.GetComponentInChildren<ActivitiesPresentItem>();
+        Assert.Equal("40/40", spent.m_lblMaxCount.text);
+        potions = bag.GetItemByID("50101");
+        MainCity.Click(spent.m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 2 && spent.m_spHadGet.gameObject.activeSelf && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null),
+            "the consume milestone did not pay");
+        tip.ClosePanel();
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.FightReward].gameObject);
+        ActivityFightCompareItem[] race = null;
+        Assert.True(MainCity.StepUntil(() => (race = hub.m_pageActivityFight.GetComponentsInChildren<ActivityFightCompareItem>()).Length == 2 && race[1].m_btnGet.gameObject.activeSelf), "the race did not show");
+        Assert.Equal("1200/1000", race[1].m_lblMaxCount.text);
+        ore = bag.GetItemByID("41001");
+        MainCity.Click(race[1].m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 1 && race[1].m_spHadGet.gameObject.activeSelf && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null),
+            "the fight reward did not pay");
+        tip.ClosePanel();
+        MainCity.Click(race[0].m_btnCantGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("未达成领取条件，无法领取")), "the rank reward was not refused");
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.InvestReward].gameObject);
+        ActivityInvestment plan = hub.m_pgeActivityInvestment;
+        ActivitiesPresentItem level10 = null;
+        Assert.True(MainCity.StepUntil(() => (level10 = plan.investRewardList.GetComponentInChildren<ActivitiesPresentItem>()) != null), "the plan's rewards did not show");
+        Assert.Equal("10/10", level10.m_lblMaxCount.text);
+        MainCity.StepUntil(() => false, 1); // the plan's two tabs take taps from their first frame on
+        Assert.Equal("0210", string.Concat(plan.m_lblCount.Select(l => l.text)));
+        MainCity.Click(plan.m_btnBuyInvestment.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == StrUtil.GetStr("VIP等级不足，是否前往充值？")), "the plan's VIP level was not checked");
+        MainCity.Click(confirm.mButton_Cancel.gameObject);
+        MainCity.Click(plan.m_tab.GetItem(1).gameObject);
+        ActivitiesPresentItem gift50 = null;
+        Assert.True(MainCity.StepUntil(() => (gift50 = plan.allPeopleGiftList.GetComponentInChildren<ActivitiesPresentItem>()) != null), "the all-people gifts did not show");
+        Assert.Equal("50/50", gift50.m_lblMaxCount.text);
+        potions = bag.GetItemByID("50101");
+        MainCity.Click(gift50.m_btnGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 2 && gift50.m_spHadGet.gameObject.activeSelf && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null),
+            "the all-people gift did not pay");
+        tip.ClosePanel();
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.DoubleReward].gameObject);
+        Assert.True(MainCity.StepUntil(() => hub.m_pageActivityDouble.GetComponentsInChildren<ActivityDoubleRewardItem>().Select(d => d.m_lbDesc.text)
+            .SequenceEqual(new[] { "Elite levels can be fought twice as often.", "Elite levels give double rewards today." })), "the double rewards did not show");
         hub.ClosePanelImmediate();
 
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.dailyBonus).button.gameObject);

@@ -114,12 +114,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The double-reward event ({} while none runs; else startTime, endTime, doubleMap).
+        /// The double-reward event, as the events hub's data holds it (moneyDoubleConfig: {} while
+        /// none runs; else startTime, endTime, doubleMap).
         /// </summary>
         [Reply((int)NetCmd.ACTIVITY_DOUBLE_ACT, (int)NetType.BUSI_SERVER)]
         static void DoubleReward(GameTcpServer.Connection con, Packet request)
         {
-            con.Send(request.cmdid, request.module, con.State.Part("doubleReward"));
+            con.Send(request.cmdid, request.module, ((JSONObject)con.State.Part("activities")).getJSONObject("moneyDoubleConfig"));
         }
 
         /// <summary>
