@@ -32,7 +32,9 @@ public class JobsRosterTests
     /// The summonerHall icon opens the hall: three heroes with their power, the Mage locked. An
     /// empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
     /// (the draw brings the rest: JobsStoreTests); the detail's lineup button puts the Swordsman
-    /// back and the Archer beside him, and leaving the hall saves the lineup.
+    /// back and the Archer beside him, and leaving the hall saves the lineup, whose power (40) the
+    /// city then shows. The hero's costumes, turned to the Archer, sell his Green Ranger for 50
+    /// diamonds with its text; his Sky Ranger's 500 are more than the player holds and are refused.
     /// </summary>
     static void HeroHall()
     {
@@ -75,6 +77,37 @@ public class JobsRosterTests
         Assert.True(MainCity.StepUntil(() => summoner.GetBattleList().Count == 2 && BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) == null),
             "the lineup was not saved");
         Assert.Equal(new[] { "101", "102" }, summoner.GetBattleList());
+        Assert.True(MainCity.StepUntil(() => city.label_capacity.text == "40"), "the city's power did not follow the lineup");
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.hero).button.gameObject);
+        UIHeroInfoPanel info = null;
+        Assert.True(MainCity.StepUntil(() => (info = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_HERO_INFO_NEW) as UIHeroInfoPanel) != null), "the hero's info did not open");
+        MainCity.Click(info.toFashion.gameObject);
+        UIFashionShow costumes = null;
+        Assert.True(MainCity.StepUntil(() => (costumes = MainCity.Shown<UIFashionShow>("FashionShow")) != null), "the costumes did not open");
+        MainCity.Click(costumes.m_next_btn.gameObject);
+        FashionData archer = summoner.GetRoleData("102").fashionData;
+        int diamonds = summoner.money.GetById(1);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        UiFashionRight right = costumes.m_right_class;
+        foreach (string id in new[] { "90205", "90206" })
+        {
+            MainCity.Click(costumes.m_itemGrop.m_itemExList.Single(i => i.GetComponent<UIFashionTable>().m_prop_id == id).gameObject);
+            string price = id == "90205" ? "50" : "500";
+            Assert.Equal(price, right.m_price.text);
+            Assert.Equal("Sold for " + price + " diamonds.", right.m_get_lable.text);
+            MainCity.Click(right.m_buy_btn.gameObject);
+            Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "您是否确定花" + price + "钻石购买时装"), "the buy did not ask first");
+            MainCity.Click(confirm.mButton_OK.gameObject);
+            if (id == "90205")
+            {
+                Assert.True(MainCity.StepUntil(() => archer.IsHave(id) && confirm.gameObject.activeInHierarchy && confirm.mText.text == "要现在切换外观吗？"), "the Green Ranger was not bought");
+                MainCity.Click(confirm.mButton_Cancel.gameObject);
+            }
+        }
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("钻石不足！购买时装需要500钻石")), "the costume the diamonds cannot pay was not refused");
+        Assert.False(archer.IsHave("90206"));
+        Assert.Equal(diamonds - 50, summoner.money.GetById(1));
     }
 
     [Fact]

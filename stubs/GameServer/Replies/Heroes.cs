@@ -336,13 +336,14 @@ namespace GameServer
         const byte Costumes = 51;
 
         /// <summary>
-        /// The costume's row of fashionNew.csv (hero, getting way "hero|way", price id), or null.
+        /// The costume's row of fashionNew.csv (hero, getting ways "firstHero|way,...", price id), or
+        /// null.
         /// </summary>
         static string[] Costume(string fashionId)
         {
             foreach (string[] row in PlayerState.Table("Data/Config/fashionNew.csv"))
                 if (row[0] == fashionId)
-                    return row;
+                    return Roster.Cells(row);
             return null;
         }
 
@@ -385,9 +386,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Costume buy ({fashionId}): a costume sold for money (getting way 3) that the player does
-        /// not own is paid at its price and joins its hero's costumes (pushed as -1 of the module);
-        /// the answer is true. One owned already, not for sale, or too dear is refused.
+        /// Costume buy ({fashionId}): a costume sold for money (getting way 3 for the player's first
+        /// hero, as the client reads it) that the player does not own is paid at its price and joins
+        /// its hero's costumes (pushed as -1 of the module); the answer is true. One owned already,
+        /// not for sale, or too dear is refused.
         /// </summary>
         [Reply(2, Costumes)]
         static void CostumeBuy(GameTcpServer.Connection con, Packet request)
@@ -404,7 +406,7 @@ namespace GameServer
                 bool bought = false;
                 for (int i = 0; i < owned.Count(); i++)
                     bought |= owned.getJSONObject(i).getString("id") == fashionId;
-                if (hero != null && !bought && costume[5] == heroId + "|3" && Pay(con, costume[8], new JSONObject()))
+                if (hero != null && !bought && ("," + costume[5] + ",").Contains("," + summoner.getString("initHeroId") + "|3,") && Pay(con, costume[8], new JSONObject()))
                 {
                     JSONObject vo = new JSONObject();
                     vo.put("id", fashionId);
