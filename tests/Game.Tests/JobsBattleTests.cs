@@ -136,8 +136,17 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// The selected level entered (its stamina paid) and won: its score screen shows the gold; the
-    /// card at place card is won (the item then held); the flip leads back to the city.
+    /// The names of the drop rows the score screen shows.
+    /// </summary>
+    internal static string[] Drops(UIPanelLevelScoreNew2 score)
+    {
+        return score.mGrid.GetComponentsInChildren<UIItemIcon>().Select(i => i.itemName.text).ToArray();
+    }
+
+    /// <summary>
+    /// The selected level entered (its stamina paid) and won: its score screen shows the gold and
+    /// the ore dropped; the card at place card is won (the item then held); the flip leads back to
+    /// the city.
     /// </summary>
     static void Win(UIPanelLevelSelectNew select, int gold, int card, string item, int held)
     {
@@ -155,6 +164,7 @@ public class JobsBattleTests
         Assert.True(healed, "the picked-up life showed no heal");
         Assert.True(MainCity.StepUntil(() => !score.IsPlaying, 20));
         Assert.Equal(gold.ToString(), score.m_gold.text);
+        Assert.Equal(new[] { "[61ef83]Copper Ore[-]" }, Drops(score));
 
         MainCity.Click(score.m_touchClose.gameObject);
         UIPanelLevelRewardNew flip = null;

@@ -30,8 +30,8 @@ public class JobsModesTests
     /// robbery. The gold boss's tile lists
     /// its difficulties with the fights left; one with none left, and one above the player's
     /// level, are refused; the first enters the gold boss's stage, whose win shows the stage's gold
-    /// on the score screen and in the player's money; the card under the chosen place is won into
-    /// the bag, and the flip leads back to the city.
+    /// and no drop row on the score screen, and the gold in the player's money; the card under the
+    /// chosen place is won into the bag, and the flip leads back to the city.
     /// </summary>
     static void WarStudio()
     {
@@ -81,6 +81,7 @@ public class JobsModesTests
         UIPanelLevelScoreNew2 score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 90), "the gold boss was not beaten");
         Assert.Equal("500", score.m_gold.text);
+        Assert.Empty(JobsBattleTests.Drops(score));
         Assert.Equal(gold + 500, GameData.instance.summoner.money.GetById(Money.GOLD));
         MainCity.Click(score.m_touchClose.gameObject);
         UIPanelLevelRewardNew flip = null;
