@@ -145,7 +145,7 @@ public class JobsStoreTests
     /// Job 19, feed-LL: the icon shows while feeds are left (the login's push); its panel shows the
     /// first feed's cost and rewards (BussinessFeedLLReward.csv); a feed pays the cost, and after
     /// LL has eaten the diamonds won show, the money holds them and the panel moves to the next feed,
-    /// which is fed in turn.
+    /// which is fed in turn. A second tap while LL eats is answered with its hint.
     /// </summary>
     static void FeedLL()
     {
@@ -163,6 +163,8 @@ public class JobsStoreTests
         {
             string[] rewards = feed.m_lblFeedReward.Select(l => l.text).ToArray();
             MainCity.Click(feed.m_btnFeed.gameObject);
+            MainCity.Click(feed.m_btnFeed.gameObject);
+            Assert.True(MainCity.StepUntil(() => MainCity.Hinted("LL is still eating. Wait until the feed is done.")), "a second tap during the feed gave no hint");
             UIPanelGetDiamond won = null;
             Assert.True(MainCity.StepUntil(() => (won = MainCity.Shown<UIPanelGetDiamond>("UIPanelGetDiamond")) != null && won.closeButton.gameObject.activeSelf, 20),
                 "the diamonds won did not show");
