@@ -89,12 +89,12 @@ namespace PackTool
 		}
 
 		/// <summary>
-		/// The pack path of name in group; a pack without that group's files (no art shipped)
-		/// gives the name itself.
+		/// The pack path of name in group; a pack without that group's prefabs (no art shipped; an
+		/// atlas is a .prefab.x) gives the name itself.
 		/// </summary>
 		static string FullPath(string group, string name)
 		{
-			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(group) || !ResourcesGroup.Files.Any(f => f.Contains("/" + group + "/")))
+			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(group) || !ResourcesGroup.Files.Any(f => f.Contains("/" + group + "/") && f.EndsWith(".prefab")))
 			{
 				return name;
 			}
