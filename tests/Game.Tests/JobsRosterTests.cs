@@ -33,8 +33,9 @@ public class JobsRosterTests
     /// empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
     /// (the draw brings the rest: JobsStoreTests); the detail's lineup button puts the Swordsman
     /// back and the Archer beside him, and leaving the hall saves the lineup, whose power (40) the
-    /// city then shows. The hero's costumes, turned to the Archer, sell his Green Ranger for 50
-    /// diamonds with its text; his Sky Ranger's 500 are more than the player holds and are refused.
+    /// city then shows. The hero's costumes open with no error line for their view; turned to the
+    /// Archer, they sell his Green Ranger for 50 diamonds with its text; his Sky Ranger's 500 are
+    /// more than the player holds and are refused.
     /// </summary>
     static void HeroHall()
     {
@@ -82,9 +83,20 @@ public class JobsRosterTests
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.hero).button.gameObject);
         UIHeroInfoPanel info = null;
         Assert.True(MainCity.StepUntil(() => (info = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_HERO_INFO_NEW) as UIHeroInfoPanel) != null), "the hero's info did not open");
-        MainCity.Click(info.toFashion.gameObject);
         UIFashionShow costumes = null;
-        Assert.True(MainCity.StepUntil(() => (costumes = MainCity.Shown<UIFashionShow>("FashionShow")) != null), "the costumes did not open");
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            MainCity.Click(info.toFashion.gameObject);
+            Assert.True(MainCity.StepUntil(() => (costumes = MainCity.Shown<UIFashionShow>("FashionShow")) != null), "the costumes did not open");
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        Assert.DoesNotContain("FashionShow.prefab", log.ToString());
         MainCity.Click(costumes.m_next_btn.gameObject);
         FashionData archer = summoner.GetRoleData("102").fashionData;
         int diamonds = summoner.money.GetById(1);
