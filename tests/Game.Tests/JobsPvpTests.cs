@@ -202,7 +202,8 @@ public class JobsPvpTests
     /// players ranked before; without fights a fight is refused, a bought fight costs its
     /// diamonds; the history lists the fights with their servers, and a fight goes to its start and
     /// its level, where the hero beats Cera; the score screen shows the score won, and the win's
-    /// cross medals (the screen's and its shop's currency) come into the bag.
+    /// cross medals (the screen's and its shop's currency) come into the bag. Its tap leads back to
+    /// the arena with the new score, whose ranking button shows it on the player's row of the board.
     /// </summary>
     static void CrossArena()
     {
@@ -246,6 +247,17 @@ public class JobsPvpTests
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 60), "the cross-server fight did not end");
         Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+30", 10), "the score won did not show");
         Assert.Equal(medals + 4, GameData.instance.summoner.bag.GetItemByID("30226"));
+
+        Assert.True(MainCity.StepUntil(() =>
+        {
+            MainCity.Click(score.mBtnTouch.gameObject);
+            return (cross = MainCity.Shown<UIPanelCross>("CrossFight")) != null && cross.m_scoreNum.text == "1380";
+        }, 30), "the score did not lead back to the cross-server arena with the score won");
+        MainCity.Click(cross.m_rankBtn.gameObject);
+        UIRankingPanel boards = null;
+        Assert.True(MainCity.StepUntil(() => (boards = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_RANKING_QUALIFYING) as UIRankingPanel) != null
+            && Rows(boards.m_crosspvpRanking, true).Length == 5), "the cross-server board did not show");
+        Assert.Equal(GameData.instance.summoner.name + "(Local 1) 1380", Rows(boards.m_crosspvpRanking, true)[3]);
     }
 
     /// <summary>

@@ -123,8 +123,9 @@ namespace GameServer
         /// <summary>
         /// The fight's end ({succ, pkId}): it pays one of the fights left; a win adds cross.winScore
         /// to the player's score and gives cross.winReward (pushed into the bag), a loss takes
-        /// cross.lostScore. The answer tells the result, the rewards and the score changed. An
-        /// unknown opponent, or no fight left, is refused.
+        /// cross.lostScore; the player's row of the board (cross.ranks) keeps the new score. The
+        /// answer tells the result, the rewards and the score changed. An unknown opponent, or no
+        /// fight left, is refused.
         /// </summary>
         [Reply(4, Module)]
         static void Result(GameTcpServer.Connection con, Packet request)
@@ -142,6 +143,10 @@ namespace GameServer
                 hub.put("csShowFightNum", hub.getInt("csShowFightNum") - 1);
                 int change = cross.getInt(won ? "winScore" : "lostScore");
                 cross.put("score", cross.getInt("score") + (won ? change : -change));
+                JSONArray ranks = cross.getJSONArray("ranks");
+                for (int i = 0; i < ranks.Count(); i++)
+                    if (ranks.getJSONObject(i).getLong("id") == con.State.Json.getJSONObject("summoner").getLong("owner"))
+                        ranks.getJSONObject(i).put("score", cross.getInt("score"));
                 var rewards = new JSONArray();
                 if (won)
                 {
