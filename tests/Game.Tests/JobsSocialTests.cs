@@ -93,7 +93,8 @@ public class JobsSocialTests
     /// is caught with its text. Her name opens her popup: she is blocked, her card shows, and the
     /// block list lists her until she is unblocked from it. An emoticon picked goes into the world
     /// message; the message sent comes back from the channel, clears the input and shows on the
-    /// city's chat line; the chat opened again shows the messages once. A friend's check window opens a private chat: an offline friend is caught with the
+    /// city's chat line; the chat opened again shows the messages once; the daily task of world
+    /// chat shows done (1/1) and ready to claim in the missions. A friend's check window opens a private chat: an offline friend is caught with the
     /// game's text, an online one gets the chat with him, where a message sent is kept and shown.
     /// </summary>
     static void Chat()
@@ -150,6 +151,17 @@ public class JobsSocialTests
         Assert.False(MainCity.StepUntil(() => chat.chatWorld.symbolText.GetComponentsInChildren<UILabel>().Count(l => l.text == "Carol") > 1, 1), "the messages showed twice");
         MainCity.Click(chat.closeButton.gameObject);
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_CHAT) == null));
+
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.mission).button.gameObject);
+        UIMissionPanelNew missions = null;
+        Assert.True(MainCity.StepUntil(() => (missions = MainCity.Shown<UIMissionPanelNew>("missionNew")) != null), "the missions did not open");
+        MainCity.Click(missions.button_missionDaily.gameObject);
+        UIMissionDailyData task = null;
+        Assert.True(MainCity.StepUntil(() => (task = missions.missionDaily.GetComponentsInChildren<UIMissionDailyData>().FirstOrDefault(t => t.taskName.text == "Chat in the world channel")) != null),
+            "the daily tasks did not list the world chat");
+        Assert.Equal("1/1", task.taskProgress.text);
+        Assert.True(task.button_getReward.gameObject.activeSelf, "the world chat's task was not ready to claim");
+        missions.ClosePanelImmediate();
 
         MainCity.Click(city.icons.First(i => i.sys == SystemManager.SystemEnum.social).button.gameObject);
         UIFriendMainPanel social = null;

@@ -11,7 +11,8 @@ namespace GameServer
 
         /// <summary>
         /// Send: the answer (the channel id), then the message pushed (-1) to the channel, which
-        /// here holds this player alone; a private one (to another player) is not pushed back.
+        /// here holds this player alone; a private one (to another player) is not pushed back. A
+        /// world message moves on the daily tasks of world chat (mission.csv event 1007).
         /// </summary>
         [Reply(1, Module)]
         static void Send(GameTcpServer.Connection con, Packet request)
@@ -32,6 +33,8 @@ namespace GameServer
             con.Send(request.cmdid, request.module, channel);
             if (channel != (int)ComChatChannelType.Private)
                 con.Send(-1, (byte)Module, message);
+            if (channel == (int)ComChatChannelType.World)
+                Missions.Advance(con, 1007);
         }
 
         /// <summary>

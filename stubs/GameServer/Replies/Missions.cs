@@ -17,6 +17,35 @@ namespace GameServer
         }
 
         /// <summary>
+        /// One more of an event (mission.csv eventType) done: each daily task of that event still
+        /// to go moves on by one, and is ready to claim once it reaches its count (the value
+        /// "id|count"); each task moved is pushed as the task push (-2) the client reads.
+        /// </summary>
+        public static void Advance(GameTcpServer.Connection con, int eventType)
+        {
+            lock (con.State)
+            {
+                JSONArray tasks = con.State.Json.getJSONObject("mission").getJSONArray("dailyTaskList");
+                for (int i = 0; i < tasks.Count(); i++)
+                {
+                    JSONObject task = tasks.getJSONObject(i);
+                    string[] row = PlayerState.Table("Data/Config/mission.csv").Find(r => r[0] == task.getString("taskId"));
+                    if (row == null || row[4] != eventType.ToString() || task.getInt("status") != MissionConfig.Status.Open)
+                        continue;
+                    task.put("progress", task.getInt("progress") + 1);
+                    if (task.getInt("progress") >= int.Parse(row[5].Split('|')[1]))
+                        task.put("status", MissionConfig.Status.Finish);
+                    var content = new JSONObject();
+                    content.put("taskId", task.getString("taskId"));
+                    content.put("status", task.getInt("status"));
+                    content.put("new", false);
+                    content.put("progress", task.getInt("progress"));
+                    con.Send((int)MissionCmd.MISSION_TASK_OP, (byte)MsgFaction.MISSION_OP, content);
+                }
+            }
+        }
+
+        /// <summary>
         /// Claim a task ready to claim (MissionConfig.Status.Finish): it becomes claimed (Done), a
         /// daily task leaves the list and adds its liveliness; its reward goes to the bag, and the
         /// reply names the task, its reward and the liveliness gained. Any other task is refused.
