@@ -7,7 +7,8 @@ namespace NetCore
     {
         // the events hub (Activity* requests)
         ACTIVE = 46,
-        BIRTH_MILESTONE = 27,
+        // the activity module (SObject.Module.ActivityModule): the hub's 7 asks for its panel's data
+        BIRTH_MILESTONE = 24,
         SHOP_GIFT = 28,
         // phone binding (ActivityBindMobil)
         PHONE = 38,

@@ -78,12 +78,11 @@ namespace GameServer
 
         /// <summary>
         /// Requests whose answer no handler reads (the device log, the ping, and the shop gifts
-        /// and birth milestone the events hub asks for): taken, the answer is the code alone.
+        /// the events hub asks for): taken, the answer is the code alone.
         /// </summary>
         [Reply(5, (int)ProtocolCode.REQUEST)]
         [Reply((int)ServerMessageCode.PING, (int)ProtocolCode.REQUEST)]
         [Reply(5, (int)NetCore.OperateIdx.SHOP_GIFT)]
-        [Reply(7, (int)NetCore.OperateIdx.BIRTH_MILESTONE)]
         static void Taken(GameTcpServer.Connection con, Packet request)
         {
             con.Send(request.cmdid, request.module, null);
