@@ -497,6 +497,7 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- Invoke timers
+        // As Unity's, a timer runs on while its object is inactive or its behaviour disabled.
         internal static void AddInvoke(MonoBehaviour mb, string methodName, float time, float repeatRate)
         {
             mb.m_Invokes.Add(new InvokeTimer { methodName = methodName, time = Time.time + time, repeatRate = repeatRate });
@@ -506,7 +507,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
-                if (mb.m_Invokes.Count == 0 || mb.m_Destroyed || !mb.gameObject.activeInHierarchy) continue;
+                if (mb.m_Invokes.Count == 0 || mb.m_Destroyed) continue;
                 foreach (InvokeTimer t in mb.m_Invokes.ToArray())
                 {
                     if (t.time > Time.time || !mb.m_Invokes.Contains(t)) continue;
