@@ -179,7 +179,9 @@ public class JobsEventTests
     /// in its level for the gold its lost HP drops, paid and shown on the score screen (the coffer
     /// shows timed out when opened again); the qiyuShop icon opens the merchant, whose potions are
     /// bought for 500 gold, and whose ingots, dearer than the diamonds held, show their price in red
-    /// and stay unsold, refused with the shop's text.
+    /// and stay unsold, refused with the shop's text. The event gift's icon opens its first gift
+    /// (its name part, 60 diamonds, five stamina potions), bought for its diamonds into the bag; the
+    /// next gift shows, and costing more than the diamonds left it offers the recharge instead.
     /// </summary>
     static void Encounters()
     {
@@ -235,5 +237,32 @@ public class JobsEventTests
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("You do not have enough money.")), "the ingots were not refused with their text");
         Assert.Equal(ingots, bag.GetItemByID("41002"));
         Assert.False(shop.shopItems[1].zhezhao.activeSelf);
+        shop.ClosePanelImmediate();
+
+        UIPanelMainCity.MainCityIcon giftIcon = city.GetIcon(SystemManager.SystemEnum.AdventureGiftBag);
+        Assert.True(giftIcon.IsShow, "the event gift's icon did not show");
+        MainCity.Click(giftIcon.button.gameObject);
+        UIAdventureGiftPanel gift = null;
+        Assert.True(MainCity.StepUntil(() => (gift = MainCity.Shown<UIAdventureGiftPanel>("UiQiYun")) != null && gift.m_moneyLab.text == "60"), "the event gift did not open");
+        Assert.Equal((0, true), (gift.m_itemEx.m_curState, gift.m_itemEx.transform.Find("name0").gameObject.activeSelf));
+        Assert.Equal("5", gift.m_itemIcon.itemNum.text);
+        UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
+        int diamonds = Money(1);
+        potions = bag.GetItemByID("50101");
+        MainCity.Click(gift.m_buyBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Buy this gift for 60 diamonds?"), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 5 && Money(1) == diamonds - 60 && MainCity.Hinted(StrUtil.GetStr("购买成功"))), "the gift was not bought");
+        UIGetRewardTip got = null;
+        Assert.True(MainCity.StepUntil(() => (got = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null), "the gift's items did not show");
+        got.ClosePanel();
+        Assert.True(MainCity.StepUntil(() => gift.m_moneyLab.text == "300" && gift.m_itemEx.m_curState == 1), "the next gift did not show");
+        Assert.True(gift.m_itemEx.transform.Find("name1").gameObject.activeSelf && !gift.m_itemEx.transform.Find("name0").gameObject.activeSelf);
+        MainCity.Click(gift.m_buyBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Buy this gift for 300 diamonds?"));
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "You do not have enough diamonds. Recharge now?"), "the gift dearer than the diamonds was not refused");
+        MainCity.Click(confirm.mButton_Cancel.gameObject);
+        Assert.Equal(diamonds - 60, Money(1));
     }
 }

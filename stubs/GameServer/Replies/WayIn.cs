@@ -20,6 +20,7 @@ namespace GameServer
             Mail.PushList(con);
             con.Send(-2, 44, con.State.Part("firstRecharge"));
             con.Send((int)NetMesType.NetCmd.SMSG_GIFT_BEGIN_PUSH, (byte)NetMesType.NetModule.GIFT_BAG, con.State.Part("giftBag"));
+            GiftBag.PushAtLogin(con);
             con.Send(-1, (byte)NetCore.OperateIdx.ACTIVE, con.State.Part("activities"));
             con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, con.State.Part("activityInit"));
             con.Send(-1, (byte)MsgFaction.MISSION_OP, con.State.Part("mission"));
