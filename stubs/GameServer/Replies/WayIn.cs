@@ -20,6 +20,7 @@ namespace GameServer
             Mail.PushList(con);
             con.Send(-2, 44, con.State.Part("firstRecharge"));
             con.Send((int)NetMesType.NetCmd.SMSG_GIFT_BEGIN_PUSH, (byte)NetMesType.NetModule.GIFT_BAG, con.State.Part("giftBag"));
+            GiftBag.PushAtLogin(con);
             con.Send(-1, (byte)NetCore.OperateIdx.ACTIVE, con.State.Part("activities"));
             con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, con.State.Part("activityInit"));
             con.Send(-1, (byte)MsgFaction.MISSION_OP, con.State.Part("mission"));
@@ -78,12 +79,11 @@ namespace GameServer
 
         /// <summary>
         /// Requests whose answer no handler reads (the device log, the ping, and the shop gifts
-        /// and birth milestone the events hub asks for): taken, the answer is the code alone.
+        /// the events hub asks for): taken, the answer is the code alone.
         /// </summary>
         [Reply(5, (int)ProtocolCode.REQUEST)]
         [Reply((int)ServerMessageCode.PING, (int)ProtocolCode.REQUEST)]
         [Reply(5, (int)NetCore.OperateIdx.SHOP_GIFT)]
-        [Reply(7, (int)NetCore.OperateIdx.BIRTH_MILESTONE)]
         static void Taken(GameTcpServer.Connection con, Packet request)
         {
             con.Send(request.cmdid, request.module, null);
