@@ -76,6 +76,18 @@ namespace UnityEngine
                 if (mb.m_Awoken && !mb.m_Destroyed) CallMessage(mb, "OnApplicationQuit");
         }
 
+        /// <summary>The player loses or gets back the focus, as Unity's does when another program (a store's page
+        /// the game opened) comes to the front and the player returns: OnApplicationFocus(hasFocus) to every
+        /// behaviour of the scene.</summary>
+        public static void Focus(bool hasFocus)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+            {
+                MethodInfo m = mb.m_Awoken && !mb.m_Destroyed ? FindMessage(mb.GetType(), "OnApplicationFocus", 1) : null;
+                if (m != null) Invoke(mb, m, new object[] { hasFocus });
+            }
+        }
+
         /// <summary>Destroys every object of the scene, stops every coroutine and timer, and sets the clocks to zero.</summary>
         public static void Reset()
         {

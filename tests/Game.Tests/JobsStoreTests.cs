@@ -78,7 +78,7 @@ public class JobsStoreTests
             && hub.m_pgeActivityRechargeContinuous.gameObject.activeSelf), "the events hub did not open on the running recharge event");
         MainCity.StepUntil(() => false, 1); // the tabs take taps from their first frame on
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
-        Assert.Equal(new[] { 3, 4, 6, 9, 12, 13 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
+        Assert.Equal(new[] { 3, 4, 5, 6, 9, 12, 13, 16, 18, 19 }, Enumerable.Range(0, tabs.Count).Where(i => tabs[i].gameObject.activeSelf));
 
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.DailyDiscount].gameObject);
         DiscountItem[] packs = null;
@@ -132,6 +132,103 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null && hub.m_pageActivitySign.gameObject.activeSelf),
             "the dailyBonus icon did not open the sign-in");
         Assert.True(hub.m_pageActivitySign.m_group.GetItem<UISignInRewardData>(2).background_yes.activeSelf);
+        hub.ClosePanelImmediate();
+
+        LoginActivitiesAndReviewTasks(city, bag);
+    }
+
+    /// <summary>
+    /// Job 19, the hub's other events: the single recharge's tiers show, unreached (billing answers
+    /// unpaid); the follow page shows its reward and the time left; the level gifts of the levels
+    /// reached pay and a higher one is refused with its text; the online time's first gift pays and
+    /// the next counts down; today's login gift pays and tomorrow's is refused. The five-star review
+    /// opens the store's page, and back from it its reward is had and its tab goes; the sprite
+    /// task's guide leads to the help sprite, and back in the hub the task's reward is had.
+    /// </summary>
+    static void LoginActivitiesAndReviewTasks(UIPanelMainCity city, SummonerBag bag)
+    {
+        int ore = bag.GetItemByID("41001"), potions = bag.GetItemByID("50101"), books = bag.GetItemByID("50102"), tickets = bag.GetItemByID("30200");
+        UIPanelOperatingActivities hub = null;
+        UIGetRewardTip tip = null;
+        System.Action closeTip = () => { Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "no reward showed"); tip.ClosePanel(); };
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        MainCity.StepUntil(() => false, 1);
+        List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.OnceCharge].gameObject);
+        ActivityOnceChargeItem[] tiers = null;
+        Assert.True(MainCity.StepUntil(() => (tiers = hub.m_pageActivityOnceCharge.GetComponentsInChildren<ActivityOnceChargeItem>()).Length == 2), "the single recharge's tiers did not show");
+        Assert.Equal(new[] { "0/1", "0/2" }, tiers.Select(t => t.m_lblMaxCount.text));
+        MainCity.Click(tiers[0].m_btnCantGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("未达成领取条件，无法领取"))), "an unreached tier was not refused");
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject);
+        Assert.Equal("5", hub.m_pageAttention.m_itemGroup.GetItem<UIItemIcon>(0).itemNum.text);
+        Assert.True(MainCity.StepUntil(() => !string.IsNullOrEmpty(hub.m_pageAttention.m_time.lastTime.text)), "the follow's time left did not show");
+
+        UIActivityLevelItemBar[] levels = hub.activityPanel.levelPanel.GetComponentsInChildren<UIActivityLevelItemBar>();
+        Assert.Equal(new[] { "5/5", "10/10", "10/15" }, levels.Select(l => l.levelProgressInfoLabel.text));
+        MainCity.Click(levels[0].requestRewardButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 2 && !levels[0].requestRewardButton.isEnabled), "the level gift did not pay");
+        closeTip();
+        MainCity.Click(levels[1].requestRewardButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41002") > 0 && !levels[1].requestRewardButton.isEnabled), "the second level gift did not pay");
+        closeTip();
+        MainCity.Click(levels[2].btnCantGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Reach level 15 to claim this gift.")), "a level not reached was not refused");
+
+        UIActivityOnlineItemBar[] online = hub.activityPanel.onlinePanel.GetComponentsInChildren<UIActivityOnlineItemBar>(true);
+        MainCity.Click(online[0].requestRewardButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 2 && online[1].onlineItemBarTimeLabel.text.StartsWith("00:09:")), "the online gift did not pay or the next did not count down");
+        closeTip();
+
+        UIActivity7DaysItemBar[] days = hub.activityPanel.days7Panel.GetComponentsInChildren<UIActivity7DaysItemBar>(true);
+        MainCity.Click(days[0].requestButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && days[0].hasRequestLabel.gameObject.activeSelf), "today's login gift did not pay");
+        closeTip();
+        Assert.True(days[1].btnGoCharge.gameObject.activeSelf);
+        MainCity.Click(days[2].btnCantGet.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("This gift is for day 2 of your logins.")), "tomorrow's gift was not refused");
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject);
+        UIItemEx review = hub.m_pageFiveStar.m_btnEx;
+        Assert.Equal(0, review.m_curState);
+        MainCity.Click(review.gameObject);
+        EngineLoop.Focus(false);
+        MainCity.StepUntil(() => false, 1);
+        EngineLoop.Step(15f);
+        EngineLoop.Focus(true);
+        Assert.True(MainCity.StepUntil(() => review.m_curState == 1), "back from the store, the review was not taken");
+        MainCity.Click(review.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50102") == books + 2 && !tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject.activeSelf), "the review's reward was not had");
+        closeTip();
+
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.SpriteTask].gameObject);
+        MainCity.Click(hub.m_pageActivitySprite.m_btnGo.gameObject);
+        UIPanelMainCity.MainCityIcon social = city.GetIcon(SystemManager.SystemEnum.social);
+        System.Func<string> words = () => HUDBigSpirit.s_curHudBigSprite != null && HUDBigSpirit.s_curHudBigSprite.gameObject.activeInHierarchy ? HUDBigSpirit.s_curHudBigSprite.m_middleTips.m_tipsLabel.text : null;
+        Assert.True(MainCity.StepUntil(() => MainCity.Shown<UIPanelOperatingActivities>("yunying") == null && words() == "The help sprite lives with your friends. Tap Social.", 20),
+            "the sprite task's guide did not start");
+        MainCity.StepUntil(() => false, 1); // the guide's step takes the tap once its words show
+        MainCity.Click(social.button.gameObject);
+        UIFriendMainPanel friends = null;
+        Assert.True(MainCity.StepUntil(() => (friends = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SOCIAL) as UIFriendMainPanel) != null
+            && words() == "Tap the sprite and ask it anything.", 20), "the guide did not lead to the help sprite");
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(friends.m_myFriend.m_elvesAskBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => ActivitySpriteAnswer.finishState == SpriteAnswerType.NotGetReward && !UIGuideMgr.IsGuidePlaying, 20), "the sprite task was not done");
+        NGUIManager.instance.GetPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS)).ClosePanelImmediate();
+        friends.ClosePanelImmediate();
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.SpriteTask].gameObject);
+        Assert.True(hub.m_pageActivitySprite.m_btnGetReward.gameObject.activeSelf);
+        MainCity.Click(hub.m_pageActivitySprite.m_btnGetReward.gameObject);
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("30200") == tickets + 3 && !hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.SpriteTask].gameObject.activeSelf),
+            "the sprite task's reward was not had");
+        closeTip();
         hub.ClosePanelImmediate();
     }
 

@@ -156,5 +156,67 @@ namespace GameServer
             }
             con.Send(request.cmdid, request.module, content);
         }
+
+        /// <summary>
+        /// The sprite task (the activities' fairyTask: 0 to do, 1 done, 2 its reward had): 16, sent
+        /// when the task's guide is played through, marks it done; 17 gives its reward
+        /// (ConfigBussness.csv's fairyTaskReward, a reward of reward.csv) once it is done. The
+        /// answer is the task's state; a claim before the task is done, or after, is refused.
+        /// </summary>
+        [Reply(16, (int)NetCore.OperateIdx.ACTIVE)]
+        [Reply(17, (int)NetCore.OperateIdx.ACTIVE)]
+        static void SpriteTask(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject activities = con.State.Json.getJSONObject("activities");
+                int state = activities.getInt("fairyTask");
+                if (request.cmdid == 17 && state != 1)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (request.cmdid == 17)
+                    Rewards.Give(con, BussinessValue("bussiness:fairyTaskReward"));
+                activities.put("fairyTask", request.cmdid == 17 ? 2 : System.Math.Max(state, 1));
+                content.put("state", activities.getInt("fairyTask"));
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The five-star review (the activities' state: 0 not rated, 1 rated, 2 its reward had):
+        /// 36, sent when the player comes back from the store's page, marks it rated; 37 gives its
+        /// reward (ConfigBussness.csv's fiveStarReward) once rated. The answer is true; a rating
+        /// made before, or a claim before the rating or after the reward, is refused.
+        /// </summary>
+        [Reply(36, (int)NetCore.OperateIdx.ACTIVE)]
+        [Reply(37, (int)NetCore.OperateIdx.ACTIVE)]
+        static void FiveStar(GameTcpServer.Connection con, Packet request)
+        {
+            lock (con.State)
+            {
+                JSONObject activities = con.State.Json.getJSONObject("activities");
+                if (activities.getInt("state") != request.cmdid - 36)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (request.cmdid == 37)
+                    Rewards.Give(con, BussinessValue("bussiness:fiveStarReward"));
+                activities.put("state", request.cmdid - 35);
+            }
+            con.Send(request.cmdid, request.module, true);
+        }
+
+        /// <summary>
+        /// The value of a key of ConfigBussness.csv (id, desc, key, value).
+        /// </summary>
+        static string BussinessValue(string key)
+        {
+            string[] row = PlayerState.Table("Data/Config/ConfigBussness.csv").Find(r => r.Length > 3 && r[2] == key);
+            return row == null ? null : row[3];
+        }
     }
 }

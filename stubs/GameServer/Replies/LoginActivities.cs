@@ -1,0 +1,134 @@
+// Stand-in for the game's servers: the events hub's login rewards (module 24: 1 the online time's
+// gift, 2 a level's gift, 3 the stamina meal, 5 a day of the seven-day logins), from the
+// activityInit part of the player state and the game's tables (Activlevel.csv, ActivOnLine.csv,
+// SevenReward.csv, StaminaConfig.csv); each gift is a reward of reward.csv.
+namespace GameServer
+{
+    static class LoginActivities
+    {
+        /// <summary>
+        /// The online time's gift of the period now running (onlineActiVO.configId, ActivOnLine.csv:
+        /// id, onlineTime in seconds, rewardId, title) once its end is past: its reward is given and
+        /// the next period starts, to end its onlineTime from now (configId -1 after the last). The
+        /// answer is the next period and its end. A period not yet ended, or none left, is refused.
+        /// </summary>
+        [Reply((int)NetCore.CmdServerID.Online, (int)SObject.Module.ActivityModule)]
+        static void Online(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject online = con.State.Json.getJSONObject("activityInit").getJSONObject("onlineActiVO");
+                int period = online.getInt("configId");
+                System.Collections.Generic.List<string[]> periods = PlayerState.Table("Data/Config/ActivOnLine.csv");
+                string[] row = periods.Find(r => r[0] == period.ToString()), next = periods.Find(r => r[0] == (period + 1).ToString());
+                if (row == null || Clock.Millis(Clock.Now) < online.getLong("endDate"))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                Rewards.Give(con, row[2]);
+                online.put("configId", next == null ? -1 : period + 1);
+                online.put("endDate", next == null ? 0 : Clock.Millis(Clock.Now.AddSeconds(int.Parse(next[1]))));
+                content.put("configId", online.getInt("configId"));
+                content.put("endDate", online.getLong("endDate"));
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// A level's gift ({level}, Activlevel.csv: level, rewardId, title, yearCardId) once the
+        /// summoner has reached that level and not had it yet: its reward is given and the answer
+        /// lists the levels had. Any other is refused.
+        /// </summary>
+        [Reply((int)NetCore.CmdServerID.Level, (int)SObject.Module.ActivityModule)]
+        static void Level(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                string level = request.jsonObj.getInt("level").ToString();
+                JSONArray had = con.State.Json.getJSONObject("activityInit").getJSONObject("levelActiVO").getJSONArray("haveRewardLevel");
+                string[] row = PlayerState.Table("Data/Config/Activlevel.csv").Find(r => r[0] == level);
+                bool hadIt = false;
+                for (int i = 0; i < had.Count(); i++)
+                    hadIt |= had.getInt(i).ToString() == level;
+                if (row == null || hadIt || con.State.Json.getJSONObject("summoner").getInt("level") < int.Parse(level))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                had.put(int.Parse(level));
+                Rewards.Give(con, row[1]);
+                content.put("haveRewardLevel", had);
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// The stamina meal while it is to be had (staminActiVO.drawStatus 1): the summoner's
+        /// stamina grows by the meal (StaminaConfig.csv's tenth row) and the meal is had (2); the
+        /// answer is the stamina and that state. Any other time is refused.
+        /// </summary>
+        [Reply((int)NetCore.CmdServerID.Stamina, (int)SObject.Module.ActivityModule)]
+        static void Stamina(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject meal = con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO");
+                JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                if (meal.getInt("drawStatus") != 1)
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                summoner.put("staminaNums", summoner.getInt("staminaNums") + int.Parse(PlayerState.Table("Data/Config/StaminaConfig.csv")[9][3]));
+                meal.put("drawStatus", 2);
+                content.put("count", summoner.getInt("staminaNums"));
+                content.put("drawStatus", 2);
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+
+        /// <summary>
+        /// A day of the seven-day logins ({day, type}: 1 the login's gift, 2 the recharge's),
+        /// SevenReward.csv: dayIndex, the first round's and the later rounds' login rewards, then
+        /// the same two for a recharge. The login's gift is today's (onDayActiVO.onlineDayCount)
+        /// while not had yet; the recharge's is a day's whose recharge is done (chargeDayMap 1).
+        /// Its reward is given and the answer is the days had and the recharges' states. Any other
+        /// is refused.
+        /// </summary>
+        [Reply((int)NetCore.CmdServerID.Day7, (int)SObject.Module.ActivityModule)]
+        static void Day(GameTcpServer.Connection con, Packet request)
+        {
+            var content = new JSONObject();
+            lock (con.State)
+            {
+                JSONObject days = con.State.Json.getJSONObject("activityInit").getJSONObject("onDayActiVO");
+                int day = request.jsonObj.getInt("day");
+                bool charge = request.jsonObj.getInt("type") == 2;
+                JSONArray had = days.getJSONArray("haveRewardDay");
+                JSONObject charges = days.getJSONObject("chargeDayMap");
+                bool hadIt = false;
+                for (int i = 0; i < had.Count(); i++)
+                    hadIt |= had.getInt(i) == day;
+                string[] row = PlayerState.Table("Data/Config/SevenReward.csv").Find(r => r[0] == day.ToString());
+                if (row == null || (charge ? charges.optInt(day.ToString()) != 1 : hadIt || day != days.getInt("onlineDayCount")))
+                {
+                    con.Refuse(request, GameTcpServer.Refused);
+                    return;
+                }
+                if (charge)
+                    charges.put(day.ToString(), 2);
+                else
+                    had.put(day);
+                Rewards.Give(con, row[(charge ? 3 : 1) + (days.getBoolean("firstRound") ? 0 : 1)]);
+                content.put("onlineDayCount", days.getInt("onlineDayCount"));
+                content.put("haveRewardDay", had);
+                content.put("chargeDayMap", charges);
+            }
+            con.Send(request.cmdid, request.module, content);
+        }
+    }
+}
