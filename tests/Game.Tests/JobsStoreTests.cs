@@ -169,6 +169,7 @@ public class JobsStoreTests
 
         UIActivityLevelItemBar[] levels = hub.activityPanel.levelPanel.GetComponentsInChildren<UIActivityLevelItemBar>();
         Assert.Equal(new[] { "5/5", "10/10", "10/15" }, levels.Select(l => l.levelProgressInfoLabel.text));
+        Assert.Equal("2", levels[0].levelItems[0].itemIcon.itemNum.text);
         MainCity.Click(levels[0].requestRewardButton.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 2 && !levels[0].requestRewardButton.isEnabled), "the level gift did not pay");
         closeTip();
