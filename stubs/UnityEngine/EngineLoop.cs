@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the frame loop and the scene. This is the stand-in's own host API (not
 // Unity's): the player program and the tests call Step to run one frame in Unity's order, RunUntil to run
-// frames until a condition holds, and Reset to destroy every object and start clean.
+// frames until a condition holds, Focus when the player leaves the program and comes back, and Reset to destroy
+// every object and start clean.
 using System;
 using System.Collections;
 using System.Collections.Generic;
