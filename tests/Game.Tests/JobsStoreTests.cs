@@ -218,8 +218,10 @@ public class JobsStoreTests
             && words() == "Tap the sprite and ask it anything.", 20), "the guide did not lead to the help sprite");
         MainCity.StepUntil(() => false, 1);
         MainCity.Click(friends.m_myFriend.m_elvesAskBtn.gameObject);
-        Assert.True(MainCity.StepUntil(() => ActivitySpriteAnswer.finishState == SpriteAnswerType.NotGetReward && !UIGuideMgr.IsGuidePlaying, 20), "the sprite task was not done");
-        NGUIManager.instance.GetPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS)).ClosePanelImmediate();
+        UIPanelBase elves = null;
+        Assert.True(MainCity.StepUntil(() => (elves = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ALLIANCE_ELVAS)) != null
+            && ActivitySpriteAnswer.finishState == SpriteAnswerType.NotGetReward && !UIGuideMgr.IsGuidePlaying, 20), "the sprite task was not done");
+        elves.ClosePanelImmediate();
         friends.ClosePanelImmediate();
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
