@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the frame loop and the scene. This is the stand-in's own host API (not
 // Unity's): the player program and the tests call Step to run one frame in Unity's order, RunUntil to run
-// frames until a condition holds, and Reset to destroy every object and start clean.
+// frames until a condition holds, Focus when the player leaves the program and comes back, and Reset to destroy
+// every object and start clean.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,6 +75,18 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Awoken && !mb.m_Destroyed) CallMessage(mb, "OnApplicationQuit");
+        }
+
+        /// <summary>The player loses or gets back the focus, as Unity's does when another program (a store's page
+        /// the game opened) comes to the front and the player returns: OnApplicationFocus(hasFocus) to every
+        /// behaviour of the scene.</summary>
+        public static void Focus(bool hasFocus)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+            {
+                MethodInfo m = mb.m_Awoken && !mb.m_Destroyed ? FindMessage(mb.GetType(), "OnApplicationFocus", 1) : null;
+                if (m != null) Invoke(mb, m, new object[] { hasFocus });
+            }
         }
 
         /// <summary>Destroys every object of the scene, stops every coroutine and timer, and sets the clocks to zero.</summary>
