@@ -78,7 +78,7 @@ public class AttributeTextToValue
             {
                 return mul;
             }
-            return mul;
+            return 1;
         }
     }
 
