@@ -19,7 +19,8 @@ public class JobsHeroTests
     /// Job 9: the ItemCompose icon opens the recipes (ItemCompose.csv: 3 iron ore make an iron
     /// ingot, 4 copper ore a copper ingot); the iron recipe picked and composed, the bag gives up
     /// the ore for the ingot and the result popup shows it. The copper recipe with 2 ore of 4 is
-    /// refused with the stand-in's text. The profile's bag then shows the ingot's cell.
+    /// refused with the stand-in's text; the copper ore's tips list where to get it, and the Forest
+    /// Path way leads to that level's select screen. The profile's bag then shows the ingot's cell.
     /// </summary>
     static void ItemCompose()
     {
@@ -51,6 +52,16 @@ public class JobsHeroTests
         Assert.True(MainCity.StepUntil(() => NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>().Any(l => l.text == "You do not have enough materials.")),
             "too little ore was not refused");
         Assert.Equal(2, bag.GetItemByID("41003"));
+
+        MainCity.Click(panel.costIconRank.GetActiveIconList()[0].btnTip.gameObject);
+        UIItemTips1 tips = null;
+        Assert.True(MainCity.StepUntil(() => (tips = MainCity.Shown<UIItemTips1>("UIItemTips1")) != null), "the ore's tips did not open");
+        UIItemGetWay[] ways = tips.itemList.itemObjList.Where(o => o.activeSelf).Select(o => o.GetComponent<UIItemGetWay>()).ToArray();
+        Assert.Equal(new[] { "Forest Path", "Wolf Den" }, ways.Select(w => w.wayText1.text));
+        MainCity.Click(ways[0].GoTo.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) is UIPanelLevelSelectNew select
+            && select.m_levelName.text == "Forest Path"), "the way did not lead to Forest Path's select screen");
+        UIPanelMapNew.Close();
         panel.ClosePanelImmediate();
 
         MainCity.Click(city.button_showRoleInfo.gameObject);
