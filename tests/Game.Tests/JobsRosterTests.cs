@@ -23,6 +23,11 @@ public class JobsRosterTests
         return NGUIManager.instance.hintPanel.GetComponentsInChildren<UILabel>(true).Any(l => l.text == text);
     }
 
+    static string SkillTip(GameObject tip)
+    {
+        return tip.transform.Find("Lab_skillDescription").GetComponent<UILabel>().text;
+    }
+
     static EndlessSVItemNew HallItem(UIPanelSummonerHallNewTwo hall, string roleid)
     {
         return hall.m_listRank.Select(go => go.GetComponent<EndlessSVItemNew>()).Single(i => i.roleid == roleid);
@@ -31,8 +36,9 @@ public class JobsRosterTests
     /// <summary>
     /// The summonerHall icon opens the hall: three heroes with their power, the Mage locked. An
     /// empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
-    /// (the draw brings the rest: JobsStoreTests); the detail's lineup button puts the Swordsman
-    /// back and the Archer beside him, and leaving the hall saves the lineup.
+    /// (the draw brings the rest: JobsStoreTests); the Mage's and the Swordsman's details show their
+    /// first skill's tip, a tap on another skill that one's; the detail's lineup button puts the
+    /// Swordsman back and the Archer beside him, and leaving the hall saves the lineup.
     /// </summary>
     static void HeroHall()
     {
@@ -56,6 +62,10 @@ public class JobsRosterTests
         MainCity.Click(HallItem(hall, "103").uiButton.gameObject);
         Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null), "the hero's detail did not open");
         Assert.Equal("Unlocked with 10 Mage Tokens.", detail.m_lock_lable.text);
+        Assert.Equal("Hurls a bolt of fire at a foe.", SkillTip(detail.skillTips00));
+        MainCity.Click(detail.m_groupEx.GetItem<HeroSKillIcon>(1).gameObject);
+        Assert.True(detail.skillTips01.activeSelf && !detail.skillTips00.activeSelf, "the second skill's tip did not show");
+        Assert.Equal("Freezes the foes around.", SkillTip(detail.skillTips01));
         MainCity.Click(detail.btn_Open.gameObject);
         Assert.True(Hinted("Not enough materials to unlock this hero."), "the Mage was unlocked with 5 tokens of 10");
         Assert.True(summoner.GetRoleData("103").m_isLock);
@@ -65,6 +75,8 @@ public class JobsRosterTests
         {
             MainCity.Click(HallItem(hall, id).uiButton.gameObject);
             Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null && detail.btn_GoSite.isEnabled));
+            if (id == "101")
+                Assert.Equal("Throws a blade of wind that lowers the armour of those it cuts.", SkillTip(detail.skillTips00));
             MainCity.Click(detail.btn_GoSite.gameObject);
             Assert.True(MainCity.StepUntil(() => hall.m_arrayContainer.Any(c => c.heroID == id)), "the hero did not go into the lineup");
         }
