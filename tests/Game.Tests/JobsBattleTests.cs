@@ -168,9 +168,9 @@ public class JobsBattleTests
 
     /// <summary>
     /// Jobs 45-48: the wolves chase the hero and bite; the skill bar's first slot throws the Wind
-    /// Blade, whose hit deals damage by the game's rules and sunders the wolf's armour (5 to 0); the
-    /// hurt Wolf Leader's AI howls, which raises its attack by 10 for three seconds, and then it
-    /// falls back.
+    /// Blade, whose tip shows after the first cast (GuildSkill.csv) until a tap, and whose hit deals
+    /// damage by the game's rules and sunders the wolf's armour (5 to 0); the hurt Wolf Leader's AI
+    /// howls, which raises its attack by 10 for three seconds, and then it falls back.
     /// </summary>
     static void SkillsBuffsAndAI()
     {
@@ -182,6 +182,13 @@ public class JobsBattleTests
 
         UIJiNengItem slot = UIGameLevelPanel.instance.jinengTouch.jineng[0];
         MainCity.Click(slot.useJiNeng.gameObject);
+        Assert.True(MainCity.StepUntil(() => HUDBigSpirit.s_curHudBigSprite != null && HUDBigSpirit.s_curHudBigSprite.gameObject.activeSelf
+            && HUDBigSpirit.s_curHudBigSprite.m_middleTips.m_tipsLabel.text == "Wind Blade lowers the armour of those it cuts: strike them while it lasts."),
+            "the Wind Blade's tip did not show");
+        Input.Press(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+        EngineLoop.Step();
+        Input.Release();
+        Assert.True(MainCity.StepUntil(() => HUDBigSpirit.s_curHudBigSprite == null || !HUDBigSpirit.s_curHudBigSprite.gameObject.activeSelf), "a tap did not close the tip");
         Assert.True(MainCity.StepUntil(() => wolves.Any(w => !w.isdeath && w.hp < w.max_hp && w.m_attriAgent.GetRoleAttribute(2) == Mathf.Max(0, armour[w] - 8)), 10),
             "the Wind Blade did not hit and sunder a wolf");
         Assert.True(MainCity.StepUntil(() => hero.hp < hero.max_hp && Vector3.Distance(leader.transform.position, hero.transform.position) < far - 2, 20),
