@@ -252,8 +252,9 @@ public class JobsPvpTests
     /// The brawl's icon opens its screen with the player's dan, score and rank and the opponents
     /// offered; without fights a fight is refused, a bought fight costs its diamonds; the records
     /// list the fights, and a fight goes to its start and its level, where the hero beats Arlo (first
-    /// blood; the kill's exp raises the hero to level 2) and his crystal; the score screen shows the
-    /// streak's score won, and the dan's win reward comes into the bag.
+    /// blood's sound; the kill's exp raises the hero to level 2, with the level-up's sound) and his
+    /// crystal; the score screen shows the streak's score won, and the dan's win reward comes into
+    /// the bag.
     /// </summary>
     static void Brawl()
     {
@@ -292,6 +293,7 @@ public class JobsPvpTests
         HUDNameBar nameBar = MainThread.instance.roleManager.battlePlayer.m_hudBlood.GetComponent<HUDNameBar>();
         Assert.True(MainCity.StepUntil(() => nameBar.m_bloodMoba.m_level.text == "2", 60), "killing Arlo did not raise the hero to level 2");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_first_blood");
+        Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_level_up");
         RingScore score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the brawl did not end");
         Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+150", 10), "the score won did not show");
