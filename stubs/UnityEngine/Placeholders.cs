@@ -59,12 +59,14 @@ namespace UnityEngine
                     if (colon > 0 && owner != null && value == "null" && Empty(owner.gameObject, field)) continue; // "field: null": the view has no such part
                     // the part at the path, or the part of a field the rule left empty, or an empty child at that path
                     Transform at = colon < 0 ? go.transform : go.transform.Find(path) ?? (owner == null ? null : FieldPart(owner.gameObject, field)) ?? Child(go.transform, path);
+                    List<Component> added = new List<Component>();
                     foreach (string cls in value.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         Type c = EngineLoop.FindTypeByName(cls, typeof(Component));
                         if (cls == "inactive") at.gameObject.SetActive(false); // the part is saved inactive
+                        else if (cls == "off") added.ForEach(a => { if (a is Behaviour) ((Behaviour)a).enabled = false; }); // the line's components are saved switched off (a tween that a sequence plays)
                         else if (c != null && owner != null && Subclass(owner.gameObject, field, at.gameObject, c)) continue;
-                        else if (c != null) AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1);
+                        else if (c != null) added.Add(AddWithFields(at.gameObject, c, colon < 0 ? 0 : 1));
                         else Debug.LogError("prefab " + name + ": no component " + cls);
                     }
                 }

@@ -34,8 +34,8 @@ public class JobsRosterTests
     }
 
     /// <summary>
-    /// The summonerHall icon opens the hall: three heroes with their power, the Mage locked. An
-    /// empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
+    /// The city shows the team's power (10); the summonerHall icon opens the hall: three heroes
+    /// with their power, the Mage locked. An empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
     /// (the draw brings the rest: JobsStoreTests); the Mage's and the Swordsman's details show their
     /// first skill's tip, a tap on another skill that one's; the detail's lineup button puts the
     /// Swordsman back and the Archer beside him, and leaving the hall saves the lineup, whose power
@@ -46,6 +46,7 @@ public class JobsRosterTests
     static void HeroHall()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        Assert.Equal("10", city.label_capacity.text);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.summonerHall).button.gameObject);
         UIPanelSummonerHallNewTwo hall = null;
         Assert.True(MainCity.StepUntil(() => (hall = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) as UIPanelSummonerHallNewTwo) != null
