@@ -34,14 +34,14 @@ public class JobsRosterTests
     }
 
     /// <summary>
-    /// The city shows the team's power (10); the summonerHall icon opens the hall: three heroes
-    /// with their power, the Mage locked. An empty main slot is refused with its text, as is the Mage's unlock with 5 of his 10 tokens
-    /// (the draw brings the rest: JobsStoreTests); the Mage's and the Swordsman's details show their
-    /// first skill's tip, a tap on another skill that one's; the detail's lineup button puts the
-    /// Swordsman back and the Archer beside him, and leaving the hall saves the lineup, whose power
-    /// (40) the city then shows. The hero's costumes open with no error line for their view; turned
-    /// to the Archer, they sell his Green Ranger for 50 diamonds with its text; his Sky Ranger's 500
-    /// are more than the player holds and are refused.
+    /// The city shows the team's power (10); the summonerHall icon opens the hall: three heroes with
+    /// their power, the Mage locked. An empty main slot is refused with its text, as is the Mage's
+    /// unlock with 5 of his 10 tokens (the draw brings the rest: JobsStoreTests); the Mage's, the
+    /// Swordsman's and the Archer's details show their first skill's tip, a tap on another skill that
+    /// one's; the detail's lineup button puts the Swordsman back and the Archer beside him, and leaving
+    /// the hall saves the lineup, whose power (40) the city then shows. The hero's costumes open with
+    /// no error line for their view; turned to the Archer, they sell his Green Ranger for 50 diamonds
+    /// with its text; his Sky Ranger's 500 are more than the player holds and are refused.
     /// </summary>
     static void HeroHall()
     {
@@ -79,8 +79,7 @@ public class JobsRosterTests
         {
             MainCity.Click(HallItem(hall, id).uiButton.gameObject);
             Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null && detail.btn_GoSite.isEnabled));
-            if (id == "101")
-                Assert.Equal("Throws a blade of wind that lowers the armour of those it cuts.", SkillTip(detail.skillTips00));
+            Assert.Equal(id == "101" ? "Throws a blade of wind that lowers the armour of those it cuts." : "Shoots an arrow through a line of foes.", SkillTip(detail.skillTips00));
             MainCity.Click(detail.btn_GoSite.gameObject);
             Assert.True(MainCity.StepUntil(() => hall.m_arrayContainer.Any(c => c.heroID == id)), "the hero did not go into the lineup");
         }
