@@ -17,10 +17,10 @@ public class JobsOnboardTests
 
     /// <summary>
     /// Job 2: a user id the stand-in has no player for signs in, fights the opening level and
-    /// creates the Archer, who stands in the city. Job 40: the opening level's story, whose first
-    /// line a tap goes on from; the first wolf down, the other howls (its sound and words), the
-    /// pack gathers (the cutscene and its sound) and the hero answers, his line shown whole by a
-    /// tap and ended by another.
+    /// creates the Archer, who stands in the city and, signed in again, has his first skill. Job
+    /// 40: the opening level's story, whose first line a tap goes on from; the first wolf down, the
+    /// other howls (its sound and words), the pack gathers (the cutscene and its sound) and the hero
+    /// answers, his line shown whole by a tap and ended by another.
     /// </summary>
     static void NewAccount()
     {
@@ -93,6 +93,22 @@ public class JobsOnboardTests
         MainCity.Click(items[0].m_moduleBtn.gameObject);
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP) != null, 20), "the way did not lead to the world map");
         Assert.True(MainCity.StepUntil(() => NGUIManager.instance.uiGuideAgent.IsHasSendFinishedGuide("1001") && !UIGuideMgr.IsGuidePlaying), "the guide was not recorded as done");
+
+        MainCity.Click(((UIPanelMapNew)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP)).closeButton.gameObject);
+        MainCity.Click(city.button_showRoleInfo.gameObject);
+        UIPanelSummonerInfo info = null;
+        Assert.True(MainCity.StepUntil(() => (info = MainCity.Shown<UIPanelSummonerInfo>("summonerInfo")) != null), "the role's info did not open");
+        MainCity.Click(info.button_setting.gameObject);
+        UIPanelSysSetting settings = null;
+        Assert.True(MainCity.StepUntil(() => (settings = MainCity.Shown<UIPanelSysSetting>("sysSetting")) != null), "the settings did not open");
+        MainCity.Click(settings.btnLogin.gameObject);
+        LoginGamePanel login = null;
+        Assert.True(MainCity.StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
+            && LoginManager.Instance.login_state_flag, 30), "the logout did not end on the login panel");
+        MainCity.Click(login.enterButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
+            && city.label_roleName.text == "Rowan", 60), "the main city did not open again");
+        Assert.Equal(1, GameData.instance.summoner.GetRoleData("102").skillLevelAgent.GetSkillLevel(0));
     }
 
     [Fact]

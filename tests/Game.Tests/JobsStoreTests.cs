@@ -363,7 +363,8 @@ public class JobsStoreTests
     /// starts the draw's cooldown; the next gold draw is paid (1000 gold); the diamond draw (200)
     /// with 100 diamonds is refused by its check, with its text. The diamond ten draw, paid with
     /// ten of its tickets, brings Mage Tokens among its goods (slavePubData.csv): with the 5 held
-    /// the Mage is unlocked and revealed, and the hall makes him the main hero of the city.
+    /// the Mage is unlocked and revealed; his detail shows his first skill, and the hall makes him
+    /// the main hero of the city.
     /// </summary>
     static void LuckyDraw()
     {
@@ -417,6 +418,8 @@ public class JobsStoreTests
         MainCity.Click(hall.m_listRank.Select(go => go.GetComponent<EndlessSVItemNew>()).Single(i => i.roleid == "103").uiButton.gameObject);
         UIHeroDetailNew detail = null;
         Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIHeroDetailNew>("heroDetailNew")) != null && detail.btn_GoSite.isEnabled), "the Mage's detail did not open");
+        Assert.Equal(1, detail.m_groupEx.Count);
+        Assert.Equal(1, summoner.GetRoleData("103").skillLevelAgent.GetSkillLevel(0));
         MainCity.Click(detail.btn_GoSite.gameObject);
         Assert.True(MainCity.StepUntil(() => hall.m_arrayContainer[0].heroID == "103"), "the Mage did not take the main slot");
         MainCity.Click(hall.m_btnReturn.gameObject);

@@ -42,7 +42,7 @@ namespace GameServer
                 summoner.put("name", name);
                 summoner.put("initHeroId", hero);
                 summoner.put("currentHero", hero);
-                summoner.put("listHero", new JSONArray().put(hero + ",,,,"));
+                summoner.put("listHero", new JSONArray().put(Roster.NewHero(hero)));
             }
             var content = new JSONObject();
             content.put("success", true);

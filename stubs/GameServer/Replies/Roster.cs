@@ -18,6 +18,16 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A new hero in listHero's form: his first skill (role/Character.csv's active skills) at
+        /// level 1, as the client's own unlock gives him.
+        /// </summary>
+        public static string NewHero(string heroId)
+        {
+            string[] row = PlayerState.Table("Data/Config/role/Character.csv").Find(r => r[0] == heroId);
+            return heroId + "," + Cells(row)[20].Split(',')[0] + ":1,,,";
+        }
+
+        /// <summary>
         /// Unlock a hero ({heroId}) that unlocks with materials (unlock type 2): the bag pays them and
         /// the hero joins listHero; the answer is {success, hero} in listHero's form. A hero the
         /// table does not hold, one already owned, or one the bag cannot pay for is refused.
@@ -37,7 +47,7 @@ namespace GameServer
                         materials.put(material.Split('|')[0], int.Parse(material.Split('|')[1]));
                 }
             }
-            string hero = heroId + ",,,,";
+            string hero = null;
             lock (con.State)
             {
                 JSONObject summoner = con.State.Json.getJSONObject("summoner");
@@ -50,7 +60,7 @@ namespace GameServer
                     con.Refuse(request, GameTcpServer.Refused);
                     return;
                 }
-                heroes.put(hero);
+                heroes.put(hero = NewHero(heroId));
             }
             JSONObject content = new JSONObject();
             content.put("success", true);
