@@ -41,7 +41,8 @@ public class JobsRosterTests
     /// one's; the detail's lineup button puts the Swordsman back and the Archer beside him, and leaving
     /// the hall saves the lineup, whose power (40) the city then shows. The hero's costumes open with
     /// no error line for their view; turned to the Archer, they sell his Green Ranger for 50 diamonds
-    /// with its text; his Sky Ranger's 500 are more than the player holds and are refused.
+    /// with its text; his Sky Ranger's 500 are more than the player holds and are refused. His
+    /// starting costume, worn, offers its take-off, the bought Green Ranger its wear, neither a price.
     /// </summary>
     static void HeroHall()
     {
@@ -114,11 +115,14 @@ public class JobsRosterTests
         int diamonds = summoner.money.GetById(1);
         UIComfirmManager confirm = NGUIManager.instance.hintPanel.comfirmManager;
         UiFashionRight right = costumes.m_right_class;
+        System.Func<string> buttons = () => string.Join(" ", new[] { right.m_put_btn, right.m_take_btn, right.m_buy_btn }.Where(b => b.gameObject.activeInHierarchy).Select(b => b.name))
+            + (right.m_price.gameObject.activeInHierarchy ? " " + right.m_price.text : "");
+        Assert.Equal("m_take_btn", buttons());
         foreach (string id in new[] { "90205", "90206" })
         {
             MainCity.Click(costumes.m_itemGrop.m_itemExList.Single(i => i.GetComponent<UIFashionTable>().m_prop_id == id).gameObject);
             string price = id == "90205" ? "50" : "500";
-            Assert.Equal(price, right.m_price.text);
+            Assert.Equal("m_buy_btn " + price, buttons());
             Assert.Equal("Sold for " + price + " diamonds.", right.m_get_lable.text);
             MainCity.Click(right.m_buy_btn.gameObject);
             Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "您是否确定花" + price + "钻石购买时装"), "the buy did not ask first");
@@ -127,11 +131,17 @@ public class JobsRosterTests
             {
                 Assert.True(MainCity.StepUntil(() => archer.IsHave(id) && confirm.gameObject.activeInHierarchy && confirm.mText.text == "要现在切换外观吗？"), "the Green Ranger was not bought");
                 MainCity.Click(confirm.mButton_Cancel.gameObject);
+                Assert.Equal("m_put_btn", buttons());
             }
         }
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("钻石不足！购买时装需要500钻石")), "the costume the diamonds cannot pay was not refused");
         Assert.False(archer.IsHave("90206"));
         Assert.Equal(diamonds - 50, summoner.money.GetById(1));
+        foreach (string id in new[] { "90205", "90204" })
+        {
+            MainCity.Click(costumes.m_itemGrop.m_itemExList.Single(i => i.GetComponent<UIFashionTable>().m_prop_id == id).gameObject);
+            Assert.Equal(id == "90205" ? "m_put_btn" : "m_take_btn", buttons());
+        }
     }
 
     [Fact]
