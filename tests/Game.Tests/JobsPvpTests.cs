@@ -263,9 +263,9 @@ public class JobsPvpTests
     /// <summary>
     /// The brawl's icon opens its screen with the player's dan, score and rank and the opponents
     /// offered; without fights a fight is refused, a bought fight costs its diamonds; the records
-    /// list the fights, and a fight goes to its start and its level, where the hero beats Arlo (first
-    /// blood's sound; the kill's exp raises the hero to level 2, with the level-up's sound) and his
-    /// crystal; the score screen shows the streak's score won, and the dan's win reward comes into
+    /// list the fights, and a fight goes to its start and its level, whose skill bar holds the heal
+    /// (refused at full health), where the hero beats Arlo (first blood's sound; the kill's exp
+    /// raises the hero to level 2, with the level-up's sound), heals and beats his crystal; the score screen shows the streak's score won, and the dan's win reward comes into
     /// the bag.
     /// </summary>
     static void Brawl()
@@ -302,10 +302,19 @@ public class JobsPvpTests
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null && NGUIManager.instance.mobaAgent.m_fightSummonerData != null), "the fight did not start");
         Assert.Equal("Arlo", NGUIManager.instance.mobaAgent.m_fightSummonerData.name);
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicMoba && !MainThread.instance.roomManager.isChangeing, 30), "the brawl's level did not load");
-        HUDNameBar nameBar = MainThread.instance.roleManager.battlePlayer.m_hudBlood.GetComponent<HUDNameBar>();
+        BaseRole hero = MainThread.instance.roleManager.battlePlayer;
+        HUDNameBar nameBar = hero.m_hudBlood.GetComponent<HUDNameBar>();
+        UIJiNengItem heal = NGUIManager.instance.battleAgent.JiNengPanel.jineng[5];
+        Assert.Equal(UIJiNengItem.State.enable, heal.state);
+        Assert.Equal("moba_huifu", heal.icon.spriteName);
+        MainCity.Click(heal.useJiNeng.gameObject);
+        Assert.True(MainCity.StepUntil(() => Hinted("Your health is full.")), "a heal at full health was not refused");
         Assert.True(MainCity.StepUntil(() => nameBar.m_bloodMoba.m_level.text == "2", 60), "killing Arlo did not raise the hero to level 2");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_first_blood");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_level_up");
+        int hp = hero.hp;
+        MainCity.Click(heal.useJiNeng.gameObject);
+        Assert.True(MainCity.StepUntil(() => hero.hp > hp, 5), "the heal did not restore health");
         RingScore score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the brawl did not end");
         Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+150", 10), "the score won did not show");
