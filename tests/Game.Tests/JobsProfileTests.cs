@@ -270,9 +270,9 @@ public class JobsProfileTests
     /// <summary>
     /// Job 15: the social icon lists the two friends, the online one first. Bob gets the day's
     /// gift; with nobody left, the one-key gift is caught with its text. The gift tab lists the
-    /// two gifts sent; taking one brings a stamina. The find tab recommends the two players who
-    /// are no friends, and the search window finds one by name and none by an unknown name (its
-    /// text). Alice is removed through her check window. The requests tab lists the two requests
+    /// two gifts sent; taking one brings its reward's stamina (reward.csv's friendGift: 2) and
+    /// leaves 19 of the day's 20. The find tab recommends the two players who are no friends, and
+    /// the search window finds one by name and none by an unknown name (its text). Alice is removed through her check window. The requests tab lists the two requests
     /// sent to the player: Carol's accepted makes her a friend, Dave's refused leaves the tab empty.
     /// </summary>
     static void Friends()
@@ -293,8 +293,10 @@ public class JobsProfileTests
         Assert.True(MainCity.StepUntil(() => (gifts = social.m_getGift.m_gridObject.GetComponentsInChildren<UIFriendItemGift>()).Length == 2), "the gifts were not listed");
         int stamina = RoleEnergyAgent.CurValue;
         MainCity.Click(gifts[0].m_getGiftBtn.gameObject);
-        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == stamina + 1 && social.m_getGift.m_gridObject.GetComponentsInChildren<UIFriendItemGift>().Length == 1),
-            "the gift brought no stamina");
+        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == stamina + 2 && social.m_getGift.m_gridObject.GetComponentsInChildren<UIFriendItemGift>().Length == 1),
+            "the gift did not bring its reward's stamina");
+        Assert.True(MainCity.Hinted(StrUtil.GetStr("体力") + " +2"));
+        Assert.Equal(StrUtil.GetStr("[909090]今日剩余可领取次数:[FFFFFF]") + "19", social.m_getGift.m_getCountTips.text);
 
         MainCity.Click(social.m_findFriendBtn.gameObject);
         MainCity.Click(social.m_findFriend.m_recommendBtn.gameObject);

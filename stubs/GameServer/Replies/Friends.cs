@@ -9,9 +9,12 @@ namespace GameServer
         const int Module = (int)MSG_TYPE.NET_CLIENT_REQUEST_SERVER;
 
         /// <summary>
-        /// The gifts a day may take when the game's config names no other number (its 20).
+        /// The value of the game's baseEtc.csv (id, desc, key, value) under the key.
         /// </summary>
-        const int MaxGetGifts = 20;
+        static string Etc(string key)
+        {
+            return PlayerState.Table("Data/Config/baseEtc.csv").Find(row => row[2] == key)[3];
+        }
 
         /// <summary>
         /// The player's friend list.
@@ -252,8 +255,9 @@ namespace GameServer
 
         /// <summary>
         /// Takes the gifts of one friend sent at one time ({friendId, time}), or all of them, up to
-        /// the day's most: each is one stamina (the game's gift when its config names no reward),
-        /// pushed (-1 of module 4). The answer: {success, giveGiftNums}.
+        /// the day's most (baseEtc.csv's Friends:receiveGiftNums): each is the stamina of the count
+        /// of Friends:rewardId's reward (reward.csv), as the client counts it, pushed (-1 of module
+        /// 4). The answer: {success, giveGiftNums}.
         /// </summary>
         [Reply((int)MSG_OPCODE.FRIENDS_GETGIFT_AND_GIVEGIFT, Module)]
         [Reply((int)MSG_OPCODE.FRIENDS_GETGIFT_AND_GIVEGIFT_ALL, Module)]
@@ -261,7 +265,8 @@ namespace GameServer
         {
             bool all = request.cmdid == (int)MSG_OPCODE.FRIENDS_GETGIFT_AND_GIVEGIFT_ALL;
             var content = new JSONObject();
-            var energy = new JSONObject();
+            int most = int.Parse(Etc("Friends:receiveGiftNums"));
+            int each = int.Parse(PlayerState.Table("Data/Config/reward.csv").Find(row => row[0] == Etc("Friends:rewardId"))[2].Split('|')[1]);
             lock (con.State)
             {
                 JSONObject gifts = con.State.Json.getJSONObject("friendGifts");
@@ -272,7 +277,7 @@ namespace GameServer
                     JSONObject from = list.getJSONObject(i);
                     JSONArray times = from.getJSONArray("giftTime"), kept = new JSONArray();
                     for (int t = 0; t < times.Count(); t++)
-                        if (taken < MaxGetGifts && (all || (from.getLong("id") == request.jsonObj.getLong("friendId") && times.getLong(t) == request.jsonObj.getLong("time"))))
+                        if (taken < most && (all || (from.getLong("id") == request.jsonObj.getLong("friendId") && times.getLong(t) == request.jsonObj.getLong("time"))))
                             taken++;
                         else
                             kept.put(times.getLong(t));
@@ -281,13 +286,9 @@ namespace GameServer
                 gifts.put("giveGiftNums", taken);
                 content.put("success", taken > before);
                 content.put("giveGiftNums", taken);
-                JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                summoner.put("staminaNums", summoner.getInt("staminaNums") + taken - before);
-                energy.put("value", summoner.getInt("staminaNums"));
-                energy.put("times", con.State.Json.getJSONObject("energy").getInt("times"));
+                if (taken > before)
+                    Stamina.AddEnergy(con, (taken - before) * each);
             }
-            if (content.getBoolean("success"))
-                con.Send(-1, 4, energy);
             con.Send(request.cmdid, request.module, content);
         }
     }
