@@ -13,8 +13,9 @@ public class JobsGuildTests
     [Fact]
     public void GuildIconListsTheGuildsAndANewGuildPaysItsCostTakesDonationsSellsGoodsShowsItsMembersLogAndRankAndIsManagedByItsLeader()
     {
-        // The servers' clock before Friday's midnight: the boss set for tomorrow becomes today's.
-        RunBefore(nameof(Guild), DayOfWeek.Saturday, 0, 18);
+        // The servers' clock before 04:00, where the boss's day turns: the boss set for tomorrow
+        // becomes today's.
+        RunBefore(nameof(Guild), DayOfWeek.Saturday, 4, 18);
     }
 
     [Fact]
@@ -164,9 +165,9 @@ public class JobsGuildTests
     /// Job 29, the leader's part: the applications to the new guild, one agreed and one ignored;
     /// its notice and who may join set; the member who joined made a manager, then put out of the
     /// guild; tomorrow's boss chosen (the one above the guild's level refused), which is today's
-    /// once the servers' clock passes midnight (whole, and after the boss's hours shown as not
-    /// killed); at last the guild broken up. Then the guild open to all whose leader has been away
-    /// is joined, and its impeachment refused for the player's contribution below 100.
+    /// once the servers' clock passes 04:00 (before the boss's hours, its challenge not open yet);
+    /// at last the guild broken up. Then the guild open to all whose leader has been away is
+    /// joined, and its impeachment refused for the player's contribution below 100.
     /// </summary>
     static void Manage(GuildUIMain main)
     {
@@ -229,14 +230,14 @@ public class JobsGuildTests
         choice.ClosePanel();
         Assert.True(MainCity.StepUntil(() => Hints().Contains("成功设置公会BOSS")), "tomorrow's boss was not set");
         bosses.ClosePanel();
-        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime().DayOfWeek == DayOfWeek.Saturday, 40), "the servers' clock did not pass midnight");
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime().Hour == 4, 40), "the servers' clock did not pass 04:00");
         MainCity.Click(main.m_group.GetItem<GuildUIMainItem>(2).m_btnEnter.gameObject);
-        Assert.True(MainCity.StepUntil(() => (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")) != null && bosses.m_group.GetItem<GuildUIFubenItem>(0).m_lbProgress.gameObject.activeSelf),
+        Assert.True(MainCity.StepUntil(() => (bosses = MainCity.Shown<GuildUIFuben>("GuildFuben")) != null && bosses.m_group.GetItem<GuildUIFubenItem>(0).m_btnChallenge.gameObject.activeSelf),
             "tomorrow's boss did not become today's");
         GuildUIFubenItem wolf = bosses.m_group.GetItem<GuildUIFubenItem>(0);
-        Assert.Equal("100%", wolf.m_lbProgress.text);
+        Assert.Equal(1, wolf.m_btnChallenge.m_curState);
         Assert.False(wolf.m_lbState.gameObject.activeSelf);
-        Assert.True(wolf.m_lbKillFaild.gameObject.activeSelf);
+        Assert.False(wolf.m_lbKillFaild.gameObject.activeSelf);
         bosses.ClosePanel();
 
         MainCity.Click(main.m_btnManage.gameObject);

@@ -4,9 +4,9 @@
 // the game's union/UnionBarrierConfig.csv (level, guild level, life, prosperity for the kill, the
 // last shot's reward "itemId|count", challenges a day, boss, its rewards, a challenge's
 // contribution "itemId|count"). Both keep the day of the servers' clock they stand for: when it
-// passes midnight, tomorrow's boss becomes today's with its whole life, and the player's fights
-// start again. The boss is fought in the hours of GameGuild.csv (union:barrierPKStart to
-// union:barrierPKEnd).
+// passes 04:00, where the client's boss day turns, tomorrow's boss becomes today's with its whole
+// life, and the player's fights start again. The boss is fought in the hours of GameGuild.csv
+// (union:barrierPKStart to union:barrierPKEnd).
 using System;
 using System.Globalization;
 
@@ -45,12 +45,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Whether the servers' clock has passed midnight since the part's day (a part without one
+        /// Whether the servers' clock has passed 04:00 since the part's day (a part without one
         /// stands for today); the part stands for today from now on.
         /// </summary>
         static bool NewDay(JSONObject part)
         {
-            string today = Clock.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            string today = Clock.Now.AddHours(-4).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             bool passed = part.has("day") && string.CompareOrdinal(part.getString("day"), today) < 0;
             part.put("day", today);
             return passed;
