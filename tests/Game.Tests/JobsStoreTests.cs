@@ -214,8 +214,9 @@ public class JobsStoreTests
     /// unpaid); the follow page shows its reward and the time left; the level gifts of the levels
     /// reached pay and a higher one is refused with its text; the online time's first gift pays and
     /// the next counts down; today's login gift pays and tomorrow's is refused. The five-star review
-    /// opens the store's page, and back from it its reward is had and its tab goes; the sprite
-    /// task's guide leads to the help sprite, and back in the hub the task's reward is had.
+    /// opens the store's page, and back from it its reward is had (a second tap's claim refused
+    /// with its text) and its tab goes; the sprite task's guide leads to the help sprite, and back
+    /// in the hub the task's reward is had.
     /// </summary>
     static void LoginActivitiesAndReviewTasks(UIPanelMainCity city, SummonerBag bag)
     {
@@ -274,7 +275,9 @@ public class JobsStoreTests
         EngineLoop.Focus(true);
         Assert.True(MainCity.StepUntil(() => review.m_curState == 1), "back from the store, the review was not taken");
         MainCity.Click(review.gameObject);
+        MainCity.Click(review.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50102") == books + 2 && !tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject.activeSelf), "the review's reward was not had");
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("The review's reward cannot be claimed: the game is not rated yet or the reward was claimed.")), "the second claim was not refused with its text");
         closeTip();
 
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.SpriteTask].gameObject);
