@@ -9,7 +9,8 @@ namespace NetCore
         ACTIVE = 46,
         // the activity module (SObject.Module.ActivityModule): the hub's 7 asks for its panel's data
         BIRTH_MILESTONE = 24,
-        SHOP_GIFT = 28,
+        // the shop (StoreItemTempletNetMessage): the hub's 5 asks for the VIP gifts
+        SHOP_GIFT = 44,
         // phone binding (ActivityBindMobil)
         PHONE = 38,
     }

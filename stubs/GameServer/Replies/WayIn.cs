@@ -78,12 +78,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Requests whose answer no handler reads (the device log, the ping, and the shop gifts
-        /// the events hub asks for): taken, the answer is the code alone.
+        /// Requests whose answer no handler reads (the device log and the ping): taken, the answer
+        /// is the code alone.
         /// </summary>
         [Reply(5, (int)ProtocolCode.REQUEST)]
         [Reply((int)ServerMessageCode.PING, (int)ProtocolCode.REQUEST)]
-        [Reply(5, (int)NetCore.OperateIdx.SHOP_GIFT)]
         static void Taken(GameTcpServer.Connection con, Packet request)
         {
             con.Send(request.cmdid, request.module, null);
@@ -105,7 +104,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The VIP gifts ([{lv, state}]).
+        /// The VIP gifts ([{lv, state}]), which the shop and the events hub ask for.
         /// </summary>
         [Reply(5, 44)]
         static void VipGifts(GameTcpServer.Connection con, Packet request)
