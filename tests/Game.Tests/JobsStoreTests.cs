@@ -102,6 +102,8 @@ public class JobsStoreTests
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.RechargeAccumulation].gameObject);
         ActivitiesPresentItem milestone = hub.m_pgeActivityRechargeAccumulated.GetComponentInChildren<ActivitiesPresentItem>();
         Assert.Equal("60/60", milestone.m_lblMaxCount.text);
+        System.Func<ActivitiesPresentItem, bool> typed = row => row.GetComponentsInChildren<UILabel>().Any(l => l.text == StrUtil.GetStr("金币") || l.text == StrUtil.GetStr("钻石"));
+        Assert.False(typed(milestone), "the recharge total's row showed a currency word");
         MainCity.Click(milestone.m_btnGet.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the milestone did not pay");
         tip.ClosePanel();
@@ -180,6 +182,7 @@ public class JobsStoreTests
         ActivitiesPresentItem level10 = null;
         Assert.True(MainCity.StepUntil(() => (level10 = plan.investRewardList.GetComponentInChildren<ActivitiesPresentItem>()) != null), "the plan's rewards did not show");
         Assert.Equal("10/10", level10.m_lblMaxCount.text);
+        Assert.False(typed(level10), "the plan's row showed a currency word");
         MainCity.StepUntil(() => false, 1); // the plan's two tabs take taps from their first frame on
         Assert.Equal("0210", string.Concat(plan.m_lblCount.Select(l => l.text)));
         MainCity.Click(plan.m_btnBuyInvestment.gameObject);
@@ -189,6 +192,7 @@ public class JobsStoreTests
         ActivitiesPresentItem gift50 = null;
         Assert.True(MainCity.StepUntil(() => (gift50 = plan.allPeopleGiftList.GetComponentInChildren<ActivitiesPresentItem>()) != null), "the all-people gifts did not show");
         Assert.Equal("50/50", gift50.m_lblMaxCount.text);
+        Assert.False(typed(gift50), "the all-people gift's row showed a currency word");
         potions = bag.GetItemByID("50101");
         MainCity.Click(gift50.m_btnGet.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 2 && gift50.m_spHadGet.gameObject.activeSelf && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null),
