@@ -133,19 +133,22 @@ namespace GameServer
             /// <summary>
             /// Adds gold and diamonds (negative to pay) to the player's money (summoner.goldNums,
             /// "gold,diamonds") and pushes the new money (-3 of module 2, as ItemAgent reads it);
-            /// false, and no change, when the money cannot pay.
+            /// false, and no change, when the money cannot pay. Diamonds paid count as spent for
+            /// the consume milestones (activities.consumeTotal), as the client counts each drop.
             /// </summary>
             public bool AddMoney(long gold, long diamonds)
             {
                 lock (State)
                 {
-                    JSONObject summoner = State.Json.getJSONObject("summoner");
+                    JSONObject summoner = State.Json.getJSONObject("summoner"), activities = State.Json.getJSONObject("activities");
                     string[] money = summoner.getString("goldNums").Split(',');
+                    long spent = System.Math.Max(0, -diamonds);
                     gold += long.Parse(money[0]);
                     diamonds += long.Parse(money[1]);
                     if (gold < 0 || diamonds < 0)
                         return false;
                     summoner.put("goldNums", gold + "," + diamonds);
+                    activities.put("consumeTotal", activities.getInt("consumeTotal") + (int)spent);
                     Send(-3, 2, summoner.getString("goldNums"));
                     return true;
                 }

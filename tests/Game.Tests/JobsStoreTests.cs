@@ -210,6 +210,25 @@ public class JobsStoreTests
         Assert.True(hub.m_pageActivitySign.m_group.GetItem<UISignInRewardData>(2).background_yes.activeSelf);
         hub.ClosePanelImmediate();
 
+        // Diamonds paid outside the hub count for the consume event: the event gift's 60, on top of
+        // the 40 spent in the hub, show in the reopened hub's next milestone, beside its currency word.
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.AdventureGiftBag).button.gameObject);
+        UIAdventureGiftPanel eventGift = null;
+        Assert.True(MainCity.StepUntil(() => (eventGift = MainCity.Shown<UIAdventureGiftPanel>("UiQiYun")) != null && eventGift.m_moneyLab.text == "60"), "the event gift did not open");
+        MainCity.Click(eventGift.m_buyBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Buy this gift for 60 diamonds?"), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => city.label_zs.text == "0" && (tip = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null), "the event gift was not bought");
+        tip.ClosePanel();
+        eventGift.ClosePanelImmediate();
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.Consume].gameObject);
+        ActivitiesPresentItem next = hub.m_pgeActivityConsume.GetComponentsInChildren<ActivitiesPresentItem>().Single(r => r.maxCount == 1000);
+        Assert.Equal(("100/1000", StrUtil.GetStr("钻石")), (next.m_lblMaxCount.text, next.m_lblType.text));
+        hub.ClosePanelImmediate();
+
         LoginActivitiesAndReviewTasks(city, bag);
     }
 

@@ -93,7 +93,6 @@ namespace GameServer
         /// Buy a daily discount pack ({presentId}) while today's buys of it are under its limit:
         /// its price in diamonds is paid and its items go to the bag; the answer lists the packs
         /// bought. A pack sold out is refused, one the diamonds cannot pay refused as the shop does.
-        /// The price counts as spent for the consume milestones.
         /// </summary>
         [Reply(9, (int)NetCore.OperateIdx.ACTIVE)]
         static void DiscountPack(GameTcpServer.Connection con, Packet request)
@@ -116,7 +115,6 @@ namespace GameServer
                     return;
                 }
                 bought.put(id, bought.optInt(id) + 1);
-                activities.put("consumeTotal", activities.getInt("consumeTotal") + pack.getInt("price"));
                 JSONObject items = pack.getJSONObject("rewardMap");
                 foreach (string item in JSONObject.getNames(items))
                     Items.Give(con, item, items.getInt(item));
@@ -164,9 +162,9 @@ namespace GameServer
         /// <summary>
         /// The limited sale (BussinessTimeLimitOrder.csv: id, name, -, limit, old price, price,
         /// items "itemId|count,..."): 11 its end and the buys of each pack; 12 buys the pack {id}
-        /// while its buys are under its limit: the price in diamonds is paid (and counts as spent
-        /// for the consume milestones) and one of its items, at random, goes to the bag. A pack
-        /// sold out is refused, one the diamonds cannot pay refused as the shop does.
+        /// while its buys are under its limit: the price in diamonds is paid and one of its items,
+        /// at random, goes to the bag. A pack sold out is refused, one the diamonds cannot pay
+        /// refused as the shop does.
         /// </summary>
         [Reply(11, (int)NetCore.OperateIdx.ACTIVE)]
         [Reply(12, (int)NetCore.OperateIdx.ACTIVE)]
@@ -192,7 +190,6 @@ namespace GameServer
                         return;
                     }
                     bought.put(id, bought.optInt(id) + 1);
-                    activities.put("consumeTotal", activities.getInt("consumeTotal") + int.Parse(pack[5]));
                     string[] items = string.Join(",", pack, 6, pack.Length - 6).Trim('"').Split(',');
                     string[] item = items[new System.Random().Next(items.Length)].Split('|');
                     Items.Give(con, item[0], int.Parse(item[1]));
