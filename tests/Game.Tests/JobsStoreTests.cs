@@ -102,6 +102,8 @@ public class JobsStoreTests
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.RechargeAccumulation].gameObject);
         ActivitiesPresentItem milestone = hub.m_pgeActivityRechargeAccumulated.GetComponentInChildren<ActivitiesPresentItem>();
         Assert.Equal("60/60", milestone.m_lblMaxCount.text);
+        System.Func<ActivitiesPresentItem, bool> typed = row => row.GetComponentsInChildren<UILabel>().Any(l => l.text == StrUtil.GetStr("金币") || l.text == StrUtil.GetStr("钻石"));
+        Assert.False(typed(milestone), "the recharge total's row showed a currency word");
         MainCity.Click(milestone.m_btnGet.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "the milestone did not pay");
         tip.ClosePanel();
@@ -180,6 +182,7 @@ public class JobsStoreTests
         ActivitiesPresentItem level10 = null;
         Assert.True(MainCity.StepUntil(() => (level10 = plan.investRewardList.GetComponentInChildren<ActivitiesPresentItem>()) != null), "the plan's rewards did not show");
         Assert.Equal("10/10", level10.m_lblMaxCount.text);
+        Assert.False(typed(level10), "the plan's row showed a currency word");
         MainCity.StepUntil(() => false, 1); // the plan's two tabs take taps from their first frame on
         Assert.Equal("0210", string.Concat(plan.m_lblCount.Select(l => l.text)));
         MainCity.Click(plan.m_btnBuyInvestment.gameObject);
@@ -189,6 +192,7 @@ public class JobsStoreTests
         ActivitiesPresentItem gift50 = null;
         Assert.True(MainCity.StepUntil(() => (gift50 = plan.allPeopleGiftList.GetComponentInChildren<ActivitiesPresentItem>()) != null), "the all-people gifts did not show");
         Assert.Equal("50/50", gift50.m_lblMaxCount.text);
+        Assert.False(typed(gift50), "the all-people gift's row showed a currency word");
         potions = bag.GetItemByID("50101");
         MainCity.Click(gift50.m_btnGet.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50101") == potions + 2 && gift50.m_spHadGet.gameObject.activeSelf && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null),
@@ -204,6 +208,25 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null && hub.m_pageActivitySign.gameObject.activeSelf),
             "the dailyBonus icon did not open the sign-in");
         Assert.True(hub.m_pageActivitySign.m_group.GetItem<UISignInRewardData>(2).background_yes.activeSelf);
+        hub.ClosePanelImmediate();
+
+        // Diamonds paid outside the hub count for the consume event: the event gift's 60, on top of
+        // the 40 spent in the hub, show in the reopened hub's next milestone, beside its currency word.
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.AdventureGiftBag).button.gameObject);
+        UIAdventureGiftPanel eventGift = null;
+        Assert.True(MainCity.StepUntil(() => (eventGift = MainCity.Shown<UIAdventureGiftPanel>("UiQiYun")) != null && eventGift.m_moneyLab.text == "60"), "the event gift did not open");
+        MainCity.Click(eventGift.m_buyBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => confirm.gameObject.activeInHierarchy && confirm.mText.text == "Buy this gift for 60 diamonds?"), "no price to confirm");
+        MainCity.Click(confirm.mButton_OK.gameObject);
+        Assert.True(MainCity.StepUntil(() => city.label_zs.text == "0" && (tip = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null), "the event gift was not bought");
+        tip.ClosePanel();
+        eventGift.ClosePanelImmediate();
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.Consume].gameObject);
+        ActivitiesPresentItem next = hub.m_pgeActivityConsume.GetComponentsInChildren<ActivitiesPresentItem>().Single(r => r.maxCount == 1000);
+        Assert.Equal(("100/1000", StrUtil.GetStr("钻石")), (next.m_lblMaxCount.text, next.m_lblType.text));
         hub.ClosePanelImmediate();
 
         LoginActivitiesAndReviewTasks(city, bag);
