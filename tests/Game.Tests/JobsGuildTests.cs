@@ -284,12 +284,14 @@ public class JobsGuildTests
     /// the player's level locked), the teams published on the team channel and the attempts left.
     /// Creating without a dungeon chosen, or joining a full team, is refused; a team with room is
     /// joined and left; a team led by the player and started (not full, so it asks) goes into its
-    /// dungeon with its members' fighting data, its three goblins are beaten, and the win's gold and
-    /// drop show on the score screen and come into the player's money and bag.
+    /// dungeon with its members' fighting data, its three goblins are beaten, and the win's gold, exp
+    /// and drop (its Room.csv row's) show on the score screen and come into the player's money, exp
+    /// and bag; a card of the flip is won into the bag, and the flip leads back to the city.
     /// </summary>
     static void TeamDungeon()
     {
         int gold = GameData.instance.summoner.money.GetById(0), ingots = GameData.instance.summoner.bag.GetItemByID("41002");
+        long exp = GameData.instance.summoner.exp;
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.teamLevel).button.gameObject);
         UIPanelTeamInstance dungeons = null;
@@ -337,9 +339,26 @@ public class JobsGuildTests
             && MainThread.instance.roleManager.GetRoles().Count(r => r.m_team == IObject.Team.Enemy) == 3, 30), "the dungeon did not load with its goblins");
         UIPanelLevelScoreNew2 score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<UIPanelLevelScoreNew2>("xinTongGuanJieSuan2")) != null && !score.IsPlaying, 60), "the dungeon was not won");
+        MapLevelInfo room = LevelLogicManage.instance.GetMapLevelInfo();
         Assert.Equal("200", score.m_gold.text);
+        Assert.Equal(room.rewardMoney.ToString(), score.m_gold.text);
+        Assert.Equal(room.rewardExp, score.m_exValue.mScoreAdd);
+        Assert.Equal(new[] { "[3fa9f5]Iron Ingot[-]" }, JobsBattleTests.Drops(score));
+        Assert.Contains("41002", room.showDrop);
         Assert.Equal(gold + 200, GameData.instance.summoner.money.GetById(0));
+        Assert.Equal(exp + 40, (long)GameData.instance.summoner.exp);
         Assert.Equal(ingots + 1, GameData.instance.summoner.bag.GetItemByID("41002"));
+
+        MainCity.Click(score.m_touchClose.gameObject);
+        UIPanelLevelRewardNew flip = null;
+        Assert.True(MainCity.StepUntil(() => (flip = MainCity.Shown<UIPanelLevelRewardNew>("xinTongGuanFanPai")) != null && flip.CanChooseCard(), 20), "the card flip did not come");
+        int ores = GameData.instance.summoner.bag.GetItemByID("41001");
+        MainCity.Click(flip.cards[0].m_button.gameObject);
+        Assert.True(MainCity.StepUntil(() => flip.isChooseed && GameData.instance.summoner.bag.GetItemByID("41001") == ores + 2), "the chosen card was not won");
+        Assert.DoesNotContain(Hints(), h => h.Contains("没有配置"));
+        Assert.True(MainCity.StepUntil(() => flip.CanTouchClose() && !flip.m_clickTween.IsPlaying));
+        MainCity.Click(flip.m_touchClose.gameObject);
+        Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing, 30), "the flip did not lead back to the city");
     }
 
     /// <summary>
