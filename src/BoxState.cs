@@ -1,10 +1,11 @@
 
 /// <summary>
-/// States of the box button, passed to UIItemEx.SetState: closed and clickable, opening, opened.
+/// States of the box, passed to UIItemEx.SetState after Init's Normal (0): all balls clicked,
+/// the gift given, the result shown (the close button closes in this state only).
 /// </summary>
 public enum BoxState
 {
-    Click = 0,
+    Click = 1,
     GetGift,
     GetResult,
 }

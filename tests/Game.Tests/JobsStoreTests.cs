@@ -64,7 +64,8 @@ public class JobsStoreTests
     /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
     /// held (the offer to recharge shows); the recharge total's reached milestone pays; the Master
     /// VIP tab shows the VIP 4 gift, and its shop button the VIP 4 page; the sign-in tab claims
-    /// today's day, and a later day's tap shows its item. A mystery stone's four balls give a gift;
+    /// today's day, and a later day's tap shows its item. A mystery stone's four balls give a gift,
+    /// and after the last stone's gift shows the close leaves the draw;
     /// the limited sale's pack takes its diamonds and gives one of its items; the diamonds spent
     /// reach the consume milestone, which pays; the fight-power race pays its fight reward, and its
     /// rank reward is not yet due; the investment plan needs VIP 2, and its all-people gift pays;
@@ -144,6 +145,16 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => balls.button_againEx.m_curState == (int)UIButtonState.Normal && balls.nextDes.text != ""), "the gift did not show");
         MainCity.Click(balls.button_again.gameObject);
         Assert.Equal("拥有神秘魔石：1", hub.m_pageActivityShenMiGift.canNumText.text);
+        // The last stone's draw: once its result shows, the close leaves the draw.
+        gifted = gifts.Sum(bag.GetItemByID);
+        foreach (UIButton ball in new[] { balls.buttonOpen_1, balls.buttonOpen_2, balls.buttonOpen_3, balls.buttonOpen_4 })
+            MainCity.Click(ball.gameObject);
+        Assert.True(MainCity.StepUntil(() => gifts.Sum(bag.GetItemByID) > gifted), "the last stone's gift was not given");
+        MainCity.Click(balls.button_getGift.gameObject);
+        Assert.True(MainCity.StepUntil(() => balls.button_againEx.m_curState == (int)UIButtonState.Press), "the last gift did not show");
+        MainCity.Click(balls.button_close.gameObject);
+        Assert.False(balls.gameObject.activeSelf, "the close did not leave the draw");
+        Assert.Equal("拥有神秘魔石：[ff0000]0", hub.m_pageActivityShenMiGift.canNumText.text);
 
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.BuyLimite].gameObject);
         ActivityBuyLimiteItem sale = null;
