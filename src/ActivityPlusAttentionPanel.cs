@@ -47,8 +47,7 @@ public class UIAttentionPanel : ActivityPageBase
         // that window the timer is never initialised.
         if (time > start && time < end)
         {
-            // When the countdown finishes, the FiveStar page is hidden and the first page is
-            // selected.
+            // When the countdown finishes, this page is hidden and the first page is selected.
             m_time.Init(end, () => { this.EndTime(); }, "[FFFFFF]");
         }
     }
@@ -58,7 +57,7 @@ public class UIAttentionPanel : ActivityPageBase
     /// </summary>
     private void EndTime()
     {
-        m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.FiveStar, true);
+        m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.Attention, true);
         m_panel.selectFirstPage();
     }
 
@@ -74,7 +73,7 @@ public class UIAttentionPanel : ActivityPageBase
         // window. Exactly on the start or end time it stays shown.
         if (ConfigBussness.instance.isOpenAttention == false || time < dataInfo.m_startDate || time > dataInfo.m_endDate)
         {
-            m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.FiveStar, true);
+            m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.Attention, true);
             m_panel.selectFirstPage();
         }
     }

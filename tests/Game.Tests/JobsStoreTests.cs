@@ -11,9 +11,26 @@ using Xunit;
 public class JobsStoreTests
 {
     [Fact]
-    public void SevenDaysShowsTheDaysTasksAndAClaimPaysItsReward()
+    public void SevenDaysShowsTheDaysTasksAndAClaimPaysItsRewardAndTheFollowPageEnds()
     {
-        MainCity.Run(typeof(JobsStoreTests), nameof(SevenDays));
+        // The servers' clock 8 seconds before the follow page's end (SpringTimeConfig.csv, type 3).
+        RunAt(nameof(SevenDays), new System.DateTime(2099, 12, 31, 23, 59, 51));
+    }
+
+    /// <summary>
+    /// Runs the scenario with the servers' clock starting at the time given.
+    /// </summary>
+    static void RunAt(string scenario, System.DateTime clock)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock.ToString("s"));
+        try
+        {
+            MainCity.Run(typeof(JobsStoreTests), scenario);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+        }
     }
 
     /// <summary>
@@ -50,6 +67,27 @@ public class JobsStoreTests
         MainCity.Click(open.m_itemEx.gameObject);
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP) != null), "the task's go-to did not open the map");
         UIPanelMapNew.Close();
+
+        FollowPageEnds();
+    }
+
+    /// <summary>
+    /// Job 19, the follow page (hub tab 18): at its end its own tab hides and the hub goes to its
+    /// first tab; the five-star tab stays.
+    /// </summary>
+    static void FollowPageEnds()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        MainCity.StepUntil(() => false, 1);
+        List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject);
+        Assert.True(MainCity.StepUntil(() => !tabs[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject.activeSelf
+            && hub.m_pageActivityShenMiGift.gameObject.activeSelf, 15), "at its end the follow page did not go");
+        Assert.True(tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject.activeSelf);
+        hub.ClosePanelImmediate();
     }
 
     [Fact]
