@@ -261,8 +261,8 @@ public class JobsStoreTests
     /// <summary>
     /// Job 19, the hub's other events: the single recharge's tiers show, unreached (billing answers
     /// unpaid); the follow page shows its reward and the time left; the level gifts of the levels
-    /// reached pay and a higher one is refused with its text; the online time's first gift pays and
-    /// the next counts down; today's login gift pays and tomorrow's is refused. The five-star review
+    /// reached pay and a higher one is refused with its text; the online time's first period counts
+    /// down from the login; today's login gift pays and tomorrow's is refused. The five-star review
     /// opens the store's page, and back from it its reward is had and its tab goes; the sprite
     /// task's guide leads to the help sprite, and back in the hub the task's reward is had.
     /// </summary>
@@ -301,13 +301,12 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Reach level 15 to claim this gift.")), "a level not reached was not refused");
 
         UIActivityOnlineItemBar[] online = hub.activityPanel.onlinePanel.GetComponentsInChildren<UIActivityOnlineItemBar>(true);
-        MainCity.Click(online[0].requestRewardButton.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 2 && online[1].onlineItemBarTimeLabel.text.StartsWith("00:09:")), "the online gift did not pay or the next did not count down");
-        closeTip();
+        Assert.True(MainCity.StepUntil(() => online[0].onlineItemBarTimeLabel.text.StartsWith("00:04:")), "the first online period did not count from the login");
+        Assert.False(online[0].requestRewardButton.gameObject.activeSelf);
 
         UIActivity7DaysItemBar[] days = hub.activityPanel.days7Panel.GetComponentsInChildren<UIActivity7DaysItemBar>(true);
         MainCity.Click(days[0].requestButton.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && days[0].hasRequestLabel.gameObject.activeSelf), "today's login gift did not pay");
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 3 && days[0].hasRequestLabel.gameObject.activeSelf), "today's login gift did not pay");
         closeTip();
         Assert.True(days[1].btnGoCharge.gameObject.activeSelf);
         MainCity.Click(days[2].btnCantGet.gameObject);
@@ -357,9 +356,32 @@ public class JobsStoreTests
     }
 
     [Fact]
-    public void FeedingLLTwicePaysItsCostsAndGivesDiamonds()
+    public void FeedingLLTwicePaysItsCostsAndGivesDiamondsAndTheStaminaMealIsHadInItsHours()
     {
-        MainCity.Run(typeof(JobsStoreTests), nameof(FeedLL));
+        // The servers' clock 8 seconds before the stamina meal's first frame (StaminaConfig.csv:
+        // 12:00-14:00).
+        RunAt(nameof(FeedLL), System.DateTime.Today.AddHours(12).AddSeconds(-8));
+    }
+
+    /// <summary>
+    /// Job 19, the stamina meal (the hub's activity panel): before its frame it is not to be had
+    /// and its tap shows the hint; as the frame opens it is, and its claim gives the meal's
+    /// stamina and the meal is had.
+    /// </summary>
+    static void StaminaMeal(UIPanelMainCity city)
+    {
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        UIActivityStaminaPanel meal = hub.activityPanel.staminaPanel;
+        Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
+        MainCity.Click(meal.disableRequestButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("领取时间没到！"))), "the meal's tap before its hours showed no hint");
+        Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 15), "the meal's frame did not open");
+        int stamina = GameData.instance.summoner.energy.GetValue();
+        MainCity.Click(meal.requestRewardButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.energy.GetValue() == stamina + 100 && meal.hasRequstRewardLabel.gameObject.activeSelf), "the meal was not had");
+        hub.ClosePanelImmediate();
     }
 
     /// <summary>
@@ -371,6 +393,7 @@ public class JobsStoreTests
     static void FeedLL()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        StaminaMeal(city);
         int diamonds = GameData.instance.summoner.money.GetById(1);
         UIPanelMainCity.MainCityIcon icon = city.GetIcon(SystemManager.SystemEnum.feedLL);
         Assert.True(MainCity.StepUntil(() => icon.IsShow), "the feed icon did not show");

@@ -66,9 +66,67 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The stamina meal while it is to be had (staminActiVO.drawStatus 1): the summoner's
-        /// stamina grows by the meal (StaminaConfig.csv's tenth row) and the meal is had (2); the
-        /// answer is the stamina and that state. Any other time is refused.
+        /// At login: the online time's first period, not started yet (endDate 0), starts, to end
+        /// its onlineTime from now; the stamina meal's state is set (Meal) and, while the
+        /// connection lasts, pushed (-3 of module 24, the state alone) when a frame opens or ends.
+        /// </summary>
+        internal static void AtLogin(GameTcpServer.Connection con)
+        {
+            lock (con.State)
+            {
+                JSONObject online = con.State.Json.getJSONObject("activityInit").getJSONObject("onlineActiVO");
+                if (online.getInt("configId") == 1 && online.getLong("endDate") == 0)
+                    online.put("endDate", Clock.Millis(Clock.Now.AddSeconds(int.Parse(PlayerState.Table("Data/Config/ActivOnLine.csv").Find(r => r[0] == "1")[1]))));
+                Meal(con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO"));
+            }
+            System.Threading.Timer timer = null;
+            timer = new System.Threading.Timer(delegate
+            {
+                lock (con.State)
+                {
+                    JSONObject meal = con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO");
+                    int was = meal.getInt("drawStatus");
+                    if (!con.stream.CanWrite)
+                        timer.Dispose();
+                    else if (Meal(meal) != was)
+                        con.Send((int)NetCore.CmdServerID.PushMessageTan, (byte)SObject.Module.ActivityModule, meal.getInt("drawStatus"));
+                }
+            }, null, 1000, 1000);
+        }
+
+        /// <summary>
+        /// The stamina meal's state on the servers' clock, set as staminActiVO.drawStatus and
+        /// returned: inside a claim time frame it is to be had (1), or had (2) once taken in it
+        /// (staminActiVO.frame); outside the frames 0.
+        /// </summary>
+        static int Meal(JSONObject meal)
+        {
+            string frame = Frame();
+            meal.put("drawStatus", frame == null ? 0 : frame == meal.optString("frame") ? 2 : 1);
+            return meal.getInt("drawStatus");
+        }
+
+        /// <summary>
+        /// The claim time frame now running with its day ("2026-12-14 12:00-14:00"), or null: the
+        /// frames of StaminaConfig.csv's eighth row, each from its begin to before its end.
+        /// </summary>
+        static string Frame()
+        {
+            string[] row = PlayerState.Table("Data/Config/StaminaConfig.csv")[7];
+            System.DateTime now = Clock.Now;
+            foreach (string frame in string.Join(",", row, 3, row.Length - 3).Trim('"').Split(','))
+            {
+                string[] ends = frame.Split('-');
+                if (now.TimeOfDay >= System.TimeSpan.Parse(ends[0]) && now.TimeOfDay < System.TimeSpan.Parse(ends[1]))
+                    return now.ToString("yyyy-MM-dd ") + frame;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The stamina meal while it is to be had (Meal 1): the summoner's stamina grows by the
+        /// meal (StaminaConfig.csv's tenth row) and the meal is had (2) in this frame; the answer
+        /// is the stamina and that state. Any other time is refused.
         /// </summary>
         [Reply((int)NetCore.CmdServerID.Stamina, (int)SObject.Module.ActivityModule)]
         static void Stamina(GameTcpServer.Connection con, Packet request)
@@ -78,12 +136,13 @@ namespace GameServer
             {
                 JSONObject meal = con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO");
                 JSONObject summoner = con.State.Json.getJSONObject("summoner");
-                if (meal.getInt("drawStatus") != 1)
+                if (Meal(meal) != 1)
                 {
                     con.Refuse(request, GameTcpServer.Refused);
                     return;
                 }
                 summoner.put("staminaNums", summoner.getInt("staminaNums") + int.Parse(PlayerState.Table("Data/Config/StaminaConfig.csv")[9][3]));
+                meal.put("frame", Frame());
                 meal.put("drawStatus", 2);
                 content.put("count", summoner.getInt("staminaNums"));
                 content.put("drawStatus", 2);

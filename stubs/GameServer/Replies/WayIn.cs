@@ -22,6 +22,7 @@ namespace GameServer
             con.Send((int)NetMesType.NetCmd.SMSG_GIFT_BEGIN_PUSH, (byte)NetMesType.NetModule.GIFT_BAG, con.State.Part("giftBag"));
             GiftBag.PushAtLogin(con);
             con.Send(-1, (byte)NetCore.OperateIdx.ACTIVE, con.State.Part("activities"));
+            LoginActivities.AtLogin(con);
             con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, con.State.Part("activityInit"));
             con.Send(-1, (byte)MsgFaction.MISSION_OP, con.State.Part("mission"));
             con.Send(-2, (byte)System.MacroDefine.ModuleDefine.MODULE_SIGNIN, con.State.Part("signIn"));
