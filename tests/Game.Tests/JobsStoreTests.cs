@@ -11,9 +11,26 @@ using Xunit;
 public class JobsStoreTests
 {
     [Fact]
-    public void SevenDaysShowsTheDaysTasksAndAClaimPaysItsReward()
+    public void SevenDaysShowsTheDaysTasksAndAClaimPaysItsRewardAndTheFollowPageEnds()
     {
-        MainCity.Run(typeof(JobsStoreTests), nameof(SevenDays));
+        // The servers' clock 8 seconds before the follow page's end (SpringTimeConfig.csv, type 3).
+        RunAt(nameof(SevenDays), new System.DateTime(2099, 12, 31, 23, 59, 51));
+    }
+
+    /// <summary>
+    /// Runs the scenario with the servers' clock starting at the time given.
+    /// </summary>
+    static void RunAt(string scenario, System.DateTime clock)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock.ToString("s"));
+        try
+        {
+            MainCity.Run(typeof(JobsStoreTests), scenario);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+        }
     }
 
     /// <summary>
@@ -50,6 +67,27 @@ public class JobsStoreTests
         MainCity.Click(open.m_itemEx.gameObject);
         Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP) != null), "the task's go-to did not open the map");
         UIPanelMapNew.Close();
+
+        FollowPageEnds();
+    }
+
+    /// <summary>
+    /// Job 19, the follow page (hub tab 18): at its end its own tab hides and the hub goes to its
+    /// first tab; the five-star tab stays.
+    /// </summary>
+    static void FollowPageEnds()
+    {
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        MainCity.StepUntil(() => false, 1);
+        List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject);
+        Assert.True(MainCity.StepUntil(() => !tabs[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject.activeSelf
+            && hub.m_pageActivityShenMiGift.gameObject.activeSelf, 15), "at its end the follow page did not go");
+        Assert.True(tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject.activeSelf);
+        hub.ClosePanelImmediate();
     }
 
     [Fact]
@@ -64,7 +102,8 @@ public class JobsStoreTests
     /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
     /// held (the offer to recharge shows); the recharge total's reached milestone pays; the Master
     /// VIP tab shows the VIP 4 gift, and its shop button the VIP 4 page; the sign-in tab claims
-    /// today's day, and a later day's tap shows its item. A mystery stone's four balls give a gift;
+    /// today's day, and a later day's tap shows its item. A mystery stone's four balls give a gift,
+    /// and after the last stone's gift shows the close leaves the draw;
     /// the limited sale's pack takes its diamonds and gives one of its items; the diamonds spent
     /// reach the consume milestone, which pays; the fight-power race pays its fight reward, and its
     /// rank reward is not yet due; the investment plan needs VIP 2, and its all-people gift pays;
@@ -146,6 +185,16 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => balls.button_againEx.m_curState == (int)UIButtonState.Normal && balls.nextDes.text != ""), "the gift did not show");
         MainCity.Click(balls.button_again.gameObject);
         Assert.Equal("拥有神秘魔石：1", hub.m_pageActivityShenMiGift.canNumText.text);
+        // The last stone's draw: once its result shows, the close leaves the draw.
+        gifted = gifts.Sum(bag.GetItemByID);
+        foreach (UIButton ball in new[] { balls.buttonOpen_1, balls.buttonOpen_2, balls.buttonOpen_3, balls.buttonOpen_4 })
+            MainCity.Click(ball.gameObject);
+        Assert.True(MainCity.StepUntil(() => gifts.Sum(bag.GetItemByID) > gifted), "the last stone's gift was not given");
+        MainCity.Click(balls.button_getGift.gameObject);
+        Assert.True(MainCity.StepUntil(() => balls.button_againEx.m_curState == (int)UIButtonState.Press), "the last gift did not show");
+        MainCity.Click(balls.button_close.gameObject);
+        Assert.False(balls.gameObject.activeSelf, "the close did not leave the draw");
+        Assert.Equal("拥有神秘魔石：[ff0000]0", hub.m_pageActivityShenMiGift.canNumText.text);
 
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.BuyLimite].gameObject);
         ActivityBuyLimiteItem sale = null;
@@ -235,8 +284,8 @@ public class JobsStoreTests
     /// <summary>
     /// Job 19, the hub's other events: the single recharge's tiers show, unreached (billing answers
     /// unpaid); the follow page shows its reward and the time left; the level gifts of the levels
-    /// reached pay and a higher one is refused with its text; the online time's first gift pays and
-    /// the next counts down; today's login gift pays and tomorrow's is refused. The five-star review
+    /// reached pay and a higher one is refused with its text; the online time's first period counts
+    /// down from the login; today's login gift pays and tomorrow's is refused. The five-star review
     /// opens the store's page, and back from it its reward is had (a second tap's claim refused
     /// with its text) and its tab goes; the sprite task's guide leads to the help sprite, and back
     /// in the hub the task's reward is had.
@@ -276,13 +325,12 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Reach level 15 to claim this gift.")), "a level not reached was not refused");
 
         UIActivityOnlineItemBar[] online = hub.activityPanel.onlinePanel.GetComponentsInChildren<UIActivityOnlineItemBar>(true);
-        MainCity.Click(online[0].requestRewardButton.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 2 && online[1].onlineItemBarTimeLabel.text.StartsWith("00:09:")), "the online gift did not pay or the next did not count down");
-        closeTip();
+        Assert.True(MainCity.StepUntil(() => online[0].onlineItemBarTimeLabel.text.StartsWith("00:04:")), "the first online period did not count from the login");
+        Assert.False(online[0].requestRewardButton.gameObject.activeSelf);
 
         UIActivity7DaysItemBar[] days = hub.activityPanel.days7Panel.GetComponentsInChildren<UIActivity7DaysItemBar>(true);
         MainCity.Click(days[0].requestButton.gameObject);
-        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 5 && days[0].hasRequestLabel.gameObject.activeSelf), "today's login gift did not pay");
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 3 && days[0].hasRequestLabel.gameObject.activeSelf), "today's login gift did not pay");
         closeTip();
         Assert.True(days[1].btnGoCharge.gameObject.activeSelf);
         MainCity.Click(days[2].btnCantGet.gameObject);
@@ -334,9 +382,32 @@ public class JobsStoreTests
     }
 
     [Fact]
-    public void FeedingLLTwicePaysItsCostsAndGivesDiamonds()
+    public void FeedingLLTwicePaysItsCostsAndGivesDiamondsAndTheStaminaMealIsHadInItsHours()
     {
-        MainCity.Run(typeof(JobsStoreTests), nameof(FeedLL));
+        // The servers' clock 8 seconds before the stamina meal's first frame (StaminaConfig.csv:
+        // 12:00-14:00).
+        RunAt(nameof(FeedLL), System.DateTime.Today.AddHours(12).AddSeconds(-8));
+    }
+
+    /// <summary>
+    /// Job 19, the stamina meal (the hub's activity panel): before its frame it is not to be had
+    /// and its tap shows the hint; as the frame opens it is, and its claim gives the meal's
+    /// stamina and the meal is had.
+    /// </summary>
+    static void StaminaMeal(UIPanelMainCity city)
+    {
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        UIActivityStaminaPanel meal = hub.activityPanel.staminaPanel;
+        Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
+        MainCity.Click(meal.disableRequestButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("领取时间没到！"))), "the meal's tap before its hours showed no hint");
+        Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 15), "the meal's frame did not open");
+        int stamina = GameData.instance.summoner.energy.GetValue();
+        MainCity.Click(meal.requestRewardButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.energy.GetValue() == stamina + 100 && meal.hasRequstRewardLabel.gameObject.activeSelf), "the meal was not had");
+        hub.ClosePanelImmediate();
     }
 
     /// <summary>
@@ -348,6 +419,7 @@ public class JobsStoreTests
     static void FeedLL()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        StaminaMeal(city);
         int diamonds = GameData.instance.summoner.money.GetById(1);
         UIPanelMainCity.MainCityIcon icon = city.GetIcon(SystemManager.SystemEnum.feedLL);
         Assert.True(MainCity.StepUntil(() => icon.IsShow), "the feed icon did not show");
