@@ -405,6 +405,7 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("领取时间没到！"))), "the meal's tap before its hours showed no hint");
         Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 15), "the meal's frame did not open");
         int stamina = GameData.instance.summoner.energy.GetValue();
+        Assert.Equal(stamina.ToString(), meal.currentStamina.text);
         MainCity.Click(meal.requestRewardButton.gameObject);
         Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.energy.GetValue() == stamina + 100 && meal.hasRequstRewardLabel.gameObject.activeSelf), "the meal was not had");
         hub.ClosePanelImmediate();

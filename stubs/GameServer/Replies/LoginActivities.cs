@@ -95,6 +95,17 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The activity part (activityInit) as sent: the meal's count is the summoner's stamina,
+        /// which the meal's panel shows.
+        /// </summary>
+        internal static object Init(GameTcpServer.Connection con)
+        {
+            JSONObject init = (JSONObject)con.State.Part("activityInit");
+            init.getJSONObject("staminActiVO").put("count", ((JSONObject)con.State.Part("summoner")).getInt("staminaNums"));
+            return init;
+        }
+
+        /// <summary>
         /// The stamina meal's state on the servers' clock, set as staminActiVO.drawStatus and
         /// returned: inside a claim time frame it is to be had (1), or had (2) once taken in it
         /// (staminActiVO.frame); outside the frames 0.

@@ -23,7 +23,7 @@ namespace GameServer
             GiftBag.PushAtLogin(con);
             con.Send(-1, (byte)NetCore.OperateIdx.ACTIVE, con.State.Part("activities"));
             LoginActivities.AtLogin(con);
-            con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, con.State.Part("activityInit"));
+            con.Send((int)NetCore.CmdServerID.Init, (byte)SObject.Module.ActivityModule, LoginActivities.Init(con));
             con.Send(-1, (byte)MsgFaction.MISSION_OP, con.State.Part("mission"));
             con.Send(-2, (byte)System.MacroDefine.ModuleDefine.MODULE_SIGNIN, con.State.Part("signIn"));
             con.Send(-1, 49, con.State.Part("sevenDays"));
@@ -129,7 +129,7 @@ namespace GameServer
         [Reply((int)NetCore.CmdServerID.OpenActivityPanel, (int)SObject.Module.ActivityModule)]
         static void ActivityPanel(GameTcpServer.Connection con, Packet request)
         {
-            con.Send(request.cmdid, request.module, con.State.Part("activityInit"));
+            con.Send(request.cmdid, request.module, LoginActivities.Init(con));
         }
 
         [Reply(MODULE_BARRIER.COMMAND_GETPROGRESS, GameTcpServer.BarrierModule)]
