@@ -69,6 +69,9 @@ public static class BootScene
         for (int i = 0; i < presets.Length; i++)
         {
             cameraCtrl.m_cams[i] = Child(rig, presets[i]).AddComponent<Camera>();
+            // Up and back from the followed role, looking down at it; the scene's art holds the real placement.
+            cameraCtrl.m_cams[i].transform.localPosition = new Vector3(0f, 10f, -10f);
+            cameraCtrl.m_cams[i].transform.localEulerAngles = new Vector3(45f, 0f, 0f);
             cameraCtrl.m_cams[i].tag = "MainCamera";
         }
         cameraCtrl.currentCamera = cameraCtrl.m_cams[0];

@@ -80,7 +80,8 @@ public class UIFollowTarget : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows or hides the children, not the object itself, so LateUpdate keeps running.
+    /// Hides the children that are shown, not the object itself, so LateUpdate keeps running;
+    /// showing again turns on only the children it hid (a bar's unused parts stay off).
     /// </summary>
     void SetVisible(bool visible)
     {
@@ -89,10 +90,17 @@ public class UIFollowTarget : MonoBehaviour
         m_visible = visible;
         for (int i = 0; i < transform.childCount; ++i)
         {
-            transform.GetChild(i).gameObject.SetActive(visible);
+            GameObject child = transform.GetChild(i).gameObject;
+            if (!visible && child.activeSelf)
+                m_hidden.Add(child);
+            if (m_hidden.Contains(child))
+                child.SetActive(visible);
         }
+        if (visible)
+            m_hidden.Clear();
     }
     bool m_visible = true;
+    readonly System.Collections.Generic.List<GameObject> m_hidden = new System.Collections.Generic.List<GameObject>();
 
     void LateUpdate()
     {

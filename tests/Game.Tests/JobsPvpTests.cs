@@ -310,6 +310,8 @@ public class JobsPvpTests
         MainCity.Click(heal.useJiNeng.gameObject);
         Assert.True(MainCity.StepUntil(() => Hinted("Your health is full.")), "a heal at full health was not refused");
         Assert.True(MainCity.StepUntil(() => nameBar.m_bloodMoba.m_level.text == "2", 60), "killing Arlo did not raise the hero to level 2");
+        Assert.True(nameBar.m_bloodMoba.m_bloodObject.activeInHierarchy, "the hero's moba bar is not shown");
+        Assert.False(nameBar.m_bloodDefault.m_bloodObject.activeInHierarchy, "the default bar shows beside the moba bar");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_first_blood");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_level_up");
         int hp = hero.hp;
