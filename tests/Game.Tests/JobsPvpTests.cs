@@ -314,9 +314,10 @@ public class JobsPvpTests
         Assert.False(nameBar.m_bloodDefault.m_bloodObject.activeInHierarchy, "the default bar shows beside the moba bar");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_first_blood");
         Assert.Contains(FMOD_StudioSystem.System.instances, i => i.path == "event:/moba/moba_level_up");
-        int hp = hero.hp;
+        Assert.True(MainCity.StepUntil(() => hero.getHpMul() < 1, 30), "the hero was not hurt");
+        int recovered = hero.m_battleRecord.GetValue(RoleBattlerRecord.Record.HpRecoverValue);
         MainCity.Click(heal.useJiNeng.gameObject);
-        Assert.True(MainCity.StepUntil(() => hero.hp > hp, 5), "the heal did not restore health");
+        Assert.True(MainCity.StepUntil(() => hero.m_battleRecord.GetValue(RoleBattlerRecord.Record.HpRecoverValue) > recovered, 5), "the heal did not restore health");
         RingScore score = null;
         Assert.True(MainCity.StepUntil(() => (score = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the brawl did not end");
         Assert.True(MainCity.StepUntil(() => score.mNum.GetComponent<UILabel>().text == "+150", 10), "the score won did not show");
