@@ -66,16 +66,7 @@ public class JobsCityTests
     static void LogoutAndServerChoice()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.button_showRoleInfo.gameObject);
-        UIPanelSummonerInfo info = null;
-        Assert.True(MainCity.StepUntil(() => (info = MainCity.Shown<UIPanelSummonerInfo>("summonerInfo")) != null));
-        MainCity.Click(info.button_setting.gameObject);
-        UIPanelSysSetting settings = null;
-        Assert.True(MainCity.StepUntil(() => (settings = MainCity.Shown<UIPanelSysSetting>("sysSetting")) != null), "the settings did not open");
-        MainCity.Click(settings.btnLogin.gameObject);
-        LoginGamePanel login = null;
-        Assert.True(MainCity.StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
-            && LoginManager.Instance.login_state_flag, 30), "the logout did not end on the login panel");
+        LoginGamePanel login = MainCity.Logout(city);
         Assert.Equal("Local 1", login.serverNameLable.text);
 
         MainCity.Click(login.agreement_button.gameObject);

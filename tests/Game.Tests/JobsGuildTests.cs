@@ -46,15 +46,7 @@ public class JobsGuildTests
     static void RunBefore(string scenario, DayOfWeek day, int hour, int seconds)
     {
         DateTime now = DateTime.Now, at = now.Date.AddDays(((int)day - (int)now.DayOfWeek + 7) % 7).AddHours(hour);
-        Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", (at < now ? at.AddDays(7) : at).AddSeconds(-seconds).ToString("s"));
-        try
-        {
-            MainCity.Run(typeof(JobsGuildTests), scenario);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
-        }
+        MainCity.RunAt(typeof(JobsGuildTests), scenario, (at < now ? at.AddDays(7) : at).AddSeconds(-seconds).ToString("s"));
     }
 
     [Fact]

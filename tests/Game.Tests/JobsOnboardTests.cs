@@ -95,17 +95,7 @@ public class JobsOnboardTests
         Assert.True(MainCity.StepUntil(() => NGUIManager.instance.uiGuideAgent.IsHasSendFinishedGuide("1001") && !UIGuideMgr.IsGuidePlaying), "the guide was not recorded as done");
 
         MainCity.Click(((UIPanelMapNew)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAP)).closeButton.gameObject);
-        MainCity.Click(city.button_showRoleInfo.gameObject);
-        UIPanelSummonerInfo info = null;
-        Assert.True(MainCity.StepUntil(() => (info = MainCity.Shown<UIPanelSummonerInfo>("summonerInfo")) != null), "the role's info did not open");
-        MainCity.Click(info.button_setting.gameObject);
-        UIPanelSysSetting settings = null;
-        Assert.True(MainCity.StepUntil(() => (settings = MainCity.Shown<UIPanelSysSetting>("sysSetting")) != null), "the settings did not open");
-        MainCity.Click(settings.btnLogin.gameObject);
-        LoginGamePanel login = null;
-        Assert.True(MainCity.StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
-            && LoginManager.Instance.login_state_flag, 30), "the logout did not end on the login panel");
-        MainCity.Click(login.enterButton.gameObject);
+        MainCity.Click(MainCity.Logout(city).enterButton.gameObject);
         Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
             && city.label_roleName.text == "Rowan", 60), "the main city did not open again");
         Assert.Equal(1, GameData.instance.summoner.GetRoleData("102").skillLevelAgent.GetSkillLevel(0));

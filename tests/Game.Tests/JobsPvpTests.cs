@@ -11,7 +11,7 @@ public class JobsPvpTests
     [Fact]
     public void TheStaminaPackIsBoughtWithGoldAndUsedForEnergyAndALowCutBringsLittleEnergy()
     {
-        RunAt("13:00", nameof(Stamina));
+        MainCity.RunAt(typeof(JobsPvpTests), nameof(Stamina), "13:00");
     }
 
     [Fact]
@@ -35,7 +35,7 @@ public class JobsPvpTests
     [Fact]
     public void LadderRankingButtonShowsEachBoardAndAFullCutBringsTheMostEnergy()
     {
-        RunAt("18:30", nameof(Leaderboards));
+        MainCity.RunAt(typeof(JobsPvpTests), nameof(Leaderboards), "18:30");
     }
 
     /// <summary>
@@ -51,23 +51,6 @@ public class JobsPvpTests
         UIPaneCutEnergy cut = null;
         Assert.True(MainCity.StepUntil(() => (cut = MainCity.Shown<UIPaneCutEnergy>("CutEnergyMain")) != null), "the energy cutting did not open");
         return cut;
-    }
-
-    /// <summary>
-    /// Runs the scenario with the servers' clock at that time of today (the energy cutting's
-    /// windows are 12:00-14:00 and 18:00-20:00).
-    /// </summary>
-    static void RunAt(string clock, string scenario)
-    {
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock);
-        try
-        {
-            MainCity.Run(typeof(JobsPvpTests), scenario);
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
-        }
     }
 
     [Fact]

@@ -14,23 +14,7 @@ public class JobsStoreTests
     public void SevenDaysShowsTheDaysTasksAndAClaimPaysItsRewardAndTheFollowPageEnds()
     {
         // The servers' clock 8 seconds before the follow page's end (SpringTimeConfig.csv, type 3).
-        RunAt(nameof(SevenDays), new System.DateTime(2099, 12, 31, 23, 59, 51));
-    }
-
-    /// <summary>
-    /// Runs the scenario with the servers' clock starting at the time given.
-    /// </summary>
-    static void RunAt(string scenario, System.DateTime clock)
-    {
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock.ToString("s"));
-        try
-        {
-            MainCity.Run(typeof(JobsStoreTests), scenario);
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
-        }
+        MainCity.RunAt(typeof(JobsStoreTests), nameof(SevenDays), "2099-12-31T23:59:51");
     }
 
     /// <summary>
@@ -386,7 +370,7 @@ public class JobsStoreTests
     {
         // The servers' clock 8 seconds before the stamina meal's first frame (StaminaConfig.csv:
         // 12:00-14:00).
-        RunAt(nameof(FeedLL), System.DateTime.Today.AddHours(12).AddSeconds(-8));
+        MainCity.RunAt(typeof(JobsStoreTests), nameof(FeedLL), "11:59:52");
     }
 
     /// <summary>

@@ -27,6 +27,23 @@ public static class MainCity
     }
 
     /// <summary>
+    /// Runs the static method scenario of testClass inside a freshly booted game whose servers'
+    /// clock starts at clock (GAME_SERVER_CLOCK: a local time, 13:00, or date and time).
+    /// </summary>
+    public static void RunAt(Type testClass, string scenario, string clock)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock);
+        try
+        {
+            Run(testClass, scenario);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
+        }
+    }
+
+    /// <summary>
     /// Runs the static method scenario of testClass in a fresh start signed in with a new account
     /// (a user id the servers' stand-in has no player for): it starts when the login panel's Enter
     /// is tapped, where the game takes a new account its own way.
@@ -152,6 +169,28 @@ public static class MainCity
             Thread.Sleep(5);
         }
         return cond();
+    }
+
+    /// <summary>
+    /// The settings' logout from the main city (the avatar, the settings, logout): the login
+    /// panel once it shows, ready to offer a server.
+    /// </summary>
+    public static LoginGamePanel Logout(UIPanelMainCity city)
+    {
+        Click(city.button_showRoleInfo.gameObject);
+        UIPanelSummonerInfo info = null;
+        if (!StepUntil(() => (info = Shown<UIPanelSummonerInfo>("summonerInfo")) != null))
+            throw new Exception("the role's info did not open");
+        Click(info.button_setting.gameObject);
+        UIPanelSysSetting settings = null;
+        if (!StepUntil(() => (settings = Shown<UIPanelSysSetting>("sysSetting")) != null))
+            throw new Exception("the settings did not open");
+        Click(settings.btnLogin.gameObject);
+        LoginGamePanel login = null;
+        if (!StepUntil(() => (login = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) as LoginGamePanel) != null
+            && LoginManager.Instance.login_state_flag, 30))
+            throw new Exception("the logout did not end on the login panel");
+        return login;
     }
 
     /// <summary>
