@@ -16,11 +16,12 @@ public class JobsOnboardTests
     }
 
     /// <summary>
-    /// Job 2: a user id the stand-in has no player for signs in, fights the opening level and
-    /// creates the Archer, who stands in the city and, signed in again, has his first skill. Job
-    /// 40: the opening level's story, whose first line a tap goes on from; the first wolf down, the
-    /// other howls (its sound and words), the pack gathers (the cutscene and its sound) and the hero
-    /// answers, his line shown whole by a tap and ended by another.
+    /// Job 2: a user id the stand-in has no player for signs in, fights the opening level (its head
+    /// shows level 1 and hp 630/630) and creates the Archer, who stands in the city and, signed in
+    /// again, holds his first skill alone, at level 1. Job 40: the opening level's story, whose
+    /// first line a tap goes on from; the first wolf down, the other howls (its sound and words),
+    /// the pack gathers (the cutscene and its sound) and the hero answers, his line shown whole by a
+    /// tap and ended by another.
     /// </summary>
     static void NewAccount()
     {
@@ -28,6 +29,8 @@ public class JobsOnboardTests
         Assert.True(MainCity.StepUntil(() => (plot = MainCity.Shown<UIPlotTalkPanel>("plot")) != null
             && plot.contentLabel.text == "Wolves have crossed the border. I must drive them off!", 60), "the opening level's story did not show");
         Assert.Equal("100000", LevelLogicManage.instance.GetMapLevelInfo().levelId);
+        Assert.Equal("630/630", UIGameLevelPanel.instance.head.bloodNumText.text);
+        Assert.Equal("1", UIGameLevelPanel.instance.head.levelText.text);
         TapScreen();
         Assert.True(MainCity.StepUntil(() => plot.contentLabel.text != "Wolves have crossed the border. I must drive them off!", 2), "a tap did not go on to the next line");
         Assert.True(MainCity.StepUntil(() => plot.contentLabel.text == "Grr... this wood is ours now."), "the story's next line did not show");
@@ -98,7 +101,7 @@ public class JobsOnboardTests
         MainCity.Click(MainCity.Logout(city).enterButton.gameObject);
         Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
             && city.label_roleName.text == "Rowan", 60), "the main city did not open again");
-        Assert.Equal(1, GameData.instance.summoner.GetRoleData("102").skillLevelAgent.GetSkillLevel(0));
+        Assert.Equal(new[] { "102_skill:1" }, GameData.instance.summoner.GetRoleData("102").skillLevelAgent.skilldata.skillInfos.Values.Select(s => s.m_skillid + ":" + (int)s.m_level));
     }
 
     [Fact]
