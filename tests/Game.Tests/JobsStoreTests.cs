@@ -311,6 +311,7 @@ public class JobsStoreTests
         UIActivityOnlineItemBar[] online = hub.activityPanel.onlinePanel.GetComponentsInChildren<UIActivityOnlineItemBar>(true);
         Assert.True(MainCity.StepUntil(() => online[0].onlineItemBarTimeLabel.text.StartsWith("00:04:")), "the first online period did not count from the login");
         Assert.False(online[0].requestRewardButton.gameObject.activeSelf);
+        Assert.False(online[0].hasRequestLabel.gameObject.activeInHierarchy, "the counting period showed the claimed mark");
 
         UIActivity7DaysItemBar[] days = hub.activityPanel.days7Panel.GetComponentsInChildren<UIActivity7DaysItemBar>(true);
         MainCity.Click(days[0].requestButton.gameObject);
@@ -385,6 +386,7 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
         UIActivityStaminaPanel meal = hub.activityPanel.staminaPanel;
         Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
+        Assert.False(meal.requestRewardLabel.gameObject.activeInHierarchy || meal.hasRequstRewardLabel.gameObject.activeInHierarchy, "the meal's claim labels showed beside the greyed button");
         MainCity.Click(meal.disableRequestButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("领取时间没到！"))), "the meal's tap before its hours showed no hint");
         Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 15), "the meal's frame did not open");
@@ -392,6 +394,7 @@ public class JobsStoreTests
         Assert.Equal(stamina.ToString(), meal.currentStamina.text);
         MainCity.Click(meal.requestRewardButton.gameObject);
         Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.energy.GetValue() == stamina + 100 && meal.hasRequstRewardLabel.gameObject.activeSelf), "the meal was not had");
+        Assert.True(meal.hasRequstRewardLabel.gameObject.activeInHierarchy && !meal.requestRewardLabel.gameObject.activeInHierarchy, "the meal's claimed mark did not show");
         hub.ClosePanelImmediate();
     }
 
