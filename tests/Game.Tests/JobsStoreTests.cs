@@ -311,7 +311,7 @@ public class JobsStoreTests
         UIActivityOnlineItemBar[] online = hub.activityPanel.onlinePanel.GetComponentsInChildren<UIActivityOnlineItemBar>(true);
         Assert.True(MainCity.StepUntil(() => online[0].onlineItemBarTimeLabel.text.StartsWith("00:04:")), "the first online period did not count from the login");
         Assert.False(online[0].requestRewardButton.gameObject.activeSelf);
-        Assert.False(online[0].hasRequestLabel.gameObject.activeInHierarchy, "the counting period showed the claimed mark");
+        Assert.False(online[0].hasRequestLabel.gameObject.activeInHierarchy || online[0].requestLabel.gameObject.activeInHierarchy, "the counting period showed a claim label");
 
         UIActivity7DaysItemBar[] days = hub.activityPanel.days7Panel.GetComponentsInChildren<UIActivity7DaysItemBar>(true);
         MainCity.Click(days[0].requestButton.gameObject);
