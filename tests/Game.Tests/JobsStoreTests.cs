@@ -368,15 +368,16 @@ public class JobsStoreTests
     [Fact]
     public void FeedingLLTwicePaysItsCostsAndGivesDiamondsAndTheStaminaMealIsHadInItsHours()
     {
-        // The servers' clock 8 seconds before the stamina meal's first frame (StaminaConfig.csv:
-        // 12:00-14:00).
-        MainCity.RunAt(typeof(JobsStoreTests), nameof(FeedLL), "11:59:52");
+        // The servers' clock 18 seconds before the stamina meal's first frame (StaminaConfig.csv:
+        // 12:00-14:00), time for a drop and a reconnect before it.
+        MainCity.RunAt(typeof(JobsStoreTests), nameof(FeedLL), "11:59:42");
     }
 
     /// <summary>
     /// Job 19, the stamina meal (the hub's activity panel): before its frame it is not to be had
-    /// and its tap shows the hint; as the frame opens it is, and its claim gives the meal's
-    /// stamina and the meal is had.
+    /// and its tap shows the hint; the connection drops, and the hub opened again reconnects
+    /// ("Reconnected.") with the meal still not to be had; as the frame opens it is, and its claim
+    /// gives the meal's stamina and the meal is had.
     /// </summary>
     static void StaminaMeal(UIPanelMainCity city)
     {
@@ -387,7 +388,14 @@ public class JobsStoreTests
         Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
         MainCity.Click(meal.disableRequestButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("领取时间没到！"))), "the meal's tap before its hours showed no hint");
-        Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 15), "the meal's frame did not open");
+        MainCity.Drop();
+        Assert.True(MainCity.StepUntil(() => MainThread.instance.net.GetConnectionState() != NetCore.SocketClient.EState.Connected), "the connection did not drop");
+        hub.ClosePanelImmediate();
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Reconnected.") && (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not reconnect");
+        meal = hub.activityPanel.staminaPanel;
+        Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
+        Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 25), "the meal's frame did not open");
         int stamina = GameData.instance.summoner.energy.GetValue();
         Assert.Equal(stamina.ToString(), meal.currentStamina.text);
         MainCity.Click(meal.requestRewardButton.gameObject);

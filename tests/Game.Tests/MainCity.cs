@@ -194,6 +194,20 @@ public static class MainCity
     }
 
     /// <summary>
+    /// The connection to the game server drops: the servers' stand-in closes its clients' sockets,
+    /// as a lost network would; the game finds it out its own way.
+    /// </summary>
+    public static void Drop()
+    {
+        const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+        object game = sServers.GetType().GetField("game", field).GetValue(sServers);
+        var clients = (System.Collections.Generic.List<TcpClient>)game.GetType().GetField("mClients", field).GetValue(game);
+        lock (clients)
+            foreach (TcpClient client in clients)
+                client.Close();
+    }
+
+    /// <summary>
     /// Whether a hint with that text shows now (the rising texts of the hint panel).
     /// </summary>
     public static bool Hinted(string text)

@@ -66,9 +66,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// At login: the online time's first period, not started yet (endDate 0), starts, to end
-        /// its onlineTime from now; the stamina meal's state is set (Meal) and, while the
-        /// connection lasts, pushed (-3 of module 24, the state alone) when a frame opens or ends.
+        /// At login and at a re-login: the online time's first period, not started yet (endDate
+        /// 0), starts, to end its onlineTime from now; while the connection lasts, the stamina
+        /// meal's state (Meal) is pushed (-3 of module 24, the state alone) when it is not the one
+        /// last sent: a frame opened or ended (after a drop, maybe while no connection was).
         /// </summary>
         internal static void AtLogin(GameTcpServer.Connection con)
         {
@@ -77,7 +78,6 @@ namespace GameServer
                 JSONObject online = con.State.Json.getJSONObject("activityInit").getJSONObject("onlineActiVO");
                 if (online.getInt("configId") == 1 && online.getLong("endDate") == 0)
                     online.put("endDate", Clock.Millis(Clock.Now.AddSeconds(int.Parse(PlayerState.Table("Data/Config/ActivOnLine.csv").Find(r => r[0] == "1")[1]))));
-                Meal(con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO"));
             }
             System.Threading.Timer timer = null;
             timer = new System.Threading.Timer(delegate
@@ -95,11 +95,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The activity part (activityInit) as sent: the meal's count is the summoner's stamina,
-        /// which the meal's panel shows.
+        /// The activity part (activityInit) as sent: the meal's state is worked out from the clock
+        /// (Meal), and its count is the summoner's stamina, which the meal's panel shows.
         /// </summary>
         internal static object Init(GameTcpServer.Connection con)
         {
+            lock (con.State)
+                Meal(con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO"));
             JSONObject init = (JSONObject)con.State.Part("activityInit");
             init.getJSONObject("staminActiVO").put("count", ((JSONObject)con.State.Part("summoner")).getInt("staminaNums"));
             return init;

@@ -39,8 +39,9 @@ namespace GameServer
         /// <summary>
         /// Re-login after a drop ({playId, sn: the last seq the client got}): this connection
         /// takes the place of the one before, and the answer is the last request seq that one
-        /// read and the packets it sent after sn, which the client handles as if just received.
-        /// Any other player, or no connection before, is refused.
+        /// read and the packets it sent after sn, which the client handles as if just received;
+        /// the login's pushes while the connection lasts start on this one (AtLogin). Any other
+        /// player, or no connection before, is refused.
         /// </summary>
         [Reply(3, (int)ProtocolCode.REQUEST)]
         static void Relogin(GameTcpServer.Connection con, Packet request)
@@ -67,6 +68,7 @@ namespace GameServer
             content.put("sn", old.RequestSeq);
             content.put("messages", messages);
             con.Send(request.cmdid, request.module, content);
+            LoginActivities.AtLogin(con);
         }
 
         /// <summary>
