@@ -87,8 +87,10 @@ public class UIAttentionPanel : ActivityPageBase
     /// </summary>
     public void CheckAttentionShow()
     {
-        // Shows or hides the Attention tab purely from the config flag, with no date check.
-        if (!ConfigBussness.instance.isOpenAttention)
+        // Hides the Attention tab when the config flag is off or the server time is outside its
+        // dates (read by updatePageShow), as updatePageShow does; otherwise shows it.
+        DateTime time = ServerTimeSynch.GetServerTime();
+        if (!ConfigBussness.instance.isOpenAttention || (dataInfo != null && (time < dataInfo.m_startDate || time > dataInfo.m_endDate)))
         {
             m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.Attention, true);
         }

@@ -409,11 +409,10 @@ public class OperatingActivitiesAgent
 
     public void setConsumeCount(int count)
     {
-        if (consumeRewardDataList.Count > 0)
+        // Local spend is added to every row, since all rows track the same spending total.
+        for (int i = 0; i < consumeRewardDataList.Count; ++i)
         {
-            // Local spend is added only to the first row, which is the lowest threshold after
-            // sorting. The other rows keep the server value until the next refresh.
-            consumeRewardDataList[0].count += count;
+            consumeRewardDataList[i].count += count;
         }
     }
     private void onReceiveRechargeContinuous(JSONObject jsonContent)

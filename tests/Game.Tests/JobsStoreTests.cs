@@ -72,6 +72,12 @@ public class JobsStoreTests
             && hub.m_pageActivityShenMiGift.gameObject.activeSelf, 15), "at its end the follow page did not go");
         Assert.True(tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject.activeSelf);
         hub.ClosePanelImmediate();
+        // After its end the reopened hub keeps the follow tab hidden.
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        MainCity.StepUntil(() => false, 1);
+        Assert.False(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject.activeSelf, "the reopened hub showed the follow tab after its end");
+        hub.ClosePanelImmediate();
     }
 
     [Fact]
@@ -263,6 +269,46 @@ public class JobsStoreTests
         hub.ClosePanelImmediate();
 
         LoginActivitiesAndReviewTasks(city, bag);
+    }
+
+    [Fact]
+    public void AtVip2ThePlanBoughtInTheHubCountsForEveryConsumeRowInTheSameVisit()
+    {
+        // player.json's player at VIP 2 (the plan's) with 1200 diamonds (the plan costs 1000).
+        GameServer.PlayerState player = GameServer.PlayerState.Load(System.IO.Path.Combine(System.AppContext.BaseDirectory, "player.json"));
+        player.Json.getJSONObject("summoner").put("vip", 2).put("goldNums", "10000,1200");
+        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vip2-" + System.Guid.NewGuid().ToString("N") + ".json");
+        System.IO.File.WriteAllText(file, player.Json.ToString());
+        MainCity.RunWithPlayer(typeof(JobsStoreTests), nameof(PlanCountsForEveryConsumeRow), file);
+    }
+
+    /// <summary>
+    /// Job 19, the consume rows (hub tab 7): the investment plan bought in the hub (1000 diamonds)
+    /// counts, in the same visit, for the 1000 row as for the 40 one, and the 1000 row's claim pays.
+    /// </summary>
+    static void PlanCountsForEveryConsumeRow()
+    {
+        SummonerBag bag = GameData.instance.summoner.bag;
+        UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        MainCity.StepUntil(() => false, 1);
+        List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.InvestReward].gameObject);
+        MainCity.StepUntil(() => false, 1);
+        MainCity.Click(hub.m_pgeActivityInvestment.m_btnBuyInvestment.gameObject);
+        Assert.True(MainCity.StepUntil(() => city.label_zs.text == "200"), "the plan was not bought");
+        MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.Consume].gameObject);
+        ActivitiesPresentItem row = hub.m_pgeActivityConsume.GetComponentsInChildren<ActivitiesPresentItem>().Single(r => r.maxCount == 1000);
+        Assert.Equal("1000/1000", row.m_lblMaxCount.text);
+        int ingots = bag.GetItemByID("41002");
+        MainCity.Click(row.m_btnGet.gameObject);
+        UIGetRewardTip tip = null;
+        Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41002") == ingots + 3 && row.m_spHadGet.gameObject.activeSelf && (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null),
+            "the 1000 row did not pay");
+        tip.ClosePanel();
+        hub.ClosePanelImmediate();
     }
 
     /// <summary>

@@ -44,6 +44,23 @@ public static class MainCity
     }
 
     /// <summary>
+    /// Runs the static method scenario of testClass inside a freshly booted game whose servers'
+    /// stand-in starts from playerFile instead of player.json.
+    /// </summary>
+    public static void RunWithPlayer(Type testClass, string scenario, string playerFile)
+    {
+        Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", playerFile);
+        try
+        {
+            Run(testClass, scenario);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", null);
+        }
+    }
+
+    /// <summary>
     /// Runs the static method scenario of testClass in a fresh start signed in with a new account
     /// (a user id the servers' stand-in has no player for): it starts when the login panel's Enter
     /// is tapped, where the game takes a new account its own way.
@@ -132,7 +149,7 @@ public static class MainCity
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Path.Combine(Path.GetTempPath(), "main-city-" + Guid.NewGuid().ToString("N")));
         int loginPort = FreePort();
         Environment.SetEnvironmentVariable("GAME_LOGIN_HOST", "127.0.0.1:" + loginPort);
-        sServers = GameServer.Servers.Start(loginPort, FreePort(), Path.Combine(AppContext.BaseDirectory, "player.json"));
+        sServers = GameServer.Servers.Start(loginPort, FreePort(), Environment.GetEnvironmentVariable("MAIN_CITY_PLAYER") ?? Path.Combine(AppContext.BaseDirectory, "player.json"));
         BootScene.Start();
         if (!StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_LOGIN_GAME_PANEL) != null && LoginManager.Instance.login_state_flag, 60))
             throw new Exception("the login panel did not offer a server");
