@@ -32,15 +32,7 @@ public static class MainCity
     /// </summary>
     public static void RunAt(Type testClass, string scenario, string clock)
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", clock);
-        try
-        {
-            Run(testClass, scenario);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_CLOCK", null);
-        }
+        RunWith("GAME_SERVER_CLOCK", clock, testClass, scenario);
     }
 
     /// <summary>
@@ -49,14 +41,22 @@ public static class MainCity
     /// </summary>
     public static void RunWithPlayer(Type testClass, string scenario, string playerFile)
     {
-        Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", playerFile);
+        RunWith("MAIN_CITY_PLAYER", playerFile, testClass, scenario);
+    }
+
+    /// <summary>
+    /// Runs the scenario with the setting variable set to value for its start, cleared after.
+    /// </summary>
+    static void RunWith(string variable, string value, Type testClass, string scenario)
+    {
+        Environment.SetEnvironmentVariable(variable, value);
         try
         {
             Run(testClass, scenario);
         }
         finally
         {
-            Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", null);
+            Environment.SetEnvironmentVariable(variable, null);
         }
     }
 
