@@ -72,7 +72,10 @@ public class JobsStoreTests
             && hub.m_pageActivityShenMiGift.gameObject.activeSelf, 15), "at its end the follow page did not go");
         Assert.True(tabs[(int)UIPanelOperatingActivities.ActivitiesType.FiveStar].gameObject.activeSelf);
         hub.ClosePanelImmediate();
-        // After its end the reopened hub keeps the follow tab hidden.
+        // After its end the reopened hub keeps the follow tab hidden. The tests' frames run game
+        // time faster than the clock, so the tab may go in the end's last second, and the closed
+        // hub's countdown still hides it a second later: reopen once both have passed.
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime() > SpringDropConfig.RetrunSpringInfo(3).m_endDate.AddSeconds(3)));
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
         Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
         MainCity.StepUntil(() => false, 1);
