@@ -73,9 +73,7 @@ public class JobsEventTests
         SummonerBag bag = GameData.instance.summoner.bag;
         int potions = bag.GetItemByID("50101"), ore = bag.GetItemByID("41001");
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        UIPanelOperatingActivities hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        UIPanelOperatingActivities hub = MainCity.OpenEventsHub(city);
         MainCity.StepUntil(() => false, 1);
         MainCity.Click(hub.m_gopItemGruop.GetItem((int)UIPanelOperatingActivities.ActivitiesType.ShareReward).gameObject);
         ActivityShare page = hub.m_pageActivityShare;

@@ -62,9 +62,7 @@ public class JobsStoreTests
     static void FollowPageEnds()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        UIPanelOperatingActivities hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        UIPanelOperatingActivities hub = MainCity.OpenEventsHub(city);
         MainCity.StepUntil(() => false, 1);
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject);
@@ -76,8 +74,7 @@ public class JobsStoreTests
         // time faster than the clock, so the tab may go in the end's last second, and the closed
         // hub's countdown still hides it a second later: reopen once both have passed.
         Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime() > SpringDropConfig.RetrunSpringInfo(3).m_endDate.AddSeconds(3)));
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        hub = MainCity.OpenEventsHub(city, "the events hub did not open again");
         MainCity.StepUntil(() => false, 1);
         Assert.False(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.Attention].gameObject.activeSelf, "the reopened hub showed the follow tab after its end");
         hub.ClosePanelImmediate();
@@ -263,8 +260,7 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => city.label_zs.text == "0" && (tip = MainCity.Shown<UIGetRewardTip>(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW))) != null), "the event gift was not bought");
         tip.ClosePanel();
         eventGift.ClosePanelImmediate();
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        hub = MainCity.OpenEventsHub(city, "the events hub did not open again");
         MainCity.StepUntil(() => false, 1);
         MainCity.Click(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.Consume].gameObject);
         ActivitiesPresentItem next = hub.m_pgeActivityConsume.GetComponentsInChildren<ActivitiesPresentItem>().Single(r => r.maxCount == 1000);
@@ -293,9 +289,7 @@ public class JobsStoreTests
     {
         SummonerBag bag = GameData.instance.summoner.bag;
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        UIPanelOperatingActivities hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        UIPanelOperatingActivities hub = MainCity.OpenEventsHub(city);
         MainCity.StepUntil(() => false, 1);
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.InvestReward].gameObject);
@@ -329,8 +323,7 @@ public class JobsStoreTests
         UIPanelOperatingActivities hub = null;
         UIGetRewardTip tip = null;
         System.Action closeTip = () => { Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null), "no reward showed"); tip.ClosePanel(); };
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        hub = MainCity.OpenEventsHub(city);
         MainCity.StepUntil(() => false, 1);
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
 
@@ -403,8 +396,7 @@ public class JobsStoreTests
             && ActivitySpriteAnswer.finishState == SpriteAnswerType.NotGetReward && !UIGuideMgr.IsGuidePlaying, 20), "the sprite task was not done");
         elves.ClosePanelImmediate();
         friends.ClosePanelImmediate();
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open again");
+        hub = MainCity.OpenEventsHub(city, "the events hub did not open again");
         MainCity.StepUntil(() => false, 1);
         MainCity.Click(hub.m_gopItemGruop.m_itemExList[(int)UIPanelOperatingActivities.ActivitiesType.SpriteTask].gameObject);
         Assert.True(hub.m_pageActivitySprite.m_btnGetReward.gameObject.activeSelf);
@@ -431,9 +423,7 @@ public class JobsStoreTests
     /// </summary>
     static void StaminaMeal(UIPanelMainCity city)
     {
-        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
-        UIPanelOperatingActivities hub = null;
-        Assert.True(MainCity.StepUntil(() => (hub = MainCity.Shown<UIPanelOperatingActivities>("yunying")) != null), "the events hub did not open");
+        UIPanelOperatingActivities hub = MainCity.OpenEventsHub(city);
         UIActivityStaminaPanel meal = hub.activityPanel.staminaPanel;
         Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
         Assert.False(meal.requestRewardLabel.gameObject.activeInHierarchy || meal.hasRequstRewardLabel.gameObject.activeInHierarchy, "the meal's claim labels showed beside the greyed button");

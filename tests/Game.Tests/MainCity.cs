@@ -189,6 +189,18 @@ public static class MainCity
     }
 
     /// <summary>
+    /// A tap on the city's operateActivities icon: the events hub once it shows.
+    /// </summary>
+    public static UIPanelOperatingActivities OpenEventsHub(UIPanelMainCity city, string failure = "the events hub did not open")
+    {
+        Click(city.GetIcon(SystemManager.SystemEnum.operateActivities).button.gameObject);
+        UIPanelOperatingActivities hub = null;
+        if (!StepUntil(() => (hub = Shown<UIPanelOperatingActivities>("yunying")) != null))
+            throw new Exception(failure);
+        return hub;
+    }
+
+    /// <summary>
     /// The settings' logout from the main city (the avatar, the settings, logout): the login
     /// panel once it shows, ready to offer a server.
     /// </summary>
