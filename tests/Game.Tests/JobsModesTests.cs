@@ -281,7 +281,8 @@ public class JobsModesTests
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicChaoShenZhiLu, 20), "the run's level was not entered");
         Assert.Equal("play_cszl_1", LevelLogicManage.instance.GetMapLevelInfo().levelId);
         CSZLLevel hud = null;
-        Assert.True(MainCity.StepUntil(() => (hud = MainCity.Shown<CSZLLevel>("CSZLevel")) != null), "the run's screen did not show");
+        // The level's load casts a ray down each cell of its height grid (SolidityGrid.InitHeight), about 8 s here.
+        Assert.True(MainCity.StepUntil(() => (hud = MainCity.Shown<CSZLLevel>("CSZLevel")) != null, 30), "the run's screen did not show");
         Assert.StartsWith("1-", hud.m_waveInfo.text);
         int powder = GameData.instance.summoner.bag.GetItemByID("41001");
         CSZLReward2 reward = null;
