@@ -247,7 +247,8 @@ public class JobsBattleTests
     /// Job 4's loss: Night Hunt (60 stamina), chosen on the select screen, sends three night wolves
     /// the hero cannot beat; when it falls the fail screen shows two pieces of advice as
     /// FailMessage.csv names them (the souls the hero can link, then skills), and the skills advice leads back to the city, to the hero's skill tab, with
-    /// no record of the level. The 40 stamina left can't pay Night Hunt again (energy_7).
+    /// no record of the level. The 40 stamina left can't pay Night Hunt again (energy_7), and
+    /// nothing sent on the way, the lost battle's details among it, is left waiting for an answer.
     /// </summary>
     static void LoseNightHunt()
     {
@@ -278,6 +279,7 @@ public class JobsBattleTests
         Assert.True(MainCity.StepUntil(() => !confirm.gameObject.activeInHierarchy));
         Assert.True(LevelLogicManage.instance.IsMainCity() && !MainThread.instance.roomManager.isChangeing);
         Assert.Equal(40, RoleEnergyAgent.CurValue);
+        Assert.True(MainCity.StepUntil(() => Singleton<LoadingMgr>.Instance.ListenNum == 0), "the lost battle's details were left waiting for an answer");
     }
 
     /// <summary>

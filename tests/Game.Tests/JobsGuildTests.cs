@@ -373,8 +373,9 @@ public class JobsGuildTests
     /// Job 29, the guild boss: in a guild open to all, joined, the impeachment of its leader,
     /// started by Bob, is agreed to (the votes 1/3, then 2/3). Before the boss's hours today's boss
     /// is not open; in them, with 30% of its life left, it is challenged from the guild's bosses:
-    /// its level is entered and the boss killed; back in the city the challenge's contribution is
-    /// shown and given, and the kill's rewards, the last shot's with them, are claimed into the bag.
+    /// its level is entered and the boss killed; back in the city, with nothing left waiting for an
+    /// answer, the challenge's contribution is shown and given, and the kill's rewards, the last
+    /// shot's with them, are claimed into the bag.
     /// The guild war's map shows the week's battle won against the Tigers (120 to 90 points).
     /// </summary>
     static void GuildBoss()
@@ -417,6 +418,7 @@ public class JobsGuildTests
         GuildUIReward reward = null;
         Assert.True(MainCity.StepUntil(() => (reward = MainCity.Shown<GuildUIReward>("GuildReward")) != null && LevelLogicManage.instance.IsMainCity(), 90), "the boss was not killed and the challenge's reward not shown");
         Assert.Equal(new[] { "30221|20" }, reward.m_rewardList);
+        Assert.True(MainCity.StepUntil(() => Singleton<LoadingMgr>.Instance.ListenNum == 0), "a request of the fight was left waiting for an answer");
         Assert.Equal(20, NGUIManager.instance.gameGuildAgent.m_guildInfo.contribute);
         MainCity.Click(reward.m_btnReward.gameObject);
         UIGetRewardTip tip = null;

@@ -272,7 +272,8 @@ public class JobsProfileTests
     /// gift; with nobody left, the one-key gift is caught with its text. The gift tab lists the
     /// two gifts sent; taking one brings its reward's stamina (reward.csv's friendGift: 2) and
     /// leaves 19 of the day's 20. The find tab recommends the two players who are no friends, and
-    /// the search window finds one by name and none by an unknown name (its text). Alice is removed through her check window. The requests tab lists the two requests
+    /// a request sent to Dave takes him off the list, with nothing left waiting for an answer; the
+    /// search window finds one by name and none by an unknown name (its text). Alice is removed through her check window. The requests tab lists the two requests
     /// sent to the player: Carol's accepted makes her a friend, Dave's refused leaves the tab empty.
     /// </summary>
     static void Friends()
@@ -303,6 +304,8 @@ public class JobsProfileTests
         UIFriendPanelFound find = social.m_findFriend;
         System.Func<string> found = () => string.Join(",", find.m_gridObject.GetComponentsInChildren<UIFriendItemFound>().Select(f => f.m_name.text));
         Assert.True(MainCity.StepUntil(() => found() == "Carol,Dave"), "no players were recommended");
+        MainCity.Click(find.m_gridObject.GetComponentsInChildren<UIFriendItemFound>()[1].m_requestBtn.gameObject);
+        Assert.True(MainCity.StepUntil(() => found() == "Carol" && Singleton<LoadingMgr>.Instance.ListenNum == 0), "the friend request to Dave was left waiting for an answer");
         UIFriendPanelSearch search = find.m_sreachWindow.GetComponent<UIFriendPanelSearch>();
         MainCity.Click(find.m_sreachBtn.gameObject);
         Assert.True(search.gameObject.activeSelf);

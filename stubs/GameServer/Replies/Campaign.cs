@@ -62,8 +62,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A lost battle's details, sent before the next level is entered: the client waits for no
-        /// answer.
+        /// A lost battle's details, sent before the next level is entered: it gets no answer, and
+        /// protocolFilter.csv lists it so the client waits for none.
         /// </summary>
         [Reply(MODULE_BARRIER.COMMAND_BATTLE_LOST, GameTcpServer.BarrierModule)]
         static void BattleLost(GameTcpServer.Connection con, Packet request)

@@ -73,8 +73,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The registration for near players cancelled on leaving the city: the client waits for no
-        /// answer.
+        /// The registration for near players cancelled on leaving the city: it gets no answer, and
+        /// protocolFilter.csv lists it so the client waits for none.
         /// </summary>
         [Reply((int)SocketCmd.NEAR_PLAYER_CANCEL, (int)AuthType.VALIDATED)]
         static void CancelNearPlayers(GameTcpServer.Connection con, Packet request)

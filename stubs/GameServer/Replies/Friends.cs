@@ -192,8 +192,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A friend request ({friendIdList}): the other player answers it, not the player; the
-        /// client waits for no answer.
+        /// A friend request ({friendIdList}): the other player answers it, not the player; it gets
+        /// no answer, and protocolFilter.csv lists it so the client waits for none.
         /// </summary>
         [Reply((int)MSG_OPCODE.FRIENDS_REQUESTADD, Module)]
         static void RequestAdd(GameTcpServer.Connection con, Packet request)
