@@ -11,7 +11,14 @@ public class JobsPvpTests
     [Fact]
     public void TheStaminaPackIsBoughtWithGoldAndUsedForEnergyAndALowCutBringsLittleEnergy()
     {
-        MainCity.RunAt(typeof(JobsPvpTests), nameof(Stamina), "13:00");
+        // player.json's player (100 stamina at VIP 0, whose max is 120) whose stamina last changed
+        // 17 min 40 s before the servers' 13:00 (energy.lastValueTime): two points (one each 6 min,
+        // StaminaConfig.csv) are due at the login and the third at 13:00:20.
+        GameServer.PlayerState player = GameServer.PlayerState.Load(System.IO.Path.Combine(System.AppContext.BaseDirectory, "player.json"));
+        player.Json.getJSONObject("energy").put("lastValueTime", GameServer.Clock.Millis(System.DateTime.Today.AddHours(13).AddSeconds(-(2 * 360 + 340))));
+        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stamina-" + System.Guid.NewGuid().ToString("N") + ".json");
+        System.IO.File.WriteAllText(file, player.Json.ToString());
+        MainCity.RunWithPlayerAt(typeof(JobsPvpTests), nameof(Stamina), file, "13:00");
     }
 
     [Fact]
@@ -60,6 +67,8 @@ public class JobsPvpTests
     }
 
     /// <summary>
+    /// The city shows the two points the servers gave back since the stamina last changed, counts
+    /// the third itself, and keeps it at the servers' next answer once their clock has it too.
     /// The energy "+" of the main city opens the stamina pack with the server's price and buys
     /// left; a buy pays the gold and brings the pack, the next price and one buy less; using the
     /// pack brings its 60 energy, which the city shows. At 13:00 the war studio's cut-energy tile
@@ -69,6 +78,10 @@ public class JobsPvpTests
     static void Stamina()
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
+        Assert.True(MainCity.StepUntil(() => city.label_energy.text == "102/120"), "the city did not show the points given back");
+        Assert.True(MainCity.StepUntil(() => city.label_energy.text == "103/120", 30), "the city did not count the next point");
+        // Game time runs ahead of the servers' clock in the tests: the next answer once it is past the point too.
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime() > System.DateTime.Today.AddHours(13).AddSeconds(21), 30), "the servers' clock did not pass the point");
         MainCity.Click(city.button_addEnergy.gameObject);
         UIManualAgent agent = MainThread.instance.nguiManager.manualAgent;
         Assert.True(MainCity.StepUntil(() => agent.manualPanel != null && agent.manualPanel.gameObject.activeSelf
@@ -83,8 +96,8 @@ public class JobsPvpTests
         Assert.Equal("[f8e9bb]1个", panel.nowHaveNumText.text);
 
         MainCity.Click(panel.button_use.gameObject);
-        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == 160), "the pack's energy did not come");
-        Assert.True(MainCity.StepUntil(() => city.label_energy.text == "[7ed259]160[-]/120"), "the city did not show the energy");
+        Assert.True(MainCity.StepUntil(() => RoleEnergyAgent.CurValue == 163), "the pack's energy did not come");
+        Assert.True(MainCity.StepUntil(() => city.label_energy.text == "[7ed259]163[-]/120"), "the city did not show the energy");
         Assert.Equal(0, GameData.instance.summoner.bag.GetItemByID("30017"));
 
         panel.ClosePanelImmediate();
@@ -92,10 +105,10 @@ public class JobsPvpTests
 
         UIPaneCutEnergy cut = OpenCutEnergy(city);
         Assert.EndsWith("18:00-20:00", cut.m_time.text);
-        Cut(cut, 1000000, "100", "5", 165);
+        Cut(cut, 1000000, "100", "5", 168);
         MainCity.Click(cut.m_start.gameObject);
         Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("energy_cut_over"))), "a second cut in the window was not refused");
-        Assert.Equal(165, RoleEnergyAgent.CurValue);
+        Assert.Equal(168, RoleEnergyAgent.CurValue);
     }
 
     /// <summary>

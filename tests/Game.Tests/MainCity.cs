@@ -45,6 +45,23 @@ public static class MainCity
     }
 
     /// <summary>
+    /// Runs the static method scenario of testClass inside a freshly booted game whose servers'
+    /// stand-in starts from playerFile with its clock at clock.
+    /// </summary>
+    public static void RunWithPlayerAt(Type testClass, string scenario, string playerFile, string clock)
+    {
+        Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", playerFile);
+        try
+        {
+            RunAt(testClass, scenario, clock);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", null);
+        }
+    }
+
+    /// <summary>
     /// Runs the scenario with the setting variable set to value for its start, cleared after.
     /// </summary>
     static void RunWith(string variable, string value, Type testClass, string scenario)

@@ -34,7 +34,7 @@ namespace GameServer
             int energy = Energy(request.jsonObj.getString("barrierId"));
             lock (con.State)
             {
-                if (con.State.Json.getJSONObject("summoner").getInt("staminaNums") < energy)
+                if (Stamina.Current(con) < energy)
                 {
                     con.Refuse(request, NoEnergyToEnter);
                     return;
@@ -90,7 +90,7 @@ namespace GameServer
                 JSONObject stars = barriers.getJSONObject("barriers");
                 int energy = Energy(level) * time;
                 int code = time < 1 || !stars.has(level) || stars.getInt(level) < 3 || !sweep.getJSONObject("levels").has(level) ? NotSweepable
-                    : con.State.Json.getJSONObject("summoner").getInt("staminaNums") < energy ? NoEnergyToSweep
+                    : Stamina.Current(con) < energy ? NoEnergyToSweep
                     : !Items.Pay(con, new JSONObject().put(sweep.getString("ticket"), time)) ? NoTicket : 0;
                 if (code != 0)
                 {

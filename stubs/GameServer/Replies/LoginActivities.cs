@@ -103,7 +103,7 @@ namespace GameServer
             lock (con.State)
                 Meal(con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO"));
             JSONObject init = (JSONObject)con.State.Part("activityInit");
-            init.getJSONObject("staminActiVO").put("count", ((JSONObject)con.State.Part("summoner")).getInt("staminaNums"));
+            init.getJSONObject("staminActiVO").put("count", GameServer.Stamina.Current(con));
             return init;
         }
 
@@ -154,7 +154,7 @@ namespace GameServer
                     con.Refuse(request, GameTcpServer.Refused);
                     return;
                 }
-                summoner.put("staminaNums", summoner.getInt("staminaNums") + int.Parse(PlayerState.Table("Data/Config/StaminaConfig.csv")[9][3]));
+                summoner.put("staminaNums", GameServer.Stamina.Current(con) + int.Parse(PlayerState.Table("Data/Config/StaminaConfig.csv")[9][3]));
                 meal.put("frame", Frame());
                 meal.put("drawStatus", 2);
                 content.put("count", summoner.getInt("staminaNums"));

@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the stamina pack of the shop (module 44: one goods, buy one
 // item), which the main city's energy "+" opens, from the stamina part of the player state; using
 // a stamina item (module 55) and the energy-cutting game (module 4), which bring energy (the
-// summoner's staminaNums).
+// summoner's staminaNums), and the energy that comes back over time.
 namespace GameServer
 {
     static class Stamina
@@ -80,13 +80,43 @@ namespace GameServer
         const string Energy = "30017";
 
         /// <summary>
-        /// Adds energy to the summoner and pushes the current stamina ({value, times}, -1 of
-        /// module 4, as RoleEnergyAgent reads it); the caller holds the lock.
+        /// The summoner's stamina brought up to the servers' clock, as the client counts it
+        /// (RoleEnergyAgent.UpdateEnergy): below the VIP level's maxEnergy (VipConfig.csv) each
+        /// whole interval (StaminaConfig.csv's seventh row, seconds) since energy.lastValueTime
+        /// gives the points of its second row, up to that max, and lastValueTime moves on by those
+        /// intervals; at the max, or with no lastValueTime yet (0), the interval starts now.
+        /// </summary>
+        internal static int Current(GameTcpServer.Connection con)
+        {
+            lock (con.State)
+            {
+                JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                JSONObject energy = con.State.Json.getJSONObject("energy");
+                var config = PlayerState.Table("Data/Config/StaminaConfig.csv");
+                int max = 0;
+                foreach (string[] row in PlayerState.Table("Data/Config/VipConfig.csv"))
+                    if (row[0] == summoner.getInt("vip").ToString())
+                        max = int.Parse(row[3]);
+                long interval = int.Parse(config[6][3]) * 1000L, last = energy.getLong("lastValueTime"), now = Clock.Millis(Clock.Now);
+                long intervals = last == 0 ? 0 : (now - last) / interval;
+                int value = summoner.getInt("staminaNums");
+                if (value < max)
+                    summoner.put("staminaNums", (int)System.Math.Min(max, value + intervals * int.Parse(config[1][3])));
+                energy.put("lastValueTime", last == 0 || summoner.getInt("staminaNums") >= max ? now : last + intervals * interval);
+                return summoner.getInt("staminaNums");
+            }
+        }
+
+        /// <summary>
+        /// Adds energy to the summoner, its interval starting anew (the client counts from the
+        /// push), and pushes the current stamina ({value, times}, -1 of module 4, as
+        /// RoleEnergyAgent reads it); the caller holds the lock.
         /// </summary>
         internal static void AddEnergy(GameTcpServer.Connection con, int energy)
         {
             JSONObject summoner = con.State.Json.getJSONObject("summoner");
-            summoner.put("staminaNums", summoner.getInt("staminaNums") + energy);
+            summoner.put("staminaNums", Current(con) + energy);
+            con.State.Json.getJSONObject("energy").put("lastValueTime", Clock.Millis(Clock.Now));
             var current = new JSONObject();
             current.put("value", summoner.getInt("staminaNums"));
             current.put("times", con.State.Json.getJSONObject("energy").getInt("times"));

@@ -11,6 +11,7 @@ namespace GameServer
         static void Login(GameTcpServer.Connection con, Packet request)
         {
             con.State = con.State.Account(request.jsonObj.optString("userid"));
+            Stamina.Current(con);
             con.Send(request.cmdid, request.module, null);
             con.Send((int)ServerMessageCode.SUMMONER, (byte)ProtocolCode.REQUEST, con.State.Part("summoner"));
             con.Send(2, 2, new JSONObject());
@@ -97,6 +98,7 @@ namespace GameServer
         [Reply(1, 4)]
         static void CurrentEnergy(GameTcpServer.Connection con, Packet request)
         {
+            Stamina.Current(con);
             JSONObject energy = (JSONObject)con.State.Part("energy");
             JSONObject summoner = (JSONObject)con.State.Part("summoner");
             var content = new JSONObject();
