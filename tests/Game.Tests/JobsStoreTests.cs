@@ -354,6 +354,7 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => online[0].onlineItemBarTimeLabel.text.StartsWith("00:04:")), "the first online period did not count from the login");
         Assert.False(online[0].requestRewardButton.gameObject.activeSelf);
         Assert.False(online[0].hasRequestLabel.gameObject.activeInHierarchy || online[0].requestLabel.gameObject.activeInHierarchy, "the counting period showed a claim label");
+        Assert.False(online[0].requestRewardButtonSprite.isActiveAndEnabled, "the counting period showed the claim button's background");
 
         UIActivity7DaysItemBar[] days = hub.activityPanel.days7Panel.GetComponentsInChildren<UIActivity7DaysItemBar>(true);
         MainCity.Click(days[0].requestButton.gameObject);
@@ -427,6 +428,7 @@ public class JobsStoreTests
         UIActivityStaminaPanel meal = hub.activityPanel.staminaPanel;
         Assert.True(meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf);
         Assert.False(meal.requestRewardLabel.gameObject.activeInHierarchy || meal.hasRequstRewardLabel.gameObject.activeInHierarchy, "the meal's claim labels showed beside the greyed button");
+        Assert.False(meal.requestRewardButtonSprite.isActiveAndEnabled, "the meal's claim button background showed beside the greyed button");
         MainCity.Click(meal.disableRequestButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted(StrUtil.GetStr("领取时间没到！"))), "the meal's tap before its hours showed no hint");
         MainCity.Drop();
@@ -439,9 +441,10 @@ public class JobsStoreTests
         Assert.True(MainCity.StepUntil(() => meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, 25), "the meal's frame did not open");
         int stamina = GameData.instance.summoner.energy.GetValue();
         Assert.Equal(stamina.ToString(), meal.currentStamina.text);
+        Assert.True(meal.requestRewardButtonSprite.isActiveAndEnabled && meal.requestRewardLabel.gameObject.activeInHierarchy, "the meal's claim button showed without its background or label");
         MainCity.Click(meal.requestRewardButton.gameObject);
         Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.energy.GetValue() == stamina + 100 && meal.hasRequstRewardLabel.gameObject.activeSelf), "the meal was not had");
-        Assert.True(meal.hasRequstRewardLabel.gameObject.activeInHierarchy && !meal.requestRewardLabel.gameObject.activeInHierarchy, "the meal's claimed mark did not show");
+        Assert.True(meal.hasRequstRewardLabel.gameObject.activeInHierarchy && !meal.requestRewardLabel.gameObject.activeInHierarchy && !meal.requestRewardButtonSprite.isActiveAndEnabled, "the meal's claimed mark did not show on the button without its background");
         hub.ClosePanelImmediate();
     }
 
