@@ -347,6 +347,7 @@ public class JobsStoreTests
         MainCity.Click(levels[1].requestRewardButton.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41002") > 0 && !levels[1].requestRewardButton.isEnabled), "the second level gift did not pay");
         closeTip();
+        Assert.False(levels[2].requestRewardButtonLabel.gameObject.activeInHierarchy || levels[2].requestRewardButtonSprite.isActiveAndEnabled, "the level not reached showed the claim button's label or background");
         MainCity.Click(levels[2].btnCantGet.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Reach level 15 to claim this gift.")), "a level not reached was not refused");
 
