@@ -485,6 +485,32 @@ public class JobsStoreTests
     }
 
     [Fact]
+    public void TheStaminaMealClaimedAfterItsFrameIsRefusedAndItsClaimHides()
+    {
+        // The servers' clock 15 seconds before the end of the stamina meal's first frame (14:00).
+        MainCity.RunAt(typeof(JobsStoreTests), nameof(StaminaMealAtItsEnd), "13:59:45");
+    }
+
+    /// <summary>
+    /// Job 19, the stamina meal at its frame's end: the hub shows its claim; the connection drops,
+    /// and the claim, still on screen, tapped after the frame's end reconnects ("Reconnected.") and
+    /// is refused with its text, and the claim gives way to the greyed button.
+    /// </summary>
+    static void StaminaMealAtItsEnd()
+    {
+        UIPanelOperatingActivities hub = MainCity.OpenEventsHub((UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY));
+        UIActivityStaminaPanel meal = hub.activityPanel.staminaPanel;
+        Assert.True(meal.requestRewardButton.gameObject.activeSelf && !meal.disableRequestButton.gameObject.activeSelf, "the meal's claim did not show in its frame");
+        MainCity.Drop();
+        Assert.True(MainCity.StepUntil(() => MainThread.instance.net.GetConnectionState() != NetCore.SocketClient.EState.Connected), "the connection did not drop");
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime().Hour == 14, 30), "the meal's frame did not end");
+        MainCity.Click(meal.requestRewardButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Reconnected.") && MainCity.Hinted("The stamina meal cannot be had now.")), "the late claim was not refused after a reconnect");
+        Assert.True(MainCity.StepUntil(() => meal.disableRequestButton.gameObject.activeSelf && !meal.requestRewardButton.gameObject.activeSelf, 5), "the meal's claim stayed after its frame");
+        hub.ClosePanelImmediate();
+    }
+
+    [Fact]
     public void AFreeDrawShowsWhatWasDrawn()
     {
         MainCity.Run(typeof(JobsStoreTests), nameof(LuckyDraw));

@@ -139,7 +139,8 @@ namespace GameServer
         /// <summary>
         /// The stamina meal while it is to be had (Meal 1): the summoner's stamina grows by the
         /// meal (StaminaConfig.csv's tenth row) and the meal is had (2) in this frame; the answer
-        /// is the stamina and that state. Any other time is refused.
+        /// is the stamina and that state. Any other time is refused, the state kept as last sent, so
+        /// that the watcher (AtLogin) pushes the new one.
         /// </summary>
         [Reply((int)NetCore.CmdServerID.Stamina, (int)SObject.Module.ActivityModule)]
         static void Stamina(GameTcpServer.Connection con, Packet request)
@@ -149,8 +150,10 @@ namespace GameServer
             {
                 JSONObject meal = con.State.Json.getJSONObject("activityInit").getJSONObject("staminActiVO");
                 JSONObject summoner = con.State.Json.getJSONObject("summoner");
+                int sent = meal.getInt("drawStatus");
                 if (Meal(meal) != 1)
                 {
+                    meal.put("drawStatus", sent);
                     con.Refuse(request, GameTcpServer.Refused);
                     return;
                 }
