@@ -14,11 +14,8 @@ public class JobsPvpTests
         // player.json's player (100 stamina at VIP 0, whose max is 120) whose stamina last changed
         // 17 min 40 s before the servers' 13:00 (energy.lastValueTime): two points (one each 6 min,
         // StaminaConfig.csv) are due at the login and the third at 13:00:20.
-        GameServer.PlayerState player = GameServer.PlayerState.Load(System.IO.Path.Combine(System.AppContext.BaseDirectory, "player.json"));
-        player.Json.getJSONObject("energy").put("lastValueTime", GameServer.Clock.Millis(System.DateTime.Today.AddHours(13).AddSeconds(-(2 * 360 + 340))));
-        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stamina-" + System.Guid.NewGuid().ToString("N") + ".json");
-        System.IO.File.WriteAllText(file, player.Json.ToString());
-        MainCity.RunWithPlayerAt(typeof(JobsPvpTests), nameof(Stamina), file, "13:00");
+        string file = MainCity.PlayerFile("stamina", json => json.getJSONObject("energy").put("lastValueTime", GameServer.Clock.Millis(System.DateTime.Today.AddHours(13).AddSeconds(-(2 * 360 + 340)))));
+        MainCity.RunWithPlayer(typeof(JobsPvpTests), nameof(Stamina), file, "13:00");
     }
 
     [Fact]

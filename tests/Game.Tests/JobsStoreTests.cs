@@ -274,10 +274,7 @@ public class JobsStoreTests
     public void AtVip2ThePlanBoughtInTheHubCountsForEveryConsumeRowInTheSameVisit()
     {
         // player.json's player at VIP 2 (the plan's) with 1200 diamonds (the plan costs 1000).
-        GameServer.PlayerState player = GameServer.PlayerState.Load(System.IO.Path.Combine(System.AppContext.BaseDirectory, "player.json"));
-        player.Json.getJSONObject("summoner").put("vip", 2).put("goldNums", "10000,1200");
-        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vip2-" + System.Guid.NewGuid().ToString("N") + ".json");
-        System.IO.File.WriteAllText(file, player.Json.ToString());
+        string file = MainCity.PlayerFile("vip2", json => json.getJSONObject("summoner").put("vip", 2).put("goldNums", "10000,1200"));
         MainCity.RunWithPlayer(typeof(JobsStoreTests), nameof(PlanCountsForEveryConsumeRow), file);
     }
 

@@ -32,44 +32,40 @@ public static class MainCity
     /// </summary>
     public static void RunAt(Type testClass, string scenario, string clock)
     {
-        RunWith("GAME_SERVER_CLOCK", clock, testClass, scenario);
+        RunWith("GAME_SERVER_CLOCK", clock, () => Run(testClass, scenario));
     }
 
     /// <summary>
     /// Runs the static method scenario of testClass inside a freshly booted game whose servers'
-    /// stand-in starts from playerFile instead of player.json.
+    /// stand-in starts from playerFile instead of player.json, with its clock at clock if given.
     /// </summary>
-    public static void RunWithPlayer(Type testClass, string scenario, string playerFile)
+    public static void RunWithPlayer(Type testClass, string scenario, string playerFile, string clock = null)
     {
-        RunWith("MAIN_CITY_PLAYER", playerFile, testClass, scenario);
+        RunWith("MAIN_CITY_PLAYER", playerFile, () => RunWith("GAME_SERVER_CLOCK", clock, () => Run(testClass, scenario)));
     }
 
     /// <summary>
-    /// Runs the static method scenario of testClass inside a freshly booted game whose servers'
-    /// stand-in starts from playerFile with its clock at clock.
+    /// A copy of player.json, changed by change, in a file of its own (named from name) for
+    /// RunWithPlayer.
     /// </summary>
-    public static void RunWithPlayerAt(Type testClass, string scenario, string playerFile, string clock)
+    public static string PlayerFile(string name, Action<JSONObject> change)
     {
-        Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", playerFile);
-        try
-        {
-            RunAt(testClass, scenario, clock);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("MAIN_CITY_PLAYER", null);
-        }
+        GameServer.PlayerState player = GameServer.PlayerState.Load(Path.Combine(AppContext.BaseDirectory, "player.json"));
+        change(player.Json);
+        string file = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(file, player.Json.ToString());
+        return file;
     }
 
     /// <summary>
-    /// Runs the scenario with the setting variable set to value for its start, cleared after.
+    /// Runs run with the setting variable set to value for its start, cleared after.
     /// </summary>
-    static void RunWith(string variable, string value, Type testClass, string scenario)
+    static void RunWith(string variable, string value, Action run)
     {
         Environment.SetEnvironmentVariable(variable, value);
         try
         {
-            Run(testClass, scenario);
+            run();
         }
         finally
         {
