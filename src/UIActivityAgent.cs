@@ -290,6 +290,7 @@ public class UIActivityAgent
                     break;
             }
             UIActivityManager.Instance.activityPanelData.currentStaminaState = state;
+            UIActivityManager.Instance.activityPanelData.currentStaminaValue = stamina;
 
             UIActivityManager.Instance.SetStaminaState(state);
         }

@@ -123,7 +123,7 @@ public class UIActivityPanel : MonoBehaviour
 	{
 		if(staminaPanel != null)
 		{
-			staminaPanel.SetRequestState(getState);
+			staminaPanel.SetData(mPanelData.staminaData);
 		}
 	}
 	

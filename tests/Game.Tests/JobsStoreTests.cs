@@ -418,7 +418,7 @@ public class JobsStoreTests
     /// Job 19, the stamina meal (the hub's activity panel): before its frame it is not to be had
     /// and its tap shows the hint; the connection drops, and the hub opened again reconnects
     /// ("Reconnected.") with the meal still not to be had; as the frame opens it is, and its claim
-    /// gives the meal's stamina and the meal is had.
+    /// gives the meal's stamina, which the meal's own label shows, and the meal is had.
     /// </summary>
     static void StaminaMeal(UIPanelMainCity city)
     {
@@ -442,6 +442,7 @@ public class JobsStoreTests
         Assert.True(meal.requestRewardButtonSprite.isActiveAndEnabled && meal.requestRewardLabel.gameObject.activeInHierarchy, "the meal's claim button showed without its background or label");
         MainCity.Click(meal.requestRewardButton.gameObject);
         Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.energy.GetValue() == stamina + 100 && meal.hasRequstRewardLabel.gameObject.activeSelf), "the meal was not had");
+        Assert.Equal((stamina + 100).ToString(), meal.currentStamina.text);
         Assert.True(meal.hasRequstRewardLabel.gameObject.activeInHierarchy && !meal.requestRewardLabel.gameObject.activeInHierarchy && !meal.requestRewardButtonSprite.isActiveAndEnabled, "the meal's claimed mark did not show on the button without its background");
         hub.ClosePanelImmediate();
     }
