@@ -34,8 +34,9 @@ public class JobsRosterTests
     }
 
     /// <summary>
-    /// The city shows the team's power (10); the summonerHall icon opens the hall: three heroes with
-    /// their power, the Mage locked. An empty main slot is refused with its text, as is the Mage's
+    /// The city shows the team's power (10) and no confirm box; the summonerHall icon opens the hall:
+    /// its hero models shown, three heroes with their power, the Mage locked. An empty main slot is
+    /// refused with its text, as is the Mage's
     /// unlock with 5 of his 10 tokens (the draw brings the rest: JobsStoreTests); the Mage's, the
     /// Swordsman's and the Archer's details show their first skill's tip, a tap on another skill that
     /// one's; the detail's lineup button puts the Swordsman back and the Archer beside him, and leaving
@@ -48,10 +49,12 @@ public class JobsRosterTests
     {
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
         Assert.Equal("10", city.label_capacity.text);
+        Assert.False(NGUIManager.instance.hintPanel.comfirmManager.gameObject.activeInHierarchy, "a confirm box stands open in the city");
         MainCity.Click(city.GetIcon(SystemManager.SystemEnum.summonerHall).button.gameObject);
         UIPanelSummonerHallNewTwo hall = null;
         Assert.True(MainCity.StepUntil(() => (hall = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) as UIPanelSummonerHallNewTwo) != null
             && hall.m_listRank.Count == 3 && !hall.IsHandleing()), "the hero hall did not open with the roster");
+        Assert.True(hall.m_mods.gameObject.activeInHierarchy, "the hall hides its hero models");
         Assert.Equal(new[] { "10", "30", "41" }, new[] { "101", "102", "103" }.Select(id => HallItem(hall, id).labPoint.text));
         Assert.True(HallItem(hall, "103").sprLock.gameObject.activeSelf, "the Mage is not shown locked");
         Assert.Equal("Swordsman", hall.m_arrayContainer[0].lab_name.text);
