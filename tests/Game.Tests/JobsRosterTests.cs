@@ -54,7 +54,7 @@ public class JobsRosterTests
         UIPanelSummonerHallNewTwo hall = null;
         Assert.True(MainCity.StepUntil(() => (hall = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_SUMMONER) as UIPanelSummonerHallNewTwo) != null
             && hall.m_listRank.Count == 3 && !hall.IsHandleing()), "the hero hall did not open with the roster");
-        Assert.True(hall.m_mods.gameObject.activeInHierarchy, "the hall hides its hero models");
+        Assert.True(MainCity.StepUntil(() => hall.m_mods.gameObject.activeInHierarchy && hall.m_mods.HaveModelShowing()), "the hall shows no hero models");
         Assert.Equal(new[] { "10", "30", "41" }, new[] { "101", "102", "103" }.Select(id => HallItem(hall, id).labPoint.text));
         Assert.True(HallItem(hall, "103").sprLock.gameObject.activeSelf, "the Mage is not shown locked");
         Assert.Equal("Swordsman", hall.m_arrayContainer[0].lab_name.text);
