@@ -62,7 +62,7 @@ public class AIListenerSkill : AIListenerBase
                     m_curSkillType = 2;
             }
         }
-        else if (curSkill == m_curSkill && m_curSkillId == m_beginSkillId)
+        else if (curSkill == m_curSkill && m_beginSkillId != null && m_curSkillId == m_beginSkillId)
         {
             m_beginSkillId = null;
         }
