@@ -80,7 +80,7 @@ public class ActivityBindMobil : ActivityPageBase
 
     void updateBindMobile()
     {
-        m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.BindMobile, true);
+        m_panel.hiddenPage(UIPanelOperatingActivities.ActivitiesType.BindMobile, ownTel);
     }
 
     void doRequest()

@@ -273,14 +273,15 @@ public class JobsStoreTests
     [Fact]
     public void AtVip2ThePlanBoughtInTheHubCountsForEveryConsumeRowInTheSameVisit()
     {
-        // player.json's player at VIP 2 (the plan's) with 1200 diamonds (the plan costs 1000).
-        string file = MainCity.PlayerFile("vip2", json => json.getJSONObject("summoner").put("vip", 2).put("goldNums", "10000,1200"));
+        // player.json's player at VIP 2 (the plan's) with 1200 diamonds (the plan costs 1000), and no phone bound.
+        string file = MainCity.PlayerFile("vip2", json => { json.getJSONObject("summoner").put("vip", 2).put("goldNums", "10000,1200"); json.getJSONObject("activities").put("ownTel", false); });
         MainCity.RunWithPlayer(typeof(JobsStoreTests), nameof(PlanCountsForEveryConsumeRow), file);
     }
 
     /// <summary>
     /// Job 19, the consume rows (hub tab 7): the investment plan bought in the hub (1000 diamonds)
     /// counts, in the same visit, for the 1000 row as for the 40 one, and the 1000 row's claim pays.
+    /// With no phone bound, the phone binding tab (17) shows.
     /// </summary>
     static void PlanCountsForEveryConsumeRow()
     {
@@ -289,6 +290,7 @@ public class JobsStoreTests
         UIPanelOperatingActivities hub = MainCity.OpenEventsHub(city);
         MainCity.StepUntil(() => false, 1);
         List<UIItemEx> tabs = hub.m_gopItemGruop.m_itemExList;
+        Assert.True(tabs[(int)UIPanelOperatingActivities.ActivitiesType.BindMobile].gameObject.activeSelf, "with no phone bound the binding tab did not show");
         MainCity.Click(tabs[(int)UIPanelOperatingActivities.ActivitiesType.InvestReward].gameObject);
         MainCity.StepUntil(() => false, 1);
         MainCity.Click(hub.m_pgeActivityInvestment.m_btnBuyInvestment.gameObject);
