@@ -221,6 +221,7 @@ public class ActivityFeedLL : UIPanelBase
             topCantClick.gameObject.SetActive(false);
         }
         feedResultUpdate(feedResult);
+        feedResult = null;
 
 
     }
@@ -399,6 +400,11 @@ public class ActivityFeedLL : UIPanelBase
         CancelInvoke("backshowluoluo");
         CancelInvoke("tweenGet");
         CancelInvoke("laterShowFeedResult");
+        if (feedResult != null)
+        {
+            feedResultUpdate(feedResult, false);
+            feedResult = null;
+        }
         if (topCantClick != null)
         {
             topCantClick.gameObject.SetActive(false);
