@@ -61,7 +61,7 @@ public class AnimController : Controller
                         break;
                 }
                 if (m_playMode == 0)
-                    m_playTimeLen = m_animState.length * m_animState.speed;
+                    m_playTimeLen = m_animState.speed != 0 ? m_animState.length / m_animState.speed : m_animState.length;
                 m_lastPlayTime = MainTime.instance.timePass;
             }
             
