@@ -90,6 +90,7 @@ public class AssemblerRole : BaseRole
 		m_isCanAttack = true;
 		m_isCanRotate = true;
 		m_isAddHatredWhenHurt = true;
+		m_hasSetPatrol = false;
     }
 
     public override void Free()
