@@ -591,15 +591,14 @@ public class AutoPlayLogicNormal : AutoPlayLogic
 
     Vector3 FindNextPoint(Vector3 selfPos)
     {
-        // The index advances on every call, not on arrival, so waypoints can be skipped. Once it
-        // reaches the last point it stays there and the patrol does not loop.
-        m_wayIndex++;
-        if (m_wayIndex >= m_wayPoints.Count)
-        {
-            m_wayIndex = m_wayPoints.Count - 1;
-        }
-
+        // The index advances only on arrival at the current point. Once it reaches the last point
+        // it stays there and the patrol does not loop.
         Vector3 desPos = m_wayPoints[m_wayIndex];
+        if (GetDistance(selfPos, desPos) <= 1 && m_wayIndex < m_wayPoints.Count - 1)
+        {
+            m_wayIndex++;
+            desPos = m_wayPoints[m_wayIndex];
+        }
         return desPos;
     }
 }
@@ -711,13 +710,12 @@ public class AutoPlayManage
             m_curArea = area;
             m_areaPos = area.Center;
             m_checkOnCenter = checkOnCenter;
-            // When the id is not found, m_hasAreaPos keeps its previous value, so GetGoArea can
-            // return true with a null area.
             m_hasAreaPos = true;
         }
         else
         {
             m_curArea = null;
+            m_hasAreaPos = false;
             Debuger.LogError("挂机找不到区域id=" + areaId);
         }
     }
