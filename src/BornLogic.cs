@@ -364,6 +364,13 @@ public class BornLogicObstacles : BornLogicBase
             }
         }
     }
+
+    protected override void UpdateBornState()
+    {
+        if (m_obstacles.m_model != null)
+            m_obstacles.m_model.transform.localPosition = m_initPos;
+        SetState(State.BornWaitAnimation);
+    }
 }
 
 public class BornLogicRole : BornLogicBase
@@ -391,9 +398,9 @@ public class BornLogicRole : BornLogicBase
 
     protected override void UpdateEffectCreate()
     {
-        // The Skill path is taken only when bornAnimation is empty.
+        // The Skill path is taken only when bornAnimation is set.
         if (m_bornData.bornType == RolePrototype.BornType.Skill &&
-            string.IsNullOrEmpty(m_bornData.bornAnimation))
+            !string.IsNullOrEmpty(m_bornData.bornAnimation))
         {
             m_role.skillAgent.ForceSkill(m_bornData.bornAnimation, null, null, true, false,
                 null);
