@@ -18,7 +18,8 @@ public class BuffBaTi : Buff
         string[] strArray = xq.Split('|');
         if (strArray.Length != 0)
         {
-            int.TryParse(strArray[0], out hurttype);
+            if (!int.TryParse(strArray[0], out hurttype))
+                hurttype = 1;
         }
         if (strArray.Length > 1)
         {
