@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// 血量触发状态管理
@@ -96,9 +97,8 @@ public class BuffHPTriggerMgr
                 return;
             }
 
-            // The key for the highest level is the count minus one, which holds only if levels are
-            // removed in order from the top.
-            int finalIndex = m_triggerBuffsDict.Count - 1;
+            // The key for the highest level is the largest key, since keys may have gaps.
+            int finalIndex = m_triggerBuffsDict.Keys.Max();
 
             if (m_triggerBuffsDict.ContainsKey(finalIndex))
             {
