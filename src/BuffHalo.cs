@@ -39,17 +39,17 @@ public class BuffHalo : Buff
 
         m_triggerSelfBuffId = value[0];
 
-        // Runs before the assignment below, so it only acts on the field's previous value.
+        m_triggerOtherBuffId = value[1];
+
+        // "-1" or an empty value means no buff for others.
         if (string.IsNullOrEmpty(m_triggerOtherBuffId) || m_triggerOtherBuffId == "-1")
         {
             m_triggerOtherBuffId = string.Empty;
         }
 
-        m_triggerOtherBuffId = value[1];
-
-        // The buff for others must exist, or the aura stays inactive.
+        // The buff for others, when given, must exist, or the aura stays inactive.
         BuffPrototype buff = MainThread.instance.buffManager.GetBuffPrototype(m_triggerOtherBuffId);
-        if (buff == null)
+        if (!string.IsNullOrEmpty(m_triggerOtherBuffId) && buff == null)
         {
             m_isValidate = false;
             Debuger.LogError("BuffHalo-->参数出错：" + this.prototype.id + ",参数找不到状态id：" + effectArg);
@@ -129,7 +129,8 @@ public class BuffHalo : Buff
                         roleList = new System.Collections.Generic.List<BaseRole>();
                         foreach (var role in roles)
                         {
-                            if (null != role && role.afterCreateAndAlive && role.transform.gameObject.activeSelf)
+                            if (null != role && role.afterCreateAndAlive && role.transform.gameObject.activeSelf
+                                && Vector3.Distance(role.transform.position, m_role.transform.position) <= m_triggerRadius)
                             {
                                 roleList.Add(role);
                             }
