@@ -514,7 +514,7 @@ public class BuffRoleAgent:BuffBaseAgent
             // Each removal is expected to shrink the list by exactly one. If the count after
             // removal is not one less than the snapshot, the rest of the frame's removals are
             // deferred.
-            if (m_buffs.Count != snap+1)
+            if (m_buffs.Count != snap-1)
             {
                 break;
             }
