@@ -31,7 +31,7 @@ public class BuffStampTriggerMgr
         public bool TryTrigger(Skill skill)
         {
             //盖数超过
-            if (m_tmpStampCnt > m_stampCnt)
+            if (m_recount && m_tmpStampCnt > m_stampCnt)
             {
                 //触发时机符合 自己是普攻或主动技 还是受击
                 if ((m_attackTriggerType == 0 && skill.m_isNormalSkill) 
