@@ -191,10 +191,10 @@ public class CallEvent : BaseEvent
         }
 
         //宠物子 buff
-        List<string> summon_buff = source.buffAgent.m_summonBuffsMgr.TryGetSummonBuffs(masterSkill.prototypeId);
+        List<string> summon_buff = (masterSkill != null) ? source.buffAgent.m_summonBuffsMgr.TryGetSummonBuffs(masterSkill.prototypeId) : null;
 
         // 获得主角的永久 buff
-        bool use_master_buffs = source.buffAgent.m_summonBuffsMgr.UseMasterBuffs(masterSkill.prototypeId);
+        bool use_master_buffs = masterSkill != null && source.buffAgent.m_summonBuffsMgr.UseMasterBuffs(masterSkill.prototypeId);
 
         for (i = 0; i < copyNum; i++)
         {
@@ -214,7 +214,10 @@ public class CallEvent : BaseEvent
             {
                 summon.m_hartred.SetFov(0);
             }
-            summon.skillLevel = masterSkill.skillLevel;
+            if (masterSkill != null)
+            {
+                summon.skillLevel = masterSkill.skillLevel;
+            }
             // Every copy shares the same ctx2 and buff list. The params array length tells the
             // callback whether buff data is present.
             if ((summon_buff != null && summon_buff.Count > 0) || use_master_buffs)
