@@ -112,6 +112,7 @@ public class CallExEvent : BaseEvent
         }
         // The clone is scaled once here and the same object is handed to every summon in this
         // call, e.g. 80 multiplies every final attribute by 0.8.
+        this.m_atti = null;
         if (num5 != -1)
         {
             this.m_atti = source.m_attriAgent.RoleAttributeFinalClone(true);
@@ -156,7 +157,7 @@ public class CallExEvent : BaseEvent
             }
             else
             {
-                data.rot = eventHandle.Tran.forward;
+                data.rot = Quaternion.LookRotation(eventHandle.Tran.forward).eulerAngles;
             }
             data.scale = Vector3.one;
             data.loadFun = new IObject.LoadResEnd(this.LoadEnd);
