@@ -24,33 +24,36 @@ public class ConfigMgr : Singleton<ConfigMgr>
 
     }
     /// <summary>
-    /// The out parameter overwrites v before the lookup result is known, so on a missing key the
-    /// returned value is whatever TryGetValue left in v (default 0), not the caller's fallback.
+    /// The lookup result goes to a separate local, so on a missing key the
+    /// returned value is the caller's fallback v.
     /// </summary>
     public float GetFloat (string key, float v)
     {
-        if (FloatList.TryGetValue (key, out v))
-            return v;
+        float value;
+        if (FloatList.TryGetValue (key, out value))
+            return value;
         Debuger.LogWarning (string.Format ("GetFloat find key:{0} not find!", key));
         return v;
     }    
 
     public int GetInt (string key, int v)
     {
-        if (IntList.TryGetValue (key, out v))
-            return v;
+        int value;
+        if (IntList.TryGetValue (key, out value))
+            return value;
         Debuger.LogWarning (string.Format ("GetInt find key:{0} not find!", key));
         return v;
     }  
 
     /// <summary>
-    /// On a missing key v is reset by TryGetValue, so the result is null rather than the argument
+    /// On a missing key v is left untouched, so the result is the argument
     /// passed in.
     /// </summary>
     public string GetString (string key, string v)
     {
-        if (StringList.TryGetValue (key, out v))
-            return v;
+        string value;
+        if (StringList.TryGetValue (key, out value))
+            return value;
         Debuger.LogWarning (string.Format ("GetString find key:{0} not find!", key));
         return v;
     }

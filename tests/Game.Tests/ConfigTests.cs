@@ -8,7 +8,8 @@ public class ConfigTests
 {
     /// <summary>
     /// AllConfigLoad's loader of Config.xml (ConfigMgr.Init) reads the table that ships with the
-    /// program through TextLoad and hands its rows out by key.
+    /// program through TextLoad and hands its rows out by key; a key it lacks gives the caller's
+    /// fallback.
     /// </summary>
     [Fact]
     public void ConfigMgrReadsTheShippedConfigTable()
@@ -19,7 +20,8 @@ public class ConfigTests
 
         Assert.Equal(0.2f, config.GetFloat("dead_timeScale", 1f));
         Assert.Equal(20f, config.GetFloat("born_tofov", 1f));
-        Assert.Equal(0, config.GetInt("dead_timeScale", 5));
+        Assert.Equal(5, config.GetInt("dead_timeScale", 5));
+        Assert.Equal(3f, config.GetFloat("spe_speed", 3f));
     }
 
     /// <summary>
