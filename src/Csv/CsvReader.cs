@@ -96,7 +96,7 @@ namespace Csv
                 return defValue;
             }
             float value = 0;
-            if (float.TryParse(cost, out value))
+            if (float.TryParse(cost, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -398,7 +398,7 @@ namespace Csv
                 return defValue;
             }
             float value = 0;
-            if (float.TryParse(cost, out value))
+            if (float.TryParse(cost, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -454,7 +454,7 @@ namespace Csv
             float[] r = new float[s.Length];
             for (int i = 0; i < s.Length; i++)
             {
-                if (!float.TryParse(s[i], out r[i]))
+                if (!float.TryParse(s[i], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out r[i]))
                 {
                     Debuger.LogError("floats Error! text:" + text);
                 }
