@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace Csv
 {
@@ -30,7 +31,7 @@ namespace Csv
                 return def;
             }
             float value = 0;
-            if (float.TryParse(v, out value))
+            if (float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -60,14 +61,7 @@ namespace Csv
                 {
                     if (src[i] == compart)
                     {                        
-                        if (sb.Length > 2 && sb[0] == '\"' && sb[sb.Length - 1] == '\"')
-                        {
-                            vsField.Add(sb.ToString(1, sb.Length - 2));
-                        }
-                        else
-                        {
-                            vsField.Add(sb.ToString());
-                        }
+                        vsField.Add(sb.ToString());
                         sb.Length = 0;
                     }
                     else if (src[i] == '\"')
@@ -78,12 +72,20 @@ namespace Csv
                 else
                 {
                     if (src[i] == '\"')
-                        isIn = false;
+                    {
+                        if (i + 1 < len && src[i + 1] == '\"')
+                        {
+                            sb.Append('\"');
+                            i++;
+                        }
+                        else
+                            isIn = false;
+                    }
                     else
                         sb.Append(src[i]);
                 }
             }
-            if (sb.Length > 0)
+            if (sb.Length > 0 || src[len - 1] == compart)
             {
                  vsField.Add(sb.ToString());
             }
@@ -130,9 +132,9 @@ namespace Csv
                     sb.Append(  HandelCompart(vlist[0] ));
                 for (int j = 1; j < vlist.Count; j++)
                 {
+                    sb.Append(',');
                     if (vlist[j] != null)
                     {
-                        sb.Append(',');
                         sb.Append(  HandelCompart(vlist[j] ));
                     }
                 }
@@ -145,9 +147,9 @@ namespace Csv
         {
             str = str.Replace("\n", "\\n");
             str = str.Replace("\r", "\\r");
-            if(str.Contains(","))
+            if(str.Contains(",") || str.Contains("\""))
             {
-                return "\"" + str + "\"";
+                return "\"" + str.Replace("\"", "\"\"") + "\"";
             }
             return str;
         }
