@@ -206,7 +206,7 @@ public class DamageEvent : BaseEvent
                 {
                     source.buffAgent.m_vampireProtectHP.AddProtectHP(num2);
                 }
-                if (num2 > 0 && source.damageNumTitle != null && HudManager.WorldOnScreen(target.damageNumTitle.position))
+                if (num2 > 0 && source.damageNumTitle != null && HudManager.WorldOnScreen(source.damageNumTitle.position))
                 {
                     HudManager.Damage(source, null, num2, HudManager.DamageType.addBlood, source.IsPlayerOrFriend());
                 }
