@@ -26,9 +26,9 @@ public class DrawLongCamera : MonoBehaviour
         //获取anchor对应的屏幕坐标
         Vector3 anchorScreenPos  = uiCam.WorldToScreenPoint(anchor.transform.position);
 
-        // Viewport offset as a fraction of half the screen; with a width of 1080, an anchor at x
-        // 810 gives (810-540)/540 = 0.5.
-        longCamera.rect = new Rect((anchorScreenPos.x - w) / w, (anchorScreenPos.y - h) / h, 1, 1);
+        // Viewport offset as a fraction of the whole screen; with a width of 1080, an anchor at x
+        // 810 gives (810-540)/1080 = 0.25.
+        longCamera.rect = new Rect((anchorScreenPos.x - w) / Screen.width, (anchorScreenPos.y - h) / Screen.height, 1, 1);
 
 
     }
