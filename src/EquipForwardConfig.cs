@@ -205,7 +205,7 @@ public class UIEquipStrengthenConfigLoad
                     string[] keyValuePair = costItemStringOne.Split('|');
                     int itemCount = 0;
                     
-                    if (int.TryParse(keyValuePair[1],out itemCount))
+                    if (keyValuePair.Length >= 2 && int.TryParse(keyValuePair[1],out itemCount))
                     {
                         costitem.Init(keyValuePair[0], itemCount);
                         data.costItem.Add(costitem);
