@@ -39,4 +39,19 @@ public class FXRenderTexture : MonoBehaviour
 
         return m_rtFX;
     }
+
+    void OnDestroy()
+    {
+        if (m_rtFX != null)
+        {
+            Camera camera = GetComponentInChildren<Camera>();
+            if (camera != null && camera.targetTexture == m_rtFX)
+            {
+                camera.targetTexture = null;
+            }
+            m_rtFX.Release();
+            Destroy(m_rtFX);
+            m_rtFX = null;
+        }
+    }
 }

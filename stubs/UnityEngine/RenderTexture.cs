@@ -22,6 +22,9 @@ namespace UnityEngine
             this.format = format;
         }
 
+        // frees what the GPU holds for it; nothing is held here
+        public void Release() { }
+
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
 
         // a released one of the same size and format is handed out again
