@@ -18,7 +18,7 @@ public class FaceToCameraEvent : BaseEvent
 			return false;
 		}
 
-		ObjectHelp.LookAt(source.transform, cam.transform.position);
+		ObjectHelp.LookAt(target.transform, cam.transform.position);
 		return true;
 	}
 }
