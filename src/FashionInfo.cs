@@ -111,6 +111,7 @@ public class FashionInfo
     {
         getWayInfo.Clear();
         FashionInfo fashioninfo = FashionInfo.GetInfo(propid);
+        if (fashioninfo == null) return getWayInfo;
         for (int i = 0; i < fashioninfo.m_getItemWay.Length; i++)
         {
             GetWayInfo waydata = new GetWayInfo();
@@ -133,6 +134,7 @@ public class FashionInfo
     {
         getDesinfo.Clear();
         FashionInfo fashioninfo = FashionInfo.GetInfo(propid);
+        if (fashioninfo == null) return getDesinfo;
         for (int i = 0; i < fashioninfo.m_DesStr.Length; i++)
         {
             GetDesInfo desinfo = new GetDesInfo();
