@@ -28,6 +28,8 @@ public class FollowController : Controller
 		// Example: "12|3|fx_ball|boom" gives speed 12, overTime 3, a model of fx_ball and boom
 		// cast on arrival; empty fields keep their defaults.
 		string[] configs = (para[1] as string).Split('|');
+		fxModel = null;
+		overSkill = null;
 		if (configs.Length > 0 && configs[0] != string.Empty)
 		{
 			speed = float.Parse(configs[0]);
@@ -95,6 +97,11 @@ public class FollowController : Controller
 	{
 		stateTime += Time.deltaTime;
         if (baseController.character.transform == null || isOver) return;
+		if (target == null)
+		{
+			EnterOver();
+			return;
+		}
 		// overTime 0 means no time limit; the role moves until it reaches the target.
 		if (overTime > 0 && stateTime >= overTime)
 		{	
