@@ -64,7 +64,8 @@ public class GWBattleLocal : MonoBehaviour
         if (protectEffect == null)
         {
             protectEffect = GWBattleMap.CreateProtectEffect(protectRoot);
-            protectEffect.SetActive(true);
+            if (protectEffect != null)
+                protectEffect.SetActive(true);
         }
         battleState = BattleState.Protect;
         // Protection lasts 60 seconds of server time after a win or loss result.
@@ -263,7 +264,7 @@ public class GWBattleLocal : MonoBehaviour
         if (local.currentSelf)
         {//自己
             teamState = TeamState.Self;
-            if (fireRoot != null)
+            if (isFireing)
             {//隐藏开炮效果
                 fireRoot.SetActive(false);
             }       
