@@ -102,6 +102,7 @@ public class GWConfig
 			guanwei.name = reader.getStr(i,n++);
             // A blank scale falls back to 1.
             guanwei.scale = reader.getFloat(i, n++, 1);
+            guanwei.isOgre = guanwei.type == Type.Ogre;
             if(guanwei.isOgre)
 			    guanwei.xmls = reader.getStr(i,n++).Split(',');
 
