@@ -52,7 +52,10 @@ public class GWOgreLocal : MonoBehaviour {
         // -1 means no protection time, and then no countdown runs.
         if (LocalData.protectTime != -1){
             System.DateTime dt = UIHelper.JavaTicks2DateTime(LocalData.protectTime);
+            state = State.CountDown;
             StartCoroutine(UpdateTime(dt));
+        } else {
+            state = State.Normal;
         }
     }
     private IEnumerator UpdateTime(System.DateTime edt){
