@@ -366,10 +366,15 @@ public class GameCameraController : MonoBehaviour
 
         Camera caActive = null;
         Camera curCa = null;
+        Camera caFirst = null;
         // Every camera under the scene setup is checked: the active one is remembered, and the one
         // named by the room's settings is preferred.
         UIHelper.DoAllChild(sceneCameraTransInst, delegate(Camera ca)
         {
+            if (caFirst == null)
+            {
+                caFirst = ca;
+            }
             if (caActive != null && ca.gameObject.activeInHierarchy)
             {
                 Debuger.LogError("同时存在两个场景摄像机，场景id" + info.roomId);
@@ -403,7 +408,11 @@ public class GameCameraController : MonoBehaviour
             {
                 Debuger.LogError("找不到关卡编辑器里填的摄像机名，场景id" + info.roomId + " 摄像机名:" + r.GetSceneCameraName());
             }
-            // Without a named match the active camera is used; if none is active this line throws.
+            // Without a named match the active camera is used; if none is active the first one found is used.
+            if (caActive == null)
+            {
+                caActive = caFirst;
+            }
             caActive.tag = "MainCamera";
             currentCamera = caActive;
         }
