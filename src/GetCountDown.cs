@@ -4,8 +4,8 @@ using UnityEngine;
 public class GetCountDown
 {
     /// <summary>
-    /// time is in Java epoch ticks. The first eight characters of the TimeSpan give hh:mm:ss only
-    /// when under a day; one day or more would start with "d.".
+    /// time is in Java epoch ticks. The text is hh:mm:ss, with hours counted in total so that
+    /// spans of one day or more keep the same layout.
     /// </summary>
     public static string GetTime(long time)
     {
@@ -14,7 +14,7 @@ public class GetCountDown
 
         if (timeSpan.Ticks > 0)
         {
-            return timeSpan.ToString().Substring(0, 8);
+            return string.Format("{0:00}:{1:00}:{2:00}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
         }
         else
         {

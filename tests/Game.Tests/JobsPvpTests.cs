@@ -165,6 +165,8 @@ public class JobsPvpTests
         UIRingNewDetailPanel detail = null;
         Assert.True(MainCity.StepUntil(() => (detail = MainCity.Shown<UIRingNewDetailPanel>("UIRingNewDetailPanel")) != null && detail.m_playerName.text == "Arlo"), "the ring's holder did not show");
         Assert.Equal("Swordsman", detail.m_heroInfos[0].m_heroName.text);
+        Assert.True(MainCity.StepUntil(() => !string.IsNullOrEmpty(detail.m_timeCut.lastTime.text)), "the ring's time left did not show");
+        Assert.Matches(@"^\[7ed259\]\d+:\d\d:\d\d$", detail.m_timeCut.lastTime.text);
         MainCity.Click(detail.m_optState.gameObject);
         Assert.True(MainCity.StepUntil(() => Hinted(ClientCodeMessage.GetText("ring_protectIng"))), "a protected ring was challenged");
         detail.ClosePanel();
