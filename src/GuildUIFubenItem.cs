@@ -269,8 +269,10 @@ public class GuildUIFubenItem : MonoBehaviour
             m_btnGetReward.gameObject.SetActive(false);
             m_btnChallenge.gameObject.SetActive(false);
             m_lbProgress.gameObject.SetActive(false);
+			m_progressBar.gameObject.SetActive(false);
 			m_progressBarBg.gameObject.SetActive(false);
             m_lbKillFaild.gameObject.SetActive(false);
+			m_sptHasReward.gameObject.SetActive(false);
             m_group.SetGroupItemCount(0);
         }
     }
