@@ -69,7 +69,7 @@ public class GuildUIMember : UIPanelBase {
 							// uid, so the order stays stable between refreshes.
 							return y.contribute - x.contribute;
 						}
-						return y.owner>x.owner?-1:1;
+						return x.owner.CompareTo(y.owner);
 					}
 					else { return y.contriRecent - x.contriRecent; }
 				});
