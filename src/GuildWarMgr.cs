@@ -190,7 +190,8 @@ public class GuildWarMgr : Singleton<GuildWarMgr>
 		var content = packet.jsonObj.getJSONObject("content");
 		Local local = new Local ();
 		local.InitByJson (content);
-		GWBattleMap.instance.ShowFireLocal (local);
+		if (GWBattleMap.instance != null)
+			GWBattleMap.instance.ShowFireLocal (local);
 	}
 
 	void UpdateLocalInfo(Packet packet)
@@ -603,11 +604,11 @@ public class GuildWarMgr : Singleton<GuildWarMgr>
 	}
 
 	/// <summary>
-	/// A dead hero reports 0; otherwise the "time" field is used as the relive time.
+	/// A living hero reports 0; otherwise the "time" field is used as the relive time.
 	/// </summary>
 	static long GetDeathTime(JSONObject json)
 	{
-		if (json.getBoolean("isDeath")) return 0;
+		if (!json.getBoolean("isDeath")) return 0;
 		return json.getLong("time");
 	}
 
