@@ -111,6 +111,7 @@ public class HUDForceAttack : MonoBehaviour
         if (roomArea == null)
         {
             Debuger.LogError("没有此ID的区域：" + areaId);
+            MainTime.instance.ResumeGamePause();
             ObjectPool.Destroy(gameObject);
             return;
         }
