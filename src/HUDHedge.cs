@@ -157,8 +157,8 @@ public class HUDHedge : MonoBehaviour
     {
         yield return new WaitForSeconds(5f);
         HasPlayHedgeGuide = true;
-        if (this.DedgeSkillCallback != null)
-            this.DedgeSkillCallback();
+        if (this.HedgeDoubleClickCallback != null)
+            this.HedgeDoubleClickCallback();
         Finish();
     }
     /// <summary>
