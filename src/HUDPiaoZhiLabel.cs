@@ -105,6 +105,8 @@ public class HUDPiaoZhiLabel : MonoBehaviour
             UISprite baojiSpr = GetComponent<UISprite>();
             if (baojiSpr != null)
                 baojiSpr.spriteName = BAOJI_SPRITE;
+            for (int i = 0; i < m_numSprite.Count; i++)
+                m_numSprite[i].enabled = false;
 
             PlayAnim(fontType);
             return;
