@@ -375,7 +375,7 @@ public class HUDQteScreen : MonoBehaviour
     /// </summary>
     void AddValue(Vector2 v2)
     {
-        float distance = Vector2.Distance(v2, startPos);
+        float distance = v2.magnitude;
         qteInputPower += distance / minDistance * powerInterval;
         SetPowerPercent(qteInputPower);
         startPos = v2;
