@@ -143,10 +143,12 @@ public class HUDRoot : MonoBehaviour
 
     /// <summary>
     /// Despite the matching signature, this hides only the listed layers, the opposite of HideHUD.
-    /// The list must not be null: Contains is called on it with no check.
+    /// A null list hides nothing.
     /// </summary>
     public static void HideHUD2(List<HUDLayer> filterList = null)
     {
+        if (filterList == null)
+            return;
         if(filterList.Contains( HUDLayer.damage)) 
             damage.SetActive(false); //血条
         if (filterList.Contains(HUDLayer.name)) 
