@@ -544,6 +544,7 @@ public class HeroMobaController : PathBaseController
                         if (m_curTowerEnimy.HasHeroAround())
                         {
                             SetMoveToTowerForward(true);
+                            return;
                         }
                 	}
                     else
