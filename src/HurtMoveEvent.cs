@@ -92,7 +92,7 @@ public class HurtMoveEvent : BaseEvent
 		c.m_aniName = aniName;
 		c.m_aniSpeed = aniSpeed;
 		c.m_groundTime = groundTime;
-		c.m_attackTrans = source.transform;
+		c.m_attackTrans = source != null ? source.transform : null;
 		c.m_attackPos = point;
 		target.baseController.controller.SetController(NAME, new object[] { 1 });
 	}
