@@ -70,7 +70,7 @@ public class ItemEvolveLoad
     {
         var itemEvolve = ItemEvolveLoad.GetItemEvoleBySuipianId(suipianItemId);
         int num = 0;
-        if (itemEvolve.materials.TryGetValue(suipianItemId, out num))
+        if (itemEvolve != null && itemEvolve.materials.TryGetValue(suipianItemId, out num))
         {
             return num;
         }
