@@ -85,10 +85,15 @@ public class ItemGetWay
                     return;
                 }
 
-                // From here on, index 3 and later are read without a length check. A line needs at
-                // least four fields, and six for room ranges, or indexing throws
+                // Fewer than four fields leaves no jump target, so parsing stops after desText2.
+                // Below, index 4 and later are read without a length check. Room and shop targets
+                // need at least five fields, and six for room ranges, or indexing throws
                 // IndexOutOfRangeException.
                 desText2 = strs[1];
+                if (strs.Length <= 3)
+                {
+                    return;
+                }
                 //具体的跳转位置
                 if (strs[3] == "Roomid")
                 {
