@@ -12,15 +12,14 @@ public class ItemSlotLoad
     static ItemSlot[] slots = null;
 
     /// <summary>
-    /// Starts at 1, so slot id 0 is never searched; every slot from 1 up to the row count must be
-    /// present or slots[i] is null and this throws.
+    /// Starts at 1, so slot id 0 is never searched; slot ids that were not loaded are skipped.
     /// </summary>
     public static List<int> GetSlotIdByItemType(int type)
     {
         List<int> slotid = new List<int>();
         for (int i = 1; i < slots.Length; i++)
         {
-            if (slots[i].equipType.Contains(type))
+            if (slots[i] != null && slots[i].equipType.Contains(type))
             {
                 slotid.Add(slots[i].slotId);
             }
