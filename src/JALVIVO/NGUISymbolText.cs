@@ -125,18 +125,20 @@ namespace JALVIVO
 			LinkedListNode<NodeBase>  node = mNodeList.First;
 			while(node!=null)
 			{
-				// d_param holds the line number the node was appended on. Nodes are dropped from
-				// the front until the oldest kept line is within mMaxNode of mCurrentLine; for
+				// d_param holds the line number the node was appended on. Every node whose line is
+				// not within mMaxNode of mCurrentLine is dropped, wherever it sits; for
 				// example, with line 40 and a limit of 30, lines 0 to 10 are freed.
+				LinkedListNode<NodeBase> next = node.Next;
 				if(mCurrentLine-node.Value.d_param < mMaxNode)
 				{
-					break;
+					node = next;
+					continue;
 				}
 				
 				FreeNode(node.Value);
 				
-				mNodeList.RemoveFirst();
-				node= mNodeList.First;	
+				mNodeList.Remove(node);
+				node= next;	
 			}			
 		}
 		
@@ -319,17 +321,20 @@ namespace JALVIVO
 
 			NodeBase node = null;
 			
-			// Only the first node carrying nodeV is removed, not every node of that line.
-			foreach(NodeBase no in mNodeList)
+			// Every node carrying nodeV is removed, since they all belong to one message.
+			LinkedListNode<NodeBase> cur = mNodeList.First;
+			while (cur != null)
 			{
-				if (no.d_param == nodeV)
+				LinkedListNode<NodeBase> next = cur.Next;
+				if (cur.Value.d_param == nodeV)
 				{
-					node = no;
-					break;
+					node = cur.Value;
+					mNodeList.Remove(cur);
+					FreeNode(node);
 				}
+				cur = next;
 			}
-			mNodeList.Remove(node);
-			FreeNode(node);
+			Reset();
 		}
 		public void AppendFirstRange(List<string> texts)
 		{
@@ -666,10 +671,9 @@ namespace JALVIVO
 				// 更新添加 删除mColider
 				foreach (UIWidget widget in GetChildList())
 				{
-					// The loop stops at the first widget that already matches the desired collider
-					// state, so the widgets after it are left unchanged.
+					// Widgets that already match the desired collider state are skipped.
 					if (widget.hasBoxCollider==isCollider)
-						return;
+						continue;
 					
 					if (isCollider)
 					{
