@@ -30,8 +30,8 @@ namespace JALVIVO
 		{
 			Color c = new Color();
 			
-			// The top byte is dropped and alpha keeps the Color default of 0. For example,
-			// 0xFF336699 gives r 0.2, g 0.4, b 0.6 and a 0.
+			// The top byte is read as alpha. For example,
+			// 0xFF336699 gives r 0.2, g 0.4, b 0.6 and a 1.
 			c.b  = (argb & 0xFF)/255.0f;
 			argb>>=8;
 			
@@ -40,6 +40,8 @@ namespace JALVIVO
 			
 			c.r = (argb & 0xFF)/255.0f;
 			argb>>=8;
+			
+			c.a = (argb & 0xFF)/255.0f;
 			
 			return c;				
 		}
