@@ -187,6 +187,7 @@ namespace JALVIVO.RenderNode
             {
                 yield return 0;
             }
+            atlas = loaddata.asset;
             CheckAndSetSize();
             if (loaddata.asset != null && loaddata.asset.GetSprite(spritename) != null)
             {
