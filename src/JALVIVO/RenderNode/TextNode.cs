@@ -225,10 +225,9 @@ namespace JALVIVO.RenderNode
             else
                 textWidth += ret.y + 1.5f;
 
-            if (textWidth > 0.0f)
+            if (textWidth > 0.0f && d_text.Length > 0)
             {
 
-                // d_text[0] throws on empty text; an empty run must never reach here.
                 UIFont.Glyph glyph = getFont().glyphs.Find(d_text[0]);
                 if (glyph != null)
                 {
