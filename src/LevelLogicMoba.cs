@@ -307,7 +307,7 @@ public class LevelLogicMoba : LevelLogicBattle
 
     public override void OnUpdate()
     {
-        if (LevelLogicManage.instance != null && LevelLogicManage.instance.m_curlogic != null)
+        if (LevelLogicManage.instance != null && LevelLogicManage.instance.m_curlogic != null && MobaUI != null)
         {
             // The timer shows whole seconds, truncated: 12.9 elapsed shows as 12.
             MobaUI.SetBattleTime((int)LevelLogicManage.instance.m_curlogic.GetTimePass());
