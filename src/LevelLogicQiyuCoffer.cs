@@ -22,6 +22,7 @@ public class LevelLogicQiyuCoffer : LevelLogicBattle
     }
 
     bool isLoadDone = false;
+    bool endSent = false;
 	bool firstUpdate = false;
 
     public QiyuCofferRole boss;
@@ -219,6 +220,7 @@ public class LevelLogicQiyuCoffer : LevelLogicBattle
 
         state = State.Prepare;
         result = Result.Unknown;
+        endSent = false;
 
         // Game time is paused during the intro, so wall-clock time is used here instead of logic
         // time.
@@ -258,6 +260,9 @@ public class LevelLogicQiyuCoffer : LevelLogicBattle
 
     void EnterEnd()
     {
+        if (endSent)
+            return;
+        endSent = true;
         if (!MainTime.instance.IsGamePause())
         {
             MainTime.instance.SetGamePauseButAni();
