@@ -65,7 +65,8 @@ public class LevelLogicRodeo : LevelLogicBattle
     {
         // A bonus buff goes to the player's team when the opponent's team capacity is lower than
         // the player's.
-        if (MainThread.instance.nguiManager.arenAgentNew.lastSummonerData.GetTeamCapacity() < GameData.instance.summoner.GetTeamCapacity())
+        if (MainThread.instance.nguiManager.arenAgentNew.lastSummonerData != null
+            && MainThread.instance.nguiManager.arenAgentNew.lastSummonerData.GetTeamCapacity() < GameData.instance.summoner.GetTeamCapacity())
         {
             MainThread.instance.roleManager.battlePlayer.m_battleTeam.AddBattleBuff(ConfigBattle.instance.m_runeBattleMeBuff);
         }
