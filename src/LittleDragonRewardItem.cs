@@ -22,9 +22,9 @@ public class LittleDragonRewardItem : MonoBehaviour
 
     public void Add(int add)
     {
-        // Overwrites the label with the raw sum, dropping any doubled display.
+        // Overwrites the label with the summed amount, doubled during the double-reward activity.
         this.num += add;
-        reward_item.itemNum.text = num.ToString();
+        reward_item.itemNum.text = (ActivityDoubleReward.haveActivity(DoubleType.FLAGON) ? num * 2 : num).ToString();
     }
 
 }
