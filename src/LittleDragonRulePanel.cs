@@ -14,6 +14,7 @@ public class LittleDragonRulePanel : MonoBehaviour {
     public float normalVertical;
     public float specialVertical;
     private float nextPositionY;
+    private float startPositionY;
 
     public UIButton cancle_button;
     private UILittleDragonPanel main_panel;
@@ -22,6 +23,11 @@ public class LittleDragonRulePanel : MonoBehaviour {
     public List<UILittleDragonRuleRewardData> specialTextList = new List<UILittleDragonRuleRewardData>();
 
     private bool isPlayCloseAni;
+
+    void Awake()
+    {
+        startPositionY = normalTextList[0].transform.localPosition.y;
+    }
 
     void OnEnable()
     {
@@ -35,7 +41,7 @@ public class LittleDragonRulePanel : MonoBehaviour {
         int specialIndex = 0;
         int index = 0;
         //显示位置开始的地方y的值
-        nextPositionY = normalTextList[0].transform.localPosition.y;
+        nextPositionY = startPositionY;
         // Entries are laid out in dictionary enumeration order; normal and special entries share
         // one running y cursor.
         foreach (KeyValuePair<int, UILittleDragonRuleConfig> kvp in UILittleDragonRuleConfigLoad.littleDragonRuleConfigDic)
