@@ -84,7 +84,11 @@ public class LogoResolution : MonoBehaviour {
         }
         else 
         {
-            // This branch uses the panel without waiting for it, unlike the download branch.
+            // This branch also waits for the panel to register itself before using it.
+            while (ResUpdatePanel.instance == null)
+            {
+                yield return 0;
+            }
             ResUpdatePanel.instance.FinishDownload();
         }
 
