@@ -10,8 +10,8 @@ public class LookAtCam : MonoBehaviour
 
 	void Update()
 	{
-		// Camera.current is the camera rendering right now and can be null during Update.
-		if (Camera.current != null)
-		    transform.LookAt(Camera.current.transform.position);
+		// Camera.main is the camera tagged MainCamera and can be null if none exists.
+		if (Camera.main != null)
+		    transform.LookAt(Camera.main.transform.position);
 	}
 }
