@@ -60,8 +60,8 @@ public class MainTime
     }
 
     /// <summary>
-    /// Stops are counted. Time.timeScale is saved on the first stop but restored on every release
-    /// while the count is above zero, so after two stops the first release already restores speed.
+    /// Stops are counted. Time.timeScale is saved on the first stop and restored only when the
+    /// last stop is released.
     /// </summary>
     public void SetGameStop(bool stop)
     {
@@ -79,7 +79,7 @@ public class MainTime
         }
         else
         {
-            if (m_gameStop > 0)
+            if (m_gameStop == 1)
             {
                 Time.timeScale = m_stopTimeScale;
             }
