@@ -41,6 +41,10 @@ public class MatAlphaChange : MonoBehaviour
         }
         else
         {
+            if (!gameObject.activeSelf)
+            {
+                gameObject.SetActive(true);
+            }
             m_curAlpha = 1.0f;
             m_curState = RenderState.Showed;
         }
