@@ -95,7 +95,7 @@ public class MoveSpeedEvent : BaseEvent
 		// 3 takes 2s.
 		float needTime = dis/m_f;
 		//持续时间比急速用的时间短的话, 以持续时间为准，因为速度其实已经设定了目标的位置
-		if((m_duration == -1 && needTime < m_f*0.5f) || (m_duration > 0 && needTime < m_duration) )
+		if((m_duration == -1 && needTime < 10) || (m_duration > 0 && needTime < m_duration) )
 			m_duration = needTime;
 
 		if(m_dirType)
