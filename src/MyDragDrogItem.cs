@@ -16,7 +16,7 @@ public class MyDragDrogItem : UIDragDropItem
     protected override void OnDragDropRelease(GameObject hitObj)
     {
         // Only the three slot objects accept a drop; any other target just discards the copy.
-        if (hitObj.name == "Model01" || hitObj.name == "Model00" || hitObj.name== "Model02")
+        if (hitObj != null && (hitObj.name == "Model01" || hitObj.name == "Model00" || hitObj.name== "Model02"))
         {
             MainThread.instance.nguiManager.hallAgentNew.ReceiveModelID(roldid, hitObj);
         }
