@@ -17,10 +17,10 @@ public class MyDragDrogModel : UIDragDropItem
 
     protected override void OnDragDropRelease(GameObject surface)
     {
-        Debug.Log(string.Format("******拖拽释放事件 surface.name:{0}:",surface.name));
+        Debug.Log(string.Format("******拖拽释放事件 surface.name:{0}:",surface != null ? surface.name : ""));
         gameObject.GetComponent<BoxCollider>().enabled = true;
         // A swap happens only when dropped on another slot model.
-        if (UICamera.hoveredObject.GetComponent(typeof(MyDragDrogModel)) == true)//判断假设是交换的
+        if (UICamera.hoveredObject != null && UICamera.hoveredObject.GetComponent(typeof(MyDragDrogModel)) == true)//判断假设是交换的
         {
             ModelContainerNew modelTemp = UICamera.hoveredObject.transform.parent.GetComponent<ModelContainerNew>();
             // Swaps less than 0.5 s after the last one are ignored, to keep model swaps from
