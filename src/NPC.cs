@@ -44,12 +44,12 @@ public class Npc : BaseRole
 
         if (LevelLogicManage.instance.IsMobaLevel())
         {
-            // lvl stays 1 whatever the camp level is, so the moba fix always uses level 1.
+            // lvl is 1 unless the moba logic exists, in which case it takes the camp level.
             int lvl = 1;
             if (LevelLogicMoba.instance != null)
             {
                 LevelLogicMoba instance = LevelLogicMoba.instance;
-                instance.GetCampLevel((team == IObject.Team.Enemy));
+                lvl = instance.GetCampLevel((team == IObject.Team.Enemy));
             }
 
             AttributeTextToValue.ExAttributesFixData fixdata = MobaRuleConfig.GetOtherLevelAttributesFix(lvl);
