@@ -119,6 +119,7 @@ namespace NetCore
             SingletonMonoBehaviour<TimerMgrObj>.Instance.cannel_timer(ref connect_timeid);//取消释放得定时器
             // Threads are stopped before the socket closes.
             ReleaseThread();
+            mRecevieStream.Reset();
 
             mState = EState.NotConnect;
 
@@ -147,6 +148,11 @@ namespace NetCore
         {
             lock (connect_thread)
             {//代码块被锁，是为了避免timer超时设置mState = EState.NotConnect;,然后如果代码块正往下执行就会导致错误，所以枷锁保证原子性
+                // A callback from a socket that a later Connect has replaced leaves the timer alone.
+                if (result.AsyncState != mSocket)
+                {
+                    return;
+                }
                 // The timeout already fired and closed the client, so EndConnect is skipped.
                 if (connect_timeid == 0)
                 {
