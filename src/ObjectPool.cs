@@ -428,6 +428,7 @@ public class ObjectPool
 			// Later calls are ignored.
 			pool = new Pool (name);
 			pool.m_initCnt = initCnt;
+			pool.m_noDestroyPrefab = noDestroyPrefab;
 			
 			instance.m_pools.Add (name, pool);
 			if (prload != null)
