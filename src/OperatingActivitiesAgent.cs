@@ -705,8 +705,8 @@ public class OperatingActivitiesAgent
     private void OnReceiveFiveStar(JSONObject jsonObj)
     {
         int state = (int)jsonObj.getInt("state");
-        // States 0 and 2 both mean not yet evaluated. Any other value leaves the previous state in
-        // place.
+        // State 0 means not yet evaluated and state 2 means evaluated and claimed. Any other value
+        // leaves the previous state in place.
         switch(state)
         {
             case 0:
@@ -716,7 +716,7 @@ public class OperatingActivitiesAgent
                 fiveStarState = uiFiveStarPanel.FiveStarState.EvaluateGet;
                 break;
             case 2:
-                fiveStarState = uiFiveStarPanel.FiveStarState.NoEvaluate;
+                fiveStarState = uiFiveStarPanel.FiveStarState.EvaluateAndGet;
                 break;
         }
     }
