@@ -39,10 +39,15 @@ public class OverDateDeal
             m_OwnData[i] = tempInfo;
         }
         SummonerData _enemySum = SummonerDataParse.GetEnemy();
-        // When there is no enemy data, the method returns before any rate is computed. m_EnemyData
-        // then keeps whatever it held before.
+        // When there is no enemy data, m_EnemyData is emptied and only the own rates are computed
+        // before the method returns.
         if(_enemySum==null)
         {
+            m_EnemyData = new OverHeroInfo[0];
+            for (int m = 0; m < aliveCount; m++)
+            {
+                m_OwnData[m].hero_fight_rate = (float)m_OwnData[m].hero_fight_value / (float)m_MaxFight;
+            }
             return;
         }
         List<RoleData> arrs = new List<RoleData>();

@@ -19,14 +19,8 @@ public class OverPanelInfo : MonoBehaviour
     /// </summary>
     public void SetOverData(OverHeroInfo[] infosDatas, SummonerData date)
     {
-        if (null == infosDatas || 0 == infosDatas.Length)
-        {
-            Debuger.LogError("LittleDragonOverSlaveInfosData [] infosDatas == 0 or length = 0");
-            return;
-        }
-
         // Clears every slot first so that heroes from an earlier fight do not stay on screen when
-        // this side has fewer heroes.
+        // this side has fewer heroes or none.
         int iCount = m_hero_icon_sprites.Length;
         for (int i = 0; i < iCount; i++)
         {
@@ -34,6 +28,11 @@ public class OverPanelInfo : MonoBehaviour
             m_hero_fight_value_labels[i].text = string.Empty;
             m_hero_icon_sprites[i].spriteName = null;
             m_hero_fight_value_labels[i].gameObject.SetActive(false);
+        }
+        if (null == infosDatas || 0 == infosDatas.Length)
+        {
+            Debuger.LogError("LittleDragonOverSlaveInfosData [] infosDatas == 0 or length = 0");
+            return;
         }
         OverHeroInfo slaveInfoHero;
 
