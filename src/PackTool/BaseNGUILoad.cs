@@ -84,7 +84,7 @@ namespace PackTool
 					// The material is rebound to the shader of the same name found at runtime, and
 					// the loaded copy is destroyed.
 					Shader shader_new = Shader.Find(shader_old.name);
-					if (shader_new != null)
+					if (shader_new != null && shader_new != shader_old)
 					{
 						asset.spriteMaterial.shader = shader_new;
 						Object.DestroyImmediate(shader_old);
