@@ -74,6 +74,8 @@ namespace PackTool
         void ThreadUpdate()
         {
             var tempList = new List<FileData>();
+            try
+            {
 
             while (IsRun)
             {
@@ -131,7 +133,11 @@ namespace PackTool
                     tempList.Clear();
                 }
             }
-            IsThreadEnd = true;
+            }
+            finally
+            {
+                IsThreadEnd = true;
+            }
         }
 
         /// <summary>
@@ -154,8 +160,8 @@ namespace PackTool
             {
                 if (IsRun)
                 {
-                    if (IsEnd &&
-                        WaitFileList.Count == 0)
+                    if (IsThreadEnd || (IsEnd &&
+                        WaitFileList.Count == 0))
                     {
                         IsRun = false;
                     }
