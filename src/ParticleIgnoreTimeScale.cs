@@ -16,8 +16,9 @@ public class ParticleIgnoreTimeScale : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Nothing is simulated while timeScale is zero or below.
-        if (Time.timeScale <= 0 || m_particles == null || m_particles.Length == 0)
+        // Simulate pauses the systems, so they advance by real time alone, also while timeScale is
+        // zero.
+        if (m_particles == null || m_particles.Length == 0)
             return;
 
         m_realDeltaTime = Time.realtimeSinceStartup - m_lastRealTime;
