@@ -95,9 +95,12 @@ public class PathEnemyLogic
                 m_baseController.character.skillAgent.ResetAIInterval();
             }
         }
-        // Set every frame, so the AI interval reset above fires only on the first in-range frame
-        // after this flag was cleared.
-        m_doAI = true;
+        else
+        {
+            // Set while out of range, so the AI interval reset above fires only on the first
+            // in-range frame after this flag was cleared.
+            m_doAI = true;
+        }
 
         // While a skill is in effect, only the chase is updated; wandering and turning wait until
         // it ends.
