@@ -87,5 +87,6 @@ public class PathInit : MonoBehaviour
         s_obstacle = null;
         s_pathManage = null;
         s_grid = null;
+        s_pathGrid = null;
     }
 }
