@@ -102,6 +102,7 @@ public class PatrolBehaviour : DecorateBehaviour
                 // toward the current target point.
                 if (!m_isMoving)
                 {
+                    m_decorateMotor.movectrl.SetRunSpeed(Vector3.zero);
                     m_decorateMotor.AniFade(IDLE_ANIM_NAME, WrapMode.Loop, true);
                 }
                 else
@@ -133,6 +134,7 @@ public class PatrolBehaviour : DecorateBehaviour
                 if (Time.frameCount % 20 == 0)
                 {
                     m_moveDirection = XZDirection(m_targetPoint, m_decorateMotor.transform.position).normalized;
+                    m_decorateMotor.movectrl.SetRunSpeed(m_moveDirection * m_wayMoveSpeed);
                 }
                 m_decorateMotor.transform.rotation = Quaternion.Lerp(m_decorateMotor.transform.rotation, Quaternion.LookRotation(m_moveDirection, Vector3.up), m_rotateSpeed * Time.deltaTime);
 
@@ -142,6 +144,7 @@ public class PatrolBehaviour : DecorateBehaviour
                 if (m_moveTimer > m_logicData.m_movingTime)
                 {
                     m_moveTimer = 0;
+                    m_decorateMotor.movectrl.SetRunSpeed(Vector3.zero);
                     m_decorateMotor.AniFade(IDLE_ANIM_NAME, WrapMode.Loop, true);
                     m_isMoving = false;
                 }
