@@ -306,6 +306,8 @@ public class PatrolController : PathBaseController
         // In the non-idle flow, m_withoutIdle skips the wait so the next point is picked at once.
         if (m_withoutIdle || MainTime.instance.timePass > (m_beginIdleTime + m_idleTime))
         {
+            if (LevelLogicManage.instance.IsMainCity() && Time.realtimeSinceStartup - s_lastTime <= 2)
+                return;
             switch (m_mode)
             {
                 case PatrolMode.Loop:
