@@ -54,7 +54,7 @@ public class PatrolNpc : BaseDecorate
             }
             // The talking behaviour receives the configured interval and the "Title" child as the
             // bubble anchor.
-            if (animalAi.m_talkingID != null || animalAi.m_talkingID.Length >0)
+            if (animalAi.m_talkingID != null && animalAi.m_talkingID.Length >0)
             {
                 //添加说话行为
                 Transform titlePos = m_baseMotor.transform.FindChild("Title");
