@@ -18,7 +18,7 @@ public class PlayEffectEvent : BaseEvent
 		if( string.IsNullOrEmpty(effect) )
 			return ;
 		
-		if( target.transform == null || source == null || source.transform == null )
+		if( target == null || target.transform == null || source == null || source.transform == null )
 			return ;
 		
 		Vector3 dir = Vector3.zero;
