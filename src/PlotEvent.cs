@@ -45,8 +45,7 @@ public class PlotEvent
 		foreach (PlotEventMgr.PlotEventPrototype proto in mPlotEventPrototy)
 		{
 			PlotEventBase mPlotEvent = PlotEventMgr.CreatePlotEvent(proto);
-			// Steps whose Init fails are dropped; an empty list is never updated, so the event is
-			// not finished by OnUpdate.
+			// Steps whose Init fails are dropped; an empty list is finished by the next OnUpdate.
 			if (mPlotEvent != null && mPlotEvent.Init())
 			{
                 if(m_useRealTime)
@@ -105,7 +104,7 @@ public class PlotEvent
 
 	public void OnUpdate()
 	{
-		if (m_hasFinishPlay || m_eventsList.Count == 0)
+		if (m_hasFinishPlay)
 		{
 			return;
 		}
