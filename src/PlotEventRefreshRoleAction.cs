@@ -129,8 +129,8 @@ public class PlotEventRefreshRoleAction : PlotEventBase
     }
 
     /// <summary>
-    /// Finishes only when no role received actions; otherwise finished actions are removed but the
-    /// event itself stays running.
+    /// Finishes once no role has actions left; finished actions, empty groups and empty role
+    /// entries are removed as they complete.
     /// </summary>
     public override void OnUpdate(bool useRealTime)
     {
@@ -172,7 +172,9 @@ public class PlotEventRefreshRoleAction : PlotEventBase
                     group.Remove(finished);
                 }
             }
+            actions.RemoveAll(g => g.Count == 0);
         }
+        m_actionLists.RemoveAll(a => a.Count == 0);
 
     }
 
