@@ -288,8 +288,7 @@ public class PlotTable
     }
 
     /// <summary>
-    /// Indexing with PlotLater or LevelPassCity would read past the four slots and throw; callers
-    /// pass RoomInit to RoomPassCity.
+    /// Only RoomInit to RoomPassCity have slots; any other trigger returns null.
     /// </summary>
     public static PlotInfo GetRoomPlotInfo(string roomId, PlotTrigger trigger)
     {
@@ -298,7 +297,7 @@ public class PlotTable
         if (infoArr != null)
         {
             int index = (int)trigger;
-            if (infoArr[index] != null)
+            if (index >= 0 && index < infoArr.Length && infoArr[index] != null)
             {
                 return infoArr[index];
             }
