@@ -372,6 +372,8 @@ public class QiyuAgent
                     {
                         Debuger.LogError("奇遇无视，找不到对应的项");
                         FlashHeroWnd();
+                        m_requireBuyIndex = -1;
+                        m_hasReceiveBuyResult = true;
                         return;
                     }
                     info.heroAdventures.Remove(temp);
@@ -406,6 +408,8 @@ public class QiyuAgent
             {
                 MainThread.instance.nguiManager.hintPanel.ShowHint(StrUtil.GetStr("无视英雄奇遇失败"), 0);
                 FlashHeroWnd();
+                m_requireBuyIndex = -1;
+                m_hasReceiveBuyResult = true;
                 return;
             }
 
@@ -422,6 +426,8 @@ public class QiyuAgent
             {
                 Debuger.LogError("奇遇招募，找不到对应的项");
                 FlashHeroWnd();
+                m_requireBuyIndex = -1;
+                m_hasReceiveBuyResult = true;
                 return;
             }
             // A config with a roleId gives its item reward; one without a roleId gives the
