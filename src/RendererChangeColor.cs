@@ -32,13 +32,13 @@ public class RendererChangeColor : MonoBehaviour
     {
         m_time = Time.time;
         Transform t = target == null ? transform : target;
-        // The renderer on this object comes first, then the parent's.
-        m_render = GetComponent<Renderer>();
+        // The renderer on the target comes first, then the target's parent's.
+        m_render = t.GetComponent<Renderer>();
         if (m_render == null)
         {
-            if (transform.parent != null)
+            if (t.parent != null)
             {
-                m_render = transform.parent.GetComponent<Renderer>();
+                m_render = t.parent.GetComponent<Renderer>();
             }
         }
     }
