@@ -218,8 +218,8 @@ public class RewardData
 					}
 					else
 						reward.honorPointType = RewardValueType.NONE;
-					// Unlike the other columns, honor stores the number for both VALUE and RATIO,
-					// and even when the prefix is unknown.
+					// Unlike the other columns, honor stores the number even when the prefix is
+					// unknown.
 					reward.honorPointValue = int.Parse(expItem[1]);
 				}
 			}
@@ -242,9 +242,10 @@ public class RewardData
 					}
 					else if (goldItem[0].Equals("系数"))
 					{
-						// For gold, bounty and diamond, a ratio keeps its value at 0; the number
-						// after "系数" is not stored.
+						// For gold, bounty and diamond, a ratio stores the number after "系数"
+						// as the value.
 						reward.goldType = RewardValueType.RATIO;
+						reward.goldValue = int.Parse(goldItem[1]);
 					}
 					else
 						reward.goldType = RewardValueType.NONE;
@@ -270,6 +271,7 @@ public class RewardData
                     else if (item[0].Equals("系数"))
                     {
                         reward.bountyType = RewardValueType.RATIO;
+                        reward.bountyValue = int.Parse(item[1]);
                     }
                     else
                         reward.bountyType = RewardValueType.NONE;
@@ -295,6 +297,7 @@ public class RewardData
 					else if (blueItem[0].Equals("系数"))
 					{
 						reward.stoneType = RewardValueType.RATIO;
+						reward.stoneValue = int.Parse(blueItem[1]);
 					}
 					else
 						reward.stoneType = RewardValueType.NONE;
