@@ -403,8 +403,8 @@ public class RingNewPlayerBase
             return 0;
         if (m_typePrototype != null)
         {
-            // Rounds down: a rate of 0.1 on 275 gives 27.
-            return (int)(m_typePrototype.m_robRate * GetCurReward());
+            // Rounds down: a be-robbed rate of 0.8 on 275 gives 220.
+            return (int)(m_typePrototype.m_beRobRate * GetCurReward());
         }
         return 0;
     }
