@@ -95,6 +95,7 @@ public class RingStart : UIPanelBase
         }
         else
         {
+            mNameGo.SetActive(true);
             m_serNameLable.text = CrossFightAgent.GetServeName(mCxt.serveId);
 
             if (mCxt.m_fightSummonerData != null)
