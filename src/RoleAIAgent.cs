@@ -39,6 +39,8 @@ public class AIEventMgr
     {
         if (mode == LoadMode.Change)
         {
+            for (int i = 0; i < m_events.Count; i++)
+                m_events[i].Destroy();
             m_events.Clear();
         }
 
@@ -129,6 +131,7 @@ public class AIEventMgr
         if (m_needPlayEvents.Count > 1)
             m_needPlayEvents.Sort(SortByCD);
 
+        m_changeAiEvent = false;
         for (int i = 0; i < m_needPlayEvents.Count; i++)
         {
             var e = m_needPlayEvents[i];
