@@ -119,10 +119,9 @@ public class RoleAIEvent
     /// </summary>
     public bool UpdateMeet(bool isPlayingAction)
     {
-        if (m_role.aiAgent.m_eventMgr.GetTimePass(prototype.isLogicEvent) - m_createTime >= prototype.maxPlayTime)
+        if (!m_destroy && m_role.aiAgent.m_eventMgr.GetTimePass(prototype.isLogicEvent) - m_createTime >= prototype.maxPlayTime)
         {
             SetDestroy();
-            return false;
         }
 
         //执行行为
