@@ -20,7 +20,7 @@ public class RoleBaseMove
     /// </summary>
     public virtual bool UpdateMove()
     {
-        return true;
+        return false;
     }
 
     public virtual bool IsFinish()
