@@ -343,7 +343,11 @@ public class RoleEnergyAgent
     /// </summary>
     public static void UpdateEnergy()
     {
-        if (RoleEnergyAgent.TmpValue < RoleEnergyAgent.MaxRestoryEnergy && Time.realtimeSinceStartup - RoleEnergyAgent.s_lastTime >= 1f)
+        if (RoleEnergyAgent.TmpValue >= RoleEnergyAgent.MaxRestoryEnergy)
+        {
+            RoleEnergyAgent.s_lastTime = Time.realtimeSinceStartup;
+        }
+        else if (Time.realtimeSinceStartup - RoleEnergyAgent.s_lastTime >= 1f)
         {
             // Adding exactly one second keeps leftover fractions, so the timer does not drift.
             RoleEnergyAgent.s_lastTime += 1f;
