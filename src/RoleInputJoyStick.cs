@@ -38,7 +38,7 @@ public class RoleInputJoyStick : RoleInputBase
         }
         // A held stick or attack button takes over from auto play only when the current controller
         // allows it. A held attack fires a normal attack instead of entering stick control.
-        if (Joystick.instance.IsHolding || IsAttackHold())
+        if (IsMoveHold() || IsAttackHold())
         {
             if (AutoPlayManage.instance.IsAutoPlay())
             {
