@@ -1,6 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using Csv;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ConfigLoad
 {
@@ -73,7 +74,7 @@ public class ConfigLoad
         if (!string.IsNullOrEmpty(str))
         {
             // A value that fails to parse falls through to the default and returns false.
-            if(!float.TryParse(str, out value)) value = defaultValue;
+            if(!float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) value = defaultValue;
             else{
                 return true;
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -89,13 +90,13 @@ public class RoleInputTouch : RoleInputBase
         var doubleClickIntervalStr = ConfigBattleLocal.instance.GetValue("doubleClickInterval");
         if (doubleClickIntervalStr != null)
         {
-            doubleClickInterval = float.Parse(doubleClickIntervalStr);
+            doubleClickInterval = float.Parse(doubleClickIntervalStr, CultureInfo.InvariantCulture);
         }
 
         var doubleClickDistanceStr = ConfigBattleLocal.instance.GetValue("doubleClickDistance");
         if (null != doubleClickDistanceStr)
         {
-            doubleClickDistance = float.Parse(doubleClickDistanceStr);
+            doubleClickDistance = float.Parse(doubleClickDistanceStr, CultureInfo.InvariantCulture);
         }
 
         ConfigBattleLocal.instance.TryGetFloatValue("slideDistance", out slideDistance, 0.2f);
