@@ -239,12 +239,12 @@ public class RoleManager
     {
         // Subtracts each level's cost from exp in turn until it goes negative. Example: oldLv 1,
         // exp 260, costs 100 and 150 gives level 3. If oldLv is 0 and exp >= 0, the first step
-        // subtracts 0 and the loop moves on to level 1. Walking past the last configured level
-        // throws.
+        // subtracts 0 and the loop moves on to level 1. The result stops at the last configured
+        // level.
         while (true)
         {
             exp -= GetLevelNeedExp(oldLv);
-            if (exp < 0)
+            if (exp < 0 || !upgradeExp.ContainsKey(oldLv + 1))
             {
                 break;
             }

@@ -70,4 +70,17 @@ public class ConfigTests
         Assert.Equal(mainThread, after);
         EngineLoop.Reset();
     }
+
+    /// <summary>
+    /// The sweep page's level after the exp won (RoleManager.GetLevel over CharacterAttr.csv): exp
+    /// past the last level's cost leaves the player at the last level.
+    /// </summary>
+    [Fact]
+    public void ExpPastTheLastLevelStopsAtTheLastLevel()
+    {
+        TextLoad.Init();
+        RoleManager roles = new RoleManager();
+        roles.InitRoleAttribute();
+        Assert.Equal(99, roles.GetLevel(99, 10000));
+    }
 }
