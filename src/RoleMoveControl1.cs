@@ -15,7 +15,7 @@ public class RoleMoveControl1 : RoleMoveControl
         rigid.useGravity = true;
         // Physics must not tip the role; facing is set directly on the transform.
         rigid.freezeRotation = true;
-        CapsuleCollider collider = basecontroller.gameObject.AddComponent<CapsuleCollider>();
+        CapsuleCollider collider = m_collider = basecontroller.gameObject.AddComponent<CapsuleCollider>();
         CharacterController cController= basecontroller.GetComponent<CharacterController>();
         if (cController)
         {
