@@ -87,9 +87,9 @@ public class RoleMoveControl2 : RoleMoveControl
     {
         if (m_characterController == null) return;
 
-        m_characterController.height = hight;
-        m_characterController.radius = radius;
-        m_characterController.center = center;
+        m_characterController.height = hight / m_scale;
+        m_characterController.radius = radius / m_scale;
+        m_characterController.center = center / m_scale;
     }
 
     /// <summary>
@@ -100,6 +100,7 @@ public class RoleMoveControl2 : RoleMoveControl
         // Sizes are divided by the x scale to keep a world size of 8 high and 1 in radius. At
         // scale 2 this gives height 4 and radius 0.5. The centre at half height puts the capsule
         // bottom on the pivot.
+        if (m_characterController == null) return;
         m_scale = m_characterController.transform.lossyScale.x;
 		m_characterController.height = 8 / m_scale;
 		m_characterController.radius = 1 / m_scale;
@@ -113,6 +114,7 @@ public class RoleMoveControl2 : RoleMoveControl
 
     public override bool IsColliderOther()
     {
+        if (m_characterController == null) return false;
         // Only side contacts count; ground and ceiling hits do not.
         return (((int)m_characterController.collisionFlags) & ((int)CollisionFlags.CollidedSides)) != 0;
     }
