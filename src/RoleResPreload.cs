@@ -349,7 +349,10 @@ public class RoleResPreload
 	static void LoadModelEffectSettingCall(UnityEngine.GameObject obj, object para)
 	{
 		if(obj == null)
+		{
+			instance.m_loadCnt++;
 			return;
+		}
 
 		bool nodestroy = (bool)para;
 		EffectTriggerManage effectMgr = obj.GetComponent<EffectTriggerManage>();
