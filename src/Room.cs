@@ -347,7 +347,7 @@ public class Room
     /// </summary>
     public void Complete()
     {
-        if (mSceneLogic.WinDestroyRoomRole)
+        if (mSceneLogic != null && mSceneLogic.WinDestroyRoomRole)
         {
             MainThread.instance.roleManager.ClearRoleEnemy();
         }
@@ -401,10 +401,12 @@ public class Room
             role = ExtraObjectManage.CreateExtraObject(p, data);
             if (role == null)
             {
-                data.isListen = false;
+                if (data != null)
+                    data.isListen = false;
                 return null;
             }
-            role.SetLoadEnd(data.loadFun, data.loadFunp);
+            if (data != null)
+                role.SetLoadEnd(data.loadFun, data.loadFunp);
         }
         else
         {
