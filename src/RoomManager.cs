@@ -334,7 +334,10 @@ public class RoomManager : ASyncOperation
             mRoom.mSceneLogic.BeginRun();
         }
 
-        LevelLogicManage.instance.m_curlogic.OnFinishChangeScene();
+        if (LevelLogicManage.instance.m_curlogic != null)
+        {
+            LevelLogicManage.instance.m_curlogic.OnFinishChangeScene();
+        }
         isChangeing = false;
         NGUIManager.instance.hintPanel.SetNoticeActive(true);
 
