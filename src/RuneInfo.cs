@@ -88,6 +88,7 @@ public class RuneInfo
     {
         int quality = ItemQualityLoad.GetQualityIDByItemId(propid);
         RuneInfo starInfo = GetByTwoVariable(quality, star);
+        resolvelInfo.Clear();
         // starInfo is null when the table has no matching quality/star row.
         for (int i = 0; i < starInfo.m_resolve_item.Length; i++)
         {
@@ -117,6 +118,7 @@ public class RuneInfo
         int quality = ItemQualityLoad.GetQualityIDByItemId(propid);
         int curStar = m_data.RuneStar(propid);
         RuneInfo starInfo = GetByTwoVariable(quality, curStar);
+        m_up_info.Clear();
         for (int i = 0; i < starInfo.m_resolve_item.Length; i++)
         {
             UpRune up_info = new UpRune();
