@@ -44,6 +44,7 @@ public class RushController : Controller
     {
         // Needs at least four entries (distance, collider type, duration, move type); more than 4
         // also needs para[5] as a string.
+        y_len = 0;
         if (para.Length > 6)
         {
             y_len = (float)para[6];
