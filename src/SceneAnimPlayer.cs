@@ -317,7 +317,15 @@ public class SceneAnimPlayer : MonoBehaviour
 		{
 			case SceneAnimPlayer.State.Null: isInit = SceneAnimPlayer.State.Initing;
                 LoadPrefab();
-				while(!isDone) yield return 0;
+				while(!isDone || isInit == SceneAnimPlayer.State.Null)
+				{
+					if(isInit == SceneAnimPlayer.State.Null)
+					{
+						isInit = SceneAnimPlayer.State.Initing;
+						LoadPrefab();
+					}
+					yield return 0;
+				}
 				isInit = SceneAnimPlayer.State.Done; break;
 
             case SceneAnimPlayer.State.Initing:
