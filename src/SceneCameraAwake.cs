@@ -435,10 +435,11 @@ public class SceneCameraAwake : MonoBehaviour {
 				}
 			}
 		} else if (m_triggerStackInfos.Contains (info)) {
-			// Stack(IEnumerable) pushes in enumeration order, and ToArray lists top first, so this
-			// rebuild reverses the remaining order.
+			// Stack(IEnumerable) pushes in enumeration order, and ToArray lists top first, so the
+			// list is reversed before the rebuild to keep the remaining order.
 			List<CameraCustomInfo> temp = new List<CameraCustomInfo>(m_triggerStackInfos.ToArray());
 			temp.Remove (info);
+			temp.Reverse ();
 			m_triggerStackInfos = new Stack<CameraCustomInfo> (temp);
 		} else {
 			Debug.LogError ("PushCustom 元素不在栈中");
