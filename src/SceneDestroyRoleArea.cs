@@ -87,11 +87,11 @@ public class SceneDestroyRoleArea : MonoBehaviour
                 && role.transform != null 
                 && role.afterCreateAndAlive)
             {
-                // Each listed id that differs from the role's m_refreshID triggers the action
-                // once. With a single id, a role carrying that id is left alone.
+                // The action runs once when the role's m_refreshID matches a listed id.
+                // A role whose id is not listed is left alone.
                 foreach (var i in m_refreshIds)
                 {
-                    if (role.m_refreshID == i)
+                    if (role.m_refreshID != i)
                     {
                         continue;
                     }
@@ -104,6 +104,7 @@ public class SceneDestroyRoleArea : MonoBehaviour
                     {
                         role.DestoryObject();
                     }
+                    break;
                 }
             }
         }
