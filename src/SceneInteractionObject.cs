@@ -80,7 +80,7 @@ public class SceneInteractionObject
                                 }
                                 break;
                             // 0 and 1 pose the object instantly by sampling one frame and
-                            // stopping, at the start (0) or at the current time (1).
+                            // stopping, at the start (0) or at the end (1).
                             case 0:
                                 actionState.normalizedSpeed = 1;
                                 animation.Play(objAnim);
@@ -88,7 +88,7 @@ public class SceneInteractionObject
                                 animation.Stop();
                                 break;
                             case 1:
-                                actionState.normalizedSpeed = 0;
+                                actionState.normalizedTime = 1;
                                 animation.Play(objAnim);
                                 animation.Sample();
                                 animation.Stop();
