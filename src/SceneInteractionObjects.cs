@@ -17,6 +17,7 @@ public class SceneInteractionObjects : MonoBehaviour
     private static Dictionary<string, SceneInteractionData.TransformData> s_transformDataDict = new Dictionary<string, SceneInteractionData.TransformData>();
     private static Dictionary<string, SceneInteractionEvent> s_interactionEventDict = new Dictionary<string, SceneInteractionEvent>();
     private static Dictionary<string, SceneInteractionEvent> s_currentEventDict = new Dictionary<string, SceneInteractionEvent>();
+    private static int s_lastTickFrame = -1;
 
     public string m_testEventName = string.Empty;
     public SceneInteractionData m_sceneData = new SceneInteractionData();
@@ -86,6 +87,13 @@ public class SceneInteractionObjects : MonoBehaviour
         {
             return;
         }
+
+        // Tracked events are shared, so they advance only once per frame across all instances.
+        if (s_lastTickFrame == Time.frameCount)
+        {
+            return;
+        }
+        s_lastTickFrame = Time.frameCount;
 
         // Keys are collected first because a dictionary cannot be changed while it is being
         // enumerated.
