@@ -45,4 +45,9 @@ public class SceneTimeScale : MonoBehaviour
     {
         Time.timeScale = 1.0f;
     }
+
+    void OnDestroy()
+    {
+        Destroy();
+    }
 }
