@@ -56,6 +56,11 @@ public class SelectPlayerMatChange : MonoBehaviour
         }
         else
         {
+            if (!this.gameObject.activeSelf)
+            {
+                this.gameObject.SetActive(true);
+                m_fxObject.SetActive(true);
+            }
             m_curAlpha = 1.0f;
             m_curState = RenderState.Showed;
         }
