@@ -94,8 +94,11 @@ public class ShaderGrey {
     var rs = Runner.Utils.FindAllComponent<Renderer> (obj);
     if (shared)
     {
+      var done = new HashSet<Material> ();
       foreach (var r in rs) {
-        r.sharedMaterial.shader = Toggle (r.sharedMaterial.shader);
+        if (done.Add (r.sharedMaterial)) {
+          r.sharedMaterial.shader = Toggle (r.sharedMaterial.shader);
+        }
       }
     }
     else
