@@ -93,9 +93,9 @@ public class SkillEvent : BaseEvent
 		// Integer roll 0..99; a roll above the total of all percents fires nothing.
 		float num = Random.Range(0, 100);
 		float num2 = 0f;
-		// Chained skills are credited to the first skill of a chain; eventSkill is dereferenced
-		// here, so a null one throws before later null checks.
-		Skill skill = ((eventSkill.firstSkill == null) ? eventSkill : eventSkill.firstSkill);
+		// Chained skills are credited to the first skill of a chain; a null eventSkill
+		// leaves skill null.
+		Skill skill = ((eventSkill == null || eventSkill.firstSkill == null) ? eventSkill : eventSkill.firstSkill);
 		for (int j = 0; j < list.Count; j++)
 		{
 			SkillCxt skillCxt = list[j];
