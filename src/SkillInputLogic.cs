@@ -152,6 +152,7 @@ public class SkillInputLogic
         }
 
         m_triggerCnt++;
+        m_lastTime = MainTime.instance.timePass;
 
         foreach(var p in m_events)
         {
