@@ -274,7 +274,7 @@ public class SkillManager
     //从小到大排序
     static int SortEvent(EventPrototype a, EventPrototype b)
     {
-        if (a.frame == b.frame) return -1;
+        if (a.frame == b.frame) return 0;
         return a.frame - b.frame;
     }
 
