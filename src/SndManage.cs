@@ -108,6 +108,7 @@ public class SndManage
             useBgVolume = false;
             setTempBgVolume = false;
             setTempSndVolume = false;
+            volumeScale = 1;
         }
 
         public FmodEventData dataImpl;
@@ -117,6 +118,7 @@ public class SndManage
         public bool useBgVolume;
         public bool setTempBgVolume;
         public bool setTempSndVolume;
+        public float volumeScale;
 
         public void StopSnd()
         {
@@ -240,17 +242,17 @@ public class SndManage
     }
 
     /// <summary>
-    /// Applies volume straight, without the per-sound table volume, so a clip whose table volume
-    /// was 0.5 plays at the full group volume after any change.
+    /// Applies volume scaled by each clip's own volumeScale, so a clip whose table volume was 0.5
+    /// keeps half of the group volume after any change.
     /// </summary>
     static void SetClipsVolume(float volume, bool isBg)
     {
         foreach (SndClip clip in instance.m_clips)
         {
             if (isBg && clip.useBgVolume)
-                clip.dataImpl.SetVolume(volume);
+                clip.dataImpl.SetVolume(volume * clip.volumeScale);
             else if (!isBg && !clip.useBgVolume)
-                clip.dataImpl.SetVolume(volume);
+                clip.dataImpl.SetVolume(volume * clip.volumeScale);
         }
     }
 
@@ -296,7 +298,10 @@ public class SndManage
         {
             SndClip clip = PlayEventSnd(info.file, info.volume * volume, pos, trans);
             if (clip != null)
+            {
                 clip.useBgVolume = useBgVolume;
+                clip.volumeScale = info.volume * volumeFix;
+            }
             return clip;
         }
         return null;
@@ -315,6 +320,7 @@ public class SndManage
             if (clip != null)
             {
                 clip.useBgVolume = false;
+                clip.volumeScale = info.volume;
                 clip.setTempBgVolume = true;
                 //由于背景音乐会比较大声，所以细调
                 SetTempBGVolume(_bgVolume * bgMul);
@@ -792,7 +798,8 @@ public class SndManage
 
     /// <summary>
     /// Every 0.5 s restarts background or ambience when a default id is set but no clip is held,
-    /// which covers a first play that failed before FMOD was ready.
+    /// which covers a first play that failed before FMOD was ready. Background or ambience is not
+    /// restarted while a playing cutscene sound holds it stopped.
     /// </summary>
     public static void CheckPlaySceneBG()
     {
@@ -802,11 +809,13 @@ public class SndManage
         }
         if (instance.m_intervalCheck.Check())
         {
-            if (!string.IsNullOrEmpty(instance.m_bgDefaultSndId) && instance.m_bgclip == null)
+            bool cgPlays = instance.m_cgClip != null && instance.m_cgClip.dataImpl != null
+                && instance.m_cgInfo != null;
+            if (!(cgPlays && instance.m_cgInfo.stopBg) && !string.IsNullOrEmpty(instance.m_bgDefaultSndId) && instance.m_bgclip == null)
             {
                 SetBGDefaultSnd(instance.m_bgDefaultSndId);
             }
-            if (!string.IsNullOrEmpty(instance.m_ambDefaultSndId) && instance.m_ambClip == null)
+            if (!(cgPlays && instance.m_cgInfo.stopAmb) && !string.IsNullOrEmpty(instance.m_ambDefaultSndId) && instance.m_ambClip == null)
             {
                 SetAmbDefaultSnd(instance.m_ambDefaultSndId);
             }
@@ -817,6 +826,8 @@ public class SndManage
     {
         StopBGSnd();
         StopAmbSnd();
+        instance.m_bgDefaultSndId = null;
+        instance.m_ambDefaultSndId = null;
     }
 
     public static void PlayBGSnd(string sndid)
@@ -918,6 +929,14 @@ public class SndManage
         if (instance.m_cgClip != null)
         {
             instance.m_cgInfo = info;
+            if (info.stopBg)
+            {
+                StopBGSnd();
+            }
+            if (info.stopAmb)
+            {
+                StopAmbSnd();
+            }
         }
     }
 
@@ -974,6 +993,7 @@ public class SndManage
         {
             instance.m_bgclip = clip;
             instance.m_bgclip.useBgVolume = true;
+            instance.m_bgclip.volumeScale = volume;
         }
 
         return clip;
@@ -990,6 +1010,7 @@ public class SndManage
         if (clip != null)
         {
             clip.useBgVolume = false;
+            clip.volumeScale = volume;
         }
 
         return clip;

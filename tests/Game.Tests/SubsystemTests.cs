@@ -51,7 +51,8 @@ public class SubsystemTests
     /// <summary>
     /// Job 51: the main city plays the music and ambience Room.csv names for it (the login's music
     /// stopped), and a tap's sound is a one-shot that ends and is let go. The settings' music toggle
-    /// silences the music and brings it back; with the sound toggle off a tap's sound is silent.
+    /// silences the music and brings it back (the ambience at its own table volume); with the sound
+    /// toggle off a tap's sound is silent.
     /// </summary>
     [Fact]
     public void TheCityPlaysItsMusicAndTheSettingsTurnMusicAndSoundOffAndOn()
@@ -76,7 +77,7 @@ public class SubsystemTests
         Assert.True(MainCity.StepUntil(() => Playing("event:/music/bg_zhucheng") == 1), "the city plays no music");
         Assert.Equal(1, Playing("event:/amb/amb_zhucheng"));
         Assert.Equal(0, Playing("event:/music/bg_login"));
-        float music = Volume("event:/music/bg_zhucheng");
+        float music = Volume("event:/music/bg_zhucheng"), amb = Volume("event:/amb/amb_zhucheng");
         Assert.True(music > 0);
 
         UIPanelMainCity city = (UIPanelMainCity)BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY);
@@ -94,6 +95,7 @@ public class SubsystemTests
         Assert.True(Volume("event:/ui/ui_btn_normal") > 0);
         MainCity.Click(settings.teMusic.gameObject);
         Assert.Equal(music, Volume("event:/music/bg_zhucheng"));
+        Assert.Equal(amb, Volume("event:/amb/amb_zhucheng"));
         Assert.True(MainCity.StepUntil(() => Playing("event:/ui/ui_btn_normal") == 0), "the taps' sounds did not end");
 
         MainCity.Click(settings.teSound.gameObject);
