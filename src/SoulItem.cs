@@ -81,7 +81,7 @@ public class SoulItem : MonoBehaviour
             SummonerBag.BagInfo bagInfo = GameData.instance.summoner.bag.GetBagInfo(lastSoulId);
             if (bagInfo != null)
             {
-                update(m_soulID, (int)GameData.instance.summoner.bag.GetBagInfo(lastSoulId).count, nowIsFragment);
+                update(m_soulID, nowNoCount ? -1 : (int)GameData.instance.summoner.bag.GetBagInfo(lastSoulId).count, nowIsFragment);
             }
 
                 
@@ -92,6 +92,8 @@ public class SoulItem : MonoBehaviour
 
 	private bool nowIsFragment;
 
+	private bool nowNoCount;
+
 	private string lastSoulId;
 	public int withSpr = 82;//图片宽
 	public int hightSpr = 82;//图片高
@@ -99,6 +101,7 @@ public class SoulItem : MonoBehaviour
 	{
 		m_soulID = soulId;
 		nowIsFragment = isFragment;
+		nowNoCount = num < 0;
 
 		if (m_sreComposedMark != null)//介于碎片和原本宝石差别
 		{
