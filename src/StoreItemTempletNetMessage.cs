@@ -180,9 +180,9 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
             {
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(StrUtil.GetStr("钻石不足请前往充值"), UIPanelHint.ComfirmType.OKAndCancel, () =>
                 {
-                    // Unlike the item handler, this assumes shopInfo exists; it is only
-                    // null-checked by activeSelf here.
-                    if (shopInfoAgent.shopInfo.gameObject.activeSelf)
+                    // As in the item handler, shopInfo may not exist yet, so it is checked
+                    // before activeSelf is read.
+                    if (shopInfoAgent.shopInfo != null && shopInfoAgent.shopInfo.gameObject.activeSelf)
                     {
                         shopInfoAgent.shopInfo.ToRechargeData();
                     }
@@ -201,7 +201,14 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
                 string content = StrUtil.GetStr("只有达到VIP{0}才能购买此礼包\n是否前往充值", nowLv);
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(content, UIPanelHint.ComfirmType.OKAndCancel, () =>
                 {
-                    shopInfoAgent.shopInfo.ToRechargeData();
+                    if (shopInfoAgent.shopInfo != null && shopInfoAgent.shopInfo.gameObject.activeSelf)
+                    {
+                        shopInfoAgent.shopInfo.ToRechargeData();
+                    }
+                    else
+                    {
+                        UIPanelBase.Show<UIShopInfo>(0, false);
+                    }
                 });
             }
 
@@ -218,14 +225,28 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
             {
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(StrUtil.GetStr("钻石不足请前往充值"), UIPanelHint.ComfirmType.OKAndCancel, () =>
                 {
-                    shopInfoAgent.shopInfo.ToRechargeData();
+                    if (shopInfoAgent.shopInfo != null && shopInfoAgent.shopInfo.gameObject.activeSelf)
+                    {
+                        shopInfoAgent.shopInfo.ToRechargeData();
+                    }
+                    else
+                    {
+                        UIPanelBase.Show<UIShopInfo>(0, false);
+                    }
                 });
             }else if (retCode == -2702)
             {
                 string content = StrUtil.GetStr("只有达到VIP{0}才能购买此礼包\n是否前往充值", nowLv);
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(content, UIPanelHint.ComfirmType.OKAndCancel, () =>
                 {
-                    shopInfoAgent.shopInfo.ToRechargeData();
+                    if (shopInfoAgent.shopInfo != null && shopInfoAgent.shopInfo.gameObject.activeSelf)
+                    {
+                        shopInfoAgent.shopInfo.ToRechargeData();
+                    }
+                    else
+                    {
+                        UIPanelBase.Show<UIShopInfo>(0, false);
+                    }
                 });
             }
 
