@@ -361,6 +361,9 @@ public class SummonnerGuild
     static UIPanel s_modelPanel;
     static UIPanel s_itemPanel;
 
+    static bool s_addedModelPanel;
+    static bool s_addedItemPanel;
+
     static GameObject s_guildTip;
 
     static Action FinishGuideEvent;
@@ -389,13 +392,19 @@ public class SummonnerGuild
     {
         if (s_modelPanel != null)
         {
-            AssetsUnLoadLite.Destroy(s_modelPanel);
+            if (s_addedModelPanel)
+                AssetsUnLoadLite.Destroy(s_modelPanel);
+            else
+                s_modelPanel.depth = s_depthModel;
             s_modelPanel = null;
         }
 
         if (s_itemPanel != null)
         {
-            AssetsUnLoadLite.Destroy(s_itemPanel);
+            if (s_addedItemPanel)
+                AssetsUnLoadLite.Destroy(s_itemPanel);
+            else
+                s_itemPanel.depth = s_depthItem;
             s_itemPanel = null;
         }
 
@@ -426,11 +435,13 @@ public class SummonnerGuild
         s_modelPanel = panel.m_arrayContainer[1].GetComponent<UIPanel>();
         if (s_modelPanel != null)
         {
+            s_addedModelPanel = false;
             s_depthModel = s_modelPanel.depth;
             s_modelPanel.depth = GUIDE_PANEL_DEPTH;
         }
         else
         {
+            s_addedModelPanel = true;
             s_modelPanel = panel.m_arrayContainer[1].gameObject.AddComponent<UIPanel>();
             s_modelPanel.depth = GUIDE_PANEL_DEPTH;
 
@@ -445,11 +456,13 @@ public class SummonnerGuild
         s_itemPanel = panel.m_listRank[1].GetComponent<UIPanel>();
         if (s_itemPanel != null)
         {
+            s_addedItemPanel = false;
             s_depthItem = s_itemPanel.depth;
             s_itemPanel.depth = GUIDE_PANEL_DEPTH;
         }
         else
         {
+            s_addedItemPanel = true;
             s_itemPanel = panel.m_listRank[1].gameObject.AddComponent<UIPanel>();
             s_itemPanel.depth = GUIDE_PANEL_DEPTH;
 
