@@ -105,7 +105,10 @@ public class SummonerSoulChain
                     ConfigSoul.SoulChain soulChain = ConfigSoul.instance.getSoulChain(chainType);
                     // A hero's rate is the sum of capacityRate over its chains; for example,
                     // chains of 0.02 and 0.03 give 0.05.
-                    rate += soulChain.capacityRate;
+                    if (soulChain != null)
+                    {
+                        rate += soulChain.capacityRate;
+                    }
                 }
             }
             string heroid = e.Current.Key;
