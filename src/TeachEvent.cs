@@ -34,7 +34,7 @@ public class TeachEvent : BaseEvent
 	{
 		m_sourceRole = source;
 		// Type 0 pauses the game and the source's animation until the dodge prompt is answered.
-		if (m_teachType == 0)
+		if (m_teachType == 0 && Array.IndexOf(new string[] { "0", "1", "2", "3" }, m_typePara) >= 0)
 		{
 			MainTime.instance.SetGamePause();
 			source.baseController.GetAniCtrl().SetPause(true, string.Empty);
