@@ -39,7 +39,7 @@ public class TeamInstanceItem : MonoBehaviour
             }
         }
 
-        if (m_btnSelect != null) {
+        if (m_btnSelect != null && teamLevelInfo != null) {
             if (level < teamLevelInfo.openLevel) {
                 m_btnSelect.enabled = false;
             }else {
