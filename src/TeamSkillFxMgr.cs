@@ -47,8 +47,10 @@ public class TeamSkillFxMgr : MonoBehaviour
 			int idx = roles.IndexOf(img.roleId);
 			if (idx == -1)
 			{
-				img.fxRole.gameObject.SetActive(false);
-				img.fxBg.gameObject.SetActive(false);
+				if (img.fxRole != null)
+					img.fxRole.gameObject.SetActive(false);
+				if (img.fxBg != null)
+					img.fxBg.gameObject.SetActive(false);
 			}
 			else
 			{
