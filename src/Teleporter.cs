@@ -27,6 +27,7 @@ public class Teleporter : BaseDecorate
             var bc = m_trans.gameObject.AddComponent<BoxCollider>();
             bc.size = Vector3.one * 8;
             bc.center = Vector3.up * 4;
+            bc.isTrigger = true;
         }
     }
 }
