@@ -121,6 +121,7 @@ public class TimerMgr
             RelaseTimer(pair.Value);
         }
         m_timerMap.Clear();
+        m_timerList.Clear();
     }
 
     /// <summary>
@@ -171,6 +172,7 @@ public class TimerMgr
             }
             else
             {
+                int curId = temp_timer.id;
                 try
                 {
                     // num drops before the call, so a callback that throws still uses up one call.
@@ -189,9 +191,9 @@ public class TimerMgr
                     Debuger.LogException(ex);
                 }
 
-                // A timer cancelled inside its own callback was already released and its id reset
-                // to 0. The map Remove then fails and the timer is not freed twice.
-                if (temp_timer.num > 0 && !temp_timer.bCannel)
+                // A timer cancelled inside its own callback was already released and may have been
+                // reused by a new timer. Its id then differs, so it is neither re-added nor freed twice.
+                if (temp_timer.id == curId && temp_timer.num > 0 && !temp_timer.bCannel)
                 {
                     // The next time is counted from this check, not from the old lastTime, so a
                     // late check shifts the schedule instead of firing catch-up calls. For
@@ -203,7 +205,7 @@ public class TimerMgr
                 }
                 else
                 {
-                    if (m_timerMap.Remove(temp_timer.id))
+                    if (temp_timer.id == curId && m_timerMap.Remove(temp_timer.id))
                         RelaseTimer(temp_timer);
                 }
             }
