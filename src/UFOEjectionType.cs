@@ -65,8 +65,8 @@ public  class UFOEjectionType : UFOBaseType
         if (m_target == null || m_target.transform == null)
         {
             m_ufo.transform.position += m_way * Time.deltaTime * m_speed;
-            // Lost its target after more than one hit, so it ends instead of flying on.
-            if (m_fireCurCnt > 1)
+            // Lost its target after a hit, so it ends instead of flying on.
+            if (m_fireCurCnt > 0)
             {
                 Finish();
             }
