@@ -268,13 +268,13 @@ public class SkillEventHandle
     }
     /// <summary>
     /// Shuffles the targets in place so the order of hits varies. Range(int,int) excludes its upper
-    /// bound, so the last index is never the swap source. With a single target, ri is always 0.
+    /// bound, so Count lets every index be the swap source. With a single target, ri is always 0.
     /// </summary>
     void RandomTarget()
     {
         for (int i = 0; i < m_temTargets.Count; i++)
         {
-            int ri = UnityEngine.Random.Range(0, m_temTargets.Count-1);
+            int ri = UnityEngine.Random.Range(0, m_temTargets.Count);
             if (i != ri)
             {
                 BaseRole role  = m_temTargets[i];

@@ -96,7 +96,7 @@ public class UFOEvent : BaseEvent
             List<BaseRole> re = ObjectHelp.GetEnemy(source, true);
             if (re.Count > 0)
             {
-                ourTarget = re[UnityEngine.Random.Range(0, re.Count - 1)];
+                ourTarget = re[UnityEngine.Random.Range(0, re.Count)];
             }
         }
 
@@ -404,7 +404,7 @@ public class UFOEvent : BaseEvent
         }
 
         m_targetPos = (m_targetPos != new Vector3(0, 10000, 0)) ? m_targetPos : (target == null || target.transform == null) ? Vector3.zero : target.transform.position;
-        ObjectPool.LoadPrefab(up.GetFxCheckFashion(source), OnPrefabLoadEnd, new object[]{followTarget != null ? followTarget : t.parent, up, source, target, up.size, m_targetPos
+        ObjectPool.LoadPrefab(up.GetFxCheckFashion(source), OnPrefabLoadEnd, new object[]{followTarget != null ? followTarget : t.parent, up, source, target, up.size * size, m_targetPos
                                                 }, t.position, t.rotation);
     }
 
@@ -466,6 +466,7 @@ public class UFOEvent : BaseEvent
         {
             t.position = m_bornPos;
             t.rotation = m_bornRotation;
+            t.localScale = Vector3.one;
 
             if (up.m_relativePos == 0)
             {
@@ -479,7 +480,6 @@ public class UFOEvent : BaseEvent
             {
                 t.position = t.position + up.GetPosOff(source);
             }
-            t.localScale = t.transform.localScale * size;
         }
         return t;
     }
