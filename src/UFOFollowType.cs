@@ -132,7 +132,7 @@ public class UFOFollowType : UFOBaseType
         }
         float distance = Vector3.Distance(m_ufo.transform.position, pos);
         float left = Time.deltaTime * m_ufo.m_ufoPrototype.speed;
-        if (distance + m_distance <= left)
+        if (distance - m_distance <= left)
         {
             SetTouch();
         }
