@@ -25,9 +25,8 @@ public class UFOTargetType : UFOBaseTouchDestroyType
                 height = float.Parse(ufo.m_ufoPrototype.type[2]);
             }
         }
-        // Only a missing third field or a successful parse sets -1; an unparsable value keeps its
-        // zero.
-        if (ufo.m_ufoPrototype.type.Length <= 2 || float.TryParse(ufo.m_ufoPrototype.type[2], out delayTime))
+        // A missing third field or an unparsable value sets -1; a parsed value is kept as the delay.
+        if (ufo.m_ufoPrototype.type.Length <= 2 || !float.TryParse(ufo.m_ufoPrototype.type[2], out delayTime))
         {
             delayTime = -1;
         }
