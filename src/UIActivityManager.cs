@@ -428,7 +428,7 @@ public class UIActivityManager : MonoBehaviour
             {
                 if (activityBarData.dayIndex < activityPanelData.current7DaysIndex)
                 {
-                    Set7DaysState(activityBarData.id, UIActivityGetState.hasGet, true);
+                    Set7DaysState(activityBarData.id, UIActivityGetState.hasGet, activityBarData.getState == UIActivityGetState.canGet);
                 }
                 else if (activityBarData.dayIndex == activityPanelData.current7DaysIndex)
                 {
