@@ -118,6 +118,10 @@ public class UIAdventureGiftPanel : UIPanelBase
 
     void OnClickBuyBtn()
     {
+        if (m_aInfo == null)
+        {
+            return;
+        }
         String text;
         text = ClientCodeMessage.GetText("qiyu_gift_money", m_aInfo.m_cost);
         MainThread.instance.nguiManager.hintPanel.ShowComfirm(text, UIPanelHint.ComfirmType.OKAndCancel, Sure, string.Empty);
