@@ -31,9 +31,10 @@ public class UIAttributeHintManager : UnityEngine.MonoBehaviour
         this.lastTime = 0f;
         this.totalHeight = 0;
         this.timer = 0f;
-        // Removes every pooled child, but the hintCacheList entries stay, still pointing at the
-        // destroyed items.
+        // Removes every pooled child, and the hintCacheList entries for the destroyed items with
+        // them.
         UIHelper.ClearAllChildren(base.transform);
+        this.hintCacheList.Clear();
         this.prefab.gameObject.SetActive(false);
         foreach (AttributeTip.Tip tip in baseAttri)
         {
