@@ -13,6 +13,7 @@ public class UIBossAppearTips: MonoBehaviour
 
     bool m_isEnd = false;
     Animator m_anim = null;
+    Coroutine m_playCo = null;
 
     
     /// <summary>
@@ -41,7 +42,7 @@ public class UIBossAppearTips: MonoBehaviour
 
         // Runs on RoomRoot because this object is inactive during the delay, and an inactive
         // object cannot run its own coroutine.
-        RoomRoot.instance.StartCoroutine(StartPlay());
+        m_playCo = RoomRoot.instance.StartCoroutine(StartPlay());
     }
 
     IEnumerator StartPlay()
@@ -79,6 +80,11 @@ public class UIBossAppearTips: MonoBehaviour
             return;
         
         m_isEnd = true;
+        if (m_playCo != null)
+        {
+            RoomRoot.instance.StopCoroutine(m_playCo);
+            m_playCo = null;
+        }
         gameObject.SetActive(false);
 
         MainThread.instance.nguiManager.battleAgent.SetLevelPanelActive(true);
