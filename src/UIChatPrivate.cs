@@ -284,11 +284,27 @@ using System.Collections.Generic;
                         }
                     }
 
+                    privateArrayKeyList.Remove(oneArray.Key);
+                    privateArrayKeyList.Insert(0, oneArray.Key);
+                    MoveShowDataToTop(chatShowData);
+
                     result = true;
                     break;
                 }
             }
             return result;
+        }
+
+        //把已存在的ShowData移到可见列表的第一个位置，并按顺序重命名
+        void MoveShowDataToTop(UIChatPrivateShowData showData)
+        {
+            int index = maxCount - privateArrayKeyList.Count;
+            chatPrivateShowDataList.Remove(showData);
+            chatPrivateShowDataList.Insert(index, showData);
+            for (int i = 0; i < chatPrivateShowDataList.Count; i++)
+            {
+                chatPrivateShowDataList[i].gameObject.name = "data" + i.ToString().PadLeft(2, '0');
+            }
         }
 
         void DealListData(long key, JSONArray array, JSONObject playerData)
