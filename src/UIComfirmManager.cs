@@ -158,15 +158,15 @@ public class UIComfirmManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs for every button; clears mAlreadyShow before scheduling so the next ShowComfirm call
-    /// can display immediately if the queue is empty.
+    /// Runs for every button; clears mAlreadyShow only when nothing is queued, so the next ShowComfirm
+    /// call can display immediately if the queue is empty.
     /// </summary>
     private void CloseComfirm()
     {
 
         SndManage.PlayUISnd(SndManage.UISndType.ui_btn_normal);
         this.gameObject.SetActive(false);
-        mAlreadyShow = false;
+        mAlreadyShow = comfirmCacheList.Count > 0;
 
         if (currentItem != null)
         {
