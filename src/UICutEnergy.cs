@@ -280,13 +280,13 @@ public class UICutEnergy : MonoBehaviour {
 	}
 	
 	public void PlayStartAni() {
-		StartCoroutine( CoStopStartAni() );
+		StartCoroutine( "CoStopStartAni" );
 	}
 	
 	public void StopStartAni() {
 		m_aniStart.SetActive( false );
-		// StopCoroutine by name only stops coroutines started by name; this one is started by
-		// reference.
+		// StopCoroutine by name only stops coroutines started by name; PlayStartAni starts it by
+		// name.
 		StopCoroutine( "CoStopStartAni" );
 	}
 	
@@ -316,12 +316,15 @@ public class UICutEnergy : MonoBehaviour {
 	}
 	
 	public void PlayTimeOutAni(bool playTimeOut) {
-		StartCoroutine( CoPlayTimeOutAni(playTimeOut) );
+		StartCoroutine( "CoPlayTimeOutAni", playTimeOut );
 	}
 	
 	public void StopTimeOutAni() {
 		m_aniTimeOut.SetActive( false );
 		StopCoroutine( "CoPlayTimeOutAni" );
+		if ( Time.timeScale == m_timeScale ) {
+			Time.timeScale = 1;
+		}
 	}
 	
 	IEnumerator CoPlayTimeOutAni(bool playTimeOut) {
@@ -338,7 +341,7 @@ public class UICutEnergy : MonoBehaviour {
 			tween.Play( true );
 			yield return new WaitForSeconds( 2.5f );
 		}
-		StopTimeOutAni();
+		m_aniTimeOut.SetActive( false );
 		// The score is reported before the model is removed, 0.7 s later.
 		if ( m_onEnd != null ) {
 			m_onEnd((int)m_score);
