@@ -168,8 +168,7 @@ public class UIEquipComposeOneWay : MonoBehaviour
     }
 
     /// <summary>
-    /// Unworn first, then level ascending. It never returns 0, even for equal items, which
-    /// List.Sort may not expect.
+    /// Unworn first, then level ascending. Equal items return 0.
     /// </summary>
     int SortDetail(Equip a, Equip b)
     {
@@ -182,13 +181,13 @@ public class UIEquipComposeOneWay : MonoBehaviour
         {
             return -1;
         }
-        else if (a.level <= b.level)
+        else if (a.level < b.level)
         {
             return -1;
         }
         else
         {
-            return 1;
+            return a.level > b.level ? 1 : 0;
         }
     }
 
