@@ -41,6 +41,7 @@ public class UIEquipConsumeIcon : MonoBehaviour
     {
         isChoose = false;
         nowEquipId = 0;
+        nowEquipIdList.Clear();
         costEquipNowNum = 0;
         nowItemId = costItem.itemId;
         nowCostItem = costItem;
