@@ -249,9 +249,8 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 			}
 			j++;
 		}
-		// Reads row j-1, so the code needs at least one stat tip; with none this index is -1 and
-		// throws.
-		float y = this.attributeDataList[j - 1].transform.localPosition.y - this.normalToSpecial_y;
+		// Reads row j-1, the last stat row; with no stat tip it reads row 0, the template.
+		float y = this.attributeDataList[Math.Max(j - 1, 0)].transform.localPosition.y - this.normalToSpecial_y;
 		for (int k = 0; k < this.specialDataList.Count; k++)
 		{
 			if (this.specialDataList[k].gameObject.activeSelf)
