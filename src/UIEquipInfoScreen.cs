@@ -56,6 +56,8 @@ public class UIEquipInfoScreen : MonoBehaviour
         SelectAll(getAll.gameObject);
         noEquipedChooseState = true;
         equipedChooseState = true;
+        content1GetList[0] = false;
+        content1GetList[1] = true;
     }
 
     public void InitUpgrade()

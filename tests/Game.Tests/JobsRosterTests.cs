@@ -217,6 +217,8 @@ public class JobsRosterTests
     /// gold itemLevel.csv asks, the Flame Sword at the summoner's level is refused with its text.
     /// The Iron Sword gains a star for a Star Stone and 500 gold (itemStrong.csv); the Flame Sword's
     /// star, 20000 gold, is refused by its check. The compose tab makes a Steel Sword of ten shards.
+    /// The upgrade tab's filter with its not-worn box unticked shows less gear; after the compose
+    /// tab's filter, the forge opened again shows all five weapons on the upgrade tab.
     /// </summary>
     static void Forge()
     {
@@ -270,6 +272,22 @@ public class JobsRosterTests
         MainCity.Click(compose.button_toEvolveYes.gameObject);
         Assert.True(MainCity.StepUntil(() => summoner.equip.GetEquipCountByItemId("10102").Count == 3), "the Steel Sword was not composed");
         Assert.Equal(2, summoner.bag.GetItemByID("10112"));
+
+        System.Func<int> shown = () => forge.content_upgrade.equipItemList.Get<UIEquipInfoItemData>().Count(i => i.gameObject.activeSelf);
+        MainCity.Click(forge.button_toUpgrade.gameObject);
+        MainCity.Click(forge.content_upgrade.toScreening.gameObject);
+        MainCity.Click(forge.screenPanel.noEquip.gameObject);
+        MainCity.Click(forge.screenPanel.button_close.gameObject);
+        Assert.True(MainCity.StepUntil(() => shown() < 5), "the filter did not leave out the gear not worn");
+        MainCity.Click(forge.button_toCompose.gameObject);
+        MainCity.Click(forge.content_compose.toScreening.gameObject);
+        MainCity.Click(forge.screenPanel.button_close.gameObject);
+        MainCity.Click(forge.button_close.gameObject);
+        Assert.True(MainCity.StepUntil(() => BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_EQUIP_INFO) == null), "the forge did not close");
+        MainCity.Click(city.GetIcon(SystemManager.SystemEnum.equip).button.gameObject);
+        Assert.True(MainCity.StepUntil(() => (forge = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_EQUIP_INFO) as UIEquipInfoPanel) != null), "the forge did not open again");
+        MainCity.Click(forge.button_toUpgrade.gameObject);
+        Assert.True(MainCity.StepUntil(() => shown() == 5), "the forge opened again did not show all its weapons");
     }
 
     [Fact]
