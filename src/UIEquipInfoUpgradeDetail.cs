@@ -488,6 +488,15 @@ public class UIEquipInfoUpgradeDetail : MonoBehaviour
         }
 
         suitAttriDataList.gameObject.SetActive(false);
+        awakenDataList.gameObject.SetActive(false);
+
+        for (int i = 1; i < buffTextList.Count; i++)
+        {
+            if (buffTextList[i].gameObject.activeSelf)
+            {
+                buffTextList[i].gameObject.SetActive(false);
+            }
+        }
 
         buffText.text = string.Empty;
     }
