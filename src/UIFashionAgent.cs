@@ -115,7 +115,10 @@ public class UIFashionAgent
                 
                 // Needs fashionPanel to be open; InitPanel() leaves it null after the panel
                 // closes.
-                fashionPanel.TanPutPanel();
+                if (fashionPanel != null)
+                {
+                    fashionPanel.TanPutPanel();
+                }
             }
         }
     }
