@@ -144,9 +144,9 @@ public class FlyFx : MonoBehaviour {
 		
 		//位置
 		if ( mCxt.speedCurve != null ) {
-			mTran.position = mTran.position + mDir * Vector3.forward * deltaTime * mCxt.speedCurve.Evaluate( percent );
+			mTran.position = mTran.position + mDir * Vector3.forward * Mathf.Min( deltaTime * mCxt.speedCurve.Evaluate( percent ), rDis );
 		} else {
-			mTran.position = mTran.position + mDir * Vector3.forward * deltaTime;
+			mTran.position = mTran.position + mDir * Vector3.forward * Mathf.Min( deltaTime, rDis );
 		}
 	}
 }

@@ -152,11 +152,11 @@ public class UIFlyFx : MonoBehaviour
         }
         if (mCxt.speedCurve != null)
         {
-            mTran.position += mDir * Vector3.forward * speed * mCxt.speedCurve.Evaluate(disPercent);
+            mTran.position += mDir * Vector3.forward * Mathf.Min(speed * mCxt.speedCurve.Evaluate(disPercent), dis);
         }
         else
         {
-            mTran.position += mDir * Vector3.forward * speed;
+            mTran.position += mDir * Vector3.forward * Mathf.Min(speed, dis);
         }
     }
 }
