@@ -30,7 +30,7 @@ public class UIGameArenaPanel : UIPanelBase
 
 	protected override void OnDispose()
 	{
-		battleAgent.InitGLPanel(null);
+		battleAgent.InitGAPanel(null);
 		instance = null;
 	}
 
