@@ -223,12 +223,13 @@ public class UIGameBattleSetting : UIPanelBase
         SetInputState();
 	}
 	/// <summary>
-	/// The time since the last UpdatePanel is added to the level's pause total on every close.
+	/// The time since the last UpdatePanel or close is added to the level's pause total on every close.
 	/// </summary>
 	public override void ClosePanel()
 	{
 		base.ClosePanel();
 		LevelLogicRecord.instance.AddPauseTime(Time.realtimeSinceStartup - m_openTime);
+		m_openTime = Time.realtimeSinceStartup;
 	}
 
 	void Start()
