@@ -128,7 +128,7 @@ public class UIGuideLogic
 
 
         //要打开的引导路径
-        if (UIGuideUtil_HotImp.IsPlusSysPath(m_guideStepInfo.m_optObjPath) == true && NGUIManager.instance.mainCityAgent.lastPanel.IsPlusOpened() == false)
+        if (UIGuideUtil_HotImp.IsPlusSysPath(m_guideStepInfo.m_optObjPath) == true && NGUIManager.instance.mainCityAgent != null && NGUIManager.instance.mainCityAgent.lastPanel != null && NGUIManager.instance.mainCityAgent.lastPanel.IsPlusOpened() == false)
         {//检查所指路径，如果指的plus模块功能，如果plus的开关没有打开，那么出10099问问题
             UIGuideStepPrototype plus = UIGuideConfig.GetGuideStep("90099", 1);
             if (plus != null)
@@ -236,6 +236,8 @@ public class UIGuideLogic
         {
             if (GuideEndEx != null)
                 GuideEndEx();
+            if (GuideEnd != null)
+                GuideEnd();
         }
     }
 

@@ -100,26 +100,26 @@ public class UIGuideMgr
 				ifno = m_curBattleLevelGuide[0];
 				// CheckGuideStart is passed as the end callback, so each finished tutorial pulls
 				// the next queued one until every queue is empty.
-				s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 				m_curBattleLevelGuide.Remove(ifno);
+				s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 			}
 			else if (m_curMissionGuide.Count > 0)
 			{
 				ifno = m_curMissionGuide[0];
-                s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 				m_curMissionGuide.Remove(ifno);
+                s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 			}
 			else if (m_curLevelGuide.Count > 0)
 			{
 				ifno = m_curLevelGuide[0];
-                s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 				m_curLevelGuide.Remove(ifno);
+                s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 			}
 			else if (m_curOtherGuide.Count > 0)
 			{
 				ifno = m_curOtherGuide[0];
-                s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 				m_curOtherGuide.Remove(ifno);
+                s_guideLogic.StartGuide(ifno, CheckGuideStart, null);
 			}
             else if (NGUIManager.instance.mainCityAgent != null && NGUIManager.instance.mainCityAgent.lastPanel != null && NGUIManager.instance.GetActivePanelCnt() <= 1)
             {
