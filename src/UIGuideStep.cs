@@ -61,6 +61,15 @@ public class UIGuideStep
 
     private void LoadGuideStepUIEnd(GameObject go, object para)
     {
+        if (m_isGuideStepPlaying == false)
+        {
+            if (go != null)
+            {
+                AssetsUnLoadLite.Destroy(go);
+            }
+            return;
+        }
+
         if (go == null)
         {
             Debuger.LogError("没有找到UI：" + UIGuideMask.PREFAB_NAME + "中断当前引导，引导id：" + m_guideStep.m_id);
