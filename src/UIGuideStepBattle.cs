@@ -70,14 +70,15 @@ public class UIGuideStepBattle
     {
         if (go == null)
         {
-            // The pause from StartGuideStep must be undone here, as no finish method runs on a
-            // failed load.
+            // The pause from StartGuideStep is undone here; the step is then finished so the mask
+            // is removed and the end callback runs.
             if (m_guideStep.m_strongOpt == 0 && MainTime.instance.IsGamePause())
             {
                 MainTime.instance.ResumeGamePause();
             }
 
             Debuger.LogError("没有找到UI：" + UIGuideMask.PREFAB_NAME + "中断当前引导，引导id：" + m_guideStep.m_id);
+            FinishGuideStep();
             return;
         }
         if (m_guideStepUI != null)
