@@ -135,6 +135,8 @@ public class UIEquipQualityEffect : MonoBehaviour {
         
 
         UISpriteData sprite = itemIcon.GetAtlasSprite();
+        if (sprite == null)
+            return;
         // Full sprite size in pixels, padding included, e.g. 80+0+0 at pixelSize 1 gives 80.
         int num = Mathf.RoundToInt(itemIcon.pixelSize * (sprite.width + sprite.paddingLeft + sprite.paddingRight));
         int num2 = Mathf.RoundToInt(itemIcon.pixelSize * (sprite.height + sprite.paddingTop + sprite.paddingBottom));

@@ -38,6 +38,7 @@ public class UIHelper
             else
             {
                 item = items[i];
+                item.gameObject.SetActive(true);
             }
             fun(item, datas[i], i);
         }
@@ -207,7 +208,7 @@ public class UIHelper
                 sprite.aspectRatio = (float)(d.width + d.paddingLeft + d.paddingRight) / (float)(d.height + d.paddingTop + d.paddingBottom);
                 sprite.SetDimensions(0, sprite.height);
             }
-            else if (sprite.keepAspectRatio == UIBasicSprite.AspectRatioSource.BasedOnHeight)
+            else if (d != null && sprite.keepAspectRatio == UIBasicSprite.AspectRatioSource.BasedOnHeight)
             {
                 sprite.aspectRatio = (float)(d.width + d.paddingLeft + d.paddingRight) / (float)(d.height + d.paddingTop + d.paddingBottom);
                 sprite.SetDimensions(0, sprite.height);
@@ -217,13 +218,13 @@ public class UIHelper
             // and the height is derived.
             if (sprite.type == UIBasicSprite.Type.Simple || sprite.spriteName.StartsWith("ui_fuwenicon_di"))
             {
-                if (sprite.keepAspectRatio == UIBasicSprite.AspectRatioSource.BasedOnWidth)
+                if (d != null && sprite.keepAspectRatio == UIBasicSprite.AspectRatioSource.BasedOnWidth)
                 {
                     sprite.aspectRatio = (float)(d.width + d.paddingLeft + d.paddingRight) / (float)(d.height + d.paddingTop + d.paddingBottom);
                     sprite.SetDimensions(sprite.width, 0);
                 }
             }
-            else if (sprite.keepAspectRatio == UIBasicSprite.AspectRatioSource.BasedOnWidth)
+            else if (d != null && sprite.keepAspectRatio == UIBasicSprite.AspectRatioSource.BasedOnWidth)
             {
                 sprite.aspectRatio = (float)(d.width + d.paddingLeft + d.paddingRight) / (float)(d.height + d.paddingTop + d.paddingBottom);
                 sprite.SetDimensions(sprite.width, 0);
