@@ -436,11 +436,10 @@ public class UIHeroInfoEquipChange : MonoBehaviour
 
 			foreach (Compare.dataCompare compareData in usefulSpecialTip.compareSpecialTip)
 			{
-				// State 3 is a special shared by both items. It ends the method early, so every
-				// row after it is left out and view1/view2 are not reset.
+				// State 3 is a special shared by both items. It is skipped and takes no row.
 				if (compareData.state == 3)
 				{
-					return;
+					continue;
 				}
 
 				if (j < compareAttriList.Count)
