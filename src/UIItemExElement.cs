@@ -213,7 +213,7 @@ public class UIItemExElement
         }
         else if (type == enType.clr)
         {
-            if (!info.smooth)
+            if (!info.smooth || !smoothing)
             {
                 if (widgeten != null)
                 {
@@ -329,7 +329,7 @@ public class UIItemExElement
         }
         else if (type == enType.labelcolorTop)
         {
-            if (!info.smooth)
+            if (!info.smooth || !smoothing)
             {
                 if (txt != null)
                 {
@@ -352,7 +352,7 @@ public class UIItemExElement
         }
         else if (type == enType.labelcolorButtom)
         {
-            if (!info.smooth)
+            if (!info.smooth || !smoothing)
             {
                 if (txt != null)
                 {
@@ -372,7 +372,7 @@ public class UIItemExElement
         }
         else if (type == enType.width)
         {
-            if (!info.smooth)
+            if (!info.smooth || !smoothing)
             {
                 if (widgeten != null)
                 {
@@ -394,7 +394,7 @@ public class UIItemExElement
         }
         else if (type == enType.height)
         {
-            if (!info.smooth)
+            if (!info.smooth || !smoothing)
             {
                 if (widgeten != null)
                 {
