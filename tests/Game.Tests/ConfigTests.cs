@@ -8,7 +8,8 @@ public class ConfigTests
 {
     /// <summary>
     /// AllConfigLoad's loader of Config.xml (ConfigMgr.Init) reads the table that ships with the
-    /// program through TextLoad and hands its rows out by key.
+    /// program through TextLoad and hands its rows out by key; a key it lacks gives the caller's
+    /// fallback.
     /// </summary>
     [Fact]
     public void ConfigMgrReadsTheShippedConfigTable()
@@ -19,7 +20,8 @@ public class ConfigTests
 
         Assert.Equal(0.2f, config.GetFloat("dead_timeScale", 1f));
         Assert.Equal(20f, config.GetFloat("born_tofov", 1f));
-        Assert.Equal(0, config.GetInt("dead_timeScale", 5));
+        Assert.Equal(5, config.GetInt("dead_timeScale", 5));
+        Assert.Equal(3f, config.GetFloat("spe_speed", 3f));
     }
 
     /// <summary>
@@ -67,5 +69,18 @@ public class ConfigTests
         Assert.NotEqual(mainThread, before);
         Assert.Equal(mainThread, after);
         EngineLoop.Reset();
+    }
+
+    /// <summary>
+    /// The sweep page's level after the exp won (RoleManager.GetLevel over CharacterAttr.csv): exp
+    /// past the last level's cost leaves the player at the last level.
+    /// </summary>
+    [Fact]
+    public void ExpPastTheLastLevelStopsAtTheLastLevel()
+    {
+        TextLoad.Init();
+        RoleManager roles = new RoleManager();
+        roles.InitRoleAttribute();
+        Assert.Equal(99, roles.GetLevel(99, 10000));
     }
 }
