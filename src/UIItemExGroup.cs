@@ -382,7 +382,7 @@ public class UIItemExGroup : MonoBehaviour, IEnumerable
     bool onceSmoosh = true;
     public void SetSel(int idx, bool smooth = true)
     {
-        if (idx >= m_itemExList.Count)
+        if (idx >= m_itemExList.Count || idx < 0)
         {
             Debug.LogError(string.Format("索引不存在!{0}/{1}", idx, m_itemExList.Count));
             return;
