@@ -532,7 +532,7 @@ public class UIItemList : MonoBehaviour {
 						};
 						
 						itemToggle.chooseIndex = itemIndex;
-						itemToggle.Set(false);
+						itemToggle.Set(choosedIndex == itemIndex);
 					}
 					else
 					{
@@ -582,7 +582,7 @@ public class UIItemList : MonoBehaviour {
 						};
 
 						itemToggle.chooseIndex = itemIndex;
-						itemToggle.Set(false);
+						itemToggle.Set(choosedIndex == itemIndex);
 					}
 					else
 					{
