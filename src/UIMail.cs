@@ -152,6 +152,10 @@ public class UIMail : UIPanelBase
                 {
                     RoleEnergyAgent.ClaimEnergy(giftList[idx].itemNum);
                 }
+                else
+                {
+                    return;
+                }
 
                 break;
             }
