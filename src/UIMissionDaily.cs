@@ -116,6 +116,10 @@ public class UIMissionDaily : MonoBehaviour
             }
             ix++;
         }
+        for (int k = ix; k < missionDailyDataList.Count; k++)
+        {
+            missionDailyDataList[k].gameObject.SetActive(false);
+        }
 
         int i1 = 0;
         // Milestone order follows the dictionary's enumeration order. The bar math assumes
