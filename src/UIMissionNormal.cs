@@ -140,17 +140,18 @@ public class UIMissionNormal : MonoBehaviour
     }
 
     /// <summary>
-    /// The loop keeps overwriting the match, so this returns the last active go button in list
-    /// order, including hidden pooled rows, and null when none is active.
+    /// Returns the first active go button in list order on a visible row, and null when none is
+    /// active.
     /// </summary>
     public GameObject GetFirstItemBtn()
     {
         GameObject retObj = null;
         foreach (UIMissionNormalData each in missionNormalDataList)
         {
-            if(each.button_go.gameObject.activeSelf)
+            if(each.gameObject.activeSelf && each.button_go.gameObject.activeSelf)
             {
                 retObj = each.button_go.gameObject;
+                break;
             }
         }
         if(retObj == null)
@@ -161,16 +162,17 @@ public class UIMissionNormal : MonoBehaviour
     }
 
     /// <summary>
-    /// As with the go button, this returns the last active reward button found, or null.
+    /// As with the go button, this returns the first active reward button on a visible row, or null.
     /// </summary>
     public GameObject GetFirstGetRewardBtn()
     {
         GameObject retObj = null;
         foreach (UIMissionNormalData each in missionNormalDataList)
         {
-            if(each.button_getReward.gameObject.activeSelf)
+            if(each.gameObject.activeSelf && each.button_getReward.gameObject.activeSelf)
             {
                 retObj = each.button_getReward.gameObject;;
+                break;
             }
         }
         if (retObj == null)

@@ -48,6 +48,8 @@ public class JobsShopTests
 
         MainCity.Click(row.button_getReward.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("50102") == books + 2 && mainTask() == null), "the main task's claim did not pay");
+        Assert.Same(System.Array.Find(panel.missionNormal.GetComponentsInChildren<UIMissionNormalData>(), r => r.missionName.text == "Clear the Wolf Den").button_go.gameObject,
+            panel.missionNormal.GetFirstItemBtn()); // the top row's, not the hidden row's
         UIGetRewardTip tip = null;
         Assert.True(MainCity.StepUntil(() => (tip = MainCity.Shown<UIGetRewardTip>("getRewardTip")) != null && tip.GetComponentInChildren<UIRewardTipOneData>() != null));
         tip.ClosePanel();
