@@ -74,8 +74,9 @@ public class UIModuleOpenLogic
 		m_isModuleOpenning = false;
 		m_openModuleList.Clear();
         HUDRoot.OpenScreenMask( HUDRoot.ScreenMaskType.game, false );
-		// Throws if no announcement was ever loaded, since m_moduleOpenUI is then null.
-		m_moduleOpenUI.InterruptOpen();
+		// Skipped if no announcement was ever loaded, since m_moduleOpenUI is then null.
+		if (m_moduleOpenUI != null)
+			m_moduleOpenUI.InterruptOpen();
 	}
 	
 	public void FinishedOpen()
