@@ -173,7 +173,10 @@ public class UIPanelEquipSelect : UIPanelBase
     {
         // Looks up the selected row by its equipId when OK is pressed, so an empty list leaves no
         // row to read.
-        var equip = GameData.instance.summoner.equip.GetEquip(mGroup.GetSelItem<UIEquipSelectItem>().equipId);
+        var selItem = mGroup.GetSelItem<UIEquipSelectItem>();
+        if (selItem == null)
+            return;
+        var equip = GameData.instance.summoner.equip.GetEquip(selItem.equipId);
         if (equip.roleData != null)
         {
             // With no action name given, a generic word is used in the warning.
