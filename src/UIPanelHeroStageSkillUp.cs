@@ -155,7 +155,7 @@ public class UIPanelHeroStageSkillUp : UIPanelBase
         }
 
         // A null next config means the maximum level; then no cost rows are shown.
-        var skillNextBuff = nextSkillCfg == null ? null : MainThread.instance.buffManager.GetBuffPrototype(nextSkillCfg.buffs[0]);
+        var skillNextBuff = nextSkillCfg == null || nextSkillCfg.buffs.Count == 0 ? null : MainThread.instance.buffManager.GetBuffPrototype(nextSkillCfg.buffs[0]);
 
         if (skillNextBuff != null)
         {
