@@ -92,8 +92,8 @@ public class UIPanelLevelBox : UIPanelBase
         int idx = -1;
         int idxPre = -1;
 
-        // Slot count stays fixed; rewards beyond the available slots are not shown.
-        m_groupItem.SetGroupItemCount(m_groupItem.Count);
+        // Slot count matches the node's star rewards.
+        m_groupItem.SetGroupItemCount(nodes.Count);
 
         for (int i = 0; i < nodes.Count; i++)
         {
