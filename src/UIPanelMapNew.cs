@@ -10,6 +10,7 @@ public class UIPanelMapNew : UIPanelBase
 
     private object m_parms;
     public string needOpenId = string.Empty; //节点id或者关卡id
+    private bool m_needOpenIsNode = false;
 
     public static bool isClose = true;
 
@@ -22,8 +23,15 @@ public class UIPanelMapNew : UIPanelBase
         PlayOpenAni();
         if (!string.IsNullOrEmpty(needOpenId))
         {
-            MapLevelInfo info = MapLevelInfo.Get(needOpenId);
-            UIPanelLevelSelectNew.Open(info);
+            if (m_needOpenIsNode)
+            {
+                UIPanelLevelSelectNew.Open(MapNodePrototype.Get(needOpenId));
+            }
+            else
+            {
+                MapLevelInfo info = MapLevelInfo.Get(needOpenId);
+                UIPanelLevelSelectNew.Open(info);
+            }
         }
     }
 
@@ -216,6 +224,7 @@ public class UIPanelMapNew : UIPanelBase
         UIHelper.ScrollCenter(m_scrollview,guideState);
 
         needOpenId = string.Empty;
+        m_needOpenIsNode = false;
         // The raw parms is used here, so a non-string argument throws at this cast.
         string idParm = (string)parms;
         //加入预约完跳转到难度下屏。
@@ -239,6 +248,7 @@ public class UIPanelMapNew : UIPanelBase
                 if (proto != null)
                 {
                     needOpenId = idParm;
+                    m_needOpenIsNode = true;
                 }
             }
         }
