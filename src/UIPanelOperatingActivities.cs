@@ -290,7 +290,7 @@ public class UIPanelOperatingActivities : UIPanelBase
         }
         if (mainThread != null)
         {
-            operatingAgent.InitPanel(this);
+            operatingAgent.InitPanel(null);
         }
     }
     public override void OnClosePanel()       //关闭
