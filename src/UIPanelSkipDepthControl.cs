@@ -84,9 +84,13 @@ public class UIPanelSkipDepthControl
                     beChg.Clear();
                     foreach (string pName in openPanelNames)
                     {
-                        // GetPanel may return an entry for a name with no panel, such as the empty
-                        // second name of ChaoShenZhiLu.
-                        beChg.Add(NGUIManager.instance.GetPanel(pName));
+                        // GetPanel returns null for a name with no panel, such as the empty second
+                        // name of ChaoShenZhiLu; no entry is added for it.
+                        UIPanelBase pBase = NGUIManager.instance.GetPanel(pName);
+                        if (pBase != null)
+                        {
+                            beChg.Add(pBase);
+                        }
                     }
                 }
                 if (isEnd == true)
