@@ -154,9 +154,12 @@ public class UIPanelSummonerHallNewTwo : UIPanelBase
         //将数量补齐
         List<string> l = new List<string>(m_battles);
         // Pads the copy with nulls to three entries so l[i] can be indexed for each container.
-        // This assumes three containers and a battle list of one to three entries; an empty list
-        // is not padded.
-        if (m_battles.Count == 1)
+        // This assumes three containers and a battle list of at most three entries.
+        if (m_battles.Count == 0)
+        {
+            l.Add(null);
+        }
+        if (m_battles.Count <= 1)
         {
             l.Add(null);
             l.Add(null);
