@@ -236,8 +236,8 @@ public class UIPanelTeamInformation : UIPanelBase
                 KeyValuePair<string, ConfigTeam.TeamInstance> item = enumerator.Current;
                 if (f_selfLevel >= item.Value.openLevel)
                 {
-                    // teamLevelInfo is read here without the null check used above.
-                    if (teamLevelInfo.openLevel < item.Value.openLevel)
+                    // teamLevelInfo is read here with the same null check used above.
+                    if (teamLevelInfo != null && teamLevelInfo.openLevel < item.Value.openLevel)
                     {
                         m_levelUpTips.gameObject.SetActive(true);
                         break;
