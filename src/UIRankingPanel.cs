@@ -76,6 +76,10 @@ public class UIRankingPanel : UIPanelBase
 
 		public void SetRankLabel(UILabel name, UILabel content, UILabel info)
 		{
+			if (m_typeData == null)
+			{
+				return;
+			}
 			name.text = m_typeData.m_rankNameLabel;
 			content.text = m_typeData.m_rankContent;
 			info.text = m_typeData.m_rankInfoLabel;
@@ -83,12 +87,12 @@ public class UIRankingPanel : UIPanelBase
 
 		public string GetMyRankContentName()
 		{
-			return m_typeData.m_myRankContent;
+			return m_typeData != null ? m_typeData.m_myRankContent : string.Empty;
 		}
 
 		public string GetMyRankLabel()
 		{
-			return m_typeData.m_myRankLabel;
+			return m_typeData != null ? m_typeData.m_myRankLabel : string.Empty;
 		}
 
 		/// <summary>
@@ -367,8 +371,8 @@ public class UIRankingPanel : UIPanelBase
 			m_curRanking = m_unionRanking;
 			break;
 		}
-		// If the chosen type had no config, SetActive does nothing, but SetRankLabel still reads
-		// its missing config data.
+		// If the chosen type had no config, SetActive and SetRankLabel do nothing, and the "my
+		// rank" labels get empty names.
 		m_curRanking.SetActive(true);
 		m_curRanking.SetRankLabel(m_rankNameLabel, m_rankContentLabel, m_rankInfoLabel);
 		SetMyRankingInfo();
