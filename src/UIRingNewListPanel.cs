@@ -170,14 +170,17 @@ public class UIRingNewListPanel : UIPanelBase
     }
 
     /// <summary>
-    /// Fills rows only up to the list length, so a shorter page leaves earlier data in the later
-    /// rows; more than 8 entries throws.
+    /// Fills rows up to the list length and clears the later rows; more than 8 entries throws.
     /// </summary>
     private void ResetPage(bool hasChangeType)
     {
         for (int i = 0; i < this.m_playerDataList.Count; i++)
         {
             this.m_pagePlayers[i].SetItem(this.m_playerDataList[i]);
+        }
+        for (int i = this.m_playerDataList.Count; i < this.m_pagePlayers.Count; i++)
+        {
+            this.m_pagePlayers[i].SetItem(null);
         }
         int typePageCount = RingNewConfig.GetTypePageCount(this.m_ringType - 1);
         // Same type: only moves the highlight to the selected page and keeps the page buttons.
