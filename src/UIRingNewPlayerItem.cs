@@ -91,6 +91,10 @@ public class UIRingNewPlayerItem : MonoBehaviour
     /// </summary>
     private void endProtect()
     {
+        if (m_playerData == null || m_playerData.m_state != 1)
+        {
+            return;
+        }
         m_itemState.SetState(2, false, true);
         m_timeCutDown.Init(m_playerData.m_occupyEndTime, endNormal);
     }
