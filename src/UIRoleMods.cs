@@ -303,7 +303,9 @@ public class UIRoleMods : MonoBehaviour
     /// </summary>
     public bool IsLoad(string modeId)
     {
-        RoleModInfo info = GetByRoleId(modeId);
+        RoleModInfo info;
+        if (!mPools.TryGetValue(modeId, out info))
+            info = GetByRoleId(modeId);
         return info.IsAloadEnd();
     }
 
