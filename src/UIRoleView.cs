@@ -49,6 +49,15 @@ public class UIRoleView : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (objTrueSelf)
+        {
+            existCount--;
+            AssetsUnLoadLite.Destroy(objTrueSelf);
+
+            objTrueSelf = null;
+            modleRoot = null;
+            modleAnimation = null;
+        }
     }
 
 	/// <summary>
