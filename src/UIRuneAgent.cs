@@ -169,8 +169,9 @@ public class UIRuneAgent
 
                 }
             }
-            // Runs even when m_rune_panel is null, unlike the block above.
-            m_rune_panel.m_listItem[runeData.m_rune_hole_num - 1].PlayOpenFx();
+            // Runs only when m_rune_panel is registered, like the block above.
+            if (m_rune_panel != null)
+                m_rune_panel.m_listItem[runeData.m_rune_hole_num - 1].PlayOpenFx();
         }
     }
     #endregion
@@ -189,12 +190,14 @@ public class UIRuneAgent
             {
                 m_detailPanel.ClosePanel();
             }
-            m_rune_panel.PlayHold();
+            if (m_rune_panel != null)
+                m_rune_panel.PlayHold();
             SndManage.PlayUISnd(SndManage.UISndType.ui_stone);
         }
         UpdateUIShow();
-        // Runs even when the reply fails; it uses nestPos from the last SendRuneOpenHold.
-        m_rune_panel.m_listItem[nestPos - 1].PlaySetInFx();
+        // Runs only on a successful reply; it uses nestPos from the last SendRuneOpenHold.
+        if (code == (int)NetCore.ErrorCode.Success && m_rune_panel != null && nestPos > 0)
+            m_rune_panel.m_listItem[nestPos - 1].PlaySetInFx();
     }
     #endregion
 
@@ -234,23 +237,22 @@ public class UIRuneAgent
             List<string> itemIdent = new List<string>();
             List<int> itemCount = new List<int>();
             Dictionary<string, int> itemIdentAndCount = new Dictionary<string, int>();
-            // Reads resolve slots 1 and 2. Names and counts are paired by position, so an empty
-            // name with a nonzero count shifts the pairs. A repeated name throws in
-            // Dictionary.Add.
+            // Reads resolve slots 1 and 2. A slot is used only with both a name and a nonzero
+            // count; a repeated name adds its counts together.
             for (int i = 1; i < 3; i++)
             {
-                if (bag_data.RetrueRelsolve(i) != string.Empty)
+                if (bag_data.RetrueRelsolve(i) != string.Empty && bag_data.RetrueRelsolveNum(i) != 0)
                 {
                     itemIdent.Add(bag_data.RetrueRelsolve(i));
-                }
-                if (bag_data.RetrueRelsolveNum(i) != 0)
-                {
                     itemCount.Add(bag_data.RetrueRelsolveNum(i));
                 }
             }
             for (int i = 0; i < itemIdent.Count; i++)
             {
-                itemIdentAndCount.Add(itemIdent[i], itemCount[i]);
+                if (itemIdentAndCount.ContainsKey(itemIdent[i]))
+                    itemIdentAndCount[itemIdent[i]] += itemCount[i];
+                else
+                    itemIdentAndCount.Add(itemIdent[i], itemCount[i]);
             }
             UIPanelHintEffect.HintType type = new UIPanelHintEffect.HintType();
             type.effectPanel = null;
@@ -263,11 +265,14 @@ public class UIRuneAgent
             {
                 if (m_rune_panel.m_IsFenJie)
                 {
-                    // Only the first dismissed id is removed from the temporary list.
+                    // Every dismissed id is removed from the temporary list.
                     JSONArray dismiss = content.getJSONArray("dismissRuneIds");
-                    if (m_rune_panel.m_temp_list.Contains(dismiss.getString(0)))
+                    for (int d = 0; d < dismiss.length(); d++)
                     {
-                        m_rune_panel.m_temp_list.Remove(dismiss.getString(0));
+                        if (m_rune_panel.m_temp_list.Contains(dismiss.getString(d)))
+                        {
+                            m_rune_panel.m_temp_list.Remove(dismiss.getString(d));
+                        }
                     }
                 }
                 m_rune_panel.UpDateRigtRune();
