@@ -115,8 +115,9 @@ public class UIRuneChainData
             }
             else if (chainInfo != null && chainInfo.m_num == m_chainIdList[i].chainNum)
             {
-                // Only the id changes; chainStar keeps the old value.
+                // The id and star change; chainNum stays the same.
                 m_chainIdList[i].chainId = id;
+                m_chainIdList[i].chainStar = chainInfo.m_star;
                 isHave = true;
             }
         }
