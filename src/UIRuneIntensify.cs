@@ -236,11 +236,15 @@ public class UIRuneIntensify : UIPanelBase
             // Cost row is keyed by quality and current star; m_rune_need must have at least as
             // many slots as m_necost_item.
             RuneInfo rune_info = RuneInfo.GetByTwoVariable(qualityid, star);
-            // Slots past the item count are not hidden here, only when the rune is at max star.
+            // Slots past the item count are hidden.
             for (int i = 0; i < rune_info.m_necost_item.Length; i++)
             {
                 m_rune_need[i].gameObject.SetActive(true);
                 m_rune_need[i].SetData(rune_info.m_necost_item[i]);
+            }
+            for (int i = rune_info.m_necost_item.Length; i < m_rune_need.Count; i++)
+            {
+                m_rune_need[i].gameObject.SetActive(false);
             }
         }
         else
