@@ -157,6 +157,7 @@ public class UIScrollview3D : MonoBehaviour {
 		{
 			currentIndex = centerIndex;
 		}
+		isInit = true;
 		gameObject.transform.gameObject.SetActive(true);
 		float angleAdd = 360f / itemCount;
 		//构建子对象
@@ -197,6 +198,17 @@ public class UIScrollview3D : MonoBehaviour {
 	#region//Private Methed
 	private void BuildChildren()
 	{
+		if (entryList.Count > 0)
+		{
+			// The pool already exists; its entries are released and shown again, as when built, so
+			// they take the new data.
+			for (int i = 0; i < entryList.Count; ++i)
+			{
+				entryList[i].Hide();
+				entryList[i].gameObject.SetActive(true);
+			}
+			return;
+		}
 		for (int i = 0; i < itemCount; ++i)
 		{
 			UIScrollview3DItemAbs upcObj;
