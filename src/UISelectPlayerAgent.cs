@@ -43,8 +43,7 @@ public class UISelectPlayerAgent
     {
         int code = packet.jsonObj.getInt("code");
         JSONObject json = packet.jsonObj.getJSONObject("content");
-        // A nonzero code resets the panel; code 0 with success false does nothing, so the panel
-        // stays with its controls hidden.
+        // A nonzero code, or code 0 with success false, resets the panel so the player can retry.
         if (code == 0)
         {
             bool success = json.getBoolean("success");
@@ -70,6 +69,10 @@ public class UISelectPlayerAgent
                     MainTime.instance.ResumeGamePause();
                 }
                 MainThread.instance.ChangeZhucheng(null);
+            }
+            else if (ResetUIPanel != null)
+            {
+                ResetUIPanel(true);
             }
         }
         else
