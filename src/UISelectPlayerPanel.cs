@@ -247,15 +247,19 @@ public class UISelectPlayerPanel : UIPanelBase
 
     private void SetRoleChange(string modelName)
     {
-        // If no slot matches the model, m_selectIndex keeps its old value; from -1 the next call
-        // indexes out of range.
+        // If no slot matches the model, m_selectIndex keeps its old value; from -1 nothing is
+        // selected.
         for(int i = 0; i < m_configItems.Length; i++)
         {
-            if (m_configItems[i].m_modelID == modelName)
+            if (m_configItems[i] != null && m_configItems[i].m_modelID == modelName)
             {
                 m_selectIndex = i;
                 break;
             }
+        }
+        if (m_selectIndex < 0)
+        {
+            return;
         }
         SetRoleSelected(m_selectIndex);
         m_roleItemGroup.SetSel(m_selectIndex);
@@ -323,6 +327,7 @@ public class UISelectPlayerPanel : UIPanelBase
     /// </summary>
     void SetRoleSelected(int index)
     {
+        m_selectIndex = index;
         m_curItem = m_configItems[index];
         if (m_curItem == null || m_uiScene == null || !m_uiActive)
         {

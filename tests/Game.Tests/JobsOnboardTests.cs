@@ -52,6 +52,10 @@ public class JobsOnboardTests
         Assert.Equal(new[] { "Swordsman", "Archer", "Mage" }, select.m_roleNames.Select(l => l.text));
         MainCity.Click(select.m_roleBtnList[1].gameObject);
         Assert.Equal("Archer", select.m_destriptionTitle.text);
+        Swipe(200f);
+        Assert.Equal("Swordsman", select.m_destriptionTitle.text);
+        Swipe(-200f);
+        Assert.Equal("Archer", select.m_destriptionTitle.text);
         Assert.NotEqual("", select.m_nameLabel.text);
 
         select.m_nameInput.value = "";
@@ -149,6 +153,18 @@ public class JobsOnboardTests
         UICamera.lastEventPosition = Camera.main.WorldToScreenPoint(world + Vector3.up * 0.5f);
         UICamera.Notify(InputHandler.Instance.gameObject, "OnPress", true);
         UICamera.Notify(InputHandler.Instance.gameObject, "OnPress", false);
+    }
+
+    /// <summary>
+    /// A swipe of the finger dx pixels sideways across the middle of the screen, over half a second.
+    /// </summary>
+    static void Swipe(float dx)
+    {
+        UICamera.lastEventPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        UICamera.Notify(InputHandler.Instance.gameObject, "OnDragStart", null);
+        EngineLoop.Step(0.5f);
+        UICamera.lastEventPosition = new Vector2(Screen.width / 2f + dx, Screen.height / 2f);
+        UICamera.Notify(InputHandler.Instance.gameObject, "OnDragEnd", null);
     }
 
     /// <summary>
