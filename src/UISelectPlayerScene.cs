@@ -147,7 +147,7 @@ public class UISelectPlayerScene : MonoBehaviour
         }
         public void ResetIdle()
         {
-            m_anim.Play(m_idleAnimName);
+            m_anim.Play(m_idleAnimName, PlayMode.StopAll);
         }
         /// <summary>
         /// Returns the show clip length in seconds so callers can wait for it. Returns 0 when the

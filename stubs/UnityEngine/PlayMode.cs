@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public enum PlayMode
     {
-        StopSameLayer = 0
+        StopSameLayer = 0,
+        StopAll = 4
     }
 }
