@@ -41,13 +41,15 @@ public class UIServerItem2 : MonoBehaviour
         switch (s.state)
         {
             case UILogonAgent.ServerInfoEx.NetState.Operate:
+                this.stateFlag.gameObject.SetActive(true);
                 this.stateFlag.spriteName = "ui_denglu_baomang";
                 break;
             case UILogonAgent.ServerInfoEx.NetState.Maintain:
+                this.stateFlag.gameObject.SetActive(true);
                 this.stateFlag.spriteName = "ui_denglu_weihu";
                 break;
-            // Rows are reused: hidden state flags are never shown again here, so a later Operate
-            // or Maintain row can stay without a flag.
+            // Rows are reused: the state flag is shown again for Operate or Maintain rows and
+            // hidden for the rest.
             default:
                 this.stateFlag.gameObject.SetActive(false);
                 break;
