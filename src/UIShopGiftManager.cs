@@ -75,6 +75,7 @@ public class UIShopGiftManager : MonoBehaviour
             UIShopInfoAgent Agent = MainThread.instance.nguiManager.shopInfoAgent;
             if (!Agent.isGetNewGiftData)
             {
+                UIShopInfoAgent.getGiftDataCode = 1;
                 StoreItemTempletNetMessage.Instance.SendGetVipGiftGoodsData();
             }
             else
