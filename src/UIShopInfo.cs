@@ -92,7 +92,7 @@ public class UIShopInfo : UIPanelBase
                         break;
                 }
             }
-            else if (parms is string)
+            else if (parms is string && !"openVip".Equals(parms))
             {
                 string num = (string)parms;
                 switch (num)
@@ -110,7 +110,7 @@ public class UIShopInfo : UIPanelBase
                         break;
                 }
             }
-            else if (parms == (object)"openVip")
+            else if ("openVip".Equals(parms))
             {
                 ToItemData();
                 UIPanelBase.Show<UIShopVipPowerShow>(4, false);
