@@ -50,6 +50,10 @@ public class UIShopItemConfigLoad
             shopItemConfig.costItemList.Capacity = costStr.Length;
             for (int k = 0; k < costStr.Length; k++)
             {
+                if (string.IsNullOrEmpty(costStr[k]))
+                {
+                    continue;
+                }
                 string[] str = costStr[k].Split('|');
                 UIShopItemConfig.Cost cost = new UIShopItemConfig.Cost();
                 cost.Init(str[0], int.Parse(str[1]));
