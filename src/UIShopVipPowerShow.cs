@@ -240,7 +240,7 @@ public class UIShopVipPowerShow : UIPanelBase
 
                 // Icons step 2 * spacing apart in x (0, 100, 200 for spacing 50), and the y offset
                 // drops one row every rowNum items; rowNum must not be zero.
-                vipGiftItemIconList[c].transform.localPosition = new Vector3(firstPositionX + (c * 2) * giftFirstVertival_x, vipGiftFirstY - c / rowNum * vipGiftVertical_y, 0);
+                vipGiftItemIconList[c].transform.localPosition = new Vector3(firstPositionX + ((c % rowNum) * 2) * giftFirstVertival_x, vipGiftFirstY - c / rowNum * vipGiftVertical_y, 0);
 
                 if (!vipGiftItemIconList[c].gameObject.activeSelf)
                 {
