@@ -183,7 +183,10 @@ public class UISpriteAnimationMoreAtlas : MonoBehaviour
 
         if (mSprite != null && mSpriteNames.Count > 0)
         {
-            mSprite.spriteName = mSpriteNames[mIndex];
+            string name = mSpriteNames[mIndex];
+            if (null != mAtlas)
+                mSprite.atlas = System.Array.Find<UIAtlas> (mAtlas, (atlas) => null != atlas && atlas.GetSprite (name) != null);
+            mSprite.spriteName = name;
             mSprite.MakePixelPerfect();
         }
     }
