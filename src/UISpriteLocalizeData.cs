@@ -115,6 +115,8 @@ public class UISpriteLocalizeData
             return;
         }
 
+        m_spriteUI.spriteName = m_spriteName;
+
         m_spriteUI.color = m_colorTint;
 
         m_spriteUI.pivot = m_pivot;
@@ -143,6 +145,8 @@ public class UISpriteLocalizeData
         {
             return;
         }
+
+        m_spriteName = m_spriteUI.spriteName;
 
         m_colorTint = m_spriteUI.color;
 
