@@ -202,6 +202,7 @@ public class UITweenExSequence : UITweener
         }
         // Elements are reset before the tween rewinds so the first update after the rewind starts
         // them again.
+        IsPlaying = false;
         Reset();
         ResetToBeginning();
         Play(true);
