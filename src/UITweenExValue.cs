@@ -15,7 +15,7 @@ public class UITweenExValue : UITweener
     public int mScoreOld = 15;
     public int mScoreAdd = 60;
     /// <summary>
-    /// Must be ascending; with a single entry, reaching the top stage reads index -1.
+    /// Must be ascending; with a single entry, the top stage is measured from 0.
     /// </summary>
     public int[] mStages = { 10, 20, 40, 80 };
     public string mAddScoreFormat = string.Empty;
@@ -55,7 +55,7 @@ public class UITweenExValue : UITweener
             else if (var_Score >= mStages[mStages.Length - 1])
             {
                 var_Stage = mStages.Length;
-                var_CurStageScore = mStages[mStages.Length - 2];
+                var_CurStageScore = mStages.Length > 1 ? mStages[mStages.Length - 2] : 0;
                 var_NextStageScore = mStages[mStages.Length - 1];
                 //最大值,当前分数其实有没足够分数升最大级,但又大于上一级,因为有判断上一级.
                 var_Score = var_NextStageScore;
