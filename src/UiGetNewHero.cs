@@ -91,6 +91,7 @@ public class UiGetNewHero : UIPanelBase
         m_effct_one.SetActive(true);
         // The name is prefixed with an NGUI colour tag.
         m_lable.text = "[e79e36]" + RolePrototype.Get(m_roleId).name;
+        m_lable.gameObject.SetActive(true);
         yield return new WaitForSeconds(0.9f);
         IsShow(true);
         m_modles.Set(0, m_roleId, true, true);
