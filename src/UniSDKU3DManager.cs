@@ -107,9 +107,9 @@ public class UniSDKU3DManager : MonoBehaviour
 	public bool IsInvalidSdkLogin ()
 	{
 		bool is_invalid_login = false;
-		// Counts as not logged in only when both UIN and SESSION are empty; either one being
-		// present is enough to pass.
-		if (string.IsNullOrEmpty (SdkU3d.getPropStr ("UIN")) && string.IsNullOrEmpty (SdkU3d.getPropStr ("SESSION"))) {
+		// Counts as not logged in when either UIN or SESSION is empty; both must be present to
+		// pass.
+		if (string.IsNullOrEmpty (SdkU3d.getPropStr ("UIN")) || string.IsNullOrEmpty (SdkU3d.getPropStr ("SESSION"))) {
 			is_invalid_login = true;
 		}
 		
