@@ -25,8 +25,7 @@ public class UnlockMarterial : MonoBehaviour
 
             int matrNum;
             string needNum;
-            // A non-numeric count is shown as written, but IsEnough below converts it with
-            // Convert.ToInt32, which throws on such text.
+            // A non-numeric count is shown as written; IsEnough below counts it as 0.
             if (!int.TryParse(strs[1], out matrNum))
             {
                 needNum = strs[1];
@@ -51,12 +50,13 @@ public class UnlockMarterial : MonoBehaviour
 
     /// <summary>
     /// Compares the bag count for strs[0] with the required count in strs[1]; more or equal counts
-    /// as enough.
+    /// as enough. A required count that is not a whole number counts as 0.
     /// </summary>
     static public bool IsEnough(string material)
     {
         string[] strs = material.Split('|');
-        int iNum = Convert.ToInt32(strs[1]);
+        int iNum;
+        int.TryParse(strs[1], out iNum);
         int iMy = GameData.instance.summoner.bag.GetItemByID(strs[0]);
         if (iMy >= iNum)
         {
