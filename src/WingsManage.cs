@@ -9,6 +9,7 @@ public class WingsManage : MonoBehaviour
     public static int s_wing = 0;
     private Animation[] m_curWingsAni;
     private Dictionary<string, GameObject> wingName = new Dictionary<string, GameObject>();
+    private string m_reqWing;
     public void SetAniSpeed(float speed)
     {
         if (m_curWingsAni == null)
@@ -34,6 +35,7 @@ public class WingsManage : MonoBehaviour
     /// </summary>
     void ActiveWing(string name)
     {
+        m_reqWing = name;
         foreach (KeyValuePair<string, GameObject> kv in wingName)
         {
             if (kv.Value == null)
@@ -105,7 +107,7 @@ public class WingsManage : MonoBehaviour
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
 
-        wm.ActiveWing(wing);
+        wm.ActiveWing(wm.m_reqWing);
     }
 
     public static void AddWings(GameObject model, RoleData role, RoleAnimationControl roleani =null)
@@ -208,6 +210,7 @@ public class WingsManage : MonoBehaviour
         if (!string.IsNullOrEmpty(swingsName) && !wm.wingName.ContainsKey(swingsName))
         {
             wm.wingName.Add(swingsName, null);
+            wm.m_reqWing = swingsName;
             PackTool.PrefabLoad.Load(swingsName, new PackTool.ResourcesEnd<GameObject>(OnFinish), new object[] { trans, wm, swingsName });
         }
         else
