@@ -49,8 +49,18 @@ public class UIRoleView : MonoBehaviour
 
     private void OnDestroy()
     {
+        DestroyPreview();
+    }
+
+    /// <summary>
+    /// Destroys the current preview instance, if any.
+    /// </summary>
+    private void DestroyPreview()
+    {
         if (objTrueSelf)
         {
+            // existCount tracks live preview instances and feeds the offscreen X offset, so
+            // every Destroy must be paired with a decrement.
             existCount--;
             AssetsUnLoadLite.Destroy(objTrueSelf);
 
@@ -91,17 +101,7 @@ public class UIRoleView : MonoBehaviour
         // preview and leaves nothing displayed.
         if (!MainThread.instance.roleManager.heroPrototypes.TryGetValue(roleId, out proto))
         {
-            if (objTrueSelf)
-            {
-                // existCount tracks live preview instances and feeds the offscreen X offset, so
-                // every Destroy must be paired with a decrement.
-                existCount--;
-                AssetsUnLoadLite.Destroy(objTrueSelf);
-
-                objTrueSelf = null;
-                modleRoot = null;
-                modleAnimation = null;
-            }
+            DestroyPreview();
             return;
         }
         //相同.
@@ -131,15 +131,7 @@ public class UIRoleView : MonoBehaviour
         }
 
         //不同的把原来的给删除.
-        if (objTrueSelf)
-        {
-            existCount--;
-            AssetsUnLoadLite.Destroy(objTrueSelf);
-
-            objTrueSelf = null;
-            modleRoot = null;
-            modleAnimation = null;
-        }
+        DestroyPreview();
 
         curRoleId = roleId;
         curScale = scale;
