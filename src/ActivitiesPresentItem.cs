@@ -253,7 +253,7 @@ public class ActivitiesPresentItem : MonoBehaviour
         JSONObject json = new JSONObject();
         // The claim is identified by maxCount, the tier threshold, not by data.id.
         json.put(key, maxCount);
-        Packet pkt = new Packet(eventNumber, (byte)46, json);
+        Packet pkt = new Packet(eventNumber, 46, json);
         if (MainThread.instance != null)
         {
             MainThread.instance.net.SocketSend(pkt);

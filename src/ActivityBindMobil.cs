@@ -87,7 +87,7 @@ public class ActivityBindMobil : ActivityPageBase
     {
         JSONObject json = new JSONObject();
         json.put("phone", m_iptPhoneNumber.value);
-        Packet pkt = new Packet(1, (byte)38, json);
+        Packet pkt = new Packet(1, 38, json);
         if (MainThread.instance != null)
         {
             MainThread.instance.net.SocketSend(pkt);
@@ -103,7 +103,7 @@ public class ActivityBindMobil : ActivityPageBase
         }
         JSONObject json = new JSONObject();
         json.put("code", m_iptPhoneCode.value);
-        Packet pkt = new Packet(2, (byte)38, json);
+        Packet pkt = new Packet(2, 38, json);
         if (MainThread.instance != null)
         {
             MainThread.instance.net.SocketSend(pkt);

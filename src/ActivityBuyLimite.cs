@@ -50,7 +50,7 @@ public class ActivityBuyLimite : ActivityPageBase
     public void showBuyLimite()
     {
         JSONObject jsonOjbect = new JSONObject();
-        Packet pkt = new Packet(11, (byte)46, jsonOjbect);
+        Packet pkt = new Packet(11, 46, jsonOjbect);
         if (MainThread.instance != null)
         {
             MainThread.instance.net.SocketSend(pkt);

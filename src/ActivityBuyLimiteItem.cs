@@ -52,7 +52,7 @@ public class ActivityBuyLimiteItem : MonoBehaviour
         {
             JSONObject json = new JSONObject();
             json.put("id",m_buyItemInfo.id);
-            Packet pkt = new Packet(12, (byte)46, json);
+            Packet pkt = new Packet(12, 46, json);
             if (MainThread.instance != null)
             {
                 MainThread.instance.net.SocketSend(pkt);

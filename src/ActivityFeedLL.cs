@@ -132,7 +132,7 @@ public class ActivityFeedLL : UIPanelBase
         OperatingActivitiesAgent.feedCount = jsonObject.getInt("count");
         mainThread.nguiManager.operatingActivitiesAgent.cacheActivityJsonData.put("feedCount", OperatingActivitiesAgent.feedCount);
 
-        long time2 = (long)jsonObject.getLong("endDate");
+        long time2 = jsonObject.getLong("endDate");
         OperatingActivitiesAgent.feedLLEndTime = UIHelper.JavaTicks2DateTime(time2);
         mainThread.nguiManager.operatingActivitiesAgent.cacheActivityJsonData.put("feedLLEndTime", time2);
 

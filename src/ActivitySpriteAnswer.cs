@@ -49,7 +49,7 @@ public class ActivitySpriteAnswer : ActivityPageBase
         JSONObject jo = new JSONObject();
         // Packet 17 on channel 46 claims the quiz reward, while packet 16 on the same channel
         // reports that the quiz is finished.
-        Packet pk = new Packet(17, (byte)46, jo);
+        Packet pk = new Packet(17, 46, jo);
         if (MainThread.instance != null)
         {
             MainThread.instance.net.SocketSend(pk);
@@ -69,7 +69,7 @@ public class ActivitySpriteAnswer : ActivityPageBase
     public void onSpriteTaskFinish()
     {
         JSONObject jo = new JSONObject();
-        Packet pk = new Packet(16, (byte)46, jo);
+        Packet pk = new Packet(16, 46, jo);
         if (MainThread.instance != null)
         {
             MainThread.instance.net.SocketSend(pk);

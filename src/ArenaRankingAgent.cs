@@ -323,7 +323,7 @@ public class ArenaRankingAgent
             case RankingType.SUM:
                 {
                     Debuger.LogWarning("--->>请求竞技场排行榜，页面号：" + m_getPageIndex);
-                    dict.Add("type", (int)1);
+                    dict.Add("type", 1);
                     dict.Add("page", m_getPageIndex);
                     dict.Add("camp", -1);
                     Packet packet = new Packet((int)MessageID.MSG_S2C_ARENARANKING, (byte)MessageOPType.MSG_S2C_ARENARANKING_RANKINFO, new JSONObject(dict));

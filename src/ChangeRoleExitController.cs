@@ -21,7 +21,7 @@ public class ChangeRoleExitController : Controller
 
         if (m_skill != null)
         {
-            m_skill.Play(((Component)baseController).transform.position);
+            m_skill.Play(baseController.transform.position);
         }
     }
 

@@ -156,7 +156,7 @@ public class ConfigGameGuild
     {
         CsvReader csvReader = new CsvReader();
         csvReader.LoadURL("Data/Config/union/UnionContri.csv", ',', false, true);
-        for (int i = 0; i < (int)csvReader.getYCount(); ++i)
+        for (int i = 0; i < csvReader.getYCount(); ++i)
         {
             int countCol = 0;
             // Columns are read by position: type, gold cost, diamond cost, VIP limit, times limit,
@@ -236,7 +236,7 @@ public class ConfigGameGuild
     {
         CsvReader csvReader = new CsvReader();
         csvReader.LoadURL("Data/Config/union/UnionShop.csv", ',', false, true);
-        for (int i = 0; i < (int)csvReader.getYCount(); ++i)
+        for (int i = 0; i < csvReader.getYCount(); ++i)
         {
             int countCol = 0;
             GuildGoodsInfo info = new GuildGoodsInfo();
@@ -258,7 +258,7 @@ public class ConfigGameGuild
         csvReader.LoadURL("Data/Config/union/UnionBarrierConfig.csv", ',', false, true);
         // Cleared before loading, so a reload replaces the boss stages instead of adding to them.
         m_bossInfoList.Clear();
-        for (int i = 0; i < (int)csvReader.getYCount(); ++i)
+        for (int i = 0; i < csvReader.getYCount(); ++i)
         {
             int countCol = 0;
             GuildBossInfo info = new GuildBossInfo();
@@ -308,7 +308,7 @@ public class ConfigGameGuild
         CsvReader csvReader = new CsvReader();
         csvReader.LoadURL("Data/Config/union/UnionFunction.csv", ',', false, true);
         m_funcInfoList.Clear();
-        for (int i = 0; i < (int)csvReader.getYCount(); ++i)
+        for (int i = 0; i < csvReader.getYCount(); ++i)
         {
             int countCol = 0;
             GuildFuncInfo info = new GuildFuncInfo();

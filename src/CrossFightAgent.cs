@@ -57,7 +57,7 @@ public class CrossFightAgent
     {
         // Every message of this module is sent with module byte 57, matching the dispatcher
         // registration.
-        MainThread.instance.net.SocketSend(new Packet(cmd_id, (byte) 57, msg));
+        MainThread.instance.net.SocketSend(new Packet(cmd_id, 57, msg));
     }
 
     public void Reset()
