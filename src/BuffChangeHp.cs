@@ -74,11 +74,11 @@ public class BuffChangeHp : Buff
             float ad = m_roleRelease.m_attriAgent.GetRoleAttribute(1, true);
             float addam = m_roleRelease.m_attriAgent.GetRoleAttribute(3, true);
             float max = Mathf.Max(ad, addam);
-            int value2 = (int)(max* m_subHpChangeFactor);
+            int damageCap = (int)(max* m_subHpChangeFactor);
 
-            if (-changeValue > value2)
+            if (-changeValue > damageCap)
             {
-                changeValue = -value2;
+                changeValue = -damageCap;
             }
         }
 

@@ -21,22 +21,22 @@ public class CallExEvent : BaseEvent
         {
             return false;
         }
-        string[] array = param.Split(new char[]
+        string[] parts = param.Split(new char[]
         {
             '|'
         });
-        string text = array[0];
-        int param2;
+        string protoId = parts[0];
+        int posMode;
         // Position mode: 0 or missing uses the caster's position, 1 the skill point, 2 the event
         // point; any other value also falls back to the caster.
-        if (array.Length < 2 || !int.TryParse(array[1], out param2))
+        if (parts.Length < 2 || !int.TryParse(parts[1], out posMode))
         {
-            param2 = 0;
+            posMode = 0;
         }
         Vector3 position = source.transform.position;
-        if (param2 != 0)
+        if (posMode != 0)
         {
-            if (param2 == 1)
+            if (posMode == 1)
             {
                 Skill eventSkill = base.GetEventSkill();
                 if (eventSkill != null)
@@ -44,67 +44,67 @@ public class CallExEvent : BaseEvent
                     position = eventSkill.m_skillPoint;
                 }
             }
-            else if (param2 == 2)
+            else if (posMode == 2)
             {
                 position = point;
             }
         }
-        int num;
-        if (array.Length < 3 || !int.TryParse(array[2], out num))
+        int team;
+        if (parts.Length < 3 || !int.TryParse(parts[2], out team))
         {
-            num = 1;
+            team = 1;
         }
-        float num2;
-        if (array.Length < 4 || !float.TryParse(array[3], out num2))
+        float lifeTime;
+        if (parts.Length < 4 || !float.TryParse(parts[3], out lifeTime))
         {
             // A negative lifetime means no survival time is set, so the summon stays until
             // something else removes it.
-            num2 = -1f;
+            lifeTime = -1f;
         }
-        int num3;
-        if (array.Length < 5 || !int.TryParse(array[4], out num3))
+        int count;
+        if (parts.Length < 5 || !int.TryParse(parts[4], out count))
         {
-            num3 = 1;
+            count = 1;
         }
-        string text2 = string.Empty;
-        if (array.Length >= 6)
+        string capProtoId = string.Empty;
+        if (parts.Length >= 6)
         {
-            text2 = array[5];
+            capProtoId = parts[5];
         }
-        int num4;
-        if (array.Length < 7 || !int.TryParse(array[6], out num4))
+        int capCount;
+        if (parts.Length < 7 || !int.TryParse(parts[6], out capCount))
         {
-            num4 = 1;
+            capCount = 1;
         }
-        bool param3;
-        int param4;
-        if (array.Length < 8 || !int.TryParse(array[7], out param4))
+        bool fixedFacing;
+        int flagValue;
+        if (parts.Length < 8 || !int.TryParse(parts[7], out flagValue))
         {
-            param3 = false;
-        }
-        else
-        {
-            param3 = (param4 == 1);
-        }
-        bool param5;
-        if (array.Length < 9 || !int.TryParse(array[8], out param4))
-        {
-            param5 = false;
+            fixedFacing = false;
         }
         else
         {
-            param5 = (param4 == 1);
+            fixedFacing = (flagValue == 1);
+        }
+        bool playDeadAni;
+        if (parts.Length < 9 || !int.TryParse(parts[8], out flagValue))
+        {
+            playDeadAni = false;
+        }
+        else
+        {
+            playDeadAni = (flagValue == 1);
         }
         // -1 means no attribute scaling; only the number before any '%' is read, so "80%" gives
         // 80.
-        int num5 = -1;
-        if (array.Length >= 10)
+        int attriPercent = -1;
+        if (parts.Length >= 10)
         {
-            string[] array2 = array[9].Split(new char[]
+            string[] percentParts = parts[9].Split(new char[]
             {
                 '%'
             });
-            if (!int.TryParse(array2[0], out num5))
+            if (!int.TryParse(percentParts[0], out attriPercent))
             {
                 base.LogEventError(string.Empty);
                 return false;
@@ -113,23 +113,23 @@ public class CallExEvent : BaseEvent
         // The clone is scaled once here and the same object is handed to every summon in this
         // call, e.g. 80 multiplies every final attribute by 0.8.
         this.m_atti = null;
-        if (num5 != -1)
+        if (attriPercent != -1)
         {
             this.m_atti = source.m_attriAgent.RoleAttributeFinalClone(true);
-            this.m_atti.MultiplyValue((float)num5 / 100f);
+            this.m_atti.MultiplyValue((float)attriPercent / 100f);
         }
-        bool param6;
-        if (array.Length < 11 || !int.TryParse(array[10], out param4))
+        bool noCollision;
+        if (parts.Length < 11 || !int.TryParse(parts[10], out flagValue))
         {
-            param6 = true;
+            noCollision = true;
         }
         else
         {
-            param6 = (param4 == 1);
+            noCollision = (flagValue == 1);
         }
         // An empty cap id or "0" disables the cap; otherwise nothing spawns once that many roles
         // of the cap proto already exist.
-        if (text2 != "0" && !string.IsNullOrEmpty(text2) && MainThread.instance.roleManager.GetRolesByProtoId(text2).Count >= num4)
+        if (capProtoId != "0" && !string.IsNullOrEmpty(capProtoId) && MainThread.instance.roleManager.GetRolesByProtoId(capProtoId).Count >= capCount)
         {
             return false;
         }
@@ -140,18 +140,18 @@ public class CallExEvent : BaseEvent
             // Missing room logs but still returns true.
             return true;
         }
-        for (int i = 0; i < num3; i++)
+        for (int i = 0; i < count; i++)
         {
-            BaseRole role = RoleManager.CreateRole(text, (IObject.Team)num);
+            BaseRole role = RoleManager.CreateRole(protoId, (IObject.Team)team);
             Room.MonsterData data = new Room.MonsterData();
             role.m_roomData = data;
-            data.npcid = text;
+            data.npcid = protoId;
             data.createParam = string.Empty;
             data.pos = position;
             SkillEventHandle eventHandle = base.GetEventHandle();
             // Fixed facing, or no handle transform, uses world forward instead of the handle's
             // facing.
-            if (eventHandle == null || eventHandle.Tran == null || param3)
+            if (eventHandle == null || eventHandle.Tran == null || fixedFacing)
             {
                 data.rot = Vector3.forward;
             }
@@ -170,13 +170,13 @@ public class CallExEvent : BaseEvent
                 data.rot,
                 data.scale,
                 this.m_atti,
-                param6,
-                num5
+                noCollision,
+                attriPercent
             };
-            data.team = (IObject.Team)num;
-            if (num2 >= 0f)
+            data.team = (IObject.Team)team;
+            if (lifeTime >= 0f)
             {
-                role.SetSurvivalTime(num2, param5);
+                role.SetSurvivalTime(lifeTime, playDeadAni);
             }
         }
         return true;
@@ -192,30 +192,30 @@ public class CallExEvent : BaseEvent
             return;
         }
         BaseRole baseRole = (BaseRole)obj;
-        object[] array = (object[])p;
-        BaseRole baseRole2 = (BaseRole)array[0];
-        baseRole.SetGroundPosition((Vector3)array[1]);
-        obj.transform.rotation = Quaternion.Euler((Vector3)array[2]);
-        obj.transform.localScale = (Vector3)array[3];
-        ComAttribute comAttribute = (ComAttribute)array[4];
-        bool flag = (bool)array[5];
-        int num = (int)array[6];
+        object[] loadParams = (object[])p;
+        BaseRole master = (BaseRole)loadParams[0];
+        baseRole.SetGroundPosition((Vector3)loadParams[1]);
+        obj.transform.rotation = Quaternion.Euler((Vector3)loadParams[2]);
+        obj.transform.localScale = (Vector3)loadParams[3];
+        ComAttribute comAttribute = (ComAttribute)loadParams[4];
+        bool noCollision = (bool)loadParams[5];
+        int attriPercent = (int)loadParams[6];
         // Links the summon to its caster by object id.
-        baseRole.m_callMasterId = baseRole2.objid;
+        baseRole.m_callMasterId = master.objid;
         if (comAttribute != null)
         {
             baseRole.m_attriAgent.AddExtraBase(comAttribute);
         }
-        if (flag)
+        if (noCollision)
         {
             baseRole.baseController.initLayer = ComLayer.GetLayer("noCollierRole");
             baseRole.baseController.gameObject.layer = ComLayer.GetLayer("noCollierRole");
         }
         // Wings are copied only at exactly 100 percent, and only while the caster has role data
         // and is alive.
-        if (num == 100 && baseRole2.m_roledata != null && baseRole2.afterCreateAndAlive)
+        if (attriPercent == 100 && master.m_roledata != null && master.afterCreateAndAlive)
         {
-            WingsManage.AddWings(baseRole.model, baseRole2.m_roledata, null);
+            WingsManage.AddWings(baseRole.model, master.m_roledata, null);
         }
     }
 }

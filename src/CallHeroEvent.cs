@@ -31,7 +31,7 @@ public class CallHeroEvent : BaseEvent
         List<BaseRole> roles = battleLogic.GetRoles();
         Skill eventSkill = base.GetEventSkill();
         Transform transform = curRole.transform;
-        int num = 0;
+        int summonCount = 0;
         foreach (BaseRole current in roles)
         {
             if (current != curRole)
@@ -69,7 +69,7 @@ public class CallHeroEvent : BaseEvent
                             // Alternates sides: the first summon gets +angle, the second -angle,
                             // the third +angle again, so pairs spread symmetrically around the
                             // master's forward.
-                            createSummonCxt.offsetBornAngle = ((num % 2 == 0) ? teamSkillPrototype.offsetAngle : (-(float)teamSkillPrototype.offsetAngle));
+                            createSummonCxt.offsetBornAngle = ((summonCount % 2 == 0) ? teamSkillPrototype.offsetAngle : (-(float)teamSkillPrototype.offsetAngle));
                             // Offset spawn point, used only to aim the summon; bornPos itself
                             // stays unoffset in the context.
                             Vector3 pos = createSummonCxt.bornPos + Quaternion.Euler(0f, createSummonCxt.offsetBornAngle, 0f) * createSummonCxt.master.transform.forward * createSummonCxt.offsetBornDis;
@@ -81,9 +81,9 @@ public class CallHeroEvent : BaseEvent
                             createSummonCxt.firstSkill = teamSkillPassive.prototypeId;
                             createSummonCxt.bornType = teamSkillPrototype.bornType;
                             string pyParam = (current.m_roledata != null) ? current.m_roledata.GetCurFashion() : null;
-                            Summon target2 = new Summon(createSummonCxt, pyParam);
-                            target2.SetLoadEnd(new IObject.LoadResEnd(this.LoadResEnd), current.m_roledata);
-                            num++;
+                            Summon summon = new Summon(createSummonCxt, pyParam);
+                            summon.SetLoadEnd(new IObject.LoadResEnd(this.LoadResEnd), current.m_roledata);
+                            summonCount++;
                         }
                     }
                 }

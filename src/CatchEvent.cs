@@ -27,52 +27,52 @@ public class CatchEvent : BaseEvent
     /// </summary>
     public override bool OnCreate(string para)
     {
-        string[] array = para.Split(new char[]
+        string[] parts = para.Split(new char[]
         {
             '|'
         });
         this.m_pos = Vector3.zero;
-        string text = string.Empty;
-        int num = 0;
-        int.TryParse(array[num++], out this.m_catch);
+        string aniName = string.Empty;
+        int index = 0;
+        int.TryParse(parts[index++], out this.m_catch);
         if (this.m_catch == 0)
         {
             return true;
         }
-        string[] array2 = array[num++].Split(new char[]
+        string[] xyz = parts[index++].Split(new char[]
         {
             ','
         });
         // A malformed position logs and leaves the position at zero.
-        if (array2.Length == 3)
+        if (xyz.Length == 3)
         {
-            int num2 = 0;
-            float.TryParse(array2[num2++], out this.m_pos.x);
-            float.TryParse(array2[num2++], out this.m_pos.y);
-            float.TryParse(array2[num2++], out this.m_pos.z);
+            int axis = 0;
+            float.TryParse(xyz[axis++], out this.m_pos.x);
+            float.TryParse(xyz[axis++], out this.m_pos.y);
+            float.TryParse(xyz[axis++], out this.m_pos.z);
         }
         else
         {
             base.LogEventError(string.Empty);
         }
-        if (array.Length > num)
+        if (parts.Length > index)
         {
-            text = array[num++];
+            aniName = parts[index++];
         }
         // Jitter defaults to zero, so the position is used as given.
         this.m_posoff = Vector3.zero;
-        if (array.Length > num)
+        if (parts.Length > index)
         {
-            array2 = array[num++].Split(new char[]
+            xyz = parts[index++].Split(new char[]
             {
                 ','
             });
-            if (array2.Length == 3)
+            if (xyz.Length == 3)
             {
-                int num3 = 0;
-                float.TryParse(array2[num3++], out this.m_posoff.x);
-                float.TryParse(array2[num3++], out this.m_posoff.y);
-                float.TryParse(array2[num3++], out this.m_posoff.z);
+                int axis = 0;
+                float.TryParse(xyz[axis++], out this.m_posoff.x);
+                float.TryParse(xyz[axis++], out this.m_posoff.y);
+                float.TryParse(xyz[axis++], out this.m_posoff.z);
             }
             else
             {
@@ -82,7 +82,7 @@ public class CatchEvent : BaseEvent
         // Slot 0 is replaced per trigger with the jittered position and slot 2 with the event
         // transform before use.
         this.m_pList[0] = this.m_pos;
-        this.m_pList[1] = text;
+        this.m_pList[1] = aniName;
         this.m_pList[2] = null;
         return true;
     }

@@ -28,30 +28,30 @@ public class ClickRushEvent : BaseEvent
         {
             return false;
         }
-        string[] array = param.Split(new char[]
+        string[] parts = param.Split(new char[]
         {
             '|'
         });
-        int i = 0;
-        float num = 0f;
-        float num2 = 1f;
+        int colliderType = 0;
+        float yLen = 0f;
+        float maxDistance = 1f;
         float initsp = 0f;
         // Defaults: 5 for the first value, initial speed 0, third value 0, max distance 1.
-        if (array.Length < 1 || !int.TryParse(array[0], out i))
+        if (parts.Length < 1 || !int.TryParse(parts[0], out colliderType))
         {
-            i = 5;
+            colliderType = 5;
         }
-        if (array.Length < 2 || !float.TryParse(array[1], out initsp))
+        if (parts.Length < 2 || !float.TryParse(parts[1], out initsp))
         {
             initsp = 0f;
         }
-        if (array.Length < 3 || !float.TryParse(array[2], out num))
+        if (parts.Length < 3 || !float.TryParse(parts[2], out yLen))
         {
-            num = 0f;
+            yLen = 0f;
         }
-        if (array.Length < 4 || !float.TryParse(array[3], out num2))
+        if (parts.Length < 4 || !float.TryParse(parts[3], out maxDistance))
         {
-            num2 = 1f;
+            maxDistance = 1f;
         }
         Skill eventSkill = base.GetEventSkill();
         if (eventSkill == null || this.m_skill.m_role == null || eventSkill.m_input == null || eventSkill.m_input.GetInputInfo() == null)
@@ -66,27 +66,27 @@ public class ClickRushEvent : BaseEvent
             Debuger.LogError("点击前进事件技能操作信息不正确");
             return false;
         }
-        float num3 = Vector3.Distance(inputInfo.point, this.m_skill.m_role.transform.position);
+        float distance = Vector3.Distance(inputInfo.point, this.m_skill.m_role.transform.position);
         // Distance is clamped, e.g. a point 4 away with max 1 dashes only 1.
-        if (num3 > num2)
+        if (distance > maxDistance)
         {
-            num3 = num2;
+            distance = maxDistance;
         }
         Vector3 forward = inputInfo.point - this.m_skill.m_role.transform.position;
         source.transform.forward = forward.normalized;
         forward.y = this.m_skill.m_role.transform.position.y;
         forward.Normalize();
-        object[] param2 = new object[]
+        object[] rushParams = new object[]
         {
-            num3,
-            i,
+            distance,
+            colliderType,
             initsp,
             AccelerationMove.Type.FIX,
             0,
             string.Empty,
-            num
+            yLen
         };
-        source.baseController.controller.SetController("前进", param2);
+        source.baseController.controller.SetController("前进", rushParams);
         return true;
     }
 }
