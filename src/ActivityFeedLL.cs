@@ -132,9 +132,9 @@ public class ActivityFeedLL : UIPanelBase
         OperatingActivitiesAgent.feedCount = jsonObject.getInt("count");
         mainThread.nguiManager.operatingActivitiesAgent.cacheActivityJsonData.put("feedCount", OperatingActivitiesAgent.feedCount);
 
-        long time2 = jsonObject.getLong("endDate");
-        OperatingActivitiesAgent.feedLLEndTime = UIHelper.JavaTicks2DateTime(time2);
-        mainThread.nguiManager.operatingActivitiesAgent.cacheActivityJsonData.put("feedLLEndTime", time2);
+        long endDate = jsonObject.getLong("endDate");
+        OperatingActivitiesAgent.feedLLEndTime = UIHelper.JavaTicks2DateTime(endDate);
+        mainThread.nguiManager.operatingActivitiesAgent.cacheActivityJsonData.put("feedLLEndTime", endDate);
 
     }
     public void onReceiveFeed(JSONObject jsonObject)

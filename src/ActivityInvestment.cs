@@ -59,10 +59,10 @@ public class ActivityInvestment : ActivityPageBase
         for (int i = 0; i < maxSlot; i++)
         {
             // Example: 1234 writes 4, 3, 2, 1 into slots 0 to 3; 7 writes 7, 0, 0, 0.
-            int num = nBuyCount % 10;
+            int digit = nBuyCount % 10;
             if (m_lblCount[i] != null)
             {
-                m_lblCount[i].text = num.ToString();
+                m_lblCount[i].text = digit.ToString();
             }
             nBuyCount = nBuyCount / 10;
         }

@@ -73,10 +73,10 @@ public class ConfigBattleLocal : ConfigLoad {
         }
         // The out arguments here and below write static fields of other classes directly.
         instance.TryGetFloatValue("MobaTowerAttackMul", out HeroMobaController.TowerAttackMul, 1.5f);
-        int flag = 1;
+        int activeTouchForce = 1;
         // Only the value 1 turns touch force on, and a missing key also counts as 1.
-        instance.TryGetIntValue("IsActiveTouchForce", out flag, 1);
-        if (flag == 1)
+        instance.TryGetIntValue("IsActiveTouchForce", out activeTouchForce, 1);
+        if (activeTouchForce == 1)
         {
             InputHelp.IsActiveTouchForce = true;
         }

@@ -246,15 +246,15 @@ public class ConfigBussness
             try
             {
                 int j = 0;
-                int num = parser.getInt(i, j++, -1);
+                int count = parser.getInt(i, j++, -1);
                 string reward = parser.getStr(i, j++);
                 // If a count appears twice, the first row wins.
-                if (allPeopleGiftMap.ContainsKey(num))
+                if (allPeopleGiftMap.ContainsKey(count))
                 {
-                    Debuger.LogError("BussinessInvestCount.csv配置表出错：\"" + num + "\" 已经存在.");
+                    Debuger.LogError("BussinessInvestCount.csv配置表出错：\"" + count + "\" 已经存在.");
                     continue;
                 }
-                allPeopleGiftMap.Add(num, reward);
+                allPeopleGiftMap.Add(count, reward);
             }
             catch (Exception exp)
             {
