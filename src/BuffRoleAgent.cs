@@ -90,7 +90,7 @@ public class BuffRoleAgent:BuffBaseAgent
             // Each buff is re-created from its prototype and skill rather than moved, so the
             // source list keeps its own instances. If isCopyPara is set, the runtime params are
             // copied across too.
-            Buff copyBuff = MainThread.instance.buffManager.Create(buff.prototype, buff.GetBuffSkill()) as Buff;
+            Buff copyBuff = MainThread.instance.buffManager.Create(buff.prototype, buff.GetBuffSkill());
             if (isCopyPara)
             {
                 copyBuff.SetParam(buff.GetParam());
@@ -443,7 +443,7 @@ public class BuffRoleAgent:BuffBaseAgent
     {
         // The controller is compared as a UnityEngine.Object so that a destroyed controller also
         // counts as null.
-        if((UnityEngine.Object)this.m_role.baseController == (UnityEngine.Object)null)
+        if(this.m_role.baseController == null)
             return;
         if (buff.IsDestroy() && !m_buffs.Contains(buff))
         {
