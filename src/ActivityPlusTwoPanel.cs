@@ -235,7 +235,7 @@ public class ShenMiGiftOpen : MonoBehaviour
         {
             // Closing works only in openEx state 3; in any other state the close button does
             // nothing, so the player cannot leave mid-draw.
-            if (openEx.m_curState == 3)//代表2个奖励中已经领取了1个奖励
+            if (openEx.m_curState == (int)BoxState.GetResult)//代表2个奖励中已经领取了1个奖励
             {
                 this.gameObject.SetActive(false);
                 ActivityShenMiGift.instance.UpdateCanNumText();
