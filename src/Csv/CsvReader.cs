@@ -167,14 +167,14 @@ namespace Csv
                 m_dataList = Buf.GetList();
                 m_dataList.Clear();
             }
-            var text = PackTool.TextLoad.GetStream(url);
+            var stream = PackTool.TextLoad.GetStream(url);
 
-            if (text == null)
+            if (stream == null)
             {
                 m_dataList.Clear();
                 return;
             }
-            LoadStream(text, compart, false, true);
+            LoadStream(stream, compart, false, true);
         }
         public void LoadURL(string url, char compart = ',', bool bAdd = false, bool ignoreFirstLine = true)
         {
@@ -189,10 +189,10 @@ namespace Csv
                 url = url.Replace("Data/Config/", "Data/Config_en/");
             }
            
-            var text = PackTool.TextLoad.GetText(url);
+            var stream = PackTool.TextLoad.GetText(url);
 
             // A missing file empties the table unless rows are being appended.
-            if (text == null)
+            if (stream == null)
             {
                 if (!bAdd)
                 {
@@ -201,7 +201,7 @@ namespace Csv
                 return;
             }
 
-            LoadStream(text, compart, bAdd, ignoreFirstLine);
+            LoadStream(stream, compart, bAdd, ignoreFirstLine);
         }
         public void LoadStream(Stream stream, char compart, bool bAdd = false, bool ignoreFirstLine = true)
         {
