@@ -47,7 +47,7 @@ public class AIActionSkill : AIActionBase
         m_skill = MainThread.instance.skillManager.CreateSkill(target, m_skillid, 1);
         if (m_skill != null)
         {
-			BaseRole target2 = null;
+			BaseRole skillTarget = null;
 			// Without a target type the skill is cast with a null target.
 			if(!string.IsNullOrEmpty(m_targetType))
 			{
@@ -56,9 +56,9 @@ public class AIActionSkill : AIActionBase
 				{
 					Debuger.LogError("AI行为影响对象类型 填错 ai行为表id=" + prototype.m_id);
 				}
-				target2 = target.GetClosestObject(tar);
+				skillTarget = target.GetClosestObject(tar);
 			}
-			target.skillAgent.ImplEffectSkill(m_skill, target2, true, false);
+			target.skillAgent.ImplEffectSkill(m_skill, skillTarget, true, false);
             return true;
         }
         Debuger.LogError("释放技能AI没有成功创建技能id: " + m_skillid);

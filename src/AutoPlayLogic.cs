@@ -461,24 +461,24 @@ public class AutoPlayLogicGuard : AutoPlayLogic
         List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
         for (int i = 0; i < roles.Count; i++)
         {
-            BaseRole role2 = roles[i];
+            BaseRole candidate = roles[i];
             // This picks the enemy inside the guard area that is closest to the area centre.
-            if (role2 != m_role
-                && role2.afterCreateAndAlive
-                && role2.IsEnemy(m_role)
-                && m_guardArea.isInArea(role2.transform.position))
+            if (candidate != m_role
+                && candidate.afterCreateAndAlive
+                && candidate.IsEnemy(m_role)
+                && m_guardArea.isInArea(candidate.transform.position))
             {
                 if (target == null)
                 {
-                    target = role2;
-                    minDis = Vector3.Distance(m_guardArea.Center, role2.transform.position);
+                    target = candidate;
+                    minDis = Vector3.Distance(m_guardArea.Center, candidate.transform.position);
                 }
                 else
                 {
-                    float dis = Vector3.Distance(m_guardArea.Center, role2.transform.position);
+                    float dis = Vector3.Distance(m_guardArea.Center, candidate.transform.position);
                     if (dis < minDis)
                     {
-                        target = role2;
+                        target = candidate;
                         minDis = dis;
                     }
                 }

@@ -299,13 +299,13 @@ public class BaseEvent :NewObject
         }
 
         //目标生效
-        bool ret2 = effectImpl(source, target, m_para, point);
+        bool applied = effectImpl(source, target, m_para, point);
         // Each target is listed once, but the counters grow on every success.
-        if (ret2 && !trueTriggerRoleId.Contains(target.objid))
+        if (applied && !trueTriggerRoleId.Contains(target.objid))
         {
             trueTriggerRoleId.Add(target.objid);
         }
-        if (ret2)
+        if (applied)
         {
             m_frameTriggerCnt++;
             m_triggerCnt++;

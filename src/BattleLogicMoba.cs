@@ -24,11 +24,11 @@ public class BattleLogicMoba : BattleLogicBase
             RoleData roleData = data.GetBattleRoleData(roleId);
             if (roleData == null || roleData == data.roleData)
                 continue;
-            Role role2 = AddRole(battleTeam, dbid, roleData, bornPos, team, isMe, false);
-            role2.m_createTitleName = false;
-            role2.m_createBloodBar = true;
+            Role extraRole = AddRole(battleTeam, dbid, roleData, bornPos, team, isMe, false);
+            extraRole.m_createTitleName = false;
+            extraRole.m_createBloodBar = true;
             // Extra roles get unlimited hatred range.
-            role2.m_hartred.SetFov(-1.0f);
+            extraRole.m_hartred.SetFov(-1.0f);
         }
     }
 

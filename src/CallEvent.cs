@@ -24,7 +24,7 @@ public class CallEvent : BaseEvent
             return false;
         }
 
-        CreateSummonFollowCxt ctx2 = new CreateSummonFollowCxt();
+        CreateSummonFollowCxt ctx = new CreateSummonFollowCxt();
 
         int i = 0;
         bool useSummonCallPos = true;
@@ -32,26 +32,26 @@ public class CallEvent : BaseEvent
         int copyNum = 1;
         bool useMasterBuffs = true;
 
-        ctx2.lifeTime = 0;
-        ctx2.playDeadAni = false;
-        ctx2.maxfollowRange = 0;
-        ctx2.minfollowRange = 0;
-        ctx2.uiId = -1;
-        ctx2.uiSkillId = null;
-        ctx2.offsetDis = 0;
-        ctx2.offsetAngle = 0;
-        ctx2.isCopy = false;
-        ctx2.firstSkill = null;
-        ctx2.offsetBornDis = 0;
-        ctx2.offsetBornAngle = 0;
-        ctx2.master = source;
-        ctx2.prototype = RolePrototype.Get(p[0]);
-        if (ctx2.prototype == null)
+        ctx.lifeTime = 0;
+        ctx.playDeadAni = false;
+        ctx.maxfollowRange = 0;
+        ctx.minfollowRange = 0;
+        ctx.uiId = -1;
+        ctx.uiSkillId = null;
+        ctx.offsetDis = 0;
+        ctx.offsetAngle = 0;
+        ctx.isCopy = false;
+        ctx.firstSkill = null;
+        ctx.offsetBornDis = 0;
+        ctx.offsetBornAngle = 0;
+        ctx.master = source;
+        ctx.prototype = RolePrototype.Get(p[0]);
+        if (ctx.prototype == null)
         {
             LogEventError("CallEvent effectImpl!");
             return false;
         }
-        if (!float.TryParse(p[1], out ctx2.lifeTime))
+        if (!float.TryParse(p[1], out ctx.lifeTime))
         {
             LogEventError(string.Empty);
             return false;
@@ -71,17 +71,17 @@ public class CallEvent : BaseEvent
         // prototype's bornPos is mapped from the source's local space.
         if (masterSkill != null && useSummonCallPos)
         {
-            ctx2.bornPos = masterSkill.m_skillPoint;
+            ctx.bornPos = masterSkill.m_skillPoint;
         }
         else
         {
-            ctx2.bornPos = source.transform.TransformPoint(ctx2.prototype.bornPos);
+            ctx.bornPos = source.transform.TransformPoint(ctx.prototype.bornPos);
         }
         if (p.Length >= 4)
         {
             // Only the text before the first '%' is parsed, so "150%" reads as 150.
-            string[] p2 = p[3].Split('%');
-            if (!int.TryParse(p2[0], out addProp))
+            string[] percentParts = p[3].Split('%');
+            if (!int.TryParse(percentParts[0], out addProp))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -91,10 +91,10 @@ public class CallEvent : BaseEvent
         // attributes are scaled, so 150 gives ×1.5.
         if (addProp != -1)
         {
-            ctx2.attri = source.m_attriAgent.RoleAttributeFinalClone(true);
-            ctx2.attri.MultiplyValue(addProp / 100f);
+            ctx.attri = source.m_attriAgent.RoleAttributeFinalClone(true);
+            ctx.attri.MultiplyValue(addProp / 100f);
         }
-        ctx2.percent = addProp;
+        ctx.percent = addProp;
         // A copy count of 0 or less creates no summons.
         if (p.Length >= 5)
         {
@@ -118,7 +118,7 @@ public class CallEvent : BaseEvent
         }
         if (p.Length >= 8)
         {
-            if (!float.TryParse(p[6], out ctx2.maxfollowRange) || !float.TryParse(p[7], out ctx2.minfollowRange))
+            if (!float.TryParse(p[6], out ctx.maxfollowRange) || !float.TryParse(p[7], out ctx.minfollowRange))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -126,8 +126,8 @@ public class CallEvent : BaseEvent
         }
         if (p.Length >= 10)
         {
-            ctx2.uiSkillId = p[8];
-            if (!int.TryParse(p[9], out ctx2.uiId))
+            ctx.uiSkillId = p[8];
+            if (!int.TryParse(p[9], out ctx.uiId))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -136,7 +136,7 @@ public class CallEvent : BaseEvent
 
         if (p.Length >= 12)
         {
-            if (!float.TryParse(p[10], out ctx2.offsetDis) || !float.TryParse(p[11], out ctx2.offsetAngle))
+            if (!float.TryParse(p[10], out ctx.offsetDis) || !float.TryParse(p[11], out ctx.offsetAngle))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -149,15 +149,15 @@ public class CallEvent : BaseEvent
                 LogEventError(string.Empty);
                 return false;
             }
-            ctx2.isCopy = ((i == 0) ? false : true);
+            ctx.isCopy = ((i == 0) ? false : true);
         }
         if (p.Length >= 14)
         {
-            ctx2.firstSkill = p[13];
+            ctx.firstSkill = p[13];
         }
         if (p.Length >= 16)
         {
-            if (!float.TryParse(p[14], out ctx2.offsetBornDis) || !float.TryParse(p[15], out ctx2.offsetBornAngle))
+            if (!float.TryParse(p[14], out ctx.offsetBornDis) || !float.TryParse(p[15], out ctx.offsetBornAngle))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -165,7 +165,7 @@ public class CallEvent : BaseEvent
         }
         if (p.Length >= 17)
         {
-            if (!int.TryParse(p[16], out ctx2.firstSkillStage))
+            if (!int.TryParse(p[16], out ctx.firstSkillStage))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -174,16 +174,16 @@ public class CallEvent : BaseEvent
         // An unparsable death-animation field falls back to false instead of failing the event.
         if (p.Length >= 18 && int.TryParse(p[17], out i))
         {
-            ctx2.playDeadAni = (i == 1);
+            ctx.playDeadAni = (i == 1);
         }
         else
         {
-            ctx2.playDeadAni = false;
+            ctx.playDeadAni = false;
         }
 
         if (p.Length >= 19)
         {
-            if (!int.TryParse(p[18], out ctx2.bornType))
+            if (!int.TryParse(p[18], out ctx.bornType))
             {
                 LogEventError(string.Empty);
                 return false;
@@ -200,13 +200,13 @@ public class CallEvent : BaseEvent
         {
             Summon summon;
             // A positive max follow range makes each copy follow its master.
-            if (ctx2.maxfollowRange > 0)
+            if (ctx.maxfollowRange > 0)
             {
-                summon = new SummonFollow(ctx2);
+                summon = new SummonFollow(ctx);
             }
             else
             {
-                summon = new Summon(ctx2,null);
+                summon = new Summon(ctx,null);
             }
 
             summon.m_masterSkill = GetEventSkill();
@@ -218,16 +218,16 @@ public class CallEvent : BaseEvent
             {
                 summon.skillLevel = masterSkill.skillLevel;
             }
-            // Every copy shares the same ctx2 and buff list. The params array length tells the
+            // Every copy shares the same ctx and buff list. The params array length tells the
             // callback whether buff data is present.
             if ((summon_buff != null && summon_buff.Count > 0) || use_master_buffs)
             {
-                object[] loadEndParams = new object[]{ source, ctx2, summon_buff,use_master_buffs };
+                object[] loadEndParams = new object[]{ source, ctx, summon_buff,use_master_buffs };
                 summon.SetLoadEnd(LoadEndAddSummonBuffs, loadEndParams);
             }
             else
             {
-                object[] loadEndParams = new object[] { source, ctx2 };
+                object[] loadEndParams = new object[] { source, ctx };
                 summon.SetLoadEnd(LoadEndAddSummonBuffs, loadEndParams);
             }
         }
@@ -242,23 +242,23 @@ public class CallEvent : BaseEvent
     {
         BaseRole role = (BaseRole)obj;
         object[] os = (object[])endParams;
-        BaseRole master2 = (BaseRole)os[0];
-        CreateSummonFollowCxt ctx3 = (CreateSummonFollowCxt)os[1];
+        BaseRole master = (BaseRole)os[0];
+        CreateSummonFollowCxt ctx = (CreateSummonFollowCxt)os[1];
         List<string> summon_buff2 = (os.Length > 2 ? ((List<string>)os[2]) : null);
         bool use_master_buffs = (os.Length > 3 ? ((bool)os[3]) : false);
         // Wings are copied only at exactly 100 percent, and only from a master with role data that
         // is created and alive.
-        if (ctx3.percent == 100)
+        if (ctx.percent == 100)
         {
-            if(master2.m_roledata!=null && master2.afterCreateAndAlive)
+            if(master.m_roledata!=null && master.afterCreateAndAlive)
             {
-                WingsManage.AddWings(role.model, master2.m_roledata);
+                WingsManage.AddWings(role.model, master.m_roledata);
             }
         }
 
         if (use_master_buffs)
         {
-            List<Buff> forever_buff = master2.buffAgent.GetCurForeverBuffs();
+            List<Buff> forever_buff = master.buffAgent.GetCurForeverBuffs();
             // Permanent master buffs are added before the temporary summon buffs.
             role.buffAgent.AddForeverBuffs(forever_buff);
         }
