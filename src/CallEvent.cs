@@ -244,7 +244,7 @@ public class CallEvent : BaseEvent
         object[] os = (object[])endParams;
         BaseRole master = (BaseRole)os[0];
         CreateSummonFollowCxt ctx = (CreateSummonFollowCxt)os[1];
-        List<string> summon_buff2 = (os.Length > 2 ? ((List<string>)os[2]) : null);
+        List<string> summon_buff = (os.Length > 2 ? ((List<string>)os[2]) : null);
         bool use_master_buffs = (os.Length > 3 ? ((bool)os[3]) : false);
         // Wings are copied only at exactly 100 percent, and only from a master with role data that
         // is created and alive.
@@ -263,9 +263,9 @@ public class CallEvent : BaseEvent
             role.buffAgent.AddForeverBuffs(forever_buff);
         }
         
-        if (summon_buff2 != null)
+        if (summon_buff != null)
         {
-            foreach (string buff_name in summon_buff2)
+            foreach (string buff_name in summon_buff)
             {
                 role.buffAgent.CreateAndBuffTemp(buff_name); 
             }

@@ -135,10 +135,10 @@ namespace Csv
         /// </summary>
         static public char[] GetChars(Stream stream,out int lenght)
         {
-            NetCore.BitStream stream2 = Buf.GetStream((int)stream.Length);
-            PackTool.Utility.CopyStream(stream, stream2);
+            NetCore.BitStream bitStream = Buf.GetStream((int)stream.Length);
+            PackTool.Utility.CopyStream(stream, bitStream);
             stream.Close();
-            return GetChars(stream2.Buffer, stream2.WritePos, out lenght);           
+            return GetChars(bitStream.Buffer, bitStream.WritePos, out lenght);           
         }
      
         /// <summary>
