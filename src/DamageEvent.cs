@@ -31,7 +31,7 @@ public class DamageEvent : BaseEvent
         {
             skill.m_sndInfo.PlayAniHitSnd(target.transform);
         }
-        bool flag = false;
+        bool addedBuff = false;
         if (ComGMTest.s_effectHit && skill != null && !skill.isNeedOptimizeEffect && playEffect && LevelLogicManage.instance.IsNeedPlayHitEffect() && !RoleResPreload.MemoryOptimize())
         {
             SkillManager.DamageInfo damageEffect = MainThread.instance.skillManager.GetDamageEffect(effectid);
@@ -41,7 +41,7 @@ public class DamageEvent : BaseEvent
                 {
                     for (int i = 0; i < damageEffect.buffs.Length; i++)
                     {
-                        flag = true;
+                        addedBuff = true;
                         target.buffAgent.CreateAndBuffTemp(damageEffect.buffs[i], source);
                     }
                 }
@@ -66,7 +66,7 @@ public class DamageEvent : BaseEvent
         {
             PlayEffectEvent.PlayEffectByRot(source, target, target.prototype.hurtEffect, target.prototype.hurtEffectWay, target.prototype.hurtEffectYoff);
         }
-        return flag;
+        return addedBuff;
     }
 
     /// <summary>
@@ -76,23 +76,23 @@ public class DamageEvent : BaseEvent
     public static bool Handle(BaseRole source, BaseRole target, string param, Vector3 point, Skill skill, int frameTriggerCnt, int triggerCnt, Damage damage, string effectid, bool playEffect = true, bool isDelay = false)
     {
         target.buffAgent.m_hurtEffectMgr.PlayEffect(target);
-        bool flag = DamageEvent.PlayHitEffect(source, target, skill, effectid, playEffect, frameTriggerCnt);
-        bool flag2 = false;
+        bool hitEffectAddedBuff = DamageEvent.PlayHitEffect(source, target, skill, effectid, playEffect, frameTriggerCnt);
+        bool hatredAdded = false;
         // For the local player with touch input, being hit by a non-trap retargets toward the
         // attacker when there is no living hatred target.
         if (source.transform != null && target.transform != null && target.m_isMe && target.buffAgent.GetBuffType(BuffBaseAgent.Type.DisableEnemyAutoAttack) == 0)
         {
-            bool flag3 = true;
+            bool sourceIsNotTrap = true;
             if (source is TrapRole)
             {
-                flag3 = false;
+                sourceIsNotTrap = false;
             }
-            if (flag3 && RoleInput.IsTouchInput)
+            if (sourceIsNotTrap && RoleInput.IsTouchInput)
             {
                 target.m_hartred.AddHatredWhenHurt(source, (float)damage.damage);
-                flag2 = true;
-                BaseRole target2 = target.m_hartred.GetTarget();
-                if (target2 == null || (target2 != null && !target2.afterCreateAndAlive))
+                hatredAdded = true;
+                BaseRole hatredTarget = target.m_hartred.GetTarget();
+                if (hatredTarget == null || (hatredTarget != null && !hatredTarget.afterCreateAndAlive))
                 {
                     // Idle moves at once; any other state queues the move as the next controller.
                     if (target.baseController.controller.GetCurStateName() == "主角待机")
@@ -141,7 +141,7 @@ public class DamageEvent : BaseEvent
         }
         source.buffAgent.m_stampTriggerMgr.DoTargetTriggerBuffs(target, skill);
         // A hit buff from the damage effect suppresses the default be-hit buff.
-        target.BeHitBuff(!flag);
+        target.BeHitBuff(!hitEffectAddedBuff);
         if (skill != null && skill.skillPrototype.damageBuffs.Count != 0)
         {
             foreach (string text in skill.skillPrototype.damageBuffs)
@@ -170,7 +170,7 @@ public class DamageEvent : BaseEvent
             HudManager.Damage(target, source.damageNumTitle, damage.damage, damageType, target.IsPlayerOrFriend());
         }
         // Hatred is added here only when the touch-input branch did not already add it.
-        if (!flag2)
+        if (!hatredAdded)
         {
             target.m_hartred.AddHatredWhenHurt(source, (float)damage.damage);
         }
@@ -183,32 +183,32 @@ public class DamageEvent : BaseEvent
         // Life steal runs once per event, on the first trigger of the first frame.
         if (triggerCnt == 0 && frameTriggerCnt == 0)
         {
-            float num = source.m_attriAgent.GetRoleAttribute(13, true) + source.buffAgent.m_changeAttributeMgr.GetSkillVampire(skill);
+            float vampireRate = source.m_attriAgent.GetRoleAttribute(13, true) + source.buffAgent.m_changeAttributeMgr.GetSkillVampire(skill);
             if (source is Role)
             {
-                num *= ConfigBattle.instance.m_roleVampireMul;
+                vampireRate *= ConfigBattle.instance.m_roleVampireMul;
             }
             else
             {
-                num *= ConfigBattle.instance.m_otherRoleVampireMul;
+                vampireRate *= ConfigBattle.instance.m_otherRoleVampireMul;
             }
-            if (num > 0f)
+            if (vampireRate > 0f)
             {
                 // Truncated to int but at least 1, e.g. 0.1 of 5 damage heals 1 instead of 0.
-                int num2 = (int)(num * (float)damage.damage);
-                if (num2 <= 0)
+                int healHp = (int)(vampireRate * (float)damage.damage);
+                if (healHp <= 0)
                 {
-                    num2 = 1;
+                    healHp = 1;
                 }
-                source.AddHp(num2);
+                source.AddHp(healHp);
                 // Healing at full HP also builds protect HP by the same amount.
                 if (source.hp >= source.max_hp)
                 {
-                    source.buffAgent.m_vampireProtectHP.AddProtectHP(num2);
+                    source.buffAgent.m_vampireProtectHP.AddProtectHP(healHp);
                 }
-                if (num2 > 0 && source.damageNumTitle != null && HudManager.WorldOnScreen(source.damageNumTitle.position))
+                if (healHp > 0 && source.damageNumTitle != null && HudManager.WorldOnScreen(source.damageNumTitle.position))
                 {
-                    HudManager.Damage(source, null, num2, HudManager.DamageType.addBlood, source.IsPlayerOrFriend());
+                    HudManager.Damage(source, null, healHp, HudManager.DamageType.addBlood, source.IsPlayerOrFriend());
                 }
             }
             if (source.skillAgent != null && source.skillAgent.attributeSkill != null)
@@ -230,35 +230,35 @@ public class DamageEvent : BaseEvent
             return;
         }
         bool isMagicDamage = damage.skill.isMagicDamage;
-        float num = 0f;
+        float reboundRate = 0f;
         if (isMagicDamage)
         {
-            num = target.m_attriAgent.GetRoleAttribute(16, true);
+            reboundRate = target.m_attriAgent.GetRoleAttribute(16, true);
         }
         else
         {
-            num = target.m_attriAgent.GetRoleAttribute(15, true);
+            reboundRate = target.m_attriAgent.GetRoleAttribute(15, true);
         }
-        if (num > 0f)
+        if (reboundRate > 0f)
         {
             // E.g. 200 damage at 0.1 reflects 20; at least 1 is reflected when the rate is
             // positive.
-            int num2 = (int)((float)damage.damage * num);
-            if (num2 <= 0)
+            int reboundHp = (int)((float)damage.damage * reboundRate);
+            if (reboundHp <= 0)
             {
-                num2 = 1;
+                reboundHp = 1;
             }
-            int num3 = (int)((float)(target.m_attriAgent.GetRoleAttribute(1, true) + target.m_attriAgent.GetRoleAttribute(3, true)) * ConfigBattle.instance.m_reboundMaxRate);
-            if (num2 > num3)
+            int maxReboundHp = (int)((float)(target.m_attriAgent.GetRoleAttribute(1, true) + target.m_attriAgent.GetRoleAttribute(3, true)) * ConfigBattle.instance.m_reboundMaxRate);
+            if (reboundHp > maxReboundHp)
             {
-                num2 = num3;
+                reboundHp = maxReboundHp;
             }
-            Damage damage2 = new Damage(target, num2, false, false, null);
-            source.DecreaseHp(damage2, false);
+            Damage reboundDamage = new Damage(target, reboundHp, false, false, null);
+            source.DecreaseHp(reboundDamage, false);
             if (source.damageNumTitle != null && HudManager.WorldOnScreen(target.damageNumTitle.position))
             {
                 HudManager.DamageType damageType = HudManager.DamageType.putou;
-                HudManager.Damage(source, target.damageNumTitle, damage2.damage, damageType, source.IsPlayerOrFriend());
+                HudManager.Damage(source, target.damageNumTitle, reboundDamage.damage, damageType, source.IsPlayerOrFriend());
             }
         }
     }
@@ -331,14 +331,14 @@ public class DamageEvent : BaseEvent
         }
         if (this.m_delayType == 2)
         {
-            int num = (int)target.m_hartred.GetDelayDamage();
+            int delayDamage = (int)target.m_hartred.GetDelayDamage();
             target.m_hartred.SetDelayDamage(0f);
             // A zero stored total still deals 1.
-            if (num == 0)
+            if (delayDamage == 0)
             {
-                num = 1;
+                delayDamage = 1;
             }
-            damage = new Damage(target, num, false, false, null);
+            damage = new Damage(target, delayDamage, false, false, null);
             isDelay = true;
         }
         // Absorbed hits return true so the event counts as triggered, but nothing is reflected.

@@ -32,15 +32,15 @@ public class DamageExEvent : BaseEvent
             base.LogEventError(string.Empty);
             return false;
         }
-        bool param2;
-        int num;
-        if (array.Length < 2 || !int.TryParse(array[1], out num))
+        bool playEffect;
+        int playEffectValue;
+        if (array.Length < 2 || !int.TryParse(array[1], out playEffectValue))
         {
-            param2 = false;
+            playEffect = false;
         }
         else
         {
-            param2 = (num == 1);
+            playEffect = (playEffectValue == 1);
         }
         Skill eventSkill = base.GetEventSkill();
         string damageStr = eventSkill.skillPrototype.damageEffect;
@@ -55,7 +55,7 @@ public class DamageExEvent : BaseEvent
         {
             damage.damage = target.hp - 1;
         }
-        DamageEvent.Handle(source, target, param, point, eventSkill, this.m_frameTriggerCnt, this.m_triggerCnt, damage, damageStr, param2, false);
+        DamageEvent.Handle(source, target, param, point, eventSkill, this.m_frameTriggerCnt, this.m_triggerCnt, damage, damageStr, playEffect, false);
         return true;
     }
 }

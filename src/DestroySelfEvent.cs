@@ -18,18 +18,18 @@ public class DestroySelfEvent : BaseEvent
         {
             '|'
         });
-        float num;
-        if (array.Length < 1 || !float.TryParse(array[0], out num))
+        float survivalTime;
+        if (array.Length < 1 || !float.TryParse(array[0], out survivalTime))
         {
-            num = 0f;
+            survivalTime = 0f;
         }
-        if (num == 0f)
+        if (survivalTime == 0f)
         {
             source.DestoryObject();
         }
         else
         {
-            source.SetSurvivalTime(num, false);
+            source.SetSurvivalTime(survivalTime, false);
         }
         return true;
     }

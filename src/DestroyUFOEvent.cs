@@ -25,20 +25,20 @@ public class DestroyUFOEvent : BaseEvent
             base.LogEventError(string.Format("参数不足", new object[0]));
             return false;
         }
-        int num = 0;
+        int destroyedCount = 0;
         for (int i = 0; i < array.Length; i++)
         {
             string text = array[i];
             if (!string.IsNullOrEmpty(text))
             {
                 List<UFO> roleUFOsById = UFOManage.instance.GetRoleUFOsById(source, text);
-                num += roleUFOsById.Count;
+                destroyedCount += roleUFOsById.Count;
                 for (int j = 0; j < roleUFOsById.Count; j++)
                 {
                     roleUFOsById[j].DestroyUFO();
                 }
             }
         }
-        return num != 0;
+        return destroyedCount != 0;
     }
 }
