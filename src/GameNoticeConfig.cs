@@ -39,16 +39,16 @@ public class GameNoticeConfig
         for (int i = 0; i < reader.getYCount(); i++)
         {
             int index = 0;
-            int num3 = reader.getInt(i, index++, 0);
+            int noticeId = reader.getInt(i, index++, 0);
             // A duplicate id keeps the first row and logs an error.
-            if (dataList[num3] != null)
+            if (dataList[noticeId] != null)
             {
-                Debuger.ErrorLog("GameNoticeItems id:{0} repeat!", new object[] { num3 });
+                Debuger.ErrorLog("GameNoticeItems id:{0} repeat!", new object[] { noticeId });
             }
             else
             {
                 GameNoticeConfig config = new GameNoticeConfig();
-                config.id = num3;
+                config.id = noticeId;
                 config.m_content = reader.getStr(i, index++);
                 config.m_durationTime = reader.getInt(i, index++, 0);
                 config.m_intervalTime = reader.getInt(i, index++, 0);
@@ -74,7 +74,7 @@ public class GameNoticeConfig
                         }
                     }
                 }
-                dataList[num3] = config;
+                dataList[noticeId] = config;
             }
         }
     }
@@ -170,14 +170,14 @@ public class GameNoticeConfig
                     if (args.Length >= 3)
                     {
                         string id = (string)args[1];
-                        RolePrototype prototype2 = RolePrototype.Get(id);
-                        if (prototype2 != null)
+                        RolePrototype rolePrototype = RolePrototype.Get(id);
+                        if (rolePrototype != null)
                         {
-                            args[1] = prototype2.name;
+                            args[1] = rolePrototype.name;
                         }
-                        string str3 = (string)args[2];
+                        string strongTotalId = (string)args[2];
                         int result = -1;
-                        int.TryParse(str3, out result);
+                        int.TryParse(strongTotalId, out result);
                         ItemStrongTotalLoad.StrongTotleInfo info = ItemStrongTotalLoad.GetInfo(result);
                         if (info != null)
                         {
@@ -198,17 +198,17 @@ public class GameNoticeConfig
                         {
                             args[1] = StrUtil.GetStr("精英关卡");
                         }
-                        string str5 = (string)args[2];
-                        MapLevelInfo info2 = MapLevelInfo.Get(str5);
-                        if (info2 != null)
+                        string levelId = (string)args[2];
+                        MapLevelInfo levelInfo = MapLevelInfo.Get(levelId);
+                        if (levelInfo != null)
                         {
-                            args[2] = info2.levelName;
+                            args[2] = levelInfo.levelName;
                         }
                         string itemId = (string)args[3];
-                        ItemPrototype prototype5 = ItemPrototypeLoad.GetItemPrototype(itemId);
-                        if (prototype5 != null)
+                        ItemPrototype itemPrototype = ItemPrototypeLoad.GetItemPrototype(itemId);
+                        if (itemPrototype != null)
                         {
-                            args[3] = prototype5.name;
+                            args[3] = itemPrototype.name;
                         }
                     }
                     break;

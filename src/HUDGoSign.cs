@@ -44,10 +44,10 @@ public class HUDGoSign : MonoBehaviour
         uIRenderQueue.panel = this.rootPanel;
         uIRenderQueue.type = UIRenderQueue.Type.Relatively;
         uIRenderQueue.renderQueue = 1;
-        int num = goChild.transform.childCount;
-        if (num > 0)
+        int childNum = goChild.transform.childCount;
+        if (childNum > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childNum; i++)
             {
                 GameObject goc = goChild.transform.GetChild(i).gameObject;
                 this.SetRenderer(goc);

@@ -37,10 +37,10 @@ public class HUDHedge : MonoBehaviour
         uIRenderQueue.panel = this.rootPanel;
         uIRenderQueue.type = UIRenderQueue.Type.Relatively;
         uIRenderQueue.renderQueue = 10;
-        int num = goChild.transform.childCount;
-        if (num > 0)
+        int childNum = goChild.transform.childCount;
+        if (childNum > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childNum; i++)
             {
                 GameObject goc = goChild.transform.GetChild(i).gameObject;
                 this.SetRenderer(goc);

@@ -92,9 +92,9 @@ public class HUDQtePower : MonoBehaviour
 
 	private void GoAnimationA()
 	{
-		TweenScale num1 = TweenScale.Begin(gameObject, 0.07f, new Vector3(1.3f, 1.3f, 1.3f));
-		num1.style = UITweener.Style.Once;
-		num1.SetOnFinished(new EventDelegate.Callback(GoAnimationB));
+		TweenScale scaleTween = TweenScale.Begin(gameObject, 0.07f, new Vector3(1.3f, 1.3f, 1.3f));
+		scaleTween.style = UITweener.Style.Once;
+		scaleTween.SetOnFinished(new EventDelegate.Callback(GoAnimationB));
 	}
 
 	private void GoAnimationB()

@@ -517,11 +517,11 @@ public class HUDQteScreen : MonoBehaviour
                         // Converts the finger's screen pixels into coordinates centred on the
                         // screen and scaled by NGUI's pixel size adjustment.
                         float pixelSizeAdjustment = UIRoot.list.Count == 0 ? 1f : UIRoot.list[0].pixelSizeAdjustment;
-                        float num = ((float)Screen.width) * 0.5f;
-                        float num2 = ((float)Screen.height) * 0.5f;
-                        float num3 = (curPos.x - num) * pixelSizeAdjustment;
-                        float num4 = (curPos.y - num2) * pixelSizeAdjustment;
-                        particle.transform.localPosition = new Vector3(num3, num4, 0f);
+                        float halfWidth = ((float)Screen.width) * 0.5f;
+                        float halfHeight = ((float)Screen.height) * 0.5f;
+                        float localX = (curPos.x - halfWidth) * pixelSizeAdjustment;
+                        float localY = (curPos.y - halfHeight) * pixelSizeAdjustment;
+                        particle.transform.localPosition = new Vector3(localX, localY, 0f);
                     }
                     else if ((Time.realtimeSinceStartup - dieTime) > 0.2f)
                     {
