@@ -144,9 +144,9 @@ public class DamageEvent : BaseEvent
         target.BeHitBuff(!hitEffectAddedBuff);
         if (skill != null && skill.skillPrototype.damageBuffs.Count != 0)
         {
-            foreach (string text in skill.skillPrototype.damageBuffs)
+            foreach (string buffId in skill.skillPrototype.damageBuffs)
             {
-                Buff buff = MainThread.instance.buffManager.CreateBuff(text, skill);
+                Buff buff = MainThread.instance.buffManager.CreateBuff(buffId, skill);
                 if (buff != null)
                 {
                     target.buffAgent.AddBuffTemp(buff, source);

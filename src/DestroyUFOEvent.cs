@@ -28,10 +28,10 @@ public class DestroyUFOEvent : BaseEvent
         int destroyedCount = 0;
         for (int i = 0; i < array.Length; i++)
         {
-            string text = array[i];
-            if (!string.IsNullOrEmpty(text))
+            string ufoId = array[i];
+            if (!string.IsNullOrEmpty(ufoId))
             {
-                List<UFO> roleUFOsById = UFOManage.instance.GetRoleUFOsById(source, text);
+                List<UFO> roleUFOsById = UFOManage.instance.GetRoleUFOsById(source, ufoId);
                 destroyedCount += roleUFOsById.Count;
                 for (int j = 0; j < roleUFOsById.Count; j++)
                 {

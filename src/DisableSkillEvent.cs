@@ -36,13 +36,13 @@ public class DisableSkillEvent : BaseEvent
         {
             UIJiNengItem[] jineng = UISkillManage.JiNengPanel.jineng;
             // Skill state and buttons change only when the skill panel exists.
-            foreach (Skill current in disableSkillEventUpdate.m_source.skillAgent.skillImpl.skills)
+            foreach (Skill skill in disableSkillEventUpdate.m_source.skillAgent.skillImpl.skills)
             {
-                current.DisableUse = false;
+                skill.DisableUse = false;
                 // Skills with id -1 or beyond the button array have no button.
-                if (disableSkillEventUpdate.m_source.m_isMe && current.m_roleSkillId != -1 && current.m_roleSkillId < jineng.Length)
+                if (disableSkillEventUpdate.m_source.m_isMe && skill.m_roleSkillId != -1 && skill.m_roleSkillId < jineng.Length)
                 {
-                    UIJiNengItem uIJiNengItem = jineng[current.m_roleSkillId];
+                    UIJiNengItem uIJiNengItem = jineng[skill.m_roleSkillId];
                     uIJiNengItem.SetState(UIJiNengItem.State.disable);
                 }
             }
@@ -80,12 +80,12 @@ public class DisableSkillEvent : BaseEvent
                 if (UISkillManage.JiNengPanel != null)
                 {
                     UIJiNengItem[] jineng = UISkillManage.JiNengPanel.jineng;
-                    foreach (Skill current in this.m_source.skillAgent.skillImpl.skills)
+                    foreach (Skill skill in this.m_source.skillAgent.skillImpl.skills)
                     {
-                        current.DisableUse = true;
-                        if (this.m_source.m_isMe && current.m_roleSkillId != -1 && current.m_roleSkillId < jineng.Length)
+                        skill.DisableUse = true;
+                        if (this.m_source.m_isMe && skill.m_roleSkillId != -1 && skill.m_roleSkillId < jineng.Length)
                         {
-                            UIJiNengItem uIJiNengItem = jineng[current.m_roleSkillId];
+                            UIJiNengItem uIJiNengItem = jineng[skill.m_roleSkillId];
                             // Only buttons still showing disabled are re-enabled, so other states
                             // set meanwhile are kept.
                             if (uIJiNengItem.state == UIJiNengItem.State.disable)
