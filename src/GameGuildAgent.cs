@@ -945,8 +945,8 @@ public class GameGuildAgent
         int code = packet.jsonObj.getInt("code");
         if (code == 0)
         {
-            bool flag = packet.jsonObj.getBoolean("content");
-            if (flag)
+            bool exited = packet.jsonObj.getBoolean("content");
+            if (exited)
             {
 				NGUIManager.instance.ClosePanel("GuildMain");
 				NGUIManager.instance.ClosePanel("GuildMember");
@@ -958,7 +958,7 @@ public class GameGuildAgent
 			// The exit callback gets the server result even when leaving failed.
 			if(m_exitGuideCallback != null)
 			{
-                m_exitGuideCallback(flag);
+                m_exitGuideCallback(exited);
 			}
         }
     }

@@ -98,53 +98,53 @@ namespace LS
 			{
 				return default(T);
 			}
-			Type t1 = typeof(T);
-			Type t2 = src.GetType();
+			Type targetType = typeof(T);
+			Type srcType = src.GetType();
 			if (src is T)
 			{
 				return (T)src;
 			}
-			if (t2 == typeof(VBox))
+			if (srcType == typeof(VBox))
 			{
 				VBox src_obj = (VBox)src;
-				if (t1 == typeof(uint))
+				if (targetType == typeof(uint))
 				{
 					return (T)(System.Object)src_obj.ToUInt();
 				}
-				else if (t1 == typeof(int))
+				else if (targetType == typeof(int))
 				{
 					return (T)(System.Object)src_obj.ToInt();
 				}
-				else if (t1 == typeof(ushort))
+				else if (targetType == typeof(ushort))
 				{
 					return (T)(System.Object)src_obj.ToUInt16();
 				}
-				else if (t1 == typeof(short))
+				else if (targetType == typeof(short))
 				{
 					return (T)(System.Object)src_obj.ToInt16();
 				}
-				else if (t1 == typeof(ulong))
+				else if (targetType == typeof(ulong))
 				{
 					return (T)(System.Object)src_obj.ToUInt64();
 				}
-				else if (t1 == typeof(long))
+				else if (targetType == typeof(long))
 				{
 					return (T)(System.Object)src_obj.ToInt64();
 				}
-				else if (t1 == typeof(float))
+				else if (targetType == typeof(float))
 				{
 					return (T)(System.Object)src_obj.ToFloat();
 				}
-				else if (t1 == typeof(double))
+				else if (targetType == typeof(double))
 				{
 					return (T)(System.Object)src_obj.ToDouble();
 				}
-				else if (t1 == typeof(bool))
+				else if (targetType == typeof(bool))
 				{
 					return (T)(System.Object)src_obj.ToBool();
 				}
 			}
-			Debuger.ErrorLog("{0}->{1} error!", t2.Name, t1.Name);
+			Debuger.ErrorLog("{0}->{1} error!", srcType.Name, targetType.Name);
 			return default(T);
 		}
 	}
