@@ -60,7 +60,7 @@ public class DeadController : Controller
                 SndManage.PlaySndWord(baseController.character.m_initPrototypeId, SndManage.SndWordType.Dead, baseController.character.transform);
             }
 
-            ((Component)baseController).gameObject.layer = ComLayer.GetLayer("dead");
+            baseController.gameObject.layer = ComLayer.GetLayer("dead");
 
             //死亡逻辑
             if (baseController.character.m_logic != null)

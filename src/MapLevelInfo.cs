@@ -21,7 +21,7 @@ public class MapLevelInfo
     public enum LevelType
     {
         Null = -1,
-        Normal = (int)0,//普通关卡
+        Normal = 0,//普通关卡
         TaFang = 1,
         YinDao = 3,
 
