@@ -40,7 +40,7 @@ public class GuideAgent
 	/// writes 0, because TryParse zeroes its out value.
 	/// </summary>
 	public void GuideSysInitRes(Packet packet) {
-		int _code = (int)(packet.jsonObj.getInt("code"));
+		int _code = packet.jsonObj.getInt("code");
 		if(_code == 0) {
 			JSONObject _content = packet.jsonObj.getJSONObject("content");
 			string[] _sysInitStr = _content.getString("sysOpenState").Split('|');
@@ -82,7 +82,7 @@ public class GuideAgent
 	}
 	
 	public void SysUpdateRes(Packet packet) {
-		int _code = (int)(packet.jsonObj.getInt("code"));
+		int _code = packet.jsonObj.getInt("code");
 		if(_code == 0) {
 			string jsonStr = packet.jsonObj.getString("content");
 			string[] _guideStr = jsonStr.Split('|');
@@ -94,7 +94,7 @@ public class GuideAgent
 	}
 	
 	public void GuideUpdateRes(Packet packet) {
-		int _code = (int)(packet.jsonObj.getInt("code"));
+		int _code = packet.jsonObj.getInt("code");
 		if(_code == 0) {
 			string _jsonStr = packet.jsonObj.getString("content");
 			string[] _guideStr = _jsonStr.Split('|');
@@ -111,7 +111,7 @@ public class GuideAgent
 	}
 
 	public void levelSysUpdateRes(Packet packet) {
-		int _code = (int)(packet.jsonObj.getInt("code"));
+		int _code = packet.jsonObj.getInt("code");
 		if(_code == 0) {
 			string jsonStr = packet.jsonObj.getString("content");
 			string[] _guideStr = jsonStr.Split('|');
@@ -123,7 +123,7 @@ public class GuideAgent
 	}
 	
 	public void levelGuideUpdateRes(Packet packet) {
-		int _code = (int)(packet.jsonObj.getInt("code"));
+		int _code = packet.jsonObj.getInt("code");
 		if(_code == 0) {
 			string jsonStr = packet.jsonObj.getString("content");
 			string[] _guideStr = jsonStr.Split('|');

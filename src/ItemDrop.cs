@@ -37,7 +37,7 @@ public class ItemDrop
         // error log repeat on every call.
         if (dropItemList == null)
         {
-            (MainThread.instance as MainThread).itemManager.itemDropWeights.TryGetValue(dropid, out dropItemList);
+            MainThread.instance.itemManager.itemDropWeights.TryGetValue(dropid, out dropItemList);
             if (dropItemList == null)
             {
                 Debuger.LogError("掉落组为空 " + dropid);

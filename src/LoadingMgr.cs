@@ -63,7 +63,7 @@ public class LoadingMgr : Singleton<LoadingMgr>
     }
 
     public bool isListenNet(int cmdid,byte module){
-        long key = (long)NetCore.NetDispatcher.GetCMDKey(cmdid,module);
+        long key = NetCore.NetDispatcher.GetCMDKey(cmdid,module);
         return mListenList.ContainsKey(key);
     }
 
@@ -71,7 +71,7 @@ public class LoadingMgr : Singleton<LoadingMgr>
     /// 侦听网络包，达到阻止用户无际限发送协议的目的
     /// </summary>
     public void OnListenPacket(Packet packet) {
-        long key = (long)NetCore.NetDispatcher.GetCMDKey(packet.cmdid, packet.module);
+        long key = NetCore.NetDispatcher.GetCMDKey(packet.cmdid, packet.module);
 
         // A repeat send while still waiting is logged and not counted, so one reply always
         // balances one count.
@@ -91,7 +91,7 @@ public class LoadingMgr : Singleton<LoadingMgr>
     }
 
     public void OnRecPacket(Packet packet) {
-        long key = (long)NetCore.NetDispatcher.GetCMDKey(packet.cmdid, packet.module);
+        long key = NetCore.NetDispatcher.GetCMDKey(packet.cmdid, packet.module);
 
         // Replies nobody waits for leave the count untouched.
         if (mListenList.ContainsKey(key)) {

@@ -49,7 +49,7 @@ public class MessageConfig {
     /// <returns></returns>
     public static bool isIgnore(byte moudle, int cmdid)
     {
-        long key = NetCore.NetDispatcher.GetCMDKey(cmdid, (byte)moudle);
+        long key = NetCore.NetDispatcher.GetCMDKey(cmdid, moudle);
 
         // True only for pairs listed in the filter table; every other pair is not ignored.
         if (sConfigList.ContainsKey(key))
