@@ -31,7 +31,7 @@ public class GWConfig
 		get
 		{
 			// Ids above 10 count as Ogre spots; for example id 11 is Ogre and id 10 is Normal.
-			return (Type)(id>10?Type.Ogre:Type.Normal);
+			return id>10?Type.Ogre:Type.Normal;
 		}
 	}
 

@@ -45,7 +45,7 @@ public class GWGuildRankingItem : MonoBehaviour
 
     public void UpdateData(GW.GWRankingGuildData data)
     {
-        GuildData = data as GW.GWRankingGuildData;
+        GuildData = data;
         gameObject.SetActive(true);
         // Ranks 1 to 3 get their own styles; all others, including 0 and negatives, use Other.
         switch (data.ranking)

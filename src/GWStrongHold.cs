@@ -79,8 +79,8 @@ public class GWStrongHold : UIPanelBase
         }
         UIHelper.SetItemDataList(TeamItemRoot.gameObject, TeamItemRoot, StencilTeamItem, TeammItemList, data.Teams, (item, teamd, index) =>
         {
-            (item as SHTeamItem).gameObject.SetActive(true);
-            (item as SHTeamItem).UpdateData(data, index);
+            item.gameObject.SetActive(true);
+            item.UpdateData(data, index);
         });
     }
 }

@@ -133,7 +133,7 @@ public abstract class IObject
             BaseRole role = (BaseRole)this;
             if (role.IsCanRotate() && m_roomData.isOriLead)		//加入了出生时必须LookAt设置，否则角色面向摄像机
             {
-                ObjectHelp.LookAt(go.transform, ((BaseRole)(MainThread.instance.roleManager.battlePlayer)).transform.position);
+                ObjectHelp.LookAt(go.transform, MainThread.instance.roleManager.battlePlayer.transform.position);
             }
         }
     }

@@ -158,11 +158,11 @@ public class ItemStrongTotalLoad
     }
     /// <summary>
     /// Sums the star of every equipped item; assumes GetSlotEquips returns a Dictionary&lt;int,
-    /// Equip&gt; with non-null values, or the cast or the sum throws.
+    /// Equip&gt; with non-null values, or the sum throws.
     /// </summary>
     public static int GetCurTotalStar(EquipRoleAgent equipAgent)
     {
-        Dictionary<int, Equip> slot = (Dictionary<int, Equip>)equipAgent.GetSlotEquips();
+        Dictionary<int, Equip> slot = equipAgent.GetSlotEquips();
         int star = 0;
         foreach (var tmp in slot)
         {
