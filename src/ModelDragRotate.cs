@@ -18,7 +18,7 @@ public class ModelDragRotate : MonoBehaviour {
         InputHandler.Instance.RemovetDragEvent(OnModelDrag, true);
     }
 
-    void OnModelDrag(GameObject arg1, Vector2 arg2)
+    void OnModelDrag(GameObject go, Vector2 delta)
     {
         if (gameObject.activeInHierarchy)
         {
