@@ -295,7 +295,7 @@ public class OperatingActivitiesAgent
 
     private void onReceiveFeedLL(JSONObject jsonObject)
     {
-        feedCount = (int) jsonObject.getInt("feedCount");
+        feedCount = jsonObject.getInt("feedCount");
         // 喂食萝莉 
         if ( feedCount < 0)
         {
@@ -704,7 +704,7 @@ public class OperatingActivitiesAgent
 
     private void OnReceiveFiveStar(JSONObject jsonObj)
     {
-        int state = (int)jsonObj.getInt("state");
+        int state = jsonObj.getInt("state");
         // State 0 means not yet evaluated and state 2 means evaluated and claimed. Any other value
         // leaves the previous state in place.
         switch(state)
@@ -992,7 +992,7 @@ public class OperatingActivitiesAgent
                 {
                     if (buyLimiteDataList[i].id == id)
                     {
-                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - (int)jsonObjRewardTimes.getInt(rewardID);
+                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - jsonObjRewardTimes.getInt(rewardID);
                         break;
                     }
                 }
@@ -1012,8 +1012,8 @@ public class OperatingActivitiesAgent
             for (int i = 0; i < arrItem.Count(); i++)
             {
                 JSONObject jsonItem = arrItem.getJSONObject(i);
-                int itemID = (int)(jsonItem.getInt("id"));
-                int itemNum = (int)(jsonItem.getInt("nums"));
+                int itemID = jsonItem.getInt("id");
+                int itemNum = jsonItem.getInt("nums");
                 giftList.Add(itemID+"|"+itemNum);
             }
 
@@ -1026,7 +1026,7 @@ public class OperatingActivitiesAgent
                 {
                     if (buyLimiteDataList[i].id == id)
                     {
-                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - (int)jsonObjRewardTimes.getInt(rewardID);
+                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - jsonObjRewardTimes.getInt(rewardID);
                         break;
                     }
                 }
@@ -1120,7 +1120,7 @@ public class OperatingActivitiesAgent
 
                 JSONArray arrItem = jsonContent.getJSONArray("rewards");
 
-                int id = (int)(jsonContent.getInt("id"));
+                int id = jsonContent.getInt("id");
                 for (int i = 0; i < onceChargeRewardDataList.Count; i++)
                 {
                     if( onceChargeRewardDataList[i].id ==  id)
@@ -1135,8 +1135,8 @@ public class OperatingActivitiesAgent
                 for (int i = 0; i < arrItem.Count(); i++)
                 {
                     JSONObject jsonItem = arrItem.getJSONObject(i);
-                    int itemID = (int)(jsonItem.getInt("id"));
-                    int itemNum = (int)(jsonItem.getInt("nums"));
+                    int itemID = jsonItem.getInt("id");
+                    int itemNum = jsonItem.getInt("nums");
                     rewardList.Add(itemID + "|" + itemNum);
                 }
                 MainThread.instance.nguiManager.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW), rewardList);
@@ -1163,7 +1163,7 @@ public class OperatingActivitiesAgent
         string[] awardNameKeys = JSONObject.getNames(cfgObj);
         foreach (string name in awardNameKeys)
         {
-            int num = (int)cfgObj.getInt(name);
+            int num = cfgObj.getInt(name);
             // Only multipliers of 2 or more count as active doubles. An id missing from the config
             // is logged and skipped.
             if (num >= 2)
@@ -1230,7 +1230,7 @@ public class OperatingActivitiesAgent
         if (packet.jsonObj.Count() > 0 && code == 0)
         {
             JSONObject json = packet.jsonObj.getJSONObject("content");
-            bool result = (bool)json.getBoolean("result");
+            bool result = json.getBoolean("result");
             if (result)
             {
                 NGUIManager.instance.hintPanel.ShowHint(StrUtil.GetStr("发送成功"), 0);

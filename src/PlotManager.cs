@@ -175,7 +175,7 @@ public class PlotManager
 					break;
 			case PlotPlayType.COMMON_SCENEANIM:{
 					//过场动画
-					if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && ((Component)MainThread.instance.nguiManager.plotAgent.plotTalkPanel).gameObject.activeSelf)
+					if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && MainThread.instance.nguiManager.plotAgent.plotTalkPanel.gameObject.activeSelf)
 					{
 						MainThread.instance.nguiManager.plotAgent.plotTalkPanel.SetDisappear(null);
 					}
@@ -253,7 +253,7 @@ public class PlotManager
                     }
                 case PlotPlayType.SCENE_BUBBLE_CAMERA:
                     {
-                        if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && ((Component)MainThread.instance.nguiManager.plotAgent.plotTalkPanel).gameObject.activeSelf)
+                        if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && MainThread.instance.nguiManager.plotAgent.plotTalkPanel.gameObject.activeSelf)
                         {
                             MainThread.instance.nguiManager.plotAgent.plotTalkPanel.SetDisappear(null);
                         }
@@ -307,7 +307,7 @@ public class PlotManager
                     {
                         // A visible talk panel fades out first so the scene event does not start
                         // under it.
-                        if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && ((Component)MainThread.instance.nguiManager.plotAgent.plotTalkPanel).gameObject.activeSelf)
+                        if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && MainThread.instance.nguiManager.plotAgent.plotTalkPanel.gameObject.activeSelf)
                         {
                             MainThread.instance.nguiManager.plotAgent.plotTalkPanel.SetDisappear(() =>
                             {
@@ -363,7 +363,7 @@ public class PlotManager
             // transition is still holding the pause.
             isPlaying = false;
 
-            if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && ((Component)MainThread.instance.nguiManager.plotAgent.plotTalkPanel).gameObject.activeSelf)
+            if (MainThread.instance.nguiManager.plotAgent.plotTalkPanel != null && MainThread.instance.nguiManager.plotAgent.plotTalkPanel.gameObject.activeSelf)
             {
                 MainThread.instance.nguiManager.plotAgent.plotTalkPanel.SetDisappear(null);
             }

@@ -205,7 +205,7 @@ public class SpringDropAgent
         m_endTime = timeVO.getLong("endTime");
         m_startDate = UIHelper.JavaTicks2DateTime(m_startTime);
         m_endDate = UIHelper.JavaTicks2DateTime(m_endTime);
-        m_activityId = (int)(timeVO.getInt("id"));
+        m_activityId = timeVO.getInt("id");
         // The end-of-window timer is registered only once per Reset. Later pushes that move the
         // end date do not re-arm it.
         if (m_endTimerId == -1)

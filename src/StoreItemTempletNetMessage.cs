@@ -53,7 +53,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveIsVipWeekRedPoint(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int) root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONObject content = root.getJSONObject("content");
@@ -65,7 +65,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void GetFirstRechargeState(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int) root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONObject content = root.getJSONObject("content");
@@ -83,7 +83,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveVipData(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int) root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONObject content = root.getJSONObject("content");
@@ -94,7 +94,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveBuyItemGoodsResult(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int)root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 // A successful purchase refreshes whichever screen started it: the manual panel if
@@ -172,7 +172,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveBuyVipGiftGoodsResult(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int)root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 shopInfoAgent.RefreshOneGiftData(root.getJSONObject("content"));
@@ -217,7 +217,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveBuyVipWeekGiftGoodsResult(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int)root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 shopInfoAgent.RefreshOneWeekGiftData(root.getJSONObject("content"));
@@ -275,7 +275,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveItemGoodsData(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int) root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONObject content = root.getJSONObject("content");
@@ -293,7 +293,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveRechargeGoodsData(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int) root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONArray arr = root.getJSONArray("content");
@@ -310,7 +310,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveVipGiftGoodsData(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int) root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONArray arr = root.getJSONArray("content");
@@ -327,7 +327,7 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveVipWeekGiftGoodsData(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int)root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONArray arr = root.getJSONArray("content");
@@ -344,13 +344,13 @@ public class StoreItemTempletNetMessage : Singleton<StoreItemTempletNetMessage>
         public void ReceiveOneGoodsData(Packet packet)
         {
             JSONObject root = packet.jsonObj;
-            int retCode = (int)root.getInt("code");
+            int retCode = root.getInt("code");
             if (retCode == 0)
             {
                 JSONObject content = root.getJSONObject("content");
-                int id = (int)content.getInt("id");
-                int num = (int)content.getInt("num");
-                int price = (int)content.getInt("price");
+                int id = content.getInt("id");
+                int num = content.getInt("num");
+                int price = content.getInt("price");
                 manualAgent.GetManualData(id, num, price);
                 UIPanelLevelSelectNew panelLevelSelectNew = MainThread.instance.nguiManager.GetPanel(UIPanelName.PanelNameType.PANEL_LEVEL_SELECT_NEW) as UIPanelLevelSelectNew;
                 // The level-select panel is reselected so its display picks up the new item count.
