@@ -42,17 +42,14 @@ public class RoleEnergyTable
 
     public static bool IsClaimTime()
     {
-        bool result;
         foreach (RoleEnergyTable.ClaimTimeFrame current in RoleEnergyTable.s_claimTimeFrames)
         {
             if (current.NowIsOnClaimTime())
             {
-                result = true;
-                return result;
+                return true;
             }
         }
-        result = false;
-        return result;
+        return false;
     }
 
     public static void Init()
@@ -127,7 +124,6 @@ public class RoleEnergyTable
 
     public static RoleEnergyTable.ClaimTimeFrame GetCurTimeFrame(DateTime date)
     {
-        RoleEnergyTable.ClaimTimeFrame result;
         foreach (RoleEnergyTable.ClaimTimeFrame current in RoleEnergyTable.s_claimTimeFrames)
         {
             // A time on an exact minute is moved back one second. Because date is reused across
@@ -139,12 +135,10 @@ public class RoleEnergyTable
             }
             if (current.Compare(date.Hour, date.Minute) == 0)
             {
-                result = current;
-                return result;
+                return current;
             }
         }
-        result = null;
-        return result;
+        return null;
     }
 
     public static RoleEnergyTable.ClaimTimeFrame GetNextTimeFrame()
@@ -178,17 +172,14 @@ public class RoleEnergyTable
     /// </summary>
     public static bool IsNoFrameToday(DateTime date)
     {
-        bool result;
         foreach (RoleEnergyTable.ClaimTimeFrame current in RoleEnergyTable.s_claimTimeFrames)
         {
             if (current.Compare(date.Hour, date.Minute) == -1)
             {
-                result = false;
-                return result;
+                return false;
             }
         }
-        result = true;
-        return result;
+        return true;
     }
 
     public class ClaimTimeFrame

@@ -61,8 +61,7 @@ public class SndSkillDefine
         string key = skillid + "|" + stage;
         if (m_manage.TryGetValue(key, out impl))
         {
-            SndInfo result = new SndInfo(impl);
-            return result;
+            return new SndInfo(impl);
         }
         return null;
     }
