@@ -13,7 +13,7 @@ public class ObjectHelp
     {
         BaseRole result = null;
         // float.MaxValue, so any real distance is smaller.
-        float num = 3.40282347E+38f;
+        float nearestDistance = 3.40282347E+38f;
         List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
         for (int i = 0; i < roles.Count; i++)
         {
@@ -27,15 +27,15 @@ public class ObjectHelp
                         if (result == null)
                         {
                             result = baseRole;
-                            num = ObjectHelp.GetRoleDistance(baseRole.transform.position, source.transform.position);
+                            nearestDistance = ObjectHelp.GetRoleDistance(baseRole.transform.position, source.transform.position);
                         }
                         else
                         {
                             float roleDistance = ObjectHelp.GetRoleDistance(baseRole.transform.position, source.transform.position);
-                            if (roleDistance < num)
+                            if (roleDistance < nearestDistance)
                             {
                                 result = baseRole;
-                                num = roleDistance;
+                                nearestDistance = roleDistance;
                             }
                         }
                     }
@@ -78,7 +78,7 @@ public class ObjectHelp
     /// </summary>
     public static BaseRole GetClosestEnemyByCircle(BaseRole source, float distance)
     {
-        float num = 3.40282347E+38f;
+        float nearestDistance = 3.40282347E+38f;
         BaseRole result = null;
         List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
         for (int i = 0; i < roles.Count; i++)
@@ -93,10 +93,10 @@ public class ObjectHelp
                         float roleDistance = ObjectHelp.GetRoleDistance(source.transform.position, baseRole.transform.position);
                         if (roleDistance < distance)
                         {
-                            if (roleDistance < num)
+                            if (roleDistance < nearestDistance)
                             {
                                 result = baseRole;
-                                num = roleDistance;
+                                nearestDistance = roleDistance;
                             }
                         }
                     }
@@ -115,7 +115,7 @@ public class ObjectHelp
         BaseRole result = null;
         // Only a starting value: the first match always replaces it through the result == null
         // check.
-        float num = 1000000f;
+        float nearestDistance = 1000000f;
         List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
         for (int i = 0; i < roles.Count; i++)
         {
@@ -125,10 +125,10 @@ public class ObjectHelp
                 if (targetInfo.IsTargetType(source, baseRole, null))
                 {
                     float roleDistance = ObjectHelp.GetRoleDistance(source.transform.position, baseRole.transform.position);
-                    if (result == null || roleDistance < num)
+                    if (result == null || roleDistance < nearestDistance)
                     {
                         result = baseRole;
-                        num = roleDistance;
+                        nearestDistance = roleDistance;
                     }
                 }
             }
@@ -144,7 +144,7 @@ public class ObjectHelp
     {
         List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
         BaseRole result = null;
-        float num = (findDis != -1f) ? findDis : 3.40282347E+38f;
+        float nearestDistance = (findDis != -1f) ? findDis : 3.40282347E+38f;
         foreach (BaseRole current in enemy)
         {
             // With ignoreObstacle set, PropRole enemies are skipped.
@@ -153,10 +153,10 @@ public class ObjectHelp
                 if (string.IsNullOrEmpty(eventType) || current.buffAgent.m_eventRate.IsCanTriggerByName(eventType, null))
                 {
                     float roleDistance = ObjectHelp.GetRoleDistance(current.transform.position, source.transform.position);
-                    if (roleDistance < num)
+                    if (roleDistance < nearestDistance)
                     {
                         result = current;
-                        num = roleDistance;
+                        nearestDistance = roleDistance;
                     }
                 }
             }
@@ -176,37 +176,37 @@ public class ObjectHelp
     public static BaseRole GetRiskEnemy(BaseRole source, float disMin, float disMax, Vector3 pos, bool includeEnemyCircle = false)
     {
         List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
-        int num = 0;
+        int tieCount = 0;
         BaseRole result = null;
-        int num2 = -1;
+        int topRisk = -1;
         foreach (BaseRole current in enemy)
         {
             if (!current.IsProp())
             {
-                float num3 = ObjectHelp.GetRoleDistance(current.transform.position, pos);
+                float distance = ObjectHelp.GetRoleDistance(current.transform.position, pos);
                 if (includeEnemyCircle)
                 {
-                    num3 -= current.m_beHitDistance;
-                    if (num3 < 0f)
+                    distance -= current.m_beHitDistance;
+                    if (distance < 0f)
                     {
-                        num3 = 0f;
+                        distance = 0f;
                     }
                 }
-                if (num3 >= disMin && num3 <= disMax)
+                if (distance >= disMin && distance <= disMax)
                 {
-                    if (num2 < current.prototype.risk)
+                    if (topRisk < current.prototype.risk)
                     {
-                        num2 = current.prototype.risk;
+                        topRisk = current.prototype.risk;
                         result = current;
-                        // num counts how many enemies share the current top risk, for the random
+                        // tieCount counts how many enemies share the current top risk, for the random
                         // tie-break.
-                        num = 1;
+                        tieCount = 1;
                     }
-                    else if (num2 == current.prototype.risk && UnityEngine.Random.Range(1, num + 1) == 1)
+                    else if (topRisk == current.prototype.risk && UnityEngine.Random.Range(1, tieCount + 1) == 1)
                     {
-                        num2 = current.prototype.risk;
+                        topRisk = current.prototype.risk;
                         result = current;
-                        num++;
+                        tieCount++;
                     }
                 }
             }
@@ -295,7 +295,7 @@ public class ObjectHelp
     public static BaseRole GetRayEnemy(Vector3 pos, Vector3 dir, float disMin, float disMax, int layer)
     {
         BaseRole result = null;
-        float num = 0f;
+        float farthestDistance = 0f;
         RaycastHit[] array = Physics.RaycastAll(pos, dir, disMax, layer);
         for (int i = 0; i < array.Length; i++)
         {
@@ -305,11 +305,11 @@ public class ObjectHelp
             {
                 if (component.character.prototype.extraType != 5)
                 {
-                    if (raycastHit.distance > num)
+                    if (raycastHit.distance > farthestDistance)
                     {
                         if (raycastHit.distance >= disMin)
                         {
-                            num = raycastHit.distance;
+                            farthestDistance = raycastHit.distance;
                             result = component.character;
                         }
                     }
@@ -327,7 +327,7 @@ public class ObjectHelp
     {
         List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
         BaseRole result = null;
-        float num = 3.40282347E+38f;
+        float nearestDistance = 3.40282347E+38f;
         foreach (BaseRole current in enemy)
         {
             if (!current.IsProp())
@@ -340,17 +340,17 @@ public class ObjectHelp
                     }
                 }
                 float roleDistance = ObjectHelp.GetRoleDistance(current.transform.position, pos);
-                if (roleDistance < num && roleDistance >= disMin)
+                if (roleDistance < nearestDistance && roleDistance >= disMin)
                 {
                     if (roleDistance < disMax || disMax == -1f)
                     {
                         // Vector3.Angle gives 0 to 180, so the default limit of 180 accepts any
                         // direction.
-                        float num2 = Vector3.Angle(dir, current.transform.position - pos);
-                        if (num2 <= (float)angleLimit)
+                        float angle = Vector3.Angle(dir, current.transform.position - pos);
+                        if (angle <= (float)angleLimit)
                         {
                             result = current;
-                            num = roleDistance;
+                            nearestDistance = roleDistance;
                         }
                     }
                 }
@@ -367,28 +367,28 @@ public class ObjectHelp
     {
         Ray ray = new Ray(new Vector3(x, 100f, z), Vector3.down);
         RaycastHit[] array = Physics.RaycastAll(ray);
-        float num = -1000f;
+        float height = -1000f;
         for (int i = 0; i < array.Length; i++)
         {
             RaycastHit raycastHit = array[i];
-            if (raycastHit.point.y > num)
+            if (raycastHit.point.y > height)
             {
-                num = raycastHit.point.y;
+                height = raycastHit.point.y;
             }
             // Runs on every hit, so 1.5 is added once per hit, not once overall.
-            num += 1.5f;
+            height += 1.5f;
             if (raycastHit.transform.parent != null)
             {
                 if (raycastHit.transform.parent.name.Equals("NpcRoot"))
                 {
-                    if (num < raycastHit.transform.position.y + 2f)
+                    if (height < raycastHit.transform.position.y + 2f)
                     {
-                        num = raycastHit.transform.position.y + 2f;
+                        height = raycastHit.transform.position.y + 2f;
                     }
                 }
             }
         }
-        return num;
+        return height;
     }
 
     /// <summary>
@@ -436,40 +436,40 @@ public class ObjectHelp
         Ray ray = new Ray(new Vector3(pos.x, 100f, pos.z), Vector3.down);
         // Only geometry below y = 100 is seen.
         RaycastHit[] array = Physics.RaycastAll(ray);
-        float num = -10000f;
+        float terrainY = -10000f;
         for (int i = 0; i < array.Length; i++)
         {
             RaycastHit raycastHit = array[i];
             if (raycastHit.transform.name.StartsWith("[Terrain"))
             {
                 float y = raycastHit.point.y;
-                if (y > num)
+                if (y > terrainY)
                 {
-                    num = y;
+                    terrainY = y;
                 }
             }
             else if (raycastHit.transform.name.StartsWith("Born"))
             {
                 float y2 = raycastHit.point.y;
-                if (y2 > num)
+                if (y2 > terrainY)
                 {
-                    num = y2;
+                    terrainY = y2;
                 }
             }
         }
-        if (num <= -10000f)
+        if (terrainY <= -10000f)
         {
             if (tip)
             {
                 Debuger.LogError("场景=" + Application.loadedLevelName + " 诞生点下面没有地表:" + pos.x + " " + pos.z);
-                num = pos.y;
+                terrainY = pos.y;
             }
             else
             {
                 return -3.40282347E+38f;
             }
         }
-        return num + 0.01f;
+        return terrainY + 0.01f;
     }
 
     public static void LookAt(Transform trans, Vector3 point)
@@ -507,10 +507,10 @@ public class ObjectHelp
     public static bool TryIntToBool(string str, out bool ret, bool defaultret)
     {
         ret = defaultret;
-        int num;
-        if (int.TryParse(str, out num))
+        int value;
+        if (int.TryParse(str, out value))
         {
-            ret = ((num != 1) ? false : true);
+            ret = ((value != 1) ? false : true);
             return true;
         }
         return false;

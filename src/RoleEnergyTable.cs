@@ -22,22 +22,22 @@ public class RoleEnergyTable
     /// </summary>
     public static int GetBuyEnergyCost(int buyTimes)
     {
-        int num;
+        int index;
         if (buyTimes < 0)
         {
             Debuger.LogError("体力的购买次数小于0");
-            num = 0;
+            index = 0;
         }
         else if (buyTimes >= RoleEnergyTable.s_buyEnergyCostArray.Length)
         {
             Debuger.LogError("体力的购买次数大于" + RoleEnergyTable.s_buyEnergyCostArray.Length);
-            num = RoleEnergyTable.s_buyEnergyCostArray.Length - 1;
+            index = RoleEnergyTable.s_buyEnergyCostArray.Length - 1;
         }
         else
         {
-            num = buyTimes;
+            index = buyTimes;
         }
-        return RoleEnergyTable.s_buyEnergyCostArray[num];
+        return RoleEnergyTable.s_buyEnergyCostArray[index];
     }
 
     public static bool IsClaimTime()
@@ -79,31 +79,31 @@ public class RoleEnergyTable
         RoleEnergyTable.s_claimTimeFrames.Clear();
         // Row 7 lists windows as "H:MM-H:MM" separated by commas, e.g. "9:00-18:00,20:00-22:00".
         // Malformed windows are logged and skipped.
-        string[] array = csvReader.getStr(7, 3).Split(new char[]
+        string[] frameTexts = csvReader.getStr(7, 3).Split(new char[]
         {
             ','
         });
-        for (int j = 0; j < array.Length; j++)
+        for (int j = 0; j < frameTexts.Length; j++)
         {
-            string[] array2 = array[j].Split(new char[]
+            string[] frameEnds = frameTexts[j].Split(new char[]
             {
                 '-'
             });
-            if (array2.Length == 2)
+            if (frameEnds.Length == 2)
             {
-                string[] array3 = array2[0].Split(new char[]
+                string[] beginParts = frameEnds[0].Split(new char[]
                 {
                     ':'
                 });
-                string[] array4 = array2[1].Split(new char[]
+                string[] endParts = frameEnds[1].Split(new char[]
                 {
                     ':'
                 });
-                if (array3.Length == 2 && array4.Length == 2)
+                if (beginParts.Length == 2 && endParts.Length == 2)
                 {
                     // The constructor takes the begin and end hours first, then the begin and end
                     // minutes.
-                    RoleEnergyTable.s_claimTimeFrames.Add(new RoleEnergyTable.ClaimTimeFrame(array[j], Util.IntParse(array3[0], 0), Util.IntParse(array4[0], 0), Util.IntParse(array3[1], 0), Util.IntParse(array4[1], 0)));
+                    RoleEnergyTable.s_claimTimeFrames.Add(new RoleEnergyTable.ClaimTimeFrame(frameTexts[j], Util.IntParse(beginParts[0], 0), Util.IntParse(endParts[0], 0), Util.IntParse(beginParts[1], 0), Util.IntParse(endParts[1], 0)));
                 }
                 else
                 {
@@ -226,9 +226,9 @@ public class RoleEnergyTable
         {
             DateTime serverTime = ServerTimeSynch.GetServerTime();
             int hour = serverTime.Hour;
-            int num = serverTime.Minute + hour * 60;
+            int minuteOfDay = serverTime.Minute + hour * 60;
             bool result;
-            if (num > this.beginMinute && num < this.endMinute)
+            if (minuteOfDay > this.beginMinute && minuteOfDay < this.endMinute)
             {
                 result = true;
             }
@@ -245,13 +245,13 @@ public class RoleEnergyTable
         /// </summary>
         public int Compare(int hour, int min)
         {
-            int num = min + hour * 60;
+            int minuteOfDay = min + hour * 60;
             int result;
-            if (num < this.beginMinute)
+            if (minuteOfDay < this.beginMinute)
             {
                 result = -1;
             }
-            else if (num >= this.beginMinute && num < this.endMinute)
+            else if (minuteOfDay >= this.beginMinute && minuteOfDay < this.endMinute)
             {
                 result = 0;
             }
