@@ -27,17 +27,17 @@ public class PushCameraEvent2 : BaseEvent
 				return null;
 			}
 			CameraStage cameraStage = new CameraStage();
-			string[] array = data.Split(':');
-			int num = 0;
-			if (array.Length <= num || !float.TryParse(array[num++], out cameraStage.speed))
+			string[] fields = data.Split(':');
+			int fieldIndex = 0;
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out cameraStage.speed))
 			{
 				cameraStage.speed = 2f;
 			}
-			if (array.Length <= num || !float.TryParse(array[num++], out cameraStage.time))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out cameraStage.time))
 			{
 				cameraStage.time = 0f;
 			}
-			cameraStage.rot = Quaternion.Euler(StringUtils.ParseVector(array[num++], ';'));
+			cameraStage.rot = Quaternion.Euler(StringUtils.ParseVector(fields[fieldIndex++], ';'));
 			return cameraStage;
 		}
 	}
@@ -83,42 +83,42 @@ public class PushCameraEvent2 : BaseEvent
 		public static Param Parse(string data)
 		{
 			Param param = new Param();
-			string[] array = data.Split('|');
-			int num = 0;
-			if (array.Length <= num || !float.TryParse(array[num++], out param.speed))
+			string[] fields = data.Split('|');
+			int fieldIndex = 0;
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.speed))
 			{
 				param.speed = 2f;
 			}
-			if (array.Length <= num || !float.TryParse(array[num++], out param.time))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.time))
 			{
 				param.time = 0f;
 			}
-			if (array.Length <= num || !float.TryParse(array[num++], out param.fov))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.fov))
 			{
 				// -1 means "keep the camera's current field of view" when the event fires.
 				param.fov = -1f;
 			}
-			param.pos = StringUtils.ParseVector(array[num++], ',');
-			param.rot = Quaternion.Euler(StringUtils.ParseVector(array[num++], ','));
+			param.pos = StringUtils.ParseVector(fields[fieldIndex++], ',');
+			param.rot = Quaternion.Euler(StringUtils.ParseVector(fields[fieldIndex++], ','));
 			int result;
-			if (array.Length <= num || !int.TryParse(array[num++], out result))
+			if (fields.Length <= fieldIndex || !int.TryParse(fields[fieldIndex++], out result))
 			{
 				result = 0;
 			}
 			param.isNotSmooth = result == 1;
-			if (array.Length <= num || !float.TryParse(array[num++], out param.timeScale))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.timeScale))
 			{
 				param.timeScale = 1f;
 			}
-			if (array.Length <= num || !float.TryParse(array[num++], out param.beginTime))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.beginTime))
 			{
 				param.beginTime = 0f;
 			}
-			if (array.Length <= num || !float.TryParse(array[num++], out param.endTime))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.endTime))
 			{
 				param.endTime = 0f;
 			}
-			if (array.Length <= num || !float.TryParse(array[num++], out param.enterStageTime))
+			if (fields.Length <= fieldIndex || !float.TryParse(fields[fieldIndex++], out param.enterStageTime))
 			{
 				// Defaults to the total event time, so with no explicit value the first stage
 				// starts only when the push would end.
@@ -126,10 +126,10 @@ public class PushCameraEvent2 : BaseEvent
 			}
 			// Stages are ',' separated; e.g. "2:0.5:0;30;0,2:0.5:0;-30;0" gives two half-second
 			// turns.
-			string[] array2 = ((array.Length > num) ? array[num++] : string.Empty).Split(',');
-			foreach (string data2 in array2)
+			string[] stageTexts = ((fields.Length > fieldIndex) ? fields[fieldIndex++] : string.Empty).Split(',');
+			foreach (string stageText in stageTexts)
 			{
-				CameraStage cameraStage = CameraStage.Parse(data2);
+				CameraStage cameraStage = CameraStage.Parse(stageText);
 				if (cameraStage != null)
 				{
 					param.stages.Add(cameraStage);
@@ -214,9 +214,9 @@ public class PushCameraEvent2 : BaseEvent
 				{
 					// Pops in reverse push order, stage overrides first, so the initial push is
 					// removed last and is the only one that may blend smoothly.
-					for (int num = stageInfo.Count - 1; num >= 0; num--)
+					for (int i = stageInfo.Count - 1; i >= 0; i--)
 					{
-						SceneCameraAwake.instance.PopCustom(stageInfo[num], false);
+						SceneCameraAwake.instance.PopCustom(stageInfo[i], false);
 					}
 					SceneCameraAwake.instance.PopCustom(m_info, !m_p.isNotSmooth);
 				}
@@ -249,27 +249,27 @@ public class PushCameraEvent2 : BaseEvent
 			{
 				return m_p.stages[0];
 			}
-			int num = m_p.stages.IndexOf(curStage);
+			int curIndex = m_p.stages.IndexOf(curStage);
 			// A stage not found in the list ends the sequence rather than restarting it.
-			if (num == -1 || num + 1 == m_p.stages.Count)
+			if (curIndex == -1 || curIndex + 1 == m_p.stages.Count)
 			{
 				return null;
 			}
-			return m_p.stages[num + 1];
+			return m_p.stages[curIndex + 1];
 		}
 
 		public float TotalTime(CameraStage stage)
 		{
-			float num = m_p.enterStageTime;
-			foreach (CameraStage stage2 in m_p.stages)
+			float total = m_p.enterStageTime;
+			foreach (CameraStage listedStage in m_p.stages)
 			{
-				num += stage2.time;
-				if (stage2 == stage)
+				total += listedStage.time;
+				if (listedStage == stage)
 				{
 					break;
 				}
 			}
-			return num;
+			return total;
 		}
 	}
 

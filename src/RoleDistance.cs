@@ -58,7 +58,7 @@ public class RoleDistance : RoleUpdateBase
         BaseRole result = null;
         BaseRole baseRole = null;
         // Just above the radius, so any distance within range replaces it.
-        float num = radiusDistance + 1f;
+        float nearestDistance = radiusDistance + 1f;
         foreach (KeyValuePair<BaseRole, float> current in this.m_enemiesDistance)
         {
             if (current.Key != null && !current.Key.isdeath && current.Value <= radiusDistance)
@@ -71,9 +71,9 @@ public class RoleDistance : RoleUpdateBase
                         continue;
                     }
                 }
-                if (current.Value < num)
+                if (current.Value < nearestDistance)
                 {
-                    num = current.Value;
+                    nearestDistance = current.Value;
                     result = current.Key;
                 }
             }
@@ -128,7 +128,7 @@ public class RoleDistance : RoleUpdateBase
     {
         // Smallest gap between collider edges, counted only for hostile pairs or when this role is
         // on the Enemy team.
-        float num = 10000f;
+        float smallestGap = 10000f;
         this.m_RoleDistance.Clear();
         this.m_enemiesDistance.Clear();
         this.m_firendsDistance.Clear();
@@ -146,22 +146,22 @@ public class RoleDistance : RoleUpdateBase
                     {
                         // Full 3D distance, unlike ObjectHelp.GetRoleDistance, which ignores
                         // height.
-                        float num2 = UnityEngine.Vector3.Distance(position, baseRole.transform.position);
-                        this.m_RoleDistance.Add(baseRole, num2);
+                        float roleDistance = UnityEngine.Vector3.Distance(position, baseRole.transform.position);
+                        this.m_RoleDistance.Add(baseRole, roleDistance);
                         if (baseRole.IsEnemy(this.m_role))
                         {
-                            this.m_enemiesDistance.Add(baseRole, num2);
+                            this.m_enemiesDistance.Add(baseRole, roleDistance);
                         }
                         else
                         {
-                            this.m_firendsDistance.Add(baseRole, num2);
+                            this.m_firendsDistance.Add(baseRole, roleDistance);
                         }
-                        float num3 = num2 - baseRole.baseController.movectrl.GetColliderRadiu() - colliderRadiu;
-                        if (num3 < num)
+                        float edgeGap = roleDistance - baseRole.baseController.movectrl.GetColliderRadiu() - colliderRadiu;
+                        if (edgeGap < smallestGap)
                         {
                             if (this.m_role.m_team == IObject.Team.Enemy || this.m_role.IsEnemy(baseRole))
                             {
-                                num = num3;
+                                smallestGap = edgeGap;
                             }
                         }
                     }
@@ -169,6 +169,6 @@ public class RoleDistance : RoleUpdateBase
             }
         }
         // A gap of 0 or less means the colliders touch or overlap.
-        this.m_role.baseController.movectrl.OnColliderOtherRole(num <= 0f);
+        this.m_role.baseController.movectrl.OnColliderOtherRole(smallestGap <= 0f);
     }
 }

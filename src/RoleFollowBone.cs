@@ -53,20 +53,20 @@ public class RoleFollowBone
     /// </summary>
     private Transform FindBip(Transform model)
     {
-        string[] array = new string[]
+        string[] boneKeys = new string[]
         {
             "Bip",
             "bip",
             "Bone",
             "Object01"
         };
-        string[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        string[] keysToTry = boneKeys;
+        for (int i = 0; i < keysToTry.Length; i++)
         {
-            string text = array2[i];
+            string key = keysToTry[i];
             foreach (Transform transform in model)
             {
-                if (transform.name.Contains(text))
+                if (transform.name.Contains(key))
                 {
                     return transform;
                 }
@@ -82,28 +82,28 @@ public class RoleFollowBone
             return Vector3.zero;
         }
         // Vertical movement of the skeleton root relative to its rest height.
-        float num = this.m_bip.position.y - this.m_bipypos - this.m_rolemodel.transform.position.y;
+        float yOffset = this.m_bip.position.y - this.m_bipypos - this.m_rolemodel.transform.position.y;
         // Offsets over 100 are treated as invalid and ignored.
-        if (Mathf.Abs(num) > 100f)
+        if (Mathf.Abs(yOffset) > 100f)
         {
             // Dead zone of ±min_off, with the rest shifted toward zero, e.g. 3.5 with min_off 2
             // becomes 1.5 and 1.2 becomes 0.
-            num = 0f;
+            yOffset = 0f;
         }
-        else if (num < -min_off)
+        else if (yOffset < -min_off)
         {
-            num += min_off;
+            yOffset += min_off;
         }
-        else if (num > min_off)
+        else if (yOffset > min_off)
         {
-            num -= min_off;
+            yOffset -= min_off;
         }
         else
         {
-            num = 0f;
+            yOffset = 0f;
         }
         Vector3 position = this.m_rolemodel.transform.position;
-        position.y += num;
+        position.y += yOffset;
         return position;
     }
 
@@ -177,19 +177,19 @@ public class RoleFollowBone
         {
             return;
         }
-        float num = this.m_bip.transform.position.y - this.m_bipypos - this.m_rolemodel.transform.position.y;
+        float yOffset = this.m_bip.transform.position.y - this.m_bipypos - this.m_rolemodel.transform.position.y;
         // Same ±2 dead zone as GetModelPos, without the 100 sanity cap.
-        if (num < -2f)
+        if (yOffset < -2f)
         {
-            num += 2f;
+            yOffset += 2f;
         }
-        else if (num > 2f)
+        else if (yOffset > 2f)
         {
-            num -= 2f;
+            yOffset -= 2f;
         }
         else
         {
-            num = 0f;
+            yOffset = 0f;
         }
         // Iterates backwards so that destroyed entries can be removed in place.
         for (int i = this.m_followTrans.Count - 1; i >= 0; i--)
@@ -204,7 +204,7 @@ public class RoleFollowBone
                 float d = this.m_rolemodel.transform.lossyScale.y * info.ymul;
                 // Offset along the model's up axis, with the height scaled by the world scale and
                 // ymul.
-                info.trans.position = this.m_rolemodel.transform.position + this.m_rolemodel.model.transform.up * (num + info.yoff + d * this.m_height);
+                info.trans.position = this.m_rolemodel.transform.position + this.m_rolemodel.model.transform.up * (yOffset + info.yoff + d * this.m_height);
                 if (info.followRotate)
                 {
                     info.trans.rotation = this.m_rolemodel.transform.rotation;

@@ -24,14 +24,14 @@ public class RushEvent : BaseEvent
 			Debuger.LogError("前进事件的作用对象只能是自己 eventid=" + prototype.id);
 			return false;
 		}
-		float num;
-		Vector3 zero = Vector3.zero;
-		string[] array = param.Split('|');
+		float distance;
+		Vector3 facePoint = Vector3.zero;
+		string[] parts = param.Split('|');
 		Skill eventSkill = GetEventSkill();
 		// Auto-facing the nearest enemy applies only when no skill point was set.
-		bool flag = array.Length >= 9 && array[8] == "1";
+		bool faceNearest = parts.Length >= 9 && parts[8] == "1";
 		float findDis;
-		if (array.Length < 10 || !float.TryParse(array[9], out findDis))
+		if (parts.Length < 10 || !float.TryParse(parts[9], out findDis))
 		{
 			findDis = 5f;
 		}
@@ -39,19 +39,19 @@ public class RushEvent : BaseEvent
 		{
 			if (eventSkill != null)
 			{
-				zero = eventSkill.m_skillPoint;
+				facePoint = eventSkill.m_skillPoint;
 			}
 		}
-		if (array[0] == "目标点")
+		if (parts[0] == "目标点")
 		{
-			Vector3 zero2 = Vector3.zero;
-			if (array.Length >= 7)
+			Vector3 pointOffset = Vector3.zero;
+			if (parts.Length >= 7)
 			{
-				float.TryParse(array[6], out zero2.z);
+				float.TryParse(parts[6], out pointOffset.z);
 			}
-			if (array.Length >= 8)
+			if (parts.Length >= 8)
 			{
-				float.TryParse(array[7], out zero2.x);
+				float.TryParse(parts[7], out pointOffset.x);
 			}
 			if (eventSkill != null)
 			{
@@ -62,8 +62,8 @@ public class RushEvent : BaseEvent
 				Vector3 vector = skillPoint - source.transform.position;
 				vector.y = 0f;
 				Quaternion rotation = Quaternion.LookRotation(vector);
-				num = Vector3.Distance(source.transform.position, skillPoint + rotation * zero2);
-				zero = skillPoint;
+				distance = Vector3.Distance(source.transform.position, skillPoint + rotation * pointOffset);
+				facePoint = skillPoint;
 				if (eventSkill.skillPrototype.m_rangetip.pointType != SkillRangeTip.PointType.Target && (eventSkill.m_triggerSkill == null || eventSkill.m_triggerSkill.skillPrototype.m_rangetip.pointType != SkillRangeTip.PointType.Target))
 				{
 					Debuger.LogError("技能或者前置技能不是目标点类型,不用使用目标点前进 id=" + eventSkill.skillPrototype.id);
@@ -75,48 +75,48 @@ public class RushEvent : BaseEvent
 				return false;
 			}
 		}
-		else if (!float.TryParse(array[0], out num))
+		else if (!float.TryParse(parts[0], out distance))
 		{
 			LogEventError(string.Empty);
 			return false;
 		}
-		int result = 0;
-		int result2 = 2;
-		float result3 = -1f;
-		int num2 = 0;
+		int colliderType = 0;
+		int moveType = 2;
+		float timeLength = -1f;
+		int fieldIndex = 0;
 		// Optional fields may be absent, but one present and unparsable aborts the event.
-		if (array.Length > ++num2 && !int.TryParse(array[num2], out result))
+		if (parts.Length > ++fieldIndex && !int.TryParse(parts[fieldIndex], out colliderType))
 		{
 			LogEventError(string.Empty);
 			return false;
 		}
-		if (array.Length > ++num2 && !float.TryParse(array[num2], out result3))
+		if (parts.Length > ++fieldIndex && !float.TryParse(parts[fieldIndex], out timeLength))
 		{
 			LogEventError(string.Empty);
 			return false;
 		}
-		if (array.Length > ++num2 && !int.TryParse(array[num2], out result2))
+		if (parts.Length > ++fieldIndex && !int.TryParse(parts[fieldIndex], out moveType))
 		{
 			LogEventError(string.Empty);
 			return false;
 		}
-		int result4 = 0;
-		string empty = string.Empty;
-		if (array.Length > ++num2 && !int.TryParse(array[num2], out result4))
+		int finishType = 0;
+		string finishPara = string.Empty;
+		if (parts.Length > ++fieldIndex && !int.TryParse(parts[fieldIndex], out finishType))
 		{
 			LogEventError(string.Empty);
 			return false;
 		}
-		if (array.Length > ++num2)
+		if (parts.Length > ++fieldIndex)
 		{
-			empty = array[num2];
+			finishPara = parts[fieldIndex];
 		}
 		// A zero vector means "no facing point", so a real point at the world origin is ignored.
-		if (zero != Vector3.zero)
+		if (facePoint != Vector3.zero)
 		{
-			ObjectHelp.LookAt(source.transform, zero);
+			ObjectHelp.LookAt(source.transform, facePoint);
 		}
-		else if (flag)
+		else if (faceNearest)
 		{
 			BaseRole closestAngleEnemy = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, findDis, 180);
 			if (closestAngleEnemy != null)
@@ -127,12 +127,12 @@ public class RushEvent : BaseEvent
 		// Order and types are read by the controller registered under NAME; keep them in step.
 		object[] data = new object[]
 		{
-			num,
-			result,
-			result3,
-			result2,
-			result4,
-			empty,
+			distance,
+			colliderType,
+			timeLength,
+			moveType,
+			finishType,
+			finishPara,
 			0f
 		};
 		source.baseController.controller.SetController(NAME, data);
