@@ -106,38 +106,38 @@ public class SkillAttributeManage
 		if (skill == null || !skill.IsCanTriggerAttributeSkill ()) {
 			return;
 		}
-		float roleAttribute = role.m_attriAgent.GetRoleAttribute (18, true);
-		float roleAttribute2 = role.m_attriAgent.GetRoleAttribute (19, true);
-		float roleAttribute3 = role.m_attriAgent.GetRoleAttribute (20, true);
-		float roleAttribute4 = role.m_attriAgent.GetRoleAttribute (21, true);
-		float num = 0f;
+		float wingRate = role.m_attriAgent.GetRoleAttribute (18, true);
+		float fireRate = role.m_attriAgent.GetRoleAttribute (19, true);
+		float thunderRate = role.m_attriAgent.GetRoleAttribute (20, true);
+		float iceRate = role.m_attriAgent.GetRoleAttribute (21, true);
+		float totalRate = 0f;
 		this.m_tmpAttributeIndex.Clear ();
-		if (!this.m_wingSkillImpl.IsOnCD () && roleAttribute > 0f) {
-			num += roleAttribute;
+		if (!this.m_wingSkillImpl.IsOnCD () && wingRate > 0f) {
+			totalRate += wingRate;
 			this.m_tmpAttributeIndex.Add (18);
 		}
-		if (!this.m_fireSkillImpl.IsOnCD () && roleAttribute2 > 0f) {
-			num += roleAttribute2;
+		if (!this.m_fireSkillImpl.IsOnCD () && fireRate > 0f) {
+			totalRate += fireRate;
 			this.m_tmpAttributeIndex.Add (19);
 		}
-		if (!this.m_thunderSkillImpl.IsOnCD () && roleAttribute3 > 0f) {
-			num += roleAttribute3;
+		if (!this.m_thunderSkillImpl.IsOnCD () && thunderRate > 0f) {
+			totalRate += thunderRate;
 			this.m_tmpAttributeIndex.Add (20);
 		}
-		if (!this.m_iceSkillImpl.IsOnCD () && roleAttribute4 > 0f) {
-			num += roleAttribute4;
+		if (!this.m_iceSkillImpl.IsOnCD () && iceRate > 0f) {
+			totalRate += iceRate;
 			this.m_tmpAttributeIndex.Add (21);
 		}
 		if (this.m_tmpAttributeIndex.Count == 0) {
 			return;
 		}
-		if (UnityEngine.Random.Range (0f, 1f) <= num) {
-			float num2 = UnityEngine.Random.Range (0f, num);
-			float num3 = 0f;
-			int num4 = 0;
+		if (UnityEngine.Random.Range (0f, 1f) <= totalRate) {
+			float roll = UnityEngine.Random.Range (0f, totalRate);
+			float accumulatedRate = 0f;
+			int attributeIndex = 0;
 			for (int i = 0; i < this.m_tmpAttributeIndex.Count; i++) {
-				num4 = this.m_tmpAttributeIndex [i];
-				switch (num4) {
+				attributeIndex = this.m_tmpAttributeIndex [i];
+				switch (attributeIndex) {
 				case 18:
                     this.m_curSkillImpl = this.m_wingSkillImpl;
                     break;
@@ -153,8 +153,8 @@ public class SkillAttributeManage
 				}
 				// Attribute read again here; it matches the earlier value only if it has not
 				// changed in between.
-				num3 += role.m_attriAgent.GetRoleAttribute (num4, true);
-                if (num2 <= num3)
+				accumulatedRate += role.m_attriAgent.GetRoleAttribute (attributeIndex, true);
+                if (roll <= accumulatedRate)
                 {
                     if (this.m_curSkillImpl != null)
                     {

@@ -79,28 +79,28 @@ public class SkillEvent : BaseEvent
 	/// </summary>
 	public override bool effectImpl(BaseRole source, BaseRole target, string param, Vector3 point)
 	{
-		string[] array = param.Split(',');
+		string[] entryTexts = param.Split(',');
 		Skill eventSkill = GetEventSkill();
-		List<SkillCxt> list = new List<SkillCxt>();
-		for (int i = 0; i < array.Length; i++)
+		List<SkillCxt> skillCxts = new List<SkillCxt>();
+		for (int i = 0; i < entryTexts.Length; i++)
 		{
-			string text = array[i];
-			if (!string.IsNullOrEmpty(text))
+			string entryText = entryTexts[i];
+			if (!string.IsNullOrEmpty(entryText))
 			{
-				list.Add(new SkillCxt(text));
+				skillCxts.Add(new SkillCxt(entryText));
 			}
 		}
 		// Integer roll 0..99; a roll above the total of all percents fires nothing.
-		float num = Random.Range(0, 100);
-		float num2 = 0f;
+		float rolled = Random.Range(0, 100);
+		float percentTotal = 0f;
 		// Chained skills are credited to the first skill of a chain; a null eventSkill
 		// leaves skill null.
 		Skill skill = ((eventSkill == null || eventSkill.firstSkill == null) ? eventSkill : eventSkill.firstSkill);
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < skillCxts.Count; j++)
 		{
-			SkillCxt skillCxt = list[j];
-			num2 += skillCxt.percent;
-			if (!(num <= num2))
+			SkillCxt skillCxt = skillCxts[j];
+			percentTotal += skillCxt.percent;
+			if (!(rolled <= percentTotal))
 			{
 				continue;
 			}

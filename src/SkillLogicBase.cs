@@ -21,28 +21,28 @@ public class SkillLogicBase
 	{
 		if (this.m_isMeTeam) {
 			BaseRole baseRole = null;
-			BaseRole baseRole2 = null;
-			float num = 3.40282347E+38f;
-			float num2 = 3.40282347E+38f;
-			foreach (BaseRole baseRole3 in MainThread.instance.roleManager.GetRoles()) {
+			BaseRole teamTarget = null;
+			float nearestTeamDistance = 3.40282347E+38f;
+			float nearestDistance = 3.40282347E+38f;
+			foreach (BaseRole candidate in MainThread.instance.roleManager.GetRoles()) {
                 // While following the owner the search cone is widened to at least 45 degrees.
                 if (m_role.baseController.controller.GetCurStateName() == "跟随主人" && angle < 45f) {
 					angle = 45f;
 				}
-				if (this.m_skillAgent.IsCanAttack (baseRole3, angle, distance)) {
-					float roleDistance = ObjectHelp.GetRoleDistance (this.m_role.transform.position, baseRole3.transform.position);
-					if (baseRole == null || num2 > roleDistance || baseRole3.buffAgent.GetBuffType (BuffBaseAgent.Type.ImmuneNormalAttack) < baseRole.buffAgent.GetBuffType (BuffBaseAgent.Type.ImmuneNormalAttack) || (baseRole.IsProp () && !baseRole3.IsProp ())) {
-						num2 = roleDistance;
-						baseRole = baseRole3;
+				if (this.m_skillAgent.IsCanAttack (candidate, angle, distance)) {
+					float roleDistance = ObjectHelp.GetRoleDistance (this.m_role.transform.position, candidate.transform.position);
+					if (baseRole == null || nearestDistance > roleDistance || candidate.buffAgent.GetBuffType (BuffBaseAgent.Type.ImmuneNormalAttack) < baseRole.buffAgent.GetBuffType (BuffBaseAgent.Type.ImmuneNormalAttack) || (baseRole.IsProp () && !candidate.IsProp ())) {
+						nearestDistance = roleDistance;
+						baseRole = candidate;
 					}
-					if (!RoleInput.IsTouchInput && baseRole3.m_battleTeam != null && baseRole3 is Role && roleDistance < num) {
-						num = roleDistance;
-						baseRole2 = baseRole3;
+					if (!RoleInput.IsTouchInput && candidate.m_battleTeam != null && candidate is Role && roleDistance < nearestTeamDistance) {
+						nearestTeamDistance = roleDistance;
+						teamTarget = candidate;
 					}
 				}
 			}
-			if (baseRole2 != null) {
-				baseRole = baseRole2;
+			if (teamTarget != null) {
+				baseRole = teamTarget;
 			}
 			return baseRole;
 		}
@@ -80,23 +80,23 @@ public class SkillLogicBase
 		}
 		Skill skill = null;
 		if (this.m_role.baseController.CtrlCanSkill () && MainTime.instance.logicTimePass - this.m_lastSkillTime > this.m_useSkillCD && target != null && !target.IsProp ()) {
-			float num = ObjectHelp.GetRoleDistance (this.m_role.transform.position, target.transform.position) - target.m_beHitDistance;
-			float num2 = 100000f;
+			float targetDistance = ObjectHelp.GetRoleDistance (this.m_role.transform.position, target.transform.position) - target.m_beHitDistance;
+			float pickedCD = 100000f;
 			Skill[] skills = this.m_skillAgent.skillImpl.skills;
 			if (skills.Length != 0) {
 				// Starts at a random slot and wraps around so equal choices do not always favour
 				// the first skill; a skill replaces the current pick only when its m_stopTime is
 				// below the picked skill's CD.
-				int num3 = UnityEngine.Random.Range (0, skills.Length);
+				int startIndex = UnityEngine.Random.Range (0, skills.Length);
 				for (int i = 0; i < skills.Length; i++) {
-					int num4 = (num3 + i) % skills.Length;
-					if (num2 > skills [num4].m_stopTime && skills [num4].Available) {
+					int index = (startIndex + i) % skills.Length;
+					if (pickedCD > skills [index].m_stopTime && skills [index].Available) {
 						// Summoner-owned roles never use skills of level 0.
-						if (this.m_role.summonerData != null && skills [num4].skillLevel == 0)
+						if (this.m_role.summonerData != null && skills [index].skillLevel == 0)
 							continue;
-						if (this.m_skillAgent.IsCanAttack (target, skills [num4].skillPrototype.attackAngle, skills [num4].skillPrototype.attackDistance)) {
-							skill = skills [num4];
-							num2 = skills [num4].CD;
+						if (this.m_skillAgent.IsCanAttack (target, skills [index].skillPrototype.attackAngle, skills [index].skillPrototype.attackDistance)) {
+							skill = skills [index];
+							pickedCD = skills [index].CD;
 							this.m_useSkillCD = UnityEngine.Random.Range (ConfigBattleLocal.instance.AIUseSkillMinCD, ConfigBattleLocal.instance.AIUseSkillMaxCD);
 						}
 					}
