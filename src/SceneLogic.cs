@@ -650,12 +650,12 @@ public class SceneLogic
     {
         get
         {
-            int num = 0;
+            int npcCount = 0;
             foreach (var pair in RefreshList)
             {
-                num += pair.Value.npcList.Count;
+                npcCount += pair.Value.npcList.Count;
             }
-            return num;
+            return npcCount;
         }
     }
 
@@ -2030,10 +2030,10 @@ public class SceneLogic
     /// </summary>
     bool OnCheckNpcIDDead(SceneLogicConfig.Event e)
     {
-        int num = 0;
-        if (npcidList.TryGetValue(GetString(ref e.param1), out num))
+        int deadCount = 0;
+        if (npcidList.TryGetValue(GetString(ref e.param1), out deadCount))
         {
-            if (num >= GetInt(ref e.param2))
+            if (deadCount >= GetInt(ref e.param2))
             {
                 return true;
             }
@@ -2044,10 +2044,10 @@ public class SceneLogic
 
     bool OnCheckNpcFlagDead(SceneLogicConfig.Event e)
     {
-        int num = 0;
-        if (npcflagList.TryGetValue(GetString(ref e.param1), out num))
+        int deadCount = 0;
+        if (npcflagList.TryGetValue(GetString(ref e.param1), out deadCount))
         {
-            if (num >= GetInt(ref e.param2))
+            if (deadCount >= GetInt(ref e.param2))
             {
                 return true;
             }
@@ -2118,12 +2118,12 @@ public class SceneLogic
                 resIndex = refresh.m_refreshData.maxNum;
             }
             int cNum = 0;
-            int num = 0;
+            int switchCount = 0;
             foreach (IObject obj in refresh.npcList)
             {
                 if (obj is SwitchRole)
                 {
-                    num++;
+                    switchCount++;
                     SwitchRole swRole = (SwitchRole)obj;
                     if (swRole.m_switchState == SwitchRole.SwitchState.Open)
      {
@@ -2132,7 +2132,7 @@ public class SceneLogic
          }
      }
             // Logged only when the refresh is fully spawned and none of its npcs is a switch.
-            if (refresh.m_refreshData.maxNum == refresh.npcList.Count && num == 0)
+            if (refresh.m_refreshData.maxNum == refresh.npcList.Count && switchCount == 0)
             {
                 Debuger.LogError("该刷新点不存在开关机关角色102类型(SwitchRole)，刷新点id:" + id);
             }
@@ -2157,12 +2157,12 @@ public class SceneLogic
                 resIndex = refresh.m_refreshData.maxNum;
             }
             int cNum = 0;
-            int num = 0; 
+            int switchCount = 0; 
             foreach (IObject obj in refresh.npcList)
             {
                 if (obj is SwitchRole)
                 {
-                    num++;
+                    switchCount++;
                     SwitchRole swRole = (SwitchRole)obj;
                     if (swRole.m_switchState == SwitchRole.SwitchState.Close)
                     {
@@ -2170,7 +2170,7 @@ public class SceneLogic
                     }
                 }
             }
-            if (refresh.m_refreshData.maxNum == refresh.npcList.Count && num == 0)
+            if (refresh.m_refreshData.maxNum == refresh.npcList.Count && switchCount == 0)
             {
                 Debuger.LogError("该刷新点不存在开关机关角色102类型(SwitchRole)，刷新点id:" + id);
             }
@@ -4082,17 +4082,17 @@ public class SceneLogic
                     }
                     break;
                 case PosType.Player:
-                    Role role2 = MainThread.instance.roleManager.battlePlayer;
-                    if (role2 != null)
+                    Role player = MainThread.instance.roleManager.battlePlayer;
+                    if (player != null)
                     {
                         if (!iseffect)
                         {
-                            Logic.mGlobalRole.EffectGlobalSkill(skillid, flyid, 1f, GetStartPosition(role2), GetDstPosition(role2));
+                            Logic.mGlobalRole.EffectGlobalSkill(skillid, flyid, 1f, GetStartPosition(player), GetDstPosition(player));
                         }
                         else
                         {
-                            posList.Add(GetStartPosition(role2));
-                            posList.Add(GetDstPosition(role2));
+                            posList.Add(GetStartPosition(player));
+                            posList.Add(GetDstPosition(player));
                             PlayerWarnEffect(posList);
                         }
                     }
