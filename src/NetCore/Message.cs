@@ -88,9 +88,9 @@ namespace NetCore
       // Length placeholder, filled in by GetBuffer once the payload is written.
       this.Write(0);
       // Flag bit 2 marks a compressed payload, and BeginReadJson tests the same bit.
-      int num = iszip ? 2 : 0;
+      int flags = iszip ? 2 : 0;
       this.Write((short) 0);
-      this.Write(num);
+      this.Write(flags);
       this.Write((long) 0);
       this.Write(seq);
       this.Write(this.mCmdid);
@@ -104,8 +104,8 @@ namespace NetCore
       // With num 0 there is no CRC slot to skip, no decryption pass and no CRC check.
       if (num != 0)
         this.ReadPos += 2;
-      int num1 = this.ReadInt32();
-      long num2 = this.ReadInt64();
+      int flags = this.ReadInt32();
+      long reserved = this.ReadInt64();
       this.mSeq = this.ReadInt32();
       this.mCmdid = this.ReadInt32();
       this.mModuleid = this.ReadByte();
@@ -120,8 +120,8 @@ namespace NetCore
         byte[] data = new byte[2];
         ushort sum = ushort.MaxValue;
         ushort crcSum = CRC16.Calc(this.Buffer, readPos + 26, 1, sum);
-        ushort num3 = CRC16.Calc(this.Buffer, readPos + 22, 4, crcSum);
-        CRC16.Calc(this.Buffer, this.ReadPos, length, data, 0, num3);
+        ushort headerCrcSum = CRC16.Calc(this.Buffer, readPos + 22, 4, crcSum);
+        CRC16.Calc(this.Buffer, this.ReadPos, length, data, 0, headerCrcSum);
         if (data[0] != this.Buffer[readPos + 4] || data[1] != this.Buffer[readPos + 4 + 1])
           Logger.LogError("crc 效验码失败!", new object[0]);
       }
@@ -129,24 +129,24 @@ namespace NetCore
       // buf is static and shared by all messages, and its char array only ever grows.
       lock (buf)
       {
-        int num4 = 0;
-        if ((num1 & 2) == 2)
+        int charCount = 0;
+        if ((flags & 2) == 2)
         {
           buf.stream.Reset();
           ZipCompress.decompress_stream(this.mBuffer, this.mReadPos, length, buf.stream);
           if (buf.stream.WritePos > buf.chars.Length)
             buf.chars = new char[buf.stream.WritePos];
-          num4 = System.Text.Encoding.UTF8.GetChars(buf.stream.Buffer, 0, buf.stream.WritePos, buf.chars, 0);
+          charCount = System.Text.Encoding.UTF8.GetChars(buf.stream.Buffer, 0, buf.stream.WritePos, buf.chars, 0);
         }
         else
         {
           if (length > buf.chars.Length)
             buf.chars = new char[length];
-          num4 = System.Text.Encoding.UTF8.GetChars(this.mBuffer, this.mReadPos, length, buf.chars, 0);
+          charCount = System.Text.Encoding.UTF8.GetChars(this.mBuffer, this.mReadPos, length, buf.chars, 0);
         }
         // Text of 4 characters or fewer gives an empty object, and so does text that fails to
         // parse.
-        if (num4 <= 4)
+        if (charCount <= 4)
         {
           result = new JSONObject();
         }
@@ -154,12 +154,12 @@ namespace NetCore
         {
           try
           {
-            result = new JSONObject(buf.chars, 0, num4);
+            result = new JSONObject(buf.chars, 0, charCount);
           }
           catch (Exception ex)
           {
             Logger.LogException(ex);
-            Logger.LogError("text:" + new string(buf.chars, 0, num4), new object[0]);
+            Logger.LogError("text:" + new string(buf.chars, 0, charCount), new object[0]);
             result = new JSONObject();
           }
         }
@@ -183,19 +183,19 @@ namespace NetCore
       }
       // Payloads over 100 characters (not bytes) are compressed. The flag must be known before
       // Reset writes the header.
-      bool flag = s.Length > 100;
-      this.Reset(packet.cmdid, packet.module, packet.seq, flag);
-      int num = 0;
+      bool isZip = s.Length > 100;
+      this.Reset(packet.cmdid, packet.module, packet.seq, isZip);
+      int byteCount = 0;
       lock (buf)
       {
         buf.stream.Reset();
-        num = System.Text.Encoding.UTF8.GetByteCount(s);
-        buf.stream.ensureCapacity(num);
+        byteCount = System.Text.Encoding.UTF8.GetByteCount(s);
+        buf.stream.ensureCapacity(byteCount);
         System.Text.Encoding.UTF8.GetBytes(s, 0, s.Length, buf.stream.Buffer, 0);
-        if (!flag)
-          this.Write(buf.stream.Buffer, 0, num);
+        if (!isZip)
+          this.Write(buf.stream.Buffer, 0, byteCount);
         else
-          num = ZipCompress.compress(buf.stream.Buffer, 0, num, this);
+          byteCount = ZipCompress.compress(buf.stream.Buffer, 0, byteCount, this);
       }
     }
 

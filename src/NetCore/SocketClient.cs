@@ -302,17 +302,17 @@ namespace NetCore
             // offline.
             while (mRecevieStream.ReadSize >= 4)
             {//4 是一个int
-                int num = mRecevieStream.ReadInt32();
-                if (num < 4)
+                int packetLength = mRecevieStream.ReadInt32();
+                if (packetLength < 4)
                 {
-                    throw new FormatException(string.Format("SocketReceive invalid packet lenght:{0}!", num));
+                    throw new FormatException(string.Format("SocketReceive invalid packet lenght:{0}!", packetLength));
                 }
-                num -= 4;//包长，不包含长度自身的4个字节
-                if (mRecevieStream.ReadSize >= num)
+                packetLength -= 4;//包长，不包含长度自身的4个字节
+                if (mRecevieStream.ReadSize >= packetLength)
                 {
                     Message message = Message.Get();
-                    message.Write(mRecevieStream.Buffer, mRecevieStream.ReadPos, num);
-                    mRecevieStream.ReadPos += num;
+                    message.Write(mRecevieStream.Buffer, mRecevieStream.ReadPos, packetLength);
+                    mRecevieStream.ReadPos += packetLength;
 
                     AddReadMessage(message);
                 }
