@@ -296,10 +296,10 @@ public class ObjectHelp
     {
         BaseRole result = null;
         float farthestDistance = 0f;
-        RaycastHit[] array = Physics.RaycastAll(pos, dir, disMax, layer);
-        for (int i = 0; i < array.Length; i++)
+        RaycastHit[] hits = Physics.RaycastAll(pos, dir, disMax, layer);
+        for (int i = 0; i < hits.Length; i++)
         {
-            RaycastHit raycastHit = array[i];
+            RaycastHit raycastHit = hits[i];
             RoleController component = raycastHit.transform.GetComponent<RoleController>();
             if (!(component == null))
             {
@@ -366,11 +366,11 @@ public class ObjectHelp
     public static float GetDynamicY(float x, float z)
     {
         Ray ray = new Ray(new Vector3(x, 100f, z), Vector3.down);
-        RaycastHit[] array = Physics.RaycastAll(ray);
+        RaycastHit[] hits = Physics.RaycastAll(ray);
         float height = -1000f;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < hits.Length; i++)
         {
-            RaycastHit raycastHit = array[i];
+            RaycastHit raycastHit = hits[i];
             if (raycastHit.point.y > height)
             {
                 height = raycastHit.point.y;
@@ -398,20 +398,20 @@ public class ObjectHelp
     public static bool CheckOnRoad(Vector3 pos)
     {
         Ray ray = new Ray(new Vector3(pos.x, 1000f, pos.z), Vector3.down);
-        RaycastHit[] array = Physics.RaycastAll(ray);
-        if (array == null)
+        RaycastHit[] hits = Physics.RaycastAll(ray);
+        if (hits == null)
         {
             return false;
         }
-        if (array.Length == 0)
+        if (hits.Length == 0)
         {
             return false;
         }
         bool result = false;
-        RaycastHit[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        RaycastHit[] hitList = hits;
+        for (int i = 0; i < hitList.Length; i++)
         {
-            RaycastHit raycastHit = array2[i];
+            RaycastHit raycastHit = hitList[i];
             if (raycastHit.transform.gameObject.layer == ComLayer.GetLayer("Default"))
             {
                 if (!raycastHit.transform.name.StartsWith("[Terrain") && !raycastHit.transform.name.StartsWith("Born"))
@@ -435,11 +435,11 @@ public class ObjectHelp
     {
         Ray ray = new Ray(new Vector3(pos.x, 100f, pos.z), Vector3.down);
         // Only geometry below y = 100 is seen.
-        RaycastHit[] array = Physics.RaycastAll(ray);
+        RaycastHit[] hits = Physics.RaycastAll(ray);
         float terrainY = -10000f;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < hits.Length; i++)
         {
-            RaycastHit raycastHit = array[i];
+            RaycastHit raycastHit = hits[i];
             if (raycastHit.transform.name.StartsWith("[Terrain"))
             {
                 float y = raycastHit.point.y;

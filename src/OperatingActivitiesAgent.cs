@@ -316,14 +316,14 @@ public class OperatingActivitiesAgent
     public static List<ActivitiesPresentData> onReceiveReward(JSONObject waveRewardConfig, int nCount, UIPanelOperatingActivities.ActivitiesType type)
     {
         List<ActivitiesPresentData> list = new List<ActivitiesPresentData>();
-        var list1 = waveRewardConfig.GetEnumerator();
-        while (list1.MoveNext())
+        var waveList = waveRewardConfig.GetEnumerator();
+        while (waveList.MoveNext())
         {
             int maxCount = 0;
             // A key that does not parse as an int leaves maxCount at 0, which sorts the entry
             // first and makes it reachable whenever count >= 0.
-            int.TryParse(list1.Current.Key, out maxCount);
-            JSONObject jsonObj = (JSONObject)list1.Current.Value;
+            int.TryParse(waveList.Current.Key, out maxCount);
+            JSONObject jsonObj = (JSONObject)waveList.Current.Value;
             ActivitiesPresentData data = new ActivitiesPresentData();
             Dictionary<string, int> rewardDic = new Dictionary<string, int>();
             data.isUnlock = true;

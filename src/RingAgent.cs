@@ -260,19 +260,19 @@ public class RingAgent
             // OnChallengeFinish both read it later.
             mSummonerData = SummonerDataParse.ParseBattle(enterScene);
             SummonerData my = GameData.instance.summoner;
-            var list1 = new List<RoleData>();
-            var list2 = new List<RoleData>();
+            var myRoles = new List<RoleData>();
+            var enemyRoles = new List<RoleData>();
             foreach (var id in mBattleHeros)
             {
-                list1.Add(my.GetRoleData(id));
+                myRoles.Add(my.GetRoleData(id));
             }
             foreach (var id in mSummonerData.GetBattleList())
             {
-                list2.Add(mSummonerData.GetRoleData(id));
+                enemyRoles.Add(mSummonerData.GetRoleData(id));
             }
             // The 4 is passed straight to RingStart; the battle scene loads only after that
             // panel's callback.
-            RingStart.Open(list1, list2, 4, () => { MainThread.instance.sceneChange.ChangeLevel("play_leitai", null); });
+            RingStart.Open(myRoles, enemyRoles, 4, () => { MainThread.instance.sceneChange.ChangeLevel("play_leitai", null); });
         }
 
     }

@@ -145,15 +145,15 @@ public class SkillEvent : BaseEvent
 			else if (skillCxt.type == 2)
 			{
 				// Types 2 and 3 stop the whole event when no enemy is found, returning false.
-				BaseRole closestAngleEnemy2 = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
-				if (closestAngleEnemy2 != null)
+				BaseRole closestAngleEnemy = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
+				if (closestAngleEnemy != null)
 				{
 					if (skillCxt.clearTargetBati)
 					{
-						closestAngleEnemy2.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
-						closestAngleEnemy2.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
 					}
-					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy2, eventSkill, true, true, skill);
+					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy, eventSkill, true, true, skill);
 					FinishEvent();
 					return true;
 				}
@@ -162,15 +162,15 @@ public class SkillEvent : BaseEvent
 			if (skillCxt.type == 3)
 			{
 				// Type 3 searches around the event point instead of the caster.
-				BaseRole closestAngleEnemy3 = ObjectHelp.GetClosestAngleEnemy(source, point, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
-				if (closestAngleEnemy3 != null)
+				BaseRole closestAngleEnemy = ObjectHelp.GetClosestAngleEnemy(source, point, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
+				if (closestAngleEnemy != null)
 				{
 					if (skillCxt.clearTargetBati)
 					{
-						closestAngleEnemy3.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
-						closestAngleEnemy3.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
 					}
-					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy3, eventSkill, true, true, skill);
+					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy, eventSkill, true, true, skill);
 					FinishEvent();
 					return true;
 				}

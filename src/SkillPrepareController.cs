@@ -83,11 +83,11 @@ public class SkillPrepareController : Controller
 	private void HandelSkill()
 	{
         //镜头拉近
-        float value2 = MainThread.instance.m_cameraCtrl.m_fov.m_defaultFov * ConfigBattleLocal.instance.SkillPrepareCameraDistanceMul;
+        float fov = MainThread.instance.m_cameraCtrl.m_fov.m_defaultFov * ConfigBattleLocal.instance.SkillPrepareCameraDistanceMul;
 
         MainThread.instance.m_cameraCtrl.FovChange(
             m_baseController.transform,
-            value2, ConfigBattleLocal.instance.SkillPrepareCameraSpeed,
+            fov, ConfigBattleLocal.instance.SkillPrepareCameraSpeed,
             ConfigBattleLocal.instance.SkillPrepareTime,
             1,
             false);
