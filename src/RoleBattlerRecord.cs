@@ -39,11 +39,11 @@ public class RoleBattlerRecord
 
     public void Reset()
     {
-        int num = 0;
-        while (num < 5)
+        int index = 0;
+        while (index < 5)
         {
-            this.m_value[num] = 0;
-            num++;
+            this.m_value[index] = 0;
+            index++;
         }
     }
 }

@@ -253,21 +253,21 @@ public class RoleData
             bool b = true;
             foreach (var grilItem in item.materials)
             {
-                int num = 0;
+                int ownedCount = 0;
                 if (ItemPrototypeLoad.GetItemPrototype(grilItem.Key).IsEquipType())
                 {
                     List<Equip> list = GameData.instance.summoner.equip.GetEquipCountByItemId(grilItem.Key);
-                    num = list.Count;
+                    ownedCount = list.Count;
                 }
                 else if (grilItem.Key == Money.GoldItemId)
                 {
-                    num = GameData.instance.summoner.money.GetById(0);
+                    ownedCount = GameData.instance.summoner.money.GetById(0);
                 }
                 else
                 {
-                    num = GameData.instance.summoner.bag.GetItemByID(grilItem.Key);
+                    ownedCount = GameData.instance.summoner.bag.GetItemByID(grilItem.Key);
                 }
-                if (num < grilItem.Value)
+                if (ownedCount < grilItem.Value)
                 {
                     b = false;
                     break;

@@ -252,11 +252,11 @@ public class RoleEnergyAgent
             // regeneration period resume the timer, at gap minus 5; e.g. a 65 s gap starts the
             // timer at 60. Any other gap restarts from the grace value.
             TimeSpan timeSpan = ServerTimeSynch.GetServerTime() - date;
-            int num = (int)timeSpan.TotalSeconds;
-            if (num > 5 && num < RoleEnergyAgent.RESTORE_CLAMP_TIME)
+            int secondsSinceChange = (int)timeSpan.TotalSeconds;
+            if (secondsSinceChange > 5 && secondsSinceChange < RoleEnergyAgent.RESTORE_CLAMP_TIME)
             {
                 RoleEnergyAgent.s_lastTime = Time.realtimeSinceStartup;
-                RoleEnergyAgent.s_restoreTimer = num - 5;
+                RoleEnergyAgent.s_restoreTimer = secondsSinceChange - 5;
             }
             else
             {

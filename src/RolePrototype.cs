@@ -204,15 +204,15 @@ public class RolePrototype {
             string[] con = content.Split('|');
             BornData bornData = new BornData();
             int index = 0;
-            int num = 0;
+            int bornTypeValue = 0;
             bornData.bornType = BornType.Null;
             if (con.Length > index)
             {
-                if (int.TryParse(con[index++], out num))
+                if (int.TryParse(con[index++], out bornTypeValue))
                 {
                     // Any integer is cast without range checking, so values outside BornType are
                     // kept as they are.
-                    bornData.bornType = (BornType)num;
+                    bornData.bornType = (BornType)bornTypeValue;
                 }
                 else
                 {
