@@ -1163,10 +1163,10 @@ public class OperatingActivitiesAgent
         string[] awardNameKeys = JSONObject.getNames(cfgObj);
         foreach (string name in awardNameKeys)
         {
-            int num = cfgObj.getInt(name);
+            int multiplier = cfgObj.getInt(name);
             // Only multipliers of 2 or more count as active doubles. An id missing from the config
             // is logged and skipped.
-            if (num >= 2)
+            if (multiplier >= 2)
             {
                 DoubleRewardInfo item = new DoubleRewardInfo();
                 // TryGetValue overwrites item with null when the id is absent, so the instance

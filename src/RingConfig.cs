@@ -131,12 +131,12 @@ public class RingConfig
     {
         RewardData.Reward reward = RewardData.GetRewardAutoFillByID(rewardId);
         if (reward == null) return 0;
-        int num = 0;
+        int medalCount = 0;
         foreach (var item in reward.itemsList)
         {
-            if (item.itemId == medal_id) num += item.itemCnt;
+            if (item.itemId == medal_id) medalCount += item.itemCnt;
         }
-        return num;
+        return medalCount;
     }
     /// <summary>
     /// The table must be sorted by rising timeLeft. The last threshold not above time is picked,

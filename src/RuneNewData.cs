@@ -285,8 +285,8 @@ public class RuneNewData
     /// </summary>
     public bool HaveHold()
     {
-        int num = GetHoldNum();
-        if (num < m_rune_hole_id.Count)
+        int holdCount = GetHoldNum();
+        if (holdCount < m_rune_hole_id.Count)
         {
             return true;
         }
@@ -296,15 +296,15 @@ public class RuneNewData
 
     private int GetHoldNum()
     {
-        int num = 0;
+        int holdCount = 0;
         for (int i = 0; i < m_rune_hole_id.Count; i++)
         {
             if (m_rune_hole_id[i] != "0")
             {
-                num++;
+                holdCount++;
             }
         }
-        return num;
+        return holdCount;
     }
 
     /// <summary>

@@ -332,15 +332,15 @@ public class SevenDaysInfo {
     /// that day twice, for example 1,2,1 gives 3.
     /// </summary>
     private static int DayNum() {
-        int num = 0;
+        int dayCount = 0;
         int day = 0;
         foreach (var eachInfo in sevenDic) {
             if (eachInfo.Value.jobsDay != day) {
                 day = eachInfo.Value.jobsDay;
-                num++;
+                dayCount++;
             }
         }
-        return num;
+        return dayCount;
     }
 
     /// <summary>

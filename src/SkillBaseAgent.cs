@@ -179,10 +179,10 @@ public class SkillBaseAgent
 			if (skill.m_isActiveSkill && skill.skillPrototype.m_rangetip.pointType == SkillRangeTip.PointType.Target) {
 				Vector3 position = this.m_role.transform.position;
 				skillPoint.y = position.y;
-				float num = Vector3.Distance (skillPoint, position);
-				if (num > skill.skillPrototype.tipDistance) {
+				float distance = Vector3.Distance (skillPoint, position);
+				if (distance > skill.skillPrototype.tipDistance) {
 					skillPoint = position + (skillPoint - position).normalized * skill.skillPrototype.tipDistance;
-				} else if (num < skill.skillPrototype.m_rangetip.minLimit) {
+				} else if (distance < skill.skillPrototype.m_rangetip.minLimit) {
 					if (!skill.skillPrototype.m_rangetip.forwardIfMinLimit) {
 						skillPoint = position + (skillPoint - position).normalized * skill.skillPrototype.m_rangetip.minLimit;
 					} else {
