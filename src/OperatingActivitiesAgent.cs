@@ -338,8 +338,8 @@ public class OperatingActivitiesAgent
             {
                 // The reward value is cast to long before narrowing to int; larger counts wrap
                 // silently. A reward key repeated in rewardMap makes Dictionary.Add throw.
-                long num = (long)rewardList.Current.Value;
-                rewardDic.Add(rewardList.Current.Key, (int)num);
+                long rewardCount = (long)rewardList.Current.Value;
+                rewardDic.Add(rewardList.Current.Key, (int)rewardCount);
             }
             data.rewardMap = rewardDic;
             // Insertion sort by threshold: a new entry goes before the first entry with a larger

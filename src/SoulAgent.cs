@@ -139,55 +139,55 @@ public class SoulAgent
     private static bool canActive(ConfigSoul.SoulChain soulChain)
     {
         SummonerBag.BagInfo item;
-        int num;
+        int ownedCount;
         if (soulChain.soul1 != string.Empty)
         {
-            num = 0;
+            ownedCount = 0;
             item = GameData.instance.summoner.bag.GetBagInfo(soulChain.soul1);
             if (item != null)
             {
-                num = (int)item.count;
+                ownedCount = (int)item.count;
             }
-            if (num <= 0)
+            if (ownedCount <= 0)
             {
                 return false;
             }
         }
         if (soulChain.soul2 != string.Empty)
         {
-            num = 0;
+            ownedCount = 0;
             item = GameData.instance.summoner.bag.GetBagInfo(soulChain.soul2);
             if (item != null)
             {
-                num = (int)item.count;
+                ownedCount = (int)item.count;
             }
-            if (num <= 0)
+            if (ownedCount <= 0)
             {
                 return false;
             }
         }
         if (soulChain.soul3 != string.Empty)
         {
-            num = 0;
+            ownedCount = 0;
             item = GameData.instance.summoner.bag.GetBagInfo(soulChain.soul3);
             if (item != null)
             {
-                num = (int)item.count;
+                ownedCount = (int)item.count;
             }
-            if (num <= 0)
+            if (ownedCount <= 0)
             {
                 return false;
             }
         }
         if (soulChain.soul4 != string.Empty)
         {
-            num = 0;
+            ownedCount = 0;
             item = GameData.instance.summoner.bag.GetBagInfo(soulChain.soul4);
             if (item != null)
             {
-                num = (int)item.count;
+                ownedCount = (int)item.count;
             }
-            if (num <= 0)
+            if (ownedCount <= 0)
             {
                 return false;
             }

@@ -185,9 +185,9 @@ public class SoulIllustrated : UIPanelBase
     /// </summary>
     private void onClickDisposeAll()
     {
-        // Stops at the first soul with a positive bag count; num is not reset per soul, so once it
+        // Stops at the first soul with a positive bag count; ownedCount is not reset per soul, so once it
         // is positive the loop has already ended.
-        int num = 0;
+        int ownedCount = 0;
         var tipitor = ConfigSoul.instance.getSoulOddEnumerator();
         while (tipitor.MoveNext())
         {
@@ -195,14 +195,14 @@ public class SoulIllustrated : UIPanelBase
             SummonerBag.BagInfo item = GameData.instance.summoner.bag.GetBagInfo(key);
             if (item != null)
             {
-                num = (int)item.count;
+                ownedCount = (int)item.count;
             }
-            if (num > 0)
+            if (ownedCount > 0)
             {
                 break;
             }
         }
-        if (num <= 0)
+        if (ownedCount <= 0)
         {
             NGUIManager.instance.hintPanel.ShowHint(StrUtil.GetStr("当前没有可化魂的斗魂"));
             return;
@@ -279,36 +279,36 @@ public class SoulIllustrated : UIPanelBase
                     continue;
                 }
                 SummonerBag.BagInfo item = GameData.instance.summoner.bag.GetBagInfo(odd.composeItemId);
-                int num = 0;
+                int ownedCount = 0;
                 if (item != null)
                 {
-                    num = (int)item.count;
+                    ownedCount = (int)item.count;
                 }
                 // With the ownership toggle on, entries with a zero count are skipped; with it
                 // off, unowned ones show with 0.
-                if (m_tgeShowOwnership.value && num == 0)
+                if (m_tgeShowOwnership.value && ownedCount == 0)
                 {
                     continue;
                 }
                 SoulItem t_SoulItem = showItem();
                 // The fragment tab shows the soul id but counts its fragment item.
-                t_SoulItem.update(odd.id, num, true);
+                t_SoulItem.update(odd.id, ownedCount, true);
                 m_widget.Add(t_SoulItem.GetComponent<UIWidget>());
             }
             else
             {
                 SummonerBag.BagInfo item = GameData.instance.summoner.bag.GetBagInfo(odd.id);
-                int num = 0;
+                int ownedCount = 0;
                 if (item != null)
                 {
-                    num = (int)item.count;
+                    ownedCount = (int)item.count;
                 }
-                if (m_tgeShowOwnership.value && num == 0)
+                if (m_tgeShowOwnership.value && ownedCount == 0)
                 {
                     continue;
                 }
                 SoulItem t_SoulItem = showItem();
-                t_SoulItem.update(odd.id, num, false);
+                t_SoulItem.update(odd.id, ownedCount, false);
                 m_widget.Add(t_SoulItem.GetComponent<UIWidget>());
             }
 
@@ -390,8 +390,8 @@ public class SoulIllustrated : UIPanelBase
     /// </summary>
     public static void UpdateTipNum()
     {
-        int num = HasHeSuiPian();
-        if (num > 0)
+        int composableCount = HasHeSuiPian();
+        if (composableCount > 0)
         {
             instance.m_numGo.SetActive(true);
             // The badge is shown with empty text, so it works as a flag and does not show the
@@ -409,7 +409,7 @@ public class SoulIllustrated : UIPanelBase
     /// </summary>
     static private int HasHeSuiPian()
     {
-        int num = 0;
+        int composableCount = 0;
         var tipitor = ConfigSoul.instance.getSoulOddEnumerator();
         while (tipitor.MoveNext())
         {
@@ -429,11 +429,11 @@ public class SoulIllustrated : UIPanelBase
             if (index >= odd.composeItemNum)
             {
                 int count = index / odd.composeItemNum;
-                num += count;
+                composableCount += count;
             }
         }
         
-        return num;
+        return composableCount;
     }
     #endregion
 }

@@ -177,7 +177,7 @@ public class SoulPageDispose : MonoBehaviour
 	private int num(IEnumerator<KeyValuePair<string, int>> enumeratorSoul)
 	{
 
-		int num = 0;
+		int rewardTotal = 0;
 
 		while (enumeratorSoul.MoveNext())
 		{
@@ -185,10 +185,10 @@ public class SoulPageDispose : MonoBehaviour
 			string id = enumeratorSoul.Current.Key;
 
 			ConfigSoul.SoulOdd soulOdd = ConfigSoul.instance.getSoulOdd(id);
-			num = num + (soulOdd.disposeItemNum * enumeratorSoul.Current.Value);
+			rewardTotal = rewardTotal + (soulOdd.disposeItemNum * enumeratorSoul.Current.Value);
 
 		}
-		return num;
+		return rewardTotal;
 	}
 
 	/// <summary>

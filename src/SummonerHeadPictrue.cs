@@ -15,11 +15,11 @@ public class SummonerHeadPictrue
         cr.LoadURL("Data/Config/role/headPicture.csv", ',', false, true);
 
         int i = 0;
-        for (int num = 0; num < cr.getYCount(); num++)
+        for (int row = 0; row < cr.getYCount(); row++)
         {
             i = 0;
-            string id = cr.getStr(num, i++);
-            string title = cr.getStr(num, i++);
+            string id = cr.getStr(row, i++);
+            string title = cr.getStr(row, i++);
 
             string icon = string.Empty;
             string[] titles = new string[2];
