@@ -61,14 +61,14 @@ public class RingBattleRecordItem
         JSONArray jsonArray = jObj.getJSONArray("rewardList");
         for (int i = 0; i < jsonArray.Count(); i++)
         {
-            JSONObject jObj2 = jsonArray.getJSONObject(i);
-            string text = jObj2.getString("id");
-            int @int = jObj2.getInt("nums");
+            JSONObject rewardObj = jsonArray.getJSONObject(i);
+            string rewardId = rewardObj.getString("id");
+            int rewardNum = rewardObj.getInt("nums");
             // A null id is skipped, and for duplicate ids only the first count is kept, since Add
             // would throw on a repeat key.
-            if (text != null && !this.m_rewardDic.ContainsKey(text))
+            if (rewardId != null && !this.m_rewardDic.ContainsKey(rewardId))
             {
-                this.m_rewardDic.Add(text, @int);
+                this.m_rewardDic.Add(rewardId, rewardNum);
             }
         }
         // lastTime is in Java ticks and is converted here for display.

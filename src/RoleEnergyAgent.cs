@@ -240,14 +240,14 @@ public class RoleEnergyAgent
 
     public static void ReceiveCurEnergy(Packet packet)
     {
-        int @int = packet.jsonObj.getInt("code");
-        if (@int == 0)
+        int code = packet.jsonObj.getInt("code");
+        if (code == 0)
         {
-            JSONObject jSONObject = packet.jsonObj.getJSONObject("content");
-            RoleEnergyAgent.TmpValue = jSONObject.getInt("value");
-            RoleEnergyAgent.s_curBuyTimes = jSONObject.getInt("times");
-            long @long = jSONObject.getLong("lastValueTime");
-            DateTime date = UIHelper.JavaTicks2DateTime(@long);
+            JSONObject content = packet.jsonObj.getJSONObject("content");
+            RoleEnergyAgent.TmpValue = content.getInt("value");
+            RoleEnergyAgent.s_curBuyTimes = content.getInt("times");
+            long lastValueTime = content.getLong("lastValueTime");
+            DateTime date = UIHelper.JavaTicks2DateTime(lastValueTime);
             // Seconds since the server last changed the value. Only gaps between 5 and the
             // regeneration period resume the timer, at gap minus 5; e.g. a 65 s gap starts the
             // timer at 60. Any other gap restarts from the grace value.
@@ -304,13 +304,13 @@ public class RoleEnergyAgent
 
     public static void ReceiveBuyResult(Packet packet)
     {
-        int @int = packet.jsonObj.getInt("code");
-        if (@int == 0)
+        int code = packet.jsonObj.getInt("code");
+        if (code == 0)
         {
-            JSONObject jSONObject = packet.jsonObj.getJSONObject("content");
-            JSONObject jSONObject2 = jSONObject.getJSONObject("current");
-            RoleEnergyAgent.TmpValue = jSONObject2.getInt("value");
-            RoleEnergyAgent.s_curBuyTimes = jSONObject2.getInt("times");
+            JSONObject content = packet.jsonObj.getJSONObject("content");
+            JSONObject current = content.getJSONObject("current");
+            RoleEnergyAgent.TmpValue = current.getInt("value");
+            RoleEnergyAgent.s_curBuyTimes = current.getInt("times");
             RoleEnergyAgent.ResetRestoreTime();
             Debuger.LogWarning("--------->>>> Current Energy : " + RoleEnergyAgent.TmpValue);
         }
@@ -326,12 +326,12 @@ public class RoleEnergyAgent
 
     public static void ReceiveClaimResult(Packet packet)
     {
-        int @int = packet.jsonObj.getInt("code");
-        if (@int == 0)
+        int code = packet.jsonObj.getInt("code");
+        if (code == 0)
         {
-            JSONObject jSONObject = packet.jsonObj.getJSONObject("content");
-            RoleEnergyAgent.TmpValue = jSONObject.getInt("value");
-            RoleEnergyAgent.s_curBuyTimes = jSONObject.getInt("times");
+            JSONObject content = packet.jsonObj.getJSONObject("content");
+            RoleEnergyAgent.TmpValue = content.getInt("value");
+            RoleEnergyAgent.s_curBuyTimes = content.getInt("times");
             RoleEnergyAgent.ResetRestoreTime();
             Debuger.LogWarning("--------->>>> Current Energy : " + RoleEnergyAgent.TmpValue);
         }
@@ -365,9 +365,9 @@ public class RoleEnergyAgent
 
     private static void ReceivePushEnergyInfo(Packet packet)
     {
-        JSONObject jSONObject = packet.jsonObj.getJSONObject("content");
-        RoleEnergyAgent.TmpValue = jSONObject.getInt("value");
-        RoleEnergyAgent.s_curBuyTimes = jSONObject.getInt("times");
+        JSONObject content = packet.jsonObj.getJSONObject("content");
+        RoleEnergyAgent.TmpValue = content.getInt("value");
+        RoleEnergyAgent.s_curBuyTimes = content.getInt("times");
         RoleEnergyAgent.ResetRestoreTime();
         Debuger.LogWarning("--------->>>> Current Energy : " + RoleEnergyAgent.TmpValue);
     }
@@ -384,18 +384,18 @@ public class RoleEnergyAgent
 
     public static void SendCutEnergyInfo()
     {
-        JSONObject jSONObject = new JSONObject();
-        Packet packet = new Packet(4, 4, jSONObject);
+        JSONObject json = new JSONObject();
+        Packet packet = new Packet(4, 4, json);
         MainThread.instance.net.SocketSend(packet);
     }
 
     private static void ReceiveCutEnergyInfo(Packet packet)
     {
-        int @int = packet.jsonObj.getInt("code");
-        if (@int == 0)
+        int code = packet.jsonObj.getInt("code");
+        if (code == 0)
         {
-            JSONObject jSONObject = packet.jsonObj.getJSONObject("content");
-            RoleEnergyAgent.lastCutTime = UIHelper.JavaTicks2DateTime(jSONObject.getLong("date"));
+            JSONObject content = packet.jsonObj.getJSONObject("content");
+            RoleEnergyAgent.lastCutTime = UIHelper.JavaTicks2DateTime(content.getLong("date"));
             UnityEngine.Debug.Log(string.Format("最后领取时间:{0}", RoleEnergyAgent.lastCutTime));
             RoleEnergyAgent.SetCutEnergyTip(null);
         }
@@ -403,10 +403,10 @@ public class RoleEnergyAgent
 
     public static void SendCutEnergy(int score)
     {
-        JSONObject jSONObject = new JSONObject();
+        JSONObject json = new JSONObject();
         RoleEnergyAgent.curScore = score;
-        jSONObject.put("mark", score);
-        Packet packet = new Packet(5, 4, jSONObject);
+        json.put("mark", score);
+        Packet packet = new Packet(5, 4, json);
         MainThread.instance.net.SocketSend(packet);
     }
 
@@ -415,20 +415,20 @@ public class RoleEnergyAgent
     /// </summary>
     private static void ReceiveCutEnergy(Packet packet)
     {
-        int @int = packet.jsonObj.getInt("code");
-        if (@int != 0)
+        int code = packet.jsonObj.getInt("code");
+        if (code != 0)
         {
             RoleEnergyAgent.SetCutEnergyTip(null);
             UIPaneCutEnergy.Fresh();
         }
         else
         {
-            JSONObject jSONObject = packet.jsonObj.getJSONObject("content");
-            RoleEnergyAgent.lastCutTime = UIHelper.JavaTicks2DateTime(jSONObject.getLong("date"));
+            JSONObject content = packet.jsonObj.getJSONObject("content");
+            RoleEnergyAgent.lastCutTime = UIHelper.JavaTicks2DateTime(content.getLong("date"));
             UnityEngine.Debug.Log(string.Format("切割时间:{0}", RoleEnergyAgent.lastCutTime));
             UIPaneCutEnergyReward.Cxt cxt = new UIPaneCutEnergyReward.Cxt();
             cxt.score = RoleEnergyAgent.curScore;
-            RewardData.Reward rewardAutoFillByID = RewardData.GetRewardAutoFillByID(jSONObject.getString("rewardId"));
+            RewardData.Reward rewardAutoFillByID = RewardData.GetRewardAutoFillByID(content.getString("rewardId"));
             // Only two reward item ids are summed into the reward popup; any other item in the
             // reward is not shown there.
             foreach (RewardData.ItemData current in rewardAutoFillByID.itemsList)
