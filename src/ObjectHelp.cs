@@ -300,17 +300,17 @@ public class ObjectHelp
         for (int i = 0; i < hits.Length; i++)
         {
             RaycastHit raycastHit = hits[i];
-            RoleController component = raycastHit.transform.GetComponent<RoleController>();
-            if (!(component == null))
+            RoleController roleController = raycastHit.transform.GetComponent<RoleController>();
+            if (!(roleController == null))
             {
-                if (component.character.prototype.extraType != 5)
+                if (roleController.character.prototype.extraType != 5)
                 {
                     if (raycastHit.distance > farthestDistance)
                     {
                         if (raycastHit.distance >= disMin)
                         {
                             farthestDistance = raycastHit.distance;
-                            result = component.character;
+                            result = roleController.character;
                         }
                     }
                 }

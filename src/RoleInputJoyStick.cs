@@ -119,10 +119,10 @@ public class RoleInputJoyStick : RoleInputBase
         // again from the current mode, since the mode may have changed while loading.
         if (Joystick.instance == null)
         {
-            GameObject gameObject = Object.Instantiate(obj) as GameObject;
-            gameObject.transform.parent = MainThread.instance.nguiManager.transform;
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localScale = Vector3.one;
+            GameObject joystickObject = Object.Instantiate(obj) as GameObject;
+            joystickObject.transform.parent = MainThread.instance.nguiManager.transform;
+            joystickObject.transform.localPosition = Vector3.zero;
+            joystickObject.transform.localScale = Vector3.one;
             Joystick.instance.SetJoyStickActive(!RoleInput.IsTouchInput);
         }
     }

@@ -62,12 +62,12 @@ public class SimpleMod
         {
             return;
         }
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
-        gameObject.name += "(ChangeModel)";
+        GameObject modelObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        modelObject.name += "(ChangeModel)";
         this.m_simpleMod = new BaseRoleModel(this.m_parent.prototype);
-        this.m_simpleMod.SetModel(gameObject, this.m_parent);
-        gameObject.gameObject.SetActive(false);
-        gameObject.transform.parent = RoleManager.GetNpcRoot();
+        this.m_simpleMod.SetModel(modelObject, this.m_parent);
+        modelObject.gameObject.SetActive(false);
+        modelObject.transform.parent = RoleManager.GetNpcRoot();
         if (this.m_change)
         {
             this.Change(this.m_simpleMod);
