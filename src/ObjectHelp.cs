@@ -303,7 +303,7 @@ public class ObjectHelp
             RoleController roleController = raycastHit.transform.GetComponent<RoleController>();
             if (!(roleController == null))
             {
-                if (roleController.character.prototype.extraType != 5)
+                if (roleController.character.prototype.extraType != ExtraRoleManage.PROP)
                 {
                     if (raycastHit.distance > farthestDistance)
                     {

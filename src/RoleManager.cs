@@ -326,7 +326,7 @@ public class RoleManager
 
         // Categories of 100 and above are scene objects, so no role is built for them and the
         // method returns null.
-        if ((int)p.category >= 100)
+        if ((int)p.category >= (int)RoleCategory.EXTRA_OBJ)
         {
             return null;
         }

@@ -396,7 +396,7 @@ public class Room
 
         IObject role = null;
 
-        if ((int)p.category >= 100)
+        if ((int)p.category >= (int)RoleManager.RoleCategory.EXTRA_OBJ)
         {
             role = ExtraObjectManage.CreateExtraObject(p, data);
             if (role == null)
