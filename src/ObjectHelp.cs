@@ -238,7 +238,7 @@ public class ObjectHelp
     public static Vector3 GetRandomPosDis(Vector3 pos, float disMin, float disMax)
     {
         Vector3 s = Vector3.forward;
-        s = Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 360), 0f) * s;
+        s = Quaternion.Euler(0f, UnityEngine.Random.Range(0, 360), 0f) * s;
         return pos + s * UnityEngine.Random.Range(disMin, disMax);
     }
 
@@ -347,7 +347,7 @@ public class ObjectHelp
                         // Vector3.Angle gives 0 to 180, so the default limit of 180 accepts any
                         // direction.
                         float angle = Vector3.Angle(dir, current.transform.position - pos);
-                        if (angle <= (float)angleLimit)
+                        if (angle <= angleLimit)
                         {
                             result = current;
                             nearestDistance = roleDistance;
