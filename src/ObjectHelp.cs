@@ -13,7 +13,7 @@ public class ObjectHelp
     {
         BaseRole result = null;
         // float.MaxValue, so any real distance is smaller.
-        float nearestDistance = 3.40282347E+38f;
+        float nearestDistance = float.MaxValue;
         List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
         for (int i = 0; i < roles.Count; i++)
         {
@@ -78,7 +78,7 @@ public class ObjectHelp
     /// </summary>
     public static BaseRole GetClosestEnemyByCircle(BaseRole source, float distance)
     {
-        float nearestDistance = 3.40282347E+38f;
+        float nearestDistance = float.MaxValue;
         BaseRole result = null;
         List<BaseRole> roles = MainThread.instance.roleManager.GetRoles();
         for (int i = 0; i < roles.Count; i++)
@@ -144,7 +144,7 @@ public class ObjectHelp
     {
         List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
         BaseRole result = null;
-        float nearestDistance = (findDis != -1f) ? findDis : 3.40282347E+38f;
+        float nearestDistance = (findDis != -1f) ? findDis : float.MaxValue;
         foreach (BaseRole current in enemy)
         {
             // With ignoreObstacle set, PropRole enemies are skipped.
@@ -327,7 +327,7 @@ public class ObjectHelp
     {
         List<BaseRole> enemy = ObjectHelp.GetEnemy(source, true);
         BaseRole result = null;
-        float nearestDistance = 3.40282347E+38f;
+        float nearestDistance = float.MaxValue;
         foreach (BaseRole current in enemy)
         {
             if (!current.IsProp())
@@ -466,7 +466,7 @@ public class ObjectHelp
             }
             else
             {
-                return -3.40282347E+38f;
+                return float.MinValue;
             }
         }
         return terrainY + 0.01f;

@@ -22,8 +22,8 @@ public class SkillLogicBase
 		if (this.m_isMeTeam) {
 			BaseRole baseRole = null;
 			BaseRole teamTarget = null;
-			float nearestTeamDistance = 3.40282347E+38f;
-			float nearestDistance = 3.40282347E+38f;
+			float nearestTeamDistance = float.MaxValue;
+			float nearestDistance = float.MaxValue;
 			foreach (BaseRole candidate in MainThread.instance.roleManager.GetRoles()) {
                 // While following the owner the search cone is widened to at least 45 degrees.
                 if (m_role.baseController.controller.GetCurStateName() == "跟随主人" && angle < 45f) {

@@ -237,7 +237,7 @@ public class SkillPrototype
         // in practice.
         if (cdValue == -1)
         {
-            cdValue = 2147483647; //int类型的值
+            cdValue = int.MaxValue; //int类型的值
         }
 
         cd = cdValue;
