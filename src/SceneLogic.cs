@@ -3448,16 +3448,16 @@ public class SceneLogic
                 Logic.totalBattleNum++;
             }
 
-            object[] array = (object[])p;
-            obj.transform.rotation = Quaternion.Euler((Vector3)array[1]);
-            obj.transform.localScale = (Vector3)array[2];
+            object[] placement = (object[])p;
+            obj.transform.rotation = Quaternion.Euler((Vector3)placement[1]);
+            obj.transform.localScale = (Vector3)placement[2];
             switch (m_refreshData.posType)
             {
                 case SceneLogicConfig.Refresh.PosType.Real:
-                    obj.transform.position = (Vector3)array[0];
+                    obj.transform.position = (Vector3)placement[0];
                     break;
                 case SceneLogicConfig.Refresh.PosType.Ground:
-                    Vector3 pos = (Vector3)array[0];
+                    Vector3 pos = (Vector3)placement[0];
                     obj.SetGroundPosition(pos);
                     break;
                 default:

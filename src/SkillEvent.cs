@@ -27,19 +27,19 @@ public class SkillEvent : BaseEvent
 		/// </summary>
 		public SkillCxt(string str)
 		{
-			string[] array = str.Split('|');
-			skillId = array[0];
-			if (array.Length < 2 || !int.TryParse(array[1], out type))
+			string[] fields = str.Split('|');
+			skillId = fields[0];
+			if (fields.Length < 2 || !int.TryParse(fields[1], out type))
 			{
 				type = 0;
 			}
 			// An empty percent field throws from Substring with length -1.
-			if (array.Length < 3 || !float.TryParse(array[2].Substring(0, array[2].Length - 1), out percent))
+			if (fields.Length < 3 || !float.TryParse(fields[2].Substring(0, fields[2].Length - 1), out percent))
 			{
 				percent = 100f;
 			}
 			int result;
-			if (array.Length < 4 || !int.TryParse(array[3], out result))
+			if (fields.Length < 4 || !int.TryParse(fields[3], out result))
 			{
 				force = true;
 			}
@@ -47,7 +47,7 @@ public class SkillEvent : BaseEvent
 			{
 				force = ((result == 1) ? true : false);
 			}
-			if (array.Length < 5 || !int.TryParse(array[4], out result))
+			if (fields.Length < 5 || !int.TryParse(fields[4], out result))
 			{
 				targetType = false;
 			}
@@ -55,15 +55,15 @@ public class SkillEvent : BaseEvent
 			{
 				targetType = ((result == 1) ? true : false);
 			}
-			if (array.Length < 6 || !float.TryParse(array[5], out findDis))
+			if (fields.Length < 6 || !float.TryParse(fields[5], out findDis))
 			{
 				findDis = -1f;
 			}
-			if (array.Length < 7 || !float.TryParse(array[6], out angle))
+			if (fields.Length < 7 || !float.TryParse(fields[6], out angle))
 			{
 				angle = 180f;
 			}
-			clearTargetBati = array.Length > 7 && array[7] == "1";
+			clearTargetBati = fields.Length > 7 && fields[7] == "1";
 		}
 	}
 

@@ -63,36 +63,36 @@ public class SkillRangeTipEvent : BaseEvent
 			return false;
 		}
 		SkillRangeTipEventUpdate skillRangeTipEventUpdate = new SkillRangeTipEventUpdate();
-		string[] array = param.Split('|');
-		string text = null;
-		float.TryParse(array[0], out skillRangeTipEventUpdate.m_timeLen);
-		if (array.Length >= 2 && array[1] != "0")
+		string[] fields = param.Split('|');
+		string tipText = null;
+		float.TryParse(fields[0], out skillRangeTipEventUpdate.m_timeLen);
+		if (fields.Length >= 2 && fields[1] != "0")
 		{
-			text = array[1];
+			tipText = fields[1];
 		}
 		// Duration is given in frames at 24 per second, e.g. 48 means 2 seconds.
 		skillRangeTipEventUpdate.m_timeLen /= 24f;
 		skillRangeTipEventUpdate.m_time = MainTime.instance.timePass;
 		skillRangeTipEventUpdate.m_finish = false;
 		Vector3 skillPoint = GetEventSkill().m_skillPoint;
-		if (array.Length < 3 || !int.TryParse(array[2], out skillRangeTipEventUpdate.m_posType))
+		if (fields.Length < 3 || !int.TryParse(fields[2], out skillRangeTipEventUpdate.m_posType))
 		{
 			skillRangeTipEventUpdate.m_posType = 0;
 		}
-		int result = 0;
+		int teamFilter = 0;
 		// Team filter: 1 shows only for non-foes, 2 only for foes.
-		if (array.Length > 3 && !int.TryParse(array[3], out result))
+		if (fields.Length > 3 && !int.TryParse(fields[3], out teamFilter))
 		{
-			result = 0;
+			teamFilter = 0;
 		}
-		if (result == 1)
+		if (teamFilter == 1)
 		{
 			if (source.m_team == IObject.Team.Foe)
 			{
 				return false;
 			}
 		}
-		else if (result == 2 && source.m_team != IObject.Team.Foe)
+		else if (teamFilter == 2 && source.m_team != IObject.Team.Foe)
 		{
 			return false;
 		}
@@ -110,7 +110,7 @@ public class SkillRangeTipEvent : BaseEvent
 			skillRangeTipEventUpdate.m_cfg = new SkillRangeTip(skillRangeTipEventUpdate.m_effectShape);
 		}
 		// Non-friend casters get the hostile style.
-		skillRangeTipEventUpdate.m_tip = skillRangeTipEventUpdate.m_cfg.Show(source.transform, skillPoint, GetEventSkill(), source.m_team != IObject.Team.Friend, text, null, skillRangeTipEventUpdate.m_timeLen, false, skillRangeTipEventUpdate.m_posType == 2);
+		skillRangeTipEventUpdate.m_tip = skillRangeTipEventUpdate.m_cfg.Show(source.transform, skillPoint, GetEventSkill(), source.m_team != IObject.Team.Friend, tipText, null, skillRangeTipEventUpdate.m_timeLen, false, skillRangeTipEventUpdate.m_posType == 2);
 		skillRangeTipEventUpdate.Play(this);
 		return true;
 	}

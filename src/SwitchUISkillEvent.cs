@@ -173,25 +173,25 @@ public class SwitchUISkillEvent : BaseEvent
 		switchUISkillEventUpdate.m_finish = false;
 		switchUISkillEventUpdate.m_source = source;
 		switchUISkillEventUpdate.m_triggerSkill = GetEventSkill();
-		string[] array = param.Split('|');
-		if (array.Length < 3)
+		string[] fields = param.Split('|');
+		if (fields.Length < 3)
 		{
 			LogEventError(string.Format("参数不足"));
 			return false;
 		}
-		if (!int.TryParse(array[0], out switchUISkillEventUpdate.m_uiId))
+		if (!int.TryParse(fields[0], out switchUISkillEventUpdate.m_uiId))
 		{
 			LogEventError(string.Format("面板id 解析出错"));
 			return false;
 		}
-		switchUISkillEventUpdate.m_skillId = array[1];
-		if (!float.TryParse(array[2], out switchUISkillEventUpdate.m_destroyTime))
+		switchUISkillEventUpdate.m_skillId = fields[1];
+		if (!float.TryParse(fields[2], out switchUISkillEventUpdate.m_destroyTime))
 		{
 			LogEventError(string.Format("销毁时间 解析出错"));
 			return false;
 		}
 		int result;
-		if (array.Length < 4 || !int.TryParse(array[3], out result))
+		if (fields.Length < 4 || !int.TryParse(fields[3], out result))
 		{
 			switchUISkillEventUpdate.m_showCd = true;
 		}
@@ -199,21 +199,21 @@ public class SwitchUISkillEvent : BaseEvent
 		{
 			switchUISkillEventUpdate.m_showCd = ((result != 0) ? true : false);
 		}
-		if (array.Length < 5)
+		if (fields.Length < 5)
 		{
 			switchUISkillEventUpdate.m_soureId = string.Empty;
 		}
 		else
 		{
-			switchUISkillEventUpdate.m_soureId = ((array[4] != "0") ? array[4] : string.Empty);
+			switchUISkillEventUpdate.m_soureId = ((fields[4] != "0") ? fields[4] : string.Empty);
 		}
-		if (array.Length < 6)
+		if (fields.Length < 6)
 		{
 			switchUISkillEventUpdate.m_iconFx = string.Empty;
 		}
 		else
 		{
-			switchUISkillEventUpdate.m_iconFx = ((!(array[5] == "0")) ? array[5] : string.Empty);
+			switchUISkillEventUpdate.m_iconFx = ((!(fields[5] == "0")) ? fields[5] : string.Empty);
 		}
 		switchUISkillEventUpdate.m_oldSkill = UISkillManage.MainBattleGetSkill(switchUISkillEventUpdate.m_uiId);
 		if (string.IsNullOrEmpty(switchUISkillEventUpdate.m_soureId))
