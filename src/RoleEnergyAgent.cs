@@ -476,14 +476,14 @@ public class RoleEnergyAgent
         }
         else
         {
-            RoleEnergyTable.ClaimTimeFrame curTimeFrame2 = RoleEnergyTable.GetCurTimeFrame(RoleEnergyAgent.lastCutTime);
+            RoleEnergyTable.ClaimTimeFrame lastCutTimeFrame = RoleEnergyTable.GetCurTimeFrame(RoleEnergyAgent.lastCutTime);
             // A lastCutTime that falls in no window, including the default DateTime, always counts
             // as claimable.
-            if (curTimeFrame2 == null || RoleEnergyAgent.lastCutTime.Date != ServerTimeSynch.GetServerTime().Date)
+            if (lastCutTimeFrame == null || RoleEnergyAgent.lastCutTime.Date != ServerTimeSynch.GetServerTime().Date)
             {
                 result = UIPaneCutEnergy.State.ok;
             }
-            else if (RoleEnergyAgent.lastCutTime.Date == ServerTimeSynch.GetServerTime().Date && curTimeFrame2 == curTimeFrame)
+            else if (RoleEnergyAgent.lastCutTime.Date == ServerTimeSynch.GetServerTime().Date && lastCutTimeFrame == curTimeFrame)
             {
                 result = UIPaneCutEnergy.State.over;
             }

@@ -184,8 +184,8 @@ public class SummonerDataParse
             for (int i = 0; i < jsa_roleAllName.length(); i++)
             {
                 var fields = jsa_roleAllName.getString(i).Split(',');
-                RoleData data2 = RoleData.ParseRoleData(data, fields);
-                data.AddActiveRole(data2);
+                RoleData roleData = RoleData.ParseRoleData(data, fields);
+                data.AddActiveRole(roleData);
             }
 
             Dictionary<string, JSONArray> rolefashion = new Dictionary<string, JSONArray>();
