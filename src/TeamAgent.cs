@@ -310,7 +310,7 @@ public class TeamAgent
     //请求队伍信息
     public void requestTeamInformation() {
         JSONObject jsonObj = new JSONObject();
-        Packet packet = new Packet(1, (byte)47, jsonObj);
+        Packet packet = new Packet(1, 47, jsonObj);
         if (MainThread.instance != null) {
             MainThread.instance.net.SocketSend(packet);
         }
@@ -320,7 +320,7 @@ public class TeamAgent
     public static void joinTeam(long nCaptionID) {
         JSONObject jsonObj = new JSONObject();
         jsonObj.put("targetId", nCaptionID);
-        Packet packet = new Packet(13, (byte)47, jsonObj);
+        Packet packet = new Packet(13, 47, jsonObj);
         if (MainThread.instance != null) {
             MainThread.instance.net.SocketSend(packet);
         }
@@ -330,7 +330,7 @@ public class TeamAgent
     public static void showTeam(long nCaptionID) {
         JSONObject jsonObj = new JSONObject();
         jsonObj.put("headId", nCaptionID);
-        Packet packet = new Packet(17, (byte)47, jsonObj);
+        Packet packet = new Packet(17, 47, jsonObj);
         if (MainThread.instance != null) {
             MainThread.instance.net.SocketSend(packet);
         }

@@ -101,7 +101,7 @@ public class TeammateItem : MonoBehaviour
     public static void RemoveTeammate(long teammateId) {
         JSONObject jsonObj = new JSONObject();
         jsonObj.put("memberId", teammateId);
-        Packet packet = new Packet(7, (byte)47, jsonObj);
+        Packet packet = new Packet(7, 47, jsonObj);
         if (MainThread.instance != null) {
             MainThread.instance.net.SocketSend(packet);
         }

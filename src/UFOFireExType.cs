@@ -254,7 +254,7 @@ public class UFOFireExType : UFOBaseType
         var curStage = m_stages[m_curStage];
         // Frame count is turned to seconds at 24 per second; e.g. 12 frames last 0.5 s.
         // m_notChangeStage holds the current stage.
-        if (MainTime.instance.timePass > (m_stageStartTime + curStage.frameTime / (float)24) && !m_notChangeStage)
+        if (MainTime.instance.timePass > (m_stageStartTime + curStage.frameTime / 24) && !m_notChangeStage)
         {
             m_curStage++;
             m_stageStartTime = MainTime.instance.timePass;
@@ -277,10 +277,10 @@ public class UFOFireExType : UFOBaseType
 
         // Even climb rate: height over stage time; e.g. height 2 over 12 frames gives 4 per
         // second.
-        Vector3 hm = new Vector3(0, curStage.height / (curStage.frameTime / (float)24), 0);
+        Vector3 hm = new Vector3(0, curStage.height / (curStage.frameTime / 24), 0);
         if (curStage.flyType == 1)
         {
-            float percent = Mathf.Clamp01((MainTime.instance.timePass - m_stageStartTime) / (curStage.frameTime / (float)24));
+            float percent = Mathf.Clamp01((MainTime.instance.timePass - m_stageStartTime) / (curStage.frameTime / 24));
             // Type 1 rises fast then slows (falling eases in); speed goes 2x to 0 so total height
             // stays the same.
             if (Mathf.Sign(curStage.height) > 0)
@@ -290,13 +290,13 @@ public class UFOFireExType : UFOBaseType
         }
         else if (curStage.flyType == 2)
         {
-            float percent = Mathf.Clamp01((MainTime.instance.timePass - m_stageStartTime) / (curStage.frameTime / (float)24));
+            float percent = Mathf.Clamp01((MainTime.instance.timePass - m_stageStartTime) / (curStage.frameTime / 24));
             // Type 2 rises then falls by the same amount: speed goes from +2x to -2x, netting
             // zero.
             hm = new Vector3(0, 2 * hm.y * (1 - percent * 2), 0);
         }
         // Horizontal speed is this stage's share of the total distance over its duration.
-        Vector3 forward = m_dir * m_totalDis * curStage.dis / (curStage.frameTime / (float)24);
+        Vector3 forward = m_dir * m_totalDis * curStage.dis / (curStage.frameTime / 24);
         Vector3 nowWay = (hm + forward) * MainTime.instance.timeDelta;
         m_ufo.transform.position += nowWay;
         if (m_curStage == m_stages.Count)

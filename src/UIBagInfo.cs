@@ -109,7 +109,7 @@ public class UIBagInfo : MonoBehaviour
 				}
 			}
 		}
-        yield return (object)0;
+        yield return 0;
         // Items are ordered by type sort index, then by numeric item id. An item id that is not
         // numeric makes int.Parse throw.
         bagList.Sort(delegate(SummonerBag.BagInfo o1, SummonerBag.BagInfo o2)
@@ -124,7 +124,7 @@ public class UIBagInfo : MonoBehaviour
             }
             return itemTypeSortIndex.CompareTo(itemTypeSortIndex2);
         });
-        yield return (object)0;
+        yield return 0;
         int maxIndex = 0;
         if (bagList.Count > this.svCacheList.Count)
         {
@@ -164,7 +164,7 @@ public class UIBagInfo : MonoBehaviour
             this.svCacheList[k].SetData(null);
         }
         // Waits one frame so the cells have their new data before the grid lays them out again.
-        yield return (object)0;
+        yield return 0;
         this.grid.Reposition();
         this.scrollview.ResetPosition();
     }

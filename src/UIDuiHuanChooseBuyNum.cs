@@ -49,7 +49,7 @@ public class UIDuiHuanChooseBuyNum : MonoBehaviour
 
         // Skins and mounts also show how many are owned compared to how many the compose step
         // needs.
-        bool isItem = (ItemTypeLoad.Get(nowShopInfo.goodsId).id == (int)ItemType.Skin || ItemTypeLoad.Get(nowShopInfo.goodsId).id == (int)ItemType.Mount);
+        bool isItem = (ItemTypeLoad.Get(nowShopInfo.goodsId).id == ItemType.Skin || ItemTypeLoad.Get(nowShopInfo.goodsId).id == ItemType.Mount);
         int nowHaveNum = UIGetItemNum.GetitemNum(nowShopInfo.goodsId);
         int needMaxNum = UIDuiHuanItem.GetComposeNum(ItemPrototypeLoad.GetTypeByItemId(nowShopInfo.goodsId), nowShopInfo.goodsId);
 

@@ -38,7 +38,7 @@ public class UIEquipComposeTip : MonoBehaviour
         {
             if (i < contentTextList.Count)
             {
-                contentTextList[i].text = ItemQualityLoad.GetColorDataByItemId((string)items[0]) + MainThread.instance.itemManager.GetItemName((string)items[0], false) + "[ffffff]" + "  ×  " + items[1];
+                contentTextList[i].text = ItemQualityLoad.GetColorDataByItemId(items[0]) + MainThread.instance.itemManager.GetItemName(items[0], false) + "[ffffff]" + "  ×  " + items[1];
                 if (!contentTextList[i].gameObject.activeSelf)
                 {
                     contentTextList[i].gameObject.SetActive(true);
@@ -50,7 +50,7 @@ public class UIEquipComposeTip : MonoBehaviour
                 temp.transform.parent = contentText.transform.parent;
                 temp.transform.localScale = Vector3.one;
                 temp.transform.localPosition = contentText.transform.localPosition;
-                temp.transform.GetComponent<UILabel>().text = ItemQualityLoad.GetColorDataByItemId((string)items[0]) + MainThread.instance.itemManager.GetItemName((string)items[0], false) + "[ffffff]" + "  ×  " + items[1];
+                temp.transform.GetComponent<UILabel>().text = ItemQualityLoad.GetColorDataByItemId(items[0]) + MainThread.instance.itemManager.GetItemName(items[0], false) + "[ffffff]" + "  ×  " + items[1];
                 // The clone's row is i steps below the template. For example, with vertical_y of
                 // 30, entry 2 sits 60 units lower.
                 temp.transform.localPosition = new Vector3(temp.transform.localPosition.x, contentText.transform.localPosition.y - (i * vertical_y), temp.transform.localPosition.z);

@@ -93,14 +93,14 @@ public class UIEquipInfoDecomposition : MonoBehaviour
 			{
 				if (a.level != b.level)
 				{
-					return (int)(b.level - a.level);
+					return b.level - a.level;
 				}
 				// Item ids must parse as int, or Parse throws.
 				return int.Parse(b.itemid) - int.Parse(a.itemid);
 			}
 			else
 			{
-				return (int)(b.star - a.star);
+				return b.star - a.star;
 			}
 		}
 		else

@@ -298,7 +298,7 @@ public class UIEquipStrengthTip : MonoBehaviour
         if (costValue != null)
         {
             costStruct goldCostInfo = new costStruct();
-            goldCostInfo.Init(Money.GoldItemId, (int)costValue.GetById(0));
+            goldCostInfo.Init(Money.GoldItemId, costValue.GetById(0));
             costInfoList.Add(goldCostInfo);
         }
 

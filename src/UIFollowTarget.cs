@@ -104,7 +104,7 @@ public class UIFollowTarget : MonoBehaviour
 
     void LateUpdate()
     {
-        if (m_followRole && (object)m_role != null)
+        if (m_followRole && m_role != null)
         {
             if (m_role.transform == null)
             {

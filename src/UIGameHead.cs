@@ -70,7 +70,7 @@ public class UIGameHead : MonoBehaviour
 	{
 		roleManeger = roleManager;
 
-		string heroId = ((BaseRole)roleManeger.battlePlayer).prototype.id;
+		string heroId = roleManeger.battlePlayer.prototype.id;
 		if (MainThread.instance.roomManager.isYinDaoType)
 		{
 			levelText.text = Config.instance.GetValue("YinDao_Level_Show");

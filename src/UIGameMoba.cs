@@ -284,8 +284,8 @@ public class UIGameMoba : MonoBehaviour {
         }
 
         // Example: 125 s gives "02:05". A value of 6000 s or more gives three minute digits.
-        int iM = (int)(scecond / 60);
-        int iS = (int)(scecond % 60);
+        int iM = scecond / 60;
+        int iS = scecond % 60;
 
         m_battleTime.text = string.Format("{0:00}:{1:00}", iM, iS);
     }

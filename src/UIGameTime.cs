@@ -64,8 +64,8 @@ public class UIGameTime : MonoBehaviour
 
     void EditTime(int timeSecond)
     {
-        int iM = (int)(timeSecond / 60);
-        int iS = (int)(timeSecond % 60);
+        int iM = timeSecond / 60;
+        int iS = timeSecond % 60;
         leftTime.text = string.Format("{0:00}:{1:00}", iM, iS);
     }
 

@@ -873,7 +873,7 @@ public class UIHelper
         for (int i = 0; i < reward.itemsList.Count; i++)
         {
             icon = group.GetItem<UIItemIcon>(i);
-            icon.Init(reward.itemsList[i].itemId, (int)reward.itemsList[i].itemCnt, true);
+            icon.Init(reward.itemsList[i].itemId, reward.itemsList[i].itemCnt, true);
         }
     }
 

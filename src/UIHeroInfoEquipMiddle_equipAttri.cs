@@ -378,7 +378,7 @@ public class UIHeroInfoEquipMiddle_equipAttri : MonoBehaviour
         scrollView.ResetPosition();
 
 
-        ((Component)(button_change.transform.FindChild("change"))).gameObject.SetActive(slotItem.state_change.activeSelf);
+        (button_change.transform.FindChild("change")).gameObject.SetActive(slotItem.state_change.activeSelf);
         // The red dot shows only when the equip is below the summoner level and the upgrade agent
         // returns data for going from level to level+1.
         if (nowEquip.level < GameData.instance.summoner.level

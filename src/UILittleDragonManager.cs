@@ -179,7 +179,7 @@ public class UILittleDragonManager {
             baseRole = roles[i];
             slaveInfo = new LittleDragonOverSlaveInfosData();
             slaveInfo.hero_icon_name = baseRole.prototype.icon;
-            slaveInfo.hero_fight_value = (int)baseRole.m_battleRecord.GetValue(RoleBattlerRecord.Record.AttackValue);
+            slaveInfo.hero_fight_value = baseRole.m_battleRecord.GetValue(RoleBattlerRecord.Record.AttackValue);
             if (max_num < slaveInfo.hero_fight_value) {
                 max_num = slaveInfo.hero_fight_value;
             }

@@ -53,7 +53,7 @@ public class UiGetNewHero : UIPanelBase
     public override void ClosePanel()
     {
         base.ClosePanel();
-        m_modles.Set(0, (string)null, true, true);
+        m_modles.Set(0, null, true, true);
         m_lable.text = null;
         m_effect_two.SetActive(false);
         if (MainThread.instance.nguiManager.hallAgentNew.CanUnlockOrSiteEmpty())
