@@ -127,7 +127,7 @@ public class UFOEvent : BaseEvent
 
         if (targetType != 0)
         {
-            if ((int)prototype.effectTarget.type != 0)
+            if (prototype.effectTarget.type != SkillEffectTarget.Type.NONE)
             {
                 LogEventError(string.Format("飞出物事件 目标参数是{0} 作用对象必需为0 请策划检查", targetType));
                 targetType = 0;
