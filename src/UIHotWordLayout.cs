@@ -60,8 +60,7 @@ public class UIHotWordLayout : MonoBehaviour
         UtilAllianceElves.StandardText(out output, text);
         output = output.Replace("\n", string.Empty);
         // Entries are separated by "|"; newlines are removed first and empty entries are dropped.
-        string[] temp = output.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
-        return temp;
+        return output.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
     }
 
     // 回调

@@ -533,8 +533,7 @@ public class UniSDKU3DManager : MonoBehaviour
 
     public static string GetSdkSession()
     {
-        string s = SdkU3d.getPropStr("SESSION");
-        return s;
+        return SdkU3d.getPropStr("SESSION");
 
     }
 
