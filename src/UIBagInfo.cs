@@ -74,13 +74,13 @@ public class UIBagInfo : MonoBehaviour
 	{
 		Dictionary<string, SummonerBag.BagInfo> bag = GameData.instance.summoner.bag.GetBag();
 		List<SummonerBag.BagInfo> bagList = new List<SummonerBag.BagInfo>();
-		foreach (SummonerBag.BagInfo current in bag.Values)
+		foreach (SummonerBag.BagInfo bagInfo in bag.Values)
 		{
 			ItemPrototype prototype;
-			ItemPrototype itemPrototype = prototype = ItemPrototypeLoad.GetItemPrototype(current.itemid);
+			ItemPrototype itemPrototype = prototype = ItemPrototypeLoad.GetItemPrototype(bagInfo.itemid);
 			if (prototype == null)
 			{
-				Debuger.LogError("UIRoleBags error.cannot find itemPrototype.id=" + current.itemid);
+				Debuger.LogError("UIRoleBags error.cannot find itemPrototype.id=" + bagInfo.itemid);
 			}
 			else
 			{
@@ -91,21 +91,21 @@ public class UIBagInfo : MonoBehaviour
                 // A count is split into full stacks plus a remainder. For example, 25 items with a
                 // folder size of 10 give two cells of 10 and one cell of 5. A folder size of 0
                 // would throw a divide by zero.
-                int num = current.count / prototype.forlder;
-                int num2 = current.count % prototype.forlder;
-				for (int i = 0; i < num; i++)
+                int fullStacks = bagInfo.count / prototype.forlder;
+                int remainder = bagInfo.count % prototype.forlder;
+				for (int i = 0; i < fullStacks; i++)
 				{
-					SummonerBag.BagInfo item = new SummonerBag.BagInfo();
-					item.count = prototype.forlder;
-					item.itemid = current.itemid;
-					bagList.Add(item);
+					SummonerBag.BagInfo stack = new SummonerBag.BagInfo();
+					stack.count = prototype.forlder;
+					stack.itemid = bagInfo.itemid;
+					bagList.Add(stack);
 				}
-				if (num2 > 0)
+				if (remainder > 0)
 				{
-					SummonerBag.BagInfo item2 = new SummonerBag.BagInfo();
-					item2.itemid = current.itemid;
-					item2.count = num2;
-					bagList.Add(item2);
+					SummonerBag.BagInfo remainderStack = new SummonerBag.BagInfo();
+					remainderStack.itemid = bagInfo.itemid;
+					remainderStack.count = remainder;
+					bagList.Add(remainderStack);
 				}
 			}
 		}
@@ -118,9 +118,9 @@ public class UIBagInfo : MonoBehaviour
             int itemTypeSortIndex2 = ItemTypeLoad.GetItemTypeSortIndex(o2.itemid);
             if (itemTypeSortIndex == itemTypeSortIndex2)
             {
-                int num3 = int.Parse(o1.itemid);
-                int value = int.Parse(o2.itemid);
-                return num3.CompareTo(value);
+                int id1 = int.Parse(o1.itemid);
+                int id2 = int.Parse(o2.itemid);
+                return id1.CompareTo(id2);
             }
             return itemTypeSortIndex.CompareTo(itemTypeSortIndex2);
         });
@@ -131,17 +131,17 @@ public class UIBagInfo : MonoBehaviour
             // Adds cells in whole rows of 7. For example, with 30 items and 14 cached cells, it
             // adds (4 - 2 + 1) * 7 = 21 cells, for 35 in total, which is always at least one more
             // row than needed.
-            int num3 = (bagList.Count / 7 - this.svCacheList.Count / 7 + 1) * 7;
-            for (int i = 0; i < num3; i++)
+            int cellsToAdd = (bagList.Count / 7 - this.svCacheList.Count / 7 + 1) * 7;
+            for (int i = 0; i < cellsToAdd; i++)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(this.prefab.gameObject) as GameObject;
-                gameObject.SetActive(true);
-                UIBagInfoItem component = gameObject.GetComponent<UIBagInfoItem>();
-                gameObject.name = (this.svCacheList.Count + i).ToString().PadLeft(2, '0');
-                gameObject.transform.parent = this.grid.transform;
-                gameObject.transform.localScale = Vector3.one;
-                gameObject.transform.localPosition = Vector3.zero;
-                this.svCacheList.Add(component);
+                GameObject cell = UnityEngine.Object.Instantiate(this.prefab.gameObject) as GameObject;
+                cell.SetActive(true);
+                UIBagInfoItem cellItem = cell.GetComponent<UIBagInfoItem>();
+                cell.name = (this.svCacheList.Count + i).ToString().PadLeft(2, '0');
+                cell.transform.parent = this.grid.transform;
+                cell.transform.localScale = Vector3.one;
+                cell.transform.localPosition = Vector3.zero;
+                this.svCacheList.Add(cellItem);
             }
         }
         maxIndex = svCacheList.Count;

@@ -20,64 +20,64 @@ public class UIEquipInfoAgent
 	/// </summary>
 	public int IsCanComposeData()
 	{
-		int num = 0;
+		int total = 0;
 		// Counters are reset first, so a repeated call never adds to old totals.
 		this.weaponFlagNum = 0;
 		this.ArmorFlagNum = 0;
 		this.ornamentsFlagNum = 0;
 		this.shoesFlagNum = 0;
-		List<ItemEvolve> itemEvoleByType = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(0);
-		List<ItemEvolve> itemEvoleByType2 = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(1);
-		List<ItemEvolve> itemEvoleByType3 = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(2);
-		List<ItemEvolve> itemEvoleByType4 = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(3);
-		List<ItemEvolve> itemEvoleByType5 = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(4);
-		foreach (ItemEvolve current in itemEvoleByType)
+		List<ItemEvolve> type0Evolves = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(0);
+		List<ItemEvolve> type1Evolves = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(1);
+		List<ItemEvolve> armorEvolves = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(2);
+		List<ItemEvolve> ornamentEvolves = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(3);
+		List<ItemEvolve> shoeEvolves = GameData.instance.summoner.roleData.equipAgent.m_resolveAgentNew.GetItemEvoleByType(4);
+		foreach (ItemEvolve evolve in type0Evolves)
 		{
-			if (UIEquipIsCompose.Init(current.targetItemId))
+			if (UIEquipIsCompose.Init(evolve.targetItemId))
 			{
-				num++;
+				total++;
 			}
 		}
-		foreach (ItemEvolve current2 in itemEvoleByType2)
+		foreach (ItemEvolve evolve in type1Evolves)
 		{
-			if (UIEquipIsCompose.Init(current2.targetItemId))
+			if (UIEquipIsCompose.Init(evolve.targetItemId))
 			{
-				num++;
+				total++;
 			}
 		}
-		// Set here because num holds only the weapon count at this point; later loops add to num
+		// Set here because total holds only the weapon count at this point; later loops add to total
 		// but not to this field.
-		this.weaponFlagNum = num;
-		foreach (ItemEvolve current3 in itemEvoleByType3)
+		this.weaponFlagNum = total;
+		foreach (ItemEvolve evolve in armorEvolves)
 		{
-			if (UIEquipIsCompose.Init(current3.targetItemId))
+			if (UIEquipIsCompose.Init(evolve.targetItemId))
 			{
 				this.ArmorFlagNum++;
-				num++;
+				total++;
 			}
 		}
-		foreach (ItemEvolve current4 in itemEvoleByType4)
+		foreach (ItemEvolve evolve in ornamentEvolves)
 		{
-			if (UIEquipIsCompose.Init(current4.targetItemId))
+			if (UIEquipIsCompose.Init(evolve.targetItemId))
 			{
 				this.ornamentsFlagNum++;
-				num++;
+				total++;
 			}
 		}
-		foreach (ItemEvolve current5 in itemEvoleByType5)
+		foreach (ItemEvolve evolve in shoeEvolves)
 		{
-			if (UIEquipIsCompose.Init(current5.targetItemId))
+			if (UIEquipIsCompose.Init(evolve.targetItemId))
 			{
 				this.shoesFlagNum++;
-				num++;
+				total++;
 			}
 		}
-		return num;
+		return total;
 	}
 	public void CheckMainCityFlagState()
 	{
-		int num = this.IsCanComposeData();
-		if (num > 0)
+		int composeCount = this.IsCanComposeData();
+		if (composeCount > 0)
 		{
 			MainThread.instance.nguiManager.mainCityAgent.ShowFlag(SystemManager.SystemEnum.equip);
 		}

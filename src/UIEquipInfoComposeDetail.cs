@@ -207,17 +207,17 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 		}
 		EquipTip equipTip = new EquipTip(ItemPrototypeLoad.GetItemPrototype(equipItemEvolve.targetItemId), 1, 0, new Dictionary<int, AwakenData>(), -1, 0);
 		int j = 0;
-		foreach (AttributeTip.Tip current in equipTip.tips)
+		foreach (AttributeTip.Tip tip in equipTip.tips)
 		{
-			string text = "[3caff1]";
+			string valueColor = "[3caff1]";
 			if (j < this.attributeDataList.Count)
 			{
 				this.attributeDataList[j].GetComponent<UILabel>().text = string.Concat(new string[]
 				{
-					current.uitext,
+					tip.uitext,
 					": ",
-					text + "+",
-					current.uiValue
+					valueColor + "+",
+					tip.uiValue
 				});
 				// Pooled rows are also moved, because a row may have been placed for a different
 				// item.
@@ -235,10 +235,10 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				attributeGo.transform.localPosition = this.attributeData.transform.localPosition;
 				attributeGo.transform.GetComponent<UILabel>().text = string.Concat(new string[]
 				{
-					current.uitext,
+					tip.uitext,
 					": ",
-					text + "+",
-					current.uiValue
+					valueColor + "+",
+					tip.uiValue
 				});
 				attributeGo.transform.localPosition = new Vector3(attributeGo.transform.localPosition.x, this.attributeData.localPosition.y - (float)(j * this.attriVertical_y), attributeGo.transform.localPosition.z);
 				this.attributeDataList.Add(attributeGo.transform);
@@ -258,19 +258,19 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				this.specialDataList[k].gameObject.SetActive(false);
 			}
 		}
-		int num = 0;
-		foreach (string current2 in equipTip.buffTips)
+		int buffIndex = 0;
+		foreach (string buffTip in equipTip.buffTips)
 		{
-			string key = current2;
-			if (num < this.specialDataList.Count)
+			string key = buffTip;
+			if (buffIndex < this.specialDataList.Count)
 			{
-				this.specialDataList[num].GetComponent<UILabel>().text = key;
+				this.specialDataList[buffIndex].GetComponent<UILabel>().text = key;
 				// Pooled effect rows are laid out from y, below the last stat, but new clones are
 				// laid out from the specialData template instead.
-				this.specialDataList[num].transform.localPosition = new Vector3(this.specialDataList[num].transform.localPosition.x, y - (float)(num * this.SpecialVertical_y), this.specialDataList[num].transform.localPosition.z);
-				if (!this.specialDataList[num].gameObject.activeSelf)
+				this.specialDataList[buffIndex].transform.localPosition = new Vector3(this.specialDataList[buffIndex].transform.localPosition.x, y - (float)(buffIndex * this.SpecialVertical_y), this.specialDataList[buffIndex].transform.localPosition.z);
+				if (!this.specialDataList[buffIndex].gameObject.activeSelf)
 				{
-					this.specialDataList[num].gameObject.SetActive(true);
+					this.specialDataList[buffIndex].gameObject.SetActive(true);
 				}
 			}
 			else
@@ -280,22 +280,22 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				specialDataGo.transform.localScale = Vector3.one;
 				specialDataGo.transform.localPosition = this.specialData.transform.localPosition;
 				specialDataGo.transform.GetComponent<UILabel>().text = key;
-				specialDataGo.transform.localPosition = new Vector3(specialDataGo.transform.localPosition.x, this.specialData.localPosition.y - (float)(num * this.SpecialVertical_y), specialDataGo.transform.localPosition.z);
+				specialDataGo.transform.localPosition = new Vector3(specialDataGo.transform.localPosition.x, this.specialData.localPosition.y - (float)(buffIndex * this.SpecialVertical_y), specialDataGo.transform.localPosition.z);
 				this.specialDataList.Add(specialDataGo.transform);
 				if (!specialDataGo.activeSelf)
 				{
 					specialDataGo.SetActive(true);
 				}
 			}
-			num++;
+			buffIndex++;
 		}
 		this.attriView.ResetPosition();
 
         Dictionary<string, int> materials = equipItemEvolve.materials;
 		// Centres the material row: the first slot moves left by (count-1) *
 		// firstPositionVertical_x. Example: 3 materials and 50 give x - 100.
-		Vector3 vector3 = new Vector3(this.firstPosition.x - (float)(materials.Count - 1) * this.firstPositionVertical_x, this.firstPosition.y, this.firstPosition.z);
-		bool flag = true;
+		Vector3 firstSlotPos = new Vector3(this.firstPosition.x - (float)(materials.Count - 1) * this.firstPositionVertical_x, this.firstPosition.y, this.firstPosition.z);
+		bool enoughMaterials = true;
 
 		int m = 0;
 		foreach (KeyValuePair<string, int> pair in materials)
@@ -306,7 +306,7 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				if (!this.materialItemList[m].gameObject.activeSelf) {
 					this.materialItemList[m].gameObject.SetActive(true);
 				}
-				this.materialItemList[m].transform.localPosition = new Vector3(vector3.x + (float)m * this.activePositionVertical_x, vector3.y, vector3.z);
+				this.materialItemList[m].transform.localPosition = new Vector3(firstSlotPos.x + (float)m * this.activePositionVertical_x, firstSlotPos.y, firstSlotPos.z);
 				this.materialItemList[m].Init(pair.Key, pair.Value);
 				this.consumeEquipList.AddRange(this.materialItemList[m].GetConsumeEquipList());
 				if (this.materialItemList[m].GetConsumeItemData() != null)
@@ -316,7 +316,7 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				// Any slot that reports inactive marks the materials as short.
 				if (!this.materialItemList[m].GetActive())
 				{
-					flag = false;
+					enoughMaterials = false;
 				}
 			}
 			m++;
@@ -330,7 +330,7 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				this.materialItemList[j3].gameObject.SetActive(false);
 			}
 		}
-		if (!flag)
+		if (!enoughMaterials)
 		{
 			this.button_toEvolveYes.gameObject.SetActive(false);
 			this.button_toEvolveNo.gameObject.SetActive(true);

@@ -136,12 +136,12 @@ public class UIEquipInfoPanel : UIPanelBase
     /// </summary>
     public void SetCanComposeData()
     {
-        int num = equipInfoAgent.IsCanComposeData();
-        if (num > 0)
+        int composeCount = equipInfoAgent.IsCanComposeData();
+        if (composeCount > 0)
         {
-            if (num < 10)
+            if (composeCount < 10)
             {
-                canComposeNum.text = num.ToString();
+                canComposeNum.text = composeCount.ToString();
                 canComposeNum.transform.parent.gameObject.SetActive(true);
             }
             else

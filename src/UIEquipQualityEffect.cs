@@ -138,18 +138,18 @@ public class UIEquipQualityEffect : MonoBehaviour {
         if (sprite == null)
             return;
         // Full sprite size in pixels, padding included, e.g. 80+0+0 at pixelSize 1 gives 80.
-        int num = Mathf.RoundToInt(itemIcon.pixelSize * (sprite.width + sprite.paddingLeft + sprite.paddingRight));
-        int num2 = Mathf.RoundToInt(itemIcon.pixelSize * (sprite.height + sprite.paddingTop + sprite.paddingBottom));
+        int spriteWidth = Mathf.RoundToInt(itemIcon.pixelSize * (sprite.width + sprite.paddingLeft + sprite.paddingRight));
+        int spriteHeight = Mathf.RoundToInt(itemIcon.pixelSize * (sprite.height + sprite.paddingTop + sprite.paddingBottom));
         // This scales the widget size against the sprite size, e.g. 100/80 = 1.25; a sprite of
         // size zero would divide by zero.
-        float num3 = (float)itemIcon.width / (float)num;
-        float num4 = (float)itemIcon.height / (float)num2;
+        float scaleX = (float)itemIcon.width / (float)spriteWidth;
+        float scaleY = (float)itemIcon.height / (float)spriteHeight;
 
         // The x and y ratios are averaged, so a sprite that is not square is scaled evenly on both
         // axes.
-        float num5 = (num3 + num4) / 2f;
+        float scale = (scaleX + scaleY) / 2f;
         ParticleScaler par = GetPar(go);
-        par.SetScaleEffect(num5);
+        par.SetScaleEffect(scale);
     }
 
     private ParticleScaler GetPar(GameObject go)

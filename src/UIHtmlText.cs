@@ -94,39 +94,39 @@ public class UIHtmlText
     /// </summary>
     public static int GetLinkCount(string text, List<string> linkList)
     {
-        List<string> list = new List<string>();
-        foreach (string current in linkList)
+        List<string> foundLinks = new List<string>();
+        foreach (string linkName in linkList)
         {
-            if (text.IndexOf(current) != -1)
+            if (text.IndexOf(linkName) != -1)
             {
-                list.Add(current);
+                foundLinks.Add(linkName);
             }
         }
-        UIHtmlText.linkNameCount = list.Count;
+        UIHtmlText.linkNameCount = foundLinks.Count;
         return UIHtmlText.linkNameCount;
     }
 
     public string DealMsgShow(string text)
     {
-        string text2 = text;
+        string shown = text;
         if (!string.IsNullOrEmpty(text))
         {
             Regex regex = new Regex("#\\d{1,3}");
-            text2 = regex.Replace(text2, new MatchEvaluator(this.DealBqTransLate));
+            shown = regex.Replace(shown, new MatchEvaluator(this.DealBqTransLate));
         }
-        return text2;
+        return shown;
     }
 
     public string AddShowText(string text)
     {
-        string text2 = text;
+        string shown = text;
         if (!string.IsNullOrEmpty(text))
         {
             Regex regex = new Regex("#\\d{1,3}");
-            text2 = regex.Replace(text2, new MatchEvaluator(this.DealBqTransLate));
+            shown = regex.Replace(shown, new MatchEvaluator(this.DealBqTransLate));
         }
-        this.html.Append(text2);
-        return text2;
+        this.html.Append(shown);
+        return shown;
     }
 
     /// <summary>
@@ -157,70 +157,70 @@ public class UIHtmlText
 
     /// <summary>
     /// Returns null for null or empty text. Each link name found in text needs a matching entry at
-    /// the same index in the filtered detail list, because list2[i] is read with list[i].
+    /// the same index in the filtered detail list, because foundDetails[i] is read with foundLinks[i].
     /// </summary>
     public string AddText(string text, List<string> linkList = null, List<string> linkDetailList = null, bool isScreen = true, bool isAddList = false)
     {
         string result;
         if (!string.IsNullOrEmpty(text))
         {
-            List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
+            List<string> foundLinks = new List<string>();
+            List<string> foundDetails = new List<string>();
             if (linkList != null)
             {
-                foreach (string current in linkList)
+                foreach (string linkName in linkList)
                 {
-                    if (text.IndexOf(current) != -1)
+                    if (text.IndexOf(linkName) != -1)
                     {
-                        list.Add(current);
+                        foundLinks.Add(linkName);
                     }
                 }
             }
             if (linkDetailList != null)
             {
-                foreach (string current2 in linkDetailList)
+                foreach (string detail in linkDetailList)
                 {
-                    string[] array = current2.Split(new char[]
+                    string[] fields = detail.Split(new char[]
                     {
                         '|'
                     });
                     // Detail entries are "kind|itemId|name". Only "wuping" kinds whose "[name]"
                     // appears in text are kept, and their order must follow linkList for the
                     // pairing below.
-                    if (!(array[0] == "fujiang"))
+                    if (!(fields[0] == "fujiang"))
                     {
-                        if (array[0].IndexOf("wuping") != -1)
+                        if (fields[0].IndexOf("wuping") != -1)
                         {
-                            if (text.IndexOf("[" + array[2] + "]") != -1)
+                            if (text.IndexOf("[" + fields[2] + "]") != -1)
                             {
-                                list2.Add(current2);
+                                foundDetails.Add(detail);
                             }
                         }
                     }
                 }
             }
-            string text2 = string.Empty;
+            string htmlText = string.Empty;
             if (linkList != null && linkList.Count != 0)
             {
-                string[] array2 = null;
+                string[] pieces = null;
                 // Splitting on every link name gives one more piece than there are matches. Piece
-                // i is followed by link i, and pieces after list.Count are dropped.
-                array2 = text.Split(linkList.ToArray(), StringSplitOptions.None);
-                for (int i = 0; i < array2.Length; i++)
+                // i is followed by link i, and pieces after foundLinks.Count are dropped.
+                pieces = text.Split(linkList.ToArray(), StringSplitOptions.None);
+                for (int i = 0; i < pieces.Length; i++)
                 {
-                    if (i < list.Count)
+                    if (i < foundLinks.Count)
                     {
-                        text2 = text2 + this.toHtml(array2[i]) + this.toLink(list[i], list2[i]);
+                        htmlText = htmlText + this.toHtml(pieces[i]) + this.toLink(foundLinks[i], foundDetails[i]);
                     }
-                    else if (i == list.Count)
+                    else if (i == foundLinks.Count)
                     {
-                        text2 += this.toHtml(array2[i]);
+                        htmlText += this.toHtml(pieces[i]);
                     }
                 }
             }
             else
             {
-                text2 = this.toHtml(text);
+                htmlText = this.toHtml(text);
             }
             if (isScreen)
             {
@@ -229,21 +229,21 @@ public class UIHtmlText
                 {
                     if (chatType == UIHtmlText.ChatType.siliao)
                     {
-                        this.html.Append(text2);
+                        this.html.Append(htmlText);
                     }
                 }
                 else
                 {
-                    this.html.Append(text2);
+                    this.html.Append(htmlText);
                 }
             }
             // With isAddList, the result is held until AddRange pushes the whole batch to the
             // front of the view.
             if (isAddList)
             {
-                this.realTextList.Add(text2);
+                this.realTextList.Add(htmlText);
             }
-            result = text2;
+            result = htmlText;
         }
         else
         {
@@ -328,32 +328,32 @@ public class UIHtmlText
     /// </summary>
     private string toLink(string link, string linkDetail)
     {
-        string[] array = linkDetail.Split(new char[]
+        string[] fields = linkDetail.Split(new char[]
         {
             '|'
         });
         string result;
-        if (array[0].IndexOf("wuping") != -1)
+        if (fields[0].IndexOf("wuping") != -1)
         {
-            string colorDataByItemId = ItemQualityLoad.GetColorDataByItemId(array[1]);
+            string colorDataByItemId = ItemQualityLoad.GetColorDataByItemId(fields[1]);
             string str = colorDataByItemId.Replace("[", string.Empty);
-            string str2 = str.Replace("]", string.Empty);
-            string text = string.Concat(new string[]
+            string colorCode = str.Replace("]", string.Empty);
+            string linkHtml = string.Concat(new string[]
             {
                 "#h#c",
-                str2,
+                colorCode,
                 link,
                 "{",
                 linkDetail,
                 "}",
                 "#h"
             });
-            result = text;
+            result = linkHtml;
         }
-        else if (array[0] == "fujiang")
+        else if (fields[0] == "fujiang")
         {
-            string text2 = string.Empty;
-            result = text2;
+            string emptyLink = string.Empty;
+            result = emptyLink;
         }
         else
         {
@@ -368,58 +368,58 @@ public class UIHtmlText
     /// </summary>
     private string toHtml(string content)
     {
-        List<UIHtmlText.Node> list = new List<UIHtmlText.Node>();
+        List<UIHtmlText.Node> nodes = new List<UIHtmlText.Node>();
         int i = 0;
-        int num = 0;
-        string text = string.Empty;
+        int start = 0;
+        string converted = string.Empty;
         if (content.IndexOf("[") != -1)
         {
             while (i < content.Length)
             {
                 if (content[i] == '[')
                 {
-                    if (i > num)
+                    if (i > start)
                     {
-                        UIHtmlText.TextNode item;
+                        UIHtmlText.TextNode textNode;
                         // A '[' in the last position is kept inside the trailing text node, since
                         // no later step would add it.
                         if (i == content.Length - 1)
                         {
-                            item = new UIHtmlText.TextNode(content.Substring(num, i - num + 1));
+                            textNode = new UIHtmlText.TextNode(content.Substring(start, i - start + 1));
                         }
                         else
                         {
-                            item = new UIHtmlText.TextNode(content.Substring(num, i - num));
+                            textNode = new UIHtmlText.TextNode(content.Substring(start, i - start));
                         }
-                        list.Add(item);
-                        num = i;
+                        nodes.Add(textNode);
+                        start = i;
                     }
                 }
                 else if (content[i] == ']')
                 {
                     // Takes from the last '[' (or the last cut) up to this ']' and re-adds the ']'
                     // that Substring excludes.
-                    UIHtmlText.AnimNode item2 = new UIHtmlText.AnimNode(content.Substring(num, i - num) + "]");
-                    list.Add(item2);
-                    num = i + 1;
+                    UIHtmlText.AnimNode animNode = new UIHtmlText.AnimNode(content.Substring(start, i - start) + "]");
+                    nodes.Add(animNode);
+                    start = i + 1;
                 }
                 else if (content[i] != '[' && content[i] != ']' && i == content.Length - 1)
                 {
-                    UIHtmlText.TextNode item3 = new UIHtmlText.TextNode(content.Substring(num, i - num + 1));
-                    list.Add(item3);
+                    UIHtmlText.TextNode tailNode = new UIHtmlText.TextNode(content.Substring(start, i - start + 1));
+                    nodes.Add(tailNode);
                 }
                 i++;
             }
-            foreach (UIHtmlText.Node current in list)
+            foreach (UIHtmlText.Node node in nodes)
             {
-                text += this.SwitchNodeText(current);
+                converted += this.SwitchNodeText(node);
             }
         }
         else
         {
-            text = content;
+            converted = content;
         }
-        return text;
+        return converted;
     }
 
     /// <summary>
@@ -428,19 +428,19 @@ public class UIHtmlText
     /// </summary>
     private string SwitchNodeText(UIHtmlText.Node node)
     {
-        bool flag = true;
+        bool bqWanted = true;
         switch (node.type)
         {
             case 1:
                 return node.text;
             case 2:
                 {
-                    bool flag2 = this.ensureBq(node.text);
-                    if (!flag2)
+                    bool isBq = this.ensureBq(node.text);
+                    if (!isBq)
                     {
                         return node.text;
                     }
-                    if (flag2 == flag)
+                    if (isBq == bqWanted)
                     {
                         node.text = node.text.Replace("[/", string.Empty).Replace("]", string.Empty);
                         if (this.chatType == UIHtmlText.ChatType.siliao)
@@ -449,8 +449,8 @@ public class UIHtmlText
                             // colour from public chat.
                             return "#W#a" + node.text + "#a#c232323";
                         }
-                        string text = "{" + this.bqSize[0].ToString() + "," + this.bqSize[1].ToString() + "}";
-                        return "#W#a" + node.text + ":" + text + "#a#c929292";
+                        string sizeSuffix = "{" + this.bqSize[0].ToString() + "," + this.bqSize[1].ToString() + "}";
+                        return "#W#a" + node.text + ":" + sizeSuffix + "#a#c929292";
                     }
                     else
                     {
@@ -488,22 +488,22 @@ public class UILTMainAgent
     /// </summary>
     public void SendMsg(string message, List<string> linkNameList, List<string> linkDetailList, int channelId, long target)
     {
-        JSONObject jSONObject = new JSONObject();
-        JSONArray jSONArray = new JSONArray();
-        foreach (string current in linkNameList)
+        JSONObject json = new JSONObject();
+        JSONArray linkNames = new JSONArray();
+        foreach (string linkName in linkNameList)
         {
-            jSONArray.put(current);
+            linkNames.put(linkName);
         }
-        JSONArray jSONArray2 = new JSONArray();
-        foreach (string current2 in linkDetailList)
+        JSONArray linkDetails = new JSONArray();
+        foreach (string linkDetail in linkDetailList)
         {
-            jSONArray2.put(current2);
+            linkDetails.put(linkDetail);
         }
-        jSONObject.put("message", message);
-        jSONObject.put("linkNameList", jSONArray);
-        jSONObject.put("linkDetailList", jSONArray2);
-        jSONObject.put("channelId", channelId);
-        jSONObject.put("target", target);
-        MainThread.instance.net.SocketSend(new Packet(1, 11, jSONObject));
+        json.put("message", message);
+        json.put("linkNameList", linkNames);
+        json.put("linkDetailList", linkDetails);
+        json.put("channelId", channelId);
+        json.put("target", target);
+        MainThread.instance.net.SocketSend(new Packet(1, 11, json));
     }
 }

@@ -77,21 +77,21 @@ public class UILogonAgent
             }
             // Expects at least seven fields; a shorter string throws an index error. Fields that
             // fail to parse become 0.
-            string[] array = format.Split(new char[]
+            string[] fields = format.Split(new char[]
             {
                 '|'
             });
-            this.name = array[0];
-            this.ip = array[1];
-            this.port = array[2];
-            this.area = array[3];
-            int.TryParse(array[4], out this.serverId);
-            int num = -1;
-            int.TryParse(array[5], out num);
-            this.state = (UILogonAgent.ServerInfoEx.NetState)num;
-            int num2 = -1;
-            int.TryParse(array[6], out num2);
-            this.flag = (UILogonAgent.ServerInfoEx.ServerFlag)num2;
+            this.name = fields[0];
+            this.ip = fields[1];
+            this.port = fields[2];
+            this.area = fields[3];
+            int.TryParse(fields[4], out this.serverId);
+            int stateValue = -1;
+            int.TryParse(fields[5], out stateValue);
+            this.state = (UILogonAgent.ServerInfoEx.NetState)stateValue;
+            int flagValue = -1;
+            int.TryParse(fields[6], out flagValue);
+            this.flag = (UILogonAgent.ServerInfoEx.ServerFlag)flagValue;
         }
     }
 
@@ -181,13 +181,13 @@ public class UILogonAgent
     /// </summary>
     public static void SetConnectIp(string ip)
     {
-        List<string> list = new List<string>(UILogonAgent.address);
-        UILogonAgent.s_index = list.LastIndexOf(ip);
+        List<string> addresses = new List<string>(UILogonAgent.address);
+        UILogonAgent.s_index = addresses.LastIndexOf(ip);
         if (UILogonAgent.s_index == -1)
         {
-            list.Add(ip);
-            UILogonAgent.address = list.ToArray();
-            UILogonAgent.s_index = list.Count - 1;
+            addresses.Add(ip);
+            UILogonAgent.address = addresses.ToArray();
+            UILogonAgent.s_index = addresses.Count - 1;
         }
     }
 
@@ -281,32 +281,32 @@ public class UILogonAgent
     /// </summary>
     private void ReceiveReconnectResult(Packet message)
     {
-        int @int = message.jsonObj.getInt("code");
-        List<Packet> list = new List<Packet>();
-        int num = -1;
-        if (@int == 0)
+        int code = message.jsonObj.getInt("code");
+        List<Packet> packets = new List<Packet>();
+        int sn = -1;
+        if (code == 0)
         {
-            JSONObject jSONObject = message.jsonObj.getJSONObject("content");
-            num = jSONObject.getInt("sn");
+            JSONObject content = message.jsonObj.getJSONObject("content");
+            sn = content.getInt("sn");
             // An invalid sequence number turns success into code -2, and no messages are replayed.
-            if (MessageConfig.isVaild(num))
+            if (MessageConfig.isVaild(sn))
             {
-                JSONArray jSONArray = jSONObject.getJSONArray("messages");
-                for (int i = 0; i < jSONArray.length(); i++)
+                JSONArray messages = content.getJSONArray("messages");
+                for (int i = 0; i < messages.length(); i++)
                 {
-                    string @string = jSONArray.getString(i);
-                    byte[] buffer = Convert.FromBase64String(@string);
-                    Message message2 = Message.Get();
-                    message2.Write(buffer, 0, buffer.Length);
-                    list.Add(Packet.To(message2, 0));
+                    string encoded = messages.getString(i);
+                    byte[] buffer = Convert.FromBase64String(encoded);
+                    Message missedMessage = Message.Get();
+                    missedMessage.Write(buffer, 0, buffer.Length);
+                    packets.Add(Packet.To(missedMessage, 0));
                 }
             }
             else
             {
-                @int = -2;
+                code = -2;
             }
         }
         // Always called, even on failure, with an empty list and sn -1 when the code is not 0.
-        MainThread.instance.net.OnReconnected(@int, list, num);
+        MainThread.instance.net.OnReconnected(code, packets, sn);
     }
 }
