@@ -73,19 +73,19 @@ public class TiaoFeiEvent : BaseEvent
     public override bool OnCreate(string param)
     {
         string[] ss = param.Split('|');
-        int num = 0;
-        if (!float.TryParse(ss[num++], out vx1))
+        int index = 0;
+        if (!float.TryParse(ss[index++], out vx1))
         {
             LogEventError(string.Empty);
             return false;
         }
-        if (!float.TryParse(ss[num++], out vy1))
+        if (!float.TryParse(ss[index++], out vy1))
         {
             LogEventError(string.Empty);
             return false;
         }
 
-        if (!float.TryParse(ss[num++], out m_groundTime))
+        if (!float.TryParse(ss[index++], out m_groundTime))
         {
             LogEventError(string.Empty);
             return false;
@@ -93,14 +93,14 @@ public class TiaoFeiEvent : BaseEvent
 
         vx2 = vx1;
         vy2 = vy1;
-        if (ss.Length > num)
+        if (ss.Length > index)
         {
-            float.TryParse(ss[num++], out vx2);
+            float.TryParse(ss[index++], out vx2);
         }
 
-        if (ss.Length > num)
+        if (ss.Length > index)
         {
-            float.TryParse(ss[num++], out vy2);
+            float.TryParse(ss[index++], out vy2);
         }
         return true;
     }

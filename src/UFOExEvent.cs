@@ -320,14 +320,14 @@ public class UFOExEvent : UFOEvent
                     break;
                 }
 
-                int num = i / enemyTransform.Count;
-                int num2 = i % enemyTransform.Count;
-                if (update.m_enemyLimit > 0 && num > update.m_enemyLimit)
+                int round = i / enemyTransform.Count;
+                int enemyIndex = i % enemyTransform.Count;
+                if (update.m_enemyLimit > 0 && round > update.m_enemyLimit)
                 {
                     break;
                 }
-                curTargetNum = enemyTransform[num2];
-                curTargetPosNum = enemyPos[num2];
+                curTargetNum = enemyTransform[enemyIndex];
+                curTargetPosNum = enemyPos[enemyIndex];
 
 
             }
@@ -354,18 +354,18 @@ public class UFOExEvent : UFOEvent
                 }
                 else
                 {
-                    int num3 = i / enemyTransform.Count;
-                    int num4 = i % enemyTransform.Count;
+                    int round = i / enemyTransform.Count;
+                    int enemyIndex = i % enemyTransform.Count;
                     //超过了最大攻击目标个数
-                    if (update.m_enemyLimit > 0 && num3 > update.m_enemyLimit)
+                    if (update.m_enemyLimit > 0 && round > update.m_enemyLimit)
                     {
                         curTargetNum = update.m_source;
                         curTargetPosNum = ObjectHelp.GetRandomPosDis(update.m_eventPoint, update.m_disMin, update.m_disMax);
                     }
                     else 
                     {
-                        curTargetNum = enemyTransform[num4];
-                        curTargetPosNum = enemyPos[num4];
+                        curTargetNum = enemyTransform[enemyIndex];
+                        curTargetPosNum = enemyPos[enemyIndex];
                     }
                 }
             }

@@ -150,18 +150,18 @@ public class UFOFireExType : UFOBaseType
             {
                 if (item == this)
                 {
-                    foreach (var item2 in item.fxs.Values)
+                    foreach (var fx in item.fxs.Values)
                     {
-                        item2.SetActive(true);
+                        fx.SetActive(true);
                     }
                 }
                 else
                 {
-                    foreach (var item2 in item.fxs.Values)
+                    foreach (var fx in item.fxs.Values)
                     {
-                        if (item2.activeSelf && !fxs.ContainsValue(item2))
+                        if (fx.activeSelf && !fxs.ContainsValue(fx))
                         {
-                            item2.SetActive(false);
+                            fx.SetActive(false);
                         }
                     }
                 }
