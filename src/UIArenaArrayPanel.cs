@@ -60,20 +60,20 @@ public class UIArenaArrayPanel : UIPanelBase
         fightList = new List<string>(m_summoerData.GetBattleList());
         for (int i = 0; i < fightList.Count; i++)
         {
-            int num =0;
+            int rolePos =0;
             if (m_zhenyingType == ZhenYingType.Arena)
             {
-                num = m_summoerData.arenaData.getRolePos(fightList[i]);
+                rolePos = m_summoerData.arenaData.getRolePos(fightList[i]);
             }
             else if (m_zhenyingType == ZhenYingType.Cross)
             {
-                num = m_summoerData.arenaData.getCrossRolePos(fightList[i]);
+                rolePos = m_summoerData.arenaData.getCrossRolePos(fightList[i]);
             }
             for (int j = 0; j < m_itemList.Count;j++)
             {
                 // A hero goes into every slot whose number equals its saved position, labelled
                 // with its list order i + 1.
-                if (num == m_itemList[j].m_posNum)
+                if (rolePos == m_itemList[j].m_posNum)
                 {
                     m_itemList[j].Init(fightList[i], i + 1);
                 }
@@ -108,18 +108,18 @@ public class UIArenaArrayPanel : UIPanelBase
         // sending.
         for (int i = 0; i < fightList.Count; i++)
         {
-            int num = 0;
+            int rolePos = 0;
             if (m_zhenyingType == ZhenYingType.Arena)
             {
-                num = m_summoerData.arenaData.getRolePos(fightList[i]);
+                rolePos = m_summoerData.arenaData.getRolePos(fightList[i]);
             }
             else if (m_zhenyingType == ZhenYingType.Cross)
             {
-                num = m_summoerData.arenaData.getCrossRolePos(fightList[i]);
+                rolePos = m_summoerData.arenaData.getCrossRolePos(fightList[i]);
             }
             for (int j = 0; j < m_itemList.Count; j++)
             {
-                if (num == m_itemList[j].m_posNum)
+                if (rolePos == m_itemList[j].m_posNum)
                 {
                     if (m_itemList[j].m_heroId != fightList[i])
                     {

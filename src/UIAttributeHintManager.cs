@@ -64,12 +64,12 @@ public class UIAttributeHintManager : UnityEngine.MonoBehaviour
     {
         UIAttributeHintItem key = null;
         // Reuses the first free pooled row; a new one is instantiated only when all rows are busy.
-        foreach (UIAttributeHintItem item2 in this.hintCacheList.Keys)
+        foreach (UIAttributeHintItem hintItem in this.hintCacheList.Keys)
         {
-            if (!this.hintCacheList[item2])
+            if (!this.hintCacheList[hintItem])
             {
-                key = item2;
-                this.hintCacheList[item2] = true;
+                key = hintItem;
+                this.hintCacheList[hintItem] = true;
                 break;
             }
         }

@@ -135,17 +135,17 @@ public class UICapacityHintManager : MonoBehaviour
                 // With f = duration - elapsed, the interpolation is linear from start to end only
                 // when duration is 1.
                 float f = this.duration - this.fTime;
-                int num = (int)((this.endValue * (1f - f)) + (this.startValue * f));
+                int shownValue = (int)((this.endValue * (1f - f)) + (this.startValue * f));
                 if (this.fTime >= this.duration)
                 {
                     // Snaps to the exact end value; the effectTime countdown starts only after the
                     // count stops.
-                    num = this.currentEntry.endValue;
+                    shownValue = this.currentEntry.endValue;
                     this.updateNumber = false;
                 }
                 if (this.hitValue != null)
                 {
-                    this.hitValue.text = num.ToString();
+                    this.hitValue.text = shownValue.ToString();
                 }
             }
             else if (this.fTime >= this.effectTime)

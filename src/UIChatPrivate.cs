@@ -158,10 +158,10 @@ using System.Collections.Generic;
             // Before the removal, the entries are renamed data01, data02 and so on, and the
             // removed one becomes data00, so sorting by name puts it first as the next entry to
             // reuse.
-            int num = 0;
+            int slot = 0;
             foreach (var item in chatPrivateShowDataList)
             {
-                item.gameObject.name = "data" + (num + 1).ToString().PadLeft(2, '0');
+                item.gameObject.name = "data" + (slot + 1).ToString().PadLeft(2, '0');
                 if (item.nowArrayKey.Key == deleteKey)
                 {
                     DeleteChatPrivateShowDataDic(deleteKey);
@@ -172,7 +172,7 @@ using System.Collections.Generic;
                     item.nowArrayKey = new KeyValuePair<long, JSONArray>();
                     break;
                 }
-                num++;
+                slot++;
             }
 
             chatPrivateShowDataList.Sort(SortDetail);
@@ -309,20 +309,20 @@ using System.Collections.Generic;
 
         void DealListData(long key, JSONArray array, JSONObject playerData)
         {
-            int num = 0;
+            int slot = 0;
             foreach (var chatShowDataItem in chatPrivateShowDataList)
             {
                 // The entries are renamed so that after sorting the last one becomes data00 and
                 // moves to index 0, where the new partner's entry is rebuilt.
-                if (num < chatPrivateShowDataList.Count - 1)
+                if (slot < chatPrivateShowDataList.Count - 1)
                 {
-                    chatShowDataItem.gameObject.name = "data" + (num + 1).ToString().PadLeft(2, '0');
+                    chatShowDataItem.gameObject.name = "data" + (slot + 1).ToString().PadLeft(2, '0');
                 }
-                else if (num == chatPrivateShowDataList.Count - 1)
+                else if (slot == chatPrivateShowDataList.Count - 1)
                 {
                     chatShowDataItem.gameObject.name = "data00";
                 }
-                num++;
+                slot++;
             }
 
             chatPrivateShowDataList.Sort(SortDetail);

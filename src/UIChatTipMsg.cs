@@ -108,16 +108,16 @@ public class UIChatTipMsg : MonoBehaviour
 	/// </summary>
 	private void OnClickHy(string hy)
 	{
-		string[] array = hy.Split('|');
-		if (array[0] == "wupingBag")
+		string[] fields = hy.Split('|');
+		if (fields[0] == "wupingBag")
 		{
-			string msg = array[1];
+			string msg = fields[1];
 			UIPanelBase.Show<UIWuPingInfmsPanel>(msg);
 		}
-		else if (array[0] == "wupingBody")
+		else if (fields[0] == "wupingBody")
 		{
-			string msg2 = array[1];
-			UIPanelBase.Show<UIWuPingInfmsPanel>(msg2);
+			string msg = fields[1];
+			UIPanelBase.Show<UIWuPingInfmsPanel>(msg);
 		}
 	}
 

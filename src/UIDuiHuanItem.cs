@@ -261,17 +261,17 @@ public class UIDuiHuanItem : MonoBehaviour
     public static int GetComposeNum(int type, string itemId)
     {
         // Types other than 21 and 7 return 0, meaning no compose requirement.
-        int num = 0;
+        int composeNum = 0;
         switch (type)
         {
             case 21:
-                num = ConfigSoul.instance.getSoulOddOther(itemId).composeItemNum;
+                composeNum = ConfigSoul.instance.getSoulOddOther(itemId).composeItemNum;
                 break;
             case 7:
-                num = ItemEvolveLoad.GetConsumeSuipianNum(itemId);
+                composeNum = ItemEvolveLoad.GetConsumeSuipianNum(itemId);
                 break;
         }
-        return num;
+        return composeNum;
     }
 
     /// <summary>

@@ -162,11 +162,11 @@ public class UIElvasChatContent : MonoBehaviour
             // MsgAny takes the first "(@...)" group, such as "(@VIP@Level)", and expands each name
             // into key=value arguments ahead of the query.
             Match match = Regex.Match(text, @"\(@.*?\)");
-            string str1 = match.Value;
-            text = text.Replace(str1, string.Empty);
+            string matched = match.Value;
+            text = text.Replace(matched, string.Empty);
 
      
-            string newStr = str1;
+            string newStr = matched;
             // Removes every copy of the last character, which is ')' in a match, not just the
             // final one.
             newStr =  newStr.Replace(newStr[newStr.Length - 1].ToString(),string.Empty);

@@ -558,19 +558,19 @@ public class UIEquipAwakenPanel : UIPanelBase
         UIEquipAwakenConfigValue.WakeCost wakeCost = UIEquipAwakenConfigValueLoad.configValue.awakeCost;
         costName.text = StrUtil.GetStr("消耗") + mainThread.itemManager.GetItemNameNoCorlor(wakeCost.costItemId);
 
-        int num = UIGetItemNum.GetitemNum(wakeCost.costItemId);
+        int ownedNum = UIGetItemNum.GetitemNum(wakeCost.costItemId);
         int costNumber = wakeCost.costItemNum;
-        isEnoughAwaken = num >= costNumber;
+        isEnoughAwaken = ownedNum >= costNumber;
         // The ten-times flag compares ten times the held count against one cost.
-        isEnoughAwakenTenTime = num*10 >= costNumber;
+        isEnoughAwakenTenTime = ownedNum*10 >= costNumber;
         if (isEnoughAwaken)
         {
 
-            costNum.text = num + "/" + costNumber;
+            costNum.text = ownedNum + "/" + costNumber;
         }
         else
         {
-            costNum.text = "[ff0000]" + num + "[ffffff]/" + costNumber;
+            costNum.text = "[ff0000]" + ownedNum + "[ffffff]/" + costNumber;
         }
 
         costImage.Init(wakeCost.costItemId,0,false,true,ItemTipsType.ItemBigTips);
@@ -774,12 +774,12 @@ public class UIEquipAwakenSlotUpgrade : MonoBehaviour
 
         costName.text = StrUtil.GetStr("消耗") + MainThread.instance.itemManager.GetItemNameNoCorlor(upLevelConfig.costItem.itemId);
         UIHelper.AutoSetItemIconByID(costImage, upLevelConfig.costItem.itemId, true,false);
-        int num = UIGetItemNum.GetitemNum(upLevelConfig.costItem.itemId);
+        int ownedNum = UIGetItemNum.GetitemNum(upLevelConfig.costItem.itemId);
         // Cost is base level cost times the quality ratio, truncated; e.g. 10 × 1.5 gives 15 and
         // 10 × 1.55 gives 15.
         float costNumber = upLevelConfig.costItem.itemNum * UIEquipAwakenQualityDataConfigLoad.Get(awakenData.quality).upLevelRatio;
         int cnu = (int)costNumber;
-        if (num >= cnu)
+        if (ownedNum >= cnu)
         {
             isEnough = true;
         }
@@ -787,8 +787,8 @@ public class UIEquipAwakenSlotUpgrade : MonoBehaviour
         {
             isEnough = false;
         }
-        costNum.text = num + "/" + cnu;
-        haveCostNum = num;
+        costNum.text = ownedNum + "/" + cnu;
+        haveCostNum = ownedNum;
     }
 
     bool IsCanUpgrade()

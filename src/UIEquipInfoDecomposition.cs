@@ -65,12 +65,12 @@ public class UIEquipInfoDecomposition : MonoBehaviour
 		List<Equip> list = new List<Equip>();
 		// The choose flags are rebuilt and keyed by the same equip keys as the list.
 		this.equipItemIsChooseDic.Clear();
-		foreach (KeyValuePair<int, Equip> current in equipList)
+		foreach (KeyValuePair<int, Equip> pair in equipList)
 		{
-			if (current.Value.roleData == null) //未装备在英雄身体
+			if (pair.Value.roleData == null) //未装备在英雄身体
 			{
-				list.Add(current.Value);
-				this.equipItemIsChooseDic.Add(current.Key, false);
+				list.Add(pair.Value);
+				this.equipItemIsChooseDic.Add(pair.Key, false);
 			}
 		}
 		list = this.SortItemDataList(list);

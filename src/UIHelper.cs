@@ -1124,11 +1124,11 @@ public class UIHelper
                 queue.renderQueue = queueValue;
             }
         }
-        int num = obj.transform.childCount;
-        if (num > 0)
+        int childCount = obj.transform.childCount;
+        if (childCount > 0)
         {
             GameObject go;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childCount; i++)
             {
                 go = obj.transform.GetChild(i).gameObject;
                 if (go != null)

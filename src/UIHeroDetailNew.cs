@@ -164,16 +164,16 @@ public class UIHeroDetailNew : UIPanelBase ,IHeroSkillCallack
         // The outer loop repeats an identical count; its first pass already decides the result.
         for (int i = 0; i < mainUI.m_arrayContainer.Length; i++)
         {
-            int num = 0;
+            int filledSlots = 0;
             for (int j = 0; j < mainUI.m_arrayContainer.Length; j++)
             {
                 if (!mainUI.m_arrayContainer[j].isEmpty)
                 {
-                    num += 1;
+                    filledSlots += 1;
                 }
             }
             // Three filled slots counts as full.
-            if (num >= 3)
+            if (filledSlots >= 3)
             {
                 btn_GoSite.isEnabled = false;
                 btn_GoSite.transform.GetChild(0).GetComponent<UILabel>().text = StrUtil.GetStr("上阵已满");

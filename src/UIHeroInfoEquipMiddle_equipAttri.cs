@@ -287,13 +287,13 @@ public class UIHeroInfoEquipMiddle_equipAttri : MonoBehaviour
             // Stage labels count up from minSuitNumber. A stage is active when its required count
             // is at most the number of matching pieces worn, so with a minimum of 2 and 3 worn,
             // the 2 and 3 stages light up.
-            int num = UIEquipSuitConfigLoad.minSuitNumber;
+            int suitNumber = UIEquipSuitConfigLoad.minSuitNumber;
             foreach (var item in stateList)
             {
                 AttributeTip.Tip temp = new AttributeTip.Tip();
                 // Only the first buff id of each stage is shown.
-                temp.uitext = StrUtil.GetStr("[fff88c][{0}]套装:[ffffff]{1}", num, MainThread.instance.buffManager.GetBuffPrototype(item[0]).explain);
-                if (suitConfig != null && num <= suitConfig.number)
+                temp.uitext = StrUtil.GetStr("[fff88c][{0}]套装:[ffffff]{1}", suitNumber, MainThread.instance.buffManager.GetBuffPrototype(item[0]).explain);
+                if (suitConfig != null && suitNumber <= suitConfig.number)
                 {
                     temp.isActive = true;
                 }
@@ -302,7 +302,7 @@ public class UIHeroInfoEquipMiddle_equipAttri : MonoBehaviour
                     temp.isActive = false;
                 }
                 tmp_list.Add(temp);
-                num++;
+                suitNumber++;
             }
             suitAttriDataList.SetList<AttributeTip.Tip>(tmp_list);
             suitAttriDataList.ResetPosition();

@@ -109,8 +109,8 @@ public class UIHeroInfoStrengthEffectShow : MonoBehaviour
             case UIHeroInfoStrengthEffectShow.ShowState.ShowOpen:
                 {
                     this.showState = UIHeroInfoStrengthEffectShow.ShowState.ShowAni;
-                    TweenPosition component = TweenPosition.Begin(this.showObj, this.moveTime, this.firstPosition);
-                    component.SetOnFinished(delegate
+                    TweenPosition hideTween = TweenPosition.Begin(this.showObj, this.moveTime, this.firstPosition);
+                    hideTween.SetOnFinished(delegate
                     {
                         this.showState = UIHeroInfoStrengthEffectShow.ShowState.ShowHide;
                         UIHeroInfoPanel.instance.SetRoleViewShow(true);
@@ -131,8 +131,8 @@ public class UIHeroInfoStrengthEffectShow : MonoBehaviour
                     this.InitData(this.roleData);
                     UIHeroInfoPanel.instance.SetRoleViewShow(false);
 
-                    TweenPosition component2 = TweenPosition.Begin(this.showObj, this.moveTime, this.targetPosition);
-                    component2.SetOnFinished(delegate
+                    TweenPosition showTween = TweenPosition.Begin(this.showObj, this.moveTime, this.targetPosition);
+                    showTween.SetOnFinished(delegate
                     {
                         this.showState = UIHeroInfoStrengthEffectShow.ShowState.ShowOpen;
                     });

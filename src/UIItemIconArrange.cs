@@ -19,7 +19,7 @@ public class UIItemIconArrange : MonoBehaviour
     /// </summary>
     public void Init(List<string[]> itemDataList)
     {
-        int num = 0;
+        int shownCount = 0;
         for (int i = 0; i < itemDataList.Count; i++)
         {
             if (i < itemIconList.Count)
@@ -42,12 +42,12 @@ public class UIItemIconArrange : MonoBehaviour
                 uiItemIcon.Init(itemDataList[i][0], itemDataList[i][1]);
                 itemIconList.Add(uiItemIcon);
             }
-            num++;
+            shownCount++;
         }
 
         // Icons past the data count stay in the list but are hidden, so a later call with more
         // data reuses them.
-        for (int i = num; i < itemIconList.Count; i++)
+        for (int i = shownCount; i < itemIconList.Count; i++)
         {
             itemIconList[i].gameObject.SetActive(false);
         }

@@ -138,9 +138,9 @@ public class UiJobsIcon : MonoBehaviour
     /// </summary>
     private void SetNum()
     {
-        string num2 = m_sevenInfo.finishCondition;
-        string num1 = m_data.ReturnJobsProgress(m_sevenInfo.id);
-        m_lableNum.text = num1 + "/" + num2;
+        string target = m_sevenInfo.finishCondition;
+        string progress = m_data.ReturnJobsProgress(m_sevenInfo.id);
+        m_lableNum.text = progress + "/" + target;
     }
     /// <summary>
     /// 根据按钮状态 点击事件

@@ -35,9 +35,9 @@ public class USCameraActive : USEventBase
     {
         List<T> list = new List<T>();
         T t;
-        foreach(GameObject obj2 in objs)
+        foreach(GameObject go in objs)
         {
-            if((t = obj2.GetComponent<T>()) != null)
+            if((t = go.GetComponent<T>()) != null)
             {
                 list.Add(t);
             }

@@ -41,19 +41,19 @@ public class UiFashionMiddle : MonoBehaviour
         m_ttriDic.Clear();
         List<FashionInfo> list = m_fashionData.GeiCurListInfo();
         ItemShowTip iteminfo = null;
-        List<AttributeTip.Tip> list1 = null;
+        List<AttributeTip.Tip> tips = null;
         // With no worn outfits the panel shows the stats of the outfit FashionInfo.GetFirstId
         // returns for this role instead of an empty list.
         if (list.Count <= 0)
         {
             string costString = FashionInfo.GetFirstId(m_roleData);
             iteminfo = new ItemShowTip(costString, ItemShowTip.ShowType.Fashion);
-            list1 = new List<AttributeTip.Tip>(iteminfo.tips);
-            m_itemGrop.SetGroupItemCount(list1.Count);
-            for (int i = 0; i < list1.Count; i++)
+            tips = new List<AttributeTip.Tip>(iteminfo.tips);
+            m_itemGrop.SetGroupItemCount(tips.Count);
+            for (int i = 0; i < tips.Count; i++)
             {
                 UILabel tempLabel = m_itemGrop.GetItem<UILabel>(i);
-                tempLabel.text = string.Format("{0}: [3badee]{1}", list1[i].uitext, list1[i].uiValue);
+                tempLabel.text = string.Format("{0}: [3badee]{1}", tips[i].uitext, tips[i].uiValue);
             }
         }
         else
