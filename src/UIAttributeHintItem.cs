@@ -81,10 +81,10 @@ public class UIAttributeHintItem : MonoBehaviour
             base.transform.localPosition = localPosition;
             if (this.effectAnimator != null)
             {
-                Animation component = this.effectAnimator.GetComponent<Animation>();
-                if (component != null)
+                Animation effectAnimation = this.effectAnimator.GetComponent<Animation>();
+                if (effectAnimation != null)
                 {
-                    component.Play();
+                    effectAnimation.Play();
                 }
             }
         }

@@ -91,7 +91,7 @@ public class UIAttributeHintManager : UnityEngine.MonoBehaviour
         this.prefab.Init(this);
         MainThread.instance.config.TryGetFloatValue("attributeHintDuration", out this.duration, 1f);
         MainThread.instance.config.TryGetFloatValue("attributeHintInterval", out this.intervalTime, 0.2f);
-        Transform transform = this.prefab.transform.Find("root");
+        Transform root = this.prefab.transform.Find("root");
         this.isInit = true;
     }
 

@@ -81,11 +81,11 @@ public class UIChatTipMsg : MonoBehaviour
 			UIHelper.SetItemIcon(TXImage, SummonerHeadPictrue.GetHeadPictureName(GameData.instance.summoner.iconId));
 		}
 		chatText.IsCollider = true;
-		UILinkHY component = chatText.gameObject.GetComponent<UILinkHY>();
-		if (component != null)
+		UILinkHY link = chatText.gameObject.GetComponent<UILinkHY>();
+		if (link != null)
 		{
-			component.callBack = OnClickHy;
-			component.elvasCallBack = ElvasOnClickHy;
+			link.callBack = OnClickHy;
+			link.elvasCallBack = ElvasOnClickHy;
 		}
 		if (isShield)
 		{

@@ -37,16 +37,16 @@ public class UIEquipGoodsTip : MonoBehaviour {
         }
         int i = 0;
         foreach (AttributeTip.Tip tip in equip.tips) {
-            var text = string.Empty;
+            var color = string.Empty;
             if (tip.EquipIsColor()) {
-                text = "[5BBD2B]";
+                color = "[5BBD2B]";
             } else {
-                text = "[ffffff]";
+                color = "[ffffff]";
             }
             // Rows beyond the pooled labels are cloned; clone i sits i * normalVertical_y below
             // the template, e.g. spacing 30 puts row 2 at 60 below.
             if (i < this.normalAtriList.Count) {
-                this.normalAtriList[i].GetComponent<UILabel>().text = text + tip.uitext + ": +" + tip.uiValue;
+                this.normalAtriList[i].GetComponent<UILabel>().text = color + tip.uitext + ": +" + tip.uiValue;
                 if (!this.normalAtriList[i].gameObject.activeSelf) {
                     this.normalAtriList[i].gameObject.SetActive(true);
                 }
@@ -57,7 +57,7 @@ public class UIEquipGoodsTip : MonoBehaviour {
                 attributeGo.transform.parent = this.normalAttri.transform.parent;
                 attributeGo.transform.localScale = Vector3.one;
                 attributeGo.transform.localPosition = this.normalAttri.transform.localPosition;
-                attributeGo.transform.GetComponent<UILabel>().text = text + tip.uitext + ": +" + tip.uiValue;
+                attributeGo.transform.GetComponent<UILabel>().text = color + tip.uitext + ": +" + tip.uiValue;
                 attributeGo.transform.localPosition = new Vector3(attributeGo.transform.localPosition.x, this.normalAttri.transform.localPosition.y - (float)(i * this.normalVertical_y), attributeGo.transform.localPosition.z);
                 this.normalAtriList.Add(attributeGo.GetComponent<UILabel>());
                 if (!attributeGo.activeSelf) {

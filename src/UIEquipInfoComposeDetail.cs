@@ -113,12 +113,12 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 	{
 		// The sound plays waitTime seconds after the effect starts.
 		base.Invoke("WaitTimeSound", this.waitTime);
-		Transform transform = go.transform;
-		Transform transform2 = transform.FindChild("animation");
-		UIEquipComposeAni component = go.GetComponent<UIEquipComposeAni>();
-		if (component != null)
+		Transform root = go.transform;
+		Transform child = root.FindChild("animation");
+		UIEquipComposeAni composeAni = go.GetComponent<UIEquipComposeAni>();
+		if (composeAni != null)
 		{
-			List<string[]> list = new List<string[]>();
+			List<string[]> materialIds = new List<string[]>();
 			for (int i = 0; i < this.materialItemList.Count; i++)
 			{
 				// Empty slots are skipped; InitData clears nowItemId on unused slots so they stay
@@ -127,32 +127,32 @@ public class UIEquipInfoComposeDetail : MonoBehaviour
 				{
                     continue;
 				}
-				list.Add(new string[]
+				materialIds.Add(new string[]
 				{
 					this.materialItemList[i].nowItemId,
 					"1"
 				});
 			}
-			component.Init(list);
+			composeAni.Init(materialIds);
 		}
-		transform2 = transform.FindChild("qianghua_off");
-		if (transform2 != null)
+		child = root.FindChild("qianghua_off");
+		if (child != null)
 		{
-			transform2 = transform2.FindChild("itemIcon_4");
-			if (transform2 != null)
+			child = child.FindChild("itemIcon_4");
+			if (child != null)
 			{
-				UIItemIcon uIItemIcon = this.addItemCompone(transform2.gameObject);
-				uIItemIcon.Init(this.nowEquipItemEvolve.targetItemId, 0, false, false, ItemTipsType.ItemSmallTips);
+				UIItemIcon targetIcon = this.addItemCompone(child.gameObject);
+				targetIcon.Init(this.nowEquipItemEvolve.targetItemId, 0, false, false, ItemTipsType.ItemSmallTips);
 			}
 		}
-		transform2 = transform.FindChild("mod_tiejianchui_QH/model/Object02");
-		if (transform2 != null)
+		child = root.FindChild("mod_tiejianchui_QH/model/Object02");
+		if (child != null)
 		{
-			UIRenderQueue component2 = transform2.gameObject.GetComponent<UIRenderQueue>();
-			if (component2 != null)
+			UIRenderQueue renderQueue = child.gameObject.GetComponent<UIRenderQueue>();
+			if (renderQueue != null)
 			{
 				// Removing UIRenderQueue leaves the hammer model with its own render order.
-				UnityEngine.Object.Destroy(component2);
+				UnityEngine.Object.Destroy(renderQueue);
 			}
 		}
 	}

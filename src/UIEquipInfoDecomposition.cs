@@ -52,12 +52,12 @@ public class UIEquipInfoDecomposition : MonoBehaviour
 	}
 	private void SetOneEquipDecomposition(GameObject go, int wrapIndex, int index)
 	{
-		UIEquipDecompositionItemData component = go.GetComponent<UIEquipDecompositionItemData>();
-		if (component != null && index >= 0 && index < this.equipDataList.Count)
+		UIEquipDecompositionItemData itemData = go.GetComponent<UIEquipDecompositionItemData>();
+		if (itemData != null && index >= 0 && index < this.equipDataList.Count)
 		{
 			// The padding keeps string order equal to number order up to index 999.
 			go.name = string.Format("{0:D3}", index + 1);
-			component.Init(this.equipDataList[index]);
+			itemData.Init(this.equipDataList[index]);
 		}
 	}
 	private List<Equip> EditEquipList(Dictionary<int, Equip> equipList)

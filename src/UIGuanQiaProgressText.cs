@@ -41,16 +41,16 @@ public class UIGuanQiaProgressText
 			tiShiTexts.Add(progressTiShi.id, progressTiShi);
 			if (progressTiShi.remarks.StartsWith("进入副本时") && !minFound)
 			{
-				int result = 0;
-				int.TryParse(progressTiShi.id, out result);
-				minRandomIdNum = result;
+				int parsedId = 0;
+				int.TryParse(progressTiShi.id, out parsedId);
+				minRandomIdNum = parsedId;
 				minFound = true;
 			}
 			if (progressTiShi.remarks.StartsWith("进入副本时"))
 			{
-				int result2 = 0;
-				int.TryParse(progressTiShi.id, out result2);
-				maxRandomIdNum = result2;
+				int parsedId = 0;
+				int.TryParse(progressTiShi.id, out parsedId);
+				maxRandomIdNum = parsedId;
 			}
 		}
 		isInitialization = true;

@@ -94,8 +94,8 @@ public class UIHeroInfoStrengthEffectShow : MonoBehaviour
     public void BackFirstState()
     {
         showState = UIHeroInfoStrengthEffectShow.ShowState.ShowHide;
-        UnityEngine.GameObject gameObject = this.showObj;
-        gameObject.transform.localPosition = this.firstPosition;
+        UnityEngine.GameObject showGo = this.showObj;
+        showGo.transform.localPosition = this.firstPosition;
     }
     /// <summary>
     /// The callback runs only when closing; on opening it is ignored, and while animating the tap

@@ -217,8 +217,8 @@ public class UILogonAgent
 
     private void ReceiveLoginResult(Packet message)
     {
-        int @int = message.jsonObj.getInt("code");
-        if (@int != 0)
+        int code = message.jsonObj.getInt("code");
+        if (code != 0)
         {
             LoginManager.Instance.LoginFailRelogin();
         }
@@ -230,30 +230,30 @@ public class UILogonAgent
     /// </summary>
     private void PushLogout(Packet message)
     {
-        int @int = message.jsonObj.getInt("code");
-        if (@int != 0)
+        int code = message.jsonObj.getInt("code");
+        if (code != 0)
         {
             return;
         }
-        int int2 = message.jsonObj.getInt("content");
+        int reason = message.jsonObj.getInt("content");
         // Auto-reconnect is turned off before the dialog so the client does not reconnect to a
         // session the server ended.
         MainThread.instance.net.isAutoConnect = false;
         string pMessage = string.Empty;
-        if (int2 == 0)
+        if (reason == 0)
         {
             pMessage = ClientCodeMessage.GetText("outoff_logout0", new object[0]);
             MainThread.instance.nguiManager.hintPanel.ShowComfirm(pMessage, UIPanelHint.ComfirmType.OK, new Action(this.Back2Login), string.Empty);
         }
         else
         {
-            if (int2 == 1)
+            if (reason == 1)
             {
                 pMessage = ClientCodeMessage.GetText("outoff_logout1", new object[0]);
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(pMessage, UIPanelHint.ComfirmType.OK, new Action(this.Back2Login), string.Empty);
                 return;
             }
-            if (int2 == 2)
+            if (reason == 2)
             {
                 pMessage = ClientCodeMessage.GetText("outoff_logout2", new object[0]);
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(pMessage, UIPanelHint.ComfirmType.OK, new Action(this.Back2Login), string.Empty);
@@ -261,7 +261,7 @@ public class UILogonAgent
             }
             // Unknown content values only log an error and show no dialog, although auto-reconnect
             // is already off.
-            Debuger.LogError("PUSH_COMMAND_ENFORCE_LOGOUT协议里服务器没定义的类型：" + int2);
+            Debuger.LogError("PUSH_COMMAND_ENFORCE_LOGOUT协议里服务器没定义的类型：" + reason);
         }
     }
 
