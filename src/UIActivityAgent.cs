@@ -416,9 +416,9 @@ public class UIActivityAgent
         int code = msg.jsonObj.getInt("code");
         if (code == 0)
         {
-            int flag = msg.jsonObj.getInt("content");
+            int stateValue = msg.jsonObj.getInt("content");
             var state = UIActivityGetState.noneGet;
-            switch(flag)
+            switch(stateValue)
             {
                 case 0:
                     state = UIActivityGetState.noneGet;

@@ -258,10 +258,10 @@ public class UIArenaAgentNew
         int code = packet.jsonObj.getInt("code");
         if (code == (int)ResultType.OK)
         {
-            int num = packet.jsonObj.getInt("content");
+            int times = packet.jsonObj.getInt("content");
             if (ReCallUpdataTime != null)
             {
-                ReCallUpdataTime(num);
+                ReCallUpdataTime(times);
                 // The buy callback fires once and is then cleared, so each purchase needs it
                 // registered again.
                 ReCallUpdataTime = null;
@@ -502,8 +502,8 @@ public class UIArenaAgentNew
             {
                 JSONObject item = dropList.getJSONObject(i);
                 string id = item.getString("id");
-                int num = item.getInt("nums");
-                tempItemData = new RingScore.ItemData(id, num);
+                int count = item.getInt("nums");
+                tempItemData = new RingScore.ItemData(id, count);
                 context.rewards.Add(tempItemData);
             }
             context.lefts = GameData.instance.summoner.GetBattleList();

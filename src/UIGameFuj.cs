@@ -459,7 +459,7 @@ public class UIGameFuj : MonoBehaviour
             m_comboMaxNum = m_comboNum;
         }
         // Four or more digits fall into the last branch and show only the three leading digits.
-        int num = m_comboNum;
+        int comboCount = m_comboNum;
         string cs;
         // m_comboLastNum equals m_comboNum here. A value of -1 is two characters long, so it takes
         // the two-digit branch.
@@ -475,7 +475,7 @@ public class UIGameFuj : MonoBehaviour
                 combo_3.SetActive(false);
             }
 
-            UIHelper.SetUISpriteAtlas(cb1_num1, "war/atlas_war:ui_zhandou_"+num, false);
+            UIHelper.SetUISpriteAtlas(cb1_num1, "war/atlas_war:ui_zhandou_"+comboCount, false);
             combo_1.SetActive(true);
             SetCbObj(combo_1);
             GoAnimationA();
@@ -490,8 +490,8 @@ public class UIGameFuj : MonoBehaviour
             {
                 combo_3.SetActive(false);
             }
-            UIHelper.SetUISpriteAtlas(cb2_num1, "war/atlas_war:ui_zhandou_0" + num.ToString()[1], false);
-            UIHelper.SetUISpriteAtlas(cb2_num2, "war/atlas_war:ui_zhandou_0" + num.ToString()[0], false);
+            UIHelper.SetUISpriteAtlas(cb2_num1, "war/atlas_war:ui_zhandou_0" + comboCount.ToString()[1], false);
+            UIHelper.SetUISpriteAtlas(cb2_num2, "war/atlas_war:ui_zhandou_0" + comboCount.ToString()[0], false);
             if (combo_1.activeSelf)
             {
                 combo_1.SetActive(false);
@@ -502,9 +502,9 @@ public class UIGameFuj : MonoBehaviour
         }
         else
         {
-            UIHelper.SetUISpriteAtlas(cb3_num1, "war/atlas_war:ui_zhandou_daoshu" + num.ToString()[2], false);
-            UIHelper.SetUISpriteAtlas(cb3_num2, "war/atlas_war:ui_zhandou_daoshu" + num.ToString()[1], false);
-            UIHelper.SetUISpriteAtlas(cb3_num3, "war/atlas_war:ui_zhandou_daoshu" + num.ToString()[0], false);
+            UIHelper.SetUISpriteAtlas(cb3_num1, "war/atlas_war:ui_zhandou_daoshu" + comboCount.ToString()[2], false);
+            UIHelper.SetUISpriteAtlas(cb3_num2, "war/atlas_war:ui_zhandou_daoshu" + comboCount.ToString()[1], false);
+            UIHelper.SetUISpriteAtlas(cb3_num3, "war/atlas_war:ui_zhandou_daoshu" + comboCount.ToString()[0], false);
             if (combo_1.activeSelf)
             {
                 combo_1.SetActive(false);

@@ -52,11 +52,11 @@ public class UIItemTips5 : UIPanelBase
             RuneNewData rnewD = GameData.instance.summoner.runeNewData;
 
             // The star is fixed at 1 for both the display and the rune lookups.
-            int num = 1;
+            int star = 1;
 
-            runeStar.Init(num);
+            runeStar.Init(star);
 
-            RuneStateInfo info = RuneStateInfo.runeInfo(itemId, num);
+            RuneStateInfo info = RuneStateInfo.runeInfo(itemId, star);
 
             int rqualId = ItemQualityLoad.GetQualityIDByItemId(itemId);
 
@@ -89,7 +89,7 @@ public class UIItemTips5 : UIPanelBase
             {
                 haveTag.SetActive(true);
                 otherDes.gameObject.SetActive(true);
-                RuneInfo ri = RuneInfo.GetByTwoVariable(rqualId, num);
+                RuneInfo ri = RuneInfo.GetByTwoVariable(rqualId, star);
 
                 // Uses the second '|'-separated field of the first resolve entry; it throws if
                 // that entry has no '|'.

@@ -79,11 +79,11 @@ public class UILittleDragonCfg {
                 temp_num.max_value = temp_stage.max_status;
                 // The cast truncates, so min_value 0.4 gives "60%". Only a min stored as exactly
                 // float.Epsilon switches the text to use max_value.
-                int num = (int)((1f - temp_num.min_value) * 100);
+                int percent = (int)((1f - temp_num.min_value) * 100);
                 if (temp_num.min_value == float.Epsilon) {
-                    num = (int)((1f - temp_num.max_value) * 100);
+                    percent = (int)((1f - temp_num.max_value) * 100);
                 }
-                temp_num.dps_text = string.Format("{0}%", num);
+                temp_num.dps_text = string.Format("{0}%", percent);
                 // One display entry is appended per Percent stage, in file order.
                 UILittleDragonManager.Instance.fight_num_displays.Add(temp_num);
             } else if (temp_stage.type == LittleDragonStageCfgData.Type.Second) {
