@@ -31,7 +31,7 @@ namespace PackTool
 			Data data = pparams[0] as Data;
 			int index = (int)pparams[1];
 			// The Animation is taken from the ParamData component rather than from mComponent.
-			Animation animation = (object)data.mParamData.component as Animation;
+			Animation animation = data.mParamData.component as Animation;
 			AnimationClip[] _clips = (AnimationClip[])(((object[])(data.param) )[1]);
 			_clips[index] = clip;
 			// mTotal equal to 1 is taken to mean this is the last outstanding load. Only then are

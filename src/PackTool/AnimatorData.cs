@@ -21,7 +21,7 @@ namespace PackTool
 		private static void OnLoadEnd(RuntimeAnimatorController rac,object p)
 		{
 			Data data = (Data)p;
-			Animator animator = (object)data.mComponent as Animator;
+			Animator animator = data.mComponent as Animator;
 			// The controller is assigned even when it is null.
 			animator.runtimeAnimatorController = rac;
 			data.OnEnd();

@@ -20,7 +20,7 @@ namespace PackTool
 		private static void LoadAudioClipEnd(AudioClip clip, object p)
 		{
 			Data data = p as Data;
-			AudioSource audioSource = (object)data.mComponent as AudioSource;
+			AudioSource audioSource = data.mComponent as AudioSource;
 			// The clip is assigned even when it is null.
 			audioSource.clip = clip;
 			data.OnEnd();

@@ -20,7 +20,7 @@ namespace PackTool
 		private static void LoadMeshEnd(Mesh mesh, object p)
 		{
 			Data data = p as Data;
-			MeshCollider collider = (object)data.mComponent as MeshCollider;
+			MeshCollider collider = data.mComponent as MeshCollider;
 			// sharedMesh receives the loaded mesh as it is, without making a copy.
 			collider.sharedMesh = mesh;
 			data.OnEnd();

@@ -20,7 +20,7 @@ namespace PackTool
 		private static void LoadMeshEnd(Mesh mesh, object p)
 		{
 			Data data = p as Data;
-			MeshFilter mf = (object)data.mComponent as MeshFilter;
+			MeshFilter mf = data.mComponent as MeshFilter;
 			// The mesh is set through sharedMesh so that no per-instance copy is created.
 			mf.sharedMesh = mesh;
 			data.OnEnd();

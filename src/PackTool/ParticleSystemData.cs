@@ -13,7 +13,7 @@ namespace PackTool
 		{
 			// The load is redirected to the system's Renderer, so the material list is applied
 			// there by RendererData.
-			ParticleSystem ps = (object)pd.component as ParticleSystem;
+			ParticleSystem ps = pd.component as ParticleSystem;
 			pd.component = ps.GetComponent<Renderer> ();
 			return base.LoadResources (pd, reader);
 		}

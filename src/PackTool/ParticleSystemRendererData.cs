@@ -28,7 +28,7 @@ namespace PackTool
 			Data data = pparams[0] as Data;
 			int index = (int)pparams[1];
 			int addindex = (int)pparams[2];
-			ParticleSystemRenderer rd = (object)data.mComponent as ParticleSystemRenderer;
+			ParticleSystemRenderer rd = data.mComponent as ParticleSystemRenderer;
 			Material[] mats;
 			switch (addindex) {
 			case 0:
@@ -50,7 +50,7 @@ namespace PackTool
 			object[] pparams = p as object[];
 			Data data = pparams [0] as Data;
 			int index = (int)pparams [1];
-			ParticleSystemRenderer rd = (object)data.mComponent as ParticleSystemRenderer;
+			ParticleSystemRenderer rd = data.mComponent as ParticleSystemRenderer;
 			switch (index) {
 			case 1:
 				// The mesh is only assigned for index 1, which matches the call in LoadResources.

@@ -21,7 +21,7 @@ namespace PackTool
 		public static void LoadMaterialEnd (Material mat, object p)
 		{
 			Data data = p as Data;
-			Projector projector = (object)data.mComponent as Projector;
+			Projector projector = data.mComponent as Projector;
 			// The material is assigned even when it is null.
 			projector.material = mat;
 			data.OnEnd ();

@@ -32,7 +32,7 @@ namespace PackTool
 			Data data = pparams[0] as Data;
 			int index = (int)pparams[1];
 			int addindex = (int)pparams[2];
-			Renderer rd = (object)data.mComponent as Renderer;
+			Renderer rd = data.mComponent as Renderer;
 			Material[] mats = data.param as Material[];
 			mats[index] = mat;
 			// mTotal equal to 1 is taken to mean this is the final outstanding load, so the whole

@@ -24,7 +24,7 @@ namespace PackTool
 			object[] pparams = (object[])p;
 			Data data = (Data)pparams[0];
 			int index = (int)pparams[1];
-			SkinnedMeshRenderer rd = (object)data.mComponent as SkinnedMeshRenderer;
+			SkinnedMeshRenderer rd = data.mComponent as SkinnedMeshRenderer;
 			// This is a read, modify and write-back of a returned array. The index must be below
 			// the current material count or the assignment throws.
 			Material[] mats = rd.sharedMaterials;
@@ -36,7 +36,7 @@ namespace PackTool
 		public static void LoadMeshEnd(Mesh mesh, object p)
 		{
 			Data data = (Data)p;
-			SkinnedMeshRenderer smr = (object)data.mComponent as SkinnedMeshRenderer;
+			SkinnedMeshRenderer smr = data.mComponent as SkinnedMeshRenderer;
 			// The mesh is assigned even when it is null.
 			smr.sharedMesh = mesh;
 			data.OnEnd ();
