@@ -125,7 +125,7 @@ public class UIPanelSkipDepthControl
             // The soul panel receives the remembered item id followed by a " showcompose" suffix
             // in one string.
             string str = nowItemId + " showcompose";
-            MainThread.instance.nguiManager.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SOUL_INFORMATION), (object)str, true);
+            MainThread.instance.nguiManager.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_SOUL_INFORMATION), str, true);
         }
         else if (way.panelType == ItemGetWay.WayStruct.PanelType.SoulTurn)
         {

@@ -108,7 +108,7 @@ public class UIPanelSummonerHallNewTwo : UIPanelBase
         {
             for (int i = 0; i < m_listRank.Count; i++)
             {
-                EndlessSVItemNew item = (EndlessSVItemNew)m_listRank[i].GetComponent<EndlessSVItemNew>();
+                EndlessSVItemNew item = m_listRank[i].GetComponent<EndlessSVItemNew>();
                 if (item.roleid == m_roleId)
                 {
                     item.ShowHeroDes(true);

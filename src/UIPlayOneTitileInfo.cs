@@ -89,7 +89,7 @@ public class UIPlayOneTitileInfo : MonoBehaviour
         {
             case 1:
                 // COMMAND_TITILE_USE equals 2, which is sent as the type that unequips.
-                m_main.m_titleAgent.SendTitleUseOrNo(m_data.titleId,(int)MODULES_TITLENAME.COMMAND_TITILE_USE);
+                m_main.m_titleAgent.SendTitleUseOrNo(m_data.titleId,MODULES_TITLENAME.COMMAND_TITILE_USE);
                 break;
             // Usable titles request equip (1); locked titles ignore clicks.
             case 2:

@@ -86,7 +86,7 @@ public class UIPlotHeadItem : MonoBehaviour
         }
         if (tempID == "-2")
         {
-            tempID = ((BaseRole)(MainThread.instance.roleManager.battlePlayer)).prototype.id;
+            tempID = MainThread.instance.roleManager.battlePlayer.prototype.id;
         }
         nameLab.text = "[66ceff]" + nameStr;
         m_nameStr = nameStr;

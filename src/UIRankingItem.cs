@@ -54,7 +54,7 @@ public class UIRankingItem : MonoBehaviour
         displayRoleView = callback;
         Transform transform = this.transform;
 
-        m_itemButton = (UIButton)transform.GetComponent<UIButton>();
+        m_itemButton = transform.GetComponent<UIButton>();
         if(m_itemButton != null)
         {
             // Tapping the row only selects it; tapping a hero icon also requests player details.
@@ -64,11 +64,11 @@ public class UIRankingItem : MonoBehaviour
         //Num
         Transform numTfm = transform.Find("num");
         m_numObj = numTfm.gameObject;
-        m_num = (UILabel)numTfm.GetComponent<UILabel>();
+        m_num = numTfm.GetComponent<UILabel>();
 
         //Name
         numTfm = transform.Find("name");
-        m_name = (UILabel)numTfm.GetComponent<UILabel>();
+        m_name = numTfm.GetComponent<UILabel>();
         // Name width is forced here, overriding whatever the prefab sets.
         m_name.width = 240;
         // The prefab's name colour is kept so rows reused for other players can be restored after
@@ -77,21 +77,21 @@ public class UIRankingItem : MonoBehaviour
 
         //ArenaTexture
         numTfm = transform.Find("label");
-        m_labelValue = (UILabel)numTfm.GetComponent<UILabel>();
+        m_labelValue = numTfm.GetComponent<UILabel>();
 
         numTfm = transform.Find("duan");
-        m_arenaTexture = (UISprite)numTfm.GetComponent<UISprite>();
+        m_arenaTexture = numTfm.GetComponent<UISprite>();
 
         //ProwerLabel
         numTfm = transform.Find("prower");
-        m_prowerLabel = (UILabel)numTfm.GetComponent<UILabel>();
+        m_prowerLabel = numTfm.GetComponent<UILabel>();
 
         //UnionCountLabel
         numTfm = transform.Find("count");
         m_countLabel = null;
         if(numTfm != null)
         {
-            m_countLabel = (UILabel)numTfm.GetComponent<UILabel>();
+            m_countLabel = numTfm.GetComponent<UILabel>();
         }
 
         //NumIcon
@@ -105,7 +105,7 @@ public class UIRankingItem : MonoBehaviour
 
         //Rolestrs
         numTfm = transform.Find("role0");
-        UIButton roleBtn = (UIButton)numTfm.GetComponent<UIButton>();
+        UIButton roleBtn = numTfm.GetComponent<UIButton>();
 
         if (roleBtn != null)
         {
@@ -122,7 +122,7 @@ public class UIRankingItem : MonoBehaviour
         for (int i = 0; i < 3; i++)
         {
             numTfm = transform.Find("role" + i);
-            m_roleBtns[i] = (UIButton)numTfm.GetComponent<UIButton>();
+            m_roleBtns[i] = numTfm.GetComponent<UIButton>();
 
             if (m_roleBtns[i] != null)
             {
@@ -131,7 +131,7 @@ public class UIRankingItem : MonoBehaviour
             }
 
             numTfm = numTfm.Find("Texture");
-            m_roleIcons[i] = (UISprite)numTfm.GetComponent<UISprite>();
+            m_roleIcons[i] = numTfm.GetComponent<UISprite>();
             m_roleObjs[i] = numTfm.gameObject;
 
             // Hero icons start hidden and only appear once SetData gets icon ids.

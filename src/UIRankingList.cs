@@ -50,11 +50,11 @@ public class UIRankingList
         m_rankingTipsObj = numTfm.gameObject;
 
         numTfm = listObj.Find("Scrollview");
-        m_scrollView = (UIScrollView)numTfm.GetComponent<UIScrollView>();
+        m_scrollView = numTfm.GetComponent<UIScrollView>();
 
         numTfm = numTfm.Find("Grid");
         m_gridObj = numTfm;
-        m_itemsGrid = (UIGrid)numTfm.GetComponent<UIGrid>();
+        m_itemsGrid = numTfm.GetComponent<UIGrid>();
 
         numTfm = numTfm.Find("Item");
         m_rankingItemObj = numTfm.gameObject;

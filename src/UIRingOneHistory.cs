@@ -89,10 +89,10 @@ public class UIRingOneHistory : MonoBehaviour
     private string RetrunTimeStr(DateTime time)
     {
         TimeSpan timer = ServerTimeSynch.GetServerTime() - time;
-        int day =(int)(timer.Days);
-        int hour =(int)(timer.Hours);
-        int minite =(int) (timer.Minutes);
-        int second =(int)(timer.Seconds);
+        int day =timer.Days;
+        int hour =timer.Hours;
+        int minite =timer.Minutes;
+        int second =timer.Seconds;
         string dayStr = string.Empty;
         string hourStr = string.Empty;
         string miniteStr = string.Empty;

@@ -368,7 +368,7 @@ public class UIRoleMods : MonoBehaviour
             if (obj == null)
                 return;
 
-            mod = (GameObject)GameObject.Instantiate(obj);
+            mod = GameObject.Instantiate(obj);
             mod.SetActive(true);
             var ani = mod.transform.Find("model").GetComponent<Animation>();
             ani.enabled = true;

@@ -140,7 +140,7 @@ public class UIRoleView : MonoBehaviour
         // Incremented before the position is set, so the first instance sits at x = 500 * 2 =
         // 1000, the next at 1500.
         existCount++;
-        objTrueSelf = (GameObject)GameObject.Instantiate(prefabTrueSelf);
+        objTrueSelf = GameObject.Instantiate(prefabTrueSelf);
         // Each preview is placed far from the scene at y = 1000 and spread along X so several
         // previews' own cameras do not see each other's models.
         objTrueSelf.transform.localPosition = new Vector3((float)(500 * (existCount + 1)), 1000f, 0f);
@@ -179,7 +179,7 @@ public class UIRoleView : MonoBehaviour
             return;
         }
 
-        modleRoot = (GameObject)GameObject.Instantiate(obj);
+        modleRoot = GameObject.Instantiate(obj);
         modleRoot.transform.parent = objTrueSelf.transform.Find("offset");
 
         Vector3 scale = modleRoot.transform.localScale;

@@ -63,7 +63,7 @@ public class UISlaveDrawLong : MonoBehaviour
                 yield return 0;
             }
 
-            modleRoot = (GameObject)Instantiate(load_mod.asset);
+            modleRoot = Instantiate(load_mod.asset);
             // Drops the loader's reference once the instance exists; load_mod must not be used
             // after this.
             load_mod.SubRef();

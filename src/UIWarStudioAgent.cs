@@ -664,7 +664,7 @@ public class UIWarStudioAgent
     /// </summary>
     public void SendDifficultyBattleWin(int difficultyNum, int bossType)
     {
-        SummonerData summonerData = GameData.instance.summoner as SummonerData;
+        SummonerData summonerData = GameData.instance.summoner;
 
         summonerData.lvBeforeReward = (int)summonerData.level;
         // Level and exp are recorded before the reward arrives so the result screen can compare

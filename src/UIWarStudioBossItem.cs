@@ -758,13 +758,13 @@ public class UIWarStudioConfig
             itemData.bossType = (WarStudioBossType)bossTypeInt;
 
             // The first row for a type wins; later duplicates are logged and dropped.
-            if (warStudioConfig[(int)bossTypeInt] != null)
+            if (warStudioConfig[bossTypeInt] != null)
             {
                 Debuger.LogError("战争学院 BoosType 重复:" + (int)itemData.bossType);
                 continue;
             }
 
-            warStudioConfig[(int)bossTypeInt] = itemData;
+            warStudioConfig[bossTypeInt] = itemData;
 
             //item名
             itemData.bossItemTitle = _reader.getStr(yPos, xPos++);

@@ -55,7 +55,7 @@ public class missionNetMessage : Singleton<missionNetMessage> {
      */
 
     public void GetMissionDataByLogin(Packet packet) {
-        int code = (int)packet.jsonObj.getInt("code");
+        int code = packet.jsonObj.getInt("code");
         JSONObject jsonObjectField = packet.jsonObj.getJSONObject("content");
 
         // Any nonzero code leaves the agent's task lists untouched and only logs an error.
@@ -66,7 +66,7 @@ public class missionNetMessage : Singleton<missionNetMessage> {
             missionAgent.InitMainTask(mainTaskList);
 
             JSONArray dailyTaskList = jsonObjectField.getJSONArray("dailyTaskList");
-            int livelyNumDaily = (int)jsonObjectField.getInt("livelyNum");
+            int livelyNumDaily = jsonObjectField.getInt("livelyNum");
             JSONArray livelyRewListDaily = jsonObjectField.getJSONArray("livelyRewList");
             missionAgent.InitDailyTask(dailyTaskList, livelyNumDaily, livelyRewListDaily);
 
@@ -84,7 +84,7 @@ public class missionNetMessage : Singleton<missionNetMessage> {
 		 * -@ rewardId    奖励id
 		 */
     public void ReceiveRewardData(Packet packet) {
-        int code = (int)packet.jsonObj.getInt("code");
+        int code = packet.jsonObj.getInt("code");
         JSONObject jsonObjectField = packet.jsonObj.getJSONObject("content");
 
         if(code == 0) {
@@ -109,14 +109,14 @@ public class missionNetMessage : Singleton<missionNetMessage> {
 		 * -@ new       是否是新任务
 		 */
     public void ReceiveMissionUpdataData(Packet packet) {
-        int code = (int)packet.jsonObj.getInt("code");
+        int code = packet.jsonObj.getInt("code");
         JSONObject jsonObjectField = packet.jsonObj.getJSONObject("content");
 
         if(code == 0) {
             string taskId = jsonObjectField.getString("taskId");
-            int status = (int)jsonObjectField.getInt("status");
+            int status = jsonObjectField.getInt("status");
             bool isNew = jsonObjectField.getBoolean("new");
-            int progress = (int)jsonObjectField.getInt("progress");
+            int progress = jsonObjectField.getInt("progress");
 
             // status follows the -1 / 0 / 1 scheme described above, and isNew tells the agent
             // whether this is a task it has not yet listed.
@@ -126,7 +126,7 @@ public class missionNetMessage : Singleton<missionNetMessage> {
     }
 
     public void ReceiveDailyReward(Packet packet) {
-        int code = (int)packet.jsonObj.getInt("code");
+        int code = packet.jsonObj.getInt("code");
         JSONObject jsonObjectField = packet.jsonObj.getJSONObject("content");
 
         if(code == 0) {
@@ -144,7 +144,7 @@ public class missionNetMessage : Singleton<missionNetMessage> {
      * -@ tasksResult  刷新返回的任务数据
      */
     public void ReceiveDailyRefreshData(Packet packet) {
-        int code = (int)packet.jsonObj.getInt("code");
+        int code = packet.jsonObj.getInt("code");
         if(code == 0) {
             JSONObject jsonObjectField = packet.jsonObj.getJSONObject("content");
             bool isResult = jsonObjectField.getBoolean("isRef");
@@ -156,7 +156,7 @@ public class missionNetMessage : Singleton<missionNetMessage> {
                 missionAgent.InitMainTask(mainTaskList);
 
                 JSONArray dailyTaskList = tasksResult.getJSONArray("dailyTaskList");
-                int livelyNumDaily = (int)tasksResult.getInt("livelyNum");
+                int livelyNumDaily = tasksResult.getInt("livelyNum");
                 JSONArray livelyRewListDaily = tasksResult.getJSONArray("livelyRewList");
                 missionAgent.InitDailyTask(dailyTaskList, livelyNumDaily, livelyRewListDaily);
 
