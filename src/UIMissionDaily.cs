@@ -48,9 +48,9 @@ public class UIMissionDaily : MonoBehaviour
             }
             else
             {
-                float value1 = (dailyReward[i].transform.localPosition.x - jinduFirstPosition.localPosition.x) / progress.width;
-                float value2 = ((dailyReward[i - 1].transform.localPosition.x - jinduFirstPosition.localPosition.x) / progress.width) + verFillAmount;
-                fillAmountList[i] = value1 - value2;
+                float nodePos = (dailyReward[i].transform.localPosition.x - jinduFirstPosition.localPosition.x) / progress.width;
+                float prevNodeEnd = ((dailyReward[i - 1].transform.localPosition.x - jinduFirstPosition.localPosition.x) / progress.width) + verFillAmount;
+                fillAmountList[i] = nodePos - prevNodeEnd;
             }
         }
     }
@@ -121,14 +121,14 @@ public class UIMissionDaily : MonoBehaviour
             missionDailyDataList[k].gameObject.SetActive(false);
         }
 
-        int i1 = 0;
+        int nodeIndex = 0;
         // Milestone order follows the dictionary's enumeration order. The bar math assumes
         // thresholds ascend.
         foreach (KeyValuePair<float, DailyConfig> data in UIMissionConfigLoad.dailyConfigDic)
         {
-            dailyReward[i1].Init(data.Value.liveNum, data.Value.rewardId);
-            nodeNum[i1] = data.Key;
-            i1++;
+            dailyReward[nodeIndex].Init(data.Value.liveNum, data.Value.rewardId);
+            nodeNum[nodeIndex] = data.Key;
+            nodeIndex++;
         }
         for (int i = 0; i < nodeNum.Length; i++)
         {

@@ -87,8 +87,8 @@ public class UIMsgSendSpaceTime : MonoBehaviour
 			}
 			else
 			{
-				GameObject gameObject2 = new GameObject("UIPromptTime");
-				UIMsgSendSpaceTime.instance_g1 = gameObject2.AddComponent<UIMsgSendSpaceTime>();
+				GameObject gameObject = new GameObject("UIPromptTime");
+				UIMsgSendSpaceTime.instance_g1 = gameObject.AddComponent<UIMsgSendSpaceTime>();
 				result = UIMsgSendSpaceTime.instance_g1;
 			}
 			break;
@@ -99,8 +99,8 @@ public class UIMsgSendSpaceTime : MonoBehaviour
 			}
 			else
 			{
-				GameObject gameObject3 = new GameObject("UIPromptTime");
-				UIMsgSendSpaceTime.instance_g2 = gameObject3.AddComponent<UIMsgSendSpaceTime>();
+				GameObject gameObject = new GameObject("UIPromptTime");
+				UIMsgSendSpaceTime.instance_g2 = gameObject.AddComponent<UIMsgSendSpaceTime>();
 				result = UIMsgSendSpaceTime.instance_g2;
 			}
 			break;

@@ -32,8 +32,8 @@ public class UIRewardRemind : MonoBehaviour
 	{
 		if (!this.isDisAppear)
 		{
-			UIPanel component = this.tishi.GetComponent<UIPanel>();
-			component.alpha += this.alphaAppearSpeed * Time.deltaTime;
+			UIPanel tishiPanel = this.tishi.GetComponent<UIPanel>();
+			tishiPanel.alpha += this.alphaAppearSpeed * Time.deltaTime;
 			if (this.tishi.GetComponent<UIPanel>().alpha == 1f)
 			{
 				this.isMove = true;
@@ -43,8 +43,8 @@ public class UIRewardRemind : MonoBehaviour
 		{
 			this.isDisAppear = true;
 			base.transform.localPosition = Vector3.MoveTowards(base.transform.localPosition, this.nowTargetPosition, this.moveUpSpeed * Time.deltaTime);
-			UIPanel component2 = this.tishi.GetComponent<UIPanel>();
-			component2.alpha -= this.alphaDisappearSpeed * Time.deltaTime;
+			UIPanel tishiPanel = this.tishi.GetComponent<UIPanel>();
+			tishiPanel.alpha -= this.alphaDisappearSpeed * Time.deltaTime;
 			// Reaching the midpoint releases the next remind (main city only) and retargets the
 			// move to the final position.
 			if (base.transform.localPosition == this.canNextPosition)
@@ -74,18 +74,18 @@ public class UIRewardRemind : MonoBehaviour
 		if (remindData.textType == UIRewardRemindManager.RemindData.TextType.normal)
 		{
 			string itemId = remindData.itemId;
-			string text = remindData.num.ToString();
-			string text2 = MainThread.instance.itemManager.GetItemName(itemId, false);
-			string text3 = string.Empty;
+			string countText = remindData.num.ToString();
+			string itemName = MainThread.instance.itemManager.GetItemName(itemId, false);
+			string remindText = string.Empty;
 			if (itemId == "30000")
 			{
 				if (remindData.num == 0)
 				{
 					return;
 				}
-				text3 = StrUtil.GetStr("获得经验  {0}", new object[]
+				remindText = StrUtil.GetStr("获得经验  {0}", new object[]
 				{
-					text
+					countText
 				});
 			}
 			else if (itemId == "30001")
@@ -94,37 +94,37 @@ public class UIRewardRemind : MonoBehaviour
 				{
 					return;
 				}
-				text3 = StrUtil.GetStr("获得金币  {0}", new object[]
+				remindText = StrUtil.GetStr("获得金币  {0}", new object[]
 				{
-					text
+					countText
 				});
 			}
 			else
 			{
 				// Item names with a leading "[colour]" tag are converted to "#c" colour markup. An
-				// empty name would throw on text2[0].
-				if (text2[0] == '[')
+				// empty name would throw on itemName[0].
+				if (itemName[0] == '[')
 				{
-					int num = text2.IndexOf(']');
-					if (num != -1)
+					int tagEnd = itemName.IndexOf(']');
+					if (tagEnd != -1)
 					{
-						text2 = text2.Replace("[", string.Empty).Replace("]", string.Empty);
-						text2 = "#c" + text2;
+						itemName = itemName.Replace("[", string.Empty).Replace("]", string.Empty);
+						itemName = "#c" + itemName;
 					}
 				}
-				text3 = StrUtil.GetStr("获得道具  {0}  #W{1}", new object[]
+				remindText = StrUtil.GetStr("获得道具  {0}  #W{1}", new object[]
 				{
-					text2,
-					text
+					itemName,
+					countText
 				});
 			}
-			this.html.Append(text3);
+			this.html.Append(remindText);
 		}
 		else
 		{
-			string text4 = string.Empty;
-			text4 = remindData.customText;
-			this.html.Append(text4);
+			string customText = string.Empty;
+			customText = remindData.customText;
+			this.html.Append(customText);
 		}
 		if (!base.gameObject.activeSelf)
 		{

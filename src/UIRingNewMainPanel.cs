@@ -43,14 +43,14 @@ public class UIRingNewMainPanel : UIPanelBase
     {
         // Rule entry 3 is formatted with one line per reward range.
         RulesDesData ruleInfo = RulesDesData.GetRuleInfo(3.ToString());
-        string[] array = new string[RingNewConfig.m_ringRewardList.Count];
+        string[] rewardLines = new string[RingNewConfig.m_ringRewardList.Count];
         for (int i = 0; i < RingNewConfig.m_ringRewardList.Count; i++)
         {
             RingNewReward ringNewReward = RingNewConfig.m_ringRewardList[i];
-            array[i] = string.Format("#r    {0} {1}\n", UIHelper.LimitLength(this.GetRankRange(ringNewReward.m_dowmNum, ringNewReward.m_upNum), 120), UIHelper.GetSymbolTextByRewardId(ringNewReward.m_rewardId));
+            rewardLines[i] = string.Format("#r    {0} {1}\n", UIHelper.LimitLength(this.GetRankRange(ringNewReward.m_dowmNum, ringNewReward.m_upNum), 120), UIHelper.GetSymbolTextByRewardId(ringNewReward.m_rewardId));
         }
-        string text = string.Join(string.Empty, array);
-        UIPanelDescEx.Open(string.Empty, string.Format(ruleInfo.m_des, text));
+        string rewardText = string.Join(string.Empty, rewardLines);
+        UIPanelDescEx.Open(string.Empty, string.Format(ruleInfo.m_des, rewardText));
     }
 
     /// <summary>
@@ -204,18 +204,18 @@ public class UIRingNewMainPanel : UIPanelBase
         bool isOpenList = (bool)parms;
         if (isOpenList)
         {
-            int num = this.m_ringNewAgent.m_ringNewData.m_curSelectType;
+            int selectType = this.m_ringNewAgent.m_ringNewData.m_curSelectType;
             // 0 means nothing was selected yet, so type 1 and page 1 are used.
-            if (num == 0)
+            if (selectType == 0)
             {
-                num = 1;
+                selectType = 1;
             }
-            int num2 = this.m_ringNewAgent.m_ringNewData.m_curSelectPageNum;
-            if (num2 == 0)
+            int pageNum = this.m_ringNewAgent.m_ringNewData.m_curSelectPageNum;
+            if (pageNum == 0)
             {
-                num2 = 1;
+                pageNum = 1;
             }
-            this.m_ringNewAgent.SendGetPageRings(num, num2, true);
+            this.m_ringNewAgent.SendGetPageRings(selectType, pageNum, true);
         }
     }
 

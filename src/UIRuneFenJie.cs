@@ -104,18 +104,18 @@ public class UIRuneFenJie : UIPanelBase
             // count is not a number, are skipped.
             if (featureStrArray.Length == 2)
             {
-                int num = 0;
-                if (int.TryParse(featureStrArray[1], out num))
+                int count = 0;
+                if (int.TryParse(featureStrArray[1], out count))
                 {
                     if (UIRuneAgent.ReloveNum != 0)
                     {
 
                         // ReloveNum multiplies the shown count by how many runes were broken down,
                         // e.g. count 3 with ReloveNum 4 shows 12; at 0 the raw count is shown.
-                        int num2 = int.Parse(featureStrArray[1]) * UIRuneAgent.ReloveNum;
+                        int shownCount = int.Parse(featureStrArray[1]) * UIRuneAgent.ReloveNum;
                         // Entry i uses icon slot i, so m_rune_icon_list needs at least as many
                         // icons as the table has reward entries.
-                        m_rune_icon_list[i].Init(featureStrArray[0], num2.ToString(), false, ItemTipsType.ItemBigTips, false);
+                        m_rune_icon_list[i].Init(featureStrArray[0], shownCount.ToString(), false, ItemTipsType.ItemBigTips, false);
                         m_rune_icon_list[i].gameObject.SetActive(true);
                     }
                     else

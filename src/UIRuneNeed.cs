@@ -17,23 +17,23 @@ public class UIRuneNeed : MonoBehaviour
         dataArr=id.Split('|');
         m_item_icon.itemTipsType = default(ItemTipsType);
         m_item_icon.Init(dataArr[0], 0, false, false, default(ItemTipsType));
-        int num1=UIGetItemNum.GetitemNum(dataArr[0]);
-        int num2;
-        if (int.TryParse(dataArr[1], out num2))
+        int haveNum=UIGetItemNum.GetitemNum(dataArr[0]);
+        int needNum;
+        if (int.TryParse(dataArr[1], out needNum))
         {
-            string str1 = Money.GetGoldShow(num1, 1000000);
+            string haveStr = Money.GetGoldShow(haveNum, 1000000);
             //颜色处理
-            if (num1 < num2)
+            if (haveNum < needNum)
             {
-                leftStr="[fb3939]"+str1;
+                leftStr="[fb3939]"+haveStr;
             }
             else
             {
-                leftStr = "[ffffff]"+str1;
+                leftStr = "[ffffff]"+haveStr;
             }
-            string str2 = num2.ToString();
+            string needStr = needNum.ToString();
             //临时处理，防止fb,双层颜色问题
-            m_value_lable.text = leftStr + "/" + str2;
+            m_value_lable.text = leftStr + "/" + needStr;
         }
     }
 }

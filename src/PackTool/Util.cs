@@ -358,29 +358,29 @@ namespace PackTool
                 actives.Add(value.GetInstanceID(), value);
             }
             List<string> missList = new List<string>();
-            UnityEngine.Object value1;
-            UnityEngine.Object value2;
+            UnityEngine.Object activeObj;
+            UnityEngine.Object listedObj;
             foreach (var line in instances)
             {
-                if (actives.TryGetValue(line.Key, out value1))
+                if (actives.TryGetValue(line.Key, out activeObj))
                 {
 
-                    if (objList.TryGetValue(line.Value, out value2))
+                    if (objList.TryGetValue(line.Value, out listedObj))
                     {
-                        if (value2 != value1)
+                        if (listedObj != activeObj)
                         {
                             Debuger.LogError("key:" + line.Value);
-                            Debuger.LogError("tmp:" + value2.name);
-                            Debuger.LogError("v:" + value1.name);
+                            Debuger.LogError("tmp:" + listedObj.name);
+                            Debuger.LogError("v:" + activeObj.name);
                         }
                         else
                         {
-                            objList[line.Value] = value1;
+                            objList[line.Value] = activeObj;
                         }
                     }
                     else
                     {
-                        objList.Add(line.Value, value1);
+                        objList.Add(line.Value, activeObj);
                     }
                 }
                 else
