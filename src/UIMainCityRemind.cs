@@ -50,18 +50,18 @@ public class UIMainCityRemind : MonoBehaviour
 	{
 		if (this.remindList.Count > 0 && this.isNextAppear)
 		{
-			bool flag = false;
+			bool reused = false;
 			for (int i = 0; i < this.rewardRemindList.Count; i++)
 			{
 				if (!this.rewardRemindList[i].gameObject.activeSelf)
 				{
 					this.rewardRemindList[i].InitData(this.remindList[0]);
-					flag = true;
+					reused = true;
 					this.remindList.RemoveAt(0);
 					break;
                 }
 			}
-			if (!flag && this.rewardRemind != null)
+			if (!reused && this.rewardRemind != null)
 			{
 				GameObject gameObject = NGUITools.AddChild(this.gameObject, this.rewardRemind.gameObject);
 				gameObject.transform.parent = base.transform;

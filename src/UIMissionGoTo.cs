@@ -31,8 +31,8 @@ public class UIMissionGoTo {
                 }               
                 break;
             case MissionConfig.EventType.FirstGoCheckpoint:
-                bool flag = OpenCheckpointMap(nowTaskData.value.id.ToString());
-                if (flag == false) state = flag;
+                bool opened = OpenCheckpointMap(nowTaskData.value.id.ToString());
+                if (opened == false) state = opened;
                 break;
             case MissionConfig.EventType.UnlockHero:
                 NGUIManager.instance.hallAgentNew.CheckOpen(null); // 点击打开英雄列表

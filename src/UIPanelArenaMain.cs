@@ -215,8 +215,8 @@ public class UIPanelArenaMain : UIPanelBase
 
         label_canChallengeCount.text = timeInfo.rankFightNum.ToString();
 
-        int num = timeInfo.ringNum;
-        label_canRingCount.text = num.ToString();
+        int ringNum = timeInfo.ringNum;
+        label_canRingCount.text = ringNum.ToString();
 
         label_canCross.text = timeInfo.crossCanFight.ToString();
     }
@@ -231,8 +231,8 @@ public class UIPanelArenaMain : UIPanelBase
         // Pass the arena level to the summoner agent so other screens see it.
         MainThread.instance.nguiManager.summonerAgent.SetArenaLevel(info.arenaLevel);
 
-        int num = minfo.ringNum;
-        label_canRingCount.text = num.ToString();
+        int ringNum = minfo.ringNum;
+        label_canRingCount.text = ringNum.ToString();
     }
 
     private void EnterRing()

@@ -28,12 +28,12 @@ public class UIFailMsgInfo
     public void ClickMsg()
     {
         int levelId;
-        bool flag = true;
+        bool useFailType = true;
         if (int.TryParse(MainThread.instance.roomManager.GetCurrentRoom().mMapLevelInfo.levelId, out levelId))
         {
-            flag = levelId > 3;
+            useFailType = levelId > 3;
         }
-        if (flag)
+        if (useFailType)
             MainThread.instance.nguiManager.levelAgent.m_failMsg = type;
         else
             MainThread.instance.nguiManager.levelAgent.m_failMsg = enFailMessage.min;

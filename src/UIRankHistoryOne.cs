@@ -110,10 +110,10 @@ public class UIRankHistoryOne:MonoBehaviour
             {
                 if(m_oneInfo.IsSuccess)
                 {
-                    // A winning attacker can keep the same rank (num 0). State 6 then shows no
+                    // A winning attacker can keep the same rank (rankGain 0). State 6 then shows no
                     // number. Old 10 and new 4 shows 6 in the up label.
-                    int num = m_oneInfo.oldRank - m_oneInfo.newRank;
-                    if (num == 0)
+                    int rankGain = m_oneInfo.oldRank - m_oneInfo.newRank;
+                    if (rankGain == 0)
                     {
                         m_nowEx.SetState(6, true);
                     }

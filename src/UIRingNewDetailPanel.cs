@@ -287,10 +287,10 @@ public class UIRingNewDetailPanel : UIPanelBase
                 if (this.m_optLabel.gameObject.activeInHierarchy)
                 {
                     // 10,000,000 ticks make one second, so 25.3 s shows as 25.
-                    long num = timeSpan.Ticks / 10000000L;
+                    long seconds = timeSpan.Ticks / 10000000L;
                     this.m_optLabel.text = StrUtil.GetStr("挑战({0})", new object[]
                     {
-                        num
+                        seconds
                     });
                 }
             }

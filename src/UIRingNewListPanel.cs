@@ -68,12 +68,12 @@ public class UIRingNewListPanel : UIPanelBase
     /// </summary>
     private void OnChangeLeftRing()
     {
-        int num = this.m_ringType + 1;
-        if (num > RingNewConfig.TypeCnt)
+        int ringType = this.m_ringType + 1;
+        if (ringType > RingNewConfig.TypeCnt)
         {
-            num = 1;
+            ringType = 1;
         }
-        this.m_ringNewAgent.SendGetPageRings(num, 1, true);
+        this.m_ringNewAgent.SendGetPageRings(ringType, 1, true);
     }
 
     /// <summary>
@@ -81,12 +81,12 @@ public class UIRingNewListPanel : UIPanelBase
     /// </summary>
     private void OnChangeRightRing()
     {
-        int num = this.m_ringType - 1;
-        if (num < 1)
+        int ringType = this.m_ringType - 1;
+        if (ringType < 1)
         {
-            num = RingNewConfig.TypeCnt;
+            ringType = RingNewConfig.TypeCnt;
         }
-        this.m_ringNewAgent.SendGetPageRings(num, 1, true);
+        this.m_ringNewAgent.SendGetPageRings(ringType, 1, true);
     }
 
     /// <summary>
@@ -186,16 +186,16 @@ public class UIRingNewListPanel : UIPanelBase
         // Same type: only moves the highlight to the selected page and keeps the page buttons.
         if (!hasChangeType)
         {
-            int num = this.m_ringNewAgent.m_ringNewData.m_curSelectPageNum;
+            int pageNum = this.m_ringNewAgent.m_ringNewData.m_curSelectPageNum;
             // The stored page is 1-based and ignored when out of range.
-            if (num >= 1 && num <= typePageCount)
+            if (pageNum >= 1 && pageNum <= typePageCount)
             {
                 if (this.m_curPageItem != null)
                 {
                     this.m_curPageItem.SetPageActive(false);
                 }
-                this.m_pageBtnList[num - 1].SetPageActive(true);
-                this.m_curPageItem = this.m_pageBtnList[num - 1];
+                this.m_pageBtnList[pageNum - 1].SetPageActive(true);
+                this.m_curPageItem = this.m_pageBtnList[pageNum - 1];
                 if (typePageCount > 10)
                 {
                     UIHelper.ScrollVisible(this.m_pageScrollView, this.m_curPageItem.GetComponent<UIWidget>(), false);

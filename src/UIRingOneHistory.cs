@@ -153,7 +153,7 @@ public class UIRingOneHistory : MonoBehaviour
 
     private void SetRewaed()
     {
-        // Resize the grid before filling it so GetItem(num) exists for every reward entry.
+        // Resize the grid before filling it so GetItem(rewardIndex) exists for every reward entry.
         m_reward.SetGroupItemCount(m_recordItem.m_rewardDic.Count);
         if (m_recordItem.m_rewardDic.Count == 0)
         {
@@ -164,12 +164,12 @@ public class UIRingOneHistory : MonoBehaviour
         {
             m_iconGo.SetActive(false);
         }
-        int num = 0;
+        int rewardIndex = 0;
         foreach (var item in m_recordItem.m_rewardDic)
         {
-           UIMissionRewardData data= m_reward.GetItem<UIMissionRewardData>(num);
+           UIMissionRewardData data= m_reward.GetItem<UIMissionRewardData>(rewardIndex);
            data.Init(item.Key, item.Value, true);
-           num++;
+           rewardIndex++;
         }
     }
     #endregion

@@ -31,10 +31,10 @@ namespace PackTool
             r.LoadStream(stream, ',',false,true);
             
             string str;
-            int num = r.getYCount();
+            int rowCount = r.getYCount();
             // Indexed by row, so blank rows leave null entries that the wait loop skips.
-            AsyncFile[] afs = new AsyncFile[num];
-            for (int i = 0; i < num; i++)
+            AsyncFile[] afs = new AsyncFile[rowCount];
+            for (int i = 0; i < rowCount; i++)
             {
                 str = r.getStr(i, 0);
                 if (string.IsNullOrEmpty(str))
@@ -42,7 +42,7 @@ namespace PackTool
                 afs[i] = ResourcesPack.PreLoadFile(str);
             }
             progress = 0.2f;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < rowCount; i++)
             {
                 if (afs[i] == null) continue;
                 
@@ -53,7 +53,7 @@ namespace PackTool
                 }
                 // Maps rows onto 0.2 to 1.0; e.g. with 4 rows, row index 2 gives 0.2 + 0.8 * 3 / 4
                 // = 0.8.
-                progress = 0.2f + 0.8f * (i + 1) / num;
+                progress = 0.2f + 0.8f * (i + 1) / rowCount;
             }
             progress = 1f;
             isDone = true;
