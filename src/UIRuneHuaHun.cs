@@ -148,12 +148,12 @@ public class UIRuneHuaHun : UIPanelBase
             string[] featureStrArray = info.m_resolve_item[i].Split('|');
             if (featureStrArray.Length == 2)
             {
-                int num = 0;
-                if (int.TryParse(featureStrArray[1], out num))
+                int count = 0;
+                if (int.TryParse(featureStrArray[1], out count))
                 {
                     // Only the count of the first valid "itemId|count" entry is returned, and 0
                     // when there is none.
-                    return num;
+                    return count;
                 }
             }
         }
@@ -221,9 +221,9 @@ public class UIRuneHuaHun : UIPanelBase
         foreach (var item in list)
         {
             int qulity = ItemQualityLoad.GetQualityIDByItemId(item);
-            int num = m_rune_data.RuneStar(item);
+            int star = m_rune_data.RuneStar(item);
             // Only unequipped 1-star runes that are not quality 13 can be broken down in bulk.
-            if (num == 1 && m_rune_data.IsEquip(item) == -1 && qulity != 13)
+            if (star == 1 && m_rune_data.IsEquip(item) == -1 && qulity != 13)
             {
                 m_all_id.Add(item);
             }
@@ -232,20 +232,20 @@ public class UIRuneHuaHun : UIPanelBase
         m_sum_num = m_all_id.Count;
         foreach (var id in m_all_id)
         {
-            int num = ItemQualityLoad.GetQualityIDByItemId(id);
+            int quality = ItemQualityLoad.GetQualityIDByItemId(id);
             // Qualities 10, 11 and 12 are the junior, middle and high tiers; any other quality is
             // counted in m_sum_num but in no tier.
-            if (num == 10)
+            if (quality == 10)
             {
                 m_junior_id.Add(id);
                 continue;
             }
-            else if (num == 11)
+            else if (quality == 11)
             {
                 m_middle_id.Add(id);
                 continue;
             }
-            else if (num == 12)
+            else if (quality == 12)
             {
                 m_high_id.Add(id);
                 continue;

@@ -29,7 +29,7 @@ public class UIServerPageArea : MonoBehaviour
         this.areaInfo = a;
         // Copies the list, so later changes to the region do not affect this build.
         List<UILogonAgent.ServerInfoEx> list = new List<UILogonAgent.ServerInfoEx>(this.areaInfo.serverInfos);
-        int num = -1;
+        int selIndex = -1;
         this.m_group.CheckInit();
         this.m_group.SetGroupItemCount(list.Count);
         for (int i = 0; i < list.Count; i++)
@@ -37,14 +37,14 @@ public class UIServerPageArea : MonoBehaviour
             UILogonAgent.ServerInfoEx s = list[i];
             this.m_group.GetItem<UIServerItem2>(i).UpdateItem(s);
             // Selects the first server; with an empty region nothing is selected.
-            if (num == -1)
+            if (selIndex == -1)
             {
-                num = i;
+                selIndex = i;
             }
         }
-        if (num != -1)
+        if (selIndex != -1)
         {
-            this.m_group.SetSel(num, true);
+            this.m_group.SetSel(selIndex, true);
         }
         this.m_grid.Reposition();
         this.m_scrollView.ResetPosition();

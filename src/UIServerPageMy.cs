@@ -40,7 +40,7 @@ public class UIServerPageMy : MonoBehaviour
         }
         this.m_group.CheckInit();
         this.m_group.SetGroupItemCount(1 + list.Count);
-        int num = -1;
+        int selIndex = -1;
         UIServerItem1 item = this.m_group.GetItem<UIServerItem1>(0);
         if (logonAgent.lastServerInfo == null)
         {
@@ -52,20 +52,20 @@ public class UIServerPageMy : MonoBehaviour
         {
             item.gameObject.SetActive(true);
             item.UpdateItem(logonAgent.lastServerInfo);
-            num = 0;
+            selIndex = 0;
         }
         for (int i = 0; i < list.Count; i++)
         {
             UILogonAgent.RoleServerInfo r = list[i];
             this.m_group.GetItem<UIServerItem1>(1 + i).UpdateItem(r);
-            if (num == -1)
+            if (selIndex == -1)
             {
-                num = 1 + i;
+                selIndex = 1 + i;
             }
         }
-        if (num != -1)
+        if (selIndex != -1)
         {
-            this.m_group.SetSel(num, true);
+            this.m_group.SetSel(selIndex, true);
         }
         this.m_grid.Reposition();
         this.m_scrollView.ResetPosition();

@@ -26,23 +26,23 @@ public class UIServerPageTuijian : MonoBehaviour
     {
         // Copies the recommended list so that changes during the build do not affect the loop.
         List<UILogonAgent.ServerInfoEx> list = new List<UILogonAgent.ServerInfoEx>(MainThread.instance.nguiManager.logonAgent.tuijianServerInfos);
-        int num = -1;
+        int selIndex = -1;
         this.m_group.CheckInit();
         this.m_group.SetGroupItemCount(list.Count);
         for (int i = 0; i < list.Count; i++)
         {
             UILogonAgent.ServerInfoEx s = list[i];
             this.m_group.GetItem<UIServerItem2>(i).UpdateItem(s);
-            if (num == -1)
+            if (selIndex == -1)
             {
-                num = i;
+                selIndex = i;
             }
         }
         // With no recommended servers nothing is selected, and entering shows the "choose a
         // server" hint.
-        if (num != -1)
+        if (selIndex != -1)
         {
-            this.m_group.SetSel(num, true);
+            this.m_group.SetSel(selIndex, true);
         }
         this.m_grid.Reposition();
         this.m_scrollView.ResetPosition();

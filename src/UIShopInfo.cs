@@ -76,8 +76,8 @@ public class UIShopInfo : UIPanelBase
             // Tab index: 0 recharge, 1 gifts, 2 items; null also opens items.
             if (parms is int)
             {
-                int num = (int)parms;
-                switch (num)
+                int tabIndex = (int)parms;
+                switch (tabIndex)
                 {
                     case 0:
                         ToRechargeData();
@@ -94,8 +94,8 @@ public class UIShopInfo : UIPanelBase
             }
             else if (parms is string && !"openVip".Equals(parms))
             {
-                string num = (string)parms;
-                switch (num)
+                string tabIndex = (string)parms;
+                switch (tabIndex)
                 {
                     case "0":
                         ToRechargeData();

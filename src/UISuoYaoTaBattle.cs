@@ -72,8 +72,8 @@ public class UISuoYaoTaBattle : UIPanelBase {
         // The gauge fraction picks one of the soul effect levels, e.g. 0.45 * 5 truncates to 2 and
         // 1.0 gives 5, so m_soulFxs needs six entries for a full gauge to show one. This line
         // reads agent outside the null check above.
-        int num = (int) (agent.SoulPrecent * 5);
-        SetSoulFxLevel(num);
+        int fxLevel = (int) (agent.SoulPrecent * 5);
+        SetSoulFxLevel(fxLevel);
     }
 
     /// <summary>

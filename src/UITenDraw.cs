@@ -209,7 +209,7 @@ public class UITenDraw : MonoBehaviour
 
         if (showlistOhter.Count > 0 )
         {
-            string text = StrUtil.GetStr("抽取顶级宝藏一次，获得");
+            string hintText = StrUtil.GetStr("抽取顶级宝藏一次，获得");
             string symbol = "个";
 
             if (ComLanguage.instance.UseLanguage == ComLanguage.Language.EN)
@@ -219,10 +219,10 @@ public class UITenDraw : MonoBehaviour
             }
             foreach (UIPanelDraw.GetItem item in showlistOhter)
             {
-                text += item.count + symbol + MainThread.instance.itemManager.GetItemName(item.itemId, false);
+                hintText += item.count + symbol + MainThread.instance.itemManager.GetItemName(item.itemId, false);
             }
 
-            MainThread.instance.nguiManager.hintPanel.ShowHint(text, 0);
+            MainThread.instance.nguiManager.hintPanel.ShowHint(hintText, 0);
         }   
     }
 

@@ -27,11 +27,11 @@ public class UITweenExNum : UITweener
                 mLabel = GetComponent<UILabel>();
             if (mLabel == null)
                 return;
-            int num = Mathf.RoundToInt(mValue);
+            int rounded = Mathf.RoundToInt(mValue);
             if (string.IsNullOrEmpty(format))
-                mLabel.text = num.ToString();
+                mLabel.text = rounded.ToString();
             else
-                mLabel.text = string.Format(format, num);
+                mLabel.text = string.Format(format, rounded);
         }
     }
 

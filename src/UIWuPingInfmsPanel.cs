@@ -41,13 +41,13 @@ public class UIWuPingInfmsPanel : UIPanelBase
         {
             return;
         }
-        int num = UIGetItemNum.GetitemNum(nowItemId);
-        if (num <= 0)
+        int haveNum = UIGetItemNum.GetitemNum(nowItemId);
+        if (haveNum <= 0)
         {
             ClosePanel();
             return;
         }
-        itemIcon.Init(nowItemId, StrUtil.GetStr("现有:{0}件", num), false, ItemTipsType.ItemSmallTips, false);
+        itemIcon.Init(nowItemId, StrUtil.GetStr("现有:{0}件", haveNum), false, ItemTipsType.ItemSmallTips, false);
     }
 
     void OpenSell()
