@@ -157,7 +157,7 @@ namespace GameServer
 
         /// <summary>
         /// The replies: every static method of this assembly marked [Reply(cmd, module)], taking
-        /// (Connection, Packet). Each job's replies stand in a file of their own under Replies/.
+        /// (Connection, Packet). Each part of the game's replies stands in a file of its own under Replies/.
         /// </summary>
         static readonly Dictionary<long, MethodInfo> sReplies = FindReplies();
 

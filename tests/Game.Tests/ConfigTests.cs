@@ -26,7 +26,7 @@ public class ConfigTests
 
     /// <summary>
     /// A table that does not ship comes back as nothing, and its reader has no rows, so the
-    /// loaders of the tables no job reaches run on empty.
+    /// loaders of the tables nothing the player does reaches run on empty.
     /// </summary>
     [Fact]
     public void MissingTableReadsAsEmpty()

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The campaign and battle jobs (4, 5, 45-49), each from the main city as the player reaches a
+/// The campaign and battle, each from the main city as the player reaches a
 /// level: the missions icon, the Wolf Den task's Go, the world map and the level's select screen,
 /// against the servers' stand-in.
 /// </summary>
@@ -107,7 +107,7 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Jobs 4 and 49, two levels in one session: Forest Path, then Wolf Den (6 stamina each, paid on
+    /// Two levels in one session: Forest Path, then Wolf Den (6 stamina each, paid on
     /// entry), each loads its wave of three; the hero fights it on its own and wins. The server's
     /// answer (3 stars, the level's gold, exp and ore) shows on the score screen and is kept in the
     /// player's record, money, exp and bag; a card of the flip is won, and the flip leads back to
@@ -177,7 +177,7 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Jobs 45-48: the wolves chase the hero and bite; the skill bar's first slot throws the Wind
+    /// The wolves chase the hero and bite; the skill bar's first slot throws the Wind
     /// Blade, whose tip shows after the first cast (GuildSkill.csv) until a tap, and whose hit deals
     /// damage by the game's rules and sunders the wolf's armour (5 to 0); the hurt Wolf Leader's AI
     /// howls, which raises its attack by 10 for three seconds, and then it falls back.
@@ -210,7 +210,7 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Job 5: the battle HUD's auto-battle button tells when it opens; its leave button opens the
+    /// The battle HUD's auto-battle button tells when it opens; its leave button opens the
     /// pause menu, which stops the battle until continue; its joystick mode shows the move stick and
     /// the touch mode hides it again; leaving asks first (zhandou_3), and the answer ends the level
     /// as lost, back in the city with no record of it.
@@ -244,7 +244,7 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Job 4's loss: Night Hunt (60 stamina), chosen on the select screen, sends three night wolves
+    /// A level lost: Night Hunt (60 stamina), chosen on the select screen, sends three night wolves
     /// the hero cannot beat; when it falls the fail screen shows two pieces of advice as
     /// FailMessage.csv names them (the souls the hero can link, then skills), and the skills advice leads back to the city, to the hero's skill tab, with
     /// no record of the level. The 40 stamina left can't pay Night Hunt again (energy_7), and
@@ -283,7 +283,7 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Job 5's ring fight: the arena icon, the hub's ring match, the first grade's rings, Bryn's
+    /// The ring fight: the arena icon, the hub's ring match, the first grade's rings, Bryn's
     /// ring 2 and its challenge (one of the three fights left) show both teams on the versus
     /// screen, then the ring level, where the hero beats Bryn's Swordsman; the score screen shows
     /// the 5 medals the server gave with the ring, and its tap leads back to the city.
@@ -330,7 +330,7 @@ public class JobsBattleTests
     }
 
     /// <summary>
-    /// Job 5's arena fight: the hub's ladder lists Dorn (place 4) to challenge; the versus screen
+    /// The arena fight: the hub's ladder lists Dorn (place 4) to challenge; the versus screen
     /// leads to the arena level with its own HUD (game_ArenaNew), where the hero beats Dorn; the
     /// score screen shows the win's honour the server gave, its data button the heroes' damage
     /// (UIOverPanel), and its tap leads back to the city.

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The city jobs and the way back to the login panel, each from the main city as the player
+/// The city and the way back to the login panel, each from the main city as the player
 /// reaches it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -58,7 +58,7 @@ public class JobsCityTests
     }
 
     /// <summary>
-    /// Job 1: the settings' logout (avatar, settings) goes back to the login panel offering the
+    /// The settings' logout (avatar, settings) goes back to the login panel offering the
     /// server of the player's role; its agreement link pages through UserAgre.csv; its server
     /// button lists the login centre's servers, and the second recommended one chosen is the one
     /// the login panel enters: the main city opens again on that server.
@@ -102,7 +102,7 @@ public class JobsCityTests
     }
 
     /// <summary>
-    /// Job 3: the player's hero stands on the city's born point and the other players in the city
+    /// The player's hero stands on the city's born point and the other players in the city
     /// walk in; gold + opens the shop's items and diamond + its recharge goods, as the stand-in
     /// lists them; a world message sent from the chat shows on the city's chat line.
     /// </summary>

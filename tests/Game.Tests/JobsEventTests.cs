@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The event jobs (34-39, 42), each from the main city as the player reaches it, against the servers'
+/// The events, each from the main city as the player reaches it, against the servers'
 /// stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -17,7 +17,7 @@ public class JobsEventTests
     }
 
     /// <summary>
-    /// Job 39: the OfflineRecovery icon opens the panel, which lists the times left (3 of type 1,
+    /// The OfflineRecovery icon opens the panel, which lists the times left (3 of type 1,
     /// 2 of type 2 in player.json) priced from OutReturnProcess.csv. A row's gold claim of type 1
     /// costs its 3000 gold and brings the three times' 15 potions (the reward popup shows them);
     /// claim-all in diamonds then takes type 2 for 20 diamonds; claim-all once more has nothing
@@ -63,7 +63,7 @@ public class JobsEventTests
     }
 
     /// <summary>
-    /// Job 42: the events hub's share tab lists the share tasks (ShareTask.csv, player.json's
+    /// The events hub's share tab lists the share tasks (ShareTask.csv, player.json's
     /// shareTasks: two to share, one not reached). Sharing the first through the share panel's
     /// Facebook button reports it done (18 of 46) and its reward is then claimed into the bag; the
     /// second likewise through WeChat; the unreached one says it can't be had yet.
@@ -105,7 +105,7 @@ public class JobsEventTests
     }
 
     /// <summary>
-    /// Job 38: the login's pushes show the ChunJieLinkBag and SpringDrag icons. The festival opens on
+    /// The login's pushes show the ChunJieLinkBag and SpringDrag icons. The festival opens on
     /// its first stage, whose reward waits for its tasks and whose next stage is locked (both say
     /// so): the finished task pays its Spring word, the unfinished one (1 of 3 done) is finished for
     /// 20 diamonds and pays; the stage's reward (two Fortune words) opens the second stage. The word exchange then takes one of each word for its
@@ -171,7 +171,7 @@ public class JobsEventTests
     }
 
     /// <summary>
-    /// Job 37: a sweep (from the Wolf Den task's Go, on the three-star Forest Path) meets the goblin merchant and the
+    /// A sweep (from the Wolf Den task's Go, on the three-star Forest Path) meets the goblin merchant and the
     /// vault guard; when its rewards are closed, the encounter tips show one after the other. The
     /// adventure icon then opens the guard's coffer (its gold and time left), whose guard is fought
     /// in its level for the gold its lost HP drops, paid and shown on the score screen (the coffer

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The guild jobs (guild, guild war, team dungeon), each from the main city as the player reaches
+/// The guild, guild war and team dungeon, each from the main city as the player reaches
 /// it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -64,7 +64,7 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 29: without a guild the icon opens the guild list, its first page and the next one
+    /// Without a guild the icon opens the guild list, its first page and the next one
     /// (union:rankLimit 2); a guild above the player's level refuses the application; a search
     /// by ID finds its guild; a new guild costs its diamonds and opens the guild's screen, where a
     /// gold donation (once a day; the VIP one refused below its VIP level) gives contribution that
@@ -154,7 +154,7 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 29, the leader's part: the applications to the new guild, one agreed and one ignored;
+    /// The guild, the leader's part: the applications to the new guild, one agreed and one ignored;
     /// its notice and who may join set; the member who joined made a manager, then put out of the
     /// guild; tomorrow's boss chosen (the one above the guild's level refused), which is today's
     /// once the servers' clock passes 04:00 (before the boss's hours, its challenge not open yet);
@@ -273,7 +273,7 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 31: the team dungeon's icon opens, through the war studio, the dungeons (the one above
+    /// The team dungeon's icon opens, through the war studio, the dungeons (the one above
     /// the player's level locked), the teams published on the team channel and the attempts left.
     /// Creating without a dungeon chosen, or joining a full team, is refused; a team with room is
     /// joined and left; a team led by the player and started (not full, so it asks) goes into its
@@ -370,7 +370,7 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 29, the guild boss: in a guild open to all, joined, the impeachment of its leader,
+    /// The guild boss: in a guild open to all, joined, the impeachment of its leader,
     /// started by Bob, is agreed to (the votes 1/3, then 2/3). Before the boss's hours today's boss
     /// is not open; in them, with 30% of its life left, it is challenged from the guild's bosses:
     /// its level is entered and the boss killed; back in the city, with nothing left waiting for an
@@ -447,7 +447,7 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 30: a guild open to all is joined from the list, and its screen's guild war opens the
+    /// A guild open to all is joined from the list, and its screen's guild war opens the
     /// war's map before the battle: the guild against the one it meets, its strongholds with their
     /// teams. A stronghold shows its teams; adding one without a hero is refused; a hero chosen
     /// makes the player's team, which the stronghold and the map then count, and which is edited
@@ -538,7 +538,7 @@ public class JobsGuildTests
     }
 
     /// <summary>
-    /// Job 30, the leader's part: a guild founded before the week's battle is matched for it
+    /// The guild war, the leader's part: a guild founded before the week's battle is matched for it
     /// against the guild that had no opponent (the Owls). On the war's map its leader sets the
     /// least fight of a team (100); in the battle he fires at an enemy stronghold, which the map
     /// then marks while the fire cools down.

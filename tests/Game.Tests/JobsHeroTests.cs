@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The hero and item jobs, each from the main city as the player reaches it, against the servers'
+/// The heroes and items, each from the main city as the player reaches it, against the servers'
 /// stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -16,7 +16,7 @@ public class JobsHeroTests
     }
 
     /// <summary>
-    /// Job 9: the ItemCompose icon opens the recipes (ItemCompose.csv: 3 iron ore make an iron
+    /// The ItemCompose icon opens the recipes (ItemCompose.csv: 3 iron ore make an iron
     /// ingot, 4 copper ore a copper ingot); the iron recipe picked and composed, the bag gives up
     /// the ore for the ingot and the result popup shows it. The copper recipe with 2 ore of 4 is
     /// refused with the stand-in's text; the copper ore's tips list where to get it, and the Forest
@@ -81,7 +81,7 @@ public class JobsHeroTests
     }
 
     /// <summary>
-    /// Job 11: the slave icon opens the soul atlas (SoulOdd.csv's three souls, with the cards
+    /// The slave icon opens the soul atlas (SoulOdd.csv's three souls, with the cards
     /// held). The Fire Soul's card opens its page (12 shards of 10): compose brings the card, and
     /// its dispose gives 5 crystals. The Water Soul's page (4 shards of 10) refuses to compose with
     /// its text. The fragment tab counts the shards; disposing all green and blue souls gives their

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The war studio's modes (jobs 32-36), each from the main city as the player reaches it, against
+/// The war studio's modes, each from the main city as the player reaches it, against
 /// the servers' stand-in, through the mode's level to its result.
 /// </summary>
 [Collection("EngineLoop")]
@@ -23,7 +23,7 @@ public class JobsModesTests
     }
 
     /// <summary>
-    /// Job 32: the warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
+    /// The warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
     /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
     /// costs diamonds and adds one, a refresh brings other opponents; each of the two robbed, the end
     /// of the fight gives the reward of robbing him if it is won and leads back to the city and the
@@ -128,7 +128,7 @@ public class JobsModesTests
     }
 
     /// <summary>
-    /// Job 34: the SuoYaoTa icon opens the war studio and the tower, which shows the floor reached
+    /// The SuoYaoTa icon opens the war studio and the tower, which shows the floor reached
     /// and today's fatigue (75 of 100) with the team; start enters the floor's level. The floor won
     /// fills the fatigue, so the tower's end shows the floor passed and leads back to the city.
     /// </summary>
@@ -160,7 +160,7 @@ public class JobsModesTests
     }
 
     /// <summary>
-    /// Job 36: the searchTreasure icon opens the hunt with one hunt left today (1/5) and its two
+    /// The searchTreasure icon opens the hunt with one hunt left today (1/5) and its two
     /// tasks, the one done first; claiming it shows its reward and puts it in the bag. While hunts
     /// are left the free refresh brings new tasks and the next one costs its diamonds; one of the
     /// tasks it brings is gone to: its level is won, and back in the city the hunt shows the task
@@ -253,7 +253,7 @@ public class JobsModesTests
     }
 
     /// <summary>
-    /// Job 33: the chaoShenZhiLu icon opens the war studio and the road's tiers, the first passed
+    /// The chaoShenZhiLu icon opens the war studio and the road's tiers, the first passed
     /// (selected, with its wave's rewards), the second open and the third locked. Starting the
     /// locked one and sweeping below the VIP level are refused; starting the second begins its run
     /// on the stand-in and enters its first wave's level; the wave won shows its reward, given into
@@ -301,7 +301,7 @@ public class JobsModesTests
     }
 
     /// <summary>
-    /// Job 35: the smallDragon icon opens the war studio and the dragon's entry with the team and
+    /// The smallDragon icon opens the war studio and the dragon's entry with the team and
     /// the fights left. The ranking lists the player's level band with his own place, and another
     /// band on its tab. A fight (below) with the dragon killed shows the player's new place, the
     /// first, and the damage done, and leaving leads back to the city. Opened again, the dragon

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The notice, story and shared-popup jobs (40-44), each from the main city as the player reaches
+/// The notices, story and shared popups, each from the main city as the player reaches
 /// it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -15,7 +15,7 @@ public class JobsNoticeTests
     }
 
     /// <summary>
-    /// Job 41: in the main city the servers push their running server notice and a game notice
+    /// In the main city the servers push their running server notice and a game notice
     /// (a table type whose item id the game names); the marquee scrolls the server notice first,
     /// right to left, then the game notice.
     /// </summary>
@@ -37,7 +37,7 @@ public class JobsNoticeTests
     }
 
     /// <summary>
-    /// Job 44: the ring match's rules button (main city arena icon, the hub's ring button) opens the
+    /// The ring match's rules button (main city arena icon, the hub's ring button) opens the
     /// rules dialog with the ring's rule text from RuleConfig.csv, its daily ranking rewards laid in
     /// as rich text, one line a rank range with the reward's icon and count; its close button closes it.
     /// </summary>

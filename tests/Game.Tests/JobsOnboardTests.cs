@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The onboarding of a new account (job 2) and the story's dialogues (job 40), as the player meets
+/// The onboarding of a new account and the story's dialogues, as the player meets
 /// them, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -16,9 +16,9 @@ public class JobsOnboardTests
     }
 
     /// <summary>
-    /// Job 2: a user id the stand-in has no player for signs in, fights the opening level (its head
+    /// A user id the stand-in has no player for signs in, fights the opening level (its head
     /// shows level 1 and hp 630/630) and creates the Archer, who stands in the city and, signed in
-    /// again, holds his first skill alone, at level 1. Job 40: the opening level's story, whose
+    /// again, holds his first skill alone, at level 1. The opening level's story, whose
     /// first line a tap goes on from; the first wolf down, the other howls (its sound and words),
     /// the pack gathers (the cutscene and its sound) and the hero answers, his line shown whole by a
     /// tap and ended by another.
@@ -115,7 +115,7 @@ public class JobsOnboardTests
     }
 
     /// <summary>
-    /// Job 40: the city's people (room/Zhucheng.xml) stand in the city. A tap on the elder starts
+    /// The city's people (room/Zhucheng.xml) stand in the city. A tap on the elder starts
     /// his talk, whose line shows and ends; a tap on the smith shows his line with the way to his
     /// work, which opens the equipment screen.
     /// </summary>

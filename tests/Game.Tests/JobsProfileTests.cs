@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The profile, other players and friends jobs (13-15), each from the main city as the player
+/// The profile, other players and friends, each from the main city as the player
 /// reaches it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -26,7 +26,7 @@ public class JobsProfileTests
     }
 
     /// <summary>
-    /// Job 13: the avatar opens the summoner card of the player the stand-in logged in. A name
+    /// The avatar opens the summoner card of the player the stand-in logged in. A name
     /// another player has is refused with its text; a new one, paid in gold, shows on the card. A
     /// head of the head table is taken. The card's title button lists the two titles, and the
     /// usable one is worn. An unknown gift code shows the game's text; a known one puts its items
@@ -170,7 +170,7 @@ public class JobsProfileTests
     }
 
     /// <summary>
-    /// Job 14: a friend's row, its check window and the info button show the other player's card
+    /// A friend's row, its check window and the info button show the other player's card
     /// as the server sends it: name, level and his heroes. From Alice's card she is removed as a
     /// friend; a second tap of the button is caught with its text. The brawl's show buttons show
     /// two opponents' cards, and a cross-server rival's look button his; the lineup button
@@ -268,7 +268,7 @@ public class JobsProfileTests
     }
 
     /// <summary>
-    /// Job 15: the social icon lists the two friends, the online one first. Bob gets the day's
+    /// The social icon lists the two friends, the online one first. Bob gets the day's
     /// gift; with nobody left, the one-key gift is caught with its text. The gift tab lists the
     /// two gifts sent; taking one brings its reward's stamina (reward.csv's friendGift: 2) and
     /// leaves 19 of the day's 20. The find tab recommends the two players who are no friends, and

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Stamina and the PvP jobs, each from the main city as the player reaches it, against the servers'
+/// Stamina and PvP, each from the main city as the player reaches it, against the servers'
 /// stand-in.
 /// </summary>
 [Collection("EngineLoop")]

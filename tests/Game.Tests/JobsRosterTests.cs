@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The hero roster, hero development, forge and rune jobs, each from the main city as the player
+/// The hero roster, hero development, forge and runes, each from the main city as the player
 /// reaches it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -297,7 +297,7 @@ public class JobsRosterTests
     }
 
     /// <summary>
-    /// Job 10: the rune icon opens the runes (three held, no hole open). The first hole is bought
+    /// The rune icon opens the runes (three held, no hole open). The first hole is bought
     /// (500 gold, FuWenOpenConfig.csv); the Rune of Might is set in it from its details and shows
     /// its effect (FuWenEffect.csv). Strengthened twice it pays 3 then 5 dust (FuWenQuaStar.csv) for
     /// star 3; a third time, 4 dust of 8, its check refuses with its text. The filter shows the rune

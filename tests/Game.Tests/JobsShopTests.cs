@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop and task jobs, each from the main city as the player reaches it, against the servers'
+/// The shops and tasks, each from the main city as the player reaches it, against the servers'
 /// stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -28,7 +28,7 @@ public class JobsShopTests
     }
 
     /// <summary>
-    /// Job 18: the mission icon opens the tasks: the finished main task shows its reward part and
+    /// The mission icon opens the tasks: the finished main task shows its reward part and
     /// a claim that pays it into the bag (the reward shows); the daily tab shows the day's points
     /// and the bar's five chests, the reached one opens into the bag (12,21), an unreached one only
     /// shows its rewards; the achievement tab lists its task ready to claim.
@@ -78,7 +78,7 @@ public class JobsShopTests
     }
 
     /// <summary>
-    /// Job 21: the Shop icon opens the goods; two stamina potions cost the next two gold prices
+    /// The Shop icon opens the goods; two stamina potions cost the next two gold prices
     /// (100 and 150) and come into the bag; exp books dearer than the player's diamonds are refused
     /// with the shop's recharge prompt. The recharge row's tap orders the diamonds (1,16) and hands
     /// the order to the payment SDK; nothing in the game checks the order, and the billing
@@ -127,7 +127,7 @@ public class JobsShopTests
     }
 
     /// <summary>
-    /// Job 22: arena, its ring, the ring's medal shop: two potions for 20 of the 30 medals, which
+    /// Arena, its ring, the ring's medal shop: two potions for 20 of the 30 medals, which
     /// the goods' exchanges left show; the ingot (25 medals) is refused for the medals, with the
     /// game's text. The ladder's honour shop: two potions for 40 of the 50 honour, the ingot (60)
     /// refused; a refresh pays the refresh token, then shows the diamonds' price. The cross-server

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The social jobs, each from the main city as the player reaches it, against the servers' stand-in.
+/// The social screens, each from the main city as the player reaches it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
 public class JobsSocialTests
@@ -37,7 +37,7 @@ public class JobsSocialTests
     }
 
     /// <summary>
-    /// Job 43: the social screen's help sprite opens the assistant, which greets the player and
+    /// The social screen's help sprite opens the assistant, which greets the player and
     /// lists the robot's hot questions. An empty question is caught with its text; a typed one, a
     /// tapped link of an answer and a tapped hot question each show in the player's bubble and get
     /// the robot's answer to them, and rating an answer reaches the robot. Customer service asks
@@ -89,7 +89,7 @@ public class JobsSocialTests
     }
 
     /// <summary>
-    /// Job 16: the Chat icon opens the world tab with another player's message. An empty message
+    /// The Chat icon opens the world tab with another player's message. An empty message
     /// is caught with its text. Her name opens her popup: she is blocked, her card shows, and the
     /// block list lists her until she is unblocked from it. An emoticon picked goes into the world
     /// message; the message sent comes back from the channel, clears the input and shows on the
@@ -188,7 +188,7 @@ public class JobsSocialTests
     }
 
     /// <summary>
-    /// Job 17: the Mail icon opens the mailbox on the newest gift mail and marks it read; taking
+    /// The Mail icon opens the mailbox on the newest gift mail and marks it read; taking
     /// its gift puts it in the bag and the game deletes the mail, then the next gift mail (two
     /// items) likewise; the notice left has no gift and no claim, and deleting it leaves the
     /// mailbox empty (its text shows).

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The draw, welfare and seven-day jobs (12, 19, 20), each from the main city as the player reaches
+/// The draw, welfare and seven-day event, each from the main city as the player reaches
 /// it, against the servers' stand-in.
 /// </summary>
 [Collection("EngineLoop")]
@@ -18,7 +18,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 20: the SevenDays icon, shown by the login's push, opens the panel, which asks for the
+    /// The SevenDays icon, shown by the login's push, opens the panel, which asks for the
     /// jobs: day 1 of sevenJob.csv lists its two tasks with their progress. Claiming the done one
     /// pays its reward into the bag; day 2 is not open yet (its text shows); the other task's
     /// go-to opens the map of its stages.
@@ -56,7 +56,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19, the follow page (hub tab 18): at its end its own tab hides and the hub goes to its
+    /// The events hub's follow page (hub tab 18): at its end its own tab hides and the hub goes to its
     /// first tab; the five-star tab stays.
     /// </summary>
     static void FollowPageEnds()
@@ -87,7 +87,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19: the operateActivities icon asks for the activities and opens the events hub on the
+    /// The operateActivities icon asks for the activities and opens the events hub on the
     /// first running event (the mystery gift), with the tabs of the running ones. The daily discount's cheap pack
     /// takes its diamonds and gives its items, and the dear one is checked against the diamonds
     /// held (the offer to recharge shows); the recharge total's reached milestone pays; the Master
@@ -279,7 +279,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19, the consume rows (hub tab 7): the investment plan bought in the hub (1000 diamonds)
+    /// The events hub's consume rows (hub tab 7): the investment plan bought in the hub (1000 diamonds)
     /// counts, in the same visit, for the 1000 row as for the 40 one, and the 1000 row's claim pays.
     /// With no phone bound, the phone binding tab (17) shows.
     /// </summary>
@@ -308,7 +308,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19, the hub's other events: the single recharge's tiers show, unreached (billing answers
+    /// The events hub's other events: the single recharge's tiers show, unreached (billing answers
     /// unpaid); the follow page shows its reward and the time left; the level gifts of the levels
     /// reached pay and a higher one is refused with its text; the online time's first period counts
     /// down from the login; today's login gift pays and tomorrow's is refused. The five-star review
@@ -417,7 +417,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19, the stamina meal (the hub's activity panel): before its frame it is not to be had
+    /// The stamina meal (the events hub's activity panel): before its frame it is not to be had
     /// and its tap shows the hint; the connection drops, and the hub opened again reconnects
     /// ("Reconnected.") with the meal still not to be had; as the frame opens it is, and its claim
     /// gives the meal's stamina, which the meal's own label shows, and the meal is had.
@@ -450,7 +450,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19, feed-LL: the icon shows while feeds are left (the login's push); its panel shows the
+    /// Feed-LL: the icon shows while feeds are left (the login's push); its panel shows the
     /// first feed's cost and rewards (BussinessFeedLLReward.csv); a feed pays the cost, and after
     /// LL has eaten the diamonds won show, the money holds them and the panel moves to the next feed,
     /// which is fed in turn. A second tap while LL eats is answered with its hint.
@@ -496,7 +496,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 19, the stamina meal at its frame's end: the hub shows its claim; the connection drops,
+    /// The stamina meal at its frame's end: the hub shows its claim; the connection drops,
     /// and the claim, still on screen, tapped after the frame's end reconnects ("Reconnected.") and
     /// is refused with its text, and the claim gives way to the greyed button.
     /// </summary>
@@ -521,7 +521,7 @@ public class JobsStoreTests
     }
 
     /// <summary>
-    /// Job 12: the recruit icon opens the draws of slavePubData.csv with their prices and free
+    /// The recruit icon opens the draws of slavePubData.csv with their prices and free
     /// times (one free gold draw in player.json). The free draw reveals what came into the bag and
     /// starts the draw's cooldown; the next gold draw is paid (1000 gold); the diamond draw (200)
     /// with 100 diamonds is refused by its check, with its text. The diamond ten draw, paid with

@@ -10,8 +10,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game booted, as the player starts it, to the main city against the servers' stand-in, in a
-/// load context of its own (a fresh start for each job test, so that no job's leftovers reach
-/// another); the job test's scenario then runs in it, starting from the main city.
+/// load context of its own (a fresh start for each test, so that no test's leftovers reach
+/// another); the test's scenario then runs in it, starting from the main city.
 /// </summary>
 public static class MainCity
 {

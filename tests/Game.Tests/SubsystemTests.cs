@@ -3,13 +3,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The subsystems behind the jobs: rich text and sound on the screens the player opens, level logic.
+/// The subsystems behind the screens: rich text and sound on the screens the player opens, level logic.
 /// </summary>
 [Collection("EngineLoop")]
 public class SubsystemTests
 {
     /// <summary>
-    /// Job 52: the rich text of a mail the player opens. The Notice mail's markup is cut into runs
+    /// The rich text of a mail the player opens. The Notice mail's markup is cut into runs
     /// in their colours (the default, a red pair, the assistant's blue link), its emoticon plays its
     /// frames, and a tap on the link asks the help sprite the linked question, which it answers.
     /// </summary>
@@ -49,7 +49,7 @@ public class SubsystemTests
     }
 
     /// <summary>
-    /// Job 51: the main city plays the music and ambience Room.csv names for it (the login's music
+    /// The main city plays the music and ambience Room.csv names for it (the login's music
     /// stopped), and a tap's sound is a one-shot that ends and is let go. The settings' music toggle
     /// silences the music and brings it back (the ambience at its own table volume); with the sound
     /// toggle off a tap's sound is silent.

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the player's profile (job 13): the gift code (module 45), the
+// Stand-in for the game's servers: the player's profile: the gift code (module 45), the
 // title worn (module 48), and the summoner's head and name (module 2), from the player state.
 namespace GameServer
 {
