@@ -32,7 +32,7 @@ namespace GameServer
             message.put("target", request.jsonObj.getLong("target"));
             con.Send(request.cmdid, request.module, channel);
             if (channel != (int)ComChatChannelType.Private)
-                con.Send(-1, (byte)Module, message);
+                con.Send(-1, Module, message);
             if (channel == (int)ComChatChannelType.World)
                 Missions.Advance(con, 1007);
         }
@@ -44,10 +44,10 @@ namespace GameServer
         public static void PushAtLogin(GameTcpServer.Connection con)
         {
             JSONObject chat = (JSONObject)con.State.Part("chat");
-            con.Send(-3, (byte)Module, chat.getJSONArray("blocked"));
+            con.Send(-3, Module, chat.getJSONArray("blocked"));
             JSONArray world = chat.getJSONArray("world");
             for (int i = 0; i < world.Count(); i++)
-                con.Send(-1, (byte)Module, world.getJSONObject(i));
+                con.Send(-1, Module, world.getJSONObject(i));
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace GameServer
         /// </summary>
         public static void PushAtLogin(GameTcpServer.Connection con)
         {
-            con.Send((int)NetMesType.NetCmd.SMSG_EVENT_GIFT_BEGIN_PUSH, (byte)Module, EventGift(con));
+            con.Send((int)NetMesType.NetCmd.SMSG_EVENT_GIFT_BEGIN_PUSH, Module, EventGift(con));
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace GameServer
                     gift.put("isShow", 0);
             }
             con.Send(request.cmdid, request.module, true);
-            con.Send((int)NetMesType.NetCmd.SMSG_EVENT_GIFT_BEGIN_PUSH, (byte)Module, EventGift(con));
+            con.Send((int)NetMesType.NetCmd.SMSG_EVENT_GIFT_BEGIN_PUSH, Module, EventGift(con));
         }
     }
 }

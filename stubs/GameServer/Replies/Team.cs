@@ -120,7 +120,7 @@ namespace GameServer
             message.put("level", captain.getInt("lv"));
             message.put("content", team.getString("barrierId"));
             message.put("message", team.getString("barrierId"));
-            con.Send(-1, (byte)ChatModule, message);
+            con.Send(-1, ChatModule, message);
         }
 
         /// <summary>

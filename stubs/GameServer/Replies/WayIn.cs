@@ -121,7 +121,7 @@ namespace GameServer
         /// The double-reward event, as the events hub's data holds it (moneyDoubleConfig: {} while
         /// none runs; else startTime, endTime, doubleMap).
         /// </summary>
-        [Reply((int)NetCmd.ACTIVITY_DOUBLE_ACT, (int)NetType.BUSI_SERVER)]
+        [Reply(NetCmd.ACTIVITY_DOUBLE_ACT, (int)NetType.BUSI_SERVER)]
         static void DoubleReward(GameTcpServer.Connection con, Packet request)
         {
             con.Send(request.cmdid, request.module, ((JSONObject)con.State.Part("activities")).getJSONObject("moneyDoubleConfig"));
