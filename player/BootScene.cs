@@ -35,9 +35,9 @@ public static class BootScene
         // dialogs hidden until shown.
         GameObject prefab = Resources.Load<LogoResolution>("LogoResolution").gameObject;
         prefab.SetActive(false);
-        GameObject logo = (GameObject)Object.Instantiate(prefab);
+        GameObject logo = Object.Instantiate(prefab);
         logo.name = "LogoResolution";
-        GameObject panel = (GameObject)Object.Instantiate(Resources.Load<UI.ResUpdatePanel>("ResUpdatePanel").gameObject);
+        GameObject panel = Object.Instantiate(Resources.Load<UI.ResUpdatePanel>("ResUpdatePanel").gameObject);
         panel.name = "ResUpdatePanel";
         panel.transform.SetParent(logo.transform, false);
         UI.ResUpdatePanel update = panel.GetComponent<UI.ResUpdatePanel>();
@@ -83,7 +83,7 @@ public static class BootScene
         // blank placeholder: NGUIManager with an empty child for each panel field.
         GameObject prefab = Resources.Load<NGUIManager>("UI Root").gameObject;
         prefab.SetActive(false);
-        GameObject ui = (GameObject)Object.Instantiate(prefab);
+        GameObject ui = Object.Instantiate(prefab);
         ui.name = "UI Root";
         ui.layer = LayerMask.NameToLayer("NGUI");
         ui.AddComponent<UIRoot>();
@@ -91,7 +91,7 @@ public static class BootScene
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
         // The HUD layers (blood bars, names, gestures) are a prefab instance under the UI root.
-        GameObject hud = (GameObject)Object.Instantiate(Resources.Load<HUDRoot>("HUDRoot").gameObject);
+        GameObject hud = Object.Instantiate(Resources.Load<HUDRoot>("HUDRoot").gameObject);
         hud.name = "HUDRoot";
         hud.transform.SetParent(ui.transform, false);
         ui.SetActive(true);

@@ -44,7 +44,7 @@ public static class NGUITools
 	/// <summary>A copy of prefab under parent, at the parent's origin and on its layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		if (go != null && parent != null) Attach(go, parent);
 		return go;
 	}

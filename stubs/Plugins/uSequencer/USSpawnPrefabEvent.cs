@@ -14,7 +14,7 @@ namespace WellFired
         {
             if (!spawnPrefab)
                 return;
-            spawned = Instantiate(spawnPrefab) as GameObject;
+            spawned = Instantiate(spawnPrefab);
             GameObject at = AffectedObject;
             if (at)
             {
