@@ -295,7 +295,7 @@ public class OperatingActivitiesAgent
 
     private void onReceiveFeedLL(JSONObject jsonObject)
     {
-        feedCount = (int) jsonObject.getInt("feedCount");
+        feedCount = jsonObject.getInt("feedCount");
         // 喂食萝莉 
         if ( feedCount < 0)
         {
@@ -316,14 +316,14 @@ public class OperatingActivitiesAgent
     public static List<ActivitiesPresentData> onReceiveReward(JSONObject waveRewardConfig, int nCount, UIPanelOperatingActivities.ActivitiesType type)
     {
         List<ActivitiesPresentData> list = new List<ActivitiesPresentData>();
-        var list1 = waveRewardConfig.GetEnumerator();
-        while (list1.MoveNext())
+        var waveList = waveRewardConfig.GetEnumerator();
+        while (waveList.MoveNext())
         {
             int maxCount = 0;
             // A key that does not parse as an int leaves maxCount at 0, which sorts the entry
             // first and makes it reachable whenever count >= 0.
-            int.TryParse(list1.Current.Key, out maxCount);
-            JSONObject jsonObj = (JSONObject)list1.Current.Value;
+            int.TryParse(waveList.Current.Key, out maxCount);
+            JSONObject jsonObj = (JSONObject)waveList.Current.Value;
             ActivitiesPresentData data = new ActivitiesPresentData();
             Dictionary<string, int> rewardDic = new Dictionary<string, int>();
             data.isUnlock = true;
@@ -338,8 +338,8 @@ public class OperatingActivitiesAgent
             {
                 // The reward value is cast to long before narrowing to int; larger counts wrap
                 // silently. A reward key repeated in rewardMap makes Dictionary.Add throw.
-                long num = (long)rewardList.Current.Value;
-                rewardDic.Add(rewardList.Current.Key, (int)num);
+                long rewardCount = (long)rewardList.Current.Value;
+                rewardDic.Add(rewardList.Current.Key, (int)rewardCount);
             }
             data.rewardMap = rewardDic;
             // Insertion sort by threshold: a new entry goes before the first entry with a larger
@@ -704,7 +704,7 @@ public class OperatingActivitiesAgent
 
     private void OnReceiveFiveStar(JSONObject jsonObj)
     {
-        int state = (int)jsonObj.getInt("state");
+        int state = jsonObj.getInt("state");
         // State 0 means not yet evaluated and state 2 means evaluated and claimed. Any other value
         // leaves the previous state in place.
         switch(state)
@@ -992,7 +992,7 @@ public class OperatingActivitiesAgent
                 {
                     if (buyLimiteDataList[i].id == id)
                     {
-                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - (int)jsonObjRewardTimes.getInt(rewardID);
+                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - jsonObjRewardTimes.getInt(rewardID);
                         break;
                     }
                 }
@@ -1012,8 +1012,8 @@ public class OperatingActivitiesAgent
             for (int i = 0; i < arrItem.Count(); i++)
             {
                 JSONObject jsonItem = arrItem.getJSONObject(i);
-                int itemID = (int)(jsonItem.getInt("id"));
-                int itemNum = (int)(jsonItem.getInt("nums"));
+                int itemID = jsonItem.getInt("id");
+                int itemNum = jsonItem.getInt("nums");
                 giftList.Add(itemID+"|"+itemNum);
             }
 
@@ -1026,7 +1026,7 @@ public class OperatingActivitiesAgent
                 {
                     if (buyLimiteDataList[i].id == id)
                     {
-                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - (int)jsonObjRewardTimes.getInt(rewardID);
+                        buyLimiteDataList[i].leftTimes = buyLimiteDataList[i].limiteTimes - jsonObjRewardTimes.getInt(rewardID);
                         break;
                     }
                 }
@@ -1120,7 +1120,7 @@ public class OperatingActivitiesAgent
 
                 JSONArray arrItem = jsonContent.getJSONArray("rewards");
 
-                int id = (int)(jsonContent.getInt("id"));
+                int id = jsonContent.getInt("id");
                 for (int i = 0; i < onceChargeRewardDataList.Count; i++)
                 {
                     if( onceChargeRewardDataList[i].id ==  id)
@@ -1135,8 +1135,8 @@ public class OperatingActivitiesAgent
                 for (int i = 0; i < arrItem.Count(); i++)
                 {
                     JSONObject jsonItem = arrItem.getJSONObject(i);
-                    int itemID = (int)(jsonItem.getInt("id"));
-                    int itemNum = (int)(jsonItem.getInt("nums"));
+                    int itemID = jsonItem.getInt("id");
+                    int itemNum = jsonItem.getInt("nums");
                     rewardList.Add(itemID + "|" + itemNum);
                 }
                 MainThread.instance.nguiManager.ShowPanel(UIPanelName.GetPanelName(UIPanelName.PanelNameType.PANEL_GETREWARD_NEW), rewardList);
@@ -1163,10 +1163,10 @@ public class OperatingActivitiesAgent
         string[] awardNameKeys = JSONObject.getNames(cfgObj);
         foreach (string name in awardNameKeys)
         {
-            int num = (int)cfgObj.getInt(name);
+            int multiplier = cfgObj.getInt(name);
             // Only multipliers of 2 or more count as active doubles. An id missing from the config
             // is logged and skipped.
-            if (num >= 2)
+            if (multiplier >= 2)
             {
                 DoubleRewardInfo item = new DoubleRewardInfo();
                 // TryGetValue overwrites item with null when the id is absent, so the instance
@@ -1230,7 +1230,7 @@ public class OperatingActivitiesAgent
         if (packet.jsonObj.Count() > 0 && code == 0)
         {
             JSONObject json = packet.jsonObj.getJSONObject("content");
-            bool result = (bool)json.getBoolean("result");
+            bool result = json.getBoolean("result");
             if (result)
             {
                 NGUIManager.instance.hintPanel.ShowHint(StrUtil.GetStr("发送成功"), 0);

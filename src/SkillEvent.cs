@@ -27,19 +27,19 @@ public class SkillEvent : BaseEvent
 		/// </summary>
 		public SkillCxt(string str)
 		{
-			string[] array = str.Split('|');
-			skillId = array[0];
-			if (array.Length < 2 || !int.TryParse(array[1], out type))
+			string[] fields = str.Split('|');
+			skillId = fields[0];
+			if (fields.Length < 2 || !int.TryParse(fields[1], out type))
 			{
 				type = 0;
 			}
 			// An empty percent field throws from Substring with length -1.
-			if (array.Length < 3 || !float.TryParse(array[2].Substring(0, array[2].Length - 1), out percent))
+			if (fields.Length < 3 || !float.TryParse(fields[2].Substring(0, fields[2].Length - 1), out percent))
 			{
 				percent = 100f;
 			}
 			int result;
-			if (array.Length < 4 || !int.TryParse(array[3], out result))
+			if (fields.Length < 4 || !int.TryParse(fields[3], out result))
 			{
 				force = true;
 			}
@@ -47,7 +47,7 @@ public class SkillEvent : BaseEvent
 			{
 				force = ((result == 1) ? true : false);
 			}
-			if (array.Length < 5 || !int.TryParse(array[4], out result))
+			if (fields.Length < 5 || !int.TryParse(fields[4], out result))
 			{
 				targetType = false;
 			}
@@ -55,15 +55,15 @@ public class SkillEvent : BaseEvent
 			{
 				targetType = ((result == 1) ? true : false);
 			}
-			if (array.Length < 6 || !float.TryParse(array[5], out findDis))
+			if (fields.Length < 6 || !float.TryParse(fields[5], out findDis))
 			{
 				findDis = -1f;
 			}
-			if (array.Length < 7 || !float.TryParse(array[6], out angle))
+			if (fields.Length < 7 || !float.TryParse(fields[6], out angle))
 			{
 				angle = 180f;
 			}
-			clearTargetBati = array.Length > 7 && array[7] == "1";
+			clearTargetBati = fields.Length > 7 && fields[7] == "1";
 		}
 	}
 
@@ -79,28 +79,28 @@ public class SkillEvent : BaseEvent
 	/// </summary>
 	public override bool effectImpl(BaseRole source, BaseRole target, string param, Vector3 point)
 	{
-		string[] array = param.Split(',');
+		string[] entryTexts = param.Split(',');
 		Skill eventSkill = GetEventSkill();
-		List<SkillCxt> list = new List<SkillCxt>();
-		for (int i = 0; i < array.Length; i++)
+		List<SkillCxt> skillCxts = new List<SkillCxt>();
+		for (int i = 0; i < entryTexts.Length; i++)
 		{
-			string text = array[i];
-			if (!string.IsNullOrEmpty(text))
+			string entryText = entryTexts[i];
+			if (!string.IsNullOrEmpty(entryText))
 			{
-				list.Add(new SkillCxt(text));
+				skillCxts.Add(new SkillCxt(entryText));
 			}
 		}
 		// Integer roll 0..99; a roll above the total of all percents fires nothing.
-		float num = Random.Range(0, 100);
-		float num2 = 0f;
+		float rolled = Random.Range(0, 100);
+		float percentTotal = 0f;
 		// Chained skills are credited to the first skill of a chain; a null eventSkill
 		// leaves skill null.
 		Skill skill = ((eventSkill == null || eventSkill.firstSkill == null) ? eventSkill : eventSkill.firstSkill);
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < skillCxts.Count; j++)
 		{
-			SkillCxt skillCxt = list[j];
-			num2 += skillCxt.percent;
-			if (!(num <= num2))
+			SkillCxt skillCxt = skillCxts[j];
+			percentTotal += skillCxt.percent;
+			if (!(rolled <= percentTotal))
 			{
 				continue;
 			}
@@ -145,15 +145,15 @@ public class SkillEvent : BaseEvent
 			else if (skillCxt.type == 2)
 			{
 				// Types 2 and 3 stop the whole event when no enemy is found, returning false.
-				BaseRole closestAngleEnemy2 = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
-				if (closestAngleEnemy2 != null)
+				BaseRole closestAngleEnemy = ObjectHelp.GetClosestAngleEnemy(source, source.transform.position, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
+				if (closestAngleEnemy != null)
 				{
 					if (skillCxt.clearTargetBati)
 					{
-						closestAngleEnemy2.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
-						closestAngleEnemy2.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
 					}
-					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy2, eventSkill, true, true, skill);
+					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy, eventSkill, true, true, skill);
 					FinishEvent();
 					return true;
 				}
@@ -162,15 +162,15 @@ public class SkillEvent : BaseEvent
 			if (skillCxt.type == 3)
 			{
 				// Type 3 searches around the event point instead of the caster.
-				BaseRole closestAngleEnemy3 = ObjectHelp.GetClosestAngleEnemy(source, point, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
-				if (closestAngleEnemy3 != null)
+				BaseRole closestAngleEnemy = ObjectHelp.GetClosestAngleEnemy(source, point, source.transform.forward, 0f, skillCxt.findDis, (int)skillCxt.angle, NAME);
+				if (closestAngleEnemy != null)
 				{
 					if (skillCxt.clearTargetBati)
 					{
-						closestAngleEnemy3.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
-						closestAngleEnemy3.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBaTi, 0);
+						closestAngleEnemy.buffAgent.SetBuffType(BuffBaseAgent.Type.IsBuffBati, 0);
 					}
-					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy3, eventSkill, true, true, skill);
+					target.skillAgent.ForceSkill(skillCxt.skillId, closestAngleEnemy, eventSkill, true, true, skill);
 					FinishEvent();
 					return true;
 				}

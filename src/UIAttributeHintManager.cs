@@ -64,12 +64,12 @@ public class UIAttributeHintManager : UnityEngine.MonoBehaviour
     {
         UIAttributeHintItem key = null;
         // Reuses the first free pooled row; a new one is instantiated only when all rows are busy.
-        foreach (UIAttributeHintItem item2 in this.hintCacheList.Keys)
+        foreach (UIAttributeHintItem hintItem in this.hintCacheList.Keys)
         {
-            if (!this.hintCacheList[item2])
+            if (!this.hintCacheList[hintItem])
             {
-                key = item2;
-                this.hintCacheList[item2] = true;
+                key = hintItem;
+                this.hintCacheList[hintItem] = true;
                 break;
             }
         }
@@ -91,7 +91,7 @@ public class UIAttributeHintManager : UnityEngine.MonoBehaviour
         this.prefab.Init(this);
         MainThread.instance.config.TryGetFloatValue("attributeHintDuration", out this.duration, 1f);
         MainThread.instance.config.TryGetFloatValue("attributeHintInterval", out this.intervalTime, 0.2f);
-        Transform transform = this.prefab.transform.Find("root");
+        Transform root = this.prefab.transform.Find("root");
         this.isInit = true;
     }
 

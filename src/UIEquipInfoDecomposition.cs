@@ -52,12 +52,12 @@ public class UIEquipInfoDecomposition : MonoBehaviour
 	}
 	private void SetOneEquipDecomposition(GameObject go, int wrapIndex, int index)
 	{
-		UIEquipDecompositionItemData component = go.GetComponent<UIEquipDecompositionItemData>();
-		if (component != null && index >= 0 && index < this.equipDataList.Count)
+		UIEquipDecompositionItemData itemData = go.GetComponent<UIEquipDecompositionItemData>();
+		if (itemData != null && index >= 0 && index < this.equipDataList.Count)
 		{
 			// The padding keeps string order equal to number order up to index 999.
 			go.name = string.Format("{0:D3}", index + 1);
-			component.Init(this.equipDataList[index]);
+			itemData.Init(this.equipDataList[index]);
 		}
 	}
 	private List<Equip> EditEquipList(Dictionary<int, Equip> equipList)
@@ -65,12 +65,12 @@ public class UIEquipInfoDecomposition : MonoBehaviour
 		List<Equip> list = new List<Equip>();
 		// The choose flags are rebuilt and keyed by the same equip keys as the list.
 		this.equipItemIsChooseDic.Clear();
-		foreach (KeyValuePair<int, Equip> current in equipList)
+		foreach (KeyValuePair<int, Equip> pair in equipList)
 		{
-			if (current.Value.roleData == null) //未装备在英雄身体
+			if (pair.Value.roleData == null) //未装备在英雄身体
 			{
-				list.Add(current.Value);
-				this.equipItemIsChooseDic.Add(current.Key, false);
+				list.Add(pair.Value);
+				this.equipItemIsChooseDic.Add(pair.Key, false);
 			}
 		}
 		list = this.SortItemDataList(list);
@@ -93,14 +93,14 @@ public class UIEquipInfoDecomposition : MonoBehaviour
 			{
 				if (a.level != b.level)
 				{
-					return (int)(b.level - a.level);
+					return b.level - a.level;
 				}
 				// Item ids must parse as int, or Parse throws.
 				return int.Parse(b.itemid) - int.Parse(a.itemid);
 			}
 			else
 			{
-				return (int)(b.star - a.star);
+				return b.star - a.star;
 			}
 		}
 		else

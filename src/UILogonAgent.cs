@@ -77,21 +77,21 @@ public class UILogonAgent
             }
             // Expects at least seven fields; a shorter string throws an index error. Fields that
             // fail to parse become 0.
-            string[] array = format.Split(new char[]
+            string[] fields = format.Split(new char[]
             {
                 '|'
             });
-            this.name = array[0];
-            this.ip = array[1];
-            this.port = array[2];
-            this.area = array[3];
-            int.TryParse(array[4], out this.serverId);
-            int num = -1;
-            int.TryParse(array[5], out num);
-            this.state = (UILogonAgent.ServerInfoEx.NetState)num;
-            int num2 = -1;
-            int.TryParse(array[6], out num2);
-            this.flag = (UILogonAgent.ServerInfoEx.ServerFlag)num2;
+            this.name = fields[0];
+            this.ip = fields[1];
+            this.port = fields[2];
+            this.area = fields[3];
+            int.TryParse(fields[4], out this.serverId);
+            int stateValue = -1;
+            int.TryParse(fields[5], out stateValue);
+            this.state = (UILogonAgent.ServerInfoEx.NetState)stateValue;
+            int flagValue = -1;
+            int.TryParse(fields[6], out flagValue);
+            this.flag = (UILogonAgent.ServerInfoEx.ServerFlag)flagValue;
         }
     }
 
@@ -181,13 +181,13 @@ public class UILogonAgent
     /// </summary>
     public static void SetConnectIp(string ip)
     {
-        List<string> list = new List<string>(UILogonAgent.address);
-        UILogonAgent.s_index = list.LastIndexOf(ip);
+        List<string> addresses = new List<string>(UILogonAgent.address);
+        UILogonAgent.s_index = addresses.LastIndexOf(ip);
         if (UILogonAgent.s_index == -1)
         {
-            list.Add(ip);
-            UILogonAgent.address = list.ToArray();
-            UILogonAgent.s_index = list.Count - 1;
+            addresses.Add(ip);
+            UILogonAgent.address = addresses.ToArray();
+            UILogonAgent.s_index = addresses.Count - 1;
         }
     }
 
@@ -217,8 +217,8 @@ public class UILogonAgent
 
     private void ReceiveLoginResult(Packet message)
     {
-        int @int = message.jsonObj.getInt("code");
-        if (@int != 0)
+        int code = message.jsonObj.getInt("code");
+        if (code != 0)
         {
             LoginManager.Instance.LoginFailRelogin();
         }
@@ -230,30 +230,30 @@ public class UILogonAgent
     /// </summary>
     private void PushLogout(Packet message)
     {
-        int @int = message.jsonObj.getInt("code");
-        if (@int != 0)
+        int code = message.jsonObj.getInt("code");
+        if (code != 0)
         {
             return;
         }
-        int int2 = message.jsonObj.getInt("content");
+        int reason = message.jsonObj.getInt("content");
         // Auto-reconnect is turned off before the dialog so the client does not reconnect to a
         // session the server ended.
         MainThread.instance.net.isAutoConnect = false;
         string pMessage = string.Empty;
-        if (int2 == 0)
+        if (reason == 0)
         {
             pMessage = ClientCodeMessage.GetText("outoff_logout0", new object[0]);
             MainThread.instance.nguiManager.hintPanel.ShowComfirm(pMessage, UIPanelHint.ComfirmType.OK, new Action(this.Back2Login), string.Empty);
         }
         else
         {
-            if (int2 == 1)
+            if (reason == 1)
             {
                 pMessage = ClientCodeMessage.GetText("outoff_logout1", new object[0]);
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(pMessage, UIPanelHint.ComfirmType.OK, new Action(this.Back2Login), string.Empty);
                 return;
             }
-            if (int2 == 2)
+            if (reason == 2)
             {
                 pMessage = ClientCodeMessage.GetText("outoff_logout2", new object[0]);
                 MainThread.instance.nguiManager.hintPanel.ShowComfirm(pMessage, UIPanelHint.ComfirmType.OK, new Action(this.Back2Login), string.Empty);
@@ -261,7 +261,7 @@ public class UILogonAgent
             }
             // Unknown content values only log an error and show no dialog, although auto-reconnect
             // is already off.
-            Debuger.LogError("PUSH_COMMAND_ENFORCE_LOGOUT协议里服务器没定义的类型：" + int2);
+            Debuger.LogError("PUSH_COMMAND_ENFORCE_LOGOUT协议里服务器没定义的类型：" + reason);
         }
     }
 
@@ -281,32 +281,32 @@ public class UILogonAgent
     /// </summary>
     private void ReceiveReconnectResult(Packet message)
     {
-        int @int = message.jsonObj.getInt("code");
-        List<Packet> list = new List<Packet>();
-        int num = -1;
-        if (@int == 0)
+        int code = message.jsonObj.getInt("code");
+        List<Packet> packets = new List<Packet>();
+        int sn = -1;
+        if (code == 0)
         {
-            JSONObject jSONObject = message.jsonObj.getJSONObject("content");
-            num = jSONObject.getInt("sn");
+            JSONObject content = message.jsonObj.getJSONObject("content");
+            sn = content.getInt("sn");
             // An invalid sequence number turns success into code -2, and no messages are replayed.
-            if (MessageConfig.isVaild(num))
+            if (MessageConfig.isVaild(sn))
             {
-                JSONArray jSONArray = jSONObject.getJSONArray("messages");
-                for (int i = 0; i < jSONArray.length(); i++)
+                JSONArray messages = content.getJSONArray("messages");
+                for (int i = 0; i < messages.length(); i++)
                 {
-                    string @string = jSONArray.getString(i);
-                    byte[] buffer = Convert.FromBase64String(@string);
-                    Message message2 = Message.Get();
-                    message2.Write(buffer, 0, buffer.Length);
-                    list.Add(Packet.To(message2, 0));
+                    string encoded = messages.getString(i);
+                    byte[] buffer = Convert.FromBase64String(encoded);
+                    Message missedMessage = Message.Get();
+                    missedMessage.Write(buffer, 0, buffer.Length);
+                    packets.Add(Packet.To(missedMessage, 0));
                 }
             }
             else
             {
-                @int = -2;
+                code = -2;
             }
         }
         // Always called, even on failure, with an empty list and sn -1 when the code is not 0.
-        MainThread.instance.net.OnReconnected(@int, list, num);
+        MainThread.instance.net.OnReconnected(code, packets, sn);
     }
 }

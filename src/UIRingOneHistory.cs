@@ -89,10 +89,10 @@ public class UIRingOneHistory : MonoBehaviour
     private string RetrunTimeStr(DateTime time)
     {
         TimeSpan timer = ServerTimeSynch.GetServerTime() - time;
-        int day =(int)(timer.Days);
-        int hour =(int)(timer.Hours);
-        int minite =(int) (timer.Minutes);
-        int second =(int)(timer.Seconds);
+        int day =timer.Days;
+        int hour =timer.Hours;
+        int minite =timer.Minutes;
+        int second =timer.Seconds;
         string dayStr = string.Empty;
         string hourStr = string.Empty;
         string miniteStr = string.Empty;
@@ -153,7 +153,7 @@ public class UIRingOneHistory : MonoBehaviour
 
     private void SetRewaed()
     {
-        // Resize the grid before filling it so GetItem(num) exists for every reward entry.
+        // Resize the grid before filling it so GetItem(rewardIndex) exists for every reward entry.
         m_reward.SetGroupItemCount(m_recordItem.m_rewardDic.Count);
         if (m_recordItem.m_rewardDic.Count == 0)
         {
@@ -164,12 +164,12 @@ public class UIRingOneHistory : MonoBehaviour
         {
             m_iconGo.SetActive(false);
         }
-        int num = 0;
+        int rewardIndex = 0;
         foreach (var item in m_recordItem.m_rewardDic)
         {
-           UIMissionRewardData data= m_reward.GetItem<UIMissionRewardData>(num);
+           UIMissionRewardData data= m_reward.GetItem<UIMissionRewardData>(rewardIndex);
            data.Init(item.Key, item.Value, true);
-           num++;
+           rewardIndex++;
         }
     }
     #endregion
