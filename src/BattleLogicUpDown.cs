@@ -71,16 +71,16 @@ public class BattleLogicUpDown : BattleLogicBase
     public override void OnChangeRole(BaseRole toRole, bool isInit)
     {
         BaseRole oldrole = GetCurRole();
-        MainThread.instance.roleManager.RemoveNoDestroy(oldrole);
         Transform fromRoleTransform = oldrole.transform;
         Transform toroletransform = toRole.transform;
-        // If the new role has no loaded transform, the switch is abandoned after the old role has
-        // already left the role manager.
+        // If the new role has no loaded transform, the switch is abandoned and the old role stays
+        // in the role manager.
         if (toroletransform == null || toroletransform.gameObject == null)
         {
             Debuger.LogError("OnChangeRoleError " + oldrole.m_initPrototypeId + " " + toRole.m_initPrototypeId + " isInit:" + isInit);
             return;
         }
+        MainThread.instance.roleManager.RemoveNoDestroy(oldrole);
         toroletransform.gameObject.SetActive(true);
         if (fromRoleTransform != null)
         {
