@@ -258,11 +258,11 @@ public class ObjectHelp
         Vector3 a;
         if (dir.x == 0f)
         {
-            a = new Vector3(0f, 0f, 1f);
+            a = new Vector3(1f, 0f, 0f);
         }
         else if (dir.z == 0f)
         {
-            a = new Vector3(1f, 0f, 0f);
+            a = new Vector3(0f, 0f, 1f);
         }
         else
         {

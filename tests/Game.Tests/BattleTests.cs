@@ -136,6 +136,34 @@ public class BattleTests
         }
     }
 
+    // ObjectHelp.GetDirEnemy (the flying blade's search ahead) casts a ray along the heading and one
+    // 0.4 to either side of it: a foe 0.4 beside a heading along the z axis or the x axis, off the
+    // middle ray, is found by a side ray.
+    [Fact]
+    public void DirectionSearchSweepsBesideAnAxisHeading()
+    {
+        EngineLoop.Reset();
+        LayerMask.SetLayerName(12, "enemy");
+        try
+        {
+            GameObject wolfGo = new GameObject("wolf");
+            wolfGo.layer = 12;
+            Fighter wolf = new Fighter("wolf");
+            wolfGo.AddComponent<RoleController>().character = wolf;
+            wolfGo.GetComponent<CharacterController>().radius = 0.1f;
+
+            wolfGo.transform.position = new Vector3(0.4f, 0f, 5f);
+            Assert.Same(wolf, ObjectHelp.GetDirEnemy(Vector3.zero, Vector3.forward, 0f, 10f));
+            wolfGo.transform.position = new Vector3(5f, 0f, -0.4f);
+            Assert.Same(wolf, ObjectHelp.GetDirEnemy(Vector3.zero, Vector3.right, 0f, 10f));
+        }
+        finally
+        {
+            LayerMask.SetLayerName(12, null);
+            EngineLoop.Reset();
+        }
+    }
+
     // The AI's hp condition ("生命", "min,max" of the hp ratio), made by the factory from its
     // table row, fires only while the role's hp is inside the range.
     [Fact]
