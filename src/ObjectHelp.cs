@@ -371,12 +371,10 @@ public class ObjectHelp
         for (int i = 0; i < hits.Length; i++)
         {
             RaycastHit raycastHit = hits[i];
-            if (raycastHit.point.y > height)
+            if (raycastHit.point.y + 1.5f > height)
             {
-                height = raycastHit.point.y;
+                height = raycastHit.point.y + 1.5f;
             }
-            // Runs on every hit, so 1.5 is added once per hit, not once overall.
-            height += 1.5f;
             if (raycastHit.transform.parent != null)
             {
                 if (raycastHit.transform.parent.name.Equals("NpcRoot"))

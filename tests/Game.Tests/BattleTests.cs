@@ -164,6 +164,23 @@ public class BattleTests
         }
     }
 
+    // ObjectHelp.GetDynamicY: the height at a point is 1.5 above the highest surface the downward ray
+    // meets there, a step standing on the ground as well.
+    [Fact]
+    public void DynamicHeightStandsAboveTheHighestSurface()
+    {
+        EngineLoop.Reset();
+        BoxCollider ground = new GameObject("ground").AddComponent<BoxCollider>();
+        ground.transform.position = new Vector3(0f, -0.5f, 0f);
+        ground.size = new Vector3(10f, 1f, 10f);
+        BoxCollider step = new GameObject("step").AddComponent<BoxCollider>();
+        step.transform.position = new Vector3(0f, 1.5f, 0f);
+
+        Assert.Equal(3.5f, ObjectHelp.GetDynamicY(0f, 0f));
+        Assert.Equal(1.5f, ObjectHelp.GetDynamicY(3f, 3f));
+        EngineLoop.Reset();
+    }
+
     // The AI's hp condition ("生命", "min,max" of the hp ratio), made by the factory from its
     // table row, fires only while the role's hp is inside the range.
     [Fact]
