@@ -401,9 +401,9 @@ public class SwitchRole : BaseRole
                     {
                         // 如果没有踩在按压机关上, 并且当前进度大于0, 则回退进度
                         this.m_curPushTime -= MainTime.instance.logicTimeDelta;
-                        // The drain is divided by releaseTime while the fill is divided by
-                        // pushTime, so the two can advance at different rates.
-                        this.m_pushPercent = this.m_curPushTime / this.m_releaseTime;
+                        // The drain is divided by pushTime, as the fill is, so it runs back down
+                        // the same scale.
+                        this.m_pushPercent = this.m_curPushTime / this.m_pushTime;
                         if (this.m_pushPercent <= 0)
                         {
                             this.m_curPushTime = 0;
