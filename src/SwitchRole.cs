@@ -441,8 +441,8 @@ public class SwitchRole : BaseRole
                         // 如果没有踩在按压机关上并且当前进度未打开, 则回退进度
                         this.m_curPushTime += MainTime.instance.logicTimeDelta;
                         // When the player steps off, progress climbs back toward open, divided by
-                        // pushTime; the state stays Closing.
-                        this.m_pushPercent = this.m_curPushTime / this.m_pushTime;
+                        // releaseTime as the countdown is; the state stays Closing.
+                        this.m_pushPercent = this.m_curPushTime / this.m_releaseTime;
                         if (this.m_pushPercent >= 1)
                         {
                             this.m_curPushTime = this.m_releaseTime;
