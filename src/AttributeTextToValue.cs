@@ -26,7 +26,7 @@ public class AttributeTextToValue
         }
         if (name == "等级")
         {
-            value = (int)((int)roledata.summonerData.level * rate + 0.5f);
+            value = (int)((int)roledata.summonerData.level * rate / 100f + 0.5f);
             return true;
         }
         int index = AttributeDefineLoad.GetIndexByName(name);

@@ -107,6 +107,20 @@ public class SubsystemTests
     }
 
     /// <summary>
+    /// A skill description's "{等级:50%}" (the skill screen fills in its {name:percent} terms) is
+    /// that percent of the summoner's level, as an attribute's term is of the attribute.
+    /// </summary>
+    [Fact]
+    public void ASkillTextsLevelTermIsAPercentOfTheLevel()
+    {
+        SummonerData summoner = new SummonerData();
+        summoner.level = 10;
+        int value;
+        Assert.True(AttributeTextToValue.GetSkillLevelValue(new RoleData(summoner), "等级:50%", out value));
+        Assert.Equal(5, value);
+    }
+
+    /// <summary>
     /// The level logic LevelLogicManage makes for a room, by the rows of Room.csv: the main city, the
     /// login scene (which starts the login again after a logout) and a dungeon each get their own.
     /// </summary>
