@@ -102,9 +102,9 @@ public class UIMissionDailyData:MonoBehaviour {
                 vipV = 1;
             }
             bool isOk = false;
-            // Walks up from the player's VIP level until a reward entry exists; if no entry exists
-            // at any higher level this loop never ends.
-            while (!isOk) {
+            // Walks up from the player's VIP level until a reward entry exists, up to the top VIP
+            // level; with no entry up there, reward stays null.
+            while (!isOk && vipV <= VipConfig.maxVipLevel) {
                 reward = taskDailyData.configData.rewardsData.GetRewardStruct(vipLv, true);
                 if (reward != null) {
                     isOk = true;
