@@ -11,7 +11,7 @@ public class GlobalTimer
     /// <summary> 把所有需要注册到定时器里去的函数全部放到此函数中 </summary>
     public static void RegisterAllTimer()
     {
-        // Starts from an empty id list, since this runs again on each me-data message.
+        // Cancels the timers of the last run first, since this runs again on each me-data message.
         GlobalTimer.ClearAllTimer();
 	    CronTime time = ConfigQitaLoad.shopRefreshTime;
 	    RegisterDayTimer(time.hour, time.min, time.sec, NGUIManager.instance.shopInfoAgent.TimerRefresh);
@@ -74,6 +74,12 @@ public class GlobalTimer
 
     public static void ClearAllTimer()
     {
+        // Each daily timer is cancelled before its id is forgotten.
+        for (int i = 0; i < timerlist.Count; i++)
+        {
+            int timerid = timerlist[i];
+            Singleton<ServerTimeSynch>.Instance.cannel_timer(ref timerid);
+        }
         timerlist.Clear();
     }
 

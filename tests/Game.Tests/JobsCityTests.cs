@@ -54,14 +54,17 @@ public class JobsCityTests
     [Fact]
     public void LogoutGoesBackToTheLoginPanelWhereTheAgreementShowsAndAnotherServerIsEntered()
     {
-        MainCity.Run(typeof(JobsCityTests), nameof(LogoutAndServerChoice));
+        // The servers' clock 20 seconds before 04:00, when the sign-in's daily timer asks for the month.
+        MainCity.RunAt(typeof(JobsCityTests), nameof(LogoutAndServerChoice), "03:59:40");
     }
 
     /// <summary>
     /// The settings' logout (avatar, settings) goes back to the login panel offering the
     /// server of the player's role; its agreement link pages through UserAgre.csv; its server
     /// button lists the login centre's servers, and the second recommended one chosen is the one
-    /// the login panel enters: the main city opens again on that server.
+    /// the login panel enters: the main city opens again on that server. Left and entered once
+    /// more, the city keeps no daily timers of the entries before: at 04:00 the sign-in asks for
+    /// its month once.
     /// </summary>
     static void LogoutAndServerChoice()
     {
@@ -93,6 +96,14 @@ public class JobsCityTests
         Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
             && city.label_roleName.text == GameData.instance.summoner.name, 60), "the main city did not open again");
         Assert.Equal(2, LoginManager.Instance.lastServerId);
+
+        MainCity.Click(MainCity.Logout(city).enterButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
+            && city.label_roleName.text == GameData.instance.summoner.name, 60), "the main city did not open a third time");
+        Assert.True(ServerTimeSynch.GetServerTime().Hour == 3, "the main city opened again after 04:00");
+        Assert.True(MainCity.StepUntil(() => ServerTimeSynch.GetServerTime().Hour == 4, 30), "the servers' clock did not reach 04:00");
+        MainCity.StepUntil(() => false, 1);
+        Assert.Single(MessageConfig.GetFailPacket(0), p => p.cmdid == 3 && p.module == (byte)System.MacroDefine.ModuleDefine.MODULE_SIGNIN);
     }
 
     [Fact]
