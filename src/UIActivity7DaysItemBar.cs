@@ -81,9 +81,9 @@ public class UIActivity7DaysItemBar : MonoBehaviour {
 	}
 
     public void SetProgress(int currentGetIndex) {
-        // The bar's id is the total day count; with no data the total is zero and the progress
+        // The total is the event's day count; with no data the total is zero and the progress
         // shows "0/0".
-        int totalCount = mBarData == null ? 0 : mBarData.id;
+        int totalCount = mBarData == null ? 0 : UIActivityManager.Instance.Days7Num();
         if (currentGetIndex < 0)
         {
             // A negative index is raised to 1, then capped to the total, e.g. -1 with total 7

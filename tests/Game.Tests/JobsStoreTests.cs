@@ -360,6 +360,7 @@ public class JobsStoreTests
         MainCity.Click(days[0].requestButton.gameObject);
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("41001") == ore + 3 && days[0].hasRequestLabel.gameObject.activeSelf), "today's login gift did not pay");
         closeTip();
+        Assert.All(days, d => Assert.Equal("1/7", d.textProgress.text));
         Assert.True(days[1].btnGoCharge.gameObject.activeSelf);
         MainCity.Click(days[2].btnCantGet.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("This gift is for day 2 of your logins.")), "tomorrow's gift was not refused");
