@@ -79,6 +79,11 @@ public class RewardData
 		/// </summary>
 		public RewardValueType expType;
 		public float expValue;
+		/// <summary>
+		/// The exp item GetRewardAutoFillByID made from a ratio; each later call sets its count
+		/// again, by the summoner's level then.
+		/// </summary>
+		public ItemData expRatioItem;
 		public string skillPointRatio = string.Empty;
 		public RewardValueType skillPointType;
 		public int skillPointValue;
@@ -351,8 +356,7 @@ public class RewardData
 				{
 					// A ratio is multiplied by the exp rate for the current summoner level. For
 					// example, a ratio of 0.5 at a level rate of 200 gives 100 exp, and the
-					// fraction is dropped by the int cast. The result depends on the level at the
-					// first call only.
+					// fraction is dropped by the int cast.
 					exp = MainThread.instance.roleManager.upgradeExpRate[(int)GameData.instance.summoner.level] * exp;
 				}
 				// If the item prototype lookup fails, the type stays set, so a later call tries
@@ -361,8 +365,14 @@ public class RewardData
 				if(item != null)
 				{
 					reward.itemsList.Add(item);
+					if(reward.expType == RewardValueType.RATIO)
+						reward.expRatioItem = item;
 					reward.expType = RewardValueType.NONE;
 				}
+			}
+			else if(reward.expRatioItem != null)
+			{
+				reward.expRatioItem.itemCnt = (int)(MainThread.instance.roleManager.upgradeExpRate[(int)GameData.instance.summoner.level] * reward.expValue);
 			}
 		
 			if(reward.honorPointType != RewardValueType.NONE)
