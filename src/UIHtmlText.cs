@@ -157,7 +157,8 @@ public class UIHtmlText
 
     /// <summary>
     /// Returns null for null or empty text. Each link name found in text needs a matching entry at
-    /// the same index in the filtered detail list, because foundDetails[i] is read with foundLinks[i].
+    /// the same index in the filtered detail list, because a link's detail is read at the link's
+    /// index in foundLinks.
     /// </summary>
     public string AddText(string text, List<string> linkList = null, List<string> linkDetailList = null, bool isScreen = true, bool isAddList = false)
     {
@@ -203,16 +204,21 @@ public class UIHtmlText
             if (linkList != null && linkList.Count != 0)
             {
                 string[] pieces = null;
-                // Splitting on every link name gives one more piece than there are matches. Piece
-                // i is followed by link i, and pieces after foundLinks.Count are dropped.
+                // Splitting on every link name gives one more piece than there are matches. Each
+                // piece but the last is followed by the link name that stands after it in text,
+                // the first of linkList that matches there, as Split chose it.
                 pieces = text.Split(linkList.ToArray(), StringSplitOptions.None);
+                int pos = 0;
                 for (int i = 0; i < pieces.Length; i++)
                 {
-                    if (i < foundLinks.Count)
+                    pos += pieces[i].Length;
+                    if (i < pieces.Length - 1)
                     {
-                        htmlText = htmlText + this.toHtml(pieces[i]) + this.toLink(foundLinks[i], foundDetails[i]);
+                        string link = linkList.Find(name => !string.IsNullOrEmpty(name) && string.CompareOrdinal(text, pos, name, 0, name.Length) == 0);
+                        htmlText = htmlText + this.toHtml(pieces[i]) + this.toLink(link, foundDetails[foundLinks.IndexOf(link)]);
+                        pos += link.Length;
                     }
-                    else if (i == foundLinks.Count)
+                    else
                     {
                         htmlText += this.toHtml(pieces[i]);
                     }

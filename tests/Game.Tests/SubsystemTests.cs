@@ -49,6 +49,20 @@ public class SubsystemTests
     }
 
     /// <summary>
+    /// A chat line's item links each become their link where they stand in the text, in the text's
+    /// order, a name given twice as often as it appears, with the text after the last one kept.
+    /// </summary>
+    [Fact]
+    public void AChatLinesItemLinksStandWhereTheTextNamesThem()
+    {
+        var html = new UIHtmlText(new JALVIVO.NGUISymbolText(), 0, 10);
+        var links = new System.Collections.Generic.List<string> { "[Shield]", "[Sword]" };
+        var details = new System.Collections.Generic.List<string> { "wuping|1002|Shield", "wuping|1001|Sword" };
+        Assert.Equal("Got #h#c[Sword]{wuping|1001|Sword}#h and #h#c[Shield]{wuping|1002|Shield}#h, #h#c[Sword]{wuping|1001|Sword}#h again!",
+            html.AddText("Got [Sword] and [Shield], [Sword] again!", links, details, false));
+    }
+
+    /// <summary>
     /// The main city plays the music and ambience Room.csv names for it (the login's music
     /// stopped), and a tap's sound is a one-shot that ends and is let go. The settings' music toggle
     /// silences the music and brings it back (the ambience at its own table volume); with the sound
