@@ -251,8 +251,8 @@ public class GuideManager {
         if (NGUIManager.instance.mainCityAgent != null) {
             if (NGUIManager.instance.mainCityAgent.lastPanel != null)
                 MainThread.instance.nguiManager.mainCityAgent.lastPanel.HideMissionHandTips();
+            MainThread.instance.nguiManager.mainCityAgent.CheckStartGuide();
         }
-        MainThread.instance.nguiManager.mainCityAgent.CheckStartGuide();
     }
     private static bool CheckRoomValue(string roomID, int pos, bool isGnore = true) {
         // Room "100000" is compared as room 0, so its guides sort before every other room ID.
