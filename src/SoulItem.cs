@@ -62,10 +62,24 @@ public class SoulItem : MonoBehaviour
 			}
 		}
 
-		// Subscribes on every init call, so calling init more than once can register the bag
-		// refresh more than once.
-		GlobalEventSet.SubscribeEvent(eEventType.PLAYER_BAG_FRESH, FreshEvent, -1);
+		// A card initialised again drops its earlier bag refresh, so it holds only one.
+		if (m_bagFreshCon != null)
+		{
+			m_bagFreshCon.disconnect();
+		}
+		m_bagFreshCon = GlobalEventSet.SubscribeEvent(eEventType.PLAYER_BAG_FRESH, FreshEvent, -1);
 
+	}
+
+	private Connection<int> m_bagFreshCon;
+
+	void OnDestroy()
+	{
+		if (m_bagFreshCon != null)
+		{
+			m_bagFreshCon.disconnect();
+			m_bagFreshCon = null;
+		}
 	}
 
 

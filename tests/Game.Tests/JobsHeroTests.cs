@@ -85,7 +85,8 @@ public class JobsHeroTests
     /// held). The Fire Soul's card opens its page (12 shards of 10): compose brings the card, and
     /// its dispose gives 5 crystals. The Water Soul's page (4 shards of 10) refuses to compose with
     /// its text. The fragment tab counts the shards; disposing all green and blue souls gives their
-    /// crystals (2 x 2 + 1 x 3) and empties them from the bag.
+    /// crystals (2 x 2 + 1 x 3) and empties them from the bag. After a logout and a new entry the
+    /// atlas is gone with the other screens, and an ingot composed then refreshes none of its cards.
     /// </summary>
     static void SoulCompose()
     {
@@ -135,5 +136,28 @@ public class JobsHeroTests
         Assert.True(MainCity.StepUntil(() => bag.GetItemByID("51100") == 5 + 4 + 3), "the dispose gave no crystals");
         Assert.Equal(0, bag.GetItemByID("51002") + bag.GetItemByID("51003"));
         atlas.ClosePanelImmediate();
+
+        LoginGamePanel login = MainCity.Logout(city);
+        MainCity.Click(login.enterButton.gameObject);
+        Assert.True(MainCity.StepUntil(() => (city = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_MAINCITY) as UIPanelMainCity) != null
+            && !MainThread.instance.roomManager.isChangeing, 60), "the main city did not open again");
+        Assert.True(atlas == null, "the atlas was not let go with the other screens");
+        int cardRefreshes = 0;
+        CE.Connection<int> onCardRefresh = CE.GlobalEventSet.SubscribeEvent(CE.eEventType.SOUL_PLAYER_BAG_FRESH, args => { cardRefreshes++; return true; });
+        try
+        {
+            MainCity.Click(city.GetIcon(SystemManager.SystemEnum.ItemCompose).button.gameObject);
+            UIItemComposePanel compose = null;
+            Assert.True(MainCity.StepUntil(() => (compose = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_ITEMCOMPOSE) as UIItemComposePanel) != null
+                && compose.itemList.itemObjList.Count > 0), "the compose screen did not open");
+            MainCity.Click(compose.itemList.itemObjList[0].GetComponent<UIItemComposeItemShow>().showItemList[0].btnTip.gameObject);
+            MainCity.Click(compose.button_compose.gameObject);
+            Assert.True(MainCity.StepUntil(() => GameData.instance.summoner.bag.GetItemByID("41002") == 1), "the ingot was not composed");
+            Assert.Equal(0, cardRefreshes);
+        }
+        finally
+        {
+            onCardRefresh.disconnect();
+        }
     }
 }
