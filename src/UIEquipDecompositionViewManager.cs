@@ -6,8 +6,8 @@ public class UIEquipDecompositionViewManager : MonoBehaviour
     public UIEquipDecompositionView[] itemIconView;
 
     /// <summary>
-    /// Each "itemId|count" entry goes into the first empty slot or merges into the slot already
-    /// holding that id, whichever comes first.
+    /// Each "itemId|count" entry merges into the slot already holding that id, else goes into the
+    /// first empty slot.
     /// </summary>
     public void AddData(Equip equip)
     {
@@ -17,10 +17,14 @@ public class UIEquipDecompositionViewManager : MonoBehaviour
             string[] itemDatas = datas[i].Split('|');
             for (int j = 0; j < itemIconView.Length; j++)
             {
-                // An empty slot ahead of a matching one takes the entry, so the same id can end up
-                // in two slots if an earlier slot was freed.
+                // An empty slot ahead of a matching one is passed over, so an id stays in one slot
+                // after an earlier slot was freed.
                 if (!itemIconView[j].state)
                 {
+                    if (System.Array.Exists(itemIconView, view => view.state && view.itemId == itemDatas[0]))
+                    {
+                        continue;
+                    }
                     itemIconView[j].Init(itemDatas[0], int.Parse(itemDatas[1]));
                     break;
                 }

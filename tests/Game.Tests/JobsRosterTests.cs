@@ -209,7 +209,18 @@ public class JobsRosterTests
     [Fact]
     public void TheForgeUpgradesAndComposesGear()
     {
-        MainCity.Run(typeof(JobsRosterTests), nameof(Forge));
+        string file = MainCity.PlayerFile("forge", json =>
+        {
+            JSONArray gear = json.getJSONObject("summoner").getJSONArray("heroEquipList");
+            for (int i = 0; i < gear.length(); i++)
+            {
+                if (gear.getJSONObject(i).getInt("equipId") == 6)
+                {
+                    gear.getJSONObject(i).put("wakeMap", new JSONObject("{\"10\":{\"id\":10,\"type\":1,\"qua\":1,\"level\":1}}"));
+                }
+            }
+        });
+        MainCity.RunWithPlayer(typeof(JobsRosterTests), nameof(Forge), file);
     }
 
     /// <summary>
@@ -218,7 +229,10 @@ public class JobsRosterTests
     /// The Iron Sword gains a star for a Star Stone and 500 gold (itemStrong.csv); the Flame Sword's
     /// star, 20000 gold, is refused by its check. The compose tab makes a Steel Sword of ten shards.
     /// The upgrade tab's filter with its not-worn box unticked shows less gear; after the compose
-    /// tab's filter, the forge opened again shows all five weapons on the upgrade tab.
+    /// tab's filter, the forge opened again shows all five weapons on the upgrade tab. On the
+    /// decompose tab the Copper Ring, awakened, gives back a recovery stone beside its strengthening
+    /// stones; picked off again its slot is free, and the Flame Sword's gold then joins the Leather
+    /// Armour's in their one slot; letting both go empties every slot.
     /// </summary>
     static void Forge()
     {
@@ -288,6 +302,22 @@ public class JobsRosterTests
         Assert.True(MainCity.StepUntil(() => (forge = BootScene.ShownPanel(UIPanelName.PanelNameType.PANEL_EQUIP_INFO) as UIEquipInfoPanel) != null), "the forge did not open again");
         MainCity.Click(forge.button_toUpgrade.gameObject);
         Assert.True(MainCity.StepUntil(() => shown() == 5), "the forge opened again did not show all its weapons");
+
+        MainCity.Click(forge.button_toDecompose.gameObject);
+        UIEquipInfoDecomposition decompose = forge.content_decomposition;
+        Assert.True(MainCity.StepUntil(() => decompose.gameObject.activeSelf && decompose.m_equipItemDataList.Count > 0), "the decompose tab did not open");
+        UIEquipDecompositionView[] slots = UIEquipWillDecompItemManager.instance.viewManager.itemIconView;
+        System.Func<string> held = () => string.Join(" ", slots.Where(v => v.state).Select(v => v.itemId + "|" + v.num));
+        System.Action<int> tap = id => MainCity.Click(decompose.m_equipItemDataList.Single(i => i.equipData.equipid == id).toDecompose.gameObject);
+        tap(6);
+        Assert.Equal("30702|2 30701|1", held());
+        tap(2);
+        tap(6);
+        tap(5);
+        Assert.Equal("30702|6 " + Money.GoldItemId + "|5500", held());
+        tap(2);
+        tap(5);
+        Assert.Equal("", held());
     }
 
     [Fact]
