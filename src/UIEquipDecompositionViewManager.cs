@@ -76,11 +76,11 @@ public class UIEquipDecompositionViewManager : MonoBehaviour
                 equipAwakenRecoveryCost.AddRange(equipRecoveryCost);
                 string costItemId = UIEquipAwakenUpLevelConfigLoad.GetCostItem(valName.level).costItem.itemId;
                 ItemIdAndNum oneCostItem = UIEquipAwakenQualityDataConfigLoad.GetOneRecoveryCost(valName.quality, costItemId);
-                // The level-up cost is folded into the matching recovery entry when one exists;
-                // this writes to the object the config returns.
+                // The level-up cost is folded into this piece's own copy of the matching recovery
+                // entry when one exists; the config's entry is left as it is.
                 if (oneCostItem != null)
                 {
-                    oneCostItem.itemNum = oneCostItem.itemNum + UIEquipAwakenUpLevelConfigLoad.GetToLevelCostNum(valName.quality, valName.level);
+                    equipAwakenRecoveryCost[equipAwakenRecoveryCost.IndexOf(oneCostItem)] = new ItemIdAndNum(oneCostItem.itemId, oneCostItem.itemNum + UIEquipAwakenUpLevelConfigLoad.GetToLevelCostNum(valName.quality, valName.level));
                 }
                 else
                 {
