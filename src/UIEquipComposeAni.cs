@@ -38,15 +38,15 @@ public class UIEquipComposeAni : MonoBehaviour
     }
 
     /// <summary>
-    /// Init runs first because it rebuilds the icon row and captures per-icon speeds from the
-    /// positions at that moment. The begin position is set after that.
+    /// The target is set before Init, which rebuilds the icon row and captures per-icon speeds
+    /// against it from the positions at that moment. The begin position is set after that.
     /// </summary>
     public void SetData(List<string[]> iconData, Vector3 chuiPosition, Vector3 beginPosition, Vector3 tarPosition, string targetItemId, float desWaitTime, bool isTargetIconShow = true)
     {
+        moveTargetPosition = tarPosition;
         Init(iconData);
         this.transform.FindChild("mod_tiejianchui_QH").localPosition = chuiPosition;
         iconRank.transform.localPosition = beginPosition;
-        moveTargetPosition = tarPosition;
         this.transform.Find("qianghua_off/itemIcon_4").GetComponent<UIItemIcon>().Init(targetItemId, 0, false, false, ItemTipsType.ItemSmallTips);
 
         // The effect's lifetime comes from the caller, so it should cover moveTime plus
