@@ -54,7 +54,8 @@ public class UIFlyFx : MonoBehaviour
         mCxt = cxt;
         mBeginTime = Time.unscaledTime;
         SetEnd(false);
-        mDir = Quaternion.Euler(0, 0, mCxt.angle);
+        // The start heading lies in the plane: the x axis turned by angle degrees about z.
+        mDir = Quaternion.LookRotation(Quaternion.Euler(0, 0, mCxt.angle) * Vector3.right);
 
         Vector3 from = mCxt.posFrom.Get();
         Vector3 to = mCxt.posTo.Get();
