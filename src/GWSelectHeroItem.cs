@@ -109,10 +109,10 @@ public class GWSelectHeroItem : MonoBehaviour
         float currentHp = info.maxHp == 0 ? 0 : 1f * info.currentHp / info.maxHp;
         progresss.fillAmount = currentHp;
 
-        // Restarting stops any countdown from an earlier UpdateData on this recycled item.
+        // Any countdown from an earlier UpdateData on this recycled item stops, reviving hero or not.
+        StopAllCoroutines();
         if (info.relivetime != 0)
         {
-            StopAllCoroutines();
             StartCoroutine(UpdateReliveTime(info.relivetime));
         }
     }

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The guild, guild war and team dungeon, each from the main city as the player reaches
-/// it, against the servers' stand-in.
+/// it, against the servers' stand-in; and the guild war's rows on data the stand-in does not send.
 /// </summary>
 [Collection("EngineLoop")]
 public class JobsGuildTests
@@ -53,6 +53,35 @@ public class JobsGuildTests
     public void TeamDungeonIconListsTheDungeonsAndTeamsAndATeamJoinedLeftLedAndStartedEntersItsDungeon()
     {
         MainCity.Run(typeof(JobsGuildTests), nameof(TeamDungeon));
+    }
+
+    /// <summary>
+    /// A row of the guild war's hero choice, on heroes the stand-in does not send: one counting down
+    /// a dead hero's revival, given a living hero wounded and in another team, keeps that hero's
+    /// health and state after the old revival's time has passed.
+    /// </summary>
+    [Fact]
+    public void AHeroRowGivenALivingHeroStopsTheDeadHerosRevival()
+    {
+        EngineLoop.Reset();
+        GWSelectHeroItem row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GWSelectHeroItem")).GetComponent<GWSelectHeroItem>();
+        DateTime revived = ServerTimeSynch.GetServerTime().AddSeconds(1);
+        long javaTicks = (long)(revived.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+        row.UpdateData(new GW.GWHeroInfo { heroid = "101", currentHp = 0, maxHp = 600, local = new GW.Local(), relivetime = javaTicks }, new GW.Local { id = 2 });
+        Assert.Equal(GWSelectHeroItem.State.reliving, row.state);
+
+        GW.GWHeroInfo living = new GW.GWHeroInfo { heroid = "102", currentHp = 300, maxHp = 600, local = new GW.Local { id = 1 }, teamid = 1 };
+        row.UpdateData(living, new GW.Local { id = 2 });
+        while (ServerTimeSynch.GetServerTime() < revived.AddSeconds(1))
+        {
+            EngineLoop.Step();
+            System.Threading.Thread.Sleep(10);
+        }
+        // Two seconds of frames more, so the old count, which looks once a second, has looked since.
+        EngineLoop.RunUntil(() => false, 60);
+        Assert.Equal(GWSelectHeroItem.State.otherselected, row.state);
+        Assert.Equal("300/600", row.transform.Find("hp").GetComponent<UILabel>().text);
+        Assert.Equal(300, living.currentHp);
     }
 
     /// <summary>
