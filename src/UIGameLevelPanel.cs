@@ -139,8 +139,8 @@ public class UIGameLevelPanel : UIPanelBase
         if (!towerTime.gameObject.activeSelf)
         {
             towerTime.gameObject.SetActive(true);
-            towerTime.offset.gameObject.SetActive(true);
         }
+        towerTime.offset.gameObject.SetActive(true);
         towerTime.InitTime(time);
     }
 
@@ -149,8 +149,8 @@ public class UIGameLevelPanel : UIPanelBase
         if (!towerTime.gameObject.activeSelf)
         {
             towerTime.gameObject.SetActive(true);
-            towerTime.offset.gameObject.SetActive(true);
         }
+        towerTime.offset.gameObject.SetActive(true);
         towerTime.SetLeftTime(time);
     }
 

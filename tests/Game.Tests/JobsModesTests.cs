@@ -98,9 +98,10 @@ public class JobsModesTests
     }
 
     /// <summary>
-    /// The opponent of that row robbed: the end of the fight gives the reward of robbing him if it
-    /// is won (the same hero, two or more levels apart, so either end may come), and leads back to
-    /// the city, where the robbery shows again.
+    /// The opponent of that row robbed: the level shows its countdown (Room.csv: 90 seconds); the
+    /// end of the fight gives the reward of robbing him if it is won (the same hero, two or more
+    /// levels apart, so either end may come), and leads back to the city, where the robbery shows
+    /// again.
     /// </summary>
     static void Rob(UIWarStudioRuneInfosPanel robbery, int row, string item, string name, int num)
     {
@@ -108,6 +109,8 @@ public class JobsModesTests
         MainCity.Click(robbery.opGroup.m_itemExList[row].gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Shown<RingStart>("RingStart") != null), "the robbery did not start");
         Assert.True(MainCity.StepUntil(() => LevelLogicManage.instance.m_curlogic is LevelLogicBossRune, 30), "the robbery's level was not entered");
+        Assert.True(MainCity.StepUntil(() => UIGameLevelPanel.instance != null && UIGameLevelPanel.instance.towerTime.offset.activeInHierarchy
+            && UIGameLevelPanel.instance.towerTime.leftTime.text.StartsWith("01:")), "the robbery's countdown did not show");
         RingScore robbed = null;
         Assert.True(MainCity.StepUntil(() => (robbed = MainCity.Shown<RingScore>("RingScore")) != null, 90), "the robbery did not end");
         bool won = robbed.mRewardInfoTitleGO.activeSelf;
