@@ -74,6 +74,9 @@ public class ArenaRankingAgent
     public int m_updateBuffIndex;
     public ResetRankingData displayRankingListCallback;
     private int m_getPageIndex;
+    // The page and slot of the last request sent, which its reply fills.
+    private int m_sentPageIndex;
+    private int m_sentBuffIndex;
 
     public ArenaRankingAgent()
     {
@@ -317,6 +320,8 @@ public class ArenaRankingAgent
 
     private void RequireRankingDataImpl()
     {
+        m_sentPageIndex = m_getPageIndex;
+        m_sentBuffIndex = m_updateBuffIndex;
         System.Collections.Generic.Dictionary<string, object> dict = new Dictionary<string, object>();
         switch (m_type)
         {
@@ -408,10 +413,10 @@ public class ArenaRankingAgent
             }
             JSONObject jContent = packet.jsonObj.getJSONObject("content");
             JSONArray jRankList = jContent.getJSONArray(rankListKey);
-            // The page number is taken from the request, not from the reply. A second request sent
-            // before this reply arrives would therefore change which page the data is stored
-            // under.
-            int curGetPageIndex = m_getPageIndex;
+            // The page number and slot are those of the request sent, as the reply has no page;
+            // a later RequireRankingData call may have changed m_getPageIndex and m_updateBuffIndex.
+            int curGetPageIndex = m_sentPageIndex;
+            m_updateBuffIndex = m_sentBuffIndex;
             int curRankListCount = jRankList.Count();
             Debuger.LogWarning(string.Format("------->> 排行榜数据长度：{0}, 页面号：{1}", curRankListCount, curGetPageIndex));
 
@@ -569,9 +574,10 @@ public class ArenaRankingAgent
         if (packet.jsonObj.Count() != 0 && curCode == 0)
         {
             JSONObject jContent = packet.jsonObj.getJSONObject("content");
-            // The arena reply states its own page number, unlike the other types, which use
-            // m_getPageIndex.
+            // The arena reply states its own page number, unlike the other types, which use the
+            // page of the request sent; the slot is the request's.
             int curGetPageIndex = jContent.getInt("page");
+            m_updateBuffIndex = m_sentBuffIndex;
             int curMaxPageCnt = jContent.getInt("pageCount");
             JSONArray jRankList = jContent.getJSONArray("list");
             Debuger.LogWarning(string.Format("------->> 竞技排行榜数据长度：{0}, 页面号：{1}", jRankList.Count(), curGetPageIndex));
