@@ -37,11 +37,11 @@ public class GWBattleProgressItem : MonoBehaviour {
         public UILabel enemy;
         public UILabel lefttime;
         /// <summary>
-        /// The labels are crossed: pre-labels take begintime and begin-labels take pretime.
+        /// Pre-labels take pretime and begin-labels take begintime.
         /// </summary>
         public void UpdateData(GW.GWProgressData.Result result,int index,bool isHaveFight = false){
-            SetTimeData(result.begintime,pre_month,pre_hour);
-            SetTimeData(result.pretime,begin_month,begin_hour);
+            SetTimeData(result.pretime,pre_month,pre_hour);
+            SetTimeData(result.begintime,begin_month,begin_hour);
             SetLabelText(titles,StrUtil.GetStr("第{0}轮",index + 1));
             enemy.text = result.name;
             // The old timer is stopped first; a new one starts only while the label is active,

@@ -85,6 +85,27 @@ public class JobsGuildTests
     }
 
     /// <summary>
+    /// A row of the guild war's season progress, on a round whose start and time differ (the
+    /// stand-in sends them equal): the current round, with no result yet and its time set, shows
+    /// the start layout, its start (starTime) under the begin labels and its time under the pre
+    /// labels.
+    /// </summary>
+    [Fact]
+    public void ARoundAboutToStartShowsItsStartAsBeginAndItsTimeAsPre()
+    {
+        EngineLoop.Reset();
+        GWBattleProgressItem row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GWBattleProgressItem")).GetComponent<GWBattleProgressItem>();
+        DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc), begin = new DateTime(2026, 12, 19, 20, 0, 0, DateTimeKind.Local);
+        GW.GWProgressData data = new GW.GWProgressData { current = 0, hasJoin = true };
+        data.Results.Add(new GW.GWProgressData.Result("Tigers", GW.GWProgressData.Result.RT.Null,
+            (long)(begin.ToUniversalTime() - epoch).TotalMilliseconds, (long)(begin.AddMinutes(30).ToUniversalTime() - epoch).TotalMilliseconds));
+        row.UpdateData(data, 0);
+        Assert.Equal(GWBattleProgressItem.State.starting, row.state);
+        Assert.Equal("20:00", row.transform.Find("begin_hour").GetComponent<UILabel>().text);
+        Assert.Equal("20:30", row.transform.Find("pre_hour").GetComponent<UILabel>().text);
+    }
+
+    /// <summary>
     /// The texts of the hints on the screen.
     /// </summary>
     static string[] Hints()
