@@ -49,6 +49,20 @@ public class SubsystemTests
     }
 
     /// <summary>
+    /// A chat line's item links each become their link where they stand in the text, in the text's
+    /// order, a name given twice as often as it appears, with the text after the last one kept.
+    /// </summary>
+    [Fact]
+    public void AChatLinesItemLinksStandWhereTheTextNamesThem()
+    {
+        var html = new UIHtmlText(new JALVIVO.NGUISymbolText(), 0, 10);
+        var links = new System.Collections.Generic.List<string> { "[Shield]", "[Sword]" };
+        var details = new System.Collections.Generic.List<string> { "wuping|1002|Shield", "wuping|1001|Sword" };
+        Assert.Equal("Got #h#c[Sword]{wuping|1001|Sword}#h and #h#c[Shield]{wuping|1002|Shield}#h, #h#c[Sword]{wuping|1001|Sword}#h again!",
+            html.AddText("Got [Sword] and [Shield], [Sword] again!", links, details, false));
+    }
+
+    /// <summary>
     /// The main city plays the music and ambience Room.csv names for it (the login's music
     /// stopped), and a tap's sound is a one-shot that ends and is let go. The settings' music toggle
     /// silences the music and brings it back (the ambience at its own table volume); with the sound
@@ -104,6 +118,20 @@ public class SubsystemTests
         Assert.Equal(music, Volume("event:/music/bg_zhucheng"));
         MainCity.Click(settings.teSound.gameObject);
         Assert.True(Volume("event:/ui/ui_btn_normal") > 0);
+    }
+
+    /// <summary>
+    /// A skill description's "{等级:50%}" (the skill screen fills in its {name:percent} terms) is
+    /// that percent of the summoner's level, as an attribute's term is of the attribute.
+    /// </summary>
+    [Fact]
+    public void ASkillTextsLevelTermIsAPercentOfTheLevel()
+    {
+        SummonerData summoner = new SummonerData();
+        summoner.level = 10;
+        int value;
+        Assert.True(AttributeTextToValue.GetSkillLevelValue(new RoleData(summoner), "等级:50%", out value));
+        Assert.Equal(5, value);
     }
 
     /// <summary>
