@@ -109,8 +109,8 @@ public class RuneInfo
         return resolvelInfo;
     }
     /// <summary>
-    /// Same parsing as ResolveRuneInfo, but at the rune's current star taken from the player's
-    /// data.
+    /// Same parsing as ResolveRuneInfo, but of the upgrade-cost column at the rune's current star
+    /// taken from the player's data.
     /// </summary>
     public static Dictionary<string, UpRune> UpRuneInfo(string propid)
     {
@@ -119,10 +119,10 @@ public class RuneInfo
         int curStar = m_data.RuneStar(propid);
         RuneInfo starInfo = GetByTwoVariable(quality, curStar);
         m_up_info.Clear();
-        for (int i = 0; i < starInfo.m_resolve_item.Length; i++)
+        for (int i = 0; i < starInfo.m_necost_item.Length; i++)
         {
             UpRune up_info = new UpRune();
-            string[] str = starInfo.m_resolve_item[i].Split(new char[] { '|' });
+            string[] str = starInfo.m_necost_item[i].Split(new char[] { '|' });
             if (str.Length == 2)
             {
 

@@ -362,6 +362,7 @@ public class JobsRosterTests
         UIRuneIntensify strengthen = null;
         Assert.True(MainCity.StepUntil(() => (strengthen = MainCity.Shown<UIRuneIntensify>("FuwenIntensify")) != null), "the strengthen screen did not open");
         Assert.Equal("[ffffff]12/3", strengthen.m_rune_need[0].m_value_lable.text);
+        Assert.Equal(3, RuneInfo.UpRuneInfo("60001")["601010"].m_num);
         MainCity.Click(strengthen.m_intensify_btn.gameObject);
         Assert.True(MainCity.StepUntil(() => runes.RuneStar("60001") == 2 && strengthen.m_rune_need[0].m_value_lable.text == "[ffffff]9/5"), "the first strengthen did not pay");
         MainCity.Click(strengthen.m_intensify_btn.gameObject);
