@@ -46,6 +46,7 @@ public class SceneInteractionActionCamAnim : SceneInteractionActionBase
             cam.transform.localPosition = m_oldPosition;
             cam.transform.localEulerAngles = m_oldDirection;
         }
+        m_hasStore = false;
 
         HUDRoot.OpenScreenMask(HUDRoot.ScreenMaskType.game, false);
     }
@@ -64,7 +65,6 @@ public class SceneInteractionActionCamAnim : SceneInteractionActionBase
 
     private void InitCamPath()
     {
-        m_hasStore = false;
         if (m_sceneObject != null)
         {
             m_camPathAnim = m_sceneObject.GetComponent<CameraPathAnimator>();
