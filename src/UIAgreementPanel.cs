@@ -31,11 +31,10 @@ public class UIAgreementPanel : UIPanelBase
         this.mainThread = thread;
         EventDelegate.Add(this.m_leftBtn.onClick, () =>
         {
-            // Going back from page 1 wraps to the last page; this always uses the agreement page
-            // count, even when the privacy policy is shown.
+            // Going back from page 1 wraps to the last page of the current content.
             if (m_currentPage == 1)
             {
-                m_currentPage = AgreementData.m_allPage;
+                m_currentPage = (m_type == ContentType.UseraAgreement) ? AgreementData.m_allPage : AgreementData.m_allPrivacyPage;
             }
             else
             {
@@ -116,16 +115,15 @@ public class UIAgreementPanel : UIPanelBase
     //显示内容
     void ShowContent()
     {
-        mNGUISymbolText.Text = AgreementData.ReExplain(m_currentPage);
+        mNGUISymbolText.Text = (m_type == ContentType.UseraAgreement) ? AgreementData.ReExplain(m_currentPage) : AgreementData.RePrivacyExplain(m_currentPage);
         this.m_scroll.ResetPosition();
     }
 
     //更新总页数
     void UpPageAll()
     {
-        // The total label always shows the agreement page count, e.g. "/5", also for the privacy
-        // policy.
-        m_allPageLabel.text = (string.Format("/{0}", AgreementData.m_allPage));
+        // The total label shows the current content's page count, e.g. "/5".
+        m_allPageLabel.text = (string.Format("/{0}", (m_type == ContentType.UseraAgreement) ? AgreementData.m_allPage : AgreementData.m_allPrivacyPage));
     }
 
     //从新设置
