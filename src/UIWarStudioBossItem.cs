@@ -155,8 +155,7 @@ public class UIWarStudioBossItem : MonoBehaviour
                 }
         }
 
-        // The fallback sprite is used only when the config lists exactly two names (open, locked);
-        // the config loader fills at most one, so with its data this branch never shows a sprite.
+        // The fallback sprite is used only when the config lists exactly two names (open, locked).
         if(bossItemData.hasBossModel
             && UIWarStudioManager.Instance.HasBossModelWithBossType(bossItemData.bossType))
         {
@@ -814,8 +813,8 @@ public class UIWarStudioConfig
 
             //当没有模型的时候，显示一张图片
             string noModelSpriteName = _reader.getStr(yPos, xPos++);
-            // At most one name is stored here.
-            itemData.noModelDisplaySpriteNames = string.IsNullOrEmpty(noModelSpriteName) ? new string[] { } : new string[]{ noModelSpriteName };
+            // The names are separated by ';', e.g. "open;greyed".
+            itemData.noModelDisplaySpriteNames = string.IsNullOrEmpty(noModelSpriteName) ? new string[] { } : noModelSpriteName.Split(';');
 
             Vector2 wh = GetWidthAndHeight(_reader.getStr(yPos, xPos++));
 

@@ -24,7 +24,8 @@ public class JobsModesTests
 
     /// <summary>
     /// The warStudio icon opens the hub with a tile for each mode; the escaped boss's tile
-    /// is refused below its level. The rune robbery tile opens the robbery screen: a fight bought
+    /// is refused below its level. The rune robbery tile, open at the player's level 10, shows its
+    /// open sprite in place of a model and opens the robbery screen: a fight bought
     /// costs diamonds and adds one, a refresh brings other opponents; each of the two robbed, the end
     /// of the fight gives the reward of robbing him if it is won and leads back to the city and the
     /// robbery. The gold boss's tile lists
@@ -41,6 +42,8 @@ public class JobsModesTests
         for (int type = 1; type <= 9; type++)
             Assert.True(hub.GetUIActivityItem((WarStudioBossType)type).gameObject.activeSelf);
         Assert.Equal("Gold Boss", hub.GetUIActivityItem(WarStudioBossType.GoldBoss).bossItemTitleTxt.text);
+        UISprite runeSprite = hub.GetUIActivityItem(WarStudioBossType.RuneBoss).noModelSprite;
+        Assert.True(runeSprite.gameObject.activeSelf && runeSprite.spriteName == "ui_zhanzhengxueyuan_fuwen", "the rune robbery tile does not show its open sprite");
         MainCity.Click(hub.GetUIActivityItem(WarStudioBossType.EscapedBoss).attackButton.gameObject);
         Assert.True(MainCity.StepUntil(() => MainCity.Hinted("Escaped Boss需要等级30,等级不足!")), "the escaped boss was not refused");
 
