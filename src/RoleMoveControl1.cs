@@ -29,14 +29,16 @@ public class RoleMoveControl1 : RoleMoveControl
 
     protected override void OnMove()
     {
-        if (m_setMoveSpeed)
+        if (m_setMoveSpeed || m_speedExtra != Vector3.zero)
         {
-            // Non-kinematic only while a speed is set. Otherwise the body is kinematic, so it
-            // neither drifts nor gets pushed.
+            // Non-kinematic only while a speed or an extra speed is set. Otherwise the body is
+            // kinematic, so it neither drifts nor gets pushed.
             m_rigidbody.isKinematic = false;
-            // Vertical velocity always comes from m_yoff, replacing any y in the requested speed.
-            m_speed.y = basecontroller.m_yoff;
-            m_rigidbody.velocity = m_speed;
+            // The extra speed is added on top. Vertical velocity always comes from m_yoff,
+            // replacing any y in the requested or extra speed.
+            Vector3 velocity = m_speed + m_speedExtra;
+            velocity.y = basecontroller.m_yoff;
+            m_rigidbody.velocity = velocity;
         }
         else m_rigidbody.isKinematic = true;
     }

@@ -181,6 +181,26 @@ public class BattleTests
         EngineLoop.Reset();
     }
 
+    // The rigidbody mover: an extra speed set with no run speed (a skill's push) frees the body and
+    // drives it at that speed, the vertical still from m_yoff.
+    [Fact]
+    public void RigidbodyMoverCarriesTheExtraSpeed()
+    {
+        EngineLoop.Reset();
+        GameObject go = new GameObject("pushed");
+        RoleController ctrl = go.AddComponent<RoleController>();
+        RoleMoveControl move = new RoleMoveControl1(ctrl);
+        move.m_agentsteering = go.AddComponent<SteeringAgentComponent>();
+
+        move.MoveUpdate();
+        move.SetExtraSpeed(new Vector3(3f, 0f, 0f), 1f);
+        move.MoveUpdateLate(new Fighter("pushed"));
+        Rigidbody body = go.GetComponent<Rigidbody>();
+        Assert.False(body.isKinematic);
+        Assert.Equal(new Vector3(3f, ctrl.m_yoff, 0f), body.velocity);
+        EngineLoop.Reset();
+    }
+
     // The AI's hp condition ("生命", "min,max" of the hp ratio), made by the factory from its
     // table row, fires only while the role's hp is inside the range.
     [Fact]
